@@ -1,0 +1,11 @@
+namespace TravelMatch.Types.Configs;
+
+public class MapConfig
+{
+	public bool EnableMasks = true;
+	public string BuildingInfoTitle;
+	/// <summary>
+	/// Measured in seconds.
+	/// </summary>
+	public float MainThemeFadeInDuration = 0.5f;
+}

@@ -1,0 +1,100 @@
+using Lime;
+using Yuzu;
+
+namespace TravelMatch.Types.Sam
+{
+	/// <summary>
+	/// Names in this enum are used as they stand.
+	/// </summary>
+	public enum SamAnimation
+	{
+		Def,
+		Idle01,
+		IdleSmiling,
+		Waving01,
+		Waving02,
+		Happy01,
+		Happy02,
+		Confus,
+		Camera,
+		Tabletina,
+		TabletFast,
+		Gift,
+		HardTrans,
+		HardGoals01,
+		HardGoals02,
+		HardGoals03,
+		HardWin01,
+		HardLose01,
+		FromConfusedToIdle,
+		ConfusLoop
+	}
+
+	/// <summary>
+	/// Values are explicit and not contiguous. Variants share the leading digit of their base skin
+	/// (3xxx under Default = 3, 4xxx under Everest = 4, 5001 under Tiger = 5). When adding entries,
+	/// keep existing numbers and don't reuse them.
+	/// </summary>
+	public enum SamSkin
+	{
+		None,
+		Auto = 2,
+		Default = 3,
+
+		Intro = 3001,
+		ComicCon = 3002,
+
+		StarterPack = 3003,
+		HardLevel = 3004,
+		Backpack = 3005,
+		BackToSchool2021 = 3006,
+
+		Everest = 4,
+		EverestHard = 4001,
+		SkiValley = 4002,
+
+		Tiger = 5,
+		Cat = 5001,
+
+		Marathon = 6,
+
+		Transilvania = 7,
+
+		Mexico = 8,
+
+		Christmas = 9,
+
+		SweetHeart = 10,
+
+		Warrior = 11,
+
+		Reef = 13,
+
+		MotherDay = 14,
+
+		BBQ = 15,
+
+		SpaceCamp = 16,
+
+		Birthday = 17,
+
+		Transilvania02 = 18,
+
+		BuildingRush = 19,
+
+		NewYearParty = 20,
+
+		CommunityGoal = 21,
+
+		EoCTournament = 22,
+
+		Nutcracker = 23,
+
+		BuildYourIsland = 24,
+		BuildYourIslandNoHat = 25,
+
+		AlicesAdventures = 26,
+
+		Aquarium = 27
+	}
+}

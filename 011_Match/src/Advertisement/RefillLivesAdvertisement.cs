@@ -1,0 +1,30 @@
+namespace Match.Advertisement
+{
+	public class RefillLivesAdvertisement : Advertisement
+	{
+		public override AdvertisementLocation Location => AdvertisementLocation.RefillLives;
+
+		/// <summary>
+		/// Reuses the shared payer cooldown and daily cap for everyone; only the non-payer limiting
+		/// flag is specific to this placement.
+		/// </summary>
+		protected override AdvertisementConfig GetConfig()
+		{
+			var isPayer = The.Progress.IsPayer();
+			var config = The.Config;
+			
+			return new AdvertisementConfig
+			{
+				MinLevelPlayed = isPayer ? config.PayersRewardedVideoMinLevelCompleted : config.NonPayersRewardedVideoMinLevelCompleted,
+				Cooldown = config.PayersRewardedVideoMinTimeBetweenViews,
+				ViewsPerDay = config.PayersRewardedVideoViewsPerDay,
+				ShouldLimitNonPayers = config.RewardedVideoRefillLivesShouldLimitNonPayers
+			};
+		}
+		
+		/// <summary>
+		/// Enabled only when the config value equals 1.
+		/// </summary>
+		public override bool IsEnabled() => The.Config.LivesRefillEnabled == 1;
+	}
+}

@@ -1,0 +1,13 @@
+namespace Match.Analytics.Types
+{
+	/// <summary>
+	/// Which levels a search includes.
+	/// </summary>
+	public enum SearchFilter
+	{
+		None,
+		Normal,
+		InGameLevelsOnly,
+		SkipInGameLevels
+	}
+}

@@ -1,0 +1,21 @@
+using Lime;
+
+namespace Match.BFGServices
+{
+	/// <summary>
+	/// Request names sent to the services backend. They must match the server's names exactly.
+	/// </summary>
+	public static class BFGServicesConstants
+	{
+		public const string LOGIN = "login";
+		public const string GET_USER_SEGMENT_STATUS = "get_user_segment_status";
+		public const string REDEEM_USER_REWARD = "redeem_user_reward";
+		public const string GET_LOCAL_NOTE = "get_local_note";
+		public const string GET_LOCAL_NOTE_BG = "get_local_note_bg";
+		public const string MARK_AS_READ = "mark_as_read";
+		public const string REGISTERED_FRIENDS = "registered_friends";
+	}
+
+	public delegate void OnLoginComplete();
+	public delegate void OnUnregisteredUser(string userId);
+}

@@ -1,0 +1,52 @@
+using Lime;
+using Tweener = Lime.Tweener;
+using Yuzu;
+using BindingFlags = System.Reflection.BindingFlags;
+using BigFishCommon;
+using TravelMatch.Types;
+using TravelMatch;
+using BigFish.Types;
+using TravelMatch.TheaterPlay;
+using TravelMatch.BoosterMachine;
+using TravelMatch.HealthSystem;
+using TravelMatch.ResourcesCollection;
+
+namespace Match
+{
+	public partial class Board
+	{
+		/// <summary>
+		/// Holds sprites together with the board they belong to.
+		/// </summary>
+		private struct SpriteGroup
+		{
+			public ISprite[] sprites;
+			public Board board;
+		}
+
+		private struct MoldRemovalInfo
+		{
+			public Vector2 position;
+			public Color4 color;
+			public BakingMoldRemovalEffect removalEffect;
+			public IntVector2 pos;
+		}
+
+		/// <summary>
+		/// Selects which walls a detection pass considers, by breakability.
+		/// </summary>
+		public enum WallDetectionMode
+		{
+			Default,
+			OnlyBreakable,
+			OnlyUnbreakable,
+			All
+		}
+
+		public delegate bool CellChecker(Cell cell);
+
+		public delegate bool CellPositionChecker(IntVector2 pos);
+
+		public delegate void MatchCallback(IntVector2 lt, IntVector2 rb);
+	}
+}

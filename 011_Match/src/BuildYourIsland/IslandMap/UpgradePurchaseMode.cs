@@ -1,0 +1,11 @@
+namespace Match.BuildYourIsland.IslandMap
+{
+	/// <summary>
+	/// Whether the player has enough to build.
+	/// </summary>
+	public enum UpgradePurchaseMode
+	{
+		EnoughToBuild,
+		NotEnoughToBuild,
+	}
+}

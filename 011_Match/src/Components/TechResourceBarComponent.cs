@@ -1,0 +1,30 @@
+using Lime;
+using System;
+
+namespace Match.Components
+{
+    /// <summary>
+    /// Bar entry for a city's tech resources; without a city it shows 0 and logs a warning.
+    /// </summary>
+    public class TechResourceBarComponent : ResourceBarComponent
+	{
+		private readonly City? city;
+
+		public override ResourceType Type => ResourceType.Tech;
+
+		public TechResourceBarComponent(City? city, Widget widget) : base(widget)
+		{
+			this.city = city;
+		}
+
+		public override int GetAmount()
+		{
+			if (!city.HasValue)
+			{
+				Logger.Warn($"Someone tried to get {Type} resources amount on null city");
+				return 0;
+			}
+			return The.Progress.GetCityData(city.Value).TechResources;
+		}
+	}
+}

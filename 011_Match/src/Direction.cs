@@ -1,0 +1,14 @@
+namespace Match
+{
+    /// <summary>
+    /// Undefined is 0; the four directions go clockwise from Left = 1.
+    /// </summary>
+    public enum Direction
+    {
+        Undefined = 0,
+        Left,
+        Up,
+        Right,
+        Down
+    }
+}

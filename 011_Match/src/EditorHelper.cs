@@ -1,0 +1,44 @@
+using Lime;
+
+namespace Match
+{
+    public static class EditorHelper
+    {
+        /// <summary>
+        /// maxLength and framePresenter are not used for the single-line editor. Only maxLength is
+        /// passed on through its params.
+        /// </summary>
+        public static Editor Create(SimpleText widget, int maxLength = 100, IPresenter framePresenter = null)
+        {
+            var editorParams = new EditorParams {MaxLength = maxLength, MaxLines = 1};
+            return new Editor(widget, editorParams, widget, null);
+        }
+
+        public class BorderedFramePresenter : CustomPresenter
+        {
+            private readonly Color4 innerColor;
+            private readonly Color4 borderColor;
+
+            public BorderedFramePresenter(Color4 innerColor, Color4 borderColor)
+            {
+                this.innerColor = innerColor;
+                this.borderColor = borderColor;
+            }
+
+            /// <summary>
+            /// Fills the widget's bounds and then draws a 1-pixel outline over the fill.
+            /// </summary>
+            public override void Render(Node node)
+            {
+                var widget = node.AsWidget;
+                widget.PrepareRendererState();
+                RendererWrapper.Current.DrawRect(Vector2.Zero, widget.Size, innerColor);
+                RendererWrapper.Current.DrawRectOutline(Vector2.Zero, widget.Size, borderColor, 1);
+            }
+        }
+
+        private static void DecorateSimpleText(Widget widget)
+        {
+        }
+    }
+}

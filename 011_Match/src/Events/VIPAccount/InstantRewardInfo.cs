@@ -1,0 +1,83 @@
+namespace Match.Events.VIPAccount;
+
+/// <summary>
+/// Wires the instant-perk buttons and fills their counts. With a null root the buttons only show
+/// values and open no info popup.
+/// </summary>
+public static class InstantRewardInfo
+{
+	private enum RewardType
+	{
+		AvatarFrame,
+		ExtraLives,
+		ExtraResources
+	}
+
+	public static void ApplyToWidget(
+		Widget root,
+		Widget rewardsContainer,
+		int resourceBoost,
+		int livesCount)
+	{
+		if (root != null)
+		{
+			foreach (RewardType rewardType in Toolbox.GetEnumValues<RewardType>())
+			{
+				// Each button is found by the enum value as its name, so enum members must match
+				// widget names.
+				Widget widget = rewardsContainer.Find<Button>((rewardType));
+				widget.Clicked = (Action)Delegate.Combine(widget.Clicked, new Action(delegate
+				{
+					// The loop variable is captured per iteration, so each handler shows its own
+					// reward type.
+					ShowInfo(root, rewardType, resourceBoost, livesCount);
+				}));
+			}
+		}
+		Button button = rewardsContainer.Find<Button>((RewardType.ExtraLives));
+		Button button2 = rewardsContainer.Find<Button>((RewardType.ExtraResources));
+		Match.ScreensAndDialogs.SceneElements.AvatarElement
+			.Create(rewardsContainer.Find<Button>((RewardType.AvatarFrame))["AvatarGroup"])
+			.SetAvatarElement(Match.Avatars.AvatarLibraryHelper.VipAccountAvatarElementData);
+		button.Find<RichText>("LivesCount/LivesCount").SetLocalizeArguments(livesCount.Localize("N0"));
+		button2.Find<RichText>("BoostPercent").SetLocalizeArguments(resourceBoost.Localize("N0"));
+		button2.Find<RichText>("AdsRes/BoostPercent").SetLocalizeArguments(resourceBoost.Localize("N0"));
+		if (root != null)
+		{
+			Widget widget2 = root.Find<Button>("Button");
+			widget2.Clicked = (Action)Delegate.Combine(widget2.Clicked, new Action(delegate
+			{
+				root.RunAnimation("Hide");
+			}));
+		}
+	}
+
+	private static void ShowInfo(Widget root, RewardType rewardType, int resourceBoost, int livesCount)
+	{
+		// The reward-type animation is run before "Show" so the popup opens already showing the
+		// chosen perk.
+		root.RunAnimation((rewardType), "RewardType");
+		root.RunAnimation("Show");
+		if (rewardType == RewardType.ExtraResources)
+		{
+			SimpleText simpleText = root.Find<SimpleText>("Header");
+			RichText richText = root.Find<RichText>("BoostPercent");
+			// The boost is localized from its string form here, while the button text uses "N0"
+			// formatting.
+			string text = resourceBoost.ToString().Localize();
+			simpleText.SetLocalizeArguments(text);
+			richText.SetLocalizeArguments(text);
+		}
+		if (rewardType == RewardType.ExtraLives)
+		{
+			root["ExtraLivesIcon"].Find<RichText>("LivesCount/LivesCount").SetLocalizeArguments(livesCount.Localize("N0"));
+			root.Find<SimpleText>("Header").SetLocalizeArguments(livesCount.Localize("N0"));
+		}
+		if (rewardType == RewardType.AvatarFrame)
+		{
+			Match.ScreensAndDialogs.SceneElements.AvatarElement
+				.Create(root["AvatarGroup"])
+				.SetAvatarElement(Match.Avatars.AvatarLibraryHelper.VipAccountAvatarElementData);
+		}
+	}
+}

@@ -1,0 +1,25 @@
+namespace Match.GameConfig.BlockStatements
+{
+	using ConfigParser;
+
+	public class ActivePayerBlockStatement : SegmentFilterBlockStatement
+	{
+		public readonly int DaysUntilBeingLapsedPayer;
+
+		public ActivePayerBlockStatement(int days, ParserContext context) : base(context)
+		{
+			DaysUntilBeingLapsedPayer = days;
+		}
+
+		/// <summary>
+		/// Evaluated against parameters.Now with the parsed day count.
+		/// </summary>
+		protected override bool CheckInternal(PlayerParameters parameters) => parameters.Progress.IsActivePayer(DaysUntilBeingLapsedPayer, parameters.Now);
+
+		/// <summary>
+		/// The debug text uses the global The.Progress without Now, so it may differ from Check.
+		/// </summary>
+		public override string ToDebugString() => GetDebugStringPrefix() + $"ActivePayer({DaysUntilBeingLapsedPayer} days) - " +
+			$"{The.Progress.IsActivePayer(DaysUntilBeingLapsedPayer)}";
+	}
+}

@@ -1,0 +1,11 @@
+using Lime;
+namespace Match
+{
+    /// <summary>
+    /// Implemented by badges that can hide their double-tap state.
+    /// </summary>
+    public interface IDoubleTapBadge
+    {
+        void HideDoubleTap();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Match
+{
+    /// <summary>
+    /// Exposes a single call that blocks events.
+    /// </summary>
+    public interface IEventBlocker
+    {
+        void BlockEvents();
+    }
+}

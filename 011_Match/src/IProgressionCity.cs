@@ -1,0 +1,10 @@
+namespace Match
+{
+	/// <summary>
+	/// A city that carries a progression number.
+	/// </summary>
+	public interface IProgressionCity
+	{
+		int ProgressionNumber { get; }
+	}
+}

@@ -1,0 +1,53 @@
+namespace Match
+{
+	/// <summary>
+	/// Ordered layers for screens, dialogs and overlays; the names and values suggest a larger
+	/// value is drawn above a smaller one.
+	/// </summary>
+	public enum Layer
+	{
+		CityMapInner = 1,
+		CityBulletLayer = 2,
+		CityMapText = 3,
+		CityMapResourceIco = 4,
+		CityMapOver = 5,
+		CityMapBulletAvatar = 6,
+		CityMapBulletAvatarFriendName = 7,
+		CityMapKbBuildBtnAni = 8,
+
+		CityMapSpotCutScene = 9,
+		CityMapCharacterBubbles = 10,
+		CityMapPlane = 11,
+
+		/// <summary>
+		/// From Screen upward the layers cover game screens, dialogs, alerts and debug overlays.
+		/// </summary>
+		Screen = 12,
+		DialogUnderGameScreen = 13,
+		GameScreen = 14,
+		GameScreenSOHighlight = 15,
+		GameScreenPupHelper = 16,
+		GameScreenOverPupHelper = 17,
+		ScreenOverlay = 18,
+		DialogWithResBar = 19,
+		ResBar = 20,
+		ScreenTutorial = 21,
+		CityTransition = 22,
+		Dialog = 23,
+		ShopCoinEffect = 24,
+		DialogTutorial = 25,
+		Options = 26,
+		PurchaseWheelOfFortune = 27,
+		Alert = 28,
+		OverInterface = 29,
+		Browser = 30,
+		TransitionScreen = 31,
+		VideoEncoder = 32,
+		CheatLayer = 33,
+		Debug = 34,
+		/// <summary>
+		/// LockingLayer is 99, well above every other layer.
+		/// </summary>
+		LockingLayer = 99,
+	}
+}

@@ -1,0 +1,17 @@
+using Lime;
+using Match.Common.NSExtensions;
+
+namespace Match.Overlay.Modes;
+
+public class BrainCloud : OverlayMode
+{
+	public BrainCloud() : base("BrainCloud")
+	{
+	}
+		
+	public override void Update(float delta)
+	{	
+		// Output content comes entirely from the wrapper.
+		SGFBrainCloudWrapper.WriteDebugOverlay(AddInfoString);
+	}
+}

@@ -1,0 +1,16 @@
+using Lime;
+using Match.PuzzleEvent;
+using Match.Scripts.Toolbox;
+
+namespace Match.Passport.Slots
+{
+	public class PuzzleCollectionPiecesCollectedSlot : SlotWithTip
+	{
+		public PuzzleCollectionPiecesCollectedSlot(Widget root, PassportController passport, string collection) : base(root, passport)
+		{
+			// Shows the total pieces collected across the collection, with thousands separators.
+			var countCompleted = PuzzleEventCollectionsConfig.GetPuzzlePiecesCollectedInCollection(collection);
+			(Root["Value"] as IText).SetLocalizeArguments(countCompleted.Localize("N0"));
+		}
+	}
+}

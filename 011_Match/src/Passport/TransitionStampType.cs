@@ -1,0 +1,16 @@
+using Lime;
+using Yuzu;
+using System.Collections.Concurrent;
+using Shrinker;
+
+namespace Match.Passport
+{
+	/// <summary>
+	/// Says whether a stamp marks arriving in a place or leaving it.
+	/// </summary>
+	internal enum TransitionStampType
+	{
+		Arrival,
+		Departure,
+	}
+}

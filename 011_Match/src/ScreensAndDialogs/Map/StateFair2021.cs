@@ -1,0 +1,17 @@
+using Lime;
+using Match.Dialogs;
+using Yuzu;
+
+namespace Match.ScreensAndDialogs.Map
+{
+	/// <summary>
+	/// Event map: it has no collectibles, so the override adds none.
+	/// </summary>
+	public class StateFair2021 : TimedGatesCityMap
+	{
+		protected override void CreateCollectibles()
+		{
+
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using Lime;
+using Orange;
+using Shrinker;
+using Match;
+using System.Collections.Concurrent;
+
+namespace Match.Source.ScreensAndDialogs
+{
+	/// <summary>
+	/// Chooses which shop tutorial variant is shown.
+	/// </summary>
+	public enum ShopTutorial
+	{
+		General,
+		Resources,
+		ResourcesWithTradeCenter
+	}
+}

@@ -1,0 +1,16 @@
+namespace Match
+{
+	/// <summary>
+	/// How a tutorial step marks its target.
+	/// </summary>
+	public enum TutorialAccent
+	{
+		None,
+		Circle,
+		CircleLarge,
+		Cell,
+		Fade,
+		Badge,
+		Custom
+	}
+}

@@ -1,0 +1,13 @@
+namespace Match
+{
+	/// <summary>
+	/// Where a tutorial is placed on screen.
+	/// </summary>
+	public enum TutorialPlacement
+	{
+		Center,
+		Bottom,
+		Top,
+		Auto,
+	}
+}

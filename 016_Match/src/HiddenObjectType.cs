@@ -1,0 +1,14 @@
+namespace Match
+{
+	/// <summary>
+	/// Line is zero, so it is the default hidden object type.
+	/// </summary>
+	public enum HiddenObjectType
+	{
+		Line,
+		Lightning,
+		Bomb,
+		Kite,
+		Regular,
+	}
+}

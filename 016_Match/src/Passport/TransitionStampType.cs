@@ -1,0 +1,11 @@
+namespace Match.Passport
+{
+	/// <summary>
+	/// Arrival is zero, so it is the default stamp.
+	/// </summary>
+	internal enum TransitionStampType
+	{
+		Arrival,
+		Departure,
+	}
+}

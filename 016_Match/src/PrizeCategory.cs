@@ -1,0 +1,11 @@
+namespace Match
+{
+	public enum PrizeCategory
+	{
+		PowerUp,
+		Coins,
+		Resources,
+		Vouchers,
+		Lives,
+	}
+}

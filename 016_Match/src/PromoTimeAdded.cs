@@ -1,0 +1,32 @@
+using Lime;
+using System;
+
+namespace Match
+{
+	public class PromoTimeAdded : Dialog
+	{
+		/// <summary>
+		/// Shows how much time was added to a stay in the given city; the back button and OK both
+		/// just close it.
+		/// </summary>
+		public PromoTimeAdded(City city, TimeSpan time) : base("Shell/PromoTimeAdded", "Show", Layer.Alert, true, City.Sydney, false)
+		{
+			this.Root["City"].Text = city.GetLocalizationName(false);
+			(this.Root["Message"] as IText).OverflowMode = TextOverflowMode.Minify;
+			this.Root["Message"].Text = "[4481]Your vacation was extended by\n<Title>{0}</Title>".Localize(new object[]
+			{
+				Toolbox.GetFormattedTime(time, true, false)
+			});
+			this.Root["BtnOk"].Clicked = new Action(base.Close);
+		}
+
+		/// <summary>
+		/// Consumes the back press so it closes only this dialog.
+		/// </summary>
+		protected override bool HandleAndroidBackButton()
+		{
+			base.Close();
+			return true;
+		}
+	}
+}

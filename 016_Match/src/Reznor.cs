@@ -1,0 +1,1253 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Lime;
+
+namespace Match
+{
+	public class Reznor
+	{
+		private bool opened;
+		private Reznor.IInputEngine input;
+		private Reznor.IRenderEngine render;
+		private List<Reznor.LogEntry> log;
+		private string inputBuffer;
+		private int scrollPos;
+		private float scrollBarWidth;
+		private List<Reznor.CommandParser> parsers;
+		private List<Reznor.RepeatKey> repeatKeys;
+		private float repeatDelay;
+		private List<string> inputStory;
+		private int inputStoryIndex;
+		private string inputBufferBackup;
+		private List<Reznor.CommandParser.Completion> completions;
+		private float caretPulsePeriod;
+		private float caretShowTime;
+		private float caretShownElapsed;
+		private float caretHiddenElapsed;
+		private int caretPosition;
+		private Color4 caretColor;
+		public bool Opened
+		{
+			get
+			{
+				return this.opened;
+			}
+			set
+			{
+				this.opened = value;
+				using (List<Reznor.CommandParser>.Enumerator enumerator = this.parsers.GetEnumerator())
+				{
+					while (enumerator.MoveNext())
+					{
+						Reznor.CommandParser current = enumerator.Current;
+						if (this.opened)
+						{
+							current.OnConsoleOpening();
+						}
+						else
+						{
+							current.OnConsoleClosing();
+						}
+					}
+				}
+			}
+		}
+
+		public Reznor.CommonCommandParser CommonParser
+		{
+			get; private set;
+		}
+
+		public float InputFieldFontHeight
+		{
+			get; set;
+		}
+
+		public Lime.Color4 InputFieldBackground
+		{
+			get; set;
+		}
+
+		public Lime.Color4 InputFieldForeground
+		{
+			get; set;
+		}
+
+		public float CompletionFontHeight
+		{
+			get; set;
+		}
+
+		public float CompletionCommentFontHeight
+		{
+			get; set;
+		}
+
+		public Lime.Color4 CompletionForeground
+		{
+			get; set;
+		}
+
+		public Lime.Color4 CompletionAdditionForeground
+		{
+			get; set;
+		}
+
+		public Lime.Color4 CompletionCommentForeground
+		{
+			get; set;
+		}
+
+		public Lime.Color4 CompletionBackground
+		{
+			get; set;
+		}
+
+		public float LogFontHeight
+		{
+			get; set;
+		}
+
+		public Lime.Color4 LogBackground
+		{
+			get; set;
+		}
+
+		public Lime.Color4 LogForeground
+		{
+			get; set;
+		}
+
+		public Reznor.Offset LogPadding
+		{
+			get; set;
+		}
+
+		public Func<Lime.Rectangle> GetLogRect
+		{
+			get; set;
+		}
+
+		public Lime.Color4 ScrollBarColor
+		{
+			get; set;
+		}
+
+		public Reznor(Reznor.IInputEngine input, Reznor.IRenderEngine render)
+		{
+			if (input == null)
+			{
+				throw new ArgumentNullException("input");
+			}
+			if (render == null)
+			{
+				throw new ArgumentNullException("render");
+			}
+			this.input = input;
+			this.render = render;
+			this.log = new List<Reznor.LogEntry>();
+			this.inputBuffer = string.Empty;
+			this.scrollBarWidth = 2f;
+			this.repeatKeys = new List<Reznor.RepeatKey>();
+			this.repeatDelay = 0.3f;
+			this.inputStory = new List<string>();
+			this.inputStoryIndex = -1;
+			this.parsers = new List<Reznor.CommandParser>();
+			this.completions = new List<Reznor.CommandParser.Completion>();
+			this.CommonParser = new Reznor.CommonCommandParser();
+			this.AttachParser(this.CommonParser);
+			this.caretShowTime = 0.8f;
+			this.caretPulsePeriod = 0.5f;
+			this.InputFieldBackground = new Lime.Color4(0, 0, 0, 164);
+			this.InputFieldFontHeight = 28f;
+			this.InputFieldForeground = Lime.Color4.White;
+			this.CompletionBackground = new Lime.Color4(0, 0, 0, 128);
+			this.CompletionFontHeight = 24f;
+			this.CompletionCommentFontHeight = 20f;
+			this.CompletionForeground = Lime.Color4.White;
+			this.CompletionAdditionForeground = new Lime.Color4(200, 200, 200, 255);
+			this.CompletionCommentForeground = new Lime.Color4(140, 140, 140, 255);
+			this.LogFontHeight = 22f;
+			// Set through the property, so every attached parser is sent OnConsoleClosing while
+			// the console is built.
+			this.Opened = false;
+			this.LogBackground = new Lime.Color4(0, 0, 0, 127);
+			this.LogForeground = Lime.Color4.White;
+			this.LogPadding = new Reznor.Offset
+			{
+				Left = 5f,
+				Right = 5f,
+				Bottom = 3f
+			};
+			// By default the log fills the top half of the window, and the input field sits
+			// directly under it.
+			this.GetLogRect = (() => new Lime.Rectangle(0f, 0f, (float)Lime.CommonWindow.Current.ClientSize.Width, (float)Lime.CommonWindow.Current.ClientSize.Height / 2f));
+			this.ScrollBarColor = this.LogForeground;
+		}
+
+		public void AttachParser(Reznor.CommandParser parser)
+		{
+			if (parser == null)
+			{
+				throw new ArgumentNullException("parser");
+			}
+			// OnLoad runs before the parser is stored, so a parser it rejects is never registered.
+			parser.OnLoad(this);
+			this.parsers.Add(parser);
+		}
+
+		/// <summary>
+		/// Each newline becomes its own log entry. Wrapping long lines happens only when drawing.
+		/// </summary>
+		public void Log(string str)
+		{
+			foreach (string data in str.Split(new char[]
+			{
+				'\n'
+			}, StringSplitOptions.None))
+			{
+				this.log.Add(new Reznor.LogEntry(data));
+			}
+		}
+
+		public void Render()
+		{
+			if (!this.Opened)
+			{
+				return;
+			}
+			this.render.Prepare();
+			this.RenderLog();
+			this.RenderInputField(out float caretPosX);
+			this.RenderScrollBar();
+			this.RenderCompletionList(caretPosX);
+			this.render.Flush();
+		}
+
+		private void RenderLog()
+		{
+			Lime.Rectangle logRect = this.GetLogRect();
+			this.render.DrawRect(logRect, this.LogBackground);
+			Lime.Rectangle rectangle = logRect;
+			rectangle.A += this.LogPadding.TopLeft;
+			rectangle.B -= this.LogPadding.BottomRight;
+			float x = rectangle.A.X;
+			float y = rectangle.B.Y - this.LogFontHeight;
+			// Drawing goes from the newest entry upward. scrollPos skips that many of the newest
+			// entries.
+			for (int i = this.log.Count - 1 - this.scrollPos; i >= 0; i--)
+			{
+				List<string> source = this.SplitLine(rectangle, this.log[i].Data, this.LogFontHeight);
+				// A wrapped entry first moves y up by its extra lines so its lines are drawn
+				// top-down, ending at the previous baseline.
+				y -= this.LogFontHeight * (float)(source.Count - 1);
+				float num = 0f;
+				foreach (string text in source)
+				{
+					this.render.DrawText(text, new Lime.Vector2(x, y + num), this.LogFontHeight, this.LogForeground);
+					num += this.LogFontHeight;
+				}
+				y -= this.LogFontHeight;
+				// Stops once the next line would start above the padded log area. The entry that
+				// crossed the top edge is still drawn.
+				if (y < rectangle.A.Y)
+				{
+					break;
+				}
+			}
+		}
+
+		private void RenderInputField(out float caretPosX)
+		{
+			Lime.Rectangle logRect = this.GetLogRect();
+			Lime.Rectangle rectangle = new Lime.Rectangle(0f, logRect.B.Y, logRect.B.X, logRect.B.Y + this.InputFieldFontHeight);
+			this.render.DrawRect(rectangle, this.InputFieldBackground);
+			this.render.DrawText(this.inputBuffer, rectangle.A, this.InputFieldFontHeight, this.InputFieldForeground);
+			float width = (float)Math.Ceiling((double)(this.InputFieldFontHeight / 13f));
+			float num = (float)Math.Ceiling((double)(this.InputFieldFontHeight / 8f));
+			caretPosX = this.render.MeasureText(string.Join("", this.inputBuffer.Take(this.caretPosition).Select(new Func<char, string>(s => s.ToString())).ToArray()), this.InputFieldFontHeight).X;
+			this.render.DrawRect(new Lime.Rectangle
+			{
+				A = new Vector2(caretPosX, rectangle.A.Y + num),
+				B = new Vector2(caretPosX + width, rectangle.A.Y + this.InputFieldFontHeight - num)
+			}, this.caretColor);
+		}
+
+		private void RenderScrollBar()
+		{
+			Lime.Rectangle logRect = this.GetLogRect();
+			Lime.Rectangle rectangle = logRect;
+			rectangle.A += this.LogPadding.TopLeft;
+			rectangle.B -= this.LogPadding.BottomRight;
+			// The content height adds one screen of blank lines to the entry count, so the thumb
+			// never fills the whole track. A 10-line view with 30 entries gives 40 rows and a
+			// quarter-height thumb.
+			int num = this.log.Count + (int)(rectangle.Height / this.LogFontHeight);
+			float num2 = (float)num * this.LogFontHeight;
+			float num3 = logRect.Height * Mathf.Clamp(logRect.Height / num2, 0f, 1f);
+			float num4 = logRect.Height * ((float)this.scrollPos / (float)num);
+			// Y is measured from the bottom of the log rect, so scrolling back into older entries
+			// moves the thumb up.
+			Lime.Vector2 vector = new Lime.Vector2(logRect.B.X - this.scrollBarWidth, logRect.Height - num4 - num3);
+			Lime.Vector2 end = vector + new Lime.Vector2(this.scrollBarWidth, num3);
+			Lime.Renderer.DrawRect(vector, end, this.ScrollBarColor);
+		}
+
+		private void RenderCompletionList(float caretPosX)
+		{
+			if (this.completions.Count == 0)
+			{
+				return;
+			}
+			float b = this.completions.Select(delegate(Reznor.CommandParser.Completion c)
+			{
+				float wordWidth = this.render.MeasureText(c.Word + ((string.IsNullOrEmpty(c.Addition) ? string.Empty : (" " + c.Addition))), this.CompletionFontHeight).X;
+				float commentWidth = string.IsNullOrEmpty(c.Comment) ? 0f : this.render.MeasureText(c.Comment, this.CompletionCommentFontHeight).X;
+				return Math.Max(wordWidth, commentWidth);
+			}).Max();
+			float num = this.completions.Sum((Reznor.CommandParser.Completion c) => this.CompletionFontHeight + (string.IsNullOrEmpty(c.Comment) ? 0f : this.CompletionCommentFontHeight));
+			float num2 = this.GetLogRect().B.Y + this.InputFieldFontHeight;
+			this.render.DrawRect(new Lime.Rectangle(caretPosX - 5f, num2, caretPosX + b + 5f, num2 + num), this.CompletionBackground);
+			foreach (Reznor.CommandParser.Completion completion in this.completions)
+			{
+				if (completion.Word != null)
+				{
+					this.render.DrawText(completion.Word, new Lime.Vector2(caretPosX, num2), this.CompletionFontHeight, this.CompletionForeground);
+				}
+				if (!string.IsNullOrEmpty(completion.Addition))
+				{
+					float x = this.render.MeasureText(completion.Word, this.CompletionFontHeight).X;
+					string text = (string.IsNullOrEmpty(completion.Word) ? string.Empty : " ") + completion.Addition;
+					this.render.DrawText(text, new Lime.Vector2(caretPosX + x, num2), this.CompletionFontHeight, this.CompletionAdditionForeground);
+				}
+				num2 += this.CompletionFontHeight;
+				if (!string.IsNullOrEmpty(completion.Comment))
+				{
+					this.render.DrawText(completion.Comment, new Lime.Vector2(caretPosX, num2), this.CompletionCommentFontHeight, this.CompletionCommentForeground);
+					num2 += this.CompletionCommentFontHeight;
+				}
+			}
+		}
+
+		public void Update(float delta)
+		{
+			if (this.Opened)
+			{
+				this.input.Capture();
+			}
+			else
+			{
+				this.input.Release();
+				return;
+			}
+			this.caretColor = this.InputFieldForeground;
+			// The caret alternates between hidden for caretPulsePeriod seconds and shown for
+			// caretShowTime seconds, counted with frame deltas.
+			if (this.caretHiddenElapsed > this.caretPulsePeriod)
+			{
+				if (this.caretShownElapsed > this.caretShowTime)
+				{
+					this.caretShownElapsed = 0f;
+					this.caretHiddenElapsed = 0f;
+				}
+				else
+				{
+					this.caretColor.A = 255;
+					this.caretShownElapsed += delta;
+				}
+			}
+			else
+			{
+				this.caretColor.A = 0;
+				this.caretHiddenElapsed += delta;
+			}
+			// Walked backwards so RemoveAt does not skip an entry. Releasing a key resets its
+			// repeat timer.
+			for (int i = this.repeatKeys.Count - 1; i >= 0; i--)
+			{
+				if (!this.input.IsPressed(this.repeatKeys[i].Key))
+				{
+					this.repeatKeys.RemoveAt(i);
+				}
+				else
+				{
+					this.repeatKeys[i].Elapsed += delta;
+				}
+			}
+			// Text input goes through the character filter before it is inserted at the caret.
+			// Characters outside the allowed set are dropped.
+			string text = this.FilterInput(this.input.GetTextInput());
+			if (text != null)
+			{
+				this.inputBuffer = this.inputBuffer.Insert(this.caretPosition, text);
+				this.caretPosition = Mathf.Clamp(this.caretPosition + text.Length, 0, this.inputBuffer.Length);
+				this.ReportInputBufferChanged(this.inputBuffer);
+			}
+			if (this.input.WasPressed(Lime.Key.Enter))
+			{
+				// History keeps every submitted line, including empty ones and duplicates.
+				this.inputStory.Add(this.inputBuffer);
+				this.Log(this.inputBuffer);
+				this.Execute(this.inputBuffer);
+				this.inputBuffer = string.Empty;
+				this.inputStoryIndex = -1;
+				this.caretPosition = 0;
+				this.ReportInputBufferChanged(this.inputBuffer);
+			}
+			// Backspace and Delete are only checked while the buffer holds text, and each is
+			// bounded by the caret position.
+			if (this.inputBuffer.Length > 0)
+			{
+				if (this.IsRepeatedPressed(Lime.Key.BackSpace) && this.caretPosition > 0)
+				{
+					this.inputBuffer = this.inputBuffer.Remove(this.caretPosition - 1, 1);
+					this.caretPosition = Mathf.Clamp(this.caretPosition - 1, 0, this.inputBuffer.Length);
+					this.ReportInputBufferChanged(this.inputBuffer);
+				}
+				if (this.IsRepeatedPressed(Lime.Key.Delete) && this.caretPosition < this.inputBuffer.Length)
+				{
+					this.inputBuffer = this.inputBuffer.Remove(this.caretPosition, 1);
+					this.caretPosition = Mathf.Clamp(this.caretPosition, 0, this.inputBuffer.Length);
+					this.ReportInputBufferChanged(this.inputBuffer);
+				}
+			}
+			if (this.inputStory.Count > 0)
+			{
+				int num = this.inputStoryIndex;
+				if (this.input.WasPressed(Lime.Key.Up))
+				{
+					num++;
+				}
+				else if (this.input.WasPressed(Lime.Key.Down))
+				{
+					num--;
+				}
+				// -1 means the live line and is the lower bound. The upper bound is the oldest
+				// entry.
+				num = Mathf.Clamp(num, -1, this.inputStory.Count - 1);
+				if (num != this.inputStoryIndex)
+				{
+					if (num == -1)
+					{
+						if (this.inputBufferBackup != null)
+						{
+							this.inputBuffer = this.inputBufferBackup;
+							this.inputBufferBackup = null;
+						}
+					}
+					else
+					{
+						// The line being typed is saved once, on the first step into history, and
+						// restored on returning to index -1.
+						if (this.inputBufferBackup == null)
+						{
+							this.inputBufferBackup = this.inputBuffer;
+						}
+						// History index 0 is the newest entry, counted back from the end of the
+						// list.
+						this.inputBuffer = this.inputStory[this.inputStory.Count - num - 1];
+					}
+					this.caretPosition = this.inputBuffer.Length;
+					this.inputStoryIndex = num;
+					this.ReportInputBufferChanged(this.inputBuffer);
+				}
+			}
+			if (this.input.WasPressed(Lime.Key.Tab))
+			{
+				// Tab completes only when every real candidate names the same word, so several
+				// different matches insert nothing.
+				Reznor.CommandParser.Completion[] array = this.completions.Where((Reznor.CommandParser.Completion c) => c.Index != -1).ToArray<Reznor.CommandParser.Completion>();
+				if (array.Length != 0 && array.All((Reznor.CommandParser.Completion c) => c.Word == array[0].Word))
+				{
+					Reznor.CommandParser.Completion completion = array[0];
+					// Appends the untyped tail of the word to the end of the buffer, not at the
+					// caret. Word "reset" with Index 2 adds "set".
+					this.inputBuffer += completion.Word.Substring(completion.Index, completion.Word.Length - completion.Index);
+					this.caretPosition = this.inputBuffer.Length;
+					this.ReportInputBufferChanged(this.inputBuffer);
+				}
+			}
+			if (this.IsRepeatedPressed(Lime.Key.Left))
+			{
+				this.caretPosition = Mathf.Clamp(this.caretPosition - 1, 0, this.inputBuffer.Length);
+			}
+			if (this.IsRepeatedPressed(Lime.Key.Right))
+			{
+				this.caretPosition = Mathf.Clamp(this.caretPosition + 1, 0, this.inputBuffer.Length);
+			}
+			if (this.input.WasPressed(Lime.Key.MouseWheelUp) || this.input.WasPressed(Lime.Key.PageUp))
+			{
+				// Scrolling moves two log entries per step, and the upper clamp keeps at least the
+				// oldest entry visible.
+				this.scrollPos = Mathf.Clamp(this.scrollPos + 2, 0, this.log.Count - 1);
+			}
+			if (this.input.WasPressed(Lime.Key.MouseWheelDown) || this.input.WasPressed(Lime.Key.PageDown))
+			{
+				this.scrollPos = Mathf.Clamp(this.scrollPos - 2, 0, this.log.Count - 1);
+			}
+		}
+
+		private bool IsRepeatedPressed(Lime.Key key)
+		{
+			if (!this.input.IsPressed(key))
+			{
+				return false;
+			}
+			Reznor.RepeatKey repeatKey = this.repeatKeys.FirstOrDefault((Reznor.RepeatKey r) => r.Key == key);
+			if (repeatKey == null)
+			{
+				repeatKey = new Reznor.RepeatKey
+				{
+					Key = key,
+					Elapsed = 0f
+				};
+				this.repeatKeys.Add(repeatKey);
+			}
+			// A key fires once on the press frame, then on every frame after being held longer
+			// than repeatDelay (0.3 s).
+			return repeatKey.Elapsed > this.repeatDelay || this.input.WasPressed(repeatKey.Key);
+		}
+
+		private void ReportInputBufferChanged(string buffer)
+		{
+			this.completions.Clear();
+			using (List<Reznor.CommandParser>.Enumerator enumerator = this.parsers.GetEnumerator())
+			{
+				while (enumerator.MoveNext())
+				{
+					Reznor.CommandParser current = enumerator.Current;
+					this.completions.AddRange(current.FetchCompletion(buffer));
+				}
+			}
+		}
+
+		private void Execute(string str)
+		{
+			Reznor.CommandParser.Result result = null;
+			try
+			{
+				// Every parser is asked in turn and only the last parser's result is kept. A later
+				// parser returning null hides an earlier match.
+				foreach (Reznor.CommandParser commandParser in this.parsers)
+				{
+					result = commandParser.Parse(str);
+				}
+			}
+			catch (Exception ex)
+			{
+				this.Log("Error while parsing command: " + ex.Message);
+				return;
+			}
+			if (result == null)
+			{
+				this.Log("Unknown command \"" + str + "\"");
+				return;
+			}
+			try
+			{
+				result.Run();
+			}
+			catch (TargetInvocationException ex2)
+			{
+				Exception ex3 = (ex2.InnerException == null) ? ex2 : ex2.InnerException;
+				this.Log(string.Concat(new string[]
+				{
+					"Error while executing command \"",
+					str,
+					"\": ",
+					ex3.Message
+				}));
+			}
+			catch (Exception ex4)
+			{
+				this.Log("Error while executing command \"" + str + "\": " + ex4.Message);
+			}
+		}
+
+		private string FilterInput(string text)
+		{
+			if (text == null || text.Length == 0)
+			{
+				return null;
+			}
+			// A single character gives an empty string rather than null when rejected, so the
+			// caller still inserts it and refreshes completions.
+			if (text.Length <= 1)
+			{
+				if (this.CharAllowed(text[0]))
+				{
+					return text;
+				}
+				return string.Empty;
+			}
+			else
+			{
+				StringBuilder stringBuilder = new StringBuilder();
+				foreach (char c in text)
+				{
+					if (this.CharAllowed(c))
+					{
+						stringBuilder.Append(c);
+					}
+				}
+				return stringBuilder.ToString();
+			}
+		}
+
+		private bool CharAllowed(char ch)
+		{
+			return ch == '.' || ch == '-' || ch == ' ' || ch == '@' || ch == '&' || ch == '%' || ch == '$' || ch == '\"' || ch == ':' || ch == '_' || ch == '/' || ch == '\\' || ch == '*' || ch == '+' || ch == '^' || ch == '(' || ch == ')' || char.IsLetterOrDigit(ch);
+		}
+
+		private List<string> SplitLine(Lime.Rectangle area, string line, float height)
+		{
+			List<string> list = new List<string>();
+			List<Tuple<string, Lime.Vector2>> list2 = (from s in line.Split(new char[]
+			{
+				' '
+			})
+			select new Tuple<string, Lime.Vector2>(s, this.render.MeasureText(s, height))).ToList<Tuple<string, Lime.Vector2>>();
+			for (int i = 0; i < list2.Count; i++)
+			{
+				list.Add(this.FetchNextLine(area, list2, height, ref i));
+			}
+			return list;
+		}
+
+		private string FetchNextLine(Lime.Rectangle area, List<Tuple<string, Lime.Vector2>> words, float height, ref int index)
+		{
+			float spaceWidth = this.render.MeasureText(" ", height).X;
+			int num = index;
+			float num2 = words[index].Item2.X;
+			// Words are added until the measured width reaches the area width. The step back
+			// afterwards drops the word that overflowed.
+			while (num2 < area.Width && index < words.Count)
+			{
+				index++;
+				num2 = spaceWidth * (float)(index + 1 - 1) + (from t in this.Range(words, num, index)
+				select t.Item2.X).Sum();
+			}
+			// A single word wider than the area stays on its own line instead of looping forever.
+			if (index != num)
+			{
+				index--;
+			}
+			return string.Join(" ", (from t in this.Range(words, num, index)
+			select t.Item1).ToArray<string>());
+		}
+
+		private IEnumerable<T> Range<T>(List<T> l, int begin, int end)
+		{
+			// Range is inclusive at both ends: begin 2, end 4 yields three items.
+			return l.Skip(begin).Take(end - begin + 1);
+		}
+
+		public abstract class CommandParser
+		{
+			public abstract Reznor.CommandParser.Result Parse(string rawString);
+
+			protected Reznor Console
+			{
+				get; private set;
+			}
+
+			public void OnLoad(Reznor console)
+			{
+				if (console == null)
+				{
+					throw new ArgumentNullException("console");
+				}
+				this.Console = console;
+			}
+
+			public virtual void OnConsoleOpening()
+			{
+			}
+
+			public virtual void OnConsoleClosing()
+			{
+			}
+
+			public virtual IEnumerable<Reznor.CommandParser.Completion> FetchCompletion(string rawString)
+			{
+				return new Reznor.CommandParser.Completion[0];
+			}
+
+			public class Completion
+			{
+				public int Index;
+				public string Word;
+				public string Addition;
+				public string Comment;
+			}
+
+			public class Result
+			{
+				public Action Run;
+			}
+		}
+
+		public class HandlerAttribute : Attribute
+		{
+			public readonly string Shortcut;
+			public readonly string Comment;
+
+			public HandlerAttribute(string shortcut, string comment = null)
+			{
+				if (shortcut == null)
+				{
+					throw new ArgumentNullException("shortcut");
+				}
+				this.Shortcut = shortcut;
+				this.Comment = comment;
+			}
+		}
+
+		public class HandlerMethodAttribute : Attribute
+		{
+			public readonly string CustomName;
+			public readonly string Comment;
+
+			public HandlerMethodAttribute(string customName = null, string comment = null)
+			{
+				this.CustomName = customName;
+				this.Comment = comment;
+			}
+		}
+
+		public class HandlerMethodParameterAttribute : Attribute
+		{
+			public readonly string CustomName;
+			public readonly string ValuesGetterName;
+
+			public HandlerMethodParameterAttribute(string valuesGetterName = null, string customName = null)
+			{
+				this.CustomName = customName;
+				this.ValuesGetterName = valuesGetterName;
+			}
+		}
+
+		public class HandlerMethodParameterMetadata
+		{
+			public string Name;
+			public string Comment;
+		}
+
+		public class CommonCommandParser : Reznor.CommandParser
+		{
+			private Dictionary<string, List<Reznor.CommonCommandParser.HandlerMethod>> cachedRoutes;
+
+			public CommonCommandParser()
+			{
+				this.cachedRoutes = new Dictionary<string, List<Reznor.CommonCommandParser.HandlerMethod>>();
+			}
+
+			public void AttachHandler(object handler)
+			{
+				this.Cache(handler);
+			}
+
+			private void Cache(object handler)
+			{
+				if (handler == null)
+				{
+					throw new ArgumentNullException("handler");
+				}
+				Type type = handler.GetType();
+				if (!Attribute.IsDefined(type, typeof(Reznor.HandlerAttribute)))
+				{
+					throw new ArgumentException("HandlerAttribute must be defined.");
+				}
+				string shortcut = ((Reznor.HandlerAttribute)Attribute.GetCustomAttribute(type, typeof(Reznor.HandlerAttribute))).Shortcut;
+				List<Reznor.CommonCommandParser.HandlerMethod> list = new List<Reznor.CommonCommandParser.HandlerMethod>();
+				// Only public methods are searched, both instance and static, including inherited
+				// ones.
+				MethodInfo[] methods = handler.GetType().GetMethods();
+				foreach (MethodInfo methodInfo in methods)
+				{
+					if (Attribute.IsDefined(methodInfo, typeof(Reznor.HandlerMethodAttribute), false))
+					{
+						Reznor.HandlerMethodAttribute handlerMethodAttribute = Attribute.GetCustomAttribute(methodInfo, typeof(Reznor.HandlerMethodAttribute)) as Reznor.HandlerMethodAttribute;
+						if (methodInfo.ReturnType != typeof(void))
+						{
+							throw new Exception("Return type must be void.");
+						}
+						ParameterInfo[] parameters = methodInfo.GetParameters();
+						Reznor.CommonCommandParser.HandlerMethodParameter[] array2 = new Reznor.CommonCommandParser.HandlerMethodParameter[parameters.Length];
+						for (int j = 0; j < array2.Length; j++)
+						{
+							ParameterInfo parameterInfo = parameters[j];
+							Reznor.CommonCommandParser.HandlerMethodParameter handlerMethodParameter = new Reznor.CommonCommandParser.HandlerMethodParameter
+							{
+								Info = parameterInfo
+							};
+							if (Attribute.IsDefined(parameterInfo, typeof(Reznor.HandlerMethodParameterAttribute), false))
+							{
+								Reznor.HandlerMethodParameterAttribute handlerMethodParameterAttribute = Attribute.GetCustomAttribute(parameterInfo, typeof(Reznor.HandlerMethodParameterAttribute)) as Reznor.HandlerMethodParameterAttribute;
+								handlerMethodParameter.CustomName = handlerMethodParameterAttribute.CustomName;
+								if (handlerMethodParameterAttribute.ValuesGetterName != null)
+								{
+									// The values getter is looked up by name on the handler type
+									// and is called again on every completion request, so its
+									// values can change at runtime.
+									MethodInfo fetchMethod = handler.GetType().GetMethod(handlerMethodParameterAttribute.ValuesGetterName);
+									if (fetchMethod == null)
+									{
+										throw new Exception("Fetch variants function not found (" + methodInfo.Name + ", " + handlerMethodParameter.Name + ")");
+									}
+									if (fetchMethod.ReturnType != typeof(string[]) && fetchMethod.ReturnType != typeof(Reznor.HandlerMethodParameterMetadata[]))
+									{
+										throw new Exception("Fetch variants function must return array of strings or array of HandlerMethodParameterMetadata (" + methodInfo.Name + ", " + handlerMethodParameter.Name + ")");
+									}
+									if (fetchMethod.GetParameters().Length != 0)
+									{
+										throw new Exception("Fetch variants function must have no parameters (" + methodInfo.Name + ", " + handlerMethodParameter.Name + ")");
+									}
+									if (fetchMethod.ReturnType != typeof(Reznor.HandlerMethodParameterMetadata[]))
+									{
+										handlerMethodParameter.ValuesGetter = (() => ((from n in (fetchMethod.Invoke(handler, new object[0]) as string[])
+										select new Reznor.HandlerMethodParameterMetadata
+										{
+											Name = n
+										}) as IEnumerable<Reznor.HandlerMethodParameterMetadata>));
+									}
+									else
+									{
+										handlerMethodParameter.ValuesGetter = (() => (fetchMethod.Invoke(handler, new object[0]) as Reznor.HandlerMethodParameterMetadata[]));
+									}
+								}
+							}
+							// Enum parameters without an explicit getter offer their member names
+							// as values.
+							if (handlerMethodParameter.ValuesGetter == null && parameterInfo.ParameterType.IsEnum)
+							{
+								string[] values = Enum.GetNames(handlerMethodParameter.Info.ParameterType);
+								handlerMethodParameter.ValuesGetter = (() => (from n in values
+								select new Reznor.HandlerMethodParameterMetadata
+								{
+									Name = n
+								} into n
+								select n));
+							}
+							array2[j] = handlerMethodParameter;
+						}
+						list.Add(new Reznor.CommonCommandParser.HandlerMethod
+						{
+							Handler = handler,
+							Name = handlerMethodAttribute.CustomName,
+							Info = methodInfo,
+							Parameters = array2,
+							Comment = handlerMethodAttribute.Comment
+						});
+					}
+				}
+				// Handlers sharing a shortcut merge their methods into one route, tried in attach
+				// order.
+				if (!this.cachedRoutes.ContainsKey(shortcut))
+				{
+					this.cachedRoutes.Add(shortcut, new List<Reznor.CommonCommandParser.HandlerMethod>());
+				}
+				this.cachedRoutes[shortcut].AddRange(list);
+			}
+
+			public override Reznor.CommandParser.Result Parse(string rawString)
+			{
+				if (rawString.Length == 0 || !rawString.StartsWith("/"))
+				{
+					return null;
+				}
+				if (rawString.Length == 1)
+				{
+					return null;
+				}
+				// Parse and FetchCompletion both split on the first space, so a handler shortcut
+				// cannot itself contain a space.
+				int num = rawString.IndexOf(' ');
+				string argLine = string.Empty;
+				if (num == -1)
+				{
+					num = rawString.Length;
+				}
+				else
+				{
+					argLine = rawString.Substring(num + 1, rawString.Length - num - 1).Trim();
+				}
+				string[] array = new string[0];
+				string methodName = null;
+				if (argLine.Trim().Length != 0)
+				{
+					array = this.ParseArgs(argLine).ToArray<string>();
+					methodName = array[0];
+				}
+				// Characters between the slash and the first space form the route key. For "/cfg
+				// set 3", key is "cfg".
+				string key = rawString.Substring(1, num - 1);
+				if (!this.cachedRoutes.ContainsKey(key))
+				{
+					return null;
+				}
+				// A named method matches only when its name equals the first token. Unnamed
+				// methods always stay candidates and get the full token list.
+				Reznor.CommonCommandParser.HandlerMethod[] array2 = this.cachedRoutes[key].Where((Reznor.CommonCommandParser.HandlerMethod m) => m.Name == methodName || m.Name == null).ToArray<Reznor.CommonCommandParser.HandlerMethod>();
+				if (array2.Length == 0)
+				{
+					return null;
+				}
+				Reznor.CommandParser.Result result = null;
+				Reznor.CommonCommandParser.HandlerMethod[] array3 = array2;
+				for (int i = 0; i < array3.Length; i++)
+				{
+					Reznor.CommonCommandParser.HandlerMethod method = array3[i];
+					// A named method drops its own name token before its arguments are counted.
+					string[] args = (method.Name == null) ? array : array.Skip(1).ToArray<string>();
+					// Overloads are told apart only by argument count. Candidates whose count
+					// differs are skipped silently.
+					if (method.Parameters.Length == args.Length)
+					{
+						try
+						{
+							object[] parameters = new object[method.Parameters.Length];
+							for (int j = 0; j < method.Parameters.Length; j++)
+							{
+								Type parameterType = method.Parameters[j].Info.ParameterType;
+								if (parameterType == typeof(string))
+								{
+									parameters[j] = args[j];
+								}
+								else if (parameterType == typeof(int))
+								{
+									parameters[j] = int.Parse(args[j]);
+								}
+								else if (parameterType == typeof(float))
+								{
+									parameters[j] = float.Parse(args[j]);
+								}
+								else
+								{
+									if (!parameterType.IsEnum)
+									{
+										throw new Exception("Unknown parameter type for \"" + method.Parameters[j].Name + "\".");
+									}
+									parameters[j] = Enum.Parse(parameterType, args[j]);
+								}
+							}
+							// Parse only binds the converted arguments. The call itself waits
+							// until Run, so a parse failure never invokes the handler.
+							result = new Reznor.CommandParser.Result
+							{
+								Run = delegate
+								{
+									// Reflection wraps handler exceptions in
+									// TargetInvocationException, which Execute unwraps to log the
+									// inner message.
+									method.Info.Invoke(method.Handler, parameters);
+								}
+							};
+						}
+						catch (Exception ex2)
+						{
+							// With a single candidate the conversion error is passed on. With
+							// several, the next candidate is tried and only the final "Couldn't
+							// find suitable method" is reported.
+							if (array2.Length == 1)
+							{
+								throw new Exception("Invalid parameters: " + ex2.Message);
+							}
+							continue;
+						}
+						// The first candidate whose arguments all convert wins, in the order
+						// methods were attached and reflected.
+						break;
+					}
+				}
+				if (result == null)
+				{
+					throw new Exception("Couldn't find suitable method.");
+				}
+				return result;
+			}
+
+			/// <summary>
+			/// Splits on unquoted spaces. Quote characters toggle quoting and are dropped, so "a b"
+			/// becomes one token a b. An unclosed quote runs to the end of the line.
+			/// </summary>
+			private IEnumerable<string> ParseArgs(string argLine)
+			{
+				StringBuilder sb = new StringBuilder();
+				bool quoteArg = false;
+				int num;
+				for (int i = 0; i < argLine.Length; i = num + 1)
+				{
+					char c = argLine[i];
+					if (!quoteArg && c == ' ')
+					{
+						if (sb.Length != 0)
+						{
+							yield return sb.ToString();
+							sb.Clear();
+						}
+					}
+					else if (c == '"')
+					{
+						quoteArg = !quoteArg;
+					}
+					else
+					{
+						sb.Append(c);
+					}
+					num = i;
+				}
+				// The last token is always yielded, even when empty. A trailing space therefore
+				// produces a final "" token, which lets completion list every value for the next
+				// argument.
+				yield return sb.ToString();
+				yield break;
+			}
+
+			public override IEnumerable<Reznor.CommandParser.Completion> FetchCompletion(string rawString)
+			{
+				List<Reznor.CommandParser.Completion> completions = new List<Reznor.CommandParser.Completion>();
+				if (rawString.Length == 0 || !rawString.StartsWith("/"))
+				{
+					return completions;
+				}
+				int num = rawString.IndexOf(' ');
+				string args = string.Empty;
+				if (num == -1)
+				{
+					num = rawString.Length;
+				}
+				else
+				{
+					// The substring starts at the space itself, so args is non-empty as soon as a
+					// space follows the handler name, even with nothing after it.
+					args = args = rawString.Substring(num, rawString.Length - num);
+				}
+				string handlerName = rawString.Substring(1, num - 1);
+				// With no space yet, only handler names are offered. An exact match is left out,
+				// since there is nothing left to complete.
+				if (args.Length == 0)
+				{
+					foreach (KeyValuePair<string, List<Reznor.CommonCommandParser.HandlerMethod>> route in from kv in this.cachedRoutes
+					where kv.Key.StartsWith(handlerName) && kv.Key != handlerName
+					select kv)
+					{
+						completions.Add(new Reznor.CommandParser.Completion
+						{
+							Word = route.Key,
+							Index = handlerName.Length
+						});
+					}
+					return completions;
+				}
+				// args keeps its leading space here. ParseArgs skips that space, so array[0] is
+				// the first word after the handler name.
+				string[] array = this.ParseArgs(args).ToArray<string>();
+				string text = array[0];
+				// Exactly one token: the user is still typing the method name, or an unnamed
+				// method is waiting for its first argument.
+				if (array.Length == 1)
+				{
+					using (IEnumerator<Reznor.CommonCommandParser.HandlerMethod> enumerator2 = this.cachedRoutes.Where((KeyValuePair<string, List<Reznor.CommonCommandParser.HandlerMethod>> kv) => kv.Key == handlerName).SelectMany((KeyValuePair<string, List<Reznor.CommonCommandParser.HandlerMethod>> kv) => kv.Value).GetEnumerator())
+					{
+						while (enumerator2.MoveNext())
+						{
+							Reznor.CommonCommandParser.HandlerMethod method = enumerator2.Current;
+							if (method.Name != null)
+							{
+								if (method.Name.StartsWith(text) && method.Name != text)
+								{
+									completions.Add(new Reznor.CommandParser.Completion
+									{
+										Word = method.Name,
+										Index = text.Length,
+										Addition = string.Format("({0})", string.Join(", ", (from p in method.Parameters
+										select string.Format("{0} {1}", p.Info.ParameterType, p.Name)).ToArray<string>())),
+										Comment = method.Comment
+									});
+								}
+							}
+							else
+							{
+								// Index -1 marks a hint-only row. Tab completion ignores it and it
+								// is only drawn as a signature.
+								completions.Add(new Reznor.CommandParser.Completion
+								{
+									Word = string.Empty,
+									Index = -1,
+									Addition = string.Format("({0})", string.Join(", ", (from p in method.Parameters
+									select string.Format("{0} {1}", p.Info.ParameterType, p.Name)).ToArray<string>())),
+									Comment = method.Comment
+								});
+							}
+						}
+						return completions;
+					}
+				}
+				int num2 = array.Length - 1;
+				// Only the first route whose key starts with the handler name is searched, so a
+				// partial handler name still offers argument values for that one route.
+				foreach (Reznor.CommonCommandParser.HandlerMethod method in (from kv in this.cachedRoutes
+				where kv.Key.StartsWith(handlerName)
+				select kv).Take(1).SelectMany((KeyValuePair<string, List<Reznor.CommonCommandParser.HandlerMethod>> kv) => kv.Value))
+				{
+					if (method.Name != null)
+					{
+						// The first parsed token is the method name, so argument index num2 maps
+						// to parameter num2 - 1 of a named method. For "/cfg set a", num2 is 2 and
+						// parameter 1 is asked for.
+						int num3 = num2 - 1;
+						if (num3 < method.Parameters.Length && method.Name == text)
+						{
+							Reznor.CommonCommandParser.HandlerMethodParameter handlerMethodParameter = method.Parameters[num3];
+							if (handlerMethodParameter.ValuesGetter == null)
+							{
+								completions.Add(new Reznor.CommandParser.Completion
+								{
+									Word = string.Empty,
+									Index = -1,
+									Addition = handlerMethodParameter.Info.ParameterType.ToString()
+								});
+							}
+							else
+							{
+								string arg = array[num2];
+								foreach (Reznor.HandlerMethodParameterMetadata handlerMethodParameterMetadata in handlerMethodParameter.ValuesGetter().Where((Reznor.HandlerMethodParameterMetadata m) => m.Name.StartsWith(arg) && m.Name != arg))
+								{
+									completions.Add(new Reznor.CommandParser.Completion
+									{
+										Word = handlerMethodParameterMetadata.Name,
+										Index = arg.Length,
+										Addition = ((handlerMethodParameterMetadata.Comment == null) ? handlerMethodParameter.Info.ParameterType.ToString() : handlerMethodParameterMetadata.Comment)
+									});
+								}
+							}
+						}
+					}
+					else if (num2 < method.Parameters.Length)
+					{
+						string arg = array[num2];
+						Reznor.CommonCommandParser.HandlerMethodParameter handlerMethodParameter2 = method.Parameters[num2];
+						if (handlerMethodParameter2.ValuesGetter == null)
+						{
+							completions.Add(new Reznor.CommandParser.Completion
+							{
+								Word = string.Empty,
+								Index = -1,
+								Addition = handlerMethodParameter2.Info.ParameterType.ToString()
+							});
+						}
+						else
+						{
+							foreach (Reznor.HandlerMethodParameterMetadata handlerMethodParameterMetadata in handlerMethodParameter2.ValuesGetter().Where((Reznor.HandlerMethodParameterMetadata m) => m.Name.StartsWith(arg) && m.Name != arg))
+							{
+								completions.Add(new Reznor.CommandParser.Completion
+								{
+									Word = handlerMethodParameterMetadata.Name,
+									Index = arg.Length,
+									Addition = ((handlerMethodParameterMetadata.Comment == null) ? handlerMethodParameter2.Info.ParameterType.ToString() : handlerMethodParameterMetadata.Comment)
+								});
+							}
+						}
+					}
+				}
+				return completions;
+			}
+
+			private class HandlerMethodParameter
+			{
+				public string CustomName;
+				public ParameterInfo Info;
+				public Func<IEnumerable<Reznor.HandlerMethodParameterMetadata>> ValuesGetter;
+				public string Comment;
+
+				/// <summary>
+				/// The attribute's custom name overrides the reflected parameter name in error
+				/// messages.
+				/// </summary>
+				public string Name
+				{
+					get
+					{
+						if (this.CustomName != null)
+						{
+							return this.CustomName;
+						}
+						return this.Info.Name;
+					}
+				}
+			}
+
+			private class HandlerMethod
+			{
+				public object Handler;
+				public string Name;
+				public MethodInfo Info;
+				public Reznor.CommonCommandParser.HandlerMethodParameter[] Parameters;
+				public string Comment;
+			}
+		}
+
+		public interface IInputEngine
+		{
+			void Capture();
+			void Release();
+			bool IsPressed(Lime.Key key);
+			bool WasPressed(Lime.Key key);
+			bool WasReleased(Lime.Key key);
+			string GetTextInput();
+		}
+
+		public interface IRenderEngine
+		{
+			void Prepare();
+			Lime.Vector2 MeasureText(string text, float fontHeight);
+			void DrawText(string text, Lime.Vector2 position, float fontHeight, Lime.Color4 color);
+			void DrawRect(Lime.Rectangle rect, Lime.Color4 color);
+			void Flush();
+		}
+
+		public struct Offset
+		{
+			public float Left;
+			public float Right;
+			public float Top;
+			public float Bottom;
+
+			public Lime.Vector2 TopLeft
+			{
+				get
+				{
+					return new Lime.Vector2(this.Left, this.Top);
+				}
+			}
+
+			public Lime.Vector2 BottomRight
+			{
+				get
+				{
+					return new Lime.Vector2(this.Right, this.Bottom);
+				}
+			}
+		}
+
+		public struct LogEntry
+		{
+			public string Data;
+
+			public LogEntry(string data)
+			{
+				this.Data = data;
+			}
+		}
+
+		private class RepeatKey
+		{
+			public Lime.Key Key;
+			public float Elapsed;
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using Lime;
+
+namespace Match.Testing
+{
+	/// <summary>
+	/// Unaltered is zero, so it is the default action.
+	/// </summary>
+	public enum InputActionType
+	{
+		Unaltered, 
+		Press, 
+		Release	
+	}
+}
