@@ -47,7 +47,7 @@ namespace Match.ConfigParser
 				if (parser.IsUtilizingComma)
 					return CommonParseResult.Error($"Type '{actualElementType.Name}' is utilizing collection separator '{CollectionSeparator}' so it cannot be inside a collection");
 
-				var splitCollectionEntries = valueString.SplitTrim(CollectionSeparator, trimEmptyEntries: false);
+				var splitCollectionEntries = valueString.SplitTrim(CollectionSeparator, removeEmptyEntries: false);
 
 				// An empty value string splits into one empty entry and is treated as an empty
 				// collection, reported as a warning rather than a value.

@@ -1,5 +1,4 @@
 using System;
-using Match.Types;
 
 namespace Match.ConfigParser
 {

@@ -2,13 +2,6 @@ using System;
 
 namespace Match.ConfigParser
 {
-	public interface IValueParser
-	{
-		public abstract bool IsUtilizingComma { get; }
-
-		public abstract ValueParseResult Parse(ReadOnlySpan<char> value, Type type);
-	}
-
 	public struct ValueParseResult
 	{
 		public object Value;

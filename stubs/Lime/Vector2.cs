@@ -1,0 +1,45 @@
+// Stand-in for the engine's Vector2 (namespace Lime): a plain 2D vector with real math.
+using System;
+using System.Globalization;
+
+namespace Lime
+{
+	public struct Vector2 : IEquatable<Vector2>
+	{
+		public float X;
+		public float Y;
+
+		public Vector2(float x, float y)
+		{
+			X = x;
+			Y = y;
+		}
+
+		public Vector2(float xy) : this(xy, xy) { }
+
+		public static readonly Vector2 Zero = new Vector2(0, 0);
+		public static readonly Vector2 One = new Vector2(1, 1);
+		public static readonly Vector2 Half = new Vector2(0.5f, 0.5f);
+
+		public float Length => (float)Math.Sqrt(X * X + Y * Y);
+		public float SqrLength => X * X + Y * Y;
+
+		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.X + b.X, a.Y + b.Y);
+		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.X - b.X, a.Y - b.Y);
+		public static Vector2 operator -(Vector2 a) => new Vector2(-a.X, -a.Y);
+		public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.X * b.X, a.Y * b.Y);
+		public static Vector2 operator *(Vector2 a, float k) => new Vector2(a.X * k, a.Y * k);
+		public static Vector2 operator *(float k, Vector2 a) => new Vector2(a.X * k, a.Y * k);
+		public static Vector2 operator /(Vector2 a, float k) => new Vector2(a.X / k, a.Y / k);
+		public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.X / b.X, a.Y / b.Y);
+		public static bool operator ==(Vector2 a, Vector2 b) => a.X == b.X && a.Y == b.Y;
+		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
+
+		public bool Equals(Vector2 other) => this == other;
+		public override bool Equals(object obj) => obj is Vector2 v && this == v;
+		public override int GetHashCode() => HashCode.Combine(X, Y);
+
+		public override string ToString() =>
+			string.Format(CultureInfo.InvariantCulture, "{0}, {1}", X, Y);
+	}
+}
