@@ -157,12 +157,14 @@ namespace Match.ConfigParser
 		}
 
 		/// <summary>
-		/// Recurses into blocks; other statement types are ignored.
+		/// Recurses into blocks, skipping ignored ones; other statement types are ignored.
 		/// </summary>
 		static void ApplyStatements(object config, IEnumerable<Statement> roots)
 		{
 			foreach (var root in roots) {
 				switch (root) {
+					case IgnoredBlockStatement _:
+						break;
 					case BlockStatement block:
 						ApplyStatements(config, block.Statements);
 						break;

@@ -83,6 +83,7 @@ namespace Match.ConfigParser
 
 					state.CurrentType = arguments[0];
 					state.CurrentMemberInfo = null;
+					state.CurrentCollectionSizeLimit = null;
 				}
 				else if (state.CurrentType.IsArray)
 				{
@@ -105,6 +106,7 @@ namespace Match.ConfigParser
 
 					state.CurrentType = elementType;
 					state.CurrentMemberInfo = null;
+					state.CurrentCollectionSizeLimit = null;
 				}
 				else if (state.CurrentType.IsClass)
 				{

@@ -126,7 +126,7 @@ namespace Match.ConfigParser
 					list.Add(GetDefaultValue(valueType));
 				}
 
-				return list[index];
+				return list[index] ?? (list[index] = GetDefaultValue(valueType));
 			}
 
 			public override void SetValue(object root, object value, IEnumerable<ChainEntry> chain)
