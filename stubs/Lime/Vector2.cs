@@ -20,9 +20,14 @@ namespace Lime
 		public static readonly Vector2 Zero = new Vector2(0, 0);
 		public static readonly Vector2 One = new Vector2(1, 1);
 		public static readonly Vector2 Half = new Vector2(0.5f, 0.5f);
+		public static readonly Vector2 Right = new Vector2(1, 0);
+		public static readonly Vector2 Down = new Vector2(0, 1);
+		public static readonly Vector2 PositiveInfinity = new Vector2(float.PositiveInfinity);
 
 		public float Length => (float)Math.Sqrt(X * X + Y * Y);
 		public float SqrLength => X * X + Y * Y;
+		// A zero vector stays zero.
+		public Vector2 Normalized => Length > 0 ? this / Length : Zero;
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.X + b.X, a.Y + b.Y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.X - b.X, a.Y - b.Y);

@@ -31,7 +31,7 @@ namespace TravelMatch.Types.Components
                 // if it was the one set.
                 MaskStatuses[CurrentKB] = value
                     ? CellMaskStatus.Visible
-                    : CellMaskStatus.InVisible;
+                    : CellMaskStatus.Invisible;
                 CellVisibleChanged?.Invoke();
             }
         }
@@ -42,7 +42,7 @@ namespace TravelMatch.Types.Components
             get => MaskStatuses[CurrentKB] == CellMaskStatus.PartialVisible;
             set
             {
-                MaskStatuses[CurrentKB] = value ? CellMaskStatus.PartialVisible : CellMaskStatus.InVisible;
+                MaskStatuses[CurrentKB] = value ? CellMaskStatus.PartialVisible : CellMaskStatus.Invisible;
                 CellVisibleChanged?.Invoke();
             }
         }

@@ -1,0 +1,201 @@
+// Stand-in for the engine's math (namespace Lime): colours, 2D affine matrices, rectangles, random numbers and helpers,
+// all computing real results.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace Lime
+{
+	public struct Color4
+	{
+		public byte R;
+		public byte G;
+		public byte B;
+		public byte A;
+
+		public Color4(byte r, byte g, byte b, byte a = 255)
+		{
+			R = r;
+			G = g;
+			B = b;
+			A = a;
+		}
+
+		public static readonly Color4 White = new Color4(255, 255, 255);
+		public static readonly Color4 Red = new Color4(255, 0, 0);
+		public static readonly Color4 Yellow = new Color4(255, 255, 0);
+		public static readonly Color4 Transparent = new Color4(255, 255, 255, 0);
+
+		// Channel by channel, 255 standing for 1.
+		public static Color4 operator *(Color4 a, Color4 b) => new Color4(
+			(byte)((a.R * b.R + 127) / 255), (byte)((a.G * b.G + 127) / 255),
+			(byte)((a.B * b.B + 127) / 255), (byte)((a.A * b.A + 127) / 255));
+		public static bool operator ==(Color4 a, Color4 b) => a.R == b.R && a.G == b.G && a.B == b.B && a.A == b.A;
+		public static bool operator !=(Color4 a, Color4 b) => !(a == b);
+
+		// Takes away that share of the alpha: 0.8 leaves a fifth.
+		public Color4 Transparentify(float amount) => new Color4(R, G, B, (byte)(A * (1 - amount)));
+	}
+
+	/// <summary>
+	/// Row-vector affine matrix: a point p maps to p.X * U + p.Y * V + T; a * b applies a, then b.
+	/// </summary>
+	public struct Matrix32
+	{
+		public float UX;
+		public float UY;
+		public float VX;
+		public float VY;
+		public float TX;
+		public float TY;
+
+		public Matrix32(float ux, float uy, float vx, float vy, float tx, float ty)
+		{
+			UX = ux;
+			UY = uy;
+			VX = vx;
+			VY = vy;
+			TX = tx;
+			TY = ty;
+		}
+
+		public static readonly Matrix32 Identity = new Matrix32(1, 0, 0, 1, 0, 0);
+
+		public static Matrix32 Scaling(Vector2 scale) => new Matrix32(scale.X, 0, 0, scale.Y, 0, 0);
+
+		public static Matrix32 operator *(Matrix32 a, Matrix32 b) => new Matrix32(
+			a.UX * b.UX + a.UY * b.VX, a.UX * b.UY + a.UY * b.VY,
+			a.VX * b.UX + a.VY * b.VX, a.VX * b.UY + a.VY * b.VY,
+			a.TX * b.UX + a.TY * b.VX + b.TX, a.TX * b.UY + a.TY * b.VY + b.TY);
+
+		public static Vector2 operator *(Vector2 v, Matrix32 m) => m.TransformVector(v);
+
+		public Vector2 TransformVector(Vector2 v) => new Vector2(v.X * UX + v.Y * VX + TX, v.X * UY + v.Y * VY + TY);
+
+		public Matrix32 CalcInversed()
+		{
+			var d = 1 / (UX * VY - UY * VX);
+			return new Matrix32(VY * d, -UY * d, -VX * d, UX * d, (VX * TY - VY * TX) * d, (UY * TX - UX * TY) * d);
+		}
+
+		// Scale.Y takes the sign of the determinant, so a mirrored matrix gives a negative Y.
+		public Transform2 ToTransform2()
+		{
+			var sx = (float)Math.Sqrt(UX * UX + UY * UY);
+			return new Transform2 { Scale = new Vector2(sx, (UX * VY - UY * VX) / sx) };
+		}
+	}
+
+	public struct Transform2
+	{
+		public Vector2 Scale;
+	}
+
+	/// <summary>
+	/// A is the top-left corner, B the bottom-right one.
+	/// </summary>
+	public struct Rectangle
+	{
+		public Vector2 A;
+		public Vector2 B;
+
+		public Rectangle(Vector2 a, Vector2 b)
+		{
+			A = a;
+			B = b;
+		}
+
+		public float Left => A.X;
+		public float Top => A.Y;
+		public float Right => B.X;
+		public float Bottom => B.Y;
+		public Vector2 Size => B - A;
+
+		public Rectangle Normalized => new Rectangle(
+			new Vector2(Math.Min(A.X, B.X), Math.Min(A.Y, B.Y)), new Vector2(Math.Max(A.X, B.X), Math.Max(A.Y, B.Y)));
+
+		public Rectangle IncludingPoint(Vector2 p) => new Rectangle(
+			new Vector2(Math.Min(A.X, p.X), Math.Min(A.Y, p.Y)), new Vector2(Math.Max(B.X, p.X), Math.Max(B.Y, p.Y)));
+
+		// Maps the two corners only.
+		public Rectangle Transform(Matrix32 m) => new Rectangle(A * m, B * m);
+	}
+
+	public struct Size
+	{
+		public int Width;
+		public int Height;
+	}
+
+	public static class Mathf
+	{
+		static readonly Random random = new Random();
+
+		public static float Max(float a, float b) => Math.Max(a, b);
+		public static float Abs(float v) => Math.Abs(v);
+		// The lower bound wins when max < min.
+		public static int Clamp(int v, int min, int max) => Math.Max(min, Math.Min(max, v));
+		public static float Clamp(float v, float min, float max) => Math.Max(min, Math.Min(max, v));
+		// 0 <= result < max.
+		public static int RandomInt(int max) => random.Next(max);
+		// min <= result <= max.
+		public static int RandomInt(int min, int max) => (int)random.NextInt64(min, max + 1L);
+		public static float RandomFloat() => random.NextSingle();
+		public static float RandomFloat(float min, float max) => min + (max - min) * random.NextSingle();
+		// Gaussian with that mean and standard deviation (Box-Muller).
+		public static float NormalRandom(float median, float dispersion) =>
+			median + dispersion * (float)(Math.Sqrt(-2 * Math.Log(1 - random.NextDouble())) * Math.Cos(2 * Math.PI * random.NextDouble()));
+		// Uniform on [median - dispersion / 2, median + dispersion / 2].
+		public static float UniformRandom(float median, float dispersion) => median + dispersion * (random.NextSingle() - 0.5f);
+	}
+
+	public static class NumericExtensions
+	{
+		public static float Min(this float a, float b) => Math.Min(a, b);
+		public static float Max(this float a, float b) => Math.Max(a, b);
+		public static float Clamp(this float v, float min, float max) => Mathf.Clamp(v, min, max);
+		public static int Min(this int a, int b) => Math.Min(a, b);
+		public static int Max(this int a, int b) => Math.Max(a, b);
+	}
+
+	public static class Toolbox
+	{
+		public static void Swap<T>(ref T a, ref T b)
+		{
+			var t = a;
+			a = b;
+			b = t;
+		}
+
+		// Removes the items from index to the end.
+		public static void RemoveTail<T>(List<T> list, int index) => list.RemoveRange(index, list.Count - index);
+
+		public static bool IsNullOrWhiteSpace(string s) => string.IsNullOrWhiteSpace(s);
+
+		// Keeps the first of the items that equals calls alike, lazily.
+		public static IEnumerable<T> Distinct<T>(this IEnumerable<T> source, Func<T, T, bool> equals)
+		{
+			var kept = new List<T>();
+			foreach (var item in source) {
+				if (!kept.Any(k => equals(k, item))) {
+					kept.Add(item);
+					yield return item;
+				}
+			}
+		}
+	}
+
+	public static class AnimationUtils
+	{
+		internal const int FramesPerSecond = 30;
+
+		public static int SecondsToFrames(double seconds) => (int)Math.Round(seconds * FramesPerSecond);
+		public static double FramesToSeconds(int frames) => (double)frames / FramesPerSecond;
+	}
+
+	public static class Localization
+	{
+		public static string Localize(this int value, string format) => value.ToString(format, CultureInfo.InvariantCulture);
+	}
+}

@@ -1,0 +1,346 @@
+// Stand-in for the engine's node tree (namespace Lime): nodes and their lookup, components, animations, tasks, and the
+// update that a caller drives. Scenes are not read: a loaded scene is an empty node of the asked type.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+
+namespace Lime
+{
+	public class Node : IDisposable, IRenderChainBuilder
+	{
+		NodeList nodes;
+		NodeComponentCollection components;
+		AnimationCollection animations;
+		AnimatorCollection animators;
+		TaskList tasks;
+		CompoundPresenter compoundPresenter;
+		CompoundPresenter compoundPostPresenter;
+		internal NodeManager manager;
+		bool awoken;
+
+		public Node()
+		{
+			RenderChainBuilder = this;
+		}
+
+		public string Id { get; set; }
+		public Node Parent { get; internal set; }
+		public NodeList Nodes => nodes ??= new NodeList(this);
+		public NodeComponentCollection Components => components ??= new NodeComponentCollection(this);
+		public AnimationCollection Animations => animations ??= new AnimationCollection();
+		public AnimatorCollection Animators => animators ??= new AnimatorCollection();
+		public TaskList Tasks => tasks ??= new TaskList();
+		public CompoundPresenter CompoundPresenter => compoundPresenter ??= new CompoundPresenter();
+		public CompoundPresenter CompoundPostPresenter => compoundPostPresenter ??= new CompoundPresenter();
+		public IPresenter Presenter { get; set; }
+		public IPresenter PostPresenter { get; set; }
+		public IRenderChainBuilder RenderChainBuilder { get; set; }
+		public int Layer { get; set; }
+		public bool Frozen { get; set; }
+		public bool GloballyFrozen => Frozen || Parent != null && Parent.GloballyFrozen;
+		public NodeManager Manager => Parent != null ? Parent.Manager : manager;
+		public Widget AsWidget => this as Widget;
+		public Node FirstChild => Nodes.Count > 0 ? Nodes[0] : null;
+
+		public Node NextSibling
+		{
+			get
+			{
+				var i = Parent == null ? 0 : Parent.Nodes.IndexOf(this) + 1;
+				return i > 0 && i < Parent.Nodes.Count ? Parent.Nodes[i] : null;
+			}
+		}
+
+		public IEnumerable<Node> Descendants => Nodes.SelectMany(n => n.SelfAndDescendants);
+		public IEnumerable<Node> SelfAndDescendants => Descendants.Prepend(this);
+
+		/// <summary>
+		/// Raised once, on the node's first update.
+		/// </summary>
+		public event Action<Node> Awoke;
+		public event Action<float> Updating;
+
+		public Animation DefaultAnimation => Animations.Find(null);
+		public string CurrentAnimation => DefaultAnimation.RunningMarkerId;
+
+		public Node GetRoot() => Parent == null ? this : Parent.GetRoot();
+
+		public bool DescendantOf(Node node)
+		{
+			for (var p = Parent; p != null; p = p.Parent) {
+				if (p == node) {
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Searches the descendants by Id; a name that isn't there makes a node of the asked type on first lookup.
+		/// </summary>
+		public T Find<T>(string id) where T : Node, new()
+		{
+			if (!TryFind(id, out T node)) {
+				node = new T { Id = id };
+				AddNode(node);
+			}
+			return node;
+		}
+
+		public bool TryFind<T>(string id, out T node) where T : Node
+		{
+			node = Descendants.OfType<T>().FirstOrDefault(n => n.Id == id);
+			return node != null;
+		}
+
+		public void AddNode(Node node) => Nodes.Add(node);
+		public void AddToNode(Node parent) => parent.Nodes.Add(this);
+		public void Unlink() => Parent?.Nodes.Remove(this);
+
+		public void UnlinkAndDispose()
+		{
+			Unlink();
+			Dispose();
+		}
+
+		/// <summary>
+		/// Runs the animation (the default one for null) from the marker; a marker that isn't there is made at frame 0.
+		/// </summary>
+		public Animation RunAnimation(string markerId, string animationId = null)
+		{
+			var animation = Animations.Find(animationId);
+			animation.Run(markerId);
+			return animation;
+		}
+
+		/// <summary>
+		/// Answers false, running nothing, where the animation or the marker isn't there.
+		/// </summary>
+		public bool TryRunAnimation(string markerId, string animationId = null)
+		{
+			if (!Animations.TryFind(animationId, out var animation) || !animation.Markers.TryFind(markerId, out _)) {
+				return false;
+			}
+			animation.Run(markerId);
+			return true;
+		}
+
+		// Editor flags: no editor here, none is ever set.
+		public bool GetTangerineFlag(TangerineFlags flag) => false;
+
+		/// <summary>
+		/// One frame: the first time raises Awoke; then, unless frozen, Updating, the animations, the tasks, the components
+		/// and the children. A frozen node updates only its components marked UpdateFrozen. A root also runs the actions
+		/// queued by Application.InvokeOnNextUpdate first.
+		/// </summary>
+		public void Update(float delta)
+		{
+			if (Parent == null) {
+				Application.RunQueued();
+			}
+			if (!awoken) {
+				awoken = true;
+				Awoke?.Invoke(this);
+			}
+			var frozen = Frozen;
+			if (!frozen) {
+				Updating?.Invoke(delta);
+				foreach (var a in Animations.ToList()) {
+					a.Advance(delta);
+				}
+				Tasks.Update(delta);
+			}
+			foreach (var c in Components.ToList()) {
+				if (!frozen || c.GetType().IsDefined(typeof(UpdateFrozenAttribute), true)) {
+					c.Tick(delta);
+				}
+			}
+			if (!frozen) {
+				foreach (var n in Nodes.ToList()) {
+					n.Update(delta);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Copies the node with its children, components, animations and animators; handlers and tasks stay behind.
+		/// </summary>
+		public virtual Node Clone()
+		{
+			var clone = (Node)MemberwiseClone();
+			clone.Parent = null;
+			clone.manager = null;
+			clone.nodes = null;
+			clone.components = null;
+			clone.animations = null;
+			clone.animators = null;
+			clone.tasks = null;
+			clone.compoundPresenter = clone.compoundPostPresenter = null;
+			clone.Awoke = null;
+			clone.Updating = null;
+			clone.awoken = false;
+			if (RenderChainBuilder == this) {
+				clone.RenderChainBuilder = clone;
+			}
+			foreach (var n in Nodes) {
+				clone.Nodes.Add(n.Clone());
+			}
+			foreach (var a in Animations) {
+				clone.Animations.Add(a.Clone());
+			}
+			foreach (var a in Animators) {
+				clone.Animators.Add((IAnimator)((ICloneable)a).Clone());
+			}
+			foreach (var c in Components) {
+				clone.Components.Add(c.Clone());
+			}
+			return clone;
+		}
+
+		public void Dispose()
+		{
+			foreach (var n in Nodes.ToList()) {
+				n.Dispose();
+			}
+			foreach (var c in Components.ToList()) {
+				c.Dispose();
+			}
+			Tasks.Stop(t => true);
+		}
+
+		public static T Load<T>(string path, object context = null, bool ignoreExternals = false) where T : Node, new() => new T();
+
+		public static Node Load(Stream stream, string path, object context = null) => new Node();
+
+		// The children through their builders, then the node's own presenters.
+		public virtual void AddToRenderChain(RenderChain chain)
+		{
+			foreach (var n in Nodes) {
+				n.RenderChainBuilder?.AddToRenderChain(chain);
+			}
+			AddSelfToRenderChain(chain, Layer);
+		}
+
+		protected void AddSelfToRenderChain(RenderChain chain, int layer)
+		{
+			var oldLayer = chain.CurrentLayer;
+			if (layer != 0) {
+				chain.CurrentLayer = layer;
+			}
+			if (PostPresenter != null) {
+				chain.Add(this, PostPresenter);
+			}
+			if (Presenter != null) {
+				chain.Add(this, Presenter);
+			}
+			chain.CurrentLayer = oldLayer;
+		}
+
+		protected internal virtual RenderObject GetRenderObject() => null;
+	}
+
+	/// <summary>
+	/// A node's children; a node joins one parent at a time.
+	/// </summary>
+	public class NodeList : Collection<Node>
+	{
+		readonly Node owner;
+
+		internal NodeList(Node owner)
+		{
+			this.owner = owner;
+		}
+
+		protected override void InsertItem(int index, Node item)
+		{
+			if (item.Parent != null) {
+				throw new InvalidOperationException($"Node '{item.Id}' already has a parent");
+			}
+			base.InsertItem(index, item);
+			item.Parent = owner;
+			owner.Manager?.OnHierarchyChanged(HierarchyAction.Link, owner, item);
+		}
+
+		protected override void RemoveItem(int index)
+		{
+			var item = this[index];
+			base.RemoveItem(index);
+			item.Parent = null;
+			owner.Manager?.OnHierarchyChanged(HierarchyAction.Unlink, owner, item);
+		}
+
+		protected override void ClearItems()
+		{
+			while (Count > 0) {
+				RemoveAt(Count - 1);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Holds the root nodes; a node added to RootNodes, and everything under it, answers this manager.
+	/// </summary>
+	public class NodeManager
+	{
+		RootNodeList rootNodes;
+
+		public Collection<Node> RootNodes => rootNodes ??= new RootNodeList(this);
+
+		public event Action<HierarchyChangedEventArgs> HierarchyChanged;
+
+		internal void OnHierarchyChanged(HierarchyAction action, Node parent, Node child) =>
+			HierarchyChanged?.Invoke(new HierarchyChangedEventArgs { Action = action, Parent = parent, Child = child });
+
+		class RootNodeList : Collection<Node>
+		{
+			readonly NodeManager manager;
+
+			public RootNodeList(NodeManager manager)
+			{
+				this.manager = manager;
+			}
+
+			protected override void InsertItem(int index, Node item)
+			{
+				base.InsertItem(index, item);
+				item.manager = manager;
+			}
+
+			protected override void RemoveItem(int index)
+			{
+				this[index].manager = null;
+				base.RemoveItem(index);
+			}
+		}
+	}
+
+	public enum HierarchyAction
+	{
+		Link,
+		Unlink
+	}
+
+	public class HierarchyChangedEventArgs
+	{
+		public HierarchyAction Action;
+		public Node Parent;
+		public Node Child;
+	}
+
+	/// <summary>
+	/// Names a node by Id, found among the descendants of the node given to GetNode; null where it isn't there.
+	/// </summary>
+	public class NodeReference<T> where T : Node
+	{
+		public NodeReference(string id)
+		{
+			Id = id;
+		}
+
+		public string Id { get; }
+
+		public T GetNode(Node context) => context != null && context.TryFind(Id, out T node) ? node : null;
+	}
+}

@@ -1,0 +1,235 @@
+// Stand-in for the engine's widgets (namespace Lime): positions, sizes, colours and transforms with real math; text,
+// particles and sound keep their values and draw or play nothing.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Lime
+{
+	public class Widget : Node
+	{
+		public Vector2 Size { get; set; }
+		public float Width => Size.X;
+		public float Height => Size.Y;
+		public Vector2 Position { get; set; }
+		public Vector2 Scale { get; set; } = Vector2.One;
+		public Vector2 Pivot { get; set; }
+		// Degrees, clockwise on screen (Y down).
+		public float Rotation { get; set; }
+		public Anchors Anchors { get; set; }
+		public bool Visible { get; set; } = true;
+		public Color4 Color { get; set; } = Color4.White;
+		public Blending Blending { get; set; }
+		public ShaderId Shader { get; set; }
+
+		public event Action Clicked;
+
+		public Widget ParentWidget => Parent as Widget;
+		public bool GloballyVisible => Visible && (ParentWidget == null || ParentWidget.GloballyVisible);
+		public Color4 GlobalColor => ParentWidget == null ? Color : Color * ParentWidget.GlobalColor;
+		public Blending GlobalBlending =>
+			Blending == Blending.Inherited && ParentWidget != null ? ParentWidget.GlobalBlending : Blending;
+
+		public Widget this[string id] => Find<Widget>(id);
+
+		/// <summary>
+		/// Local to parent: the pivot point (Pivot * Size) lands on Position, after scaling and rotating about it.
+		/// </summary>
+		public Matrix32 CalcLocalToParentTransform()
+		{
+			var r = Rotation * Math.PI / 180;
+			float c = (float)Math.Cos(r), s = (float)Math.Sin(r);
+			float ux = c * Scale.X, uy = s * Scale.X, vx = -s * Scale.Y, vy = c * Scale.Y;
+			var o = Pivot * Size;
+			return new Matrix32(ux, uy, vx, vy, Position.X - o.X * ux - o.Y * vx, Position.Y - o.X * uy - o.Y * vy);
+		}
+
+		public Matrix32 LocalToWorldTransform =>
+			ParentWidget == null ? CalcLocalToParentTransform() : CalcLocalToParentTransform() * ParentWidget.LocalToWorldTransform;
+
+		public Vector2 Center => Size / 2 * CalcLocalToParentTransform();
+		public Vector2 GlobalCenter => Size / 2 * LocalToWorldTransform;
+
+		public Vector2 CalcPositionInSpaceOf(Widget container) =>
+			Pivot * Size * LocalToWorldTransform * container.LocalToWorldTransform.CalcInversed();
+
+		// Nothing is clipped: there is no renderer.
+		public bool ClipRegionTest(Rectangle clipRegion) => true;
+
+		public bool BoundingRectHitTest(Vector2 point)
+		{
+			var p = point * LocalToWorldTransform.CalcInversed();
+			return p.X >= 0 && p.Y >= 0 && p.X < Size.X && p.Y < Size.Y;
+		}
+
+		public virtual bool IsNotDecorated() => true;
+
+		public override Node Clone()
+		{
+			var clone = (Widget)base.Clone();
+			clone.Clicked = null;
+			return clone;
+		}
+	}
+
+	[Flags]
+	public enum Anchors
+	{
+		None = 0,
+		Left = 1,
+		Right = 2,
+		Top = 4,
+		Bottom = 8,
+		CenterH = 16,
+		CenterV = 32
+	}
+
+	public class Frame : Widget
+	{
+		public string ContentsPath { get; set; }
+
+		// Scenes are not read: the contents of ContentsPath load as nothing.
+		public virtual void LoadExternalScenes() { }
+	}
+
+	public class Button : Widget { }
+
+	public class ImageCombiner : Node { }
+
+	public class WidgetContext
+	{
+		public static WidgetContext Current { get; } = new WidgetContext();
+
+		public Widget Root { get; set; } = new Widget();
+	}
+
+	public abstract class Layout
+	{
+		public virtual void OnSizeChanged(Widget widget, Vector2 sizeDelta) { }
+	}
+
+	public interface ILayout { }
+
+	public enum HAlignment
+	{
+		Left
+	}
+
+	public enum VAlignment
+	{
+		Top
+	}
+
+	public delegate void TextProcessorDelegate(ref string text, Widget widget);
+
+	public enum TextOverflowMode { }
+
+	public interface IText
+	{
+		string Text { get; set; }
+		TextOverflowMode OverflowMode { get; set; }
+		event TextProcessorDelegate TextProcessor;
+		void Invalidate();
+		Rectangle MeasureText();
+	}
+
+	// Fonts are blank placeholders: text takes no room and there is no layout to invalidate.
+	public class SimpleText : Widget, IText
+	{
+		public string Text { get; set; }
+		public TextOverflowMode OverflowMode { get; set; }
+		public event TextProcessorDelegate TextProcessor;
+		public SerializableFont Font { get; set; }
+		public float Spacing { get; set; }
+		public Color4 TextColor { get; set; } = Color4.White;
+		public int GradientMapIndex { get; set; }
+		public float LetterSpacing { get; set; }
+
+		public void Invalidate() { }
+
+		public Rectangle MeasureText() => new Rectangle();
+	}
+
+	public class RichText : Widget, IText
+	{
+		public string Text { get; set; }
+		public TextOverflowMode OverflowMode { get; set; }
+		public event TextProcessorDelegate TextProcessor;
+
+		public void Invalidate() { }
+
+		public Rectangle MeasureText() => new Rectangle();
+	}
+
+	public class TextStyle : Node
+	{
+		public SerializableFont Font { get; set; }
+		public float SpaceAfter { get; set; }
+		public Color4 TextColor { get; set; } = Color4.White;
+		public int GradientMapIndex { get; set; }
+		public float LetterSpacing { get; set; }
+	}
+
+	public class SerializableFont { }
+
+	public class ColorGradient { }
+
+	public class SignedDistanceFieldComponent : NodeComponent
+	{
+		public Color4 BaseColor { get; set; }
+		public float Dilate { get; set; }
+		public ColorGradient Gradient { get; set; }
+		public float Thickness { get; set; }
+		public float Softness { get; set; }
+		public float GradientAngle { get; set; }
+		public bool GradientEnabled { get; set; }
+		public Color4 OutlineColor { get; set; }
+		public List<OverlayParams> Overlays { get; } = new List<OverlayParams>();
+		public List<ShadowParams> Shadows { get; } = new List<ShadowParams>();
+		public List<ShadowParams> InnerShadows { get; } = new List<ShadowParams>();
+
+		public class OverlayParams { }
+
+		public class ShadowParams { }
+	}
+
+	public class Spline : Widget
+	{
+		public bool Closed { get; set; }
+
+		// Straight segments through the points (their positions are fractions of the size); the tangents bend nothing.
+		public IEnumerable<Vector2> CalcPoints(float step)
+		{
+			var points = Nodes.OfType<SplinePoint>().Select(p => p.Position * Size).ToList();
+			if (Closed && points.Count > 0) {
+				points.Add(points[0]);
+			}
+			return points;
+		}
+	}
+
+	public class SplinePoint : Node
+	{
+		public Vector2 Position { get; set; }
+		public float TangentAngle { get; set; }
+		public float TangentWeight { get; set; }
+	}
+
+	// No particles are simulated.
+	public class ParticleEmitter : Widget
+	{
+		public bool UseCustomSeed { get; set; }
+		public int Seed { get; set; }
+
+		public void ResetRandom() { }
+
+		public void DeleteAllParticles() { }
+	}
+
+	// Nothing plays.
+	public class Audio : Node
+	{
+		public float Volume { get; set; }
+		public float AuxiliaryVolume { get; set; }
+	}
+}
