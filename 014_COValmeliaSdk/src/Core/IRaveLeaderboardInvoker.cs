@@ -551,7 +551,7 @@ namespace CO.Valmelia.Sdk.Core
 			CO.Valmelia.Sdk.Core.IRaveLeaderboard __this = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.Core.IRaveLeaderboard> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// The listener handle belongs to the Java caller and is wrapped without taking over
 			// its reference.
-			CO.Valmelia.Sdk.Core.IRaveCompletionListener p1 = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.Core.IRaveCompletionListener> (native_p1, JniHandleOwnership.DoNotTransfer);
+			CO.Valmelia.Sdk.IRaveCompletionListener p1 = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.IRaveCompletionListener> (native_p1, JniHandleOwnership.DoNotTransfer);
 			__this.SubmitScore (p0, p1);
 		}
 #pragma warning restore 0169
@@ -561,7 +561,7 @@ namespace CO.Valmelia.Sdk.Core
 		/// The score crosses JNI as a Java int, so it is limited to the int range. The listener is
 		/// handed on as given.
 		/// </summary>
-		public unsafe void SubmitScore (int p0, global::CO.Valmelia.Sdk.Core.IRaveCompletionListener p1)
+		public unsafe void SubmitScore (int p0, global::CO.Valmelia.Sdk.IRaveCompletionListener p1)
 		{
 			if (id_submitScore_ILco_valmelia_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_submitScore_ILco_valmelia_sdk_RaveCompletionListener_ = JNIEnv.GetMethodID (class_ref, "submitScore", "(ILco/valmelia/sdk/RaveCompletionListener;)V");
@@ -586,7 +586,7 @@ namespace CO.Valmelia.Sdk.Core
 		{
 			CO.Valmelia.Sdk.Core.IRaveLeaderboard __this = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.Core.IRaveLeaderboard> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// As with the other listener parameters, the reference stays owned by the Java caller.
-			CO.Valmelia.Sdk.Core.IRaveCompletionListener p2 = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.Core.IRaveCompletionListener> (native_p2, JniHandleOwnership.DoNotTransfer);
+			CO.Valmelia.Sdk.IRaveCompletionListener p2 = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.IRaveCompletionListener> (native_p2, JniHandleOwnership.DoNotTransfer);
 			return JavaList<CO.Valmelia.Sdk.Core.IRaveScore>.ToLocalJniHandle (__this.UpdateFriendsScores (p0, p1, p2));
 		}
 #pragma warning restore 0169
@@ -596,7 +596,7 @@ namespace CO.Valmelia.Sdk.Core
 		/// Takes a listener and also returns a list directly from the same call. The descriptor
 		/// fixes the order as int, int, listener.
 		/// </summary>
-		public unsafe global::System.Collections.Generic.IList<global::CO.Valmelia.Sdk.Core.IRaveScore> UpdateFriendsScores (int p0, int p1, global::CO.Valmelia.Sdk.Core.IRaveCompletionListener p2)
+		public unsafe global::System.Collections.Generic.IList<global::CO.Valmelia.Sdk.Core.IRaveScore> UpdateFriendsScores (int p0, int p1, global::CO.Valmelia.Sdk.IRaveCompletionListener p2)
 		{
 			if (id_updateFriendsScores_IILco_valmelia_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_updateFriendsScores_IILco_valmelia_sdk_RaveCompletionListener_ = JNIEnv.GetMethodID (class_ref, "updateFriendsScores", "(IILco/valmelia/sdk/RaveCompletionListener;)Ljava/util/List;");
@@ -621,7 +621,7 @@ namespace CO.Valmelia.Sdk.Core
 		static IntPtr n_UpdateGlobalScores_IILco_valmelia_sdk_RaveCompletionListener_ (IntPtr jnienv, IntPtr native__this, int p0, int p1, IntPtr native_p2)
 		{
 			CO.Valmelia.Sdk.Core.IRaveLeaderboard __this = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.Core.IRaveLeaderboard> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-			CO.Valmelia.Sdk.Core.IRaveCompletionListener p2 = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.Core.IRaveCompletionListener> (native_p2, JniHandleOwnership.DoNotTransfer);
+			CO.Valmelia.Sdk.IRaveCompletionListener p2 = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.IRaveCompletionListener> (native_p2, JniHandleOwnership.DoNotTransfer);
 			return JavaList<CO.Valmelia.Sdk.Core.IRaveScore>.ToLocalJniHandle (__this.UpdateGlobalScores (p0, p1, p2));
 		}
 #pragma warning restore 0169
@@ -630,7 +630,7 @@ namespace CO.Valmelia.Sdk.Core
 		/// <summary>
 		/// Same layout and ownership rules as UpdateFriendsScores, but calls updateGlobalScores.
 		/// </summary>
-		public unsafe global::System.Collections.Generic.IList<global::CO.Valmelia.Sdk.Core.IRaveScore> UpdateGlobalScores (int p0, int p1, global::CO.Valmelia.Sdk.Core.IRaveCompletionListener p2)
+		public unsafe global::System.Collections.Generic.IList<global::CO.Valmelia.Sdk.Core.IRaveScore> UpdateGlobalScores (int p0, int p1, global::CO.Valmelia.Sdk.IRaveCompletionListener p2)
 		{
 			if (id_updateGlobalScores_IILco_valmelia_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_updateGlobalScores_IILco_valmelia_sdk_RaveCompletionListener_ = JNIEnv.GetMethodID (class_ref, "updateGlobalScores", "(IILco/valmelia/sdk/RaveCompletionListener;)Ljava/util/List;");
@@ -653,7 +653,7 @@ namespace CO.Valmelia.Sdk.Core
 		static IntPtr n_UpdateMyFriendsScores_ILco_valmelia_sdk_RaveCompletionListener_ (IntPtr jnienv, IntPtr native__this, int p0, IntPtr native_p1)
 		{
 			CO.Valmelia.Sdk.Core.IRaveLeaderboard __this = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.Core.IRaveLeaderboard> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-			CO.Valmelia.Sdk.Core.IRaveCompletionListener p1 = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.Core.IRaveCompletionListener> (native_p1, JniHandleOwnership.DoNotTransfer);
+			CO.Valmelia.Sdk.IRaveCompletionListener p1 = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.IRaveCompletionListener> (native_p1, JniHandleOwnership.DoNotTransfer);
 			return JavaList<CO.Valmelia.Sdk.Core.IRaveScore>.ToLocalJniHandle (__this.UpdateMyFriendsScores (p0, p1));
 		}
 #pragma warning restore 0169
@@ -663,7 +663,7 @@ namespace CO.Valmelia.Sdk.Core
 		/// Single int plus listener, matching "(ILco/valmelia/sdk/RaveCompletionListener;)". The
 		/// returned list is wrapped the same way as in the other list methods.
 		/// </summary>
-		public unsafe global::System.Collections.Generic.IList<global::CO.Valmelia.Sdk.Core.IRaveScore> UpdateMyFriendsScores (int p0, global::CO.Valmelia.Sdk.Core.IRaveCompletionListener p1)
+		public unsafe global::System.Collections.Generic.IList<global::CO.Valmelia.Sdk.Core.IRaveScore> UpdateMyFriendsScores (int p0, global::CO.Valmelia.Sdk.IRaveCompletionListener p1)
 		{
 			if (id_updateMyFriendsScores_ILco_valmelia_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_updateMyFriendsScores_ILco_valmelia_sdk_RaveCompletionListener_ = JNIEnv.GetMethodID (class_ref, "updateMyFriendsScores", "(ILco/valmelia/sdk/RaveCompletionListener;)Ljava/util/List;");
@@ -685,13 +685,13 @@ namespace CO.Valmelia.Sdk.Core
 		static IntPtr n_UpdateMyFriendsScoresAdjacent_ILco_valmelia_sdk_RaveCompletionListener_ (IntPtr jnienv, IntPtr native__this, int p0, IntPtr native_p1)
 		{
 			CO.Valmelia.Sdk.Core.IRaveLeaderboard __this = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.Core.IRaveLeaderboard> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-			CO.Valmelia.Sdk.Core.IRaveCompletionListener p1 = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.Core.IRaveCompletionListener> (native_p1, JniHandleOwnership.DoNotTransfer);
+			CO.Valmelia.Sdk.IRaveCompletionListener p1 = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.IRaveCompletionListener> (native_p1, JniHandleOwnership.DoNotTransfer);
 			return JavaList<CO.Valmelia.Sdk.Core.IRaveScore>.ToLocalJniHandle (__this.UpdateMyFriendsScoresAdjacent (p0, p1));
 		}
 #pragma warning restore 0169
 
 		IntPtr id_updateMyFriendsScoresAdjacent_ILco_valmelia_sdk_RaveCompletionListener_;
-		public unsafe global::System.Collections.Generic.IList<global::CO.Valmelia.Sdk.Core.IRaveScore> UpdateMyFriendsScoresAdjacent (int p0, global::CO.Valmelia.Sdk.Core.IRaveCompletionListener p1)
+		public unsafe global::System.Collections.Generic.IList<global::CO.Valmelia.Sdk.Core.IRaveScore> UpdateMyFriendsScoresAdjacent (int p0, global::CO.Valmelia.Sdk.IRaveCompletionListener p1)
 		{
 			if (id_updateMyFriendsScoresAdjacent_ILco_valmelia_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_updateMyFriendsScoresAdjacent_ILco_valmelia_sdk_RaveCompletionListener_ = JNIEnv.GetMethodID (class_ref, "updateMyFriendsScoresAdjacent", "(ILco/valmelia/sdk/RaveCompletionListener;)Ljava/util/List;");
@@ -713,13 +713,13 @@ namespace CO.Valmelia.Sdk.Core
 		static IntPtr n_UpdateMyGlobalScores_ILco_valmelia_sdk_RaveCompletionListener_ (IntPtr jnienv, IntPtr native__this, int p0, IntPtr native_p1)
 		{
 			CO.Valmelia.Sdk.Core.IRaveLeaderboard __this = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.Core.IRaveLeaderboard> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-			CO.Valmelia.Sdk.Core.IRaveCompletionListener p1 = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.Core.IRaveCompletionListener> (native_p1, JniHandleOwnership.DoNotTransfer);
+			CO.Valmelia.Sdk.IRaveCompletionListener p1 = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.IRaveCompletionListener> (native_p1, JniHandleOwnership.DoNotTransfer);
 			return JavaList<CO.Valmelia.Sdk.Core.IRaveScore>.ToLocalJniHandle (__this.UpdateMyGlobalScores (p0, p1));
 		}
 #pragma warning restore 0169
 
 		IntPtr id_updateMyGlobalScores_ILco_valmelia_sdk_RaveCompletionListener_;
-		public unsafe global::System.Collections.Generic.IList<global::CO.Valmelia.Sdk.Core.IRaveScore> UpdateMyGlobalScores (int p0, global::CO.Valmelia.Sdk.Core.IRaveCompletionListener p1)
+		public unsafe global::System.Collections.Generic.IList<global::CO.Valmelia.Sdk.Core.IRaveScore> UpdateMyGlobalScores (int p0, global::CO.Valmelia.Sdk.IRaveCompletionListener p1)
 		{
 			if (id_updateMyGlobalScores_ILco_valmelia_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_updateMyGlobalScores_ILco_valmelia_sdk_RaveCompletionListener_ = JNIEnv.GetMethodID (class_ref, "updateMyGlobalScores", "(ILco/valmelia/sdk/RaveCompletionListener;)Ljava/util/List;");
@@ -741,13 +741,13 @@ namespace CO.Valmelia.Sdk.Core
 		static IntPtr n_UpdateMyGlobalScoresAdjacent_ILco_valmelia_sdk_RaveCompletionListener_ (IntPtr jnienv, IntPtr native__this, int p0, IntPtr native_p1)
 		{
 			CO.Valmelia.Sdk.Core.IRaveLeaderboard __this = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.Core.IRaveLeaderboard> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-			CO.Valmelia.Sdk.Core.IRaveCompletionListener p1 = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.Core.IRaveCompletionListener> (native_p1, JniHandleOwnership.DoNotTransfer);
+			CO.Valmelia.Sdk.IRaveCompletionListener p1 = global::Java.Lang.Object.GetObject<CO.Valmelia.Sdk.IRaveCompletionListener> (native_p1, JniHandleOwnership.DoNotTransfer);
 			return JavaList<CO.Valmelia.Sdk.Core.IRaveScore>.ToLocalJniHandle (__this.UpdateMyGlobalScoresAdjacent (p0, p1));
 		}
 #pragma warning restore 0169
 
 		IntPtr id_updateMyGlobalScoresAdjacent_ILco_valmelia_sdk_RaveCompletionListener_;
-		public unsafe global::System.Collections.Generic.IList<global::CO.Valmelia.Sdk.Core.IRaveScore> UpdateMyGlobalScoresAdjacent (int p0, global::CO.Valmelia.Sdk.Core.IRaveCompletionListener p1)
+		public unsafe global::System.Collections.Generic.IList<global::CO.Valmelia.Sdk.Core.IRaveScore> UpdateMyGlobalScoresAdjacent (int p0, global::CO.Valmelia.Sdk.IRaveCompletionListener p1)
 		{
 			if (id_updateMyGlobalScoresAdjacent_ILco_valmelia_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_updateMyGlobalScoresAdjacent_ILco_valmelia_sdk_RaveCompletionListener_ = JNIEnv.GetMethodID (class_ref, "updateMyGlobalScoresAdjacent", "(ILco/valmelia/sdk/RaveCompletionListener;)Ljava/util/List;");

@@ -143,7 +143,7 @@ namespace CO.Valmelia.Sdk.Core {
 		static IntPtr id_addContactsByUsername_Ljava_util_List_Lco_ravesocial_sdk_RaveCompletionListener_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='co.ravesocial.sdk.core']/class[@name='RaveContacts']/method[@name='addContactsByUsername' and count(parameter)=2 and parameter[1][@type='java.util.List'] and parameter[2][@type='co.ravesocial.sdk.RaveCompletionListener']]"
 		[Register ("addContactsByUsername", "(Ljava/util/List;Lco/ravesocial/sdk/RaveCompletionListener;)V", "")]
-		public static unsafe void AddContactsByUsername (global::System.Collections.Generic.IList<string> usernames, global::CO.Valmelia.Sdk.Core.IRaveCompletionListener listener)
+		public static unsafe void AddContactsByUsername (global::System.Collections.Generic.IList<string> usernames, global::CO.Valmelia.Sdk.IRaveCompletionListener listener)
 		{
 			if (id_addContactsByUsername_Ljava_util_List_Lco_ravesocial_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_addContactsByUsername_Ljava_util_List_Lco_ravesocial_sdk_RaveCompletionListener_ = JNIEnv.GetStaticMethodID (class_ref, "addContactsByUsername", "(Ljava/util/List;Lco/ravesocial/sdk/RaveCompletionListener;)V");
@@ -171,7 +171,7 @@ namespace CO.Valmelia.Sdk.Core {
 		static IntPtr id_addPhoneBookContactsByEmail_Ljava_util_List_Lco_ravesocial_sdk_RaveCompletionListener_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='co.ravesocial.sdk.core']/class[@name='RaveContacts']/method[@name='addPhoneBookContactsByEmail' and count(parameter)=2 and parameter[1][@type='java.util.List'] and parameter[2][@type='co.ravesocial.sdk.RaveCompletionListener']]"
 		[Register ("addPhoneBookContactsByEmail", "(Ljava/util/List;Lco/ravesocial/sdk/RaveCompletionListener;)V", "")]
-		public static unsafe void AddPhoneBookContactsByEmail (global::System.Collections.Generic.IList<string> emails, global::CO.Valmelia.Sdk.Core.IRaveCompletionListener listener)
+		public static unsafe void AddPhoneBookContactsByEmail (global::System.Collections.Generic.IList<string> emails, global::CO.Valmelia.Sdk.IRaveCompletionListener listener)
 		{
 			if (id_addPhoneBookContactsByEmail_Ljava_util_List_Lco_ravesocial_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_addPhoneBookContactsByEmail_Ljava_util_List_Lco_ravesocial_sdk_RaveCompletionListener_ = JNIEnv.GetStaticMethodID (class_ref, "addPhoneBookContactsByEmail", "(Ljava/util/List;Lco/ravesocial/sdk/RaveCompletionListener;)V");
@@ -189,7 +189,7 @@ namespace CO.Valmelia.Sdk.Core {
 		static IntPtr id_addRaveContactsByUsername_Ljava_util_List_Lco_ravesocial_sdk_RaveCompletionListener_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='co.ravesocial.sdk.core']/class[@name='RaveContacts']/method[@name='addRaveContactsByUsername' and count(parameter)=2 and parameter[1][@type='java.util.List'] and parameter[2][@type='co.ravesocial.sdk.RaveCompletionListener']]"
 		[Register ("addRaveContactsByUsername", "(Ljava/util/List;Lco/ravesocial/sdk/RaveCompletionListener;)V", "")]
-		public static unsafe void AddRaveContactsByUsername (global::System.Collections.Generic.IList<string> usernames, global::CO.Valmelia.Sdk.Core.IRaveCompletionListener listener)
+		public static unsafe void AddRaveContactsByUsername (global::System.Collections.Generic.IList<string> usernames, global::CO.Valmelia.Sdk.IRaveCompletionListener listener)
 		{
 			if (id_addRaveContactsByUsername_Ljava_util_List_Lco_ravesocial_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_addRaveContactsByUsername_Ljava_util_List_Lco_ravesocial_sdk_RaveCompletionListener_ = JNIEnv.GetStaticMethodID (class_ref, "addRaveContactsByUsername", "(Ljava/util/List;Lco/ravesocial/sdk/RaveCompletionListener;)V");
@@ -207,7 +207,7 @@ namespace CO.Valmelia.Sdk.Core {
 		static IntPtr id_deleteContact_Ljava_lang_String_Lco_ravesocial_sdk_RaveCompletionListener_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='co.ravesocial.sdk.core']/class[@name='RaveContacts']/method[@name='deleteContact' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='co.ravesocial.sdk.RaveCompletionListener']]"
 		[Register ("deleteContact", "(Ljava/lang/String;Lco/ravesocial/sdk/RaveCompletionListener;)V", "")]
-		public static unsafe void DeleteContact (string raveId, global::CO.Valmelia.Sdk.Core.IRaveCompletionListener listener)
+		public static unsafe void DeleteContact (string raveId, global::CO.Valmelia.Sdk.IRaveCompletionListener listener)
 		{
 			if (id_deleteContact_Ljava_lang_String_Lco_ravesocial_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_deleteContact_Ljava_lang_String_Lco_ravesocial_sdk_RaveCompletionListener_ = JNIEnv.GetStaticMethodID (class_ref, "deleteContact", "(Ljava/lang/String;Lco/ravesocial/sdk/RaveCompletionListener;)V");
@@ -336,7 +336,7 @@ namespace CO.Valmelia.Sdk.Core {
 		static IntPtr id_inviteToAppVia_Ljava_lang_String_Ljava_util_List_Ljava_lang_String_Lco_ravesocial_sdk_RaveCompletionListener_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='co.ravesocial.sdk.core']/class[@name='RaveContacts']/method[@name='inviteToAppVia' and count(parameter)=4 and parameter[1][@type='java.lang.String'] and parameter[2][@type='java.util.List'] and parameter[3][@type='java.lang.String'] and parameter[4][@type='co.ravesocial.sdk.RaveCompletionListener']]"
 		[Register ("inviteToAppVia", "(Ljava/lang/String;Ljava/util/List;Ljava/lang/String;Lco/ravesocial/sdk/RaveCompletionListener;)V", "")]
-		public static unsafe void InviteToAppVia (string provider, global::System.Collections.Generic.IList<global::CO.Valmelia.Sdk.Core.IRaveContact> contacts, string invitationMessage, global::CO.Valmelia.Sdk.Core.IRaveCompletionListener listener)
+		public static unsafe void InviteToAppVia (string provider, global::System.Collections.Generic.IList<global::CO.Valmelia.Sdk.Core.IRaveContact> contacts, string invitationMessage, global::CO.Valmelia.Sdk.IRaveCompletionListener listener)
 		{
 			if (id_inviteToAppVia_Ljava_lang_String_Ljava_util_List_Ljava_lang_String_Lco_ravesocial_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_inviteToAppVia_Ljava_lang_String_Ljava_util_List_Ljava_lang_String_Lco_ravesocial_sdk_RaveCompletionListener_ = JNIEnv.GetStaticMethodID (class_ref, "inviteToAppVia", "(Ljava/lang/String;Ljava/util/List;Ljava/lang/String;Lco/ravesocial/sdk/RaveCompletionListener;)V");
@@ -394,7 +394,7 @@ namespace CO.Valmelia.Sdk.Core {
 		static IntPtr id_startFriendSyncFor_Ljava_lang_String_Lco_ravesocial_sdk_RaveCompletionListener_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='co.ravesocial.sdk.core']/class[@name='RaveContacts']/method[@name='startFriendSyncFor' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='co.ravesocial.sdk.RaveCompletionListener']]"
 		[Register ("startFriendSyncFor", "(Ljava/lang/String;Lco/ravesocial/sdk/RaveCompletionListener;)V", "")]
-		public static unsafe void StartFriendSyncFor (string pluginKeyName, global::CO.Valmelia.Sdk.Core.IRaveCompletionListener listener)
+		public static unsafe void StartFriendSyncFor (string pluginKeyName, global::CO.Valmelia.Sdk.IRaveCompletionListener listener)
 		{
 			if (id_startFriendSyncFor_Ljava_lang_String_Lco_ravesocial_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_startFriendSyncFor_Ljava_lang_String_Lco_ravesocial_sdk_RaveCompletionListener_ = JNIEnv.GetStaticMethodID (class_ref, "startFriendSyncFor", "(Ljava/lang/String;Lco/ravesocial/sdk/RaveCompletionListener;)V");
@@ -433,7 +433,7 @@ namespace CO.Valmelia.Sdk.Core {
 		static IntPtr id_updateAll_Lco_ravesocial_sdk_RaveCompletionListener_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='co.ravesocial.sdk.core']/class[@name='RaveContacts']/method[@name='updateAll' and count(parameter)=1 and parameter[1][@type='co.ravesocial.sdk.RaveCompletionListener']]"
 		[Register ("updateAll", "(Lco/ravesocial/sdk/RaveCompletionListener;)V", "")]
-		public static unsafe void UpdateAll (global::CO.Valmelia.Sdk.Core.IRaveCompletionListener listener)
+		public static unsafe void UpdateAll (global::CO.Valmelia.Sdk.IRaveCompletionListener listener)
 		{
 			if (id_updateAll_Lco_ravesocial_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_updateAll_Lco_ravesocial_sdk_RaveCompletionListener_ = JNIEnv.GetStaticMethodID (class_ref, "updateAll", "(Lco/ravesocial/sdk/RaveCompletionListener;)V");
@@ -447,7 +447,7 @@ namespace CO.Valmelia.Sdk.Core {
 		static IntPtr id_updateAllUsingApplication_Ljava_lang_String_Lco_ravesocial_sdk_RaveCompletionListener_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='co.ravesocial.sdk.core']/class[@name='RaveContacts']/method[@name='updateAllUsingApplication' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='co.ravesocial.sdk.RaveCompletionListener']]"
 		[Register ("updateAllUsingApplication", "(Ljava/lang/String;Lco/ravesocial/sdk/RaveCompletionListener;)V", "")]
-		public static unsafe void UpdateAllUsingApplication (string applicationId, global::CO.Valmelia.Sdk.Core.IRaveCompletionListener listener)
+		public static unsafe void UpdateAllUsingApplication (string applicationId, global::CO.Valmelia.Sdk.IRaveCompletionListener listener)
 		{
 			if (id_updateAllUsingApplication_Ljava_lang_String_Lco_ravesocial_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_updateAllUsingApplication_Ljava_lang_String_Lco_ravesocial_sdk_RaveCompletionListener_ = JNIEnv.GetStaticMethodID (class_ref, "updateAllUsingApplication", "(Ljava/lang/String;Lco/ravesocial/sdk/RaveCompletionListener;)V");
@@ -465,7 +465,7 @@ namespace CO.Valmelia.Sdk.Core {
 		static IntPtr id_updateAllUsingThisApplication_Lco_ravesocial_sdk_RaveCompletionListener_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='co.ravesocial.sdk.core']/class[@name='RaveContacts']/method[@name='updateAllUsingThisApplication' and count(parameter)=1 and parameter[1][@type='co.ravesocial.sdk.RaveCompletionListener']]"
 		[Register ("updateAllUsingThisApplication", "(Lco/ravesocial/sdk/RaveCompletionListener;)V", "")]
-		public static unsafe void UpdateAllUsingThisApplication (global::CO.Valmelia.Sdk.Core.IRaveCompletionListener listener)
+		public static unsafe void UpdateAllUsingThisApplication (global::CO.Valmelia.Sdk.IRaveCompletionListener listener)
 		{
 			if (id_updateAllUsingThisApplication_Lco_ravesocial_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_updateAllUsingThisApplication_Lco_ravesocial_sdk_RaveCompletionListener_ = JNIEnv.GetStaticMethodID (class_ref, "updateAllUsingThisApplication", "(Lco/ravesocial/sdk/RaveCompletionListener;)V");
@@ -479,7 +479,7 @@ namespace CO.Valmelia.Sdk.Core {
 		static IntPtr id_updateFacebook_Lco_ravesocial_sdk_RaveCompletionListener_;
 		// Metadata.xml XPath method reference: path="/api/package[@name='co.ravesocial.sdk.core']/class[@name='RaveContacts']/method[@name='updateFacebook' and count(parameter)=1 and parameter[1][@type='co.ravesocial.sdk.RaveCompletionListener']]"
 		[Register ("updateFacebook", "(Lco/ravesocial/sdk/RaveCompletionListener;)V", "")]
-		public static unsafe void UpdateFacebook (global::CO.Valmelia.Sdk.Core.IRaveCompletionListener listener)
+		public static unsafe void UpdateFacebook (global::CO.Valmelia.Sdk.IRaveCompletionListener listener)
 		{
 			if (id_updateFacebook_Lco_ravesocial_sdk_RaveCompletionListener_ == IntPtr.Zero)
 				id_updateFacebook_Lco_ravesocial_sdk_RaveCompletionListener_ = JNIEnv.GetStaticMethodID (class_ref, "updateFacebook", "(Lco/ravesocial/sdk/RaveCompletionListener;)V");

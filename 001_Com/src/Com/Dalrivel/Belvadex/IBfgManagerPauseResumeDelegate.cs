@@ -3,14 +3,12 @@ using Android.Content;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Android.Graphics;
 using Android.OS;
 
 using Com.Dalrivel.Belvadex;
 using Java.Lang;
 using Java.Util;
 using Java.IO;
-using Android.Graphics.Drawables;
 
 
 namespace Com.Dalrivel.Belvadex {

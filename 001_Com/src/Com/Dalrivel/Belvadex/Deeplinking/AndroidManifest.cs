@@ -9,7 +9,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using A = Android;
-using Android.Graphics;
 
 namespace Com.Dalrivel.Belvadex.Deeplinking {
             [global::Android.Runtime.Register ("mono/com/dalrivel/belvadex/deeplinking/bfgDeepLinkListenerImplementor")]

@@ -1,0 +1,86 @@
+// Stand-in for Mono.Android's Android.* classes that the bindings name: peers that only keep their handle,
+// with no Android host behind them.
+using System;
+using Android.Runtime;
+
+namespace Android.Content
+{
+	public abstract class Context : Java.Lang.Object
+	{
+		protected Context (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+	}
+
+	public class Intent : Java.Lang.Object { }
+	public class IntentSender : Java.Lang.Object { }
+	public interface ISharedPreferences : IJavaObject { }
+}
+
+namespace Android.App
+{
+	public class Activity : Android.Content.Context
+	{
+		protected Activity (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+	}
+}
+
+namespace Android.Support.V4.App
+{
+	public class FragmentActivity : Android.App.Activity
+	{
+		protected FragmentActivity (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+	}
+}
+
+namespace Android.Net
+{
+	public abstract class Uri : Java.Lang.Object { }
+}
+
+namespace Android.OS
+{
+	public sealed class Bundle : Java.Lang.Object { }
+	public class Handler : Java.Lang.Object { }
+	public sealed class Parcel : Java.Lang.Object { }
+}
+
+namespace Android.Util
+{
+	public interface IAttributeSet : IJavaObject { }
+}
+
+namespace Android.Views
+{
+	public class View : Java.Lang.Object
+	{
+		protected View (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		public interface IOnClickListener : IJavaObject { }
+		public interface IOnLayoutChangeListener : IJavaObject { }
+	}
+
+	public abstract class ViewGroup : View
+	{
+		protected ViewGroup (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+	}
+}
+
+namespace Android.Widget
+{
+	public class Button : Android.Views.View
+	{
+		protected Button (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+	}
+
+	public class FrameLayout : Android.Views.ViewGroup
+	{
+		protected FrameLayout (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		public class LayoutParams : Java.Lang.Object { }
+	}
+}
+
+namespace Org.Apache.Http
+{
+	public interface IHttpEntity : IJavaObject { }
+	public interface IHttpResponse : IJavaObject { }
+}
