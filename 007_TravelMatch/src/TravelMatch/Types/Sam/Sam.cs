@@ -95,6 +95,10 @@ namespace TravelMatch.Types.Sam
 
 		AlicesAdventures = 26,
 
-		Aquarium = 27
+		Aquarium = 27,
+
+		Halloween,
+		IntroHalloween,
+		Easter_2022
 	}
 }
