@@ -1,7 +1,6 @@
 using Foundation;
 using CoreGraphics;
 using ObjCRuntime;
-using SystemConfiguration;
 using UIKit;
 
 namespace AlsaRo.Bindings

@@ -16,7 +16,7 @@ namespace ApiDefinition {
 	/// the real method's argument types, order and count, the callee reads the wrong registers or
 	/// stack slots and gets garbage rather than an error.
 	/// </summary>
-	internal static class Messaging {
+	internal static partial class Messaging {
 		/// <summary>
 		/// An absolute path to the system runtime library, so every declaration below binds to the
 		/// same native image without a library search.

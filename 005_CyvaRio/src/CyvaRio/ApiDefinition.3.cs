@@ -1,21 +1,8 @@
 using ObjCRuntime;
 using UIKit;
 using Foundation;
-using AudioToolbox;
-using AVFoundation;
 using CoreFoundation;
-using CoreAnimation;
 using CoreGraphics;
-using CoreLocation;
-using CoreMedia;
-using CFNetwork;
-using CoreVideo;
-using CoreMotion;
-using CoreImage;
-using SceneKit;
-using SpriteKit;
-using GLKit;
-using CoreBluetooth;
 
 namespace CyvaRio {
 	/// <summary>

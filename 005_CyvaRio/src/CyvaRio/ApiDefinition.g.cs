@@ -4,12 +4,8 @@ using System.Diagnostics;
 using ObjCRuntime;
 using Foundation;
 using UIKit;
-using CoreAnimation;
-using CoreMedia;
-using GLKit;
 using CoreFoundation;
 using CoreGraphics;
-using CoreVideo;
 
 namespace CyvaRio {
 	// @protocol bfgDeepLinkListener

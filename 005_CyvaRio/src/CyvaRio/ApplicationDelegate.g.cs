@@ -3,17 +3,9 @@ using System.ComponentModel;
 using ObjCRuntime;
 using Foundation;
 using UIKit;
-using CoreAnimation;
-using CoreMedia;
-using GLKit;
 using CoreFoundation;
 using CoreGraphics;
-using CoreImage;
-using CoreVideo;
-using CoreServices;
-using SceneKit;
 using Photos;
-using Security;
 using StoreKit;
 using UserNotifications;
 

@@ -1,9 +1,6 @@
 using CoreFoundation;
 using CoreGraphics;
-using CoreLocation;
-using CoreMedia;
 using Foundation;
-using MapKit;
 using ObjCRuntime;
 using UIKit;
 

@@ -17,7 +17,7 @@ namespace CyvaRio
 	///          <para>currentUser through which the details of the <see cref="CyvaRio.RaveUser" /> that is currently logged in can be accessed.</para>
 	///          <para>For details on how to integrate the SDK in partner games, refer to the Mobile SDK Integration Guide.</para></summary>
 	[BaseType(typeof(NSObject))]
-	public partial interface RaveSocial
+	partial interface RaveSocial
 	{
 		// +(NSString * _Nonnull)SDKVersion;
 		[Static]

@@ -2,11 +2,9 @@ using System;
 using System.Runtime.Versioning;
 
 using CoreFoundation;
-using GLKit;
 using Foundation;
 using ObjCRuntime;
 using UIKit;
-using OpenGLES;
 
 namespace CyvaRio {
 	// @interface bfgManager : NSObject

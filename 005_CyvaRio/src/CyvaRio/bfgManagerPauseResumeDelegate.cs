@@ -1,9 +1,7 @@
 using CoreFoundation;
-using GLKit;
 using Foundation;
 using ObjCRuntime;
 using UIKit;
-using OpenGLES;
 
 namespace CyvaRio {
 	/// <summary>

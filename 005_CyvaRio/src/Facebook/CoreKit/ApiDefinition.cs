@@ -3,12 +3,7 @@ using System;
 using Foundation;
 using CoreFoundation;
 using UIKit;
-using CoreMedia;
-using CoreMidi;
 using CoreGraphics;
-using CoreImage;
-using CoreVideo;
-using Security;
 using ObjCRuntime;
 using UserNotifications;
 

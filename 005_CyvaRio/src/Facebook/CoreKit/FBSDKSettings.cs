@@ -2,24 +2,10 @@ using CoreFoundation;
 using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
-using CoreAnimation;
 using Foundation;
 using ObjCRuntime;
 using UIKit;
-using CoreLocation;
-using MapKit;
-using OpenGLES;
-using AudioUnit;
-using AudioToolbox;
-using AVFoundation;
-using CoreData;
 using CoreGraphics;
-using CoreImage;
-using CoreMedia;
-using CoreMotion;
-using CoreText;
-using CoreVideo;
-using Network;
 using Photos; 
 
 namespace Facebook.CoreKit {

@@ -1,4 +1,3 @@
-using CoreMedia;
 using CoreFoundation;
 using Foundation;
 using Facebook.CoreKit;

@@ -5,20 +5,9 @@ using UIKit;
 using CoreFoundation;
 using CoreGraphics;
 using Photos;
-using CoreLocation;
-using Network;
-using AuthenticationServices;
 using StoreKit;
-using WebKit;
-using Security;
-using Contacts;
-using CallKit;
 using UserNotifications;
-using CloudKit;
-using LocalAuthentication;
 using System.Security.Cryptography;
-using MediaPlayer;
-using CoreImage;
 using Facebook.CoreKit;
 
 namespace Facebook.LoginKit{

@@ -3,13 +3,9 @@ using System.ComponentModel;
 using ObjCRuntime;
 using Foundation;
 using UIKit;
-using AdSupport;
-using AppTrackingTransparency;
 using CoreGraphics;
-using CoreLocation;
 using Facebook.CoreKit;
 using Facebook.LoginKit;
-using SafariServices;
 
 namespace Facebook.ShareKit {
 	/// <summary>

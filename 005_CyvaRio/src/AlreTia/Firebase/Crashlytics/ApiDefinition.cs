@@ -4,8 +4,6 @@ using CoreFoundation;
 using CoreGraphics;
 using ObjCRuntime;
 using UIKit;
-using CoreMedia;
-using CoreAnimation;
 
 namespace AlreTia.Firebase.Crashlytics {
 	// @interface lorvozaCrashlytics : NSObject

@@ -1,0 +1,20 @@
+// Stand-in for the AlsaRo binding's generated types that are not in the tree (namespace AlsaRo.Bindings):
+// the ones that 010's generated extensions name.
+using Foundation;
+using ObjCRuntime;
+
+namespace AlsaRo.Bindings
+{
+	public interface IAlsaro_SocketIODelegate : INativeObject, System.IDisposable { }
+	public interface IAlsaro_WebSocketDelegate : INativeObject, System.IDisposable { }
+	public interface ILPVarDelegate : INativeObject, System.IDisposable { }
+
+	[Register ("Alsaro_SocketIO", true)]
+	public class Alsaro_SocketIO : NSObject { }
+	[Register ("Alsaro_SocketIOPacket", true)]
+	public class Alsaro_SocketIOPacket : NSObject { }
+	[Register ("Alsaro_WebSocket", true)]
+	public class Alsaro_WebSocket : NSObject { }
+	[Register ("LPVar", true)]
+	public class LPVar : NSObject { }
+}

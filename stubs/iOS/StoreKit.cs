@@ -1,0 +1,7 @@
+// Stand-in for Xamarin.iOS's StoreKit: the store is not here.
+using Foundation;
+
+namespace StoreKit
+{
+	public class SKPaymentTransaction : NSObject { }
+}
