@@ -40,6 +40,18 @@ namespace ObjCRuntime
 	static class Handles
 	{
 		static readonly Dictionary<string, IntPtr> names = new Dictionary<string, IntPtr> ();
+
+		// Messages go to libobjc through the bindings' DllImports; here they reach the stand-in's entry points.
+		static Handles ()
+		{
+			System.Runtime.Loader.AssemblyLoadContext.Default.ResolvingUnmanagedDll += (assembly, name) => {
+				if (!name.Contains ("libobjc"))
+					return IntPtr.Zero;
+				Log ($"messages of {assembly.GetName ().Name} answer defaults");
+				var dir = System.IO.Path.GetDirectoryName (typeof (Handles).Assembly.Location);
+				return System.Runtime.InteropServices.NativeLibrary.Load (System.IO.Path.Combine (dir, "libobjc-standin.so"));
+			};
+		}
 		static long last;
 		public static IntPtr Next () => (IntPtr) System.Threading.Interlocked.Increment (ref last);
 		public static IntPtr Of (string name)
