@@ -10,7 +10,12 @@ namespace Android.Content
 		protected Context (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 	}
 
-	public class Intent : Java.Lang.Object { }
+	public class Intent : Java.Lang.Object
+	{
+		public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
+		public const string ActionScreenOff = "android.intent.action.SCREEN_OFF";
+		public const string ActionScreenOn = "android.intent.action.SCREEN_ON";
+	}
 	public class IntentSender : Java.Lang.Object { }
 	public interface ISharedPreferences : IJavaObject { }
 }

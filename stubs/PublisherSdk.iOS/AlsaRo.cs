@@ -1,5 +1,5 @@
 // Stand-in for the AlsaRo binding's generated types that are not in the tree (namespace AlsaRo.Bindings):
-// the ones that 010's generated extensions name.
+// the ones that 010's generated extensions and 011's inbox name.
 using Foundation;
 using ObjCRuntime;
 
@@ -15,6 +15,10 @@ namespace AlsaRo.Bindings
 	public class Alsaro_SocketIOPacket : NSObject { }
 	[Register ("Alsaro_WebSocket", true)]
 	public class Alsaro_WebSocket : NSObject { }
+	[Register ("LPInbox", true)]
+	public class LPInbox : NSObject { }
+	[Register ("LPInboxMessage", true)]
+	public class LPInboxMessage : NSObject { }
 	[Register ("LPVar", true)]
 	public class LPVar : NSObject { }
 }

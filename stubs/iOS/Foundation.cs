@@ -68,6 +68,7 @@ namespace Foundation
 	public class NSDate : NSObject { }
 	public class NSError : NSObject { }
 	public class NSException : NSObject { }
+	public class NSNotification : NSObject { }
 	public class NSUrl : NSObject { }
 	public class NSUserActivity : NSObject { }
 
@@ -82,6 +83,7 @@ namespace Foundation
 
 	public sealed class RegisterAttribute : Attribute
 	{
+		public RegisterAttribute (string name) { }
 		public RegisterAttribute (string name, bool isWrapper) { }
 	}
 

@@ -140,6 +140,14 @@ namespace ObjCRuntime
 		public DelegateProxyAttribute (Type delegateType) { }
 	}
 
+	public sealed class MonoPInvokeCallbackAttribute : Attribute
+	{
+		public MonoPInvokeCallbackAttribute (Type t) { }
+	}
+
+	[AttributeUsage (AttributeTargets.Delegate)]
+	public sealed class MonoNativeFunctionWrapperAttribute : Attribute { }
+
 	public sealed class DesignatedInitializerAttribute : Attribute { }
 	public sealed class NativeAttribute : Attribute { }
 

@@ -53,6 +53,27 @@ namespace UIKit
 		protected UIAlertController (NSObjectFlag t) : base (t) { }
 	}
 
+	public enum UIApplicationState : long
+	{
+		Active,
+		Inactive,
+		Background,
+	}
+
+	public delegate void UIApplicationRestorationHandler (NSObject [] uiObjects);
+
+	// The app object: with no UIKit here, Main returns at once and no delegate is made.
+	public class UIApplication : NSObject
+	{
+		public static void Main (string [] args, string principalClassName, string delegateClassName) => Handles.Log ("no UIKit to run " + delegateClassName);
+	}
+
+	public class UIImagePickerController : UIViewController
+	{
+		public UIImagePickerController () : base (NSObjectFlag.Empty) { }
+	}
+
+	public class UILocalNotification : NSObject { }
 	public class UIAlertViewDelegate : NSObject { }
 	public class UIImage : NSObject { }
 	public class UITraitCollection : NSObject { }
