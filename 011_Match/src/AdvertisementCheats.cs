@@ -5,7 +5,7 @@ using System.Linq;
 using JetBrains.Annotations;
 using Lime;
 using RainbowDash;
-using DataTracking;
+using static DataTracking;
 using Match;
 using Match.Advertisement;
 using Match.Testing;

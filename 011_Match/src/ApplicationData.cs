@@ -12,10 +12,8 @@ using Match.Passport;
 using Match.ScreensAndDialogs;
 using Match.Source.Utility;
 using Match.Storage;
-using Match.Storage.Serializer;
 using Match.Testing;
 using Match.Tournament;
-using Match.Transitions;
 
 namespace Match
 {

@@ -6,14 +6,14 @@ using TravelMatch.Types;
 using TravelMatch.Types.Sam;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Match.Analytics.StatisticsSchema.Data.EventData;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.Events;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.Map;
 using TravelMatch.Types.Components;
 using Match.ScreensAndDialogs.StartLevelDialog;
 using Match.Social;
-using Match.Utility;
+using static Match.Utility;
 using Match.Tutorial;
 
 namespace Match

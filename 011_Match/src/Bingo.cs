@@ -1,18 +1,11 @@
 using Match.AnimationAcceleration;
 using Match.Components;
-using Match.Extensions.Widgets;
-using Match.Platforms;
 using Match.RewardDialogs.New;
 using Match.ScreensAndDialogs;
-using Match.ScreensAndDialogs.BalanceShop;
-using Match.ScreensAndDialogs.Currency;
 using Match.ScreensAndDialogs.GameScreen;
 using Match.ScreensAndDialogs.Map;
 using static Match.ScreensAndDialogs.Map.ReefCityMap;
-using Match.ScreensAndDialogs.PagedScrollView;
 using Match.ScreensAndDialogs.StartLevelDialog;
-using Match.Source.Button;
-using Match.Source.LevelTracker;
 using Match.ReskinnableCity;
 using Match.Source.Utility;
 using Match.Tutorial;
@@ -32,7 +25,7 @@ using static Match.ScreensAndDialogs.GameScreen.GameScreenPayload;
 using System.Collections;
 using static Match.ScreensAndDialogs.GameScreen.GameScreenPayload.EventIcons;
 using Match.Advertisement;
-using Match.Analytics.StatisticsSchema.Data.EventData;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using static Match.Analytics.StatisticsSchema.Data.EventData.Event;
 
 namespace Match

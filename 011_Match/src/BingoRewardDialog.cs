@@ -3,7 +3,6 @@ using Match.RewardDialogs.New;
 using Lime;
 using BigFishCommon.UI;
 using TravelMatch;
-using TravelMatch.Resources;
 
 namespace Match
 {

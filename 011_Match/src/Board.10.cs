@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Lime;
-using ProtocolLib;
-using TravelMatch.Shared.Types;
 
 namespace Match
 {

@@ -218,7 +218,7 @@ namespace Match
 			RendererWrapper.Current.PopState();
 		}
 
-		public readonly List<PlayBoard.KiteGenerator> KiteGenerators = new List<PlayBoard.KiteGenerator>();
+		public readonly List<PlayBoard.KiteGeneratorController> KiteGenerators = new List<PlayBoard.KiteGeneratorController>();
 
 		private readonly RenderChain kiteGeneratorsRenderChain = new RenderChain();
 
@@ -247,8 +247,6 @@ namespace Match
 			}
 			return 2;
 		}
-
-		public List<BoardItems.WrappedCandy> WrappedCandies = new List<BoardItems.WrappedCandy>();
 
 		private readonly RenderChain renderChain = new RenderChain();
 

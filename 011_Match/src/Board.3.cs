@@ -520,7 +520,7 @@ namespace Match
 				var line = new List<string>();
 				line.Add($"Size {width}x{height}");
 				LongboardActiveAreas.ForEach(a => {
-					line.Add($"{(a.Direction == LongboardDirection.Vert ? "Rows" : "Columns")} {a.First}-{a.Last}");
+					line.Add($"{(a.Direction == LongboardDirection.Vertical ? "Rows" : "Columns")} {a.First}-{a.Last}");
 				});
 				writer.WriteLine("(" + String.Join(", ", line.ToArray()) + ")");
 			}

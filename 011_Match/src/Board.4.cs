@@ -4,12 +4,7 @@ using System.IO;
 using System.Linq;
 using Lime;
 using Match.BoardItems;
-using Match.GameState;
-using Match.RewardChest;
-using Match.ScorePassGame;
 using Match.Testing;
-using Match.UI;
-using PlayBoard;
 
 namespace Match;
 
@@ -588,7 +583,7 @@ public partial class Board
 		}
 		// Kite generator chains are drawn at their item's cell, so every kite generator is
 		// expected to have an item with a cell.
-		foreach (Cell item in KiteGenerators.Select((rm k) => k.Item.cell))
+		foreach (Cell item in KiteGenerators.Select((PlayBoard.KiteGeneratorController k) => k.Item.cell))
 		{
 			if (item.BlockedByChain)
 			{
@@ -850,7 +845,7 @@ public partial class Board
 				SetCutoutTransparency(wrappedCandy.Widget, position.X, position.Y);
 			}
 		}
-		foreach (rm kiteGenerator in KiteGenerators)
+		foreach (PlayBoard.KiteGeneratorController kiteGenerator in KiteGenerators)
 		{
 			IntVector2 position2 = kiteGenerator.Item.cell.Position;
 			SetCutoutTransparency(kiteGenerator.Widget, position2.X, position2.Y);

@@ -5,9 +5,6 @@ using System.Text.RegularExpressions;
 using Lime;
 using Yuzu;
 using Match.BoardItems;
-using Match.Serialization;
-using Match.SerializationHelpers;
-using RemoteScripting;
 using static Match.DirectionHelpers;
 
 namespace Match
@@ -377,7 +374,6 @@ namespace Match
 			return visual["Cells"].Nodes.Count * 2;
 		}
 
-		public enum WallDetectionMode { Default, OnlyUnbreakable }
 		
 		public BaffleWallsBoard BaffleWalls
 		{

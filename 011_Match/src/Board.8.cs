@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Rendering;
 using Match.BoardItems;
-using Serialization;
 using Widget = Lime.Widget;
 using Yuzu;
-using Toolbox.Json;
 
 #pragma warning disable CA1050
 

@@ -42,7 +42,7 @@ public partial class Board
 
                         // Bonus items and flash bombs are skipped here and drawn by RenderBonuses
                         // instead.
-                        if (c.Item != null && c.Item.bonus == Bonus.None && c.Item.kind != ItemKind.FlashBomb) {
+                        if (c.Item != null && c.Item.bonus == BonusType.None && c.Item.kind != ItemKind.FlashBomb) {
                             // A flying item is queued once into flyingItems and not drawn in the
                             // grid pass. If it has a widget, it becomes the exploding cell so it
                             // draws on top.
@@ -62,7 +62,7 @@ public partial class Board
 
                         // Chains are drawn under an empty cell, or under an item with no widget
                         // and no bonus. Bonus cells get their chain in RenderBonuses.
-                        if ((c.Item == null || (c.Item.widget == null && c.Item.bonus == Bonus.None)) && !c.IsGenerator
+                        if ((c.Item == null || (c.Item.widget == null && c.Item.bonus == BonusType.None)) && !c.IsGenerator
                             && c.Item?.kind != ItemKind.WrappedCandy) {
                             if (c.BlockedByChain) {
                                 DrawChain(c, globalColor);
@@ -156,7 +156,7 @@ public partial class Board
             globalColor = ModulateAlpha(globalColor, (byte)(255 * alphaProgress));
 
             foreach (Cell cell in EnumerateCellsWithItems()) {
-                if (cell.Item.bonus == Bonus.None && cell.Item.kind != ItemKind.FlashBomb) {
+                if (cell.Item.bonus == BonusType.None && cell.Item.kind != ItemKind.FlashBomb) {
                     continue;
                 }
 

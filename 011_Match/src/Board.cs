@@ -3,14 +3,7 @@ using System.Linq;
 using Yuzu;
 using Lime;
 using Match.BoardItems;
-using Match.Game;
 using System;
-using Purchasing;
-using Quest;
-using Serpent;
-using Match.BoardItems.BoardWrappers;
-using Match.Settings;
-using RuntimeValues.Game;
 
 namespace Match
 {
@@ -178,7 +171,6 @@ namespace Match
 			MatchHightlightBrightness = 0.5f,
 			MatchHightlightSize = 0.2f;
 
-		public static Vector2 CellSize;
 		
 		public Frame BoardAnimsFrame;
 
@@ -249,11 +241,6 @@ namespace Match
 			RendererWrapper.Current.PopState();
 		}
 
-		public readonly List<PlayBoard.KiteGenerator> KiteGenerators = new List<PlayBoard.KiteGenerator>();
-        private readonly RenderChain kiteGeneratorsRenderChain = new RenderChain();
-		private readonly RenderChain kiteGeneratorsPeenWheelRenderChain = new RenderChain();
-		private readonly RenderChain kiteGeneratorFxsRenderChain = new RenderChain();
-		private readonly List<Widget> kiteGeneratorFxs = new List<Widget>();
 
 		public void PlayKiteGeneratorDamageEffect(Vector2 pos, float rotation, string animation = "Start")
 		{
@@ -266,9 +253,9 @@ namespace Match
 			fx.RunAnimation(animation);
 		}
 
-		public void CreateKiteGenerator(IntVector2 position, PlayBoard.KiteGenerator.KiteGeneratorState initialState = PlayBoard.KiteGenerator.KiteGeneratorState.Ready)
+		public void CreateKiteGenerator(IntVector2 position, PlayBoard.KiteGeneratorController.KiteGeneratorState initialState = PlayBoard.KiteGeneratorController.KiteGeneratorState.Ready)
 		{
-			var kiteGenerator = new PlayBoard.KiteGenerator(initialState);
+			var kiteGenerator = new PlayBoard.KiteGeneratorController(initialState);
 			var cell = GetCell(position);
 			cell.Item = new Item {
 				kind = ItemKind.KiteGenerator,
@@ -302,7 +289,7 @@ namespace Match
 			}
 		}
 
-		public void RemoveKiteGenerator(PlayBoard.KiteGenerator kiteGenerator)
+		public void RemoveKiteGenerator(PlayBoard.KiteGeneratorController kiteGenerator)
 		{
 			// Widget must already exist; this expects CreateKiteGeneratorsWidgets to have run.
 			kiteGenerator.Widget.Unlink();

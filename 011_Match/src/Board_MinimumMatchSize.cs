@@ -6,10 +6,6 @@ using BigFishCommon;
 using TravelMatch.Types;
 using TravelMatch;
 using BigFish.Types;
-using TravelMatch.TheaterPlay;
-using TravelMatch.BoosterMachine;
-using TravelMatch.HealthSystem;
-using TravelMatch.ResourcesCollection;
 
 namespace Match
 {

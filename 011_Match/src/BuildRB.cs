@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Lime;
-using SimpleMath;
 using TravelMatch;
 using TravelMatch.Types;
 

@@ -1,20 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Match.ProgressTracking;
-using Match.Types;
 using Yuzu;
 using Lime;
 using System.Collections;
-using Match.ScreensAndDialogs.DataTracking;
-using Match.Notifications;
-using Match.Extensions;
-using Match.Questing.OfferRequirementsChecker;
 using Match.ScreensAndDialogs;
-using Match.ScreensAndDialogs.AlertDialogs;
-using Match.Types.Configs;
 using Match.AnimationAcceleration;
-using Match.ProgressTracking.Models;
 using TravelMatch.Types;
 
 namespace Match

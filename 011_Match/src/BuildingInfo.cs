@@ -1,6 +1,4 @@
 using System;
-using Match.ProgressTracking;
-using Match.ScreensAndDialogs.DataTracking;
 using TravelMatch.Types.Configs;
 using Lime;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using ProtoBuf;
-using Match.Analytics.StatisticsSchema.Data;
+using static Match.Analytics.StatisticsSchema.Data;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.GameScreen;
 using Match.ScreensAndDialogs.Map;

@@ -1,8 +1,5 @@
 using Lime;
-using Match.Common.Segment;
 using CyvaRio;
-using GupsLocalize;
-using Toolbox;
 using TravelMatch.Types;
 
 namespace Match

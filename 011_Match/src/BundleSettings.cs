@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Yuzu.Json;
-using SimpleDownloader;
 using Lime;
 namespace Match
 {

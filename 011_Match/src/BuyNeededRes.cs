@@ -1,6 +1,5 @@
 using System;
 using Lime;
-using TravelMatch.Types.Model;
 
 namespace Match
 {

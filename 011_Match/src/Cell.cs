@@ -163,6 +163,8 @@ namespace Match
 
 		public bool BlockedByChain => GetChainLevel() >= 0;
 		public bool BlockedByLock => lockState > 0 || LockOpeningTimer > 0;
+		public bool BlockedByLocksChainsGummy => BlockedByLock || BlockedByChain || IsIce;
+		public BonusType AbilityBonus => Item?.bonus ?? BonusType.None;
 
 		public bool isLockedByLongboard;
 
@@ -181,6 +183,22 @@ namespace Match
 			else
 			{
 				autoBreakTimer = time;
+			}
+		}
+
+		/// <summary>
+		/// The board breaks the cell on its next update, with the given attribute.
+		/// </summary>
+		public void Break(BreakType type)
+		{
+			autoBreakAttribute = type;
+			AutoBreak(float.Epsilon);
+		}
+
+		public void RemoveIceCube(Cell cell)
+		{
+			if (cell.IsIce) {
+				cell.blocked = Board.None;
 			}
 		}
 

@@ -16,6 +16,7 @@ namespace Match
         DyingSpiral,
         FlyingTo,
         SwappingWithWalker,
-        LockOpening
+        LockOpening,
+        None = Idle, Normal = Idle, Full = Idle
     }
 }

@@ -10,7 +10,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Lime;
 using Match.Testing;
-using Match.Types;
 using RainbowDash;
 using File = System.IO.File;
 

@@ -6,7 +6,7 @@ using Lime;
 using Yuzu;
 using ProtoBuf;
 using System.IO;
-using SurpriseReward;
+using static Match.SurpriseReward;
 
 namespace Match
 {

@@ -1,17 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
-using Match.Gem;
-using Match.BoardTargets;
 using Match.ReskinnableCity;
 using Match.Testing;
 
 using Lime;
-using Game;
-using Match.BubbleStandOff;
-using Match.LevelRewards;
-using Match.CollectibleSupport.Board;
-using Match.Monetization.Dice;
 
 namespace Match
 {

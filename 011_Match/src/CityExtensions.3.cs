@@ -1,6 +1,5 @@
 using Match.ReskinnableCity;
 using Match.ScreensAndDialogs.Map;
-using Match.Types;
 using System;
 using System.Collections.Generic;
 using TravelMatch.Types.Configs;

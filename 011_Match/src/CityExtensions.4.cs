@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Match.ReskinnableCity;
 using Match.ScreensAndDialogs.Map;
 using TravelMatch.Types.Configs;
-using City = TravelMatch.Types.Config.City;
+using City = Match.City;
 
 namespace Match;
 

@@ -1,8 +1,6 @@
 using Lime;
 using Match;
 using TravelMatch.Types;
-using Utils;
-using VoodooSanity;
 
 namespace Match;
 

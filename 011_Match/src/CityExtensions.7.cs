@@ -1,4 +1,3 @@
-using Serializer;
 
 namespace Match
 {

@@ -1,5 +1,5 @@
 using System;
-using GameHttpClient;
+using static Match.GameHttpClient;
 using Match;
 using Newtonsoft.Json.Linq;
 using System.Threading.Tasks;

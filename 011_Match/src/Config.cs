@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Match.GameConfig;
 using Match.Events;
-using Match.Types.Json;
 
 namespace Match
 {

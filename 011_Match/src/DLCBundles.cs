@@ -1,4 +1,3 @@
-using AssetBundles;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

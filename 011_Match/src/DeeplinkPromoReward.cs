@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cachalot;
 using JetBrains.Annotations;
 using Lime;
 using TravelMatch.Types.Sam;

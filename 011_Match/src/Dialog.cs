@@ -6,7 +6,7 @@ using System.Diagnostics;
 using System.Threading;
 using Lime;
 using TravelMatch.Types.Components;
-using Match.DataTracking;
+using static Match.DataTracking;
 using RainbowDash;
 using Match.Source.Utility;
 using TravelMatch.Types;
@@ -595,6 +595,11 @@ public class Dialog : IDisposable
 		var tutorialScene = new TutorialScene(info, scene, city, skin, customScene) ;
 		tutorialScene.ReloadFrame();
 		return tutorialScene;
+	}
+
+	public TutorialDialog NewTutorialDialog(Tutorial.TutorialData data, City? city = null, Sam.Skin? samSkin = null)
+	{
+		return new TutorialDialog(data, RootLayer < (int)Layer.Tutorial1 ? Layer.Tutorial1 : Layer.Tutorial2, city: city);
 	}
 
 	public void AfterDisappear(TaskList tasks, Action handler)

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MsonParser;
+using static Match.MsonParser;
 
 namespace Match
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Lime;
-using Match.Common;
 
 namespace Match
 {

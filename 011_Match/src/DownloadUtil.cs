@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Lime;
-using Match.Types;
 
 namespace Match
 {

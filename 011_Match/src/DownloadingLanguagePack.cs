@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Lime;
-using Match.DataTracking;
+using static Match.DataTracking;
 using Match.Source.Utility;
 
 namespace Match {

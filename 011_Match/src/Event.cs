@@ -1,8 +1,7 @@
 using Lime;
-using Match.Analytics.StatisticsSchema.Data.EventData;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using System;
 using System.Collections.Generic;
-using Match.Common;
 using RainbowDash;
 
 namespace Match

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Match.Common;
 using Match.DecorativeEvents;
 using Match.Events;
 

@@ -1,7 +1,5 @@
 using Lime;
 using System;
-using Match.BM;
-using EventType = Match.BM.EventType;
 using Orientation = Lime.Orientation;
 using Yuzu;
 

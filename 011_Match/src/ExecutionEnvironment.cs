@@ -5,8 +5,13 @@ namespace Match
     /// </summary>
     public enum ExecutionEnvironment
     {
+        Development = -1,
         QA = 0,
+        Qa = QA,
+        Quality = QA,
         Stage = 1,
-        Production = 2
+        Production = 2,
+        Tftv_Local = 3,
+        DevBuild = Development
     }
 }

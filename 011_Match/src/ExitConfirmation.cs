@@ -2,10 +2,9 @@ using Lime;
 using System.Collections.Generic;
 using System;
 using TravelMatch.Types.Sam;
-using Serializer;
 using System.Linq;
 using Match.Advertisement;
-using RewardCalendar;
+using static Match.RewardCalendar;
 
 namespace Match
 {

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Analytics.StatisticsSchema.Data.EventData;
-using Match.Events.Impl;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.Events.FTUEJourneyEvent;
-using Match.Source.Rainbow.ApplicationLayer.DebugOverlay;
 using Match.Source.Utility;
 
 namespace Match

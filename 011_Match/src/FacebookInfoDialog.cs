@@ -1,5 +1,4 @@
 using Lime;
-using Serializer;
 using System.Linq;
 
 namespace Match

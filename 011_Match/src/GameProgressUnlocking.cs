@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Lime;
-using Match.Common;
 using ProtoBuf;
 using Yuzu;
 

@@ -1,4 +1,3 @@
-using Shrinker;
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;

@@ -3,52 +3,22 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.BFGServices.Models;
-using Match.BFGServices.Protocols;
-using Match.Cakes;
-using Match.Collectable;
-using Match.Common.Enums;
-using Match.Communication.Models.UserActions;
 using Match.Components;
-using Match.DataSource;
-using Match.DataSource.City;
-using Match.DeepLinks;
-using Match.Entities.Cities;
-using Match.Entities.StarterPacks;
 using Match.Events;
 using Match.SocialManager;
 using Match.Tutorial;
-using Presentation.MVP.Views.Store;
-using Match.ScreensAndDialogs.Hub;
 
-using BBIs;
-using Match.CommonComponents.DonationScrap;
-using Match.Newsletter;
 using Match.ScreensAndDialogs.Map;
 using Match.Social;
 using TravelMatch.Types;
 using TravelMatch.Types.Sam;
 using Toolbox = Match.Toolbox;
-using Match.Cheats.Revolver;
-using Match.Invites;
-using Match.ScreensAndDialogs.NotificationCenter;
-using Match.ScreensAndDialogs.Shop.VIPProgram;
-using Match.Snapshots;
-using MatchOpenShelf = Match.Shelves.Open.MatchOpenShelf;
 using MapFlowManager = Match.ScreensAndDialogs.Map.MapFlowManager<Match.GlobalMap>;
 using MapFlowEvent = Match.ScreensAndDialogs.Map.MapFlowEvent<Match.GlobalMap>;
-using Match.BuildYourIsland.TaskManagers;
-using Match.Cheats.Shortcuts;
 using Match;
 using MathHelper = Match.Components.MathHelper;
 using Match.BuildYourIsland.TicketMania;
-using Match.SocialFlow;
-using Match.Idle.Core;
-using Match.ScreensAndDialogs.Map.CityPass;
-using SkuIdentifierSupplier = Match.DataSource.City.SkuIdentifierSupplier;
 
-using Match.PostLoginPopupsFlow;
-using IReactive = Match.V2.Reactive.IReactive;
 
 namespace Match
 {
@@ -652,7 +622,7 @@ namespace Match
         protected override void AfterShow()
         {
             base.AfterShow();
-            music = islandMiniGame ? The.SoundManager.PlayMusic("SearchingIslandLoop", looping: true, gain: 1f, entryPoint: 0.5f) : The.SoundManager.PlayMusic("Theme", looping: true, gain: 1f, entryPoint: 0.5f);
+            music = islandMiniGame ? The.SoundManager.PlayMusic("SearchingIslandLoop", loop: true, fadeIn: 1f, delay: 0.5f) : The.SoundManager.PlayMusic("Theme", loop: true, fadeIn: 1f, delay: 0.5f);
             if (autoRestoreScale)
             {
                 SetScale(The.Progress.GlobeScale);

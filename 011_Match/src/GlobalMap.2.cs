@@ -11,7 +11,6 @@ namespace Match
 	using Match.Components;
 	using Match.ScreensAndDialogs;
 	using Match.ScreensAndDialogs.SceneElements;
-	using Match.Theming;
 
 	/// <summary>
 	/// Controller for global map.

@@ -1,27 +1,15 @@
 using Leanplum;
-using Serializer;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using Lime;
-using SocialNetworks;
-using static Match.Social.Peeky.Extensions;
 using Match.BuildYourIsland;
 using Match.Events.GummyOlympics;
-using Match.Events.LiveOpsLite;
-using OperationsCommon;
 using Yuzu;
-using Match.Live.IdlePay;
 using TravelMatch.Types;
-using Match.Social.Challenge;
-using Match.Events.WeekendGetaway;
-using Match.Progress;
-using Match.Events.TravelJar;
-using Match.Events.Birthday7;
 using MusicShowdown = Match.Events.MusicShowdown;
 using Match.ScreensAndDialogs.GameScreen;
-using Match.Events.BattleTimeDecorateIsland;
 using Match.BuildYourIsland.TicketMania;
 
 namespace Match

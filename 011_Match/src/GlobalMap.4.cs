@@ -1,10 +1,8 @@
 using Lime;
-using Match.Operations;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Match.BFGServices;
-using RemoteScripting.Reactions;
 using Match.Advertisement;
 using Match.BuildYourIsland;
 using Match.Components;
@@ -12,9 +10,6 @@ using Match.LiveOpsLite;
 using Match.Passport;
 using Match.Tutorial;
 using Match.BuildYourIsland.TicketMania;
-using Match.BuildYourIsland.TicketMania.ThreeByNineRuleGames;
-using RemoteScripting.Data;
-using Match.Store;
 
 namespace Match
 {

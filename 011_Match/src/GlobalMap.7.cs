@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.BuildYourIsland.TicketMania;
-using Match.Ex;
-using Match.LiveOps;
-using Match.Source.Comms;
 using Match.Source.Utility;
-using Match.Utils;
 
 namespace Match
 {

@@ -2,60 +2,26 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Lime;
-using Match.Common;
 using Match.Advertisement;
-using Match.Economy;
-using Match.Common.ScreensAndDialogs;
-using Match.Common.Extensions;
-using Match.Common.ScreensAndDialogs.Dialogs;
-using Match.Common.ScreensAndDialogs.Lives;
-using Match.Common.ScreensAndDialogs.Profile;
-using Match.Common.ScreensAndDialogs.SceneElements;
-using Match.Common.ScreensAndDialogs.Tournament;
-using Match.Common.ScreensAndDialogs.Core;
-using Match.CommonTutorial;
 using Match.ExtraLives;
-using Match.Progress;
-using Match.Providers.Interfaces;
-using Match.Unity;
-using Match.Unity.Communication;
 
-using Match.MarathonEvent;
 using Match.PuzzleEvent;
-using Match.Providers;
-using VoucherType = Match.Economy.VoucherType;
-using Cascade.Tutorials;
 using Match.Events.VIPAccount;
-using Match.Events.TeamHunts;
 using Match.Events;
-using Match.World;
 using Match.Components;
 using Match.ReskinnableCity;
-using Match.Events.Bingo;
-using Match.Events.TimeTrial;
-using Match.Achievements;
+using static Match.Achievements;
 using Match.BuildYourIsland;
-using Match.BuildYourIsland.Quests;
-using Match.BuildYourIsland.FeatureScreens;
 using Match.BuildYourIsland.TicketMania;
 using Match.Events.FTUEJourneyEvent;
-using Match.Events.GiftLinkEvent;
-using Match.ScreensAndDialogs.Achievement;
 using Match.ScreensAndDialogs.Map;
-using Match.ScreensAndDialogs.Map.CityList;
 using Match.Tournament;
-using Match.Tournament.EoCTournament;
-using Match.Tournament.TeamTournament;
+using static Match.Tournament.EoCTournament;
+using static Match.Tournament.TeamTournament;
 using Match.Tutorial;
-using Match20.Components;
-using Match20.ScreensAndDialogs;
-using Cascade20.ScreensAndDialogs.Shop;
-using Match.ScreensAndDialogs.Lives;
-using Match.Tutorial.Logic;
 using Leanplum;
-using RemoteScripting;
-using Serializer;
 using Yuzu;
+using static Match.Tournament.Tournament;
 
 namespace Match
 {
@@ -275,7 +241,7 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 
 			// Starter Pack pop-up
 			globalMapFlowManager.AddMapFlowEvents(
-				new StarterPackBadgeIntroductionFlow<GlobalMap>()
+				new Map.StarterPackBadgeIntroductionFlow<GlobalMap>()
 			);
 			globalMapFlowManager.AddMapFlowEvent(new ShowStarterPackPopup());
 
@@ -298,22 +264,22 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 			// kept in that order.
 			foreach (ExtraLives extraLives in The.EventManager.ExtraLives)
 			{
-				globalMapFlowManager.AddMapFlowEvent(new ExtraLivesProlongationEvent<GlobalMap>(extraLives));
-				globalMapFlowManager.AddMapFlowEvent(new ExtraLivesFirstApplyEvent<GlobalMap>(extraLives));
-				globalMapFlowManager.AddMapFlowEvent(new ExtraLivesEndingEvent<GlobalMap>(extraLives));
+				globalMapFlowManager.AddMapFlowEvent(new Map.ExtraLivesProlongationEvent<GlobalMap>(extraLives));
+				globalMapFlowManager.AddMapFlowEvent(new Map.ExtraLivesFirstApplyEvent<GlobalMap>(extraLives));
+				globalMapFlowManager.AddMapFlowEvent(new Map.ExtraLivesEndingEvent<GlobalMap>(extraLives));
 			}
 
-			globalMapFlowManager.AddMapFlowEvent(new DecorativeEventEnded<GlobalMap>());
-			globalMapFlowManager.AddMapFlowEvent(new DecorativeEventLiteEnded<GlobalMap>());
+			globalMapFlowManager.AddMapFlowEvent(new Map.DecorativeEventEnded<GlobalMap>());
+			globalMapFlowManager.AddMapFlowEvent(new Map.DecorativeEventLiteEnded<GlobalMap>());
 			// The ball counter badge is added only while the board is not completed.
 			if (!Bingo.IsBoardCompleted())
 			{
-				globalMapFlowManager.AddMapFlowEvent(new BingoBadgeBallsCounterEvent<GlobalMap>(The.EventManager.ActualBingo, Root, this));
+				globalMapFlowManager.AddMapFlowEvent(new Bingo.BingoBadgeBallsCounterEvent<GlobalMap>(The.EventManager.ActualBingo, Root, this));
 			}
 
-			globalMapFlowManager.AddMapFlowEvent(new OpenBingoEventDialogOnWinEvent<GlobalMap>());
-			globalMapFlowManager.AddMapFlowEvent(new BingoEventEnded<GlobalMap>());
-			globalMapFlowManager.AddMapFlowEvent(new BingoShowDiagramOnCompleteLastCity(this));
+			globalMapFlowManager.AddMapFlowEvent(new Bingo.OpenBingoEventDialogOnWinEvent<GlobalMap>());
+			globalMapFlowManager.AddMapFlowEvent(new Bingo.BingoEventEnded<GlobalMap>());
+			globalMapFlowManager.AddMapFlowEvent(new Bingo.BingoShowDiagramOnCompleteLastCity(this));
 			globalMapFlowManager.AddMapFlowEvent(new VipAccountActivation<GlobalMap>());
 			globalMapFlowManager.AddMapFlowEvent(new ShowPopups());
 
@@ -334,9 +300,9 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 			}
 
 			globalMapFlowManager.AddMapFlowEvent(new CascadeEventThresholdNotPassedFlow<GlobalMap>());
-			globalMapFlowManager.AddMapFlowEvent(new TicketManiaEndedEvent<GlobalMap>());
-			globalMapFlowManager.AddMapFlowEvent(new GoldenOfferPromoFlow<GlobalMap>());
-			globalMapFlowManager.AddMapFlowEvent(new GoldenOfferAfterPurchaseFlow<GlobalMap>());
+			globalMapFlowManager.AddMapFlowEvent(new Map.TicketManiaEndedEvent<GlobalMap>());
+			globalMapFlowManager.AddMapFlowEvent(new Map.GoldenOfferPromoFlow<GlobalMap>());
+			globalMapFlowManager.AddMapFlowEvent(new Map.GoldenOfferAfterPurchaseFlow<GlobalMap>());
 
 			globalMapFlowManager.AddMapFlowEvent(new IslandMiniGameStartTutorial());
 			globalMapFlowManager.AddMapFlowEvent(new TicketManiaFlyToCity());

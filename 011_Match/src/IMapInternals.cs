@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Yuzu;
 using Lime;
 using Match.Components;
-using Match.ServerValidations;
 
 namespace Match
 {

@@ -13,7 +13,7 @@ namespace Match
 			BitStream bitStream = new BitStream(0);
 			bitStream.WriteDimension(board.KiteGenerators.Count);
 
-			foreach (PlayBoard.KiteGenerator value in board.KiteGenerators)
+			foreach (PlayBoard.KiteGeneratorController value in board.KiteGenerators)
 			{
 				bitStream.WriteDimension(value.Item.cell.Position.X);
 				bitStream.WriteDimension(value.Item.cell.Position.Y);
@@ -35,7 +35,7 @@ namespace Match
 				var y = bitStream.ReadDimension();
 				// The state is stored as its integer value, so changing the enum's numbering
 				// alters how saved text decodes.
-				var createState = (PlayBoard.KiteGenerator.KiteGeneratorState)bitStream.ReadDimension();
+				var createState = (PlayBoard.KiteGeneratorController.KiteGeneratorState)bitStream.ReadDimension();
 				board.CreateKiteGenerator(new Lime.IntVector2(x, y), createState);
 			}
 		}

@@ -1,7 +1,6 @@
 using System;
 using Lime;
 using Match.ScreensAndDialogs.Map;
-using Match.ScreensAndDialogs.TournamentInfo;
 using TravelMatch.Types;
 using TravelMatch.Types.Sam;
 using Yuzu;

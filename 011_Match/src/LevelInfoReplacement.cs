@@ -17,7 +17,7 @@ namespace Match
 		{
 			if(kind.IsMarble()) {
 				Goals.Goals[kind.ToMarbleNumber()] = value;
-			} else if(kind == ItemKind.Engineering) {
+			} else if(kind == ItemKind.Marble1) {
 				// Stored scaled by 100; setting 5 stores 500 and GetGoalValue returns 5.
 				EngineeringGoal = value * 100;
 			} else if(kind == ItemKind.Marble2){
@@ -31,7 +31,7 @@ namespace Match
 		{
 			if(kind.IsMarble()) {
 				return Goals.Goals[kind.ToMarbleNumber()];
-			} else if(kind == ItemKind.Engineering) {
+			} else if(kind == ItemKind.Marble1) {
 				return EngineeringGoal / 100;
 			} else if(kind == ItemKind.Marble2) {
 				return AestheticsGoal / 100;

@@ -7,7 +7,6 @@ using Lime;
 using RainbowDash;
 using TravelMatch.Types;
 using Match.ScreensAndDialogs.Map;
-using TravelMatch.Types.Bears;
 
 namespace Match
 {

@@ -2,7 +2,6 @@ using System;
 using Lime;
 using Match.Advertisement;
 using Match.ExtraLives;
-using Match.LevelSelection;
 using Match.Testing;
 
 namespace Match

@@ -9,7 +9,6 @@ using System.Runtime.ExceptionServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
-using RaltaVel.Utils.RemoteScripting;
 using Lime;
 using Match.Testing;
 using RainbowDash;

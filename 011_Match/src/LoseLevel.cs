@@ -4,14 +4,13 @@ using System.Linq;
 using Lime;
 using BigFish;
 using Match.Advertisement;
-using Match.Bubbles;
 using Match.ScreensAndDialogs.Map;
 using TravelMatch.Types;
 using TravelMatch.Types.Configs;
 using TravelMatch.Types.Sam;
 using Match.Tutorial;
 
-using BFGPurchaseManager = Match.Purchase.BFGPurchaseManager;
+using BFGPurchaseManager = Match.BFGPurchaseManager;
 
 namespace Match
 {

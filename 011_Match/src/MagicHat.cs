@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Analytics.StatisticsSchema.Data.EventData;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.ConfigParser;
 using RainbowDash;
 using Match.ScreensAndDialogs.GameScreen;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using Match.Badges;
 using Match.Tutorial;
 using TravelMatch.Types;
 using TravelMatch.Types.Sam;

@@ -13,7 +13,6 @@ using Android.Widget;
 using Android.Net;
 
 using Com.Dalrivel.Belvadex;
-using Com.Dalrivel.Belvadex.BfgGdpr;
 using Com.Dalrivel.Belvadex.Bfgreporting;
 using Com.Dalrivel.Belvadex.Deeplinking;
 using CO.Valmelia.Sdk;
@@ -26,15 +25,10 @@ using Xamarin.Facebook;
 using Android.Support.V4.App;
 using Android;
 using Android.Content.PM;
-using Android.Views.InputMethods;
 using System.IO;
 using Com.Lorvodor.Mediationsdk;
-using Android.Graphics;
 using Android.Content.Res;
 using System.Security.Cryptography;
-using Android.Support.V4.Content;
-using Android.Provider;
-using Android.Support.V7.App;
 using TravelMatch;
 using TravelMatch.Android;
 

@@ -9,7 +9,6 @@ using Match.ScreensAndDialogs;
 using Match.Testing;
 using Newtonsoft.Json.Linq;
 using RainbowDash;
-using TravelMatch.Data;
 
 namespace Match
 {

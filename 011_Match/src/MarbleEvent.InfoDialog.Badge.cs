@@ -1,7 +1,6 @@
 using System;
 using Lime;
 using RainbowDash;
-using TravelMatch.Data.DataTracking;
 using TravelMatch.Types;
 
 namespace Match

@@ -4,13 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Lime;
-using Match.RewardDialogs.Common;
 using Match.RewardDialogs.New;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.GameScreen;
 using Match.Testing;
 using RainbowDash;
-using TravelMatch.Data.DataTracking;
 using TravelMatch.Types.MarbleEvents;
 
 namespace Match

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Lime;
 using Match.RewardDialogs.New;
-using Match.ScreensAndDialogs.Popups;
 using Match.SocialManager;
 using Match.Testing;
 

@@ -2,11 +2,9 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Lime;
-using BrainCloudLime;
 using Match.LORVOZAServices;
 using Match.Social;
-using Match.UI;
-using WELRARIOBrainCloudWrapper;
+using static Match.WELRARIOBrainCloudWrapper;
 
 namespace Match
 {

@@ -1,6 +1,5 @@
 using System;
 using Lime;
-using Match.Common.Model;
 using System.Linq;
 
 namespace Match

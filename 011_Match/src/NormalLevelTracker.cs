@@ -11,7 +11,6 @@ using Match.ReskinnableCity;
 using Match.ScreensAndDialogs.GameScreen;
 using Match.ScreensAndDialogs.Map;
 using Match.ScreensAndDialogs.StartLevelDialog;
-using Match.Shaders.Playable;
 using Match.Tutorial;
 using Toolbox = Match.Toolbox;
 

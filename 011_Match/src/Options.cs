@@ -7,7 +7,6 @@ using Foundation;
 using Yuzu;
 using Lime;
 using RainbowDash;
-using Match.Logic;
 using Match.ScreensAndDialogs.SceneElements;
 
 namespace Match

@@ -1,20 +1,15 @@
 using Lime;
-using Match.EventLogic;
 using Match.DecorativeEvents;
 using Match.DecorativeEventsLite;
 using Match.Events.GummyOlympics.Dialogs.TrophyRoom;
 using Match.Passport;
 using Match.PuzzleEvent;
-using Match.PuzzleEvent.CityUnlock;
-using Match.PuzzleEvent.CompleteEventDialog;
 using Match.Tutorial;
-using RainbowDash.Input;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TravelMatch;
-using TravelMatch.NotEnoughCoins;
 using TravelMatch.Types;
 using TravelMatch.Types.Components;
 using TravelMatch.Types.Sam;
@@ -22,7 +17,6 @@ using Yuzu;
 using Yuzu.Json;
 using Action = System.Action;
 using RainbowDash;
-using TravelMatch.Types.SchemaUtility;
 using Mathf = Lime.Mathf;
 using ICloneable = Yuzu.Util.ICloneable;
 
@@ -369,10 +363,10 @@ namespace Match
 			{
 				Root["Boosters"]["CounterGroup"].Components.Get<CounterComponent>().SetCount(boosterCounter.Value);
 			});
-			flyingBoosterPrototype = Toolbox.PrepareFlyingAnimationTemplate(Root, "BoosterFlying", updateBoosters: true);
+			flyingBoosterPrototype = Toolbox.PrepareFlyingAnimationTemplate(Root, "BoosterFlying", completeOnTrigger: true);
 			voucherCounter = new ScoreUpdater(Root["TravelVouchersAmount"], 0);
 			voucherCounter.Set(The.Progress.Vouchers);
-			flyingVoucherPrototype = Toolbox.PrepareFlyingAnimationTemplate(Root, "TravelVoucherFlying", updateBoosters: true);
+			flyingVoucherPrototype = Toolbox.PrepareFlyingAnimationTemplate(Root, "TravelVoucherFlying", completeOnTrigger: true);
 			Root.Tasks.Add(ShowScoreTipTask(Root["Boosters"]));
 		}
 

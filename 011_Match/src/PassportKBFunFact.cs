@@ -1,5 +1,4 @@
 using Lime;
-using Match.Core.Building.Activity;
 
 namespace Match
 {

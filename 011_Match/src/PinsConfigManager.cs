@@ -6,7 +6,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
 using Match.ConfigParser;
-using Serializer;
 using TravelMatch.Types;
 using TravelMatch.Types.Configs;
 

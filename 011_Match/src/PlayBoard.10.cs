@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.BoardItems;
-using Serializer;
 
 namespace Match
 {

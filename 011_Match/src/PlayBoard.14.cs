@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Lime;
-using Match.Nodes;
-using Match.Nodes.CellItemNode;
-using Match.Audio;
-using Match.ViewLanguage;
 using System.Linq;
-using Match.BakingMolds;
 using Leanplum;
-using Match.ScreensAndDialogs.GameScreen.GameScreen;
+using Match.ScreensAndDialogs.GameScreen;
 
 namespace Match
 {

@@ -744,7 +744,6 @@ namespace Match
 			return false;
 		}
 
-		private enum WalkerMoveAttemptResult { Success, Blocked, Pending }
 		private WalkerMoveAttemptResult CanMoveWalker(Match.BoardItems.Walker walker, Lime.IntVector2 position, Lime.IntVector2 nextPosition,
 			bool checkOtherHalf, out Match.BoardItems.Walker otherHalf)
 		{

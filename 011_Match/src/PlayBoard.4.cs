@@ -9,38 +9,10 @@ using Match.BoardItems;
 using Match.BuildYourIsland;
 using Match.DecorativeEvents;
 using Match.DecorativeEventsLite;
-using TriangulatorSystem.AdventureCalendar;
-using TriangulatorSystem.EventSystem;
-using TriangulatorSystem.EventSystem.Instruments;
-using TriangulatorSystem.Experiment;
-using TriangulatorSystem.FairFinish;
-using TriangulatorSystem.RandomTrigger;
-using TriangulatorSystem;
-using Match.QuickBuy;
-using Match.Safes;
-using Match.SingleCurrencyShop;
-using Match.TournamentSystem;
-using RemoteScripting;
-using static Match.TournamentSystem.TournamentSystemClient;
-using Match.LayeredFog;
 using Widget = Lime.Widget;
 using System.IO.IsolatedStorage;
 using System.Text.RegularExpressions;
-using Match.FlexibleBundle;
-using Match.GalacticSpin;
-using Match.UniversalRepository;
-using Match.MatchThree.RemoteConfig;
-using Match.MatchThree;
-using Df.Match.Sdk;
-using Match.MatchThree.Bosses;
-using Match.MatchThree.Bosses.EarthHeroBoss;
-using Match.MatchThree.HUD;
-using Match.MatchThree.CollectAndReveal;
-using Match.MatchThree.ShiftModifier;
-using Match.EventSystem;
-using ScriptProvider.Safe;
 using static Match.FlatOffersMenu;
-using Match.ListeningTours;
 #endregion
 
 

@@ -95,7 +95,7 @@ namespace Match
 		public bool HasTicketManiaItem = false;
 		public Direction KiteDirection = Direction.Up;
 		public WrappedCandy WrappedCandy;
-		public PlayBoard.rm KiteGenerator;
+		public PlayBoard.KiteGeneratorController KiteGenerator;
 
 		string DebuggerDisplay => $"Pos: [{cell.Position}], State: {cell.state}, Kind: {kind}";
 

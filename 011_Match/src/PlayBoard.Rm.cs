@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using Lime;
-using Match.Audio;
 using Match.BoardLogger;
-using Match.Messages;
-using Match.Persistence;
 using Match.StateMachine;
 using Match.Testing;
 

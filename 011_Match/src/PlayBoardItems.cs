@@ -7,7 +7,6 @@ using Yuzu.Json;
 using Color4 = Lime.Color4;
 using Mathf = Lime.Mathf;
 using Vector2 = Lime.Vector2;
-using MatchHelpers;
 
 
 namespace Match

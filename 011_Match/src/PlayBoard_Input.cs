@@ -1,5 +1,4 @@
 using Lime;
-using Match.Persistence;
 using Match.Source.Game;
 
 namespace Match;

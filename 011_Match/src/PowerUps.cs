@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using static Match.WindowUtils;
-using Match.Common;
 using Match.ScreensAndDialogs.GameScreen;
 
 namespace Match

@@ -1,6 +1,4 @@
 using Lime;
-using Match.Common;
-using RainbowDash.Infrastructure;
 using RainbowDash;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using System;
 using Lime;
 using BigFish.iOS;
-using SimpleJSON;
 using Match.Tutorial;
 
 namespace Match

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Lime;
 using BigFish.iOS;
 using System.Collections;
-using SimpleJSON;
 using Match.Tutorial;
 
 namespace Match

@@ -2,7 +2,7 @@ using System;
 using System.CodeDom.Compiler;
 using ProtoBuf;
 using Yuzu;
-using Match.ScreensAndDialogs.Map.ReefCityMap;
+using static Match.ScreensAndDialogs.Map.ReefCityMap;
 
 namespace Match
 {

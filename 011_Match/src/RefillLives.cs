@@ -4,7 +4,7 @@ using System.Linq;
 using Lime;
 using BigFish.iOS;
 using System.Collections;
-using DataTracking;
+using static Match.DataTracking;
 using Match.Tutorial;
 
 namespace Match

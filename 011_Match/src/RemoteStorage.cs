@@ -1,6 +1,4 @@
-using Common.Networking;
 using Foundation;
-using Match.Events.FriendInvitation;
 using Match.Testing;
 using System;
 using System.Collections.Generic;
@@ -483,11 +481,11 @@ namespace Match
 
                                 var currentCity = (choice == SaveConflictDialog.PlayerChoice.Local ? The.Progress : downloadedProgress).GetCurrentCity();
 
-                                DataTracking.FireEvent(category: "app",
-                                    action: "profile_version_conflict",
-                                    label: choice == SaveConflictDialog.PlayerChoice.Local ? "device" : "server",
-                                    nounType: "select",
-                                    noun: choice == oppositeChoice ? 1 : 0,
+                                DataTracking.FireEvent(state: "app",
+                                    region: "profile_version_conflict",
+                                    subject: choice == SaveConflictDialog.PlayerChoice.Local ? "device" : "server",
+                                    action: "select",
+                                    value: choice == oppositeChoice ? 1 : 0,
                                     statGroups: new DataTracking.StatGroup[] {
                                         new DataTracking.StandardStats(),
                                         new DataTracking.LocationStats(currentCity, "", 0, 0, "", "", 0, false, false, 0, 0),
@@ -673,11 +671,11 @@ namespace Match
             The.Progress.UpdatedTimeStamp = TimeServer.GetTime();
 
             int checksum = The.Progress.CalcCheckSum();
-            DataTracking.FireEvent(category: "app",
-                action: "profile_upload",
-                label: "",
-                nounType: "start",
-                noun: 1,
+            DataTracking.FireEvent(state: "app",
+                region: "profile_upload",
+                subject: "",
+                action: "start",
+                value: 1,
                 statGroups: new DataTracking.StatGroup[] { new DataTracking.StandardStats() });
 
             if(The.BrainCloud.CloudSaveProfileEnabled)
@@ -700,20 +698,20 @@ namespace Match
                         The.ApplicationData.Save();
                         SetDownloadProgressTimer();
 
-                        DataTracking.FireEvent(category: "app",
-                            action: "profile_upload",
-                            label: "success",
-                            nounType: "end",
-                            noun: 1,
+                        DataTracking.FireEvent(state: "app",
+                            region: "profile_upload",
+                            subject: "success",
+                            action: "end",
+                            value: 1,
                             statGroups: new DataTracking.StatGroup[] { new DataTracking.StandardStats() });
                     }
                     else
                     {
-                        DataTracking.FireEvent(category: "app",
-                            action: "profile_upload",
-                            label: "fail",
-                            nounType: "end",
-                            noun: 1,
+                        DataTracking.FireEvent(state: "app",
+                            region: "profile_upload",
+                            subject: "fail",
+                            action: "end",
+                            value: 1,
                             statGroups: new DataTracking.StatGroup[] { new DataTracking.StandardStats() });
                     }
                     saveInProgress = false;
@@ -735,20 +733,20 @@ namespace Match
                         The.ApplicationData.Save();
                         SetDownloadProgressTimer();
 
-                        DataTracking.FireEvent(category: "app",
-                            action: "profile_upload",
-                            label: "success",
-                            nounType: "end",
-                            noun: 1,
+                        DataTracking.FireEvent(state: "app",
+                            region: "profile_upload",
+                            subject: "success",
+                            action: "end",
+                            value: 1,
                             statGroups: new DataTracking.StatGroup[] { new DataTracking.StandardStats() });
                     }
                     else
                     {
-                        DataTracking.FireEvent(category: "app",
-                            action: "profile_upload",
-                            label: "fail",
-                            nounType: "end",
-                            noun: 1,
+                        DataTracking.FireEvent(state: "app",
+                            region: "profile_upload",
+                            subject: "fail",
+                            action: "end",
+                            value: 1,
                             statGroups: new DataTracking.StatGroup[] { new DataTracking.StandardStats() });
                     }
                 });

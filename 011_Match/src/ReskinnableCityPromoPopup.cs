@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DeviceAlerts;
 using Match.ReskinnableCity;
 
 namespace Match

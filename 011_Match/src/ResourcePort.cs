@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Yuzu;
-using MatchEditor;
 
 namespace Match
 {

@@ -4,7 +4,6 @@ namespace Match
 	using System.Collections.Generic;
 	using System.Linq;
 	using Lime;
-	using Mission;
 	using RewardDialogs;
 	using Match.AnimationAcceleration;
 	using Match.Advertisement;

@@ -9,7 +9,6 @@ using CyvaRio;
 using BrainCloud;
 using BrainCloud.Internal;
 using Lime;
-using Match.RemoteScripts;
 using Match.Social;
 using Match.Testing;
 using Task = System.Threading.Tasks.Task;

@@ -6,9 +6,7 @@ using BrainCloud;
 using BrainCloud.Internal;
 using Lime;
 using Yuzu;
-using Match.SmartGameFlow;
 using Match.Testing;
-using Match.Testing.Utility;
 using JsonReader = BrainCloud.JsonReader;
 
 namespace Match

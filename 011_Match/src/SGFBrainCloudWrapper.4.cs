@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Lime;
 using Newtonsoft.Json.Linq;
-using Serializer;
 
 namespace Match
 {

@@ -1,7 +1,6 @@
 using Lime;
 using Match.Advertisement;
 using Match.ScreensAndDialogs.GameScreen;
-using RainbowDash.Prometheus;
 
 namespace Match
 {

@@ -5,7 +5,6 @@ using Match.ScreensAndDialogs.GameScreen;
 using Match.ScreensAndDialogs.Map;
 using Match.ScreensAndDialogs.StartLevelDialog;
 using Map = Match.ScreensAndDialogs.Map.Map;
-using Match.Tasks;
 
 namespace Match
 {
@@ -138,7 +137,7 @@ namespace Match
 				DataTracking.FireEvent("saga", "level", "", "start", 1, new DataTracking.StatGroup[7]
 				{
 					new DataTracking.StandardStats(),
-					new DataTracking.LocationStats(city, lvlTitle, 1, levelInfo.difficulty, "secondary", levelInfo.isOptional ? "grinding" : "objective", 0, hasBooster: false, levelInfo.blockerBombCapacity > 0, levelInfo.Hash, gameScreen.GetCurrentLevelHelper()),
+					new DataTracking.LocationStats(city, lvlTitle, 1, levelInfo.difficulty, "secondary", levelInfo.isOptional ? "grinding" : "objective", 0, mp_miss: false, levelInfo.blockerBombCapacity > 0, levelInfo.Hash, gameScreen.GetCurrentLevelHelper()),
 					new DataTracking.UserStats(),
 					new DataTracking.ABTestStats(),
 					new DataTracking.BalanceStats(city),
@@ -167,7 +166,7 @@ namespace Match
 					DataTracking.FireEvent("saga", "level", "complete", "end", 1, new DataTracking.StatGroup[13]
 					{
 						new DataTracking.StandardStats(),
-						new DataTracking.LocationStats(city, lvlTitle, 1, levelInfo.difficulty, "secondary", levelInfo.isOptional ? "grinding" : "objective", 0, hasBooster: false, levelInfo.blockerBombCapacity > 0, levelInfo.Hash, gameScreen.GetCurrentLevelHelper()),
+						new DataTracking.LocationStats(city, lvlTitle, 1, levelInfo.difficulty, "secondary", levelInfo.isOptional ? "grinding" : "objective", 0, mp_miss: false, levelInfo.blockerBombCapacity > 0, levelInfo.Hash, gameScreen.GetCurrentLevelHelper()),
 						new DataTracking.UserStats(),
 						new DataTracking.ABTestStats(),
 						new DataTracking.BalanceStats(city),
@@ -191,7 +190,7 @@ namespace Match
 					DataTracking.FireEvent("saga", "level", "fail", "end", 1, new DataTracking.StatGroup[12]
 					{
 						new DataTracking.StandardStats(),
-						new DataTracking.LocationStats(city, lvlTitle, 1, levelInfo.difficulty, "secondary", levelInfo.isOptional ? "grinding" : "objective", 0, hasBooster: false, levelInfo.blockerBombCapacity > 0, levelInfo.Hash, gameScreen.GetCurrentLevelHelper()),
+						new DataTracking.LocationStats(city, lvlTitle, 1, levelInfo.difficulty, "secondary", levelInfo.isOptional ? "grinding" : "objective", 0, mp_miss: false, levelInfo.blockerBombCapacity > 0, levelInfo.Hash, gameScreen.GetCurrentLevelHelper()),
 						new DataTracking.UserStats(),
 						new DataTracking.ABTestStats(),
 						new DataTracking.BalanceStats(city),
@@ -263,7 +262,7 @@ namespace Match
 				DataTracking.FireEvent("meta", "marble_event", "", "fill", marbles, new DataTracking.StatGroup[7]
 				{
 					new DataTracking.StandardStats(),
-					new DataTracking.LocationStats(city, lvlTitle, 1, 0, "secondary", "", 0, hasBooster: false, hasBlockBoom: false, levelInfo.Hash, gameScreen.GetCurrentLevelHelper()),
+					new DataTracking.LocationStats(city, lvlTitle, 1, 0, "secondary", "", 0, mp_miss: false, blockerBombs: false, levelInfo.Hash, gameScreen.GetCurrentLevelHelper()),
 					new DataTracking.UserStats(),
 					new DataTracking.BalanceStats(city),
 					new DataTracking.FlagStats(),

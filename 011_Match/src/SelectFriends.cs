@@ -9,7 +9,6 @@ using Match.Tutorial;
 using TravelMatch.Types.Components;
 using Match.ScreensAndDialogs.SceneElements;
 using Match.Social;
-using Profile;
 
 namespace Match
 {

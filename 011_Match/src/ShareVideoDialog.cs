@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Lime.Protocol;
-using Match.Scenes;
 using Match.Social;
 using Match.ScreensAndDialogs.SceneElements;
 using RainbowDash;

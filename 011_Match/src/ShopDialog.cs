@@ -10,7 +10,6 @@ using RainbowDash;
 using Match.Shop.Controllers;
 using TravelMatch.Types;
 using TravelMatch.Types.Components;
-using ShopOffersDataTracking;
 
 namespace Match
 {

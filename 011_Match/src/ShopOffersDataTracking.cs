@@ -187,8 +187,8 @@ public static class ShopOffersDataTracking
 		{
 			return new DataTracking.LocationStats(
 				city: locationStatData.City,
-				levelName: locationStatData.LevelTitle,
-				levelStage: locationStatData.LevelTierIndex);
+				lvl_title: locationStatData.LevelTitle,
+				tier: locationStatData.LevelTierIndex);
 		}
 		
 		private DataTracking.ShopStat GetShopStatGroup()

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Lime;
 using Match.RewardDialogs.New;
 using ProtoBuf;
-using RainbowDash.Prometheus;
 using Yuzu;
 
 namespace Match

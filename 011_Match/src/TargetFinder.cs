@@ -1,9 +1,7 @@
 using System;
 using Lime;
 using BigFish;
-using Match.Audio;
 using Match.BoardLogger;
-using Match.Messages;
 using Match.Testing;
 using static Yuzu.MiscHelpers;
 

@@ -1,11 +1,8 @@
-using BFGManagedCommon;
-using DefaultNamespace;
 using Lime;
-using Match.Analytics.StatisticsSchema.Data;
-using Match.Analytics.StatisticsSchema.Data.EventData;
+using static Match.Analytics.StatisticsSchema.Data;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.ScreensAndDialogs.Map;
 using Match.Tutorial;
-using Match.Win;
 using RainbowDash;
 using System;
 using System.Collections.Generic;

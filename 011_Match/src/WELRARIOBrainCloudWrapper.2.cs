@@ -2,7 +2,6 @@ using Match.LevelLeaderboards;
 using System.Collections.Generic;
 using System;
 using BrainCloud;
-using MeltatraTools;
 using Match.Social;
 using System.Linq;
 using Lime;

@@ -6,7 +6,6 @@ using BigFish.iOS.SDK;
 using Newtonsoft.Json;
 using Lime;
 using TravelMatch;
-using TravelMatch.Cfg;
 using TravelMatch.Types;
 
 namespace Match

@@ -1,4 +1,3 @@
-using MeltatraTools;
 using Lime;
 using System;
 using System.Collections.Generic;

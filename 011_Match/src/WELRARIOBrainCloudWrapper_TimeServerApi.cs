@@ -1,5 +1,4 @@
 using BrainCloud;
-using MeltatraTools;
 using Lime;
 using Match.Testing.Time;
 using System;

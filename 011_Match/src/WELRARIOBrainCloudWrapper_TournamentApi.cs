@@ -1,5 +1,4 @@
 using BrainCloud;
-using MeltatraTools;
 using Lime;
 using System.Threading.Tasks;
 using System;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Lime;
 using RainbowDash;
-using static DataTracking;
+using static Match.DataTracking;
 using TravelMatch.Types.Components;
 using Match.Advertisement;
 

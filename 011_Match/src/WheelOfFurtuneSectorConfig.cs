@@ -1,5 +1,4 @@
 using Lime;
-using MsonParser;
 
 namespace Match
 {

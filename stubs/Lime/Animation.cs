@@ -8,18 +8,53 @@ using System.Linq;
 
 namespace Lime
 {
-	public class Animation
+	public interface IAnimation { }
+
+	public class Animation : IAnimation
 	{
 		double frame;
 		bool fromMarker;
 		int runs;
 
+		public Animation()
+		{
+			Markers = new MarkerList(this);
+		}
+
 		public string Id { get; set; }
-		public MarkerList Markers { get; private set; } = new MarkerList();
-		public bool IsRunning { get; private set; }
-		public string RunningMarkerId { get; private set; }
+		public MarkerList Markers { get; private set; }
+		public Node OwnerNode { get; internal set; }
+		public string ContentsPath { get; set; }
+		// Advancing and running go through the engine.
+		public AnimationEngine AnimationEngine { get; set; } = DefaultAnimationEngine.Instance;
+		public bool IsRunning { get; set; }
+		public string RunningMarkerId { get; set; }
+		public int Frame { get => (int)frame; set => frame = value; }
+		public double Time { get => frame / AnimationUtils.FramesPerSecond; set => frame = value * AnimationUtils.FramesPerSecond; }
 
 		public event Action Stopped;
+		public event Action AssuredStopped;
+
+		public WaitPredicate WaitForAnimation() => Task.WaitForAnimation(this);
+
+		// Nothing is read from ContentsPath: the animation's data live in the node here.
+		public void Load() { }
+
+		// While running and short of the marker.
+		public WaitPredicate WaitUntilMarker(string markerId) => Task.WaitWhile(() => IsRunning && frame < Markers[markerId].Frame);
+
+		public bool TryRun(string markerId, double animationTimeCorrection = 0) =>
+			AnimationEngine.TryRunAnimation(this, markerId, animationTimeCorrection);
+
+		public void Advance(float delta) => AnimationEngine.AdvanceAnimation(this, delta);
+
+		// To the next marker (or the end) where no second marker is named.
+		public double CalcDurationForMarker(string fromMarkerId, string toMarkerId = null)
+		{
+			var from = Markers[fromMarkerId];
+			var to = toMarkerId != null ? Markers[toMarkerId] : Markers.Where(m => m.Frame > from.Frame).OrderBy(m => m.Frame).FirstOrDefault() ?? from;
+			return to.Time - from.Time;
+		}
 
 		/// <summary>
 		/// From the marker (made at frame 0 where it isn't there), or from the current frame for null.
@@ -36,10 +71,11 @@ namespace Lime
 		}
 
 		/// <summary>
-		/// Calls the CustomAction of each marker passed (the start marker included on the first step after Run), and stops
-		/// on reaching the last marker's frame, raising Stopped.
+		/// Calls the CustomAction of each marker passed (the start marker included on the first step after Run); stops at a
+		/// Stop marker or on reaching the last marker's frame, raising Stopped through the engine; a Jump marker goes on from
+		/// its JumpTo marker.
 		/// </summary>
-		internal void Advance(float delta)
+		internal void AdvanceFrames(double delta)
 		{
 			if (!IsRunning) {
 				return;
@@ -56,19 +92,37 @@ namespace Lime
 				if (runs != run) {
 					return;
 				}
+				if (m.Action == MarkerAction.Jump && m.JumpTo != null) {
+					frame = Markers[m.JumpTo].Frame;
+					fromMarker = true;
+					return;
+				}
+				if (m.Action == MarkerAction.Stop) {
+					frame = end = m.Frame;
+					break;
+				}
 			}
 			if (frame >= end) {
 				IsRunning = false;
-				Stopped?.Invoke();
+				AnimationEngine.RaiseStopped(this);
 			}
+		}
+
+		internal void RaiseStopped()
+		{
+			Stopped?.Invoke();
+			AssuredStopped?.Invoke();
 		}
 
 		internal Animation Clone()
 		{
 			var clone = (Animation)MemberwiseClone();
-			clone.Stopped = null;
-			clone.Markers = new MarkerList();
-			clone.Markers.AddRange(Markers.Select(m => new Marker { Id = m.Id, Frame = m.Frame }));
+			clone.Stopped = clone.AssuredStopped = null;
+			clone.Markers = new MarkerList(clone);
+			clone.OwnerNode = null;
+			foreach (var m in Markers) {
+				clone.Markers.Add(new Marker { Id = m.Id, Frame = m.Frame, Action = m.Action, JumpTo = m.JumpTo });
+			}
 			return clone;
 		}
 	}
@@ -78,6 +132,19 @@ namespace Lime
 	/// </summary>
 	public class AnimationCollection : List<Animation>
 	{
+		readonly Node owner;
+
+		internal AnimationCollection(Node owner)
+		{
+			this.owner = owner;
+		}
+
+		public new void Add(Animation animation)
+		{
+			animation.OwnerNode = owner;
+			base.Add(animation);
+		}
+
 		public bool TryFind(string id, out Animation animation)
 		{
 			animation = this.FirstOrDefault(a => a.Id == id);
@@ -97,7 +164,18 @@ namespace Lime
 	{
 		public string Id { get; set; }
 		public int Frame { get; set; }
+		public double Time => AnimationUtils.FramesToSeconds(Frame);
+		public Animation Owner { get; internal set; }
+		public MarkerAction Action { get; set; }
+		public string JumpTo { get; set; }
 		public Action CustomAction;
+	}
+
+	public enum MarkerAction
+	{
+		Play,
+		Stop,
+		Jump
 	}
 
 	/// <summary>
@@ -105,11 +183,28 @@ namespace Lime
 	/// </summary>
 	public class MarkerList : List<Marker>
 	{
+		readonly Animation owner;
+
+		internal MarkerList(Animation owner)
+		{
+			this.owner = owner;
+		}
+
+		public new void Add(Marker marker)
+		{
+			marker.Owner = owner;
+			base.Add(marker);
+		}
+
 		public bool TryFind(string id, out Marker marker)
 		{
 			marker = this.FirstOrDefault(m => m.Id == id);
 			return marker != null;
 		}
+
+		// The marker, or null where it isn't there.
+		public Marker TryFind(string id) => this.FirstOrDefault(m => m.Id == id);
+		public Marker Find(string id) => this[id];
 
 		public Marker this[string id]
 		{
@@ -123,21 +218,56 @@ namespace Lime
 		}
 	}
 
-	public interface IAnimator
+	public interface IAnimator : IDisposable
 	{
+		IAnimationHost Owner { get; }
 		string TargetPropertyPath { get; }
 		string AnimationId { get; }
 		IKeyframeCollection Keys { get; }
+		IEnumerable<IKeyframe> ReadonlyKeys { get; }
+		void ExecuteTriggersInRange(double minTime, double maxTime);
 	}
 
 	public class Animator<T> : IAnimator, ICloneable
 	{
+		public IAnimationHost Owner { get; set; }
 		public string TargetPropertyPath { get; set; }
 		public string AnimationId { get; set; }
 		KeyframeList<T> keys = new KeyframeList<T>();
 
 		public IKeyframeCollection<T> Keys => keys;
 		IKeyframeCollection IAnimator.Keys => keys;
+		public IReadOnlyList<IKeyframe<T>> ReadonlyKeys => keys;
+		IEnumerable<IKeyframe> IAnimator.ReadonlyKeys => keys;
+
+		// Nothing is triggered here.
+		public void ExecuteTriggersInRange(double minTime, double maxTime) { }
+
+		public void Dispose() { }
+
+		/// <summary>
+		/// The value at the time (seconds): linear between the keys around it for floats and vectors, else the earlier
+		/// key's; the first or last key's outside them.
+		/// </summary>
+		public T CalcValue(double time)
+		{
+			var frame = time * AnimationUtils.FramesPerSecond;
+			var sorted = ReadonlyKeys.OrderBy(k => k.Frame).ToList();
+			if (sorted.Count == 0) {
+				return default;
+			}
+			var next = sorted.FindIndex(k => k.Frame > frame);
+			if (next <= 0) {
+				return next == 0 ? sorted[0].Value : sorted[sorted.Count - 1].Value;
+			}
+			IKeyframe<T> a = sorted[next - 1], b = sorted[next];
+			var t = (float)((frame - a.Frame) / (b.Frame - a.Frame));
+			return a.Value switch {
+				float fa => (T)(object)(fa + ((float)(object)b.Value - fa) * t),
+				Vector2 va => (T)(object)Vector2.Lerp(t, va, (Vector2)(object)b.Value),
+				_ => a.Value
+			};
+		}
 
 		// No value is cached here.
 		public void ResetCache() { }
@@ -151,19 +281,45 @@ namespace Lime
 		}
 	}
 
+	public class AnimatorList : AnimatorCollection
+	{
+		public AnimatorList(IAnimationHost owner)
+		{
+			Owner = owner;
+		}
+
+		public IAnimationHost Owner { get; }
+
+		// Animators are not applied to properties here.
+		public void Apply(double time) { }
+	}
+
 	public class AnimatorCollection : List<IAnimator>
 	{
+		public bool TryFind(string propertyPath, out IAnimator animator, string animationId = null) =>
+			(animator = this[propertyPath, animationId]) != null;
+
+		public bool TryFind<T>(string propertyPath, out Animator<T> animator, string animationId = null) =>
+			(animator = this[propertyPath, animationId] as Animator<T>) != null;
+
+		public IAnimator this[string propertyPath] => this[propertyPath, null];
+
 		// The animator of that property in that animation, or null.
 		public IAnimator this[string propertyPath, string animationId] =>
 			this.FirstOrDefault(a => a.TargetPropertyPath == propertyPath && a.AnimationId == animationId);
 	}
 
-	public enum SimpleKeyFunction { }
+	public enum SimpleKeyFunction
+	{
+		Linear,
+		Steep,
+		Spline
+	}
 
 	public interface IKeyframe
 	{
-		int Frame { get; }
-		object Value { get; }
+		int Frame { get; set; }
+		object Value { get; set; }
 	}
 
 	public interface IKeyframe<T> : IKeyframe
@@ -188,24 +344,66 @@ namespace Lime
 		public int Frame { get; set; }
 		public T Value { get; set; }
 		public SimpleKeyFunction Function { get; set; }
-		object IKeyframe.Value => Value;
+		object IKeyframe.Value { get => Value; set => Value = (T)value; }
 	}
 
 	public interface IKeyframeCollection : IEnumerable<IKeyframe>
 	{
 		void AddRange(IEnumerable<IKeyframe> keys);
 		bool Remove(IKeyframe key);
+		void Clear();
 	}
 
 	public interface IKeyframeCollection<T> : IEnumerable<IKeyframe<T>>
 	{
 		void AddRange(IEnumerable<IKeyframe<T>> keys);
+		void Add(int frame, T value, SimpleKeyFunction function = SimpleKeyFunction.Linear);
+		void Clear();
 	}
 
 	public class KeyframeList<T> : List<IKeyframe<T>>, IKeyframeCollection<T>, IKeyframeCollection
 	{
+		public void Add(int frame, T value, SimpleKeyFunction function = SimpleKeyFunction.Linear) =>
+			Add(new SimpleKeyframe<T>(frame, value, function));
+
 		void IKeyframeCollection.AddRange(IEnumerable<IKeyframe> keys) => AddRange(keys.Cast<IKeyframe<T>>());
 		bool IKeyframeCollection.Remove(IKeyframe key) => Remove(key as IKeyframe<T>);
 		IEnumerator<IKeyframe> IEnumerable<IKeyframe>.GetEnumerator() => ((IEnumerable<IKeyframe<T>>)this).GetEnumerator();
+	}
+
+	public abstract class AnimationEngine
+	{
+		public abstract void AdvanceAnimation(Animation animation, double delta);
+		public abstract bool TryRunAnimation(Animation animation, string markerId, double animationTimeCorrection = 0);
+		public abstract void ApplyAnimatorsAndExecuteTriggers(Animation animation, double previousTime, double currentTime, bool executeTriggersAtCurrentTime);
+		public abstract bool AreEffectiveAnimatorsValid(Animation animation);
+		public abstract void BuildEffectiveAnimators(Animation animation);
+		public abstract void RaiseStopped(Animation animation);
+	}
+
+	/// <summary>
+	/// Markers and time: advancing moves the frame and calls the markers passed; no animator is applied to a property.
+	/// </summary>
+	public class DefaultAnimationEngine : AnimationEngine
+	{
+		public static readonly DefaultAnimationEngine Instance = new DefaultAnimationEngine();
+
+		public override void AdvanceAnimation(Animation animation, double delta) => animation.AdvanceFrames(delta);
+
+		// False, running nothing, where the marker isn't there; otherwise runs from it, the time correction added.
+		public override bool TryRunAnimation(Animation animation, string markerId, double animationTimeCorrection = 0)
+		{
+			if (markerId != null && !animation.Markers.TryFind(markerId, out _)) {
+				return false;
+			}
+			animation.Run(markerId);
+			animation.Time += animationTimeCorrection;
+			return true;
+		}
+
+		public override void ApplyAnimatorsAndExecuteTriggers(Animation animation, double previousTime, double currentTime, bool executeTriggersAtCurrentTime) { }
+		public override bool AreEffectiveAnimatorsValid(Animation animation) => true;
+		public override void BuildEffectiveAnimators(Animation animation) { }
+		public override void RaiseStopped(Animation animation) => animation.RaiseStopped();
 	}
 }

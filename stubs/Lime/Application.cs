@@ -1,19 +1,48 @@
-// Stand-in for the engine's application (namespace Lime): language, and actions queued for the next update.
+// Stand-in for the engine's application (namespace Lime): language and culture, the main thread, the shared input, the
+// main window, and actions queued for the next update.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
 
 namespace Lime
 {
 	public static class Application
 	{
 		static readonly List<Action> queued = new List<Action>();
+		static readonly Thread mainThread = Thread.CurrentThread;
 
 		public static string CurrentLanguage { get; set; }
+		public static CultureInfo CurrentCultureInfo { get; set; } = CultureInfo.InvariantCulture;
+		public static WindowInput Input { get; } = new WindowInput();
+		public static IWindow MainWindow { get; internal set; }
+		public static Thread CurrentThread => Thread.CurrentThread;
+		public static PlatformId Platform => PlatformId.Desktop;
+		public static RenderingBackend RenderingBackend { get; private set; }
+		public static DeviceOrientation SupportedDeviceOrientations { get; set; } = DeviceOrientation.All;
+
+		public static void Initialize(ApplicationOptions options) => RenderingBackend = options.RenderingBackend;
+
+		// The start's loop: that many frames of the main window.
+		public static void RunFrames(int frames, float delta = 1 / 60f) => ((Window)MainWindow).RunFrames(frames, delta);
+
+		// The main thread is the one that first used the application.
+		public static bool IsMain(Thread thread) => thread == mainThread;
 
 		public static void InvokeOnNextUpdate(Action action)
 		{
 			lock (queued) {
 				queued.Add(action);
+			}
+		}
+
+		// At once on the main thread; from another, on the next update.
+		public static void InvokeOnMainThread(Action action)
+		{
+			if (IsMain(CurrentThread)) {
+				action();
+			} else {
+				InvokeOnNextUpdate(action);
 			}
 		}
 
@@ -32,5 +61,37 @@ namespace Lime
 				a();
 			}
 		}
+	}
+
+	public class ApplicationOptions
+	{
+		public bool DecodeAudioInSeparateThread;
+		public RenderingBackend RenderingBackend;
+	}
+
+	public enum RenderingBackend
+	{
+		OpenGL,
+		Metal,
+		Vulkan
+	}
+
+	public enum PlatformId
+	{
+		Desktop,
+		iOS,
+		Android
+	}
+
+	[Flags]
+	public enum DeviceOrientation
+	{
+		Portrait = 1,
+		PortraitUpsideDown = 2,
+		LandscapeLeft = 4,
+		LandscapeRight = 8,
+		AllPortraits = Portrait | PortraitUpsideDown,
+		AllLandscapes = LandscapeLeft | LandscapeRight,
+		All = AllPortraits | AllLandscapes
 	}
 }

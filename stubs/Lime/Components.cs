@@ -99,7 +99,7 @@ namespace Lime
 
 		public int Count => list.Count;
 
-		internal void Add(NodeComponent component)
+		public void Add(NodeComponent component)
 		{
 			list.Add(component);
 			component.SetOwner(owner);
@@ -117,6 +117,17 @@ namespace Lime
 		public bool Contains<T>() => list.OfType<T>().Any();
 
 		public IEnumerable<T> GetAll<T>() => list.OfType<T>();
+
+		// The components of that type go; false where there were none.
+		public bool Remove<T>()
+		{
+			var found = list.OfType<T>().Cast<NodeComponent>().ToList();
+			foreach (var c in found) {
+				list.Remove(c);
+				c.SetOwner(null);
+			}
+			return found.Count > 0;
+		}
 
 		public T GetOrAdd<T>() where T : NodeComponent, new()
 		{

@@ -8,7 +8,9 @@ using System.Linq;
 
 namespace Lime
 {
-	public class Node : IDisposable, IRenderChainBuilder
+	public interface IAnimationHost { }
+
+	public partial class Node : IDisposable, IRenderChainBuilder, IAnimationHost
 	{
 		NodeList nodes;
 		NodeComponentCollection components;
@@ -29,7 +31,7 @@ namespace Lime
 		public Node Parent { get; internal set; }
 		public NodeList Nodes => nodes ??= new NodeList(this);
 		public NodeComponentCollection Components => components ??= new NodeComponentCollection(this);
-		public AnimationCollection Animations => animations ??= new AnimationCollection();
+		public AnimationCollection Animations => animations ??= new AnimationCollection(this);
 		public AnimatorCollection Animators => animators ??= new AnimatorCollection();
 		public TaskList Tasks => tasks ??= new TaskList();
 		public CompoundPresenter CompoundPresenter => compoundPresenter ??= new CompoundPresenter();
@@ -60,10 +62,11 @@ namespace Lime
 		/// Raised once, on the node's first update.
 		/// </summary>
 		public event Action<Node> Awoke;
-		public event Action<float> Updating;
+		public event UpdateHandler Updating;
 
 		public Animation DefaultAnimation => Animations.Find(null);
-		public string CurrentAnimation => DefaultAnimation.RunningMarkerId;
+		// Setting runs the default animation from that marker.
+		public string CurrentAnimation { get => DefaultAnimation.RunningMarkerId; set => RunAnimation(value); }
 
 		public Node GetRoot() => Parent == null ? this : Parent.GetRoot();
 
@@ -78,16 +81,21 @@ namespace Lime
 		}
 
 		/// <summary>
-		/// Searches the descendants by Id; a name that isn't there makes a node of the asked type on first lookup.
+		/// Searches the descendants by Id; a name that isn't there makes a node of the asked type on first lookup (a Frame
+		/// for Widget, so that casts to Frame hold).
 		/// </summary>
 		public T Find<T>(string id) where T : Node, new()
 		{
 			if (!TryFind(id, out T node)) {
-				node = new T { Id = id };
+				node = typeof(T) == typeof(Widget) ? (T)(Node)new Frame() : new T();
+				node.Id = id;
 				AddNode(node);
 			}
 			return node;
 		}
+
+		// The node, or null where it isn't there.
+		public T TryFind<T>(string id) where T : Node => TryFind(id, out T node) ? node : null;
 
 		public bool TryFind<T>(string id, out T node) where T : Node
 		{
@@ -118,24 +126,18 @@ namespace Lime
 		/// <summary>
 		/// Answers false, running nothing, where the animation or the marker isn't there.
 		/// </summary>
-		public bool TryRunAnimation(string markerId, string animationId = null)
-		{
-			if (!Animations.TryFind(animationId, out var animation) || !animation.Markers.TryFind(markerId, out _)) {
-				return false;
-			}
-			animation.Run(markerId);
-			return true;
-		}
+		public bool TryRunAnimation(string markerId, string animationId = null, double animationTimeCorrection = 0) =>
+			Animations.TryFind(animationId, out var animation) && animation.TryRun(markerId, animationTimeCorrection);
 
 		// Editor flags: no editor here, none is ever set.
 		public bool GetTangerineFlag(TangerineFlags flag) => false;
 
 		/// <summary>
-		/// One frame: the first time raises Awoke; then, unless frozen, Updating, the animations, the tasks, the components
-		/// and the children. A frozen node updates only its components marked UpdateFrozen. A root also runs the actions
+		/// One frame: the first time raises Awoke; then, unless frozen, Updating, the animations, the tasks, Updated, the
+		/// components, the children and the late tasks. A frozen node updates only its components marked UpdateFrozen. A root also runs the actions
 		/// queued by Application.InvokeOnNextUpdate first.
 		/// </summary>
-		public void Update(float delta)
+		public virtual void Update(float delta)
 		{
 			if (Parent == null) {
 				Application.RunQueued();
@@ -148,9 +150,14 @@ namespace Lime
 			if (!frozen) {
 				Updating?.Invoke(delta);
 				foreach (var a in Animations.ToList()) {
-					a.Advance(delta);
+					var running = a.IsRunning;
+					a.Advance(delta * AnimationSpeed);
+					if (running && !a.IsRunning) {
+						OnAnimationStopped(a);
+					}
 				}
 				Tasks.Update(delta);
+				Updated?.Invoke(delta);
 			}
 			foreach (var c in Components.ToList()) {
 				if (!frozen || c.GetType().IsDefined(typeof(UpdateFrozenAttribute), true)) {
@@ -161,6 +168,7 @@ namespace Lime
 				foreach (var n in Nodes.ToList()) {
 					n.Update(delta);
 				}
+				LateTasks.Update(delta);
 			}
 		}
 
@@ -176,7 +184,9 @@ namespace Lime
 			clone.components = null;
 			clone.animations = null;
 			clone.animators = null;
-			clone.tasks = null;
+			clone.tasks = clone.lateTasks = null;
+			clone.AnimationStopped = null;
+			clone.Updated = null;
 			clone.compoundPresenter = clone.compoundPostPresenter = null;
 			clone.Awoke = null;
 			clone.Updating = null;
@@ -210,6 +220,9 @@ namespace Lime
 			Tasks.Stop(t => true);
 		}
 
+		public static Node CreateFromAssetBundle(string path, Node instance = null, object context = null, bool ignoreExternals = false) =>
+			instance ?? new Node();
+
 		public static T Load<T>(string path, object context = null, bool ignoreExternals = false) where T : Node, new() => new T();
 
 		public static Node Load(Stream stream, string path, object context = null) => new Node();
@@ -221,6 +234,14 @@ namespace Lime
 				n.RenderChainBuilder?.AddToRenderChain(chain);
 			}
 			AddSelfToRenderChain(chain, Layer);
+		}
+
+		public void AddSelfAndChildrenToRenderChain(RenderChain chain, int layer)
+		{
+			foreach (var n in Nodes) {
+				n.RenderChainBuilder?.AddToRenderChain(chain);
+			}
+			AddSelfToRenderChain(chain, layer);
 		}
 
 		protected void AddSelfToRenderChain(RenderChain chain, int layer)
@@ -246,6 +267,11 @@ namespace Lime
 	/// </summary>
 	public class NodeList : Collection<Node>
 	{
+		// The child of that Id, or null.
+		public Node TryFind(string id) => this.FirstOrDefault(n => n.Id == id);
+		public Node this[string id] => TryFind(id);
+		public void PushFront(Node node) => Insert(0, node);
+
 		readonly Node owner;
 
 		internal NodeList(Node owner)
@@ -288,7 +314,10 @@ namespace Lime
 
 		public Collection<Node> RootNodes => rootNodes ??= new RootNodeList(this);
 
-		public event Action<HierarchyChangedEventArgs> HierarchyChanged;
+		public event HierarchyChangedEventHandler HierarchyChanged;
+
+		// The update passes: only the animation pass is named here.
+		public IEnumerable<object> Processors { get; } = new object[] { new AnimationProcessor() };
 
 		internal void OnHierarchyChanged(HierarchyAction action, Node parent, Node child) =>
 			HierarchyChanged?.Invoke(new HierarchyChangedEventArgs { Action = action, Parent = parent, Child = child });
@@ -316,11 +345,18 @@ namespace Lime
 		}
 	}
 
+	// Attach and Removed are the same events under other names.
+	public class AnimationProcessor { }
+
 	public enum HierarchyAction
 	{
 		Link,
-		Unlink
+		Unlink,
+		Attach = Link,
+		Removed = Unlink
 	}
+
+	public delegate void HierarchyChangedEventHandler(HierarchyChangedEventArgs args);
 
 	public class HierarchyChangedEventArgs
 	{

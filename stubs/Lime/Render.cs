@@ -19,6 +19,52 @@ namespace Lime
 	public struct HitTestArgs
 	{
 		public Vector2 Point;
+		public Node Node;
+
+		public HitTestArgs(Vector2 point)
+		{
+			Point = point;
+			Node = null;
+		}
+	}
+
+	/// <summary>
+	/// A presenter that renders through Render, which the renderer here never calls.
+	/// </summary>
+	public abstract class CustomPresenter : IPresenter
+	{
+		public virtual void Render(Node node) { }
+
+		public virtual RenderObject GetRenderObject(Node node) => null;
+
+		public virtual bool PartialHitTest(Node node, ref HitTestArgs args) => false;
+	}
+
+	// Draws nothing here.
+	public class WidgetBoundsPresenter : CustomPresenter
+	{
+		public WidgetBoundsPresenter(Color4 color, float thickness = 1, float inflate = 0)
+		{
+			Color = color;
+			Thickness = thickness;
+		}
+
+		public Color4 Color { get; set; }
+		public float Thickness { get; set; }
+	}
+
+	public class DeferredRendererWrapper : RendererWrapper { }
+
+	public abstract class CustomPresenter<T> : CustomPresenter where T : Node
+	{
+		public override void Render(Node node)
+		{
+			if (node is T t) {
+				InternalRender(t);
+			}
+		}
+
+		protected virtual void InternalRender(T node) { }
 	}
 
 	public class DefaultPresenter : IPresenter
@@ -30,7 +76,10 @@ namespace Lime
 		public bool PartialHitTest(Node node, ref HitTestArgs args) => node.AsWidget?.BoundingRectHitTest(args.Point) == true;
 	}
 
-	public class CompoundPresenter : List<IPresenter> { }
+	public class CompoundPresenter : List<IPresenter>
+	{
+		public void Push(IPresenter presenter) => Insert(0, presenter);
+	}
 
 	public abstract class RenderObject
 	{
@@ -98,17 +147,42 @@ namespace Lime
 		}
 	}
 
+	[Flags]
 	public enum RenderState
 	{
-		Scissor
+		None = 0,
+		Blending = 1,
+		Shader = 2,
+		Transform1 = 4,
+		Transform2 = 8,
+		ScissorState = 16,
+		StencilState = 32,
+		Viewport = 64,
+		World = 128,
+		View = 256,
+		Projection = 512,
+		DepthState = 1024,
+		Model = 2048,
+		Scissor = ScissorState,
+		ScissorTest = ScissorState,
+		Blend = Blending
 	}
 
-	public enum ShaderId { }
+	public enum ShaderId
+	{
+		Default,
+		Diffuse,
+		Silhouette,
+		Silhuette = Silhouette
+	}
 
 	public enum Blending
 	{
 		Inherited,
-		Alpha
+		Alpha,
+		Add,
+		Opaque,
+		Translucent
 	}
 
 	public struct BlendState { }
@@ -124,11 +198,6 @@ namespace Lime
 		public Color4 Color;
 		public Vector2 UV1;
 		public Vector2 UV2;
-	}
-
-	public interface ITexture
-	{
-		Size ImageSize { get; }
 	}
 
 	public interface IImageCombinerArg
@@ -192,8 +261,18 @@ namespace Lime
 		public static IEnumerable<ShaderProgram.Sampler> GetSamplers() => new ShaderProgram.Sampler[0];
 	}
 
+	public struct GLInfo
+	{
+		public int MajorVersion;
+		public int MinorVersion;
+		public bool ESProfile;
+	}
+
 	public static class PlatformRenderer
 	{
+		// No GL here.
+		public static bool TryGetGLInfo(ref GLInfo info) => false;
+
 		public static void SetBlendState(BlendState state) { }
 		public static void SetShaderProgram(ShaderProgram program) { }
 		public static void SetShaderParams(ShaderParams[] shaderParams) { }
@@ -201,6 +280,19 @@ namespace Lime
 
 	public static class Renderer
 	{
+		public static StencilState StencilState { get; set; }
+		public static ColorWriteMask ColorWriteEnabled { get; set; } = ColorWriteMask.All;
+		public static Viewport Viewport { get; set; }
+		public static Matrix44 Projection { get; set; } = Matrix44.Identity;
+		// Nothing is drawn: no draw calls, and the render cycle doesn't move.
+		public static int DrawCalls => 0;
+		public static long RenderCycle => 0;
+
+		public static Matrix44 FixupWVP(Matrix44 projection) => projection;
+		public static void Clear(ClearOptions options) { }
+		public static void SetOrthogonalProjection(float left, float top, float right, float bottom) { }
+		public static void SetScissorState(ScissorState state, bool intersectWithCurrent = false) { }
+		public static void DrawSprite(ITexture texture, Color4 color, Vector2 position, Vector2 size, Vector2 uv0, Vector2 uv1) { }
 		public static Matrix32 Transform1 { get; set; } = Matrix32.Identity;
 		public static Matrix32 Transform2 { get; set; } = Matrix32.Identity;
 		public static Blending Blending { get; set; }
@@ -212,7 +304,7 @@ namespace Lime
 		public static void DrawRect(float x0, float y0, float x1, float y1, Color4 color) { }
 		public static void DrawRect(Vector2 a, Vector2 b, Color4 color) { }
 		public static void DrawRectOutline(Vector2 a, Vector2 b, Color4 color, float thickness = 1) { }
-		public static void DrawLine(Vector2 a, Vector2 b, Color4 color) { }
+		public static void DrawLine(Vector2 a, Vector2 b, Color4 color, float thickness = 1) { }
 		public static void DrawRound(Vector2 center, float radius, int segments, Color4 color) { }
 		public static void DrawCircle(Vector2 center, float radius, int segments, Color4 color) { }
 		public static void DrawTriangleFan(ITexture texture1, ITexture texture2, Vertex[] vertices, int count) { }

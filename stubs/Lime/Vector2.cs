@@ -23,6 +23,27 @@ namespace Lime
 		public static readonly Vector2 Right = new Vector2(1, 0);
 		public static readonly Vector2 Down = new Vector2(0, 1);
 		public static readonly Vector2 PositiveInfinity = new Vector2(float.PositiveInfinity);
+		public static readonly Vector2 Left = new Vector2(-1, 0);
+		public static readonly Vector2 Up = new Vector2(0, -1);
+		public static readonly Vector2 NaN = new Vector2(float.NaN);
+
+		// Degrees of the vector's angle from the X axis.
+		public float Atan2Deg => (float)(Math.Atan2(Y, X) * 180 / Math.PI);
+
+		public static Vector2 Min(Vector2 a, Vector2 b) => new Vector2(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y));
+		public static Vector2 Max(Vector2 a, Vector2 b) => new Vector2(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y));
+		public static Vector2 Lerp(float t, Vector2 a, Vector2 b) => a + (b - a) * t;
+		public static float Distance(Vector2 a, Vector2 b) => (a - b).Length;
+		public static float DotProduct(Vector2 a, Vector2 b) => a.X * b.X + a.Y * b.Y;
+		public static Vector2 CosSinRough(float radians) => new Vector2((float)Math.Cos(radians), (float)Math.Sin(radians));
+
+		public static Vector2 RotateRad(Vector2 v, float radians)
+		{
+			var cs = CosSinRough(radians);
+			return new Vector2(v.X * cs.X - v.Y * cs.Y, v.X * cs.Y + v.Y * cs.X);
+		}
+
+		public IntVector2 CeilingVector() => new IntVector2((int)Math.Ceiling(X), (int)Math.Ceiling(Y));
 
 		public float Length => (float)Math.Sqrt(X * X + Y * Y);
 		public float SqrLength => X * X + Y * Y;

@@ -6,11 +6,11 @@ using System.Linq;
 
 namespace Lime
 {
-	public class Widget : Node
+	public partial class Widget : Node
 	{
 		public Vector2 Size { get; set; }
-		public float Width => Size.X;
-		public float Height => Size.Y;
+		public float Width { get => Size.X; set => Size = new Vector2(value, Size.Y); }
+		public float Height { get => Size.Y; set => Size = new Vector2(Size.X, value); }
 		public Vector2 Position { get; set; }
 		public Vector2 Scale { get; set; } = Vector2.One;
 		public Vector2 Pivot { get; set; }
@@ -31,6 +31,7 @@ namespace Lime
 			Blending == Blending.Inherited && ParentWidget != null ? ParentWidget.GlobalBlending : Blending;
 
 		public Widget this[string id] => Find<Widget>(id);
+		public Widget this[string format, params object[] args] => this[string.Format(format, args)];
 
 		/// <summary>
 		/// Local to parent: the pivot point (Pivot * Size) lands on Position, after scaling and rotating about it.
@@ -81,48 +82,89 @@ namespace Lime
 		Top = 4,
 		Bottom = 8,
 		CenterH = 16,
-		CenterV = 32
+		CenterV = 32,
+		Center = CenterH | CenterV,
+		LeftRight = Left | Right,
+		TopBottom = Top | Bottom,
+		LeftRightTopBottom = LeftRight | TopBottom,
+		Stretch = LeftRightTopBottom
 	}
 
 	public class Frame : Widget
 	{
-		public string ContentsPath { get; set; }
-
-		// Scenes are not read: the contents of ContentsPath load as nothing.
-		public virtual void LoadExternalScenes() { }
+		public ClipMethod ClipChildren { get; set; }
+		public RenderTarget RenderTarget { get; set; }
+		public Widget ClipByWidget { get; set; }
 	}
 
 	public class Button : Widget { }
 
-	public class ImageCombiner : Node { }
+	public enum ImageCombinerOperation
+	{
+		Multiply,
+		Exclude
+	}
+
+	public class ImageCombiner : Node
+	{
+		public bool Enabled { get; set; } = true;
+		public Blending Blending { get; set; }
+		public ShaderId Shader { get; set; }
+		public ImageCombinerOperation Operation { get; set; }
+		public IMaterial CustomMaterial { get; set; }
+	}
 
 	public class WidgetContext
 	{
 		public static WidgetContext Current { get; } = new WidgetContext();
 
 		public Widget Root { get; set; } = new Widget();
+		// Nothing tracks the mouse here.
+		public Node NodeUnderMouse { get; set; }
+		public GestureManager GestureManager { get; } = new GestureManager();
 	}
+
+	public class GestureManager { }
 
 	public abstract class Layout
 	{
 		public virtual void OnSizeChanged(Widget widget, Vector2 sizeDelta) { }
 	}
 
-	public interface ILayout { }
+	public interface ILayout
+	{
+		void InvalidateConstraintsAndArrangement();
+	}
 
 	public enum HAlignment
 	{
-		Left
+		Left,
+		Center,
+		Right
 	}
 
 	public enum VAlignment
 	{
-		Top
+		Top,
+		Center,
+		Bottom
 	}
 
 	public delegate void TextProcessorDelegate(ref string text, Widget widget);
 
-	public enum TextOverflowMode { }
+	public enum TextOverflowMode
+	{
+		Default,
+		Overflow,
+		Ignore,
+		Ellipsis,
+		WrapEllipsis,
+		Minify,
+		MinifyAndCut,
+		Minimize,
+		ShrinkToFit,
+		Squeeze
+	}
 
 	public interface IText
 	{
@@ -136,8 +178,13 @@ namespace Lime
 	// Fonts are blank placeholders: text takes no room and there is no layout to invalidate.
 	public class SimpleText : Widget, IText
 	{
-		public string Text { get; set; }
-		public TextOverflowMode OverflowMode { get; set; }
+		public static event TextProcessorDelegate GlobalTextProcessor;
+		public float FontHeight { get; set; }
+		public HAlignment HAlignment { get; set; }
+		public VAlignment VAlignment { get; set; }
+		public bool WordSplitAllowed { get; set; }
+		public CaretPosition Caret { get; } = new CaretPosition();
+
 		public event TextProcessorDelegate TextProcessor;
 		public SerializableFont Font { get; set; }
 		public float Spacing { get; set; }
@@ -152,8 +199,8 @@ namespace Lime
 
 	public class RichText : Widget, IText
 	{
-		public string Text { get; set; }
-		public TextOverflowMode OverflowMode { get; set; }
+		public static event TextProcessorDelegate GlobalTextProcessor;
+
 		public event TextProcessorDelegate TextProcessor;
 
 		public void Invalidate() { }
@@ -161,8 +208,14 @@ namespace Lime
 		public Rectangle MeasureText() => new Rectangle();
 	}
 
+	public class CaretPosition : ICaretPosition
+	{
+		public bool IsVisible { get; set; }
+	}
+
 	public class TextStyle : Node
 	{
+		public float Size { get; set; }
 		public SerializableFont Font { get; set; }
 		public float SpaceAfter { get; set; }
 		public Color4 TextColor { get; set; } = Color4.White;
@@ -170,7 +223,13 @@ namespace Lime
 		public float LetterSpacing { get; set; }
 	}
 
-	public class SerializableFont { }
+	// Stands for a blank font.
+	public class SerializableFont
+	{
+		public IFontCharSource CharSource => FontPool.Instance[null].CharSource;
+
+		public Vector2 MeasureTextLine(string text, float fontHeight) => FontPool.Instance[null].MeasureTextLine(text, fontHeight);
+	}
 
 	public class ColorGradient { }
 
@@ -215,9 +274,22 @@ namespace Lime
 		public float TangentWeight { get; set; }
 	}
 
+	public enum EmissionType
+	{
+		None,
+		Inner,
+		Center
+	}
+
 	// No particles are simulated.
 	public class ParticleEmitter : Widget
 	{
+		public static bool GloballyEnabled { get; set; } = true;
+		public float Number { get; set; }
+		public EmissionType EmissionType { get; set; }
+
+		public void ClearParticles() { }
+
 		public bool UseCustomSeed { get; set; }
 		public int Seed { get; set; }
 
@@ -231,5 +303,13 @@ namespace Lime
 	{
 		public float Volume { get; set; }
 		public float AuxiliaryVolume { get; set; }
+		public float FadeTime { get; set; }
+		public bool Looping { get; set; }
+		public AudioChannelGroup Group { get; set; }
+		public SerializableSample Sample { get; set; }
+
+		public void Play() { }
+		public void Stop(float fadeTime = 0) { }
+		public bool IsPlaying() => false;
 	}
 }

@@ -2,11 +2,7 @@ using System;
 using System.Collections.Generic;
 using Lime;
 using Match.Advertisement.Systems;
-using Match.Common.Util.DateTimeUtils;
 using Match.Testing;
-using Match.Toolbox.QA;
-using Match.UI;
-using static Match.Game.Logger;
 
 namespace Match.Advertisement
 {

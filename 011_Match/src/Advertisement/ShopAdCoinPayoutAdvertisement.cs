@@ -1,6 +1,4 @@
 using System.Linq;
-using Match.Common.Model.User.Types;
-using Match.Common.Types;
 
 namespace Match.Advertisement
 {

@@ -1,4 +1,3 @@
-using CoreAnimation;
 using Foundation;
 using System;
 using System.Collections.Generic;

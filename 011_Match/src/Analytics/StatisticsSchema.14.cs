@@ -1,6 +1,5 @@
 using System.Text;
 using System.Collections.Generic;
-using Match.Toolkit.NetworkHelpers.RestHelper;
 
 namespace Match.Analytics
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Text;
-using Scripting.State.JSON;
-using Scripting.Utils;
 
 namespace Match.Analytics
 {

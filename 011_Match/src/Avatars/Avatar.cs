@@ -1,10 +1,7 @@
 using Lime;
 using System;
-using GameTransition.Transitions.CityTransition;
 using Match.Avatars.Paid;
-using Match.BuildYourIsland.GameBoard;
 using ProtoBuf;
-using Serializer;
 using Yuzu;
 
 namespace Match.Avatars

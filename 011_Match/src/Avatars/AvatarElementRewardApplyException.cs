@@ -1,14 +1,9 @@
 using System;
-using GameTransition.Transitions.CityTransition;
 using Lime;
 using Match.Analytics;
 using Match.BuildYourIsland;
 using Match.BuildYourIsland.Animations;
-using Match.BuildYourIsland.GameBoard;
-using Match.BuildYourIsland.Shop;
 using Match.Components;
-using Match.IAPStore;
-using Match.Onboarding;
 using ProtoBuf;
 using Yuzu;
 

@@ -3,7 +3,7 @@ using Lime;
 using Match.Tutorial;
 using System.IO;
 using System.Linq;
-using static Match.Avatars.SelectAvatarDialog;
+using Match.Avatars.SelectAvatarDialog;
 using Match.Components;
 
 namespace Match.Avatars

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Lime;
 using Match.Avatars.Paid;
 using Match.Avatars.Reward;
-using Match.Boosters.ScreenEffects.BoosterBounceAnimation;
 using Match.Tutorial;
 using Match.Avatars.CityBased;
 

@@ -1,5 +1,4 @@
 using Lime;
-using Shrinker;
 using Yuzu;
 using System.Collections.Concurrent;
 using Match;

@@ -14,7 +14,6 @@ using JavaCollectionUtil = Java.Util;
 using Match.Social;
 using Newtonsoft.Json;
 using Match;
-using Match.UI;
 using Match.BFGServices;
 
 namespace Match.BFGServices

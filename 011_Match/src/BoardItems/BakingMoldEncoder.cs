@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Tun;
 using Lime;
 
 namespace Match.BoardItems

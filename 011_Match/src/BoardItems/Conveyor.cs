@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Tun;
 
 namespace Match.BoardItems
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Tun;
 using Lime;
 
 namespace Match.BoardItems

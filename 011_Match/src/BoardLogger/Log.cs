@@ -4,7 +4,6 @@ using BigFish;
 using Lime;
 using System.IO;
 using System.Linq;
-using ResourceSystem.Platform;
 using Yuzu;
 using Yuzu.Json;
 

@@ -4,8 +4,7 @@ using System.Linq;
 using CyvaRio;
 using Lime;
 using Match.ScreensAndDialogs.Map;
-using SGFBrainCloudWrapper;
-using Serializer.PersistentData;
+using static Match.SGFBrainCloudWrapper;
 using Match.AccountDeletion;
 using System.IO;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.BuildYourIsland.MinigameInflation;
 using Match.BuildYourIsland.TicketMania;
 using Match.ConfigParser;
 using Yuzu;

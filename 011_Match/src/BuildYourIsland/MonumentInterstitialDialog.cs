@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Match.BuildYourIsland.IslandMap;
-using Match.GameResources;
 using Leanplum;
 using Lime;
 

@@ -4,8 +4,6 @@ using System.Linq;
 using Match.BuildYourIsland.IslandMap;
 using Match.BuildYourIsland.MonumentStatueIAP;
 using Lime;
-using Match.BuildYourIsland.Common;
-using Match.BuildYourIsland.Offers;
 
 namespace Match.BuildYourIsland
 {

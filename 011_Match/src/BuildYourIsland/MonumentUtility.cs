@@ -1,16 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using TravelMatch;
-using TravelMatch.Levels.Bonuses;
-using TravelMatch.Monetization;
-using TravelMatch.SamAPI;
-using TravelMatch.Server.ApiTools;
-using TravelMatch.Server.EventStructs;
-using TravelMatch.Tools.Assets;
 using TravelMatch.Types;
 using TravelMatch.Types.Sam;
-using TravelMatch.UI;
-using TravelMatch.WonderCity;
 using Lime;
 
 namespace Match.BuildYourIsland

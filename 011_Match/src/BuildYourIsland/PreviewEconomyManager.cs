@@ -1,32 +1,6 @@
-using TravelMatch.Bridge;
 using Lime;
 using TravelMatch;
-using TravelMatch.Analytics;
-using TravelMatch.Data;
-using TravelMatch.Music;
-using TravelMatch.UI;
-using TravelMatch.Settings;
-using TravelMatch.Feedback;
-using TravelMatch.Help;
-using TravelMatch.Logger;
-using TravelMatch.Levels;
-using TravelMatch.Levels.MinimapInternal;
-using TravelMatch.Levels.Designer;
-using TravelMatch.Levels.Bonuses;
-using TravelMatch.Levels.Boosters;
-using TravelMatch.Levels.Roulette;
-using TravelMatch.Server;
-using TravelMatch.Server.ActionLogging;
-using TravelMatch.Server.EventStructs;
-using TravelMatch.Server.Ad;
-using TravelMatch.Server.ApiTools;
-using TravelMatch.Support.Messages;
-using TravelMatch.Tools.AndroidAPI;
-using TravelMatch.Tools.Assets;
-using TravelMatch.Monetization;
-using TravelMatch.Utils;
 using Match;
-using TravelMatch.WonderCity.Combos;
 
 namespace Match.BuildYourIsland
 {

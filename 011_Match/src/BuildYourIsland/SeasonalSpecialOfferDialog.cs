@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Yuzu;
-using NetworkMonitor = Serialization.NetworkMonitor;
+using NetworkMonitor = Match.NetworkMonitor;
 
 namespace Match.BuildYourIsland
 {

@@ -3,8 +3,6 @@ using System;
 using Lime;
 using System.Linq;
 using Match.BuildYourIsland.Animations;
-using Match.CanvasPuzzleFramework;
-using Match.CanvasPuzzleFramework.Tasks;
 
 namespace Match.BuildYourIsland
 {

@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.BuildYourIsland.Animations;
-using Match.BuildYourIsland.Animations.SplineHoming;
 using Match.BuildYourIsland.SpecialOffer;
-using Match.BuildYourIsland.WheelOfFortune;
 using Match.Events.VIPAccount;
-using Match.Events.VIPAccount.TransitionAnimator;
-using Match.GameResources;
 using TravelMatch.Types.Components;
 using Yuzu;
 

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using TravelMatch.Server;
-using TravelMatch.UI;
 using Lime;
-using TravelMatch.WonderCity;
 
 namespace Match.BuildYourIsland
 {

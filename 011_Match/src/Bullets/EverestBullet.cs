@@ -1,4 +1,5 @@
 using TravelMatch.Types;
+using Lime;
 
 namespace Match.Bullets
 {

@@ -4,7 +4,6 @@ using Lime;
 using Match.ScreensAndDialogs.SceneElements;
 using Match.Social;
 using TravelMatch.Types.CustomWidgets;
-using TravelMatch.Utility.General;
 using AvatarElement = Match.ScreensAndDialogs.SceneElements.AvatarElement;
 
 namespace Match.Bullets

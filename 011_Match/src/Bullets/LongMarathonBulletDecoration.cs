@@ -1,6 +1,5 @@
 using Lime;
 using Match.RewardDialogs.New;
-using TravelMatch.Types.RewardInfo;
 using Yuzu.Json;
 
 namespace Match.Bullets

@@ -1,7 +1,5 @@
 using System;
-using Match.BuildYourIsland.CityCollectable;
 using Match.ScreensAndDialogs.Map;
-using Match.ScreensAndDialogs.Map.CityDecorator;
 
 namespace Match.Bullets
 {

@@ -1,4 +1,3 @@
-using Match.ScreensAndDialogs.Map.CityDecorator;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,11 +1,4 @@
-using Match.BuildYourIsland.CityCollectable;
-using Match.BuildYourIsland.PredefinedMatchEvent;
 using Match.BuildYourIsland.TicketMania;
-using Match.Configuration.Story;
-using Match.ScreensAndDialogs.FriendsInBulletList;
-using Match.ScreensAndDialogs.Map.CityDecorator;
-using Match.ScreensAndDialogs.Map.PurchasableTimeTrial;
-using Match.TimeTrialEvent;
 
 namespace Match.Bullets
 {

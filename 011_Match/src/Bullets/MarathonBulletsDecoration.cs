@@ -1,6 +1,7 @@
 using System.Linq;
 using Match.Events;
 using Match.ScreensAndDialogs.Map;
+using Lime;
 
 namespace Match.Bullets
 {

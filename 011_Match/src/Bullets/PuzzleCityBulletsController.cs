@@ -1,4 +1,3 @@
-using Match.ScreensAndDialogs.Map.CityDecorator;
 namespace Match.Bullets
 {
 	public class PuzzleCityBulletsController : ReskinnableCityBulletsController

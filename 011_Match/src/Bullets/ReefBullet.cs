@@ -1,5 +1,4 @@
 using Match.ScreensAndDialogs.Map;
-using Match.ScreensAndDialogs.Map.CityDecorator;
 
 namespace Match.Bullets
 {

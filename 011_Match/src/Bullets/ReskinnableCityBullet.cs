@@ -2,7 +2,6 @@ using System;
 using Match.BuildYourIsland;
 using Match.ReskinnableCity;
 using Match.ScreensAndDialogs.Map;
-using Match.ScreensAndDialogs.Map.CityDecorator;
 
 namespace Match.Bullets
 {

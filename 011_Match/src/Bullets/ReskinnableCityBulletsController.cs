@@ -2,7 +2,6 @@ using Lime;
 using Match.BuildYourIsland;
 using Match.ReskinnableCity;
 using Match.ScreensAndDialogs.Map;
-using Match.ScreensAndDialogs.Map.CityDecorator;
 using System.Collections.Generic;
 using System.Linq;
 

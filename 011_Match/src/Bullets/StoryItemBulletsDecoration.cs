@@ -1,6 +1,6 @@
 using Match.ScreensAndDialogs.Map;
-using RemoteScripting;
 using TravelMatch.Types.CustomWidgets;
+using Lime;
 
 namespace Match.Bullets
 {

@@ -1,5 +1,6 @@
 using Match.Events;
 using TravelMatch.Types;
+using Lime;
 
 namespace Match.Bullets
 {

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.Analytics;
-using Match.Analytics.StatisticsSchema.Data;
-using Match.CityResourceOfferPack.RemoteSettings;
+using static Match.Analytics.StatisticsSchema.Data;
 using Match.ScreensAndDialogs.Map;
 using Match.ScreensAndDialogs.Map.Offers;
-using Match.ScreensAndDialogs.Map.Sprites;
-using Match.ScreensAndDialogs.Overseer;
-using Match.ScreensAndDialogs.Panel;
 using RainbowDash;
 
 namespace Match.CityResourceOfferPack

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Text.RegularExpressions;
 using Lime;
-using Rewardables;
 
 namespace Match.CommunityGoal
 {

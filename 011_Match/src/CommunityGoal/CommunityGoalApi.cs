@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Web;
 using Match.CommunityGoal;
 using Newtonsoft.Json.Linq;
-using Shrinker;
 
 namespace Match.CommunityGoal
 {

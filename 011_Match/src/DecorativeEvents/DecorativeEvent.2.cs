@@ -1,13 +1,8 @@
 using Lime;
 using Match.Analytics;
-using Match.Analytics.DataTracking;
-using Match.Helicopter;
-using Match.LevelsInFlow;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.GameScreen;
 using Match.ScreensAndDialogs.Map;
-using Match.ScreensAndDialogs.Map.Passport;
-using Match.ScreensAndDialogs.Map.ViewModels;
 using Match.Tutorial;
 using System;
 using System.Collections.Generic;

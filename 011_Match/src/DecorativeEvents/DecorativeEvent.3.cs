@@ -1,12 +1,10 @@
 using Match.Tutorial;
-using Serializer;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Lime;
-using Match.Models;
-using Match.Resources;
+using static Match.Resources;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.GameScreen;
 
@@ -375,7 +373,7 @@ namespace Match.DecorativeEvents
                 // Dev builds check the scene's spot buttons against the configured thresholds. On
                 // a mismatch, the dialog shows the message, closes, and skips the rest of
                 // initialization.
-                if (Toolbox.GetExecutionEnvironment() == Toolbox.ExecutionEnvironment.DevBuild)
+                if (Toolbox.GetExecutionEnvironment() == ExecutionEnvironment.DevBuild)
                 {
                     DecorativeEventSpotValidator validator = new DecorativeEventSpotValidator(Root["SpotButtons"]);
                     var validationResult = validator.CheckSpots(Event.GetThresholds(Event.config));

@@ -1,12 +1,9 @@
-using Match.Common.Models.EventManagement;
 using Lime;
 using System;
 using System.Collections.Generic;
-using Match.EventManagement;
-using Match.EventManagement.Views;
 using BigFish.Components;
 using TravelMatch;
-using Match.Utility;
+using static Match.Utility;
 using TravelMatch.Types.Components;
 
 namespace Match.DecorativeEvents

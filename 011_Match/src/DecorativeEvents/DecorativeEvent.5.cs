@@ -4,15 +4,10 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Lime;
 using Match.DecorativeEvents;
-using Match.Common.Game;
-using Match.Common.Game.Stages;
 using Match.RewardDialogs.New;
 using ProtoBuf;
 using ProtoBuf.Meta;
 using Yuzu;
-using Match.DecorativeEvents.Tutorials;
-using Match.Defines;
-using Match.Util;
 using Match.Tutorial;
 
 namespace Match.DecorativeEvents

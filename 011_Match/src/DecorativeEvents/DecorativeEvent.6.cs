@@ -4,13 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Lime;
 using Match.Analytics;
-using Match.Billing;
-using Match.TimedTaskSystem;
-using Match.Tracking;
-using RemoteScripting;
 using TravelMatch;
-using TravelMatch.LeanplumBridging.Inbox;
-using TravelMatch.MatchBoard;
 using TravelMatch.Types.Components;
 using Yuzu;
 

@@ -7,7 +7,6 @@ namespace Match.DecorativeEvents
 	using System.Linq;
 	using ProtoBuf;
 	using TravelMatch.Types;
-	using TravelMatch.Types.DataTracking;
 
 	public partial class DecorativeEvent : Event, IClaimRewardsEvent
 	{

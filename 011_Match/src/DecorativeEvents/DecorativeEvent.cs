@@ -1,17 +1,13 @@
 using Lime;
 using Match.ScreensAndDialogs.GameScreen;
-using Match.Serializable;
 using Match.Tutorial;
 using RainbowDash;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using TravelMatch.Services.Network.Api.DecorativeEvent;
-using TravelMatch.Services.Network.Api.MarketConfigs;
 using TravelMatch.Types.Sam;
-using Match.Sam;
-using Match.Services.Assets;
+using static Match.Sam;
 using Match.RewardDialogs.New;
 
 namespace Match.DecorativeEvents;

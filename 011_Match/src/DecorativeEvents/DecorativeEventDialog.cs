@@ -1,11 +1,7 @@
-using Match.EventManagement;
-using Match.EventManagement.DecorativeEvents;
 using System.Collections.Generic;
 using System.Linq;
-using Match.DynamicSkin;
 using Lime;
 using TravelMatch;
-using Match.Extensions;
 using Match.Tutorial;
 
 namespace Match.DecorativeEvents

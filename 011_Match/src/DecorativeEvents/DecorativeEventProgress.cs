@@ -4,7 +4,6 @@ namespace Match.DecorativeEvents
 	using System;
 	using System.Collections.Generic;
 	using ProtoBuf;
-	using TravelMatch.Helpers;
 	using Yuzu;
 
 	[ProtoContract]

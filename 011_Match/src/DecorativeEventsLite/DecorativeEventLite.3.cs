@@ -1,28 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Balancies;
 using Lime;
-using Match.Effects.Common;
-using Match.Effects.Common.Props;
-using Match.Entities;
-using Match.GameLogic;
-using Match.GameLogic.Factories;
-using Match.InputFiltering;
-using Match.MainMenu;
-using Match.MapPrerequisitesManager;
-using Match.Networking.Scripting;
+using static Match.MainMenu;
 using Match.Tutorial;
-using Match.Types.Effects.Common;
 using Newtonsoft.Json;
-using Tekla.Serialization.Legacy;
-using TravelMatch.Components.Input;
-using TravelMatch.InputFiltering;
-using TravelMatch.Match.GameLogic.Types;
-using TravelMatch.Premium.UI;
 using TravelMatch.Types;
 using TravelMatch.Types.Components;
-using TravelMatch.Types.Extensions;
-using TravelMatch.Utilities;
 using Yuzu;
 
 namespace Match.DecorativeEventsLite 

@@ -3,18 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using ExecutionEnvironment = RainbowDash.Toolbox.ExecutionEnvironment;
+using ExecutionEnvironment = Match.ExecutionEnvironment;
 using Lime;
 using Match.ConfigParser;
-using Match.DataSync;
 using Match.DecorativeEvents;
 using Match.ScreensAndDialogs.GameScreen;
 using Match.Tutorial;
 using RainbowDash;
 using TravelMatch.Types.Components;
 using Yuzu;
-using static Match.DecorativeEventsRedecoration.Actions;
-using DefaultTutorial = Match.DecorativeEventsRedecoration.Tutorial;
 
 namespace Match.DecorativeEventsLite
 {

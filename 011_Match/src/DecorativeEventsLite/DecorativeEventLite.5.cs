@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Resources;
 using Lime;
-using Match.Configs;
-using Match.Offers;
 using Match.RewardDialogs.New;
 using Match.Tutorial;
 using Newtonsoft.Json;
-using RemoteScripting;
-using Match.Tsumugi;
 using Yuzu;
-using Match.Tsumugi.UserParameter;
 using TravelMatch.Types.Components;
 using Button = Lime.Button;
 

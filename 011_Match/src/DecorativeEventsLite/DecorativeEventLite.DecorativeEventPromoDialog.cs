@@ -1,9 +1,7 @@
 using Lime;
-using Match.Rewards;
 using Match.BuildYourIsland;
 using Match.Testing;
 using Match.Tutorial;
-using Match.UI;
 
 
 namespace Match.DecorativeEventsLite

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Lime;
-using Match.LocationPicker;
 using JetBrains.Annotations;
 
 

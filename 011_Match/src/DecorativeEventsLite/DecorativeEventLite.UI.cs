@@ -4,13 +4,7 @@ using Lime;
 using Match.RewardDialogs.New;
 using System.Linq;
 using Lime.Timeline;
-using Match.Logging;
-using Match.Rewards;
-using Match.Speedruns;
 using Match.Tutorial;
-using Match.UI;
-using Match.Util;
-using Match.Waiting;
 using JetBrains.Annotations;
 
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Lime;
 using Match.Analytics;
-using Match.Analytics.StatisticsSchema.Data.SourceData;
 using Match.DecorativeEventsLite;
 using Match.Tutorial;
 using TravelMatch.Types.Sam;

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using Yuzu;
 using ProtoBuf;
-using Advertisement;
-using Match.DataTracking;
+using static Match.DataTracking;
 
 namespace Match.DecorativeEventsLite;
 

@@ -1,7 +1,6 @@
 using System;
 using Lime;
-using Advertisement;
-using Match.DataTracking;
+using static Match.DataTracking;
 using Yuzu;
 using System.Collections.Generic;
 

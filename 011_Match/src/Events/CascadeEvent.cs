@@ -2,13 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Analytics.StatisticsSchema.Data.EventData;
-using Match.CommonPromoDialogs;
-using Match.Gooey;
-using Match.InputActions;
-using Match.Levels;
-using Match.Levels.LevelBoard;
-using Match.Rewards;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.RewardDialogs.New.RewardObjects;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.GameScreen;
@@ -20,7 +14,6 @@ using Newtonsoft.Json;
 using RainbowDash;
 using TravelMatch.Types;
 using StatisticsEvent = Match.Analytics.StatisticsSchema.Data.EventData.Event;
-using Match.ScreensAndDialogs.Hints;
 #if RAINBOWDASH
 using System.Text.RegularExpressions;
 #endif

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Match.Analytics.StatisticsSchema.Data.EventData;
-using Match.CommonPromoDialogs;
-using Match.DebugOverlay;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.ScreensAndDialogs.Map;
 using Match.SocialManager;
 using Match.Tutorial;

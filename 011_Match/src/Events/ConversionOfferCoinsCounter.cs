@@ -1,6 +1,5 @@
 using Lime;
 using TravelMatch.Types.Components;
-using CodenameX.iOS.Match3.ScreensAndDialogs.Dialogs;
 
 namespace Match.Events
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Lime;
 using Match.ScreensAndDialogs.Map;
 using Match.ScreensAndDialogs.Map.Offers;
-using TravelMatch.Types.Castle;
 using TravelMatch.Types.Components;
 
 namespace Match.Events

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Lime;
-using Match.Analytics.StatisticsSchema.Data.EventData;
-using Match.Analytics.StatisticsSchema.Data.EventData.Fields;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.Analytics;
 using Match.Tutorial;
 using RainbowDash;
@@ -265,7 +264,7 @@ namespace Match.Events
 			// leaves the event inactive with the progress saved.
 			if (Progress.CurrentConversionOfferSetType == ConversionOfferSetType.None)
 			{
-				if (Toolbox.GetExecutionEnvironment() == Toolbox.ExecutionEnvironment.Development)
+				if (Toolbox.GetExecutionEnvironment() == ExecutionEnvironment.Development)
 				{
 					throw new InvalidOperationException("Failed to initialize any conversion offer set");
 				}

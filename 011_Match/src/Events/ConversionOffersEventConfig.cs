@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ProtoBuf;
-using ScriptsGenerationTool;
 using Lime;
-using Match.Metalab.Runtime.Inits.Config.RemoteConfigElements;
 
 namespace Match.Events
 {

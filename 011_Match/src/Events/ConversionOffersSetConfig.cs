@@ -2,7 +2,7 @@ using ProtoBuf;
 using System;
 using System.Collections.Generic;
 using Match.Tutorial;
-using static Match.Events.PlayerSegmentator;
+using static Match.PlayerSegmentator;
 
 namespace Match.Events
 {

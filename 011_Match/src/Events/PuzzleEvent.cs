@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Lime;
-using Match.Analytics.StatisticsSchema.Data.EventData;
-using Match.EventDialogs;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.PuzzleEvent;
 using Match.ScreensAndDialogs.Map;
-using Match.Tools.Localize;
 using RainbowDash;
 
 namespace Match.Events

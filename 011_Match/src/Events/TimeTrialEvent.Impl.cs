@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Match.Analytics.StatisticsSchema.Data.EventData;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.RewardDialogs.New;
 using Match.ScreensAndDialogs.Map;
 using TravelMatch.Types.Sam;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using Lime;
-using Match.Analytics.StatisticsSchema.Data.EventData;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.RewardDialogs.New;
 using Match.ScreensAndDialogs.Map;
 using Match.SocialManager;

@@ -1,5 +1,5 @@
 using System;
-using Match.Analytics.StatisticsSchema.Data.EventData;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.Map;
 

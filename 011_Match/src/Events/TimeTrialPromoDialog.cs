@@ -1,9 +1,5 @@
 using System;
 using Lime;
-using Match.Analytics.StatisticsSchema.Data.EventData.SessionData;
-using Match.CommonPromoDialogs;
-using Match.Notifications;
-using Match.Rewards;
 using Match.ScreensAndDialogs;
 using static Match.The;
 

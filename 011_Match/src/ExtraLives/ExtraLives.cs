@@ -1,6 +1,5 @@
-using Match.GameProgress;
+using static Match.GameProgress;
 using RainbowDash;
-using Sound;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -4,19 +4,12 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Lime;
-using LeaderBoardModel;
 using Match.BuildYourIsland;
 using Match.ConfigParser;
 using Match.GameConfig.BlockStatements;
 using Match.GameConfig.FieldStatements;
-using Match.Layout.Character;
-using Match.Map;
-using Match.Tournaments.Utilities;
-using Match.Tournaments.FTUETournament;
 
 
-using TeamTournamentFieldConfig = Match.Tournaments.TeamTournament.TeamTournamentFieldConfig;
-using TeamTournamentLeagueConfig = Match.Tournaments.TeamTournament.TeamTournamentLeagueConfig;
 
 namespace Match.GameConfig
 {

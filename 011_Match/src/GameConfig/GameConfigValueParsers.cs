@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Match.ConfigParser;
-using Match.Map;
 
 namespace Match.GameConfig
 {

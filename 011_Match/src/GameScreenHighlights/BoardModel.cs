@@ -44,7 +44,7 @@ namespace Match.GameScreenHighlights
 			{
 				var line = new List<string>();
 				line.Add($"Size {Width}x{Height}");
-				longboardActiveAreas.ForEach((a) => line.Add($"{(a.Direction == GameArea.Rows ? "Rows" : "Columns")} {a.First}-{a.Last}"));
+				longboardActiveAreas.ForEach((a) => line.Add($"{(a.Direction == LongboardDirection.Vertical ? "Rows" : "Columns")} {a.First}-{a.Last}"));
 				sb.AppendLine($"({string.Join(", ", line.ToArray())})");
 			}
 			var splitter = " " + new string('-', Width) + " ";
@@ -416,7 +416,7 @@ namespace Match.GameScreenHighlights
 			if (longboardActiveAreas.Count > 0)
 			{
 				var area = longboardActiveAreas[longboardIndex];
-				if (area.Direction == GameArea.Columns)
+				if (area.Direction == LongboardDirection.Horizontal)
 				{
 					return EnumerateCells(new Lime.IntVector2(area.First, 0), new Lime.IntVector2(area.Last, Height));
 				}
@@ -574,7 +574,7 @@ namespace Match.GameScreenHighlights
 			bool IsInTheArea(int idx)
 			{
 				var area = longboardActiveAreas[idx];
-				if (area.Direction == GameArea.Rows)
+				if (area.Direction == LongboardDirection.Vertical)
 					return pos.Y >= area.First && pos.Y <= area.Last;
 				else
 					return pos.X >= area.First && pos.X <= area.Last;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Match.ScreensAndDialogs.GameScreen.GameScreen;
+using Match.ScreensAndDialogs.GameScreen;
+using Lime;
 namespace Match.GameScreenHighlights;
 
 /// <summary>

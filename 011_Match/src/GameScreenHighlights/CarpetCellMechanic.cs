@@ -1,5 +1,6 @@
 using System.Collections.Generic;
-using Match.ScreensAndDialogs.GameScreen.GameScreen;
+using Match.ScreensAndDialogs.GameScreen;
+using Lime;
 namespace Match.GameScreenHighlights;
 
 /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Match.BoardItems;
+using Lime;
 namespace Match.GameScreenHighlights;
 
 /// <summary>

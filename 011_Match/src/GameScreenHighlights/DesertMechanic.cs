@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using Match.BoardItems;
-using Match.ScreensAndDialogs.GameScreen.GameScreen;
-using HitReason = Match.BoardItems.HitReason;
+using Match.ScreensAndDialogs.GameScreen;
+using HitReason = Match.GameScreenHighlights.HitReason;
+using Lime;
 namespace Match.GameScreenHighlights;
 
 public class DesertMechanic : Mechanic

@@ -1,4 +1,5 @@
-using Match.ScreensAndDialogs.GameScreen.GameScreen;
+using Match.ScreensAndDialogs.GameScreen;
+using Lime;
 namespace Match.GameScreenHighlights;
 
 /// <summary>

@@ -1,3 +1,4 @@
+using Lime;
 namespace Match.GameScreenHighlights;
 
 /// <summary>

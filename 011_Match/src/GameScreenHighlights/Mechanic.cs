@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Match.BoardItems;
-using Match.ScreensAndDialogs.GameScreen.GameScreen;
+using Match.ScreensAndDialogs.GameScreen;
+using Lime;
 namespace Match.GameScreenHighlights;
 
 /// <summary>

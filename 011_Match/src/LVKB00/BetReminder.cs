@@ -1,7 +1,6 @@
 namespace Match.LVKB00
 {
     using Lime;
-    using SerializationTools;
     using System;
 
     public class BetReminder : Dialog

@@ -4,11 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Yuzu;
 using System.Collections;
-using BFG.IAP;
 using Match.ScreensAndDialogs;
 using Match.RewardDialogs;
 using Match.ScreensAndDialogs.Map;
-using Match.ScreensAndDialogs.Map.LasVegas;
+using static Match.ScreensAndDialogs.Map.LasVegas;
 using Match.LVKB00;
 
 namespace Match.LVKB00

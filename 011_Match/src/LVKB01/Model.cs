@@ -1,4 +1,3 @@
-using SerializationTools;
 using System.Collections.Generic;
 
 namespace Match.LVKB01

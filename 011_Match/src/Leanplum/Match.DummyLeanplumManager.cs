@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Lime;
-using Match.TripChain;
-using Match.VisualCities;
 using Newtonsoft.Json.Linq;
 
 namespace Match.Leanplum

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AlsaRo.Bindings;
 using Lime;
-using Match.CrossPromotion;
 using Newtonsoft.Json.Linq;
 
 namespace Match.Leanplum

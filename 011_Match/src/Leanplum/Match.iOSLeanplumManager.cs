@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using Foundation;
 using AlsaRo.Bindings;
 using Lime;
-using Match.TripChain;
-using Match.VisualCities;
 using Newtonsoft.Json.Linq;
 
 namespace Match.Leanplum

@@ -1,5 +1,4 @@
 using System;
-using BFGServices.Services.Update;
 using Lime;
 
 namespace Match.LifeLifterDeal

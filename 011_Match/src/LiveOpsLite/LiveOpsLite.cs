@@ -6,8 +6,6 @@ namespace Match.LiveOpsLite
 
 	using Match.Components;
 	using Match.ExtraLives;
-	using Match.Haptics;
-	using Match.TrialLifeLifter;
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;

@@ -1,9 +1,4 @@
 using System.Collections.Generic;
-using Match.BuildYourIsland.Feature;
-using Match.CityLobbyScreen;
-using Match.Level.Log;
-using Match.TheFlowOfTheMap.Events;
-using BuildYourIsland;
 
 namespace Match.MapFlowManager
 {

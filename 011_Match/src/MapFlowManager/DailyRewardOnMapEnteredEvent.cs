@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Lime;
-using Match.MapFlowManager.LeanplumEvents;
 using Yuzu.Json;
-using BuildYourIsland;
 
 namespace Match.MapFlowManager
 {

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.BuildYourIsland.Pages;
-using Match.Narrative.Nodes;
 using Match.Overlay.Modes;
 using Yuzu;
-using Popup = Match.Narrative.Nodes.Popup;
 namespace Match.Narrative
 {
 	public class CharactersDialog : AsyncDialog

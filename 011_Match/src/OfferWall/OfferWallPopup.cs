@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Match.Archive;
-using Match.Decorations.MetaCell;
 using Match.Passport;
-using Match.PromoOfferXitSolitaire;
-using Match.BA;
 
 
 namespace Match.OfferWall

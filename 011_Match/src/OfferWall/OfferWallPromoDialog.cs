@@ -1,5 +1,3 @@
-using Match.Archive;
-using Match.Core;
 
 namespace Match.OfferWall
 {

@@ -1,14 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Common;
 using Match.DecorativeEventsLite;
 using Match.DecorativeEvents;
 using Match.Passport;
 using Match.Passport.Slots;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.Map;
-using Match.TravelMatch.Expinfo;
 
 namespace Match.Passport
 {

@@ -1,4 +1,3 @@
-using Match.Common.Assets;
 using Match.PuzzleEvent;
 
 namespace Match.Passport

@@ -5,7 +5,6 @@ using Lime;
 using RainbowDash;
 using RD = RainbowDash;
 using Match.ScreensAndDialogs.Map;
-using Match.CustomTypes;
 using Match.RewardDialogs;
 
 namespace Match.Passport

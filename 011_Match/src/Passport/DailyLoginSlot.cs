@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Match.Core;
 using Yuzu;
 using Match.StateMachine;
 using Lime;

@@ -1,5 +1,4 @@
 using Lime;
-using Match.Decorations;
 
 namespace Match.Passport
 {

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.ActiveLiveEvents;
 using Match.DecorativeEvents;
 using Match.ScreensAndDialogs;
-using Match.TravelMatch.Expinfo;
 
 namespace Match.Passport
 {

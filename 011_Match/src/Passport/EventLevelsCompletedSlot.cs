@@ -1,5 +1,4 @@
 using Lime;
-using Match.Archive;
 
 namespace Match.Passport
 {

@@ -1,6 +1,5 @@
 using System.Linq;
 using Lime;
-using Match.Archive;
 
 namespace Match.Passport
 {

@@ -1,5 +1,4 @@
 using Lime;
-using Match.EventManaging;
 
 namespace Match.Passport
 {

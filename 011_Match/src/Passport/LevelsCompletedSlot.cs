@@ -1,6 +1,4 @@
 using Lime;
-using Match.Archive;
-using Match.Core;
 
 namespace Match.Passport
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Match.Core;
 using Yuzu;
 using System;
 using Match.StateMachine;

@@ -8,7 +8,6 @@ using Match.Analytics;
 using Match.Avatars;
 using Match.DecorativeEvents;
 using Match.DecorativeEventsLite;
-using Match.DefaultScene;
 using Match.PuzzleEvent;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.SceneElements;

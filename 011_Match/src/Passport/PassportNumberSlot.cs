@@ -1,6 +1,5 @@
 using System.IO;
 using System.Reflection;
-using Match.Core;
 
 namespace Match.Passport
 {

@@ -1,6 +1,5 @@
 using System;
 using Lime;
-using Match.Core;
 using Child = Lime.Node;
 
 namespace Match.Passport

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using Match.Passport.OpenPassportStrategies;
 using Match.Passport.Slots;
 using Match.PuzzleEvent;
 using Match.Tutorial;

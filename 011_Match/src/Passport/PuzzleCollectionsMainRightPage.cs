@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Passport.OpenPassportStrategies;
 using Match.Passport.Slots;
 using Match.PuzzleEvent;
 using Match.ScreensAndDialogs.Map;

@@ -5,7 +5,6 @@ using Match.Passport.Slots;
 using Match.PuzzleEvent;
 using Match.ScreensAndDialogs.Map;
 using Match.ScreensAndDialogs;
-using Match.TravelMatch.Expinfo;
 
 namespace Match.Passport
 {

@@ -1,7 +1,5 @@
 using System;
 using Lime;
-using Match.Decorations;
-using Match.Tournament.League;
 
 namespace Match.Passport
 {

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
-using ClickHandler;
 using Lime;
-using Match.Archive;
-using Match.Core;
-using Match.Decorations;
 
 namespace Match.Passport
 {

@@ -1,12 +1,8 @@
 using Lime;
-using Match.LiveEvents;
 using Match.ScreensAndDialogs;
 using Match.Tournament;
-using Match.Tournament.League;
 using Lime.BehaviorTree;
 using Action = Lime.Action;
-using Match.ScreensAndDialogs.Scene;
-using Match.Tournament.OnBoarding;
 
 namespace Match.Passport
 {

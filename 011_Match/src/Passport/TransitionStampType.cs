@@ -1,7 +1,6 @@
 using Lime;
 using Yuzu;
 using System.Collections.Concurrent;
-using Shrinker;
 
 namespace Match.Passport
 {

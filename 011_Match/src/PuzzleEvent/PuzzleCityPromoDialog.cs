@@ -1,5 +1,4 @@
 using TravelMatch;
-using TravelMatch.DataModel;
 
 namespace Match.PuzzleEvent
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Lime;
-using Match.Common;
 using Match.ConfigParser;
 using Match.ReskinnableCity;
 using Match.ScreensAndDialogs.Map;

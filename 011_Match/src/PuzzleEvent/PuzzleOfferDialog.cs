@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DataTracking;
 using Lime;
 using Match.ScreensAndDialogs.Map;
 using Match.Tutorial;
 using TravelMatch;
-using TravelMatch.DataModel;
 
 namespace Match.PuzzleEvent
 {

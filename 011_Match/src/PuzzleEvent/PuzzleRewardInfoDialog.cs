@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using SriTranslations;
 using Lime;
 using Match.ScreensAndDialogs.Map;
-using TravelMatch.DataModel;
 using Match;
-using DataTracking;
 using Match.RewardDialogs.New;
 using TravelMatch;
 using Yuzu.Binary;

@@ -1,6 +1,5 @@
 using System;
 using Lime;
-using Match.Common.Outputs;
 
 namespace RainbowDash
 {

@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using Lime;
 using Match.ConfigParser;
-using Match.GameLogic.Puzzle.Utils.Editor;
 using Match.ScreensAndDialogs.Map;
 using TravelMatch.Types.Configs;
 using TravelMatch.Types.Sam;

@@ -140,18 +140,18 @@ namespace Match.RewardDialogs
 		void FireRewardedVideoMultiplierEvent(int bonusArt, int bonusSci, int bonusTech)
 		{
 			DataTracking.FireEvent(
-				category: "app",
-				action: "ads",
-				label: "rewarded_video_rewardscreenresources",
-				eventType: "watch",
+				state: "app",
+				region: "ads",
+				subject: "rewarded_video_rewardscreenresources",
+				action: "watch",
 				value: 1,
-				stats: new DataTracking.StatGroup[]
+				statGroups: new DataTracking.StatGroup[]
 				{
 					new DataTracking.StandardStats(),
 					new DataTracking.LocationStats
 					(
 						city: city,
-						levelId: (rewards.level + 1).ToString()
+						lvl_title: (rewards.level + 1).ToString()
 					),
 					new DataTracking.UserStats(),
 					new DataTracking.BalanceStats(city: city),
@@ -844,7 +844,7 @@ namespace Match.RewardDialogs
 				taskResult,
 				AdvertisementLocation.RewardScreenResources,
 				true,
-				new DataTracking.LocationStats(city: city, levelId: "")
+				new DataTracking.LocationStats(city: city, lvl_title: "")
 			);
 
 			// OK is enabled again whether or not the ad paid out.

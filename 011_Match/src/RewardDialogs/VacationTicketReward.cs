@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Sounds;
 using Match.ScreensAndDialogs.Map;
 
 namespace Match.RewardDialogs

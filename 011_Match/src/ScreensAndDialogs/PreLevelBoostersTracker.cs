@@ -3,18 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.Advertisement;
-using Match.AdWatched;
-using Match.Bots;
 using Match.CIAP;
-using Match.SuggestedPurchase;
 using Match.Tutorial;
 using Newtonsoft.Json;
 using TravelMatch.Types;
 using TravelMatch.Types.Components;
 using TravelMatch.Types.Sam;
-using TravelMatch.Types.Scenario;
-using TravelMatch.Types.Scenario.Modifiers;
-using UserSurvey;
 
 namespace Match.ScreensAndDialogs {
     // Pre Level Boosters

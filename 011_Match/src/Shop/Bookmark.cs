@@ -3,7 +3,6 @@ using System.Linq;
 using Lime;
 using Match.BuildYourIsland;
 using Match.Events;
-using Match.Rewards;
 using Match.Shop.Resources;
 using Match.Shop.Tickets;
 using TravelMatch.Types.Components;

@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.BuildYourIsland;
-using Match.BuildYourIsland.Rainbow;
-using Match.Shop.DealTab;
 using Match.Shop.Tickets;
-using Match.Rewards;
-using Serializer;
 using RainbowDash;
 using TravelMatch.Types;
 

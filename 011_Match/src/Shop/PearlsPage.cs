@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using Lime;
-using Match.Audio;
 using Match.BuildYourIsland;
 using Match.Components;
-using Match.DataTracking;
+using static Match.DataTracking;
 using Match.Shop.Pearls;
 using Newtonsoft.Json;
 

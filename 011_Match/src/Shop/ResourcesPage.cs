@@ -4,7 +4,6 @@ using Match.BuildYourIsland;
 using Match.Components;
 using Match.Shop.Resources;
 using Match.Events;
-using Match.Types;
 using Routine = System.Collections.Generic.IEnumerator<object>;
 using Match.Tutorial;
 

@@ -5,7 +5,6 @@ using Match.Shop.Upgrades;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Match.Types.Shop;
 
 namespace Match.Shop
 {

@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using Match.IAP;
 using Match.Components;
 using Match.Shop.Vouchers;
 using Match.Events;
-using Match.Types;
 
 namespace Match.Shop
 {

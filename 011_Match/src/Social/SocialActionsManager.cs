@@ -1,6 +1,5 @@
 #nullable enable
 using Lime;
-using RemoteScripting;
 using System;
 using System.Collections.Generic;
 using System.Linq;

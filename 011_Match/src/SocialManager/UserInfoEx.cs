@@ -1,10 +1,7 @@
-using Admix;
 using BigFish.API;
 using Foundation;
 using Match.BFGServices;
-using Match.Core;
-using RemoteStorage;
-using TravelMatch.Client;
+using static Match.RemoteStorage;
 using TravelMatch.Types;
 using Yuzu;
 

@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Yuzu;
-using Match.Localization;
-using Match.ScreensAndDialogs.Account;
 using Lime;
-using Match.CustomTypes;
 using Match.Social;
-using Match.Amazon;
 
 namespace Match.SocialManager {
 	/// <summary>

@@ -1,6 +1,5 @@
 using System;
 using Lime;
-using Tasks;
 
 namespace Match.Source
 {

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Text.RegularExpressions;
 using Lime;
 using Match;
-using Tasks;
 
 namespace Match.Source
 {

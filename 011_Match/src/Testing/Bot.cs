@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using Serializer;
 using System.Threading.Tasks;
 using Match;
 using Yuzu.Metadata;
@@ -13,15 +12,10 @@ using Match.Testing;
 using Match.ScreensAndDialogs.GameScreen;
 using Match.Analytics.Types;
 using static Match.ScreensAndDialogs.GameScreen.GameScreen;
-using static Match.BoardLogger;
+using Match.BoardLogger;
 using static Match.BoardItems.WrappedCandy;
 using Match.BoardItems;
 using Match.GameScreenHighlights;
-using Match.NotificationDialogs;
-using Match.EventBlocks;
-using Match.Meta.Events.BackpackEvent.Entities;
-using Match.Managers;
-using Match.Configs;
 
 namespace Match.Testing
 {

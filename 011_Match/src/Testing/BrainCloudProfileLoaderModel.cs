@@ -6,11 +6,9 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Lime;
 using Newtonsoft.Json;
-using SGFBrainCloudWrapper;
 using Yuzu;
 using Yuzu.Json;
 using Match;
-using RemoteScripting.MasterLibrary;
 
 namespace Match.Testing;
 

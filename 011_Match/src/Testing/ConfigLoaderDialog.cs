@@ -1,4 +1,3 @@
-using Game.Common;
 using Lime;
 using System;
 using System.Collections;

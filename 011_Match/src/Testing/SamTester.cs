@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using Lime;
-using Match.Core.Definitions;
 using TravelMatch.Types.Sam;
 
 namespace Match.Testing

@@ -1,6 +1,4 @@
-using Extensions;
 using Lime;
-using Match.LevelGeneration;
 
 namespace Match.Testing
 {

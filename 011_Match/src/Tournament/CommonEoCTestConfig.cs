@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Match.Common.Xlast;
 using Newtonsoft.Json.Linq;
 
 namespace Match.Tournament

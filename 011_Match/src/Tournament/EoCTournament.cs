@@ -7,12 +7,9 @@ using Match.Analytics;
 using Match.RewardDialogs;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.GameScreen;
-using Match.Settings;
-using Match.TrackingCommons;
 using RainbowDash;
 using Lime;
 using TravelMatch.Types.Sam;
-using Match.ScreensAndDialogs.DialogNavigation;
 
 namespace Match.Tournament
 {

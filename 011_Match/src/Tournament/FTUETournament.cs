@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Lime;
 using Match.Analytics;
-using Match.Analytics.StatisticsSchema.Data.EventData;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.Events;
 using RainbowDash;
 

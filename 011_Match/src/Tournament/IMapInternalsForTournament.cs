@@ -1,7 +1,6 @@
 using Lime;
 using Yuzu;
 using Match;
-using Orange;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 

@@ -1,5 +1,4 @@
 using System;
-using Match.Common.Xlast;
 using Newtonsoft.Json.Linq;
 
 namespace Match.Tournament

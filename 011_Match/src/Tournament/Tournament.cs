@@ -1,22 +1,15 @@
 using System.Text.RegularExpressions;
-using Match.AB;
 using Match.Analytics;
-using Match.Analytics.Anonymizer;
-using Match.BalanceOperations;
-using Match.Chests;
-using Match.DLC;
 using Match.RewardDialogs;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.Map;
 using Match.Tutorial;
-using Match.Weekend.UI;
-using NativeLibrary;
 using RainbowDash;
-using Serializer;
 using TravelMatch.Types.Sam;
-using static Match.Event.IMapInternals;
+using static Match.IMapInternals;
 using static Match.ScreensAndDialogs.Map.Rewards;
 using static Match.Tutorial.TutorialExtensions;
+using Lime;
 
 #nullable enable
 namespace Match.Tournament;

@@ -5,30 +5,13 @@ using System.Net.Http;
 using Lime;
 using Newtonsoft.Json.Linq;
 
-using Match.Common.Xlast;
-using Match.Common.Models;
-using Match.Common.Sound;
-using Match.Common.Support;
-using Match.MatchScene;
-using Match.Providers;
 using Match.Social;
 using Match.Tournament;
-using Match.Types;
 
-using Match.Player;
-using Match.Website.LocalNotification;
-using Match.Types.WorldBuilding.Database;
 using ProtoBuf;
-using RemoteScripting;
-using RemoteScripting.Server;
 using Yuzu.Binary;
 using Yuzu.Json;
-using Match.Achievements;
-using RemoteScripting.Types;
-using RemoteScripting.Protocol.Commands;
-using Match.Settings;
-using Match.ServerConfig;
-using No.Tracking;
+using static Match.Achievements;
 
 namespace Match.Tournament
 {

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using ProtoBuf;
 using Yuzu;
 using Match.Social;
-using Match.Synchronization;
-using Match.TutorialMechanics;
-using Match.SingleInstanceSubscreens;
-using Match.Player;
-using Match.Websites;
 
 namespace Match.Tournament
 {

@@ -62,6 +62,8 @@ namespace Lime
 		public UpdateStageAttribute(Type stage) { }
 	}
 	public class LateUpdateStage { }
+	public class EarlyUpdateStage { }
+	public class PostEarlyUpdateStage { }
 	public class PostLateUpdateStage { }
 	public class UpdateFrozenAttribute : Attribute { }
 	public class TangerineInspectAttribute : Attribute { }

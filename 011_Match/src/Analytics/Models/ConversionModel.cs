@@ -3,7 +3,6 @@ namespace Match.Analytics.Models
   using System;
   using System.Linq;
 
-  using Shared;
 
   /// <summary>
   /// Estimates the chance that a player makes a first purchase, from a fixed decision tree over

@@ -7,8 +7,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using System.Xml.Serialization;
-using Match.Achievements.Types;
-using MetaConfiguration.Types;
 #if CLIENT
 using Match.Board.Types;
 #endif

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.BuildYourIsland;
-using Match.BuildYourIsland.GameBoard;
 using Match.Components;
 
 namespace Match.Avatars.SelectAvatarDialog

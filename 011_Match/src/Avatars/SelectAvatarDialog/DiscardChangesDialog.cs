@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using Lime;
-using GameTransition.Transitions.CityTransition;
 using Match.Components;
-using Match.BuildYourIsland.Dialogs;
-using Match.BuildYourIsland.Events;
 using Orientation = Lime.Orientation;
 
 namespace Match.Avatars.SelectAvatarDialog

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
-using GameTransition.Transitions.CityTransition;
 using Lime;
-using Match.BuildYourIsland.Dialogs;
-using Match.BuildYourIsland.Events;
-using Match.BuildYourIsland.InversedInput;
 using ProtoBuf;
 using Match.Avatars.SelectAvatarDialog.Events;
 using Orientation = Lime.Orientation;

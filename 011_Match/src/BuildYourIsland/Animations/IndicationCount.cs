@@ -1,6 +1,5 @@
 using Lime;
 using Match.Source;
-using Match.Source.Extensions;
 using TravelMatch.Types.Components;
 
 namespace Match.BuildYourIsland.Animations;

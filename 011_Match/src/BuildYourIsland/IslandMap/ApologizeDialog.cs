@@ -3,7 +3,6 @@ using Lime;
 using Match.Analytics;
 using Match.BuildYourIsland.Animations;
 using Match.RewardDialogs.New;
-using Match.Serializer.Persistence;
 using TravelMatch.Types;
 using TravelMatch.Types.Components;
 

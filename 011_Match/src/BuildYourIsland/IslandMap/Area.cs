@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using TravelMatch.Types.Components;
-using EconomyManager;
-using Platform;
 using TravelMatch;
 
 namespace Match.BuildYourIsland.IslandMap
@@ -65,7 +63,7 @@ namespace Match.BuildYourIsland.IslandMap
     /// One island area built from the nodes under its root widget, with its state mirrored from the
     /// economy model by SynchronizeState.
     /// </summary>
-    public class Area : TravelMatch.Types.IArea, TravelMatch.IEquitableById, ICameraZoomable
+    public class Area : IArea, IEquitableById, ICameraZoomable
     {
         public enum AreaState
         {
@@ -81,7 +79,7 @@ namespace Match.BuildYourIsland.IslandMap
 
         public BasicIslandMapDialog MapDialog { get; private set; }
 
-        public EconomyManager.BuildYourIsland Event => MapDialog.Event;
+        public BuildYourIsland Event => MapDialog.Event;
 
         public EconomyManager.AreaModel Model => MapDialog.Model.Areas[Id];
 

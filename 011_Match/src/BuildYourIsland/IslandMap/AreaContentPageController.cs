@@ -4,8 +4,6 @@ using Yuzu;
 using Match.Tutorial;
 using Match.BuildYourIsland.IslandMap.Interface;
 using Match.BuildYourIsland.IslandMap.Interface.SidePanel;
-using AldaZo;
-using Orange;
 
 namespace Match.BuildYourIsland.IslandMap
 {

@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.BuildYourIsland.IslandMap.Interface;
-using Match.SideEvents;
-using Match.SideEvents.BuildYourIsland;
 using Match.Tutorial;
 using TravelMatch.Types.Sam;
-using CloseMode = Match.Tutorial.TutorialCloseMode;
-using Placement = Match.Tutorial.TutorialPlacement;
+using CloseMode = Match.TutorialCloseMode;
+using Placement = Match.TutorialPlacement;
 
 namespace Match.BuildYourIsland.IslandMap
 {

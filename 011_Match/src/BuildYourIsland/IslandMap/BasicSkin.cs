@@ -1,4 +1,3 @@
-using Match.Common.Skinning;
 using TravelMatch;
 using Lime;
 

@@ -6,14 +6,9 @@ using Lime;
 using Match.BuildYourIsland.IslandMap.Interface;
 using Match.BuildYourIsland.IslandMap.Interface.ProgressBar;
 using Match.BuildYourIsland.IslandMap.Interface.SidePanel;
-using Match.BuildYourIsland.Resources;
 using Match.BuildYourIsland.TicketMania;
 using Match.Tutorial;
-using Serializer;
-using TravelMatch.Data;
 using TravelMatch.Types.Components;
-using TravelMatch.Types.ObservedValues;
-using Tutorial;
 using Yuzu;
 
 namespace Match.BuildYourIsland.IslandMap;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Match.BuildYourIsland.Extensions;
 using Lime;
 using Match.BuildYourIsland.Animations;
 

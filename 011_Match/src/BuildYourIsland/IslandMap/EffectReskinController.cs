@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Lime;
 using Task = Lime.Task;
 using Match.BuildYourIsland.Animations;
-using Match.BuildYourIsland.IslandMap.Economy;
 using Match.BuildYourIsland.IslandMap.Interface;
 using Match.BuildYourIsland.IslandMap.Interface.PearlCounter;
 using Match.BuildYourIsland.IslandMap.Interface.ReskinMenu;

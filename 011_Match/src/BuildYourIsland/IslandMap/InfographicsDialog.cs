@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using AldaZo;
 
 namespace Match.BuildYourIsland.IslandMap
 {

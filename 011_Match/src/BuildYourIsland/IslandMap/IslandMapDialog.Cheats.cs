@@ -1,18 +1,10 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Match.Architecturals;
 using Match.BuildYourIsland.IslandMap.Interface;
-using Match.BuildYourIsland.Offers;
-using Match.Cheats.KeyboardBoundCheats;
-using Match.Dialogs.Actions;
-using Match.Dialogs.Hud.Cameras;
-using Match.Dialogs.Md.Custom;
 using Match.Source.Utility;
-using Match.WidgetsReplaceable;
 using Lime;
 using Task = Lime.Task;
-using TextureAtlases = Match.Atlases.TextureAtlases;
 using RainbowDash;
 
 

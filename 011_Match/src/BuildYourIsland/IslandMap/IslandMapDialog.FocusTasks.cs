@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Match.BuildYourIsland.IslandMap.Interface;
 using Lime;
-using RSG;
 
 namespace Match.BuildYourIsland.IslandMap
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Match.BuildYourIsland.IslandMap.Interface;
 using Lime;
-using RSG;
 
 namespace Match.BuildYourIsland.IslandMap
 {

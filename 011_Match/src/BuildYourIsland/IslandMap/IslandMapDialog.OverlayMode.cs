@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using Match.Cheats.RainbowDash;
-using Match.Overlay.Builder.Section;
 using Match.Overlay.Modes;
-using Match.Utility.Inspector;
 using Lime;
 
 namespace Match.BuildYourIsland.IslandMap

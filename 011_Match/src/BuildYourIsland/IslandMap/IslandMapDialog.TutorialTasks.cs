@@ -2,10 +2,6 @@ using System;
 using Match.Narrative;
 using Match.BuildYourIsland.IslandMap.Interface;
 using Lime;
-using Match.BuildYourIsland.NarrativeCommands;
-using Match.BuildYourIsland.Ally;
-using Match.Narrative.Compatibility;
-using RSG;
 
 namespace Match.BuildYourIsland.IslandMap
 {

@@ -1,7 +1,5 @@
 using System;
 using Lime;
-using Orange;
-using AldaZo;
 
 namespace Match.BuildYourIsland.IslandMap
 {

@@ -10,7 +10,7 @@ namespace Match.BuildYourIsland.IslandMap
     using TravelMatch.Types.Components;
     using Yuzu;
     using Lime;
-    using Toolbox;
+    using static Toolbox;
 
     /// <summary>
     /// Island monument that holds one statue skin at a time. A null CurrentSkin means not built:

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.BuildYourIsland.Animations;
-using Match.Compatibility;
 using Match.RewardDialogs.New;
 
 namespace Match.BuildYourIsland.IslandMap

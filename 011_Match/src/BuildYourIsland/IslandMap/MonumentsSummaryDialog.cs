@@ -171,7 +171,7 @@ namespace Match.BuildYourIsland.IslandMap
 							}
 
 							// Unaffordable monuments leave the dialog open and ignore the tap.
-							if (!map.EconomyManager.CanPurchaseMonument(monument.Model, null))
+							if (!map.EconomyManager.CanPurchaseMonument(monument.Model, out _))
 							{
 								continue;
 							}

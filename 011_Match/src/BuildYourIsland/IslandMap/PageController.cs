@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using Lime;
 using Match.BuildYourIsland.IslandMap.Interface;
-using Match.CustomLogic;
-using Match.Focus;
-using Match.SideEvents.BuildYourIsland;
 using Match.Tutorial;
 using TravelMatch.Types.Sam;
 using TaskExtensions = Lime.TaskExtensions;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.BuildYourIsland.Extensions;
 using Logger = Lime.Logger;
 using Task = Lime.Task;
 

@@ -4,7 +4,7 @@ namespace Match.BuildYourIsland.IslandMap
     using System.Collections.Generic;
     using System.Collections.Immutable;
     using System.Linq;
-    using Toolbox;
+    using static Toolbox;
     using TravelMatch.Types.Components;
     using Match.Tutorial;
     using Lime;

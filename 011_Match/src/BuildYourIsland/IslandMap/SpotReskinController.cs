@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.BuildYourIsland.Interface;
 using Match.BuildYourIsland.IslandMap.Interface;
 using Match.BuildYourIsland.IslandMap.Interface.ReskinMenu;
 using Match.Tutorial;

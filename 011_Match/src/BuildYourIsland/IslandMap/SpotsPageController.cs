@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.BuildYourIsland.IslandMap.Interface.SidePanel;
-using Match.Common;
 using Match.Tutorial;
 using TravelMatch;
-using TravelMatch.Common.States;
-using TravelMatch.Common.States.BYI;
-using TravelMatch.Economy;
 
 namespace Match.BuildYourIsland.IslandMap
 {

@@ -2,34 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.BuildYourIsland.BuildYourIslandProgression;
-using Match.BuildYourIsland.BuildYourIslandProgression.Static;
-using Match.BuildYourIsland.BuildYourIslandProgression.Static.JsonConverters;
 using Match.BuildYourIsland.IslandMap.Interface;
 using Match.BuildYourIsland.IslandMap.Interface.BottomHud;
 using Match.BuildYourIsland.IslandMap.Interface.Badges;
 using Match.BuildYourIsland.IslandMap.Interface.Options;
 using Match.BuildYourIsland.IslandMap.Interface.PearlCounter;
 using Match.BuildYourIsland.IslandMap.Interface.ProgressBar;
-using Match.BuildYourIsland.IslandMap.Interface.ResourceCounters;
 using Match.BuildYourIsland.IslandMap.Interface.SidePanel;
 using Match.BuildYourIsland.IslandMap.Interface.TicketCounter;
 using Match.BuildYourIsland.MonumentStatueIAP;
-using Match.BuildYourIsland.SeasonalSpecialOffer.DataLoaders;
 using Match.BuildYourIsland.TicketMania;
-using Match.Core.Mosaic;
-using Match.NativeStore;
 using Match.Narrative;
 using Match.RewardDialogs.New;
-using Match.Scripts.Common.Extensions;
-using Match.Scripts.Screens.BuildYourIsland.Defaults;
-using Match.Scripts.UI.Dialogs.BuildYourIsland.Infographics;
-using Match.Shop.General;
 using Match.Tutorial;
-using Serialization;
 using TravelMatch;
 using TravelMatch.Types.Sam;
-using static Match.BuildYourIsland.DataLoaders.SeasonalSpecialOfferDataLoader;
 namespace Match.BuildYourIsland.IslandMap;
 /// <summary>
 /// Runs the island screen as a coroutine: an intro pass, then a loop that handles at most one
@@ -933,7 +920,7 @@ public class UiController
 	{
 		return map.Areas.SelectMany((Area a) => a.Spots).Where(delegate(Spot s)
 		{
-			EconomyManager.SpotSkinModel[] skins = s.Model.Skins;
+			EconomyManager.SpotSkinModel[] skins = s.Model.Skins.ToArray();
 			// A spot qualifies when any of its skins is unlocked and not yet seen.
 			return skins.Any((EconomyManager.SpotSkinModel a) => a.IsUnlocked && !a.WasSeen);
 		})

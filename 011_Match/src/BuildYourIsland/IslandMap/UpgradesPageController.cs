@@ -7,8 +7,6 @@ namespace Match.BuildYourIsland.IslandMap
 	using Lime;
 	using Match.BuildYourIsland.IslandMap.Interface.SidePanel;
 	using Match.BuildYourIsland.IslandMap.MonumentsSummary;
-	using Match.BuildYourIsland.Types;
-	using Match.EffectsSystem;
 	using Match.Tutorial;
 	using WidgetExtensions = TravelMatch.Utils.Extensions.WidgetExtensions;
 

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
-using App;
-using BigFarm;
 using Lime;
-using Match.BuildYourIsland.Progress;
+using static Match.BuildYourIsland.Progress;
 using Match.BuildYourIsland.SpecialOffer;
-using Match.Source.Game.CompoundEvent;
-using Match.Source.Game.SpecialOffer;
+using static Match.Source.Game.CompoundEvent;
 using RainbowDash;
 using TravelMatch.Types.Components;
-using EconomyManager = Match.EconomyManager;
+using EconomyManager = Match.BuildYourIsland.EconomyManager;
 
 #pragma warning disable 612
 

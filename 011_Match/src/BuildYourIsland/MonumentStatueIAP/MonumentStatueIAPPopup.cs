@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Match.Popup;
+using static Match.Popup;
 
 namespace Match.BuildYourIsland.MonumentStatueIAP
 {

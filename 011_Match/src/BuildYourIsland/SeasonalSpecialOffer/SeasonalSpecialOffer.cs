@@ -4,11 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Lime;
-using Match.Analytics.StatisticsSchema.Data.EventData;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.BuildYourIsland.IslandMap;
-using Match.Core;
-using Match.Source.Game.BadgeControl;
-using Match.Source.Game.CompoundEvent;
+using static Match.Source.Game.CompoundEvent;
 using RainbowDash;
 using Yuzu;
 

@@ -1,7 +1,6 @@
 using Lime;
-using Match.Popup;
+using static Match.Popup;
 using Match.RewardDialogs.New;
-using Match.Widgets;
 
 namespace Match.BuildYourIsland.SeasonalSpecialOffer
 {

@@ -2,18 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Analytics.StatisticsSchema.Data.EventData;
-using Match.Analytics.StatisticsSchema.Data.Restrictions;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.RewardDialogs.New;
-using Match.Source.Game.CompoundEvent;
-using Match.Source.Popups.Error;
+using static Match.Source.Game.CompoundEvent;
 using RainbowDash;
 using TravelMatch.Types;
-using Purchases = App.Purchases;
 
 namespace Match.BuildYourIsland.SpecialOffer
 {
-	using Event;
+	using static Event;
 
 	/// <summary>
 	/// This event is special. It exist beyond other three modes of the event.

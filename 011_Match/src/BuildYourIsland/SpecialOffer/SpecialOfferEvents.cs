@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using Lime;
-using Match.BuildYourIsland.Badge;
-using Match.Popup;
+using static Match.BuildYourIsland.Badge;
+using static Match.Popup;
 using Match.RewardDialogs.New;
-using Match.Widgets;
 
 namespace Match.BuildYourIsland.SpecialOffer
 {

@@ -1,6 +1,6 @@
 using System;
 using Lime;
-using Match.Popup;
+using static Match.Popup;
 
 namespace Match.BuildYourIsland.StarterPack;
 

@@ -1,7 +1,7 @@
 using System;
 using Lime;
 using Match.BuildYourIsland.Animations;
-using Match.RewardDialogs.New.BasicRewardDialog;
+using static Match.RewardDialogs.New.BasicRewardDialog;
 using TravelMatch.Types.Components;
 
 namespace Match.BuildYourIsland.StarterPack;

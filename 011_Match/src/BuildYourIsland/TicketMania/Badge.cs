@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using Lime;
 using Match.BuildYourIsland.Animations;
-using Match.CommonWidgets;
-using Match.Popup;
+using static Match.Popup;
 using TravelMatch;
 using TravelMatch.Types.Components;
 

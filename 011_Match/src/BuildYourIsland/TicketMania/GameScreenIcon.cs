@@ -1,5 +1,4 @@
 using Lime;
-using Match.Localization;
 using Match.ScreensAndDialogs.GameScreen;
 
 namespace Match.BuildYourIsland.TicketMania;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Match.Popup;
+using static Match.Popup;
 
 namespace Match.BuildYourIsland.TicketMania;
 

@@ -6,7 +6,7 @@ using Lime;
 using Match;
 using Match.ScreensAndDialogs.GameScreen;
 using Match.ScreensAndDialogs.Map;
-using Match.Source.Game.CompoundEvent;
+using static Match.Source.Game.CompoundEvent;
 using Match.Tutorial;
 using Newtonsoft.Json;
 using RainbowDash;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Match.Analytics.StatisticsSchema.Data.EventData;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using ProtoBuf;
 using System.CodeDom.Compiler;
 using Yuzu;

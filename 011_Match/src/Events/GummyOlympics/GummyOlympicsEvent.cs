@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Analytics.StatisticsSchema.Data.EventData;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.Events.GummyOlympics.Dialogs.EventDialog;
 using Match.Tutorial;
 using RainbowDash;

@@ -1,5 +1,4 @@
 using Lime;
-using Match.IslandEvents.Dialogs.CommonPopup;
 using System;
 
 namespace Match.Events.GummyOlympics

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Match.RewardDialogs.New;
-using Match.RewardDialogs.New.Contexts;
 
 namespace Match.Events.TravelPass;
 

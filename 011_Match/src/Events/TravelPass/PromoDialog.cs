@@ -1,5 +1,4 @@
 using Lime;
-using Match.Statistics.Planners;
 using Match.Tutorial;
 
 namespace Match.Events.TravelPass;

@@ -2,33 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Match.Analytics.GameEvents;
-using Match.Analytics.StatisticsSchema.Data.Parameters;
-using Match.Analytics.TravelPassEvents;
 using Match.Avatars;
-using Match.Avatars.AvatarControllerUI;
 using Match.GameConfig;
-using Match.GameConfig.Root;
-using Match.MapScreen;
-using Match.Purchase;
-using Match.Quests;
-using Match.Quests.Data;
-using Match.Quests.Generation;
-using Match.ResourceManagerService;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.StartLevelDialog;
 using Match.Tournament;
 using Match.Tutorial;
 using RainbowDash;
 using Yuzu.Json;
-using Match.Analytics.StatisticsSchema.Data.EventData;
-using Match.ScreensAndDialogs.Loot;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.Analytics;
-using Match.Dynamics.TravelPass;
 using Match.ScreensAndDialogs.Map;
-using Match.Skus.Types;
-using Match.Events.BuildYourIsland.Configs.Tiers;
-using Match.Progress;
+using Lime;
 
 namespace Match.Events.TravelPass
 {

@@ -1,5 +1,6 @@
 using Match.Events.VIPAccount.IAP;
 using Match.Events.VIPAccount.SpinTheWheel;
+using Lime;
 
 namespace Match.Events.VIPAccount
 {

@@ -1,5 +1,6 @@
 using static Match.Events.VIPAccount.SpinTheWheel.Slot;
 using Match.RewardDialogs;
+using Lime;
 
 namespace Match.Events.VIPAccount;
 

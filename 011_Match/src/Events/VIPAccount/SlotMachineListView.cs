@@ -1,6 +1,6 @@
 using Match.Events.VIPAccount.SpinTheWheel;
 using Match.ScreensAndDialogs;
-using Match.Widgets;
+using Lime;
 
 namespace Match.Events.VIPAccount;
 

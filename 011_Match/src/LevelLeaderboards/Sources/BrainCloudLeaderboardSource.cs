@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Utils;
 
 
 namespace Match.LevelLeaderboards.Sources

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.Social;
-using Match.Utils;
 
 
 namespace Match.LevelLeaderboards.Sources

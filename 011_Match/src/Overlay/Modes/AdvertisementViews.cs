@@ -1,10 +1,7 @@
-using Match.Advertisement.IronSource;
 using System;
 using System.Linq;
 using Lime;
-using Match.AdvertisementController;
 using Match.Analytics;
-using Match.Meta;
 
 namespace Match.Overlay.Modes
 {

@@ -1,5 +1,4 @@
 using Lime;
-using Match.Common.NSExtensions;
 
 namespace Match.Overlay.Modes;
 

@@ -1,4 +1,3 @@
-using Match.AdvertisementController;
 using Match.Advertisement;
 using System;
 

@@ -1,6 +1,5 @@
 using System;
 using Match.Analytics.Models;
-using Match.Meta;
 
 namespace Match.Overlay.Modes
 {

@@ -1,5 +1,5 @@
 using System;
-using Match.ScreensAndDialogs.Map.ReefCityMap;
+using static Match.ScreensAndDialogs.Map.ReefCityMap;
 
 namespace Match.Overlay.Modes
 {

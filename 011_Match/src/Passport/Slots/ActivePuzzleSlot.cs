@@ -27,7 +27,7 @@ namespace Match.Passport.Slots
 			totalPieces = PuzzleEventCollectionsConfig.GetPuzzlePiecesTotal(Puzzle);
 			totalPiecesCollected = PuzzleEventCollectionsConfig.GetPuzzlePiecesCollected(Puzzle);
 			float progressFraction = (float)totalPiecesCollected / totalPieces;
-			Toolbox.Toolbox.SetProgressBar(EventGroup["StateProgress"], "Start", "End", progressFraction);
+			Toolbox.SetProgressBar(EventGroup["StateProgress"], "Start", "End", progressFraction);
 			Root.Updated += Update;
 		}
 		
@@ -56,7 +56,7 @@ namespace Match.Passport.Slots
 				Bundle.StartDownload(false, true);
 			}
 			// Offline, the download only starts, and the wait message is skipped.
-			if (Toolbox.Toolbox.IsNetworkAvailable())
+			if (Toolbox.IsNetworkAvailable())
 			{
 				TutorialScene tutorialScene = new TutorialScene(new TutorialInfo
 				{
@@ -97,7 +97,7 @@ namespace Match.Passport.Slots
 				return;
 			}
 			savedTime = unlockRemainingTime;
-			progress.Text = progressTemplate.Localize(totalPiecesCollected, totalPieces, Toolbox.Toolbox.GetFormattedTime(unlockRemainingTime, useDays: true));
+			progress.Text = progressTemplate.Localize(totalPiecesCollected, totalPieces, Toolbox.GetFormattedTime(unlockRemainingTime, useDays: true));
 		}
 
 		public override void Dispose()

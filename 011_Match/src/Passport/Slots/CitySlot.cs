@@ -90,12 +90,12 @@ namespace Match.Passport.Slots
 			Root["Tip/BtnUseTravelVouchers"].Clicked = BtnUseTravelVouchers_Clicked;
 			string spotPlaceholderPath = $"Shell/Passport/PreviewSpots/{city}PreviewSpot";
 			// Cities without their own preview image use the generic one.
-			if (!Toolbox.Toolbox.ImageExistsInCurrentAssetBundle(spotPlaceholderPath))
+			if (!Toolbox.ImageExistsInCurrentAssetBundle(spotPlaceholderPath))
 			{
 				spotPlaceholderPath = "Shell/Passport/PreviewSpots/CityPreviewSpot";
 			}
 			Root["ImagePlaceholder/Image"].Sprite = new SerializableSprite(spotPlaceholderPath);
-			Toolbox.Toolbox.SetProgressBar(Root["StateProgress"], "Start", "End", Reward100Percent.GetProgressFraction(city));
+			Toolbox.SetProgressBar(Root["StateProgress"], "Start", "End", Reward100Percent.GetProgressFraction(city));
 			SetupEventsIcons(Root["EventsBadges"]);
 			// A tag is used so that Dispose can stop this endless task.
 			Root.Tasks.Add(UpdateTask, updateTaskTag);
@@ -170,7 +170,7 @@ namespace Match.Passport.Slots
 			if (current < expiryDate)
 			{
 				// The remaining time is truncated to whole seconds before formatting.
-				Root["Timer"].Text = Toolbox.Toolbox.GetFormattedTime((long)remain.TotalSeconds,true,false,false);
+				Root["Timer"].Text = Toolbox.GetFormattedTime((long)remain.TotalSeconds,true,false,false);
 				return true;
 			}
 			else
@@ -181,7 +181,7 @@ namespace Match.Passport.Slots
 
 		private IEnumerator<object> OpenVoucherDialogTask()
 		{
-			if (Toolbox.Toolbox.IsTravellingEnabled())
+			if (Toolbox.IsTravellingEnabled())
 			{
 				// The dialog's result is ignored. Unlock only moves the state if the city's
 				// recomputed state matches a transition guard.

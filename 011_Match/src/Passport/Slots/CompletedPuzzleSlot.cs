@@ -1,7 +1,6 @@
 using System.Linq;
 using Lime;
 using Match.PuzzleEvent;
-using Match.Scripts.Toolbox;
 
 namespace Match.Passport.Slots
 {

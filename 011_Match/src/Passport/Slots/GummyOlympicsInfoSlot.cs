@@ -1,7 +1,6 @@
 using Lime;
 using Match.Events.GummyOlympics;
 using Match.Events.GummyOlympics.Dialogs.TrophyRoom;
-using TravelMatch.Types.Passport;
 
 namespace Match.Passport.Slots
 {

@@ -1,6 +1,5 @@
 using Lime;
 using Match.PuzzleEvent;
-using Match.Scripts.Toolbox;
 
 namespace Match.Passport.Slots
 {

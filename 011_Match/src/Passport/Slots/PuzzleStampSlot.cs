@@ -99,7 +99,7 @@ namespace Match.Passport.Slots
 		{
 			int progress = bundle.Progress;
 			bool wasBundleInstalled = Bundle.Installed;
-			Toolbox.Toolbox.SetProgressBar(downloadProgressAnimation, "Start", "End", progress / 100.0f);
+			Toolbox.SetProgressBar(downloadProgressAnimation, "Start", "End", progress / 100.0f);
 			// This waits until a download starts or the bundle is already installed.
 			while (!bundle.Downloading && !bundle.Installed)
 			{
@@ -111,7 +111,7 @@ namespace Match.Passport.Slots
 				if (progress < bundle.Progress)
 				{
 					progress = bundle.Progress;
-					Toolbox.Toolbox.SetProgressBar(downloadProgressAnimation, "Start", "End", progress / 100.0f);
+					Toolbox.SetProgressBar(downloadProgressAnimation, "Start", "End", progress / 100.0f);
 				}
 				yield return null;
 			}
@@ -122,7 +122,7 @@ namespace Match.Passport.Slots
 			}
 			else
 			{
-				Toolbox.Toolbox.SetProgressBar(downloadProgressAnimation, "Start", "End", progress / 100.0f);
+				Toolbox.SetProgressBar(downloadProgressAnimation, "Start", "End", progress / 100.0f);
 			}
 			eventGroup["Spinner"].RunAnimation("Hide");
 			// AfterDownload fires only when the bundle was not installed as this task began. It

@@ -19,7 +19,7 @@ namespace Match.Passport.Slots
 				int piecesTotal = PuzzleEventCollectionsConfig.GetPuzzlePiecesTotal(puzzle);
 				int piecesCollected = PuzzleEventCollectionsConfig.GetPuzzlePiecesCollected(puzzle);
 				float progressFraction = (float)piecesCollected / piecesTotal;
-				Toolbox.Toolbox.SetProgressBar(EventGroup["StateProgress"], "Start", "End", progressFraction);
+				Toolbox.SetProgressBar(EventGroup["StateProgress"], "Start", "End", progressFraction);
 			}
 			else
 			{

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using Match.Events.Puzzles;
 using Match.Tutorial;
 using Yuzu;
 

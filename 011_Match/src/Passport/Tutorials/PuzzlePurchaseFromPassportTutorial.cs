@@ -1,4 +1,3 @@
-using Match.Events.Puzzles;
 using Match.Tutorial;
 using System.Collections.Generic;
 using Lime;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using Match.BridgeBetweenProjects;
 using Match.Tutorial;
 
 namespace Match.Passport.Tutorials

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Match.Configuration;
 using Lime;
 
 namespace Match.RewardDialogs.New

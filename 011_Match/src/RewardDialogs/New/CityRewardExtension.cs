@@ -2,7 +2,6 @@ namespace Match.RewardDialogs.New
 {
 	using Lime;
 	using Match;
-	using Match.Configuration;
 
 	public static class CityRewardExtension
 	{

@@ -3,7 +3,6 @@ using Yuzu;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tasks;
 using Match;
 
 

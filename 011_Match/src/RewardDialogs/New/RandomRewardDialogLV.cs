@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Sounds;
 
 namespace Match.RewardDialogs.New
 {
@@ -12,7 +11,7 @@ namespace Match.RewardDialogs.New
 	public class RandomRewardDialogLV : GeneralRewardDialog {
 
 
-		public RandomRewardDialogLV(List<ChestBonus> rewards, BoxType boxType, Action onClose)
+		public RandomRewardDialogLV(List<ChestBonus> rewards, RewardDialog.BoxType boxType, Action onClose)
 			: base("Shell/RandomRewardNEW", false)
 		{
 			Toolbox.ApplyLasVegasDecoration(Root);

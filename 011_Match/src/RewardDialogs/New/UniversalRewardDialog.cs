@@ -7,7 +7,6 @@ using TravelMatch.Types;
 using Lime;
 using Yuzu;
 using TravelMatch.Types.Sam;
-using Match.RewardDialogs.Star;
 
 namespace Match.RewardDialogs.New
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using TeamTournament;
-using Match.DataTracking.Stats;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {

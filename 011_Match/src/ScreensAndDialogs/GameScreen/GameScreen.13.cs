@@ -4,35 +4,15 @@ using System.Linq;
 using Lime;
 using Yuzu;
 using Match.Analytics;
-using Match.Analytics.StatisticsSchema.Data.EventData;
-using Match.Analytics.StatisticsSchema.Data.EventData.MiniEvents;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.Analytics.Types;
-using Match.Common;
-using Match.Common.Api;
-using Match.DataTracking;
-using Match.DataTracking.ValueTrackers;
-using Match.EventHandling;
-using Match.Localization;
-using Match.Model.WorldTour.Narration;
-using Match.UI.Game;
-using Match.UI.Game.BoardUI;
+using static Match.DataTracking;
 using TravelMatch;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {
 	public abstract partial class GameScreen : AsyncDialog
 	{
-		public enum State
-		{
-			Normal,
-			WonConvertTurnsOrTime,
-			WonFinishPowerUps,
-			Won,
-			AboutToLose,
-			Lose,
-			Aborted
-		}
-
 		public int GetBingoGift()
 		{
 			var bingo = The.EventManager.ActualBingo;
@@ -126,22 +106,6 @@ namespace Match.ScreensAndDialogs.GameScreen
 		
 		public PowerUpUsageStatistics GetUsedPowerUpStatistics() => powerUpUsageStatistics;
 
-		public enum GoalType
-		{
-			Tile,
-			Cornerstone,
-			Score,
-			LineBomb,
-			AreaBomb,
-			Ice,
-			Tech,
-			Sci,
-			Art,
-			MatchAround,
-			HiddenObject,
-			Trash,
-		}
-		
 		/// <summary>
 		/// A manual update, or a city that is no longer unlocked, forces the level to abort.
 		/// </summary>

@@ -5,24 +5,11 @@ using System.Linq;
 using System.Runtime.ExceptionServices;
 using Lime;
 using Match.BoardItems;
-using Match.LevelsFrom;
-using Match.ScreensAndDialogs.GameScreen.FreeSparksOffer;
 using Match.Tutorial;
-using Match.UI;
 using TravelMatch.Types.Sam;
 using Widget = Lime.Widget;
-using Match.Srceensandialogs.GameScreen.Infrastructure;
-using Match.Srceensandialogs.GameScreen.Infrastructure.Helpers;
-using Match.Srceensandialogs.GameScreen.Balance;
-using Match.ScreensAndDialogs.GameScreen.SpecialPackOffer;
-using Match.RemoteContent;
 using Octilinear = Match.BoardItems.Octilinear;
-using Match.ItemsMatching;
 using Match.Advertisement;
-using Match.ABTests.LevelUp;
-using Match.DailyChallenges;
-using Match.ScreensAndDialogs.DailyChallenges;
-using Match.UnlockSequence;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {

@@ -1,22 +1,14 @@
 using System;
 using System.Collections.Generic;
-using Match.Util;
 using Lime;
 using Match.Advertisement;
 using System.Linq;
-using Match.Analytics.Shared.Match3;
-using Story = Singular.Match3.Story;
 using Match.BoardItems;
-using Match.Logging;
-using Match.Support;
 using Match;
 using Match.Analytics.Types;
 using Match.Overlay;
 using Match.Overlay.Modes;
 using Match.Testing;
-using Raccoon.RemoteConfig;
-using Match.Analytics.Shared.CourseSelection;
-using Match.Overlay.Dialogs;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {

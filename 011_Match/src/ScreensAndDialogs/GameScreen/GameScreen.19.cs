@@ -1,17 +1,10 @@
 using System;
 using System.Collections.Generic;
-using TravelMatch.Extension;
-using TravelMatch.Data;
-using TravelMatch.Cache;
-using TravelMatch.Diagnostics;
-using NativeLibrary.Interface;
 using Match.Analytics.Types;
 using Lime;
 using Yuzu;
-using Match.AsyncDialogs;
 using Leanplum;
 using CyvaRio;
-using NativeLibrary;
 using BigFish.UserReporting;
 using System.Linq;
 using System.Collections;
@@ -27,7 +20,8 @@ namespace Match.ScreensAndDialogs.GameScreen
 			Standart,
 			Wheel,
 			Ads,
-			InLevelAds
+			InLevelAds,
+			Paid = Standart, Ad = Ads
 		}
 
 		public enum GoalType

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.BoardItems;
-using Match.Matchismo;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {

@@ -1,34 +1,12 @@
 using System;
 using System.Collections.Generic;
-using BigFloat;
 using Lime;
-using Match.BackgroundOptimizer;
 using Match.BoardItems;
-using Match.ComplexEventReasons;
-using Match.Option;
-using Match.Telemetry;
-using Match.Telemetry.Events;
-using Match.Types;
 using Yuzu;
-using Match.Capabilities.Haptique;
 using static HapticType;
 using static VisualEffectType;
-using PessimisticLockType = Match.BackgroundOptimizer.PessimisticLockType;
 using System.Linq;
-using FMOD.Studio;
-using Game;
-using Godzillard;
-using Godzillard.Animatronics;
-using Match.BoardItems.DeliverableOnPath;
-using Match.BoardItems.TickingBomb;
-using Match.Option.PowerUps;
-using Match.Option.UI;
-using Match.PreBoosters;
-using Match.ScriptedBoardSteps;
-using Match.SpecialDestruction;
-using Match.Telemetry.Events.Progress;
 using Match.Tutorial;
-using RemoteScripting;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {

@@ -3,14 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Yuzu;
 using Match.BoardItems;
-using Match.ScreensAndDialogs.GoalWidgets;
-using Match.ScreensAndDialogs.Tutorial;
-using Match.Sound;
-using Match.Booster;
 using Lime;
 
-using Match.GameStats;
-using Match.MapInteraction.Chests;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {

@@ -5,7 +5,6 @@ using Lime;
 using Match.BoardItems;
 using Match.Tournament;
 using Match.AnimationAcceleration;
-using Match.ResourceBags;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {

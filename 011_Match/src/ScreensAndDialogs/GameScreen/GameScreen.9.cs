@@ -5,10 +5,7 @@ using Lime;
 using TravelMatch.Types;
 using Match.Tutorial;
 using Match.Testing;
-using IxteLio.ScreensAndDialogs;
-using TravelMatch.Scenes.Components.NewUi;
 using TravelMatch.Types.Components;
-using TravelMatch.Protocol.Interface;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {

@@ -167,13 +167,6 @@ namespace Match.ScreensAndDialogs.GameScreen
 			return controller != null && controller.DefaultAnimation.IsRunning;
 		}
 
-		enum SpendBoosterType
-		{
-			Standart,
-			InLevelAds,
-			Ads,
-			Wheel
-		}
 
 		private void DataTrackingBoosterUseEvent(BoosterType booster, SpendBoosterType spendType = SpendBoosterType.Standart, int spentOnWheel = 0)
 		{

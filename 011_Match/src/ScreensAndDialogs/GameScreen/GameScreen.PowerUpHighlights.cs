@@ -4,7 +4,6 @@ using System.Linq;
 using Lime;
 using Match.BoardItems;
 using Match.Events;
-using Match.LevelEvents;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {

@@ -4,14 +4,9 @@ using System.Linq;
 using Lime;
 using Match.Analytics.Types;
 using Yuzu;
-using Match.Booster;
 using Match.ScreensAndDialogs;
-using Match.ScreensAndDialogs.LevelCompleteDialog;
-using Match.ScreensAndDialogs.OutOfLifeDialog;
 using Match.ScreensAndDialogs.GameScreen;
 using Match.Testing;
-using Match.UIHelpers;
-using Match.Updates;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {

@@ -1,5 +1,3 @@
-using DataTrackingNamespace;
-using Inspector;
 using Lime;
 using Match.CIAP;
 using Match.GameScreenHighlights;
@@ -13,7 +11,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using static Match.GameScreenHighlights.BoardModel;
-using ExtensionMethods = DataTrackingNamespace.ExtensionMethods;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {

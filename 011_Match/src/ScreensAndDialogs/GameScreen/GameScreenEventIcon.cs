@@ -1,6 +1,3 @@
-using Trophy;
-using TeamTournament;
-using BonusHelper;
 using System;
 
 namespace Match.ScreensAndDialogs.GameScreen

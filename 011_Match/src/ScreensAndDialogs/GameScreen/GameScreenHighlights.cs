@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Game.Utils;
 using Lime;
 using Match.GameScreenHighlights;
+using static Match.ScreensAndDialogs.GameScreen.GameScreen;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {
+	using Layer = Match.GameScreenHighlights.Layer;
+
 	/// <summary>
 	/// Decides, per power-up, whether using it now would finish the level or defuse a ticking bomb.
 	/// Every condition shares one signature, sets both out values to null first and returns true

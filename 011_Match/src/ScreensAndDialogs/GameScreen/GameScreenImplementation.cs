@@ -4,11 +4,6 @@ using System.Collections.Generic;
 using Lime;
 using Yuzu.Json;
 using System.Runtime.CompilerServices;
-using Match.BingoScreenSpace;
-using Match.Common;
-using Match.Common.PuzzleBoard;
-using Match.Common.PuzzleBoard.Logic;
-using Match.Types;
 namespace Match.ScreensAndDialogs.GameScreen
 {
 	public class GameScreenImplementation : GameScreen

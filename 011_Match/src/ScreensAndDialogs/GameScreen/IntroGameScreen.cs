@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Match.City;
-using Match.DataTracking.Stats;
-using Match.Sounds;
+using static Match.City;
 using Match.Testing;
 using RainbowDash;
-using RainbowDash.Cheat;
-using Game.ShellScreen;
-using TeamTournament;
 using Lime;
 using Debug = Lime.Debug;
 using Match.BuildYourIsland;
@@ -547,13 +542,13 @@ namespace Match.ScreensAndDialogs.GameScreen
 
 		protected override void FireBoardStartDataTrackingEventForCruiseShipIfNecessary()
 		{
-			DataTracking.DataTracking.FireEvent(
+			DataTracking.FireEvent(
 				"saga",
 				"level",
-				action: "",
-				stage: "start",
+				subject: "",
+				action: "start",
 				value: 1,
-				statGroups: new DataTracking.DataTracking.StatGroup[]
+				statGroups: new DataTracking.StatGroup[]
 				{
 					new DataTracking.StandardStats(),
 					new DataTracking.LocationStats(
@@ -576,13 +571,13 @@ namespace Match.ScreensAndDialogs.GameScreen
 		protected override void FireBoardCompleteDataTrackingEventForCruiseShip()
 		{
 			UpdateLevelPlaySummary();
-			DataTracking.DataTracking.FireEvent(
+			DataTracking.FireEvent(
 				"saga",
 				"level",
-				action: "complete",
-				stage: "end",
+				subject: "complete",
+				action: "end",
 				value: 1,
-				statGroups: new DataTracking.DataTracking.StatGroup[]
+				statGroups: new DataTracking.StatGroup[]
 				{
 					new DataTracking.StandardStats(),
 					new DataTracking.LocationStats(

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using Lime;
 using Match.RewardDialogs.New;
-using Match.Events.SciFi.Map;
-using Match.Accessories;
-using BwTween;
 using System.Linq;
 
 namespace Match.ScreensAndDialogs.Map

@@ -2,13 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using Lime;
 using Tangerine.UI;
-using Match.GlobalGoal;
 using Match.RewardDialogs.New;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Match.Analytics;
-using Match.Extensions;
 
 namespace Match.ScreensAndDialogs.Map
 {

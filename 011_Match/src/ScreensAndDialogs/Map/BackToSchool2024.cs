@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Match.Collectibles;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -6,7 +6,6 @@ using Match.ScreensAndDialogs.Map;
 using Match.RewardDialogs;
 using Match.RewardDialogs.New;
 using Match.ScreensAndDialogs;
-using Match.Utils;
 using TravelMatch;
 using TravelMatch.Types.Configs;
 

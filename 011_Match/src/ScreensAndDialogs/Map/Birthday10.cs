@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Lime;
 using Match.RewardDialogs.New;
 using Match.ScreensAndDialogs.GameScreen;
-using Match.ScreensAndDialogs.InfoBars;
-using Match.ScreensAndDialogs.SceneRendering;
 using Match.Testing;
 using Match.Tutorial;
 using TravelMatch.Types.Sam;
@@ -12,7 +10,6 @@ using TravelMatch.Types.Sam;
 namespace Match.ScreensAndDialogs.Map
 {
     using Match.ScreensAndDialogs.SceneElements;
-    using Match.Tutorial.Steps.Map;
 
     public class Birthday10 : EventCityMap
     {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Extensions;
 using Match.RewardDialogs.New;
 
 namespace Match.ScreensAndDialogs.Map

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using TravelMatch.Data;
-using TravelMatch.Types.Map;
 using TravelMatch.Types.Configs;
-using TravelMatch.UI;
 
 namespace Match.ScreensAndDialogs.Map
 {

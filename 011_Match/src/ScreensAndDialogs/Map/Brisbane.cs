@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using TravelMatch.Data;
 using TravelMatch.Types.Configs;
-using TravelMatch.Types.Map;
 using Lime;
 
 namespace Match.ScreensAndDialogs.Map

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using BigFishSDK.Extensions.Ads;
 using Lime;
-using Match.Services;
 using TravelMatch.Types;
 using TravelMatch.Types.Configs;
 

@@ -1,6 +1,6 @@
 #nullable enable
 using Lime;
-using Match.Camera;
+using static Match.Camera;
 using System.Collections.Generic;
 using TravelMatch.Types.Configs;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.ScreensAndDialogs.Dialog;
 using TravelMatch.Types.Configs;
 using static Match.Camera;
 using static Match.Utils;

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Camera;
+using static Match.Camera;
 using Match.RewardDialogs.New;
-using SAPassUtilitiesSDK;
 
 namespace Match.ScreensAndDialogs.Map;
 

@@ -1,8 +1,6 @@
 using Lime;
 using System;
 using System.Collections.Generic;
-using Common.Cities;
-using Match.BuildYourIsland.View;
 using Match.RewardDialogs;
 
 namespace Match.ScreensAndDialogs.Map;

@@ -5,15 +5,10 @@ using System.Linq;
 using Lime;
 using Match.Bullets;
 using Match.Events;
-using Match.FeatureContentLock;
 using Match.OfferWall;
-using Match.ScreensAndDialogs.Events;
-using Match.StreakBonus;
-using Match.ViewElements;
 using TravelMatch.Types;
 using TravelMatch.Types.Sam;
 using TravelMatch.Types.Configs;
-using Match.ScreensAndDialogs.Popups;
 using Match.CityResourceOfferPack;
 using Match.Tutorial;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Lime;
-using Match.Common.Loading.Rescorce;
-using RemoteScripting;
 using TravelMatch.Types.Configs;
 
 namespace Match.ScreensAndDialogs.Map

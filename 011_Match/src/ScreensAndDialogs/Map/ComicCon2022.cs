@@ -1,5 +1,4 @@
 using Lime;
-using SAPassUtilitiesSDK;
 using System.Collections.Generic;
 
 namespace Match.ScreensAndDialogs.Map

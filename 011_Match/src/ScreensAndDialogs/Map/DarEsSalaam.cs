@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using Match.Dialogs;
 using Yuzu;
 
 namespace Match.ScreensAndDialogs.Map

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Lime;
 using System;
 using Yuzu;
-using CityInfo = Match.Data.CityInfo;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using TravelMatch.Types.Base;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using TravelMatch.Types.Base;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Match.UI;
 using Lime;
 
 namespace Match.ScreensAndDialogs.Map

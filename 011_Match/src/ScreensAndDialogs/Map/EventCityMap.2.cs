@@ -1,7 +1,6 @@
 using Lime;
 using Match.ScreensAndDialogs.Map;
 using System.Collections.Generic;
-using TravelMatch.Types.Castle;
 using TravelMatch.Types.Configs;
 
 namespace Match.ScreensAndDialogs.Map

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using Lime;
 using Match;
-using Match.Camera;
-using Match.Exploring;
+using static Match.Camera;
 using Match.RewardDialogs.New;
 using Map = Match.ScreensAndDialogs.Map.Map;
 

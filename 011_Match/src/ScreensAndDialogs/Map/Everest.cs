@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using Lime;
 using Match.Bullets;
 using Match.RewardDialogs.New;
-using Match.SceneElements;
 using Match.ScreensAndDialogs.SceneElements;
 using Match.Social;
-using Match.Utils;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Lime;
 using Match.Bullets;
-using Match.SceneElements;
-using Match.Types;
 using TravelMatch.Types.Configs;
 
 namespace Match.ScreensAndDialogs.Map

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Lime;
 using Yuzu;
-using CityInfo = Match.Data.CityInfo;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -1,10 +1,7 @@
 using Lime;
-using Match.Common;
 using System.Collections.Generic;
 using Yuzu;
 using Match;
-using Button = Match.Common.Button;
-using ProgressBar = Match.Common.ProgressBar;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Helpers.Unit2D;
-using Match.Common;
-using Button = Match.Common.Button;
 using TravelMatch.Types.Configs;
 
 namespace Match.ScreensAndDialogs.Map

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Data;
-using Match.Tasks;
 using Yuzu;
 
 namespace Match.ScreensAndDialogs.Map

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using Match.Popups;
 using TravelMatch.Types.Configs;
 
 namespace Match.ScreensAndDialogs.Map

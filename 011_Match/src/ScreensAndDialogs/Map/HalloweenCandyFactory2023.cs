@@ -2,11 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using DragonBones;
 using Match.Analytics;
-using Match.Settters;
-using Match.SimpleCharacters;
-using Match.Extensions;
 
 namespace Match.ScreensAndDialogs.Map
 {

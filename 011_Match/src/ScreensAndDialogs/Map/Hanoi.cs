@@ -3,15 +3,7 @@ using System.Collections.Generic;
 using Yuzu;
 using Lime;
 using Match;
-using Match.Common;
-using TravelMatch.Common;
-using Button = Match.Common.Button;
-using ProgressBar = Match.Common.ProgressBar;
-using IExecutable = Match.Common.IExecutable;
 using Match.ScreensAndDialogs;
-using EventType = Match.Common.EventType;
-using EventArgs = Match.Common.EventArgs;
-using Notification = Match.Common.EventCooldown.Notification;
 using MaterialIcon = TravelMatch.Types.Configs.MaterialIcon;
 
 namespace Match.ScreensAndDialogs.Map

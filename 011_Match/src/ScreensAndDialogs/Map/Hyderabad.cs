@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Lime;
 using TravelMatch;
-using TravelMatch.Audio;
 using TravelMatch.Types.Configs;
 
 namespace Match.ScreensAndDialogs.Map;

@@ -6,9 +6,7 @@ namespace Match.ScreensAndDialogs.Map {
     using System.Linq;
     using System.Threading.Tasks;
     using Match;
-    using Match.Utils;
     using Match.RewardDialogs.New;
-    using RBush;
     
     
     /// <summary>

@@ -1,18 +1,7 @@
 using System.Collections.Generic;
-using Match.Errors;
 using Lime;
-using Match.RuntimeData;
-using Match.Utils;
-using Match.ScreensAndDialogs.Map.Camera;
-using Match.ScreensAndDialogs.Map.Decoration;
-using Match.ScreensAndDialogs.Map.Effects;
-using TravelMatch.EnumsHelper;
-using Match.UI.Shop.MetaCurrencyShop;
-using TravelMatch.ExtraLimes;
 using TravelMatch;
 using TravelMatch.Types.Configs;
-using PersistentData;
-using PersistentData.PlayerInventory;
 
 namespace Match.ScreensAndDialogs.Map
 {

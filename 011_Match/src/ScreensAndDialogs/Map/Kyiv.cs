@@ -1,21 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Lime;
-using TravelMatch.Game.World.Map;
 using Lime.Combinators;
-using TravelMatch.Game.UI.HUD;
-using TravelMatch.Game.UI;
-using TravelMatch.Game.Audio;
-using TravelMatch.Game.World.MapElements.Activation;
-using TravelMatch.Game.Logic.MatchPairItems;
-using TravelMatch.Game.Achievements;
 using SerializationTask = System.Tuple<System.Action, System.Func<bool>>;
 using ActionAndTime = System.Tuple<System.Action, float>;
-using TravelMatch.Game.Logic;
 using TravelMatch.Types.Configs;
-using TravelMatch.Game.Logic.CollectibleGenerators;
 using TravelMatch.Types;
-using TravelMatch.CityPresentation;
 
 namespace Match.ScreensAndDialogs.Map
 {

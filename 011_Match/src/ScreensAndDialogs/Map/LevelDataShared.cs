@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match3;
-using Match3.Debug;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -7,13 +7,8 @@ using NumericExtensions = Lime.NumericExtensions;
 using Mathd = System.Math;
 using ScrollMode = Match.Camera.ScrollMode;
 using Match.Components;
-using Cascade;
 using Match.Bullets;
-using Match.CrocodileIslandScreens;
-using Match.GameScreens;
-using Match.MegaRewardScreens;
 using Match.RewardDialogs;
-using Match.Shaders;
 
 namespace Match.ScreensAndDialogs.Map
 {

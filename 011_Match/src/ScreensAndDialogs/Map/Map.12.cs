@@ -3,27 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.BFGServices;
-using Match.BuildYourIsland.Ability.Types;
 using Match.BuildYourIsland.TicketMania;
 using Match.Components;
-using Match.Dialogs;
-using Match.EventsPassport;
-using Match.MapMergeProgress;
-using Match.Match;
 using Match.Passport;
-using Match.Quests.TripleTripleMatch;
-using Match.ScreensAndDialogs.Characters;
 using Match.ScreensAndDialogs.Map;
-using Match.ScreensAndDialogs.Map.LiveCalendar;
-using Match.ScreensAndDialogs.Map.MemoryGame;
 using Match.ScreensAndDialogs.Map.Offers;
-using Match.ScreensAndDialogs.MapLivingSpot;
-using Match.ScreensAndDialogs.Teapot;
-using Match.ScreensAndDialogs.Teapot.Shop;
 using Match.Social;
 using Match.Tutorial;
-using Possible;
-using Serializer;
 using Logger = BigFish.Common.Logger;
 
 namespace Match.ScreensAndDialogs.Map

@@ -1,15 +1,9 @@
 using Lime;
-using Match.Components.Tips;
-using Match.Components.TreasureMap;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TravelMatch.Types;
-using TravelMatch.Types.Ads;
 using TravelMatch.Types.Configs;
-using TravelMatch.Types.Economy;
-using TravelMatch.Types.LiveOps;
-using TravelMatch.Types.Quests.Powerups;
 using TravelMatch.Types.Sam;
 using Yuzu;
 

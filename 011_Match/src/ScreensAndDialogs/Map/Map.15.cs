@@ -8,25 +8,11 @@ using Lime.Protocol;
 using Match.Avatars;
 using Match.Bullets;
 using Match.Events;
-using Match.Positions;
 using Match.Tutorial;
-using Match.Resources;
-using Match.Resources.ResourceBuildings;
-using Match.ScreensAndDialogs.LevelStartChoice;
-using Match.ScreensAndDialogs.RewardDialogs;
-using Match.ScreensAndDialogs.RewardDialogs.New;
-using Match.Source.Avatars;
+using static Match.Resources;
 using Match.Source.ScreensAndDialogs.RewardDialogs.New;
-using Match.Source.Util;
-using Match.Sweetaurus;
-using NativeLibrary;
-using NativePlugins;
-using S2;
-using PrizeType = Match.VideoAds.PrizeType;
 using TravelMatch.Types.Sam;
 using Match.Shop;
-using Match.Shop.CustomOffers;
-using Match.Tutorial.Triggers;
 
 namespace Match.ScreensAndDialogs.Map
 {

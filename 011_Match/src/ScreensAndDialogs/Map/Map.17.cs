@@ -6,13 +6,8 @@ using BigFish.NativeLibrary;
 using Lime;
 using Match.BuildYourIsland.TicketMania;
 using Match.Bullets;
-using Match.Dialogs;
 using Match.RewardDialogs;
-using Match.ScreensAndDialogs.Map.Animations;
-using Match.ScreensAndDialogs.Map.MapUI;
-using Match.ScreensAndDialogs.Map.MapUI.Buttons.Lenny;
 using Match.ScreensAndDialogs.Map.Offers;
-using Orange.Match.ScreensAndDialogs.Map.Plane;
 using TravelMatch.Types;
 using Yuzu;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using TravelMatch;
-using TravelMatch.Management;
 using TravelMatch.Types;
 
 using Lime;
@@ -13,24 +12,10 @@ using Match;
 using Match.Advertisement;
 using Match.Bullets;
 using Match.Components;
-using Match.Config;
+using static Match.Config;
 using Match.Events;
-using Match.Models;
-using Match.Purchase;
-using Match.SocialManager.Model;
-using Match.RewardDialogs.Missions;
-using Match.Components.Navigation;
 using Match.SocialManager;
-using Match.Wheel;
-using Match.RewardDialogs.FreeBoosters;
-using Match.RewardDialogs.LocationCompletedCheer;
-using Match.RewardDialogs.MapOffers;
 using Match.RewardDialogs.New;
-using Match.Missions;
-using Match.Missions.Checkers;
-using Match.Missions.Config;
-using Match.Persistence;
-using TravelMatch.Resources;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using TravelMatch;
-using TravelMatch.Ads;
-using TravelMatch.Audio;
 using TravelMatch.Types.Configs;
 
 namespace Match.ScreensAndDialogs.Map;

@@ -4,18 +4,9 @@ namespace Match.ScreensAndDialogs.Map
 {
     using System.Collections.Generic;
     using Lime;
-    using Match.Bullets.Common;
     using Match.Tutorial;
-    using Match.BuildYourIsland.Buildings;
     using Match.BuildYourIsland.TicketMania;
-    using Match.Controls;
-    using Match.Components.Locksmith;
-    using Match.Diagnostics;
-    using Match.ScreensAndDialogs.TournamentComponents;
-    using Match.ScreensAndDialogs.Win;
     using System.Linq;
-    using Match.ScreensAndDialogs.Stash;
-    using Match.BuildYourIsland.Phases;
 
     /// <summary>
     /// Map screen for one city. It builds the backpack goal and its tutorials, and runs the

@@ -3,29 +3,18 @@ namespace Match.ScreensAndDialogs.Map
     using System.Collections.Generic;
     using System.Linq;
     using Lime;
-    using Def;
     using BigFishTV;
     using BigFishTV.WebAPI;
-    using Tactics;
-    using Toons;
     using Match;
-    using Action;
-    using Preloaders;
     using Passport;
-    using GlobalMap;
-    using GlobalMap;
-    using Rewards;
+    using static GlobalMap;
+    using static GlobalMap;
+    using static Rewards;
     using Tutorial;
-    using Shortcuts;
     using Components;
-    using CityCompletion;
-    using Juggler = Tactics.Juggler;
-    using Cascades.MiniCascades;
     using TravelMatch.Types;
     using TravelMatch.Types.Sam;
     using BuildYourIsland.TicketMania;
-    using Location = UI.GlobalMap.Location;
-    using Motion = UI.GlobalMap.Motion;
     using MoveLetter = Match.MoveLetter;
 
     public partial class Map : AsyncDialog, IMapInternals, ICameraSettings, IIslandBadgeHandler

@@ -4,16 +4,10 @@ namespace Match.ScreensAndDialogs.Map
 	using System.Collections.Generic;
 	using System.Linq;
 	using Components;
-	using Dialogs.Blockbusters23;
-	using Dialogs.BrainBeater;
-	using Dialogs.ButtonCaseDialog;
-	using Dialogs.Confirm;
-	using Dialogs.Confirm.Presets;
 	using Lime;
-	using ScreensAndDialogs.TournamentDialog;
+	using static ScreensAndDialogs.TournamentDialog;
 	using SocialManager;
-	using Toolbox;
-	using Toolbox.Boosters;
+	using static Toolbox;
 	using TravelMatch.Types.Sam;
 	using Yuzu;
 	using City = Match.City;
@@ -21,18 +15,8 @@ namespace Match.ScreensAndDialogs.Map
 	using Logger = Toolbox.Logger;
 	using Vector2 = Lime.Vector2;
 	using BuildYourIsland;
-	using TicketMania;
     using OfferConfig = Map.Offers.OfferConfig;
-	using Orders;
-	using Extensions;
 	using Match.Bullets;
-	using Match.GameModes;
-	using Match.GameModes.ColorRiddle;
-	using Match.GameModes.Puzzles;
-	using Match.GameModes.Common.Progression;
-	using Match.Tutorials;
-	using Match.Tutorials.TutorialsV2.Requirements;
-	using Match.Tutorials.TutorialsV2;
 
 	public partial class Map : AsyncDialog, IMapInternals, ICameraSettings, IIslandBadgeHandler
 	{

@@ -5,7 +5,6 @@ using TravelMatch.Types.Sam;
 using Match.DecorativeEvents;
 using Match.DecorativeEventsLite;
 using Match.ExtraLives;
-using Match.TrialLifeLifter;
 using Match.BuildYourIsland.TicketMania;
 using Match.Tutorial;
 using System.Linq;

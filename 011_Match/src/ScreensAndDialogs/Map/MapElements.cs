@@ -4,10 +4,8 @@ using Lime;
 using Yuzu;
 using Yuzu.Binary;
 using R = Match.R.Scenes.Map.Map;
-using RBundles = Match.R.Bundles;
 using TravelMatch.Types;
 using TravelMatch.Types.Configs;
-using RC = TravelMatch.R.Constants;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -1,21 +1,14 @@
-using RALVIZA;
-using RALVIZA.Library;
 using Lime;
 using Match;
-using Match.Assets;
-using Match.Marathon;
+using static Match.Marathon;
 using Match.Social;
 using Match.Tutorial;
-using Orangutan.Match.IslandGame;
-using SceneGame;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Match.Bullets;
 using Match.DecorativeEvents;
-using Match.EventManagement;
-using Match.Reef;
 using System.Diagnostics.CodeAnalysis;
 using TravelMatch.Types.Sam;
 

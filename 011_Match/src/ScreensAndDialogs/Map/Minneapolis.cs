@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TravelMatch.Utility.Sound;
 using TravelMatch.Types.Configs;
 using Lime;
 

@@ -1,7 +1,4 @@
-using Match.ScreensAndDialogs.UI;
 using System.Collections.Generic;
-using TravelMatch.Extensions.TravelMatch;
-using TravelMatch.Serialization.Messages.ServerMessages;
 using TravelMatch.Types.Configs;
 using Yuzu;
 using Lime;

@@ -7,8 +7,6 @@ using Match;
 using TravelMatch;
 using TravelMatch.Types;
 using Match.ScreensAndDialogs.Map;
-using Match.ScreensAndDialogs.Character;
-using Match.ScreensAndDialogs.Tutorial;
 using TravelMatch.Types.Configs;
 using TravelMatch.Types.Sam;
 using PointObject = Lime.PointObject;

@@ -4,12 +4,8 @@ using BigFish;
 using Match;
 using TravelMatch;
 using TravelMatch.Types;
-using Match.ScreensAndDialogs.Character;
-using Match.ScreensAndDialogs.Tutorial;
 using Match.ScreensAndDialogs.Map;
-using TravelMatch.Types.Shop;
 using TravelMatch.Types.Sam;
-using RemoteScripting;
 using TravelMatch.Types.Configs;
 
 namespace Match.ScreensAndDialogs.Map

@@ -2,15 +2,9 @@ using System;
 using System.Collections.Generic;
 using Lime;
 using Match.Bullets;
-using Match.Extensions;
-using Match.GlobalGoal;
 using Match.RewardDialogs.New;
-using Match.Settters;
-using Match.ComplexCharacters;
-using Match.SimpleCharacters;
 using Match.ScreensAndDialogs;
 using System.Collections;
-using Match.Services;
 using Yuzu;
 
 namespace Match.ScreensAndDialogs.Map

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using RemoteScripting;
-using Match.ScreensAndDialogs.Region;
 using TravelMatch.Types.Configs;
 
 namespace Match.ScreensAndDialogs.Map

@@ -1,4 +1,3 @@
-using TravelMatch.Utility.Sound;
 using TravelMatch.Types.Configs;
 
 namespace Match.ScreensAndDialogs.Map

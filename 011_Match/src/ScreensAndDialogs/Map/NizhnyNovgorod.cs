@@ -1,13 +1,7 @@
 using System.Collections.Generic;
 using Lime;
-using Match.Data.Boosters;
 using TravelMatch.Types.Configs;
-using TravelMatch.Data;
-using TravelMatch.Data.UserData;
-using TravelMatch.Data.Types;
-using TravelMatch.ScreensAndDialogs;
 using Yuzu;
-using TravelMatch.Data.Goals;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.Analytics;
-using Match.Assets;
-using Match.FX;
-using Match.Sounds;
 using Yuzu;
-using Match.MasterPersistance;
 using TravelMatch.Types;
 using TravelMatch.Types.Components;
 

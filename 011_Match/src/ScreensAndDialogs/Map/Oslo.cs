@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Lime;
-using Match.Camera;
-using Match.Utils;
+using static Match.Camera;
 using TravelMatch.Types;
 using TravelMatch.Types.Configs;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using Match.Data;
 using TravelMatch;
 using TravelMatch.Types.Configs;
 
@@ -156,7 +155,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// The introduction is only scheduled while the collectible is still not obtained;
 				// an obtained or in-progress collectible skips it entirely.
-				if (status == Data.CollectibleStatus.NotObtained)
+				if (status == CollectibleStatus.NotObtained)
 				{
 					m.Root.Tasks.Add(IntroduceTask);
 				}

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using RemoteScripting;
 using TravelMatch.Types;
 using TravelMatch.Types.Configs;
 using static Match.WidgetHelpers;

@@ -5,12 +5,9 @@ namespace Match.ScreensAndDialogs.Map {
 	using Bullets;
 	using DecorativeEvents;
 	using Lime;
-	using Logging;
 	using Newtonsoft.Json;
 	using Passport;
 	using PuzzleEvent;
-	using ResourceBar;
-	using Semver;
 	using Task = Lime.Task;
 
 	public class PuzzleEventCity : ReskinnableCity {

@@ -1,12 +1,5 @@
 using Lime;
-using Match.ScreensAndDialogs.UI;
 using System.Collections.Generic;
-using TravelMatch.Extensions;
-using TravelMatch.Extensions.TravelMatch;
-using TravelMatch.Managers;
-using TravelMatch.Serialization.Messages;
-using TravelMatch.Serialization.Messages.ServerMessages;
-using TravelMatch.Texts.GenericCities;
 using TravelMatch.Types.Configs;
 using Yuzu;
 

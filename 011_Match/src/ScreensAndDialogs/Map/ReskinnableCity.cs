@@ -2,16 +2,10 @@ using System.Collections.Generic;
 using Match.Bullets;
 using Match.RewardDialogs.New;
 using Match.ReskinnableCity;
-using Orange;
 using Lime;
 using System;
-using Match.Reskins;
 using TravelMatch;
-using TravelMatch.Extensions;
 using TravelMatch.Types.Configs;
-using TravelMatch.AudioEvents;
-using TravelMatch.Performance;
-using TravelMatch.Performance.Extensions;
 using TravelMatch.Types;
 
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Lime;
 using TravelMatch.Types.Configs;
-using TravelMatch.Types.Players;
 
 namespace Match.ScreensAndDialogs.Map
 {

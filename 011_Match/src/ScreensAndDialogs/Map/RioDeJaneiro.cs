@@ -50,7 +50,7 @@ namespace Match.ScreensAndDialogs.Map
 		/// </summary>
 		protected override void ApplyMapSkin()
 		{
-			if (TravelMatch.Toolbox.IsSkinEnabled(TravelMatch.Types.Skins.Carnival))
+			if (Toolbox.IsSkinEnabled(TravelMatch.Types.Skins.Carnival))
 				this.SetupMapSkin("Shell/Skins/CarnivalSkin");
 			else
 				base.ApplyMapSkin();

@@ -48,7 +48,7 @@ namespace Match.ScreensAndDialogs.Map
 					Widget ch;
 					if (this.Root.TryFind<Widget>("Char", out ch))
 					{
-						TravelMatch.Toolbox.AttachSimpleAnimationBlender(ch, 7);
+						Toolbox.AttachSimpleAnimationBlender(ch, 7);
 					}
 				}
 			}
@@ -89,7 +89,7 @@ namespace Match.ScreensAndDialogs.Map
 					Widget ch;
 					if (this.Root.TryFind<Widget>("Char", out ch))
 					{
-						TravelMatch.Toolbox.AttachSimpleAnimationBlender(ch, 7);
+						Toolbox.AttachSimpleAnimationBlender(ch, 7);
 					}
 				}
 			}
@@ -106,7 +106,7 @@ namespace Match.ScreensAndDialogs.Map
 					Widget ch;
 					if (this.Root.TryFind<Widget>("Char", out ch))
 					{
-						TravelMatch.Toolbox.AttachSimpleAnimationBlender(ch, 7);
+						Toolbox.AttachSimpleAnimationBlender(ch, 7);
 					}
 				}
 			}
@@ -123,7 +123,7 @@ namespace Match.ScreensAndDialogs.Map
 					Widget ch;
 					if (this.Root.TryFind<Widget>("Char", out ch))
 					{
-						TravelMatch.Toolbox.AttachSimpleAnimationBlender(ch, 7);
+						Toolbox.AttachSimpleAnimationBlender(ch, 7);
 					}
 				}
 			}
@@ -140,7 +140,7 @@ namespace Match.ScreensAndDialogs.Map
 					Widget ch;
 					if (this.Root.TryFind<Widget>("Char", out ch))
 					{
-						TravelMatch.Toolbox.AttachSimpleAnimationBlender(ch, 7);
+						Toolbox.AttachSimpleAnimationBlender(ch, 7);
 					}
 				}
 			}
@@ -157,7 +157,7 @@ namespace Match.ScreensAndDialogs.Map
 					Widget ch;
 					if (this.Root.TryFind<Widget>("Char", out ch))
 					{
-						TravelMatch.Toolbox.AttachSimpleAnimationBlender(ch, 7);
+						Toolbox.AttachSimpleAnimationBlender(ch, 7);
 					}
 				}
 			}

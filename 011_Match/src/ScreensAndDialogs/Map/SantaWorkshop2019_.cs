@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Lime;
-using TravelMatch.ScreensAndDialogs.Map;
 using TravelMatch.Types.Configs;
-using Match.ScreensAndDialogs.HelperClasses;
 
 namespace Match.ScreensAndDialogs.Map
 {

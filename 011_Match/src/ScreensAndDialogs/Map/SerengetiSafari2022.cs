@@ -1,6 +1,5 @@
 using Lime;
 using Lime.Xml;
-using Match.Collectibles;
 using System.Collections.Generic;
 
 namespace Match.ScreensAndDialogs.Map

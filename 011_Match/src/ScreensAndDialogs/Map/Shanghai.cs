@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using Lime;
-using Match.PopupToolbar;
 using Match.RewardDialogs;
-using Match.Windows;
-using RemoteScripting.StaticAPI.Core;
 using Yuzu;
 
 namespace Match.ScreensAndDialogs.Map

@@ -2,12 +2,7 @@ using System;
 using System.Collections.Generic;
 using Lime;
 using Match.Analytics;
-using Match.Assets;
-using Match.FX;
-using Match.Sounds;
 using Yuzu;
-using Match.MasterPersistance;
-using Match.Contents;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -1,5 +1,4 @@
 using Lime;
-using Match.Dialogs;
 using Yuzu;
 
 namespace Match.ScreensAndDialogs.Map

@@ -1,4 +1,3 @@
-using TravelMatch.Types.Castle;
 using TravelMatch.Types.Configs;
 
 namespace Match.ScreensAndDialogs.Map

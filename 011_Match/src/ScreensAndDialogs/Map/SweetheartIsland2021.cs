@@ -2,13 +2,7 @@ using System;
 using System.Collections.Generic;
 using Lime;
 using Match.Analytics;
-using Match.Assets;
-using Match.FX;
-using Match.Sounds;
 using Yuzu;
-using Match.MasterPersistance;
-using Match.Contents;
-using Match.CrazyParrot;
 
 namespace Match.ScreensAndDialogs.Map
 {

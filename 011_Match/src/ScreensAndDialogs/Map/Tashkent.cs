@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Match.Screens;
-using Match.Types;
 using TravelMatch.Types.Configs;
 using Lime;
 

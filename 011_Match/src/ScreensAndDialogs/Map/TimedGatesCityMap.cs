@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Extensions;
-using Match.LocalityExtensions;
-using Match.MapEvents;
 using Match.RewardDialogs.New;
 using TravelMatch.Types.Sam;
-using ChestBonusExtensions = Match.LocalityExtensions.ChestBonusExtensions;
+using ChestBonusExtensions = Match.ChestBonusExtensions;
 using NumericExtensions = Lime.NumericExtensions;
 using Task = Lime.Task;
 

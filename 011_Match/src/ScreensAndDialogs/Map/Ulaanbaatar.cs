@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using Match.Widgets;
-using TravelMatch.Progress;
 using TravelMatch.Types;
 using TravelMatch.Types.Configs;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using TravelMatch.Scripts;
 using TravelMatch.Types.Configs;
 
 namespace Match.ScreensAndDialogs.Map

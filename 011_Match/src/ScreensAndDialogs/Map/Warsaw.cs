@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using Match.Data;
 
 namespace Match.ScreensAndDialogs.Map
 {

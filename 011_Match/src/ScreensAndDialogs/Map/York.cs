@@ -1,7 +1,5 @@
 using Lime;
-using Match.ScreensAndDialogs.HelperClasses;
 using System.Collections.Generic;
-using TravelMatch.ScreensAndDialogs.Map;
 using TravelMatch.Types.Configs;
 
 namespace Match.ScreensAndDialogs.Map

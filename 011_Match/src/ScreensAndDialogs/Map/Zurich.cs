@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Lime;
-using Match.Services;
 using Yuzu;
-using Match.MasterPersistance;
 
 namespace Match.ScreensAndDialogs.Map
 {

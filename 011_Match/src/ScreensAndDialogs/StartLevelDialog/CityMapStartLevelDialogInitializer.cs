@@ -1,22 +1,8 @@
 using System.Collections.Generic;
 using Lime;
-using Match.Dialogs;
-using Match.Gameplay;
-using Match.Levels;
-using Match.MapPackages.UniversalTheme;
-using Match.ProgressDepot;
 using Match.ReskinnableCity;
 using Match.ScreensAndDialogs.Map;
 using System.Linq;
-using Match.Audio;
-using Match.Shell.SlotMachine;
-using Match.EventCanvas;
-using Match.Events.BankOfDozer;
-using Match.Events.BingoCarnival;
-using Match.Events.StarSurfer;
-using Match.Events.RobotDogRoomie;
-using Match.Events.SwitchThemes;
-using Crashlytics = Match.Common.Log.Crashlytics;
 
 
 namespace Match.ScreensAndDialogs.StartLevelDialog

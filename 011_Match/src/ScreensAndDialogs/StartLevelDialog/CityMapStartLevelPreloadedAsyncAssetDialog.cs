@@ -1,7 +1,5 @@
 using JetBrains.Annotations;
 using Lime;
-using Match.Dialogs;
-using Match.Gameplay;
 
 namespace Match.ScreensAndDialogs.StartLevelDialog
 {

@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 using Lime;
-using Match.Audio;
 using Match.Tutorial;
 using Tangerine.Core;
 

@@ -2,16 +2,9 @@ using System;
 using System.Globalization;
 using System.Linq;
 using Lime;
-using Match.Common.Log;
-using Match.Events.StarSurfer;
-using Match.Gameplay;
-using Match.HintTutorial;
 using Match.Tutorial;
 using TravelMatch.Types.Sam;
 using Match.ScreensAndDialogs.Map;
-using Match.EventCanvas;
-using Match.Events.BankOfDozer;
-using Match.Events.BingoCarnival;
 
 namespace Match.ScreensAndDialogs.StartLevelDialog
 {

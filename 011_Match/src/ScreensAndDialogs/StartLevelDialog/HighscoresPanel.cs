@@ -1,7 +1,6 @@
 using Lime;
 using System;
 using System.Collections.Generic;
-using SDK;
 using Match.Social;
 
 namespace Match.ScreensAndDialogs.StartLevelDialog

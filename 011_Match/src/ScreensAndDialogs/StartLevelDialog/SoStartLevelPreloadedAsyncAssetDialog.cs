@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 using Lime;
-using Match.Levels;
 
 namespace Match.ScreensAndDialogs.StartLevelDialog
 {

@@ -7,11 +7,6 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 	using Lime;
 	using Map;
 	using ScreensAndDialogs.GameScreen;
-	using Match.Common;
-	using Match.Common.Network;
-	using Match.Common.Network.Messages;
-	using Match.Common.Network.Messages.Data;
-	using Match.Common.Network.Messages.Responses;
 	using Match.Tutorial;
     using Kontagent;
 

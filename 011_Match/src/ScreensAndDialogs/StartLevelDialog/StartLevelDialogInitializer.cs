@@ -5,14 +5,12 @@ using Match.Advertisement;
 using Lime;
 using Match.ScreensAndDialogs.GameScreen;
 using System.IO;
-using DataTracking;
+using static Match.DataTracking;
 using BigFish.Assets;
 using BigFish;
 using System.Collections;
 using Match.Tutorial;
 using TravelMatch.Types;
-using TravelMatch.Types.Scripting;
-using TravelMatch.Types.ScriptingModels;
 using TravelMatch.Types.Sam;
 
 namespace Match.ScreensAndDialogs.StartLevelDialog

@@ -5,8 +5,6 @@ using Match.BuildYourIsland.Animations;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Match.Yuzu.Metagame;
-using BuildYourIsland;
 
 namespace Match.Shop.Coins
 {

@@ -2,7 +2,6 @@ using Lime;
 using Match.BuildYourIsland;
 using System.Collections.Generic;
 using Match.LifeLifterDeal;
-using BuildYourIsland;
 
 namespace Match.Shop.Coins
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Lime;
 using Match.BuildYourIsland;
 using Match.Events;
-using Match.Social.InboxMessages;
 
 namespace Match.Shop.Coins;
 

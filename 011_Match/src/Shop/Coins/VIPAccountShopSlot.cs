@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Lime;
 using Match.BuildYourIsland;
 using Match.BuildYourIsland.Animations;
-using Match.Dialogs;
 using Match.Events.VIPAccount;
 
 namespace Match.Shop.Coins;

@@ -1,7 +1,6 @@
 using Lime;
 using Match.BuildYourIsland;
 using Match.Shop.Coins;
-using Match.Yuzu.Metagame;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,5 +1,4 @@
 using Lime;
-using Match.AnalyticsTracking;
 using Match.BuildYourIsland;
 using System.Collections.Generic;
 using System.Linq;

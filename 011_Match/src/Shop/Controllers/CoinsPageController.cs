@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Amplitude;
-using App;
 using BigFish.Framework;
 using BigFish.Framework.Input;
 using Lime;

@@ -2,9 +2,8 @@ using System.Linq;
 using System.Collections.Generic;
 using BigFish.iOS.SDK;
 using Lime;
-using Match.Shop.Pages;
 using Match.Components;
-using static DataTracking;
+using static Match.DataTracking;
 
 namespace Match.Shop.Controllers
 {

@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using Lime;
 using Yuzu;
 using Match.BuildYourIsland.IslandMap;
-using Match.Shop.Pages;
 using Match.FlyingObjectAnimation;
 using Match.Shop.Resources;
 using TravelMatch.Types.Sam;
 using Match.Components;
-using static DataTracking;
+using static Match.DataTracking;
 
 namespace Match.Shop.Controllers
 {

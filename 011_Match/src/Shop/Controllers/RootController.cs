@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Lime;
-using Match.Abilities;
 using Match.BuildYourIsland;
 using Match.BuildYourIsland.IslandMap;
-using Match.BuildYourIsland.ProgressLevels;
 using Match.Events.VIPAccount;
 using Match.Social;
 using Match.Analytics;
-using Match.Catalog;
 using Match.Components;
-using Match.Shop.WheelOfFortune;
 using RainbowDash;
 
 namespace Match.Shop.Controllers

@@ -10,7 +10,7 @@ using Match.Shop.Vouchers;
 using Match.Tutorial;
 using TravelMatch.Types.Sam;
 using Lime;
-using PurchaseLocation = DataTracking.PurchaseLocation;
+using PurchaseLocation = Match.DataTracking.PurchaseLocation;
 
 namespace Match.Shop.Controllers
 {

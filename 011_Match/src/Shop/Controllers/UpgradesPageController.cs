@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Common;
 using Match.ExtraLives;
 using Match.Shop.Upgrades;
 using Tangerine.Core;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Lime;
 using Match.Advertisement;
 using Match.BuildYourIsland;
-using Match.BuildYourIsland.EconomyManager;
+using static Match.BuildYourIsland.EconomyManager;
 
 namespace Match.Shop.Tickets
 {

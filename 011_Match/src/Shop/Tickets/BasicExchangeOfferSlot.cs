@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Lime;
 using Match.BuildYourIsland;
-using Match.BuildYourIsland.EconomyManager;
+using static Match.BuildYourIsland.EconomyManager;
 using Match.Components;
 
 namespace Match.Shop.Tickets

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Match.BuildYourIsland;
-using Match.BuildYourIsland.SceneManagement;
 using Match.Components;
 
 namespace Match.Shop.Tickets

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Lime;
 using Match.BuildYourIsland;
 using Match.BuildYourIsland.Animations;
-using Match.BuildYourIsland.SceneManagement;
 
 namespace Match.Shop.Tickets
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Lime;
 using Match.BuildYourIsland;
-using Match.BuildYourIsland.SceneManagement;
 
 namespace Match.Shop.Tickets
 {

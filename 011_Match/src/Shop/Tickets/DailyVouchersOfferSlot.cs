@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Match.BuildYourIsland;
-using Match.BuildYourIsland.EconomyManager;
+using static Match.BuildYourIsland.EconomyManager;
 using Match.Components;
 
 namespace Match.Shop.Tickets

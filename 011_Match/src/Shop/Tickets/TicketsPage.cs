@@ -4,7 +4,7 @@ using System.Linq;
 using Lime;
 using Match.Advertisement;
 using Match.BuildYourIsland;
-using Match.BuildYourIsland.EconomyManager;
+using static Match.BuildYourIsland.EconomyManager;
 using Match.BuildYourIsland.TicketMania;
 using Match.Components;
 using Match.Tutorial;

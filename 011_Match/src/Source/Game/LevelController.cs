@@ -3,15 +3,12 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Lime;
-using Match.Analytics.StatisticsSchema.Data.EventData;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.GameScreen;
 using Match.ScreensAndDialogs.Map;
-using Match.ScreensAndDialogs.Map.Boards;
 using Match.ScreensAndDialogs.StartLevelDialog;
 using Match.RewardDialogs;
-using RainbowDash.Extensions;
-using Match.ScreensAndDialogs.Services;
 using Match.Advertisement;
 
 namespace Match.Source.Game

@@ -1,6 +1,4 @@
 using Lime;
-using Orange;
-using Shrinker;
 using Match;
 using System.Collections.Concurrent;
 

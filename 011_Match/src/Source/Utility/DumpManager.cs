@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using Lime;
 using Match.BuildYourIsland.IslandMap;
 using Match.Events.GummyOlympics.Dialogs;
-using Match.RainbowDash.Config;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.Map;
 using Newtonsoft.Json;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 
-using TravelMatch.ModeRewindTrip;
-using TravelMatch.ModeVacation;
 
 
 namespace Match.Testing.BundleValidation

@@ -14,11 +14,6 @@ using Match.ScreensAndDialogs.Map;
 using System.Runtime.CompilerServices;
 using Match.Tutorial;
 using JetBrains.Annotations;
-using Match.Meta.RDAssertions;
-using Match.Meta.ScreensAndDialogs;
-using Match.ScreensAndDialogs.Boosters;
-using Match.ScreensAndDialogs.Boosters.EquipDialog;
-using Match.ScreensAndDialogs.Shop;
 
 namespace Match.Testing.Flow
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using Lime;
 using Match.BuildYourIsland.Animations;
-using Match.BuildYourIsland.Data;
 using Match.BuildYourIsland.IslandMap.Interface.Badges;
 using Match.BuildYourIsland.SeasonalSpecialOffer;
 using Match.BuildYourIsland.SpecialOffer;

@@ -1,13 +1,7 @@
 using Lime;
-using Match.BigIslandCommon.Implementation.Ads;
 using Match.BuildYourIsland.Animations;
 using Match.BuildYourIsland.IslandMap.Interface.ReskinMenu;
-using Match.Common.Animations;
-using Match.Common.Components;
-using Match.DialogProcessors;
-using Match.Types.Types;
 using System.Collections.Generic;
-using Match.BuildYourIsland.IslandMap.States;
 
 namespace Match.BuildYourIsland.IslandMap.Interface
 {

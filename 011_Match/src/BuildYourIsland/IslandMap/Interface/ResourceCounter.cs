@@ -1,6 +1,5 @@
 using Yuzu;
 using Lime;
-using Match.BuildYourIsland.SideQuests.Personalization;
 
 namespace Match.BuildYourIsland.IslandMap.Interface
 {

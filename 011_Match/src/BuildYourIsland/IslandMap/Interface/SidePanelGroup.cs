@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Common.Components;
 using Match.BuildYourIsland.Animations;
 using Match.BuildYourIsland.IslandMap.Interface.SidePanel;
 

@@ -1,4 +1,3 @@
-using Match.BuildYourIsland.SideQuests.Personalization;
 using Lime;
 using Match.BuildYourIsland.IslandMap.Interface.TicketCounter;
 

@@ -1,6 +1,5 @@
 using Lime;
 using Match.BuildYourIsland.Animations;
-using Match.BuildYourIsland.Data;
 using Match.BuildYourIsland.IslandMap.Interface;
 using Match.BuildYourIsland.StarterPack;
 using Match.BuildYourIsland.TicketMania;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Match.Events.EO;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.Map;
 using TravelMatch.Types.Sam;

@@ -1,6 +1,4 @@
 using Lime;
-using Match.Launcher;
-using Match.Maps;
 using System;
 using System.Collections.Generic;
 using System.IO;

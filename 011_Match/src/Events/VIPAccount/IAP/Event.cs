@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Match.Analytics.StatisticsSchema.Data.EventData;
-using Match.Card;
-using Match.DataTracking.PurchaseLocations;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.Events.VIPAccount.SpinTheWheelEvent;
-using Match.Source.Game.CompoundEvent;
+using static Match.Source.Game.CompoundEvent;
 using Match.Tutorial;
-using Match.UseCase.Products;
 using CheatConfig = Config.CheatConfig;
 using TutorialType = Match.Tutorial.TutorialType;
 

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Match.Analytics.StatisticsSchema.Data.EventData;
-using Match.Events.VIPAccount.SpinTheWheel.Slot;
-using Match.Source.Game.CompoundEvent;
+using static Match.Analytics.StatisticsSchema.Data.EventData;
+using static Match.Events.VIPAccount.SpinTheWheel.Slot;
+using static Match.Source.Game.CompoundEvent;
 using Lime;
 using Match.Events.VIPAccount;
 using RainbowDash;

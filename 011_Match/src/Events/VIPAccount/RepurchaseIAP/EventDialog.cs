@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Lime;
-using Match.EventPopups;
 using RainbowDash;
 using Event = Match.Events.VIPAccount.RepurchaseIAP.Event;
 

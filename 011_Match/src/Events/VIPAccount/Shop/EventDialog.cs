@@ -1,7 +1,7 @@
 using Lime;
 using Match.Events.VIPAccount.IAP;
 using System.Collections.Generic;
-using Match.DataTracking;
+using static Match.DataTracking;
 
 namespace Match.Events.VIPAccount.Shop
 {

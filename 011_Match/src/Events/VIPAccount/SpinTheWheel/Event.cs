@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.Events.VIPAccount.SpinTheWheelEvent;
-using Match.Source.Game.CompoundEvent;
+using static Match.Source.Game.CompoundEvent;
 using RainbowDash;
 
 namespace Match.Events.VIPAccount.SpinTheWheel {

@@ -5,10 +5,8 @@ using Lime;
 using Match.Events.VIPAccount.SpinTheWheelEvent;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.Map;
-using Match.Source.Serializers;
 using Match.Source.ScreensAndDialogs.RewardDialogs.New;
 using Match.Tutorial;
-using TravelMatch.Tutorial;
 using TravelMatch.Types.Sam;
 
 namespace Match.Events.VIPAccount.SpinTheWheel

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using Lime;
-using Match.ScoreCounters;
 using Match.ScreensAndDialogs.SceneElements;
 
 namespace Match.Events.VIPAccount.SpinTheWheelEvent

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using TravelMatch.Types.Castle;
 using TravelMatch.Types.Components;
 
 namespace Match.ScreensAndDialogs.Map.Offers

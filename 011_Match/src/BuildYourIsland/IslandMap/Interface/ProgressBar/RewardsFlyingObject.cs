@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Match.RewardDialogs;
-using Match.RewardDialogs.New.BasicRewardDialog;
+using static Match.RewardDialogs.New.BasicRewardDialog;
 using Match.RewardDialogs.New.RewardObjects;
 using Lime;
 

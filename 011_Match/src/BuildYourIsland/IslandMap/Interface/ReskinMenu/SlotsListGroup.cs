@@ -1,5 +1,4 @@
 using Match.BuildYourIsland.Animations;
-using Match.Platform;
 using Match.Tutorial;
 using System;
 using System.Collections.Generic;

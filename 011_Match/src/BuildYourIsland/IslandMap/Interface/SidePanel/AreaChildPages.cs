@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.BuildYourIsland.Animations;
-using Match.BuildYourIsland.Domain;
-using Match.BuildYourIsland.Infrastructure;
-using Match.BuildYourIsland.Premium.Domain;
-using Match.Economy;
 using Match.Tutorial;
 
 namespace Match.BuildYourIsland.IslandMap.Interface.SidePanel

@@ -1,6 +1,4 @@
 using Lime;
-using Match.BuildYourIsland.Domain;
-using Match.Economy;
 
 namespace Match.BuildYourIsland.IslandMap.Interface.SidePanel
 {

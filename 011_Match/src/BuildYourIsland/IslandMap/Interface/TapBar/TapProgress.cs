@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using Match.Common.Animations;
 
 namespace Match.BuildYourIsland.IslandMap.Interface.TapBar
 {

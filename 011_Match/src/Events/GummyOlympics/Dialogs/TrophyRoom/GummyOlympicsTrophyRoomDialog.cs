@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.BuildYourIsland;
-using Match.BuildYourIsland.Controls;
 using Match.Events.GummyOlympics.Dialogs.Common;
 using Match.Events.GummyOlympics.Dialogs.EventStuff;
 using Match.Events.GummyOlympics.Dialogs.EventStuff.Trophy;

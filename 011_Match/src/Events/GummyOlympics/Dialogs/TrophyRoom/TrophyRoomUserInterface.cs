@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Lime;
 using Match.Events.GummyOlympics.Dialogs.Common;
 using Match.Events.GummyOlympics.Dialogs.EventStuff.Trophy;
-using Match.Events.GummyOlympics.Dialogs.TrophyRoom.EventCompletedText;
 using Match.Events.GummyOlympics.Dialogs.TrophyRoom.TrophiesGroup;
 using Match.BuildYourIsland.Animations;
 

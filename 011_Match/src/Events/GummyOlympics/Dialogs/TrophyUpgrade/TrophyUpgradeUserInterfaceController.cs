@@ -5,7 +5,6 @@ using Match.Events.GummyOlympics.Dialogs.Common;
 using Match.Events.GummyOlympics.Dialogs.EventStuff;
 using Match.BuildYourIsland;
 using Match.BuildYourIsland.Animations;
-using Match.BuildYourIsland.Controls;
 
 namespace Match.Events.GummyOlympics.Dialogs.TrophyUpgrade
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GummyOlympics.Dialogs.EventDialog;
 using Lime;
 using Match.BuildYourIsland;
 using Match.Events.GummyOlympics.Dialogs.EventDialog.PlayGroup;

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.BuildYourIsland;
-using Match.BuildYourIsland.TiledMap;
-using Match.Bundles.Costume;
 using Match.Events.GummyOlympics.Dialogs.EventStuff;
-using Match.Rewards;
 using Match.Tutorial;
 using TravelMatch.Types.Sam;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using GummyOlympics.Dialogs.EventDialog;
 using Lime;
 using Match.Events.GummyOlympics.Dialogs;
 using Match.Events.GummyOlympics.Dialogs.Common;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GummyOlympics.Dialogs.EventDialog;
 using Lime;
 using Match.Events.GummyOlympics.Dialogs.EventDialog.PlayGroup;
 using Match.Events.GummyOlympics.Dialogs.TrophyUpgrade;

@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Match.BuildYourIsland;
-using Match.BuildYourIsland.TiledMap;
 using Match.Events.GummyOlympics.Dialogs.EventStuff;
 using Match.Events.GummyOlympics.Dialogs.TrophyRoom;
-using Match.Rewards;
 using Match.Tutorial;
 using TravelMatch.Types.Sam;
 

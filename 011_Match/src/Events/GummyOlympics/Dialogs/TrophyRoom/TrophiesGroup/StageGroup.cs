@@ -1,6 +1,5 @@
 using Lime;
 using Yuzu;
-using Match.BuildYourIsland.Controls;
 using Match.BuildYourIsland.Animations;
 
 namespace Match.Events.GummyOlympics.Dialogs.TrophyRoom.TrophiesGroup

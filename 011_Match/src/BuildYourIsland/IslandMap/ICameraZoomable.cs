@@ -1,0 +1,9 @@
+namespace Match.BuildYourIsland.IslandMap
+{
+	/// <summary>
+	/// An island object that the map camera can zoom and fly to.
+	/// </summary>
+	public interface ICameraZoomable
+	{
+	}
+}

@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using System.Linq;
+using Lime;
+
+namespace Match
+{
+	/// <summary>
+	/// Plays the game's sounds, music, jingles and voice-overs by name from the audio folders. One music plays at a
+	/// time; a sound with an id doesn't start again while one with that id still plays.
+	/// </summary>
+	public class SoundManager
+	{
+		public static readonly SoundManager Instance = new SoundManager();
+
+		static readonly List<(string Path, Sound Sound)> playing = new List<(string, Sound)>();
+		readonly Stack<string> musicStack = new Stack<string>();
+		readonly Dictionary<string, Sound> byId = new Dictionary<string, Sound>();
+		Sound music;
+
+		/// <summary>The name of the music that plays, or null.</summary>
+		public string Music { get; private set; }
+
+		public static void Initialize() => AudioSystem.Active = true;
+
+		public static string GetVoiceLocation() => "Audio/Voice/";
+
+		public static IEnumerable<IAudioChannel> GetAllPlayingSounds()
+		{
+			playing.RemoveAll(p => p.Sound.IsStopped);
+			return playing.Select(p => p.Sound.Channel).ToList();
+		}
+
+		public static void StopAllSounds(string name)
+		{
+			foreach (var p in playing.Where(p => p.Path.EndsWith("/" + name)).ToList()) {
+				p.Sound.Stop();
+			}
+		}
+
+		static Sound Play(string path, AudioChannelGroup group, bool looping = false, float priority = 0.5f, float fadeinTime = 0,
+			bool paused = false, float volume = 1, float pan = 0, float pitch = 1)
+		{
+			var sound = AudioSystem.Play(path, group, looping, priority, fadeinTime, paused, volume, pan, pitch);
+			playing.Add((path, sound));
+			return sound;
+		}
+
+		public Sound PlaySound(string name, string id = null, float fadeIn = 0, int priority = 50, float volume = 1, float minPitch = 1,
+			float maxPitch = 1, bool loop = false, int repeatCount = 0)
+		{
+			if (id != null && byId.TryGetValue(id, out var current) && !current.IsStopped) {
+				return current;
+			}
+			var sound = Play("Audio/Sounds/" + name, AudioChannelGroup.Effects, loop || repeatCount > 0, priority / 100f,
+				fadeIn, volume: volume, pitch: Mathf.Lerp(Mathf.RandomFloat(), minPitch, maxPitch));
+			if (id != null) {
+				byId[id] = sound;
+			}
+			return sound;
+		}
+
+		public Sound PlayJingle(string name) => Play("Audio/Jingles/" + name, AudioChannelGroup.Music);
+
+		public Sound PlayVoice(string name, bool looping = false, float priority = 2, float fadeinTime = 0, bool paused = false,
+			float volume = 1, float pan = 0, float pitch = 1) =>
+			Play(GetVoiceLocation() + name, AudioChannelGroup.Voice, looping, priority, fadeinTime, paused, volume, pan, pitch);
+
+		/// <summary>Replaces the music; a null name plays the current music again. No delayed start is kept: the music starts at once.</summary>
+		public Sound PlayMusic(string name, bool loop = true, float fadeIn = 0, float delay = 0)
+		{
+			name ??= Music;
+			if (name == null) {
+				return null;
+			}
+			StopMusic(fadeIn);
+			Music = name;
+			return music = Play("Audio/Music/" + name, AudioChannelGroup.Music, loop, fadeinTime: fadeIn);
+		}
+
+		public void StopMusic(float fadeOut = 0.5f)
+		{
+			music?.Stop(fadeOut);
+			music = null;
+		}
+
+		public void StopAmbient()
+		{
+			foreach (var p in playing.Where(p => p.Path.StartsWith("Audio/Ambient/")).ToList()) {
+				p.Sound.Stop();
+			}
+		}
+
+		public void PushMusic() => musicStack.Push(Music);
+
+		public void PopMusic()
+		{
+			if (musicStack.Count > 0) {
+				PlayMusic(musicStack.Pop());
+			}
+		}
+	}
+}

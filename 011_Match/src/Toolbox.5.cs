@@ -1,0 +1,59 @@
+using System;
+using Lime;
+
+namespace Match
+{
+	/// <summary>Orientation, flying-animation and sign-in helpers.</summary>
+	public static partial class Toolbox
+	{
+		/// <summary>Runs the action on each orientation change until disposed.</summary>
+		public static IDisposable OrientationActionLock(Action onOrientationChanged) => new OrientationSubscription(onOrientationChanged);
+
+		sealed class OrientationSubscription : IDisposable
+		{
+			readonly Action action;
+
+			public OrientationSubscription(Action action)
+			{
+				this.action = action;
+				The.Application.OrientationChanged += action;
+			}
+
+			public void Dispose() => The.Application.OrientationChanged -= action;
+		}
+
+		/// <summary>
+		/// Takes the template of a flying animation out of its container, to be cloned for each flight; with
+		/// completeOnTrigger, a flight's animation stops at the template's Trigger marker rather than at its end.
+		/// </summary>
+		public static Widget PrepareFlyingAnimationTemplate(Widget container, string id, bool completeOnTrigger = false)
+		{
+			var template = container[id];
+			template.Unlink();
+			if (completeOnTrigger && template.DefaultAnimation.Markers.TryFind("Trigger", out var trigger)) {
+				template.DefaultAnimation.Markers.RemoveAll(m => m.Frame > trigger.Frame);
+			}
+			return template;
+		}
+
+		/// <summary>The bundle path of a sprite or texture, or null for one made in code.</summary>
+		public static string GetPath(ISprite sprite) => (sprite as SerializableSprite)?.AssetPath;
+
+		public static string GetPath(ITexture texture) => (texture as SerializableTexture)?.SerializationPath;
+
+		/// <summary>Not signed in: no id and no token.</summary>
+		public static string GetRealRaveId() => null;
+
+		public static string GetRaveLoginTokenNoCheck() => null;
+
+		/// <summary>Social features need iOS 9 or later; on an older iOS the player is told so.</summary>
+		public static bool IsSocialFeaturesEnabledForCurrentIOSVersionOrShowAlert()
+		{
+			if (!OperatingSystem.IsIOS() || CheckiOSVersion(9, 0)) {
+				return true;
+			}
+			new AlertDialog("[]Social features need iOS 9 or later.");
+			return false;
+		}
+	}
+}

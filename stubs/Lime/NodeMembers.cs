@@ -1,0 +1,144 @@
+// Stand-in for the engine's node members (namespace Lime): lookup by path, insertion, cloning and animation shortcuts over
+// the node tree. Scenes are not read: ContentsPath loads nothing, and no scene path resolves.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+
+namespace Lime
+{
+	public delegate void UpdateHandler(float delta);
+
+	public static class NodeCompatibilityExtensions
+	{
+		public static T Clone<T>(this Node node) where T : Node => (T)node.Clone();
+
+		public static void Update(Node node, float delta) => node.Update(delta);
+	}
+
+	public partial class Node
+	{
+		TaskList lateTasks;
+
+		public string ContentsPath { get; set; }
+		public string Tag { get; set; }
+		public object UserData { get; set; }
+		public float AnimationSpeed { get; set; } = 1;
+		public TaskList LateTasks => lateTasks ??= new TaskList();
+		public bool IsRunning => DefaultAnimation.IsRunning;
+		public bool IsStopped => !IsRunning;
+		public MarkerList Markers => DefaultAnimation.Markers;
+
+		// Raised when the default animation stops.
+		public event Action AnimationStopped;
+		// Raised after the node's own update, before its children's.
+		public event UpdateHandler Updated;
+
+		public delegate void SceneLoadingDelegate(string path, Type type);
+		public delegate void SceneLoadedDelegate(string path, Node instance);
+		public static ThreadLocal<SceneLoadingDelegate> SceneLoading { get; set; }
+		public static ThreadLocal<SceneLoadedDelegate> SceneLoaded { get; set; }
+
+		// Scenes are not read: the contents of ContentsPath load as nothing.
+		public virtual void LoadExternalScenes() { }
+
+		// No scene is there to resolve.
+		public static string ResolveScenePath(string path) => null;
+
+		public static T CreateFromAssetBundle<T>(string path) where T : Node, new() => Load<T>(path);
+
+		/// <summary>
+		/// A path of Ids separated by '/', each searched among the descendants of the one before; null where it isn't there.
+		/// </summary>
+		public Node TryFindNode(string path)
+		{
+			Node node = this;
+			foreach (var id in path.Split('/')) {
+				node = node.Descendants.FirstOrDefault(n => n.Id == id);
+				if (node == null) {
+					return null;
+				}
+			}
+			return node;
+		}
+
+		// Makes the node (a Frame) where the path isn't there.
+		public Node FindNode(string path) => TryFindNode(path) ?? Make(path, typeof(Frame));
+
+		/// <summary>
+		/// The node at the path, as T; where it isn't there, a node of type T (a Frame for Widget, a SimpleText for text
+		/// interfaces, else a Frame) is made.
+		/// </summary>
+		public T Get<T>(string path) where T : class => TryFindNode(path) as T ?? (T)(object)Make(path, typeof(T));
+
+		Node Make(string path, Type type)
+		{
+			var i = path.LastIndexOf('/');
+			var parent = i < 0 ? this : FindNode(path.Substring(0, i));
+			var node = (Node)Activator.CreateInstance(
+				type == typeof(Widget) ? typeof(Frame) : typeof(Node).IsAssignableFrom(type) && !type.IsAbstract ? type :
+				type.IsAssignableFrom(typeof(SimpleText)) ? typeof(SimpleText) : typeof(Frame));
+			node.Id = path.Substring(i + 1);
+			parent.AddNode(node);
+			return node;
+		}
+
+		public bool IsDescendantOf(Node node) => DescendantOf(node);
+		public Node3D AsNode3D => this as Node3D;
+		public IEnumerable<Node> SameAndDescendants() => SelfAndDescendants;
+
+		// Puts the node first among its siblings.
+		public void MoveToForeground()
+		{
+			var parent = Parent;
+			Unlink();
+			parent.Nodes.Insert(0, this);
+		}
+
+		// Fills the parent widget and follows its size.
+		public void ExpandToContainerWithAnchors()
+		{
+			if (this is Widget w && Parent is Widget p) {
+				w.Position = w.Pivot * p.Size;
+				w.Size = p.Size;
+				w.Anchors = Anchors.LeftRightTopBottom;
+			}
+		}
+
+
+		// Puts the node first among the children.
+		public void PushNode(Node node) => Nodes.Insert(0, node);
+		public void PushToNode(Node parent) => parent.Nodes.Insert(0, this);
+
+		// Puts this node next to the sibling, in the sibling's parent.
+		public void InsertBefore(Node sibling) => sibling.Parent.Nodes.Insert(sibling.Parent.Nodes.IndexOf(sibling), this);
+		public void InsertAfter(Node sibling) => sibling.Parent.Nodes.Insert(sibling.Parent.Nodes.IndexOf(sibling) + 1, this);
+
+		// The children give way to the content's children.
+		public void ReplaceContent(Node content)
+		{
+			Nodes.Clear();
+			foreach (var n in content.Nodes.ToList()) {
+				n.Unlink();
+				Nodes.Add(n);
+			}
+		}
+
+		// Nothing is blended: the animation runs from the marker at once.
+		public Animation RunBlendedAnimation(string markerId, double blendDuration, string animationId = null, bool visibleOnly = false) =>
+			RunAnimation(markerId, animationId);
+
+		public bool TryRunBlendedAnimation(string markerId, double blendDuration, string animationId = null, bool visibleOnly = false) =>
+			TryRunAnimation(markerId, animationId);
+
+		// Animators aren't applied to properties here.
+		public void ApplyAnimationImmediately(bool recursive = false) { }
+
+		internal void OnAnimationStopped(Animation animation)
+		{
+			if (animation.Id == null) {
+				AnimationStopped?.Invoke();
+			}
+		}
+	}
+}

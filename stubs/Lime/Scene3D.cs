@@ -1,0 +1,90 @@
+// Stand-in for the engine's 3D nodes (namespace Lime): a tree of 3D nodes with transforms and materials as values; nothing
+// is projected or drawn.
+using System;
+using System.Collections.Generic;
+
+namespace Lime
+{
+	public struct Quaternion
+	{
+		public float X;
+		public float Y;
+		public float Z;
+		public float W;
+
+		// Rotates the vector: q v q*.
+		public Vector3 TransformVector(Vector3 v)
+		{
+			var u = new Vector3(X, Y, Z);
+			var t = Vector3.CrossProduct(u, v) * 2;
+			return v + t * W + Vector3.CrossProduct(u, t);
+		}
+
+		public Quaternion(float x, float y, float z, float w)
+		{
+			X = x;
+			Y = y;
+			Z = z;
+			W = w;
+		}
+
+		public static readonly Quaternion Identity = new Quaternion(0, 0, 0, 1);
+
+		// Radians: yaw about Y, pitch about X, roll about Z.
+		public static Quaternion CreateFromYawPitchRoll(float yaw, float pitch, float roll)
+		{
+			double cy = Math.Cos(yaw / 2), sy = Math.Sin(yaw / 2), cp = Math.Cos(pitch / 2), sp = Math.Sin(pitch / 2);
+			double cr = Math.Cos(roll / 2), sr = Math.Sin(roll / 2);
+			return new Quaternion((float)(cy * sp * cr + sy * cp * sr), (float)(sy * cp * cr - cy * sp * sr),
+				(float)(cy * cp * sr - sy * sp * cr), (float)(cy * cp * cr + sy * sp * sr));
+		}
+
+		// The rotation a, then b.
+		public static Quaternion Concatenate(Quaternion a, Quaternion b) => new Quaternion(
+			b.W * a.X + b.X * a.W + b.Y * a.Z - b.Z * a.Y, b.W * a.Y - b.X * a.Z + b.Y * a.W + b.Z * a.X,
+			b.W * a.Z + b.X * a.Y - b.Y * a.X + b.Z * a.W, b.W * a.W - b.X * a.X - b.Y * a.Y - b.Z * a.Z);
+	}
+
+	public class Node3D : Node
+	{
+		public Vector3 Position { get; set; }
+		public Vector3 Scale { get; set; } = Vector3.One;
+		public Quaternion Rotation { get; set; } = Quaternion.Identity;
+		public bool Visible { get; set; } = true;
+		public bool Opaque { get; set; } = true;
+		public bool SkipRender { get; set; }
+		public bool HitTestTarget { get; set; }
+		public Matrix44 GlobalTransform => Matrix44.Identity;
+	}
+
+	public class CommonMaterial : IMaterial
+	{
+		public Blending Blending { get; set; }
+		public ITexture DiffuseTexture { get; set; }
+		public Color4 DiffuseColor { get; set; } = Color4.White;
+	}
+
+	public class Submesh3D
+	{
+		public IMaterial Material { get; set; } = new CommonMaterial();
+	}
+
+	public class Mesh3D : Node3D
+	{
+		public List<Submesh3D> Submeshes { get; } = new List<Submesh3D>();
+	}
+
+	public class Camera3D : Node3D
+	{
+		public float NearClipPlane { get; set; }
+		public float FarClipPlane { get; set; }
+		public Matrix44 ViewProjection => Matrix44.Identity;
+	}
+
+	public class WidgetAdapter3D : Node3D { }
+
+	public class Viewport3D : Widget
+	{
+		public Camera3D Camera { get; set; }
+	}
+}
