@@ -150,6 +150,16 @@ namespace Match
 		public bool InfiniteLotteryTicketsCheat;
 		public bool SpeedUpAnimations;
 		public static bool CallBaseAndroidActivityOnBackPressed = false;
+		public Xamarin.Facebook.ICallbackManager facebookCallbackMananger;
+		public static void HideSystemUI() => ActivityDelegate.HideSystemUI();
+		public static void ShowSystemUI() => ActivityDelegate.ShowSystemUI();
+		/// <summary>The Android low-memory signal; drops the same preloaded asset as the iOS one.</summary>
+		public void OnLowMemory() => Match.ScreensAndDialogs.StartLevelDialog.StartLevelPreloadedAsyncAssetDialog.DisposeAsset();
+		public static void InvokeOnMainThread(Action action) => Lime.Application.InvokeOnMainThread(action);
+		public static void InvokeOnNextUpdate(Action action) => Lime.Application.InvokeOnNextUpdate(action);
+		public static bool IsMain(Thread thread) => Lime.Application.IsMain(thread);
+		public static Thread CurrentThread => Lime.Application.CurrentThread;
+		public static WindowInput Input => Lime.Application.Input;
 
 		public bool StarterPackActiveForcedly;
 		/// <summary>

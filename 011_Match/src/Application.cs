@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using AVFoundation;
 using AlreTia;
 using CyvaRio;
@@ -20,6 +21,7 @@ using UIKit;
 using UserNotifications;
 using Logger = Lime.Logger;
 using Debug = Lime.Debug;
+using Toolbox = Match.Toolbox;
 
 /// <summary>
 /// Process entry point and the iOS app delegate that wires logging, crash reporting, analytics,

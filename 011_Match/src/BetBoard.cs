@@ -1,5 +1,3 @@
-using BigFishCommon;
-using BigFishCommon.UI;
 using Lime;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Match.RewardDialogs.New;
 using Lime;
-using BigFishCommon.UI;
 using TravelMatch;
 
 namespace Match

@@ -438,7 +438,7 @@ namespace Match
 				LongboardActiveAreas.Clear();
 			} else if (LongboardActiveAreas.Count == 0) {
 				var newArea = new LongboardActiveArea(
-					width > height ? LongboardDirection.Horz : LongboardDirection.Vert,
+					width > height ? LongboardDirection.Horizontal : LongboardDirection.Vertical,
 					0,
 					width > height ? 8 : 8
 				);

@@ -297,11 +297,11 @@ public partial class Board
 				}
 				else if (type == "MatchAroundHorzBroken")
 				{
-					SetupMatchAroundDamage(new global::Lime.IntVector2(x, y), isVertical: false);
+					SetupMatchAroundDamage(new global::Lime.IntVector2(x, y), isVerticalDamage: false);
 				}
 				else if (type == "MatchAroundVertBroken")
 				{
-					SetupMatchAroundDamage(new global::Lime.IntVector2(x, y), isVertical: true);
+					SetupMatchAroundDamage(new global::Lime.IntVector2(x, y), isVerticalDamage: true);
 				}
 				else if (type == "walker")
 				{
@@ -525,7 +525,7 @@ public partial class Board
 		Color4 globalColor = hdl.GlobalColor;
 		RenderField(globalColor);
 		RenderBorder(globalColor);
-		RenderHiddenObjects(afterAnimations: false);
+		RenderHiddenObjects(aboveItems: false);
 		RenderUncoverFxs();
 		RenderCarpet(globalColor);
 		RenderFieldCovers(globalColor);
@@ -565,7 +565,7 @@ public partial class Board
 
 	private void RenderAfterItemAnimations()
 	{
-		RenderHiddenObjects(afterAnimations: true);
+		RenderHiddenObjects(aboveItems: true);
 		RendererWrapper.Current.Blending = Blending.Alpha;
 		RendererWrapper.Current.Shader = ShaderId.Diffuse;
 		PostRenderItems(hdl.GlobalColor);

@@ -168,7 +168,7 @@ namespace Match
 		}
 
 
-		protected IntVector2 GetPosForTornado(bool clear)
+		protected IntVector2 GetPosForTornado(bool clear = true)
 		{
 			// The candidates are walked twice, once to count and once to pick, so the board must
 			// not change between the passes or the index may fall off the end.
@@ -673,7 +673,7 @@ namespace Match
 			return null;
 		}
 
-		public static void TexturizeMarble(Node n, ISprite sprite, float scale)
+		public static void TexturizeMarble(Node n, ISprite sprite, float scale = 1f)
 		{
 			foreach (Node e in n.Nodes) {
 				if (e.Id == "Marble") {

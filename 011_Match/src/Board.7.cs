@@ -85,7 +85,7 @@ namespace Match
 			var activeArea = LongboardActiveAreas[CurrentLongboardAreaIndex];
 			// Active area bounds are inclusive on both ends. Width/Height as the upper bound
 			// overshoot by one, which EnumerateCells(mins, maxs) filters out via IsValidCell.
-			return activeArea.Direction == HorizontalOrVertical.H
+			return activeArea.Direction == LongboardDirection.Horizontal
 				? EnumerateCells(new IntVector2(0, activeArea.First), new IntVector2(Width, activeArea.Last))
 				: EnumerateCells(new IntVector2(activeArea.First, 0), new IntVector2(activeArea.Last, Height));
 		}
@@ -422,15 +422,15 @@ namespace Match
 						// from the receiving cell's point of view.
 						IntVector2 neighbor = pos + direction.ToIntVector();
 						if (IsValidCell(neighbor)) {
-							GetCell(neighbor).FallSources |= GetFlag(Inverse(direction));
+							GetCell(neighbor).FallSources |= direction.Inverse().GetFlag();
 						}
-						neighbor = pos + Rotate45CW(direction).ToIntVector();
+						neighbor = pos + direction.Rotate45CW().ToIntVector();
 						if (IsValidCell(neighbor)) {
-							GetCell(neighbor).LeftSlideSources |= GetFlag(Inverse(Rotate45CW(direction)));
+							GetCell(neighbor).LeftSlideSources |= direction.Rotate45CW().Inverse().GetFlag();
 						}
-						neighbor = pos + Rotate45CCW(direction).ToIntVector();
+						neighbor = pos + direction.Rotate45CCW().ToIntVector();
 						if (IsValidCell(neighbor)) {
-							GetCell(neighbor).RightSlideSources |= GetFlag(Inverse(Rotate45CCW(direction)));
+							GetCell(neighbor).RightSlideSources |= direction.Rotate45CCW().Inverse().GetFlag();
 						}
 					}
 				}

@@ -176,7 +176,7 @@ namespace Match
 			// Starts a turn only when none is running, so that matches created by the shuffle get
 			// resolved.
 			if (!processingTurn) {
-				BeginTurn(freezeTime: true);
+				BeginTurn(dontTakeTurn: true);
 			}
 			return true;
 		}

@@ -1,11 +1,8 @@
 using Lime;
-using Tweener = Lime.Tweener;
 using Yuzu;
 using BindingFlags = System.Reflection.BindingFlags;
-using BigFishCommon;
 using TravelMatch.Types;
 using TravelMatch;
-using BigFish.Types;
 
 namespace Match
 {

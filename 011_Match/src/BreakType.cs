@@ -22,5 +22,7 @@ namespace Match
         HiddenObjectRelease,
         Walker,
         KiteGenerator,
+        Match,
+        SunshinePowerUp,
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using Lime;
 using Newtonsoft.Json;
 using RainbowDash;
-using Tangerine.Core;
 using TravelMatch;
 using TravelMatch.Types;
 using TravelMatch.Types.Configs;

@@ -2,7 +2,6 @@ using Lime;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BigFishAPI.UI;
 using TravelMatch.Types.Components;
 
 namespace Match

@@ -19,6 +19,7 @@ namespace Match
         public List<ResourceBuildingDesc> ResourceBuildings;
         public List<CollectibleDesc> Collectibles;
         public List<OfferConfig> Spots;
+        public string KontagentName, BuildingInfoTitle;
 
         const int DefaultResourceBuildingLevels = 1;
 

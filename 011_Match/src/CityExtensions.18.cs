@@ -14,7 +14,7 @@ namespace Match
 		/// city with no case throws, so adding an event city to City without a case here breaks
 		/// this call at runtime.
 		/// </summary>
-		public static string UnlockTimeoutMessageForEventCity(this City city, int unclaimedVouchers)
+		public static string UnlockTimeoutMessageForEventCity(this City city, int unclaimedVouchers = 0)
 		{
 			// This check runs before the switch, so a puzzle event city gets its config message
 			// even if it also matches a case below. Moving the check after the switch would let a

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BigFish;
 using Lime;
 using Yuzu;
 

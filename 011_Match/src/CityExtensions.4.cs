@@ -100,7 +100,7 @@ public static partial class CityExtensions
 				City.BBQParty3_ => BBQParty3_.KbConfigs,
 				City.SpaceCamp2022 => SpaceCamp2022.KbConfigs,
 				City.SpaceCamp2024 => SpaceCamp2024.KbConfigs,
-				_ => Map.Map.GetKBConfigs(city) ?? throw new Exception($"Couldn't fetch KB configs for {city.ToString()}")
+				_ => Map.GetKBConfigs(city) ?? throw new Exception($"Couldn't fetch KB configs for {city.ToString()}")
 			};
 		}
 		else
@@ -122,7 +122,7 @@ public static partial class CityExtensions
 			return city.GetConfig().BuildingInfoTitle;
 		// The null-conditional covers a missing map config and a null title alike; both end in the
 		// exception.
-		return Map.Map.GetMapConfig(city)?.BuildingInfoTitle 
+		return Map.GetMapConfig(city)?.BuildingInfoTitle 
 			?? throw new Exception($"Couldn't fetch building info title for {city.ToString()}");
 	}
 

@@ -774,7 +774,7 @@ namespace Match
 		{
 		}
 
-		public LevelIdentity(City city, int index, int subIndex)
+		public LevelIdentity(City city, int index, int subIndex = -1)
 		{
 			City = city;
 			Index = index;

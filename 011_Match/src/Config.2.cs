@@ -803,7 +803,7 @@ namespace Match
 			TimeTrialCooldown = TimeSpan.FromHours(72).TotalSeconds.Round();
 			TimeTrialMinLevelsCompleted = 40;
 			TimeTrialRewards = new List<ChestBonusConfig> {
-				new ChestBonusConfig(ChestBonusType.ExtraLivesBoost, TimeSpan.FromDays(3).TotalSeconds.Round()),
+				new ChestBonusConfig(ChestBonusType.ExtraLives1, TimeSpan.FromDays(3).TotalSeconds.Round()),
 				new ChestBonusConfig(ChestBonusType.Earthquake, 1),
 			};
 			TimeTrialLivesCountActivation = 1;

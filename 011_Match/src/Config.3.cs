@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BigFish.Common;
 using Lime;
 using Match.GameConfig.BlockStatements;
 using Match.ScreensAndDialogs.Map;

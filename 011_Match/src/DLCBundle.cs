@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Lime;
 using Match.Testing;
 using AssetBundle = Lime.AssetBundle;

@@ -4,6 +4,10 @@ namespace Match
 	{
 		public int Difficulty;
 		public bool IsHard;
+		/// <summary>
+		/// Named steps over the difficulty packages 2 to 5, the range the EoC tournament curve uses.
+		/// </summary>
+		public static readonly DifficultyCurveValue Easy = 2, Medium = 3, Hard = 4, VeryHard = 5;
 
 		/// <summary>
 		/// Text like "12*" parses as difficulty 12 marked hard; anything from '*' onward is

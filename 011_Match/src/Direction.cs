@@ -6,6 +6,7 @@ namespace Match
     public enum Direction
     {
         Undefined = 0,
+        None = Undefined,
         Left,
         Up,
         Right,

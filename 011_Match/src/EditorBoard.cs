@@ -2,6 +2,7 @@ using Lime;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using Match.BoardItems;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -65,7 +66,7 @@ namespace Match
 			isFirstClick = true;
 		}
 
-		private Input Input
+		private WindowInput Input
 		{
 			get
 			{

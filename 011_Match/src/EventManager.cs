@@ -34,6 +34,8 @@ namespace Match
         public Match.Events.TimeTrialEvent TimeTrialEvent;
         public Match.Events.GummyOlympics.GummyOlympicsEvent GummyOlympics;
         public Match.Events.ConversionOffersEvent ConversionOffers;
+        public MagicHat MagicHat;
+        public Match.Events.TravelPass.TravelPassEvent TravelPass;
 
         /// <summary>
         /// Created on first access. Initialize must still be called before Events or any event
@@ -120,6 +122,10 @@ namespace Match
 
             GummyOlympics = new Match.Events.GummyOlympics.GummyOlympicsEvent();
             Events.Add(GummyOlympics);
+            MagicHat = new MagicHat();
+            Events.Add(MagicHat);
+            TravelPass = new Match.Events.TravelPass.TravelPassEvent();
+            Events.Add(TravelPass);
             
             foreach (var city in Toolbox.GetEnumValues<City>().Where(c => c.IsPuzzleEventCity()))
                 Events.Add(new Match.Events.PuzzleEvent(city));

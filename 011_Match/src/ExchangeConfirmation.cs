@@ -1,6 +1,5 @@
 using Lime;
 using System;
-using Orientation = Lime.Orientation;
 using Yuzu;
 
 namespace Match

@@ -1345,7 +1345,7 @@ namespace Match
 			lock (CityDataLockObject)
 			{
 				CalculatingCheckSum = true;
-				var checkSumResets = new SGFBrainCloudWrapper.GameProgressResetValues(this);
+				var checkSumResets = new WELRARIOBrainCloudWrapper.GameProgressResetValues(this);
 				var r = The.Persistence.CalcObjectCheckSum(this);
 				checkSumResets.Restore();
 				CalculatingCheckSum = false;
@@ -3790,6 +3790,8 @@ namespace Match
 			obj.BuildYourIslandProgress = BuildYourIslandProgress?.DeepClone();
 			obj.StartLevelBoosterAdvertisementProgress = StartLevelBoosterAdvertisementProgress?.DeepClone();
 			obj.VIPAccountProgress = VIPAccountProgress?.DeepClone();
+			obj.ServerSynchronizationInfo = ServerSynchronizationInfo?.DeepClone();
+			obj.MagicHatProgress = MagicHatProgress?.DeepClone();
 			obj.TeamTournamentProgress = TeamTournamentProgress?.DeepClone();
 			obj.CityResourceOfferPackProgress = CityResourceOfferPackProgress?.DeepClone();
 			obj.TimeTrialEventProgress = TimeTrialEventProgress?.DeepClone();

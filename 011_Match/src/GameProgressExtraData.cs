@@ -22,6 +22,14 @@ namespace Match
         [ProtoMember(4)]
 		public int LocalProgressBrainCloudCheckSum;
 
+		[Yuzu.YuzuMember]
+        [ProtoMember(5)]
+		public ulong ServerProgressCheckSumXXHash64;
+
+		[Yuzu.YuzuMember]
+        [ProtoMember(6)]
+		public ulong LocalProgressCheckSumXXHash64;
+
 		[System.CodeDom.Compiler.GeneratedCode("DeepCloneGenerator", "0.0.1")]
 		public GameProgressExtraData DeepClone()
 		{

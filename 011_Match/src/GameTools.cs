@@ -64,16 +64,6 @@ namespace Match
 		PassportBadge4Years,
 	}
 
-	public enum LogLevel
-	{
-		Debug,
-		Trace,
-		Info,
-		Warning,
-		Error,
-		Fatal,
-	}
-
 	/// <summary>
 	/// Bit flags that can be combined with |. NONE must stay 0.
 	/// </summary>
@@ -82,15 +72,6 @@ namespace Match
 		NONE = 0,
 		HEADS_UP_NOTIFICATION = 1 << 0,
 		PROMPT_ASK_FOR_LIFE = 1 << 1,
-	}
-
-	public enum HiddenObjectType
-	{
-		Line,
-		Lightning,
-		Bomb,
-		Kite,
-		Regular,
 	}
 
 	public enum BalloonRaceDialogOrigin

@@ -7,7 +7,6 @@ using UIKit;
 #endif
 
 using Lime;
-using BigFishSDK;
 using Yuzu;
 using Match.Events;
 using Match.Facebook;
@@ -21,7 +20,6 @@ using static Match.Config;
 using Match.ReskinnableCity;
 using Match.ScreensAndDialogs.GameScreen;
 using Match.Social;
-using BigFishSDK;
 using Lime;
 using Match.BuildYourIsland.TicketMania;
 using Match.Events;
@@ -260,7 +258,7 @@ namespace Match
 				text = text.Replace("\\", "\\\u2028");
 			
 				new AlertDialog("Error downloading city: " + text,
-						Lime.Layer.Alert);
+						Layer.Alert);
 			}
 		}
 
@@ -291,7 +289,7 @@ namespace Match
 				{
 					if (!Toolbox.IsNetworkAvailable())
 					{
-						new NoInternetConnectionDialog(Lime.Layer.Alert);
+						new NoInternetConnectionDialog(Layer.Alert);
 					}
 					else
 					{
@@ -614,7 +612,7 @@ namespace Match
 		{
 			if (!Toolbox.IsNetworkAvailable())
 			{
-				new NoInternetConnectionDialog(Lime.Layer.Alert);
+				new NoInternetConnectionDialog(Layer.Alert);
 				return;
 			}
 

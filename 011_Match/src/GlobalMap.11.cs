@@ -556,7 +556,7 @@ namespace Match
             BFGCCS.HideButton();
         }
 
-        private void AddCcsButton(bool mainMenu, bool transition)
+        private void AddCcsButton(bool mainMenu = false, bool transition = false)
         {
             ccsIsMainMenu = mainMenu;
             bool hadCrosspromoBefore = RemoveCcsButton();
@@ -633,7 +633,7 @@ namespace Match
 
         private bool NeedShowVacationLabel() => Toolbox.IsTravellingEnabled() && The.Progress.UniversalTicketCount > 0;
 
-        private IEnumerator<object> UpdateVacationLabelAndVouchersTask(bool immediateShow)
+        private IEnumerator<object> UpdateVacationLabelAndVouchersTask(bool immediateShow = false)
         {
             // The first display may be instant. Later changes always use the animated Show and
             // Hide.
@@ -654,7 +654,7 @@ namespace Match
                 vacationGroup["Stuff"].RunAnimation((The.Progress.UniversalTicketKept) ? "KeepTicket" : "Vacation");
             };
             refreshVacationAppearance();
-            RefreshVoucherCounter(showAnimation: true);
+            RefreshVoucherCounter(immediate: false);
 
             while (true)
             {
@@ -678,7 +678,7 @@ namespace Match
                     {
                         vouchersShow = local;
                         vouchersGroup.RunAnimation(vouchersShow ? "Show" : "Hide");
-                        RefreshVoucherCounter(showAnimation: true);
+                        RefreshVoucherCounter(immediate: false);
                     }
                 }
             }

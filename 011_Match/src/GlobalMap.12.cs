@@ -5,13 +5,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Leanplum;
 using Match.DecorativeEvents;
 using Match.DecorativeEventsLite;
 using Match.Tournament;
 using Match.ExtraLives;
 using Match.LiveOpsLite;
-using Orientation = Lime.Orientation;
 using Match.BuildYourIsland;
 using Yuzu;
 using Match.BuildYourIsland.TicketMania;
@@ -23,7 +21,6 @@ using static Match.BuildYourIsland.EconomyManager;
 
 
 #if WINDOWS
-using BigFishSDK;
 #endif
 
 namespace Match

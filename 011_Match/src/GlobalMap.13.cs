@@ -3,31 +3,19 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using BigFish.PR.TravelMatch;
-using BigFish.PR.TravelMatch.Booster;
-using BigFish.PR.TravelMatch.Customization;
 using Match.Analytics;
 using Lime;
 using Match.BuildYourIsland;
 using Match.ScreensAndDialogs.Map;
-using Tangerine.UI;
 using Match.PuzzleEvent;
-using BigFish.PR.TravelMatch.MyReward;
 using static Match.BuildYourIsland.EconomyManager;
 using Match.BuildYourIsland.TicketMania;
 using Match.Passport;
 using TravelMatch.Types.Sam;
 using Yuzu;
 using Yuzu.Json;
-using Tangerine.UI.BuildersExtended;
-using Lime.Usefullness;
 using Match.BuildYourIsland.Animations;
-using Tangerine.Panel;
-using Tangerine.UI.Charts;
-using Tangerine.UI.Staging;
 using Match.ScreensAndDialogs;
-using BigFish.PR.TravelMatch.Extensions.ScheduledEvents;
-using Tangerine;
 using Match.Tutorial;
 using Match.ReskinnableCity;
 
@@ -257,14 +245,14 @@ namespace Match
 				trackButton.Clicked += () =>
 				{
 					finalTrackRequested = true;
-					trackBtnAni.Hide(immediately: false);
+					trackBtnAni.Hide(instant: false);
 				};
 				zoomer = miniGameRoot.Find<Audio>("RightBarSignalsMix");
 				trackBtnAni = new ShowHide(miniGameRoot["TrackGroup"]);
 				completionShowHideAni = new ShowHide(miniGameRoot.Animations.Find("ShowHideCompletion"));
-				trackBtnAni.Hide(immediately: true);
-				completionShowHideAni.Hide(immediately: true);
-				CinematicShowHideAni.Hide(immediately: true);
+				trackBtnAni.Hide(instant: true);
+				completionShowHideAni.Hide(instant: true);
+				CinematicShowHideAni.Hide(instant: true);
 				thresholds = The.Config.BuildYourIslandConfig.MiniGameThresholds;
 				// The thresholds come from config, and at least one entry is required because
 				// index 0 is read here.
@@ -314,7 +302,7 @@ namespace Match
 				((Node)globe.Root).Tasks.Add(UpdateCameraClosenessProgressTask).Advance(0f);
 				((Node)miniGameRoot["TargetGroup"]).RunAnimation("Idle");
 				Animation completionAni = miniGameRoot.Animations.Find("Completion");
-				PinHighlightShowHideAni.Show(immediately: false);
+				PinHighlightShowHideAni.Show(instant: false);
 				while (true)
 				{
 					// Completion needs the camera above 0.95 and the current threshold held for
@@ -322,9 +310,9 @@ namespace Match
 					// completion animation ends, the completion view hides and the loop resumes.
 					if (fraction > nearestThreshold && processingThreshold.IsPassed)
 					{
-						trackBtnAni.Hide(immediately: false);
+						trackBtnAni.Hide(instant: false);
 						zoomer.Stop();
-						WaitPredicate showPredicate = completionShowHideAni.Show(immediately: false);
+						WaitPredicate showPredicate = completionShowHideAni.Show(instant: false);
 						completionAni.Run("Run");
 						while (fraction > processingThreshold.Threshold)
 						{
@@ -344,7 +332,7 @@ namespace Match
 						if (!finalTrackRequested)
 						{
 							zoomer.Play();
-							yield return completionShowHideAni.Hide(immediately: false);
+							yield return completionShowHideAni.Hide(instant: false);
 						}
 					}
 					if (finalTrackRequested)
@@ -358,7 +346,7 @@ namespace Match
 					globe.manualRotationLocked = true;
 					return true;
 				})).Advance(0f);
-				WaitPredicate trackHidePredicate = trackBtnAni.Hide(immediately: false);
+				WaitPredicate trackHidePredicate = trackBtnAni.Hide(instant: false);
 				((Node)globe.Root).Tasks.Remove(cameraIdleTask);
 				globe.LookAtCity(globe.buildYourIslandCityInfo, skipPreciseAiming: false, processingThreshold.Speed, zoom: false, immediately: false, EaseInAndOutExtrapolation);
 				// The final look is driven by LookAtCity with the eased curve. Completion only
@@ -374,7 +362,7 @@ namespace Match
 				}
 				yield return TaskExtensions.WaitAll(new WaitPredicate[2]
 				{
-					completionShowHideAni.Show(immediately: false),
+					completionShowHideAni.Show(instant: false),
 					Task.WaitForAnimation(completionAni)
 				});
 				miniGameRoot.Find<Audio>("CameraZoomOut").Play();
@@ -448,13 +436,13 @@ namespace Match
 						// trackButtonTime.
 						if (unmovedCameraTime > 12f)
 						{
-							trackBtnAni.Show(immediately: false);
+							trackBtnAni.Show(instant: false);
 						}
 					}
 					else if (!finalTrackRequested && processingThreshold.IsPassed)
 					{
 						finalTrackRequested = true;
-						trackBtnAni.Hide(immediately: false);
+						trackBtnAni.Hide(instant: false);
 					}
 					yield return null;
 				}

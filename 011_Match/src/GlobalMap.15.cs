@@ -94,39 +94,6 @@ namespace Match
             btnDownloadCache.Clicked = OnDownloadButtonClick;
         }
 
-        private void DownloadButtonClick(CityInfo cityInfo, DLCBundle bundle, bool temporallyUnlocked)
-        {
-            void PromoCloseCallback(bool accepted, bool dialogShown)
-            {
-                if (accepted)
-                {
-                    PlayCity(cityInfo, false, false, false);
-                }
-            }
-            // The promo dialog is shown only when the checkpoint fires and the selected-island
-            // popup is mid-hide with its rewarded-cards state shown. In every other case the city
-            // is simply selected.
-            if (ShowHideCheckPoint.Watch("cards_promo_balloon_scale_in") && popupSelectedIsland.Widget.RunningAnimationName == "Hide.Usual" && popupSelectedIsland.Widget.DescendantByState("ContainsResompensedCards").TransitionState == "ContainsResompensedCardsIn")
-            {
-                new ReskinnableCityPromoDialog(cityInfo.City, cityInfo.Id, PromoCloseCallback, false);
-            }
-            else
-            {
-                SelectCity(cityInfo, false, false, true, true);
-            }
-
-            if (bundle == null || bundle.Installed)
-            {
-                // An installed city is selected again only if the selection popup already shows
-                // this city with a play button or a promo task. This refreshes it instead of
-                // leaving it stale.
-                if (Match.Globe.CitySelectionPopup.City == cityInfo.City && (Match.Globe.CitySelectionPopup.IsPlayBtnVisible || The.World.Find<Lime.Widget>("CardsPromoBalloonHolder/CardsPromoTask") != null))
-                {
-                    SelectCity(cityInfo, false, false, true, true);
-                }
-            }
-        }
-
         /// <summary>
         /// Wires one boat's side-panel slot: arrival polling, the unload button and speed-ups by
         /// gold or ad. Every closure captures this boat and this panel widget.

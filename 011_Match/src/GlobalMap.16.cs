@@ -67,19 +67,19 @@ namespace Match
 				{
 					if (cityInfo.City.IsEverest())
 					{
-						new MapHelperMessage("[10012]GlobalMap: Everest completed message placeholder", from: cityInfo.City.GetSamSkin(), message: SamAnimation.Confused);
+						new MapHelperMessage("[10012]GlobalMap: Everest completed message placeholder", samSkin: cityInfo.City.GetSamSkin(), samAnimation: SamAnimation.Confused);
 					}
 					else if (cityInfo.City.IsReef())
 					{
-						new MapHelperMessage("[13888]GlobalMap: Reef completed message placeholder", from: cityInfo.City.GetSamSkin(), message: SamAnimation.Confused);
+						new MapHelperMessage("[13888]GlobalMap: Reef completed message placeholder", samSkin: cityInfo.City.GetSamSkin(), samAnimation: SamAnimation.Confused);
 					}
 					else if (cityInfo.City.IsReskinnableCity())
 					{
-						new MapHelperMessage(ReskinnableCityConfig.GetConfig(cityInfo.City).CompletedMessage.Localize(), from: SamSkin.Confused, message: SamAnimation.Confused);
+						new MapHelperMessage(ReskinnableCityConfig.GetConfig(cityInfo.City).CompletedMessage.Localize(), samSkin: SamSkin.Confused, samAnimation: SamAnimation.Confused);
 					}
 					else
 					{
-						new MapHelperMessage("Challenge city completed message placeholder", from: SamSkin.Confused, message: SamAnimation.Confused);
+						new MapHelperMessage("Challenge city completed message placeholder", samSkin: SamSkin.Confused, samAnimation: SamAnimation.Confused);
 					}
 				}
 				// The suppression flag covers one call only, so it is reset whether or not the
@@ -95,7 +95,7 @@ namespace Match
 				{
 					if (IsTopDialog() && !dontShowMapHelper)
 					{
-						new MapHelperMessage(config.CompletedMessage.Localize(), from: SamSkin.Confused, message: SamAnimation.Confused);
+						new MapHelperMessage(config.CompletedMessage.Localize(), samSkin: SamSkin.Confused, samAnimation: SamAnimation.Confused);
 					}
 					dontShowMapHelper = false;
 					yield break;
@@ -373,8 +373,8 @@ namespace Match
 			}
 			else
 			{
-				dialog = new MapHelperMessage(city.UnlockTimeoutMessageForEventCity(), from: SamSkin.Confused,
-				    message: SamAnimation.Confused, city: city);
+				dialog = new MapHelperMessage(city.UnlockTimeoutMessageForEventCity(), samSkin: SamSkin.Confused,
+				    samAnimation: SamAnimation.Confused, city: city);
 				progress.EndMessageShown = true;
 			}
 

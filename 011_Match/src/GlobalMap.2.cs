@@ -3,8 +3,6 @@ namespace Match
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using BigFish.Coordination;
-	using BigFish.Payment;
 	using Lime;
 	using Match.BuildYourIsland;
 	using Match.BuildYourIsland.TicketMania;

@@ -1,4 +1,3 @@
-using Leanplum;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

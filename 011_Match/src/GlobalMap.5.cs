@@ -6,7 +6,6 @@ using SerializableAttribute = System.SerializableAttribute;
 using Match.BuildYourIsland;
 using Match.Tutorial;
 using Match.Events;
-using Leanplum;
 using Match.Social;
 using BingoEvent = Match.Bingo.Bingo;
 using static Match.Bingo;
@@ -249,7 +248,7 @@ namespace Match
 			PopupManager.AddPopup(backpackPopup);
 
 			var giftPromoPopup = new GiftPromoPopup(() => {
-				RefreshVoucherCounter(hasAnimation: true);
+				RefreshVoucherCounter(immediate: false);
 			});
 			PopupManager.AddPopup(giftPromoPopup);
 

@@ -257,7 +257,7 @@ namespace Match
                 camera.Pitch = cameraRotationToPin.Item2;
                 // An immediate look only re-applies the saved globe scale. There is no animation
                 // and no zoom dip.
-                SetScale(The.Progress.GlobeScale, force: false, clampScale: true);
+                SetScale(The.Progress.GlobeScale, applyToProgress: false, clampScale: true);
             }
             else
             {
@@ -276,7 +276,7 @@ namespace Match
                 // end. With progress clamped to 1, the loop always ends on value == to, even when
                 // from == to.
                 value = Mathf.Lerp(Mathf.Sin(progress * ((float)Math.PI / 2f)), from, to);
-                SetScale(value, force: false, clampScale);
+                SetScale(value, applyToProgress: false, clampScale);
                 if (value != to && progress != 1f)
                 {
                     progress = Mathf.Clamp(progress + Task.Current.Delta * speed, 0f, 1f);
@@ -336,7 +336,7 @@ namespace Match
                         // up to targetInScale, matching the dip reached at progress 0.25.
                         currentScale = targetInScale - Mathf.Sin((float)Math.PI / 2f * (1f + value2)) * (targetInScale - minScale);
                     }
-                    SetScale(currentScale, force: false, clampScale: true);
+                    SetScale(currentScale, applyToProgress: false, clampScale: true);
                 }
                 timeVal += Task.Current.Delta * speed;
                 // An optional remap of elapsed normalised time lets callers shape the motion. The
@@ -350,7 +350,7 @@ namespace Match
             RotateCamera(targetYaw, targetPitch);
             if (zoomRequired)
             {
-                SetScale(targetInScale, force: false, clampScale: true);
+                SetScale(targetInScale, applyToProgress: false, clampScale: true);
             }
             // Waits one frame before clearing lookTarget and the locks. Until then LookAtCity
             // still sees this task as running.
@@ -585,7 +585,7 @@ namespace Match
             LookAtCity(fromCity);
             // Starts the transition from the fully zoomed-in scale. TransitionTask sets this
             // again.
-            SetScale(1.25f, force: false, clampScale: true);
+            SetScale(1.25f, applyToProgress: false, clampScale: true);
             Animating = true;
             autoRestoreScale = false;
             DisableBackButtonHandling = true;
@@ -617,7 +617,7 @@ namespace Match
         private IEnumerator<object> TransitionTask(CityInfo fromCity)
         {
             using LockingFrame lockingFrame = new LockingFrame(The.World);
-            SetScale(1.25f, force: false, clampScale: true);
+            SetScale(1.25f, applyToProgress: false, clampScale: true);
             bool checkMarkDone = false;
             CityInfo nextCity = cityInfoChain.Next(fromCity);
             float transitionTime = 1f;
@@ -664,7 +664,7 @@ namespace Match
                 // sin(progress·π) goes 0 → 1 → 0, so the scale dips and then returns to
                 // initialScale.
                 float val = Mathf.Sin(progress * (float)Math.PI);
-                SetScale(initialScale - (initialScale - minScale) * val, force: false, clampScale: true);
+                SetScale(initialScale - (initialScale - minScale) * val, applyToProgress: false, clampScale: true);
                 yield return null;
             }
             originalFxPos = fxWidget.Position;

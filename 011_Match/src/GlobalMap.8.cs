@@ -43,7 +43,7 @@ namespace Match
 			});
 		}
 
-		IEnumerator<object> UnlockCityTask(CityInfo cityInfo, SpendVouchersDialog spendVouchersDialog)
+		IEnumerator<object> UnlockCityTask(CityInfo cityInfo, SpendVouchersDialog spendVouchersDialog = null)
 		{
 			// Waits for the voucher dialog to finish disappearing, so the slot and popup refresh
 			// is not hidden behind it.

@@ -19,7 +19,6 @@ using Match.Tournament;
 using static Match.Tournament.EoCTournament;
 using static Match.Tournament.TeamTournament;
 using Match.Tutorial;
-using Leanplum;
 using Yuzu;
 using static Match.Tournament.Tournament;
 

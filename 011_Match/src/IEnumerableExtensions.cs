@@ -6,6 +6,8 @@ namespace Match
 {
 	public static class IEnumerableExtensions
 	{
+		public static DisposableArray<T> AsDisposable<T>(this T[] items) => new DisposableArray<T>(items);
+
 		/// <summary>
 		/// Prefers the element's DeepEquals and otherwise falls back to default equality.
 		/// </summary>

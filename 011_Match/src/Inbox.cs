@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Match.BFGServices;
+using Match.LORVOZAServices;
 using Match.Leanplum;
 using Match.Social;
 using Lime;

@@ -61,5 +61,11 @@ namespace Match
 		/// </summary>
 		Random = 100000,
 		RandomItemForMatch3Tests = 100001,
+
+		// Range bounds and aliases that callers compare against.
+		SpecialCount = 11, Grid1 = SpecialCount,
+		Marble0 = Marble1, Blue = Marble1, Blue1 = Marble1, Red = Marble1, Apple = Marble1, Jewel1 = Marble1, Circle_Red = Marble1, BonusFirst = Marble1, Fly = Marble1, Butterfly = Marble11,
+		Instruction1 = Marble3, BasicMarble1 = Marble4, ColorMarble3 = Marble11,
+		Toy5 = Trash3, Toy3 = Trash1, GenShuffle = Trash1, PaperLU = FakePaper11, PaperRD = FakePaper33, TrashDead = None,
 	}
 }

@@ -46,6 +46,19 @@ namespace Match
 		CheatLayer = 33,
 		Debug = 34,
 		/// <summary>
+		/// Other names for the layers above, by the screens that use them.
+		/// </summary>
+		Default = 0,
+		CityBuilding = CityMapInner,
+		Minigames = Dialog,
+		Tutorial1 = DialogTutorial,
+		Tutorial2 = OverInterface,
+		BingoTutorial = Tutorial1,
+		ExitConfirmationBubbleBingoTutorial = Tutorial2,
+		LoadingCrossfade = TransitionScreen,
+		Overlay = Debug,
+		Overhead = Debug,
+		/// <summary>
 		/// LockingLayer is 99, well above every other layer.
 		/// </summary>
 		LockingLayer = 99,

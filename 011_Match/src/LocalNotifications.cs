@@ -37,6 +37,7 @@ namespace Match
         public static List<Notification> LapsedNotifications;
         public static List<Notification> ForcePresentNotifications;
         public static ScheduleNotificationDelegate ScheduleNotification;
+        public static ScheduleNotificationDelegate ScheduleSeparateNotification;
         public static Action CancelNotification;
 
         private static void EnqueueWork(Action action, bool wait = false)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using BigFish;
 using Match.Advertisement;
 using Match.ScreensAndDialogs.Map;
 using TravelMatch.Types;

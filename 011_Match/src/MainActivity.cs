@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Android.App;
 using Android.App.Job;
 using Android.Content;
@@ -47,7 +48,7 @@ namespace Match
 	[IntentFilter(new string[] { "android.intent.action.VIEW" }, Categories = new string[] { "android.intent.category.DEFAULT", "android.intent.category.BROWSABLE" }, DataScheme = "https", DataHost = "share.example", DataPathPrefix = "/rdxm")]
 	[IntentFilter(new string[] { "android.intent.action.VIEW" }, Categories = new string[] { "android.intent.category.DEFAULT", "android.intent.category.BROWSABLE" }, DataScheme = "gummydrop", DataHost = "*")]
 	[IntentFilter(new string[] { "android.intent.action.VIEW" }, Categories = new string[] { "android.intent.category.DEFAULT", "android.intent.category.BROWSABLE" }, DataScheme = "bfggummydrop", DataHost = "*")]
-	public class MainActivity : BfgActivity, IBfgDeepLinkListener
+	public class MainActivity : LorvozaActivity, IBfgDeepLinkListener
 	{
 		private bool isDestroyed = false;
 		private static bool activityDelegateInitialized = false;
@@ -78,10 +79,10 @@ namespace Match
 
 			// make sure we have called BFGManager.InitializeWithActivity before other Fabric frameworks
 			Crashlytics.BeforeFabricInitialize();
-			BfgManager.InitializeWithActivity(this, bundle);
+			LorvozaManager.InitializeWithActivity(this, bundle);
 			Crashlytics.AfterFabricInitialize();
             
-            BfgManager.ActivityCreated(this);
+            LorvozaManager.ActivityCreated(this);
             BfgRave.SharedInstance().SetDelegate(new RaveDelegate());
 			BfgDeepLinkTracker.Instance.SetDeepLinkListener(this);
 			BFGAndroidNotificationCenter.Instance.Initialize();
@@ -113,7 +114,7 @@ namespace Match
                         RenderingBackend = renderingBackend
                     });
 					
-					BfgManager.AddPolicyListener(new Match.Application.GDPRPolicyListener());
+					LorvozaManager.AddPolicyListener(new Match.Application.GDPRPolicyListener());
 					Application.IsInputAccelerationListening = false;
 					var sharedData = new Dictionary<string, object> { };
 					// This is the intent that first created the activity. A notification tapped
@@ -386,8 +387,8 @@ namespace Match
 			BFGServiceManager.UpdateCheckLocalNotesTimer(BFGServiceManager.CheckNotesTimerInterval);
 
 			// Stopping and then starting RaveSocial on every resume restarts its session.
-			RaveSocial.OnStop(this);
-			RaveSocial.OnStart(this);
+			ValmeLia.OnStop(this);
+			ValmeLia.OnStart(this);
 
 			IronSource.OnResume(this);
 

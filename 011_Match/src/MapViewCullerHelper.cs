@@ -14,7 +14,7 @@ namespace Match
         /// A widget that already has a culler gets a shared detached component back, so changes to
         /// the returned bounds have no effect on it.
         /// </summary>
-        public static TravelMatch.Types.ViewCullerComponent AttachViewCuller(Widget widget, Vector2 mins, Vector2 maxs)
+        public static TravelMatch.Types.ViewCullerComponent AttachViewCuller(this Widget widget, Vector2 mins, Vector2 maxs)
         {
             if (widget.Components.Contains<TravelMatch.Types.ViewCullerComponent>())
                 return dummyCullerComponent;
@@ -29,7 +29,7 @@ namespace Match
             return viewCullerComponent;
         }
 
-        public static TravelMatch.Types.ViewCullerComponent AttachViewCuller(Widget widget, float radius)
+        public static TravelMatch.Types.ViewCullerComponent AttachViewCuller(this Widget widget, float radius)
         {
             return AttachViewCuller(widget, new Vector2(-radius, -radius), new Vector2(radius, radius));
         }
@@ -45,7 +45,7 @@ namespace Match
             return AttachViewCuller(widget, -size / 2 + boxTranslate, size / 2 + boxTranslate);
         }
 
-        public static TravelMatch.Types.ViewCullerComponent AttachViewCuller(Widget widget)
+        public static TravelMatch.Types.ViewCullerComponent AttachViewCuller(this Widget widget)
         {
             return AttachAABBViewCuller(widget);
         }
@@ -54,7 +54,7 @@ namespace Match
         /// A box exactly the widget's scaled size; the division by Scale in the main overload
         /// cancels it back to local size.
         /// </summary>
-        public static TravelMatch.Types.ViewCullerComponent AttachAABBViewCuller(Widget widget)
+        public static TravelMatch.Types.ViewCullerComponent AttachAABBViewCuller(this Widget widget)
         {
             return AttachViewCuller(widget, -widget.Size / 2 * widget.Scale, widget.Size / 2 * widget.Scale);
         }

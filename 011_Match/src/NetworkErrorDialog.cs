@@ -1,5 +1,3 @@
-using BigFish;
-using BigFish.Serialization;
 using Lime;
 using Yuzu;
 

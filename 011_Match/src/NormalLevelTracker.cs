@@ -846,7 +846,7 @@ namespace Match
 					Science = r.gotSci,
 					Gold = gold
 				}, city, The.Progress);
-				The.Progress.OnLevelPlayed(won: true, level, gottenTier, city);
+				The.Progress.OnLevelPlayed(isWon: true, level, gottenTier, city);
 			}
 			else if (lose)
 			{
@@ -1079,7 +1079,7 @@ namespace Match
 		/// </summary>
 		private void HandleLoseLevel(GameProgress progress, LevelInfo info, bool loseWithoutLosingLife = false)
 		{
-			progress.OnLevelPlayed(won: false, level, this.tier, city);
+			progress.OnLevelPlayed(isWon: false, level, this.tier, city);
 			int tier;
 			int attempt;
 			if (topLevel)

@@ -320,7 +320,7 @@ namespace Match
 
 	    private void BuyLivesKontagentEventHandler(string name, int value, int tier, string details1, string details2, string details3)
 	    {
-	        Kontagent.FireEvent(name, value, tier, details1, details2, details3, new at<string>("outback_challenge"));
+	        Kontagent.FireEvent(name, value, tier, details1, details2, details3, new AvailableValue<string>("outback_challenge"));
 	    }
 
 	    private void Save()

@@ -56,7 +56,7 @@ namespace Match
 								return false;
 						s = s.Substring(end + 1);
 						s = s.TrimStart();
-						result.Rewards = Config.TryParseChestBonusList(s);
+						result.Rewards = CityConfig.TryParseChestBonusList(s);
 						if (result.Rewards == null)
 								return false;
 						return true;

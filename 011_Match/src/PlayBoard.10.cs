@@ -535,7 +535,7 @@ namespace Match
 			int score = 0;
 			bool res = BreakWallHelper(x, y, horizontal, ref score);
 			if (score > 0) {
-				AddScore(x, y, score, 0, ItemKind.None, horizontal ? CellScoreType.HorzWall : CellScoreType.VertWall);
+				AddScore(x, y, score, 0, ItemKind.None, horizontal ? CellScoreType.HorizontalWall : CellScoreType.VerticalWall);
 			}
 			return res;
 		}
@@ -615,7 +615,7 @@ namespace Match
 					// as it is.
 					if (cell.blocked != -4 && !cell.IsIce && !cell.IsBakingMold && !cell.IsGenerator) {
 						string effect = cell.armour >= 2 ? "ClearDoubleCellFX" : "ClearCellFX";
-						FireEffect(effect, CellCenter(x, y), parent: tilesContainer);
+						FireEffect(effect, CellCenter(x, y), container: tilesContainer);
 						playPaperLayer1Sound = true;
 						if (isWaterFall) {
 							cell.armour = 0;
@@ -633,7 +633,7 @@ namespace Match
 				}
 			}
 			if (isEarthquake) {
-				FireUncoverFx("EarthQuakeCrack", position: CellCenter(cell.Position), angle: Mathf.RandomFloat(0, 360));
+				FireUncoverFx("EarthQuakeCrack", null, CellCenter(cell.Position), Mathf.RandomFloat(0, 360));
 			}
 			// Deep sand shields its chains and blockers from every hit except a shovel.
 			if (!isCloud && (!originallyDesert || isShovel)) {

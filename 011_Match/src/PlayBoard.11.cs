@@ -1,4 +1,3 @@
-using BigFishWorkerPool;
 using Lime;
 using Match.BoardItems;
 using Match.Testing;
@@ -605,8 +604,8 @@ namespace Match {
 				FireKiteBonus(CellCenter(center), 3, i.kind, c => c.Position != center && c.blocked != 17, cell.HasCarpet);
 				AddScore(center, The.Config.FireKiteScore, 0, i.kind, CellScoreType.Cell);
 			}
-			PopupBloggerTournament(cells[center.X, center.Y]);
-			PopupTeamTournament(cells[center.X, center.Y]);
+			PopupBloggerTournament(cells[center.X, center.Y], null);
+			PopupTeamTournament(cells[center.X, center.Y], null);
 			// OnFireBonus is raised only on the first explosion of an area bomb, and for every
 			// other bonus.
 			if (i.areaBombExplosionCount <= 1 && OnFireBonus != null) {

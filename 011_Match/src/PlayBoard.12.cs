@@ -407,7 +407,7 @@ namespace Match
 			PopupBloggerTournament(cell, null);
 			PopupTeamTournament(cell, null);
 			Die(cell);
-			BreakCell(p.X, p.Y, nonDamageable: true);
+			BreakCell(p.X, p.Y, bonus: true);
 
 			AreaBob(p.X, p.Y); //Just for sure, that all preceding cells are bobbed
 			for (int i = 0; i < 5; ++i)
@@ -430,7 +430,7 @@ namespace Match
 			AddScore(p, The.Config.FireFlashBombScore, 0);
 
 			The.SoundManager.PlaySound("Lightning", null);
-			RunComboBonusFX(CellCenter(p), color: ItemKind.None, effect: "BombLightning");
+			RunComboBonusFX(CellCenter(p), color: ItemKind.None, innerAnimation: "BombLightning");
 		}
 
 		/// <summary>

@@ -5,8 +5,6 @@ using Lime;
 using Match.BoardLogger;
 using Match.StateMachine;
 using Match.Testing;
-using BigFish;
-using static Yuzu.MiscHelpers;
 
 namespace Match;
 
@@ -90,7 +88,7 @@ public partial class PlayBoard : Board
     /// </summary>
     public void OnClose()
     {
-        if (log == null)
+        if (this.log == null)
         {
             return;
         }

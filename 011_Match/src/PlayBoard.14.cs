@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Lime;
 using System.Linq;
-using Leanplum;
 using Match.ScreensAndDialogs.GameScreen;
 
 namespace Match

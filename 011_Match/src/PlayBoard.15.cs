@@ -48,14 +48,16 @@ namespace Match
 		{
 			Blocked,
 			Pending,
-			Success
+			Success,
+			Fail
 		}
 
 		private enum CellScoreType
 		{
 			Cell,
 			VerticalWall,
-			HorizontalWall
+			HorizontalWall,
+			Null
 		}
 	}
 }

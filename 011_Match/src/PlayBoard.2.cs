@@ -20,7 +20,7 @@ namespace Match
 			
 			switch (kiteWithBonus.BonusType) {
 			case BonusType.AreaBomb:
-				Explode(kiteWithBonus.Position, radius: 1, animationDelayMultiplier: 0.1f, hasCarpet: kiteWithBonus.HasCarpet || (CanApplyCarpetWithBonus(cell) && cell.HasCarpet));
+				Explode(kiteWithBonus.Position, radius: 1, waveSpeed: 0.1f, hasCarpet: kiteWithBonus.HasCarpet || (CanApplyCarpetWithBonus(cell) && cell.HasCarpet));
 				break;
 
 			case BonusType.HorizontalBomb:

@@ -278,7 +278,7 @@ namespace Match
 			if (!Input.WasMousePressed())
 				return PowerUpApplyingResult.Waiting;
 
-			if (IsValidCell(mouseCell) && Shuffle(onlyMoveableItems: true))
+			if (IsValidCell(mouseCell) && Shuffle(allowMatches: true))
 			{
 				PowerUpMode = null;
 				PowerUpActivated.SafeInvoke(mouseCell);
@@ -298,7 +298,7 @@ namespace Match
 			bool IsValidCellForCloud(Cell cell) =>
 				cell.blockedByTornado == 0 && cell.blocked == (int) BlockedType.Rocket && cell.autoBreakTimer <= 0 && !cell.isLockedByLongboard;
 
-			if (IsValidCell(mouseCell) && NumBlockedCells((int)BlockedType.Rocket, whole: true) > 0)
+			if (IsValidCell(mouseCell) && NumBlockedCells((int)BlockedType.Rocket, localOnLongboard: false) > 0)
 			{
 				var firstSelectedCell = GetCell(mouseCell);
 				var targets = new List<Cell>();
@@ -720,7 +720,7 @@ namespace Match
 				var cell1 = GetCell(p1);
 				// A half walker facing an idle bonus or FlashBomb fires that bonus instead of
 				// breaking the cells around it.
-				if (walker.IsHalf && cell1.Item != null && (cell1.Item.bonus != ItemBonus.None || cell1.Item.kind == ItemKind.FlashBomb) &&
+				if (walker.IsHalf && cell1.Item != null && (cell1.Item.bonus != BonusType.None || cell1.Item.kind == ItemKind.FlashBomb) &&
 						cell1.state == CellState.Idle)
 				{
 					Die(cell1, breakType);

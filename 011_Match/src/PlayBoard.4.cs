@@ -12,7 +12,6 @@ using Match.DecorativeEventsLite;
 using Widget = Lime.Widget;
 using System.IO.IsolatedStorage;
 using System.Text.RegularExpressions;
-using static Match.FlatOffersMenu;
 #endregion
 
 

@@ -109,7 +109,7 @@ namespace Match
 			// Marks the cell as held by a tornado. The tornado move in OnUpdate sets the same
 			// value 2.
 			cell.blockedByTornado = 2;
-			BreakCellHelper(tornado.currentCell.X, tornado.currentCell.Y, playerBreak: true, breakType: BreakType.Tornado);
+			BreakCellHelper(tornado.currentCell.X, tornado.currentCell.Y, bonus: true, attribute: BreakType.Tornado);
 			if (cell.Item != null) {
 				Die(cell, BreakType.Tornado);
 			}
@@ -562,7 +562,7 @@ namespace Match
 					// BreakCell may set desertPieceDestroyed, and a tornado break must not count,
 					// so the old value is put back.
 					var revertDesertPieceDestroyed = desertPieceDestroyed;
-					BreakCell(t.currentCell.X, t.currentCell.Y, playerBreak: true, breakType: BreakType.Tornado);
+					BreakCell(t.currentCell.X, t.currentCell.Y, bonus: true, attribute: BreakType.Tornado);
 					desertPieceDestroyed = revertDesertPieceDestroyed; // Cancel destroying of desert piece helper piece.
 					var cell = GetCell(t.currentCell);
 					cell.blockedByTornado = 2;

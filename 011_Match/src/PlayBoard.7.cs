@@ -499,7 +499,7 @@ namespace Match
 		/// Cells that were falling last step become Landed before the new drop, so items that fall
 		/// again go back to Falling, and only those left at rest get the landing effects below.
 		/// </summary>
-		void DropItems(bool initialBoardFilling)
+		void DropItems(bool initialBoardFilling = false)
 		{
 			for (var x = 0; x < width; x++)
 			{
@@ -671,7 +671,7 @@ namespace Match
 						{
 							hasToWaitForFlashBomb = true;
 						}
-						if (a.bonus != Bonus.None && a.autoDestroyBonus)
+						if (a.bonus != BonusType.None && a.autoDestroyBonus)
 						{
 							a.autoDestroyBonus = false;
 							FireBonus(new IntVector2(x, y));

@@ -3,7 +3,6 @@ using System.Linq;
 using Lime;
 using Match.Testing;
 using Yuzu;
-using Yuzu.Binary;
 
 namespace Match
 {

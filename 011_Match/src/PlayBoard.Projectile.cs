@@ -34,7 +34,7 @@ namespace Match
 			}
 
 			public Projectile(Frame boardAnims, string source, PlayBoard board, Vector2 startPos, float angle,
-				float lifeTime, float delay, Vector2 vel, Color4? color, bool underMarbles)
+				float lifeTime, float delay, Vector2 vel, Color4? color, bool underMarbles = false)
 			{
 				this.underMarbles = underMarbles;
 				widget = boardAnims.FindNode(source).DeepCloneFast() as Widget;

@@ -233,7 +233,7 @@ namespace Match
 		private Lime.Widget gravityFXWidgetsContainer;
 		private Lime.Widget gravityFXWidgetTemplate;
 
-		private void ApplyKiteGeneratorHit(KiteGenerator kiteGenerator)
+		private void ApplyKiteGeneratorHit(KiteGeneratorController kiteGenerator)
 		{
 			kiteGenerator.ApplyHit();
 			if (kiteGenerator.IsLaunching)
@@ -387,7 +387,7 @@ namespace Match
 		/// widthDir * i. Returns the longest beam length in cells, which sizes the projectile's
 		/// lifetime. A beam stops at a wall unless passThroughWalls is set, and at the board edge.
 		/// </summary>
-		private int AutoBreakInDirection(Lime.IntVector2 origin, Lime.IntVector2 widthDir, Lime.IntVector2 dir, int lineWidth, float startTime, float stepTime, string projectileName, Color4? color, bool passThroughWalls, bool carpet)
+		private int AutoBreakInDirection(Lime.IntVector2 origin, Lime.IntVector2 widthDir, Lime.IntVector2 dir, int lineWidth, float startTime, float stepTime, string projectileName, Color4? color = null, bool passThroughWalls = false, bool carpet = false)
 		{
 			float angle;
 			bool hit = false;
@@ -655,7 +655,7 @@ namespace Match
 					{
 						continue;
 					}
-					if (cell.state != State.Normal)
+					if (cell.state != CellState.Normal)
 					{
 						continue;
 					}

@@ -1,5 +1,4 @@
 using System;
-using BigFish.IAP;
 using Yuzu;
 
 namespace Match

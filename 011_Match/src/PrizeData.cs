@@ -1,6 +1,4 @@
 using System;
-using BigFish;
-using BigFish.DataManager;
 using Lime;
 using Match.ScreensAndDialogs.Map;
 using TravelMatch.Types.Configs;

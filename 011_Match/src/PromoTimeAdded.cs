@@ -1,6 +1,5 @@
 using System;
 using Lime;
-using BigFish.iOS;
 using Match.Tutorial;
 
 namespace Match

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using BigFish.iOS;
 using System.Collections;
 using Match.Tutorial;
 

@@ -1,5 +1,4 @@
 using Lime;
-using BigFish.iOS;
 using Match.Tutorial;
 using Match.Social;
 

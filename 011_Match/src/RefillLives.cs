@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using BigFish.iOS;
 using System.Collections;
 using static Match.DataTracking;
 using Match.Tutorial;

@@ -449,7 +449,7 @@ namespace Match
                                 {
                                     Logger.Write("[RemoteStorage] showing conflict dialog!");
 
-                                    SGFBrainCloudWrapper.DumpProgresses(local: The.Progress, remote: downloadedProgress);
+                                    WELRARIOBrainCloudWrapper.DumpProgresses(local: The.Progress, remote: downloadedProgress);
                                 }
 
                                 DebugData debugData;

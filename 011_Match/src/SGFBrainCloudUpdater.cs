@@ -4,14 +4,14 @@ namespace Match
 {
 	public class SGFBrainCloudUpdater
 	{
-		private readonly SGFBrainCloudWrapper brainCloudWrapper;
+		private readonly WELRARIOBrainCloudWrapper brainCloudWrapper;
 		/// <summary>
 		/// Starts signalled, so the loop runs one update as soon as the thread starts, before any
 		/// frame.
 		/// </summary>
 		private readonly ManualResetEvent manualResetEvent = new ManualResetEvent(true);
 
-		public SGFBrainCloudUpdater(SGFBrainCloudWrapper brainCloudWrapper)
+		public SGFBrainCloudUpdater(WELRARIOBrainCloudWrapper brainCloudWrapper)
 		{
 			this.brainCloudWrapper = brainCloudWrapper;
 		}

@@ -15,7 +15,7 @@ using Task = System.Threading.Tasks.Task;
 
 namespace Match
 {
-    public partial class SGFBrainCloudWrapper
+    public partial class WELRARIOBrainCloudWrapper
     {
         private readonly object initializeLock = new object();
         private object authenticationLock = new object();
@@ -41,7 +41,7 @@ namespace Match
             get { return The.Config.BrainCloudEnabled && The.Config.BrainCloudMigrationMessagingEnabled; }
         }
 
-        public SGFBrainCloudWrapper()
+        public WELRARIOBrainCloudWrapper()
         {
             client = new BrainCloudClient();
             TournamentApi = new BrainCloudTournamentApi(this);

@@ -7,11 +7,10 @@ using BrainCloud.Internal;
 using Lime;
 using Yuzu;
 using Match.Testing;
-using JsonReader = BrainCloud.JsonReader;
 
 namespace Match
 {
-	public partial class SGFBrainCloudWrapper
+	public partial class WELRARIOBrainCloudWrapper
 	{
 		/// <summary>
 		/// Snapshots GameProgress and blanks fields that must not be compared; call Restore to put

@@ -7,7 +7,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Match
 {
-    public partial class SGFBrainCloudWrapper
+    public partial class WELRARIOBrainCloudWrapper
     {
         /// <summary>
         /// Writes the current, locally saved and server copies of the progress to JSON, before and
@@ -132,6 +132,6 @@ namespace Match
             public static Action Callback;
         } // 'class CachedCallbacks'
 
-    } // 'class SGFBrainCloudWrapper'
+    } // 'class WELRARIOBrainCloudWrapper'
 
 } // 'namespace Match'

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using BigFish.iOS.Storefront;
+using Task = System.Threading.Tasks.Task;
 using BrainCloud;
 using BrainCloud.Common;
 using BrainCloud.Internal;
@@ -19,7 +19,7 @@ using RainbowDash;
 
 namespace Match
 {
-	public partial class SGFBrainCloudWrapper
+	public partial class WELRARIOBrainCloudWrapper
 	{
 		private const bool UseDevEnvironment = false;
 
@@ -296,7 +296,7 @@ namespace Match
 				};
 			});
 			
-			section.Item("dump progresses", () => {SGFBrainCloudWrapper.DumpProgresses(true);});
+			section.Item("dump progresses", () => {WELRARIOBrainCloudWrapper.DumpProgresses(true);});
 
 			section.CheckBox(
 				"Show checksums in realtime (warn: will spam with download requests every 5 seconds)",

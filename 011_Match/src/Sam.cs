@@ -24,6 +24,10 @@ namespace Match
 			}
 			return result;
 		}
+
+		public static void Clip(this Widget root) => Sam.Clip(root);
+
+		public static Sam ApplySkin(this Widget root, Sam.Skin skin, Sam.Animation defaultAnimation) => Sam.ApplySkin(root, skin, defaultAnimation);
 	}
 
 	public class Sam

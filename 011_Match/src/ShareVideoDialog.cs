@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Lime.Protocol;
 using Match.Social;
 using Match.ScreensAndDialogs.SceneElements;
 using RainbowDash;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Lime;
 using Button = Lime.Button;
-using Timer = Lime.Timer;
 
 namespace Match
 {
@@ -859,7 +858,7 @@ namespace Match
 				bool shouldUpdateCoins = false;
 				// Coin packs, the jar and the starter pack change gold; other products only clear
 				// the selected slot.
-				if (Purchases.GetCoinPackIndex(id) >= 0)
+				if (Purchases.GetCoinPack(id) >= 0)
 				{
 					shouldUpdateCoins = true;
 				}

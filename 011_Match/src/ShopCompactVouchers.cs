@@ -369,7 +369,7 @@ namespace Match
 			if (success)
 			{
 				bool voucherPack = false;
-				if (Purchases.GetVoucherPackIndex(id) >= 0)
+				if (Purchases.GetVoucherPack(id) >= 0)
 					voucherPack = true;
 
 				if (voucherPack)

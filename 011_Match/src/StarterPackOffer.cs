@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BigFish;
-using BigFish.Serialization;
 using Lime;
 using RainbowDash;
 using Yuzu;

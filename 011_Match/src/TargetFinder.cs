@@ -1,6 +1,5 @@
 using System;
 using Lime;
-using BigFish;
 using Match.BoardLogger;
 using Match.Testing;
 using static Yuzu.MiscHelpers;

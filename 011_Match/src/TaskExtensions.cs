@@ -42,17 +42,17 @@ namespace Match
 			yield return Task.WaitWhile(() => tasks.Any(t => !t.Completed));
 		}
 
-		public static WaitPredicate WaitAll(params WaitPredicate[] args)
+		public static WaitPredicate WaitAll<T>(params T[] args) where T : WaitPredicate
 		{
 			return new CompoundWaitPredicate(WaitType.All, args);
 		}
 
-		public static WaitPredicate WaitAll(IEnumerable<WaitPredicate> args)
+		public static WaitPredicate WaitAll(this IEnumerable<WaitPredicate> args)
 		{
 			return new CompoundWaitPredicate(WaitType.All, args);
 		}
 
-		public static WaitPredicate WaitAny(params WaitPredicate[] args)
+		public static WaitPredicate WaitAny<T>(params T[] args) where T : WaitPredicate
 		{
 			return new CompoundWaitPredicate(WaitType.Any, args);
 		}
@@ -78,7 +78,13 @@ namespace Match
 			return new ContinuableWaitPredicate(predicate, createContinuation);
 		}
 
-		public static IEnumerator<object> RunParallel(IEnumerable<Task> tasks, WaitType waitType = WaitType.All)
+		public static IEnumerator<object> ContinueWith(this IEnumerator<object> task, Action continuation)
+		{
+			yield return task;
+			continuation();
+		}
+
+		public static IEnumerator<object> RunParallel(this IEnumerable<Task> tasks, WaitType waitType = WaitType.All)
 		{
 			// The finally block stops any tasks still running, whether the loop ends early or the
 			// caller disposes this enumerator.
@@ -123,7 +129,7 @@ namespace Match
 			yield return RunParallel(tasks.AsEnumerable());
 		}
 
-		public static IEnumerator<object> RunParallel(IEnumerable<IEnumerator<object>> tasks)
+		public static IEnumerator<object> RunParallel(this IEnumerable<IEnumerator<object>> tasks)
 		{
 			yield return RunParallel(tasks.Where(e => e != null).Select(t => new Task(t)));
 		}

@@ -11,7 +11,7 @@ namespace Match
     /// </summary>
     public static class The
     {
-        public static SGFBrainCloudWrapper BrainCloud { get; }
+        public static WELRARIOBrainCloudWrapper BrainCloud { get; }
         public static Persistence Persistence { get; }
 
         public static LetterboxingWindowWidget World => Application.World;
@@ -24,6 +24,7 @@ namespace Match
         public static SoundManager SoundManager => SoundManager.Instance;
         public static SocialActionsManager SocialActionsManager => SocialActionsManager.Instance;
         public static SocialDatabase SocialDatabase => SocialDatabase.Instance;
+        public static BFGServices.BFGServiceManager BFGManager => BFGServices.BFGServiceManager.Instance;
         public static SocialManager.ISocialManager SocialManager => Match.SocialManager.CommonSocialManager.Instance;
         public static EventManager EventManager => EventManager.Instance;
         public static ILeanplumManager LeanplumManager => CommonLeanplumManager.Instance;
@@ -56,7 +57,7 @@ namespace Match
                 BOM = true,
                 EnumAsString = true
             });
-            BrainCloud = new SGFBrainCloudWrapper();
+            BrainCloud = new WELRARIOBrainCloudWrapper();
         }
     }
 }

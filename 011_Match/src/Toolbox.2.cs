@@ -99,8 +99,9 @@ namespace Match
 
 		public static string LocalizeShortTime(DateTime time) => time.ToString("t", GetLocalizationCulture());
 
-		public static IEnumerable<Node> FindEx(Node root, string pattern) =>
-			root.Descendants.Where(n => n.Id != null && Regex.IsMatch(n.Id, pattern));
+		public static List<Node> FindEx(this Node root, string pattern) => root.FindEx(n => n.Id != null && Regex.IsMatch(n.Id, pattern));
+
+		public static List<Node> FindEx(this Node root, Func<Node, bool> predicate) => root.Descendants.Where(predicate).ToList();
 
 		public static void LocalizeWidget(Node root)
 		{
@@ -132,7 +133,7 @@ namespace Match
 		}
 
 		/// <summary>Grows the widget to the scale and back, over the time.</summary>
-		public static IEnumerator<object> ScaleInOut(Widget widget, float duration, float scale)
+		public static IEnumerator<object> ScaleInOut(this Widget widget, float duration, float scale)
 		{
 			var start = widget.Scale;
 			for (float t = 0; t < duration; t += Task.Current.Delta) {

@@ -59,7 +59,7 @@ namespace Match
 
 		public static string PathCombine(params string[] parts) => Path.Combine(parts);
 
-		public static T[] GetEnumValues<T>() where T : struct, Enum => Enum.GetValues<T>();
+		public static T[] GetEnumValues<T>() => (T[])Enum.GetValues(typeof(T));
 
 		public static int CountEnum<T>() where T : struct, Enum => Enum.GetValues<T>().Length;
 
@@ -80,7 +80,7 @@ namespace Match
 
 		public static T Last<T>(IList<T> list) => list[list.Count - 1];
 
-		public static int IndexOf<T>(IList<T> list, T item) => list.IndexOf(item);
+		public static int IndexOf<T>(this IList<T> list, T item) => list.IndexOf(item);
 
 		public static float Sqr(float x) => x * x;
 
@@ -113,6 +113,8 @@ namespace Match
 
 		/// <summary>Calls the action for one random item of the first non-empty sequence.</summary>
 		public static bool ForRandomIn<T>(IEnumerable<T> items, Action<T> action) => ForRandomIn(items, null, action);
+
+		public static bool ForRandomIn<T>(IEnumerable<T> items, Action<T> action, IEnumerable<T> fallback) => ForRandomIn(items, fallback, action);
 
 		public static bool ForRandomIn<T>(IEnumerable<T> items, IEnumerable<T> fallback, Action<T> action)
 		{
@@ -264,7 +266,7 @@ namespace Match
 
 		public static void OpenBrowser(string url) => Logger.Write("[OpenBrowser]: " + url);
 
-		public static IEnumerator<object> YieldUntilIsCompleted(System.Threading.Tasks.Task task)
+		public static IEnumerator<object> YieldUntilIsCompleted(this System.Threading.Tasks.Task task)
 		{
 			while (!task.IsCompleted) {
 				yield return null;
@@ -312,24 +314,24 @@ namespace Match
 		public static WaitPredicate WaitMarkerPass(Node node, string marker, string animation = null) =>
 			WaitMarkerPass(animation == null ? node.DefaultAnimation : node.Animations.Find(animation), marker);
 
-		public static WaitPredicate WaitMarkerPass(Animation animation, string marker) =>
+		public static WaitPredicate WaitMarkerPass(this Animation animation, string marker) =>
 			Task.WaitWhile(() => !HasAnimationPassedMarkerOrStopped(animation, marker));
 
 		public static bool HasAnimationPassedMarkerOrStopped(Animation animation, string marker) =>
 			!animation.IsRunning || (animation.Markers.TryFind(marker, out var m) && animation.Frame >= m.Frame);
 
-		public static void SetProgressBar(Node node, string startMarker, string endMarker, double fraction) =>
+		public static void SetProgressBar(this Node node, string startMarker, string endMarker, double fraction) =>
 			SetProgressBar(node.DefaultAnimation, startMarker, endMarker, fraction);
 
 		/// <summary>Stops the animation at the frame that lies the fraction of the way from one marker to the other.</summary>
-		public static void SetProgressBar(Animation animation, string startMarker, string endMarker, double fraction)
+		public static void SetProgressBar(this Animation animation, string startMarker, string endMarker, double fraction)
 		{
 			int a = animation.Markers[startMarker].Frame, b = animation.Markers[endMarker].Frame;
 			animation.Frame = a + (int)Math.Round((b - a) * Math.Clamp(fraction, 0, 1));
 			animation.IsRunning = false;
 		}
 
-		public static void SetProgressBarSafe(Node node, string startMarker, string endMarker, double fraction)
+		public static void SetProgressBarSafe(this Node node, string startMarker, string endMarker, double fraction)
 		{
 			var markers = node?.DefaultAnimation?.Markers;
 			if (markers != null && markers.TryFind(startMarker, out _) && markers.TryFind(endMarker, out _)) {

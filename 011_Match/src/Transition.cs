@@ -1,8 +1,6 @@
 using System;
 using Lime;
 using System.Collections.Generic;
-using BigFish;
-using BigFish.PrefabExpanders;
 
 namespace Match
 {

@@ -91,6 +91,8 @@ namespace Match
 			return true;
 		}
 
+		public static bool TryAdd (object dict, Foundation.NSObject key, Foundation.NSObject value) => TryAdd ((IDictionary<Foundation.NSObject, Foundation.NSObject>)dict, key, value);
+
 		public static void CheckTiersUpwardDisplacement ()
 		{
 			// This path is relative to the working directory, so the check only runs when started

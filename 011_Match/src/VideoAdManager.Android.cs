@@ -7,6 +7,7 @@ using Com.Lorvodor.Mediationsdk.Sdk;
 using Lime;
 using Com.Dalrivel.Belvadex.Bfgreporting;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 
 namespace Match
 {
@@ -254,7 +255,7 @@ namespace Match
 				});
 			}
 
-			public void OnRewardedVideoAdShowFailed (IronSourceError p0)
+			public void OnRewardedVideoAdShowFailed (LorvoDorError p0)
 			{
 				Logger.Write ("IronSource - Show Failed - " + p0.ErrorMessage);
 			}

@@ -11,10 +11,8 @@ namespace Match
 {
 	public partial class WELRARIOBrainCloudWrapper
 	{
-		public class BrainCloudTournamentApi
+		public partial class BrainCloudTournamentApi
 		{
-			private readonly WELRARIOBrainCloudWrapper wrapper;
-
 			public void PostScore(TournamentProgress progress, IPlayer player, Action<Response> callback)
 			{
 				if (!Toolbox.IsNetworkAvailable())

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using BigFish.iOS.SDK;
+using Task = System.Threading.Tasks.Task;
 using Newtonsoft.Json;
 using Lime;
 using TravelMatch;

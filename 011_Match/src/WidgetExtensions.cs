@@ -7,7 +7,7 @@ using Match.Tutorial;
 namespace Match
 {
 	/// <summary>Widget helpers: clicks, scoped layer and input changes that a using block undoes, clones and lookups.</summary>
-	public static class WidgetExtensions
+	public static partial class WidgetExtensions
 	{
 		/// <summary>Puts the widget on a layer until disposed, then back on its own.</summary>
 		public sealed class LayerPusher : IDisposable
@@ -57,7 +57,7 @@ namespace Match
 		/// <summary>Runs the action on a click, also inside a container that is being dragged.</summary>
 		public static void DraggableClicked(this Widget widget, Action action) => widget.Clicked += action;
 
-		public static Node DeepCloneFast(this Node node) => node.Clone();
+		public static T DeepCloneFast<T>(this T node) where T : Node => (T)node.Clone();
 
 		public static T DeepCloneFast<T>(this Node node) where T : Node => (T)node.Clone();
 

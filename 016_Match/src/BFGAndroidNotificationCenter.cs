@@ -2,7 +2,6 @@ using System;
 using System.Runtime;
 using Android.App;
 using Android.Content;
-using Android.Hardware;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
@@ -10,7 +9,6 @@ using Android.Widget;
 using Com.Dalrivel.Belvadex;
 using Java.Interop;
 using Java.Lang;
-using Java.Nio.Charset;
 using Java.Util;
 using Org.Json;
 

@@ -4,7 +4,7 @@ namespace Match
 {
 	public class CarnivalNotSupportedDialog : AlertDialog
 	{
-		public CarnivalNotSupportedDialog() : base("[4851]Carnival supported only on iOS devices", false)
+		public CarnivalNotSupportedDialog() : base("[4851]Carnival supported only on iOS devices")
 		{
 		}
 

@@ -1,7 +1,6 @@
 using System;
 using Lime;
 using Match.Social;
-using RSG;
 
 namespace Match
 {

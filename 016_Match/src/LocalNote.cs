@@ -25,7 +25,7 @@ namespace Match
 		/// </summary>
 		public void AddFlag(LocalNoteFlag flag)
 		{
-			if (flag == LocalNoteFlag.None)
+			if (flag == LocalNoteFlag.NONE)
 				return;
 
 			if (Flags.IsNullOrWhiteSpace())

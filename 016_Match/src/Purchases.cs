@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using BFGSDK;
-using Match.Messaging;
 
 namespace Match
 {
-	static class Purchases
+	static partial class Purchases
 	{
 		public struct ProductPriceInfo
 		{

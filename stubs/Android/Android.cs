@@ -5,12 +5,12 @@ using Android.Runtime;
 
 namespace Android.Content
 {
-	public abstract class Context : Java.Lang.Object
+	public abstract partial class Context : Java.Lang.Object
 	{
 		protected Context (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 	}
 
-	public class Intent : Java.Lang.Object
+	public partial class Intent : Java.Lang.Object
 	{
 		public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
 		public const string ActionScreenOff = "android.intent.action.SCREEN_OFF";
@@ -22,7 +22,7 @@ namespace Android.Content
 
 namespace Android.App
 {
-	public class Activity : Android.Content.Context
+	public partial class Activity : Android.Content.Context
 	{
 		protected Activity (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 	}
@@ -30,7 +30,7 @@ namespace Android.App
 
 namespace Android.Support.V4.App
 {
-	public class FragmentActivity : Android.App.Activity
+	public partial class FragmentActivity : Android.App.Activity
 	{
 		protected FragmentActivity (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 	}
@@ -43,7 +43,7 @@ namespace Android.Net
 
 namespace Android.OS
 {
-	public sealed class Bundle : Java.Lang.Object { }
+	public sealed partial class Bundle : Java.Lang.Object { }
 	public class Handler : Java.Lang.Object { }
 	public sealed class Parcel : Java.Lang.Object { }
 }
@@ -55,7 +55,7 @@ namespace Android.Util
 
 namespace Android.Views
 {
-	public class View : Java.Lang.Object
+	public partial class View : Java.Lang.Object
 	{
 		protected View (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 

@@ -6,7 +6,7 @@ using System;
 namespace Android.App
 {
 	[AttributeUsage (AttributeTargets.Class)]
-	public sealed class ActivityAttribute : Attribute
+	public sealed partial class ActivityAttribute : Attribute
 	{
 		public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
 		public bool HardwareAccelerated { get; set; }
@@ -55,13 +55,13 @@ namespace Android.Content
 namespace Android.Content.Res
 {
 	public sealed class Configuration : Java.Lang.Object { }
-	public sealed class Resources : Java.Lang.Object { }
+	public sealed partial class Resources : Java.Lang.Object { }
 }
 
 namespace Android.App.Job
 {
-	public sealed class JobScheduler : Java.Lang.Object { }
-	public sealed class JobInfo : Java.Lang.Object { }
+	public sealed partial class JobScheduler : Java.Lang.Object { }
+	public sealed partial class JobInfo : Java.Lang.Object { }
 }
 
 namespace Android.Graphics

@@ -32,7 +32,7 @@ namespace Java.Lang
 	public interface ICharSequence : IJavaObject { }
 	public interface IRunnable : IJavaObject { }
 
-	public sealed class String : Object, ICharSequence
+	public sealed partial class String : Object, ICharSequence
 	{
 		public String (string value) { }
 	}
@@ -42,7 +42,7 @@ namespace Java.Lang
 		protected Enum (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 	}
 
-	public sealed class Class : Object { }
+	public sealed partial class Class : Object { }
 	public sealed class Boolean : Object { }
 	public sealed class Integer : Object { }
 	public sealed class Long : Object { }
@@ -62,6 +62,12 @@ namespace Java.Util
 	public class Date : Java.Lang.Object { }
 	public class Hashtable : Java.Lang.Object { }
 	public class Vector : Java.Lang.Object { }
+
+	public class TimeZone : Java.Lang.Object
+	{
+		public static TimeZone Default => new TimeZone ();
+		public string ID => TimeZoneInfo.Local.Id;
+	}
 }
 
 namespace Java.Util.Concurrent
@@ -71,5 +77,8 @@ namespace Java.Util.Concurrent
 
 namespace Org.Json
 {
-	public class JSONObject : Java.Lang.Object { }
+	public class JSONObject : Java.Lang.Object
+	{
+		public string GetString (string name) => null;
+	}
 }

@@ -101,6 +101,12 @@ namespace BrainCloud
 	}
 
 	public class BrainCloudRedemptionCode { }
+
+	public static class TimeUtil
+	{
+		public static DateTime UTCMillisToUTCDateTime (long utcMillis) => DateTimeOffset.FromUnixTimeMilliseconds (utcMillis).UtcDateTime;
+		public static long UTCDateTimeToUTCMillis (DateTime utcDate) => new DateTimeOffset (DateTime.SpecifyKind (utcDate, DateTimeKind.Utc)).ToUnixTimeMilliseconds ();
+	}
 }
 
 namespace BrainCloud.Common

@@ -15,14 +15,52 @@ namespace Com.Dalrivel.Belvadex
 		void BfgManagerShouldPauseGame ();
 		void BfgManagerShouldResumeGame ();
 	}
+
+	// Screen on/off broadcasts: no Android system sends them here.
+	public class BfgScreenReceiver : Android.Content.BroadcastReceiver
+	{
+		public override void OnReceive (Android.Content.Context context, Android.Content.Intent intent) { }
+	}
 }
 
 namespace Com.Dalrivel.Belvadex.Bfgutils
 {
+	// The SDK's device id: no device answers here.
+	public static class BfgUtils
+	{
+		public static string BfgUDID () => null;
+	}
+
 	public class LorvozaGraphics : Java.Lang.Object
 	{
 		public class LorvozaAnchorLocation : Java.Lang.Object { }
 		public class LorvozaRect : Java.Lang.Object { }
+	}
+}
+
+namespace Com.Dalrivel.Belvadex.Bfgreporting
+{
+	// The SDK's sign-in front: nobody is signed in here, and the sign-in screens are not shown.
+	public class BfgRave : Java.Lang.Object
+	{
+		static readonly BfgRave shared = new BfgRave ();
+		public static BfgRave SharedInstance () => shared;
+		public bool IsRaveInitialized => false;
+		public bool IsCurrentAuthenticated => false;
+		public bool IsCurrentGuest => false;
+		public string CurrentRaveId () => null;
+		public void SetDelegate (Java.Lang.Object raveDelegate) { }
+		public void SetupLoginStatusCallbackWithExternalCallback (CO.Valmelia.Sdk.Login.IRaveLoginStatusListener listener) { }
+		public void PresentSignIn (Android.App.Activity activity, string placement) { }
+		public void PresentProfile (Android.App.Activity activity, string placement) { }
+	}
+
+	// Crash-report keys: no report is sent from here.
+	public class BfgCrashlytics : Java.Lang.Object
+	{
+		static readonly BfgCrashlytics shared = new BfgCrashlytics ();
+		public static BfgCrashlytics SharedInstance () => shared;
+		public void SetString (string key, string value) { }
 	}
 }
 

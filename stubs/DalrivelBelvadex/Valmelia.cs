@@ -12,9 +12,23 @@ namespace CO.Valmelia.Sdk
 	public interface IRaveRootViewSource : IJavaObject { }
 }
 
+namespace CO.Valmelia.Bigfishscenepack
+{
+	public class RaveCallbackResult : Java.Lang.Object { }
+	public class BigFishSignUpData : Java.Lang.Object { }
+
+	public interface IBigFishSceneCompleteListener : IJavaObject
+	{
+		void OnSceneComplete (RaveCallbackResult result, BigFishSignUpData signUpData, CO.Valmelia.Sdk.RaveException error);
+	}
+}
+
 namespace CO.Valmelia.Sdk.Connect
 {
-	public interface IRaveConnectPlugin : IJavaObject { }
+	public interface IRaveConnectPlugin : IJavaObject
+	{
+		void LogOut ();
+	}
 	public class RaveConnectPluginRaveTokenType : Java.Lang.Object { }
 }
 
@@ -61,7 +75,10 @@ namespace CO.Valmelia.Sdk.Internal.Dao
 
 namespace CO.Valmelia.Sdk.Login
 {
-	public class RaveLoginStatusListenerRaveLoginStatus : Java.Lang.Object { }
+	public class RaveLoginStatusListenerRaveLoginStatus : Java.Lang.Object
+	{
+		public static RaveLoginStatusListenerRaveLoginStatus LoggedOut { get; } = new RaveLoginStatusListenerRaveLoginStatus ();
+	}
 	public class RaveLoginStatusEventArgs : EventArgs { }
 
 	internal sealed class IRaveLoginStatusListenerImplementor : Java.Lang.Object, IRaveLoginStatusListener

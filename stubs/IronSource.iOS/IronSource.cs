@@ -56,7 +56,12 @@ namespace IronSource_Mediation
 		public NSNumber ConversionValue => null;
 	}
 
-	public class ISPlacementInfo : NSObject { }
+	public class ISPlacementInfo : NSObject
+	{
+		public string PlacementName { get; }
+		public string RewardName { get; }
+		public NSNumber RewardAmount { get; }
+	}
 
 	public abstract class ISInitializationDelegate : NSObject
 	{

@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 
 namespace Lime
 {
@@ -32,7 +33,7 @@ namespace Lime
 		public int Frame { get => (int)frame; set => frame = value; }
 		public double Time { get => frame / AnimationUtils.FramesPerSecond; set => frame = value * AnimationUtils.FramesPerSecond; }
 
-		public event Action Stopped;
+		public Action Stopped;
 		public event Action AssuredStopped;
 
 		public WaitPredicate WaitForAnimation() => Task.WaitForAnimation(this);
@@ -124,6 +125,26 @@ namespace Lime
 				clone.Markers.Add(new Marker { Id = m.Id, Frame = m.Frame, Action = m.Action, JumpTo = m.JumpTo });
 			}
 			return clone;
+		}
+
+		// Where a run from the marker stops: the first Stop marker from it on, else the last marker.
+		public Marker FindAnimationEndMarker(string markerId)
+		{
+			var from = Markers[markerId].Frame;
+			var after = Markers.Where(m => m.Frame >= from).OrderBy(m => m.Frame).ToList();
+			return after.FirstOrDefault(m => m.Action == MarkerAction.Stop) ?? after.Last();
+		}
+
+		// The path of an animation's data file, less its extension, with forward slashes.
+		public static string FixAntPath(string path) => System.IO.Path.ChangeExtension(path, null).Replace('\\', '/');
+
+		// Animation data read from a file; the hooks let a cache give or keep it. Nothing here reads such files.
+		public class AnimationData
+		{
+			public delegate bool LoadingDelegate(string path, ref AnimationData instance);
+			public delegate void LoadedDelegate(string path, AnimationData instance);
+			public static ThreadLocal<LoadingDelegate> Loading { get; } = new ThreadLocal<LoadingDelegate>();
+			public static ThreadLocal<LoadedDelegate> Loaded { get; } = new ThreadLocal<LoadedDelegate>();
 		}
 	}
 

@@ -38,6 +38,13 @@ namespace Lime
 		public virtual void Dispose() { }
 	}
 
+	[Flags]
+	public enum AssetBundleFlags
+	{
+		None = 0,
+		Writable = 1
+	}
+
 	/// <summary>
 	/// A bundle read from a packed file; no packed file is read here, so it holds no files.
 	/// </summary>
@@ -47,6 +54,11 @@ namespace Lime
 		{
 			Path = path;
 		}
+
+		public PackedAssetBundle(string path, AssetBundleFlags flags) : this(path) { }
+
+		// A packed bundle holds no files here: there is nothing to patch.
+		public void ApplyPatch(PackedAssetBundle patch) { }
 
 		public string Path { get; }
 
@@ -74,6 +86,8 @@ namespace Lime
 		public int Count => bundles.Count;
 		public List<AssetBundle> GetBundles() => bundles.ToList();
 		public bool IsAttachLocked() => attachLocked;
+		public void LockAttaching() => attachLocked = true;
+		public void UnlockAttaching() => attachLocked = false;
 
 		public void Attach(AssetBundle bundle) => bundles.Add(bundle);
 		public void Detach(AssetBundle bundle) => bundles.Remove(bundle);
@@ -151,6 +165,13 @@ namespace Lime
 		void MaybeDiscardUnderPressure();
 		Color4[] GetPixels();
 		IPlatformTexture2D GetPlatformTexture();
+	}
+
+	// No texture takes memory here.
+	public class CommonTexture
+	{
+		public static long TotalMemoryUsed => 0;
+		public static long TotalMemoryUsedMb => 0;
 	}
 
 	/// <summary>

@@ -254,6 +254,7 @@ namespace Lime
 		public static int Min(this int a, int b) => Math.Min(a, b);
 		public static int Max(this int a, int b) => Math.Max(a, b);
 		public static int Round(this double v) => (int)Math.Round(v);
+		public static int Round(this float v) => (int)Math.Round(v);
 		public static int Wrap(this int v, int min, int max) => Mathf.Wrap(v, min, max);
 	}
 

@@ -62,7 +62,7 @@ namespace Lime
 		/// Raised once, on the node's first update.
 		/// </summary>
 		public event Action<Node> Awoke;
-		public event UpdateHandler Updating;
+		public UpdateHandler Updating;
 
 		public Animation DefaultAnimation => Animations.Find(null);
 		// Setting runs the default animation from that marker.
@@ -223,7 +223,12 @@ namespace Lime
 		public static Node CreateFromAssetBundle(string path, Node instance = null, object context = null, bool ignoreExternals = false) =>
 			instance ?? new Node();
 
-		public static T Load<T>(string path, object context = null, bool ignoreExternals = false) where T : Node, new() => new T();
+		// The instance given, or a new one (a Frame for Widget).
+		public static T Load<T>(string path, T instance = null, bool async = false, bool silent = false) where T : Node =>
+			instance ?? (T)Activator.CreateInstance(typeof(T) == typeof(Widget) ? typeof(Frame) : typeof(T));
+
+		// A Frame, so that casts to Widget hold.
+		public static Node Load(string path, bool ignoreSerializedState = false) => new Frame();
 
 		public static Node Load(Stream stream, string path, object context = null) => new Node();
 

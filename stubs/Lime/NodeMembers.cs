@@ -32,12 +32,12 @@ namespace Lime
 		// Raised when the default animation stops.
 		public event Action AnimationStopped;
 		// Raised after the node's own update, before its children's.
-		public event UpdateHandler Updated;
+		public UpdateHandler Updated;
 
 		public delegate void SceneLoadingDelegate(string path, Type type);
 		public delegate void SceneLoadedDelegate(string path, Node instance);
-		public static ThreadLocal<SceneLoadingDelegate> SceneLoading { get; set; }
-		public static ThreadLocal<SceneLoadedDelegate> SceneLoaded { get; set; }
+		public static ThreadLocal<SceneLoadingDelegate> SceneLoading { get; set; } = new ThreadLocal<SceneLoadingDelegate>();
+		public static ThreadLocal<SceneLoadedDelegate> SceneLoaded { get; set; } = new ThreadLocal<SceneLoadedDelegate>();
 
 		// Scenes are not read: the contents of ContentsPath load as nothing.
 		public virtual void LoadExternalScenes() { }

@@ -53,7 +53,11 @@ namespace Lime
 		public float Thickness { get; set; }
 	}
 
-	public class DeferredRendererWrapper : RendererWrapper { }
+	// Nothing is drawn.
+	public class DeferredRendererWrapper : RendererWrapper
+	{
+		public void ExecuteCommands(RendererWrapper renderer) { }
+	}
 
 	public abstract class CustomPresenter<T> : CustomPresenter where T : Node
 	{

@@ -147,6 +147,8 @@ namespace Lime
 		public void DrawRect(Vector2 a, Vector2 b, Color4 color) { }
 		public void DrawRectOutline(Vector2 a, Vector2 b, Color4 color, float thickness = 1) { }
 		public void DrawLine(Vector2 a, Vector2 b, Color4 color, float thickness = 1) { }
+		public void DrawLine(float x0, float y0, float x1, float y1, Color4 color, float thickness = 1) { }
+		public void DrawCircle(Vector2 center, float radius, int segments, Color4 color) { }
 		public void DrawTextLine(float x, float y, string text, float height, Color4 color) { }
 		public void DrawTextLine(Vector2 position, string text, float height, Color4 color, float letterSpacing) { }
 		public void DrawTextLine(IFont font, Vector2 position, string text, float height, Color4 color) { }

@@ -2,6 +2,7 @@
 // update. A step may yield null (next update), a number (that many seconds), a WaitPredicate (while it holds), an
 // Animation (while it runs), a Task (until it completes) or another IEnumerator<object> (run inside, at once).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -50,7 +51,7 @@ namespace Lime
 
 		public static WaitPredicate WaitDelay(float seconds) => WaitWhile(t => t < seconds);
 
-		public static WaitPredicate WaitForAnimation(Animation animation) => WaitWhile(() => animation.IsRunning);
+		public static WaitPredicate WaitForAnimation(IAnimation animation) => WaitWhile(() => ((Animation)animation).IsRunning);
 
 		// The next update.
 		public static IEnumerator<object> WaitForInput()
@@ -155,7 +156,7 @@ namespace Lime
 		}
 	}
 
-	public class TaskList
+	public class TaskList : IEnumerable<Task>
 	{
 		readonly List<Task> tasks = new List<Task>();
 
@@ -168,6 +169,10 @@ namespace Lime
 		}
 
 		public Task Add(IEnumerator<object> steps, object tag = null) => Add(new Task(steps, tag));
+
+		public Task AddTask(IEnumerator<object> steps) => Add(steps);
+
+		public void AddRange(IEnumerable<Task> range) => tasks.AddRange(range);
 
 		public Task Add(Func<IEnumerator<object>> steps, object tag = null) => Add(steps(), tag);
 
@@ -202,5 +207,9 @@ namespace Lime
 			}
 			tasks.RemoveAll(t => t.Completed);
 		}
+
+		public IEnumerator<Task> GetEnumerator() => tasks.GetEnumerator();
+
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 }

@@ -37,6 +37,8 @@ namespace Lime
 	public class BasicLayout : NodeComponent, ILayout
 	{
 		public void InvalidateConstraintsAndArrangement() { }
+		public void MeasureSizeConstraints() { }
+		public void ArrangeChildren() { }
 	}
 
 	public class FlowLayout : BasicLayout { }
@@ -62,6 +64,8 @@ namespace Lime
 	public class Movie : Image
 	{
 		public string Path { get; set; }
+
+		public void Play() { }
 	}
 
 	public interface IMaterialComponentOwner
@@ -131,6 +135,7 @@ namespace Lime
 
 		// No layout pass here.
 		public void Layout() { }
+		public void AddToArrangeQueue(ILayout layout) { }
 	}
 
 	public enum DragDirection
@@ -337,5 +342,40 @@ namespace Lime
 		public float Value { get; set; }
 		public float RangeMin { get; set; }
 		public float RangeMax { get; set; } = 100;
+	}
+
+	// A web view over its parent: no page is loaded or shown.
+	public class WebBrowser : Widget
+	{
+		public WebBrowser(Widget parent)
+		{
+			parent.AddNode(this);
+		}
+
+		public Uri Url { get; set; }
+	}
+
+	// A text editor over a text widget: no keyboard here, so its text changes only when code sets it.
+	public class Editor
+	{
+		public Editor(Widget container, EditorParams editorParams, Widget focusableWidget, Widget clipWidget)
+		{
+			DisplayWidget = container;
+			Text = (IText)container;
+			FocusableWidget = focusableWidget;
+			focusableWidget.Components.Add(editorParams);
+		}
+
+		public Widget DisplayWidget { get; }
+		public IText Text { get; }
+		public Widget FocusableWidget { get; }
+		public ICaretPosition CaretPos { get; } = new CaretPosition();
+	}
+
+	public class EditorParams : NodeComponent
+	{
+		public int MaxLength { get; set; }
+		public int MaxLines { get; set; }
+		public Predicate<string> AcceptText { get; set; }
 	}
 }

@@ -22,7 +22,7 @@ namespace Lime
 		public Blending Blending { get; set; }
 		public ShaderId Shader { get; set; }
 
-		public event Action Clicked;
+		public Action Clicked;
 
 		public Widget ParentWidget => Parent as Widget;
 		public bool GloballyVisible => Visible && (ParentWidget == null || ParentWidget.GloballyVisible);
@@ -95,6 +95,8 @@ namespace Lime
 		public ClipMethod ClipChildren { get; set; }
 		public RenderTarget RenderTarget { get; set; }
 		public Widget ClipByWidget { get; set; }
+		// Set by hand instead of from the size: culling and hit tests read none here.
+		public Rectangle BoundingRect { get; set; }
 	}
 
 	public class Button : Widget { }
@@ -126,14 +128,19 @@ namespace Lime
 
 	public class GestureManager { }
 
+	// Nothing is measured or arranged here.
 	public abstract class Layout
 	{
 		public virtual void OnSizeChanged(Widget widget, Vector2 sizeDelta) { }
+		public virtual void MeasureSizeConstraints() { }
+		public virtual void ArrangeChildren() { }
 	}
 
 	public interface ILayout
 	{
 		void InvalidateConstraintsAndArrangement();
+		void MeasureSizeConstraints();
+		void ArrangeChildren();
 	}
 
 	public enum HAlignment
@@ -228,7 +235,7 @@ namespace Lime
 	{
 		public IFontCharSource CharSource => FontPool.Instance[null].CharSource;
 
-		public Vector2 MeasureTextLine(string text, float fontHeight) => FontPool.Instance[null].MeasureTextLine(text, fontHeight);
+		public Vector2 MeasureTextLine(string text, float fontHeight, float letterSpacing = 0) => FontPool.Instance[null].MeasureTextLine(text, fontHeight);
 	}
 
 	public class ColorGradient { }

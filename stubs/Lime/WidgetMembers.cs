@@ -38,6 +38,9 @@ namespace Lime
 		public ShaderId GlobalShader => Shader;
 		public Button AsButton => this as Button;
 		public IText AsIText => this as IText;
+		public IText AsTextWidget => this as IText;
+		// Clicks count while disabled too.
+		public bool TriggerOnDisabled { get; set; }
 		public static bool EnableViewCulling { get; set; }
 		public static Widget Focused { get; set; }
 

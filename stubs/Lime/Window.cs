@@ -23,7 +23,10 @@ namespace Lime
 		event Action<float> Updating;
 		event Action Rendering;
 		void InvokeOnRendering(Action action);
+		MouseCursor Cursor { get; }
 	}
+
+	public class MouseCursor { }
 
 	public class WindowOptions
 	{
@@ -59,6 +62,8 @@ namespace Lime
 		public string Title { get; set; }
 		public float FPS { get; private set; }
 		public float UnclampedDelta { get; private set; }
+		// No mouse here.
+		public MouseCursor Cursor => null;
 
 		public Vector2 ClientSize
 		{

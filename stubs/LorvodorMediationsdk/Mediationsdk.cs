@@ -26,7 +26,10 @@ namespace Com.Lorvodor.Mediationsdk.Model
 
 namespace Com.Lorvodor.Mediationsdk.Logger
 {
-	public class LorvoDorError : Java.Lang.Object { }
+	public class LorvoDorError : Java.Lang.Object
+	{
+		public string ErrorMessage { get; }
+	}
 	public class IronSourceError : Java.Lang.Object { }
 	public class LogEventArgs : EventArgs { }
 

@@ -49,6 +49,7 @@ namespace CyvaRio
 	public interface IRaveConnectPlugin : INativeObject, System.IDisposable
 	{
 		string CurrentToken { get; }
+		string KeyName { get; }
 		void LogOut ();
 	}
 	public interface IRaveContactsManager : INativeObject, System.IDisposable { }
@@ -71,6 +72,7 @@ namespace CyvaRio
 	public abstract class RaveConnectPlugin : NSObject, IRaveConnectPlugin
 	{
 		public abstract string CurrentToken { get; }
+		public abstract string KeyName { get; }
 		public abstract void LogOut ();
 	}
 	[Register ("RaveInvalidTokenPolicy", true)]
@@ -82,7 +84,14 @@ namespace CyvaRio
 	[Register ("bfgPlacementDelegate", true)]
 	public abstract class bfgPlacementDelegate : NSObject { }
 	[Register ("RaveUser", true)]
-	public class RaveUser : NSObject { }
+	public class RaveUser : NSObject
+	{
+		public string RaveId => null;
+		public string DisplayName => null;
+		public string Email => null;
+		public string FacebookId => null;
+		public string PictureURL => null;
+	}
 	[Register ("RaveUserChanges", true)]
 	public class RaveUserChanges : NSObject { }
 	[Register ("RaveUserReference", true)]

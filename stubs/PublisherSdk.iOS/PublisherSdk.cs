@@ -54,6 +54,13 @@ namespace CyvaRio
 		public static void RequestAccountDeletion () => NativeSdk.Call ();
 	}
 
+	public class bfgPurchaseObject : NSObject
+	{
+		public string ProductId => null;
+		public bool Restore => false;
+		public StoreKit.SKPaymentTransaction PaymentTransaction => null;
+	}
+
 	// The users manager is there before any sign-in; the other managers are only reached once
 	// IsInitialized, which answers false.
 	public static class RaveSocial

@@ -2,7 +2,7 @@
 // imports it): reads an archive's central directory and extracts entries through ZipArchive.
 namespace System.IO.Compression
 {
-	public class ZipStorer
+	public class ZipStorer : IDisposable
 	{
 		public struct ZipFileEntry
 		{
@@ -17,6 +17,7 @@ namespace System.IO.Compression
 		}
 
 		public static ZipStorer Open (Stream stream, FileAccess access) => new ZipStorer (stream, access);
+		public void Dispose () => archive.Dispose ();
 
 		public Collections.Generic.List<ZipFileEntry> ReadCentralDir ()
 		{

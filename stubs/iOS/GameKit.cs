@@ -3,6 +3,6 @@ using Foundation;
 
 namespace GameKit
 {
-	public class GKLocalPlayer : NSObject { }
-	public class GKAchievement : NSObject { }
+	public partial class GKLocalPlayer : NSObject { }
+	public partial class GKAchievement : NSObject { }
 }

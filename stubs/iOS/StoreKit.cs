@@ -3,5 +3,5 @@ using Foundation;
 
 namespace StoreKit
 {
-	public class SKPaymentTransaction : NSObject { }
+	public partial class SKPaymentTransaction : NSObject { }
 }

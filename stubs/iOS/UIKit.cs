@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.iOS's UIKit: views and controllers are plain objects; nothing is drawn.
 using System;
+using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 
@@ -11,6 +12,11 @@ namespace UIKit
 	{
 		protected UIView (NSObjectFlag t) : base (t) { }
 		protected internal UIView (NativeHandle handle) : base (handle) { }
+		public CGRect Frame { get; set; }
+		public CGRect Bounds { get; set; }
+		public bool Hidden { get; set; }
+		public void AddSubview (UIView view) { }
+		public void RemoveFromSuperview () { }
 
 		public class UIViewAppearance : UIAppearance
 		{
@@ -46,6 +52,7 @@ namespace UIKit
 	{
 		protected UIViewController (NSObjectFlag t) : base (t) { }
 		protected internal UIViewController (NativeHandle handle) : base (handle) { }
+		public void SetNeedsUpdateOfSupportedInterfaceOrientations () { }
 	}
 
 	public class UIAlertController : UIViewController
@@ -66,6 +73,59 @@ namespace UIKit
 	public class UIApplication : NSObject
 	{
 		public static void Main (string [] args, string principalClassName, string delegateClassName) => Handles.Log ("no UIKit to run " + delegateClassName);
+		public static UIApplication SharedApplication { get; } = new UIApplication ();
+		public static readonly NSString LaunchOptionsLocalNotificationKey = new NSString ("UIApplicationLaunchOptionsLocalNotificationKey");
+		public const double BackgroundFetchIntervalMinimum = 0;
+		public UIWindow KeyWindow => null;
+		public UIApplicationState ApplicationState => UIApplicationState.Background;
+		public nint ApplicationIconBadgeNumber { get; set; }
+		public bool IdleTimerDisabled { get; set; }
+		public UIUserNotificationSettings CurrentUserNotificationSettings { get; private set; } = new UIUserNotificationSettings ();
+		public void RegisterUserNotificationSettings (UIUserNotificationSettings settings) { }
+		public void RegisterForRemoteNotifications () { }
+		public void SetMinimumBackgroundFetchInterval (double minimumBackgroundFetchInterval) { }
+		public void CancelAllLocalNotifications () { }
+		public void ScheduleLocalNotification (UILocalNotification notification) { }
+	}
+
+	public class UIApplicationOpenUrlOptions
+	{
+		public UIApplicationOpenUrlOptions (NSDictionary dictionary) { SourceApplication = dictionary? ["UIApplicationOpenURLOptionsSourceApplicationKey"] as NSString; Annotation = dictionary? ["UIApplicationOpenURLOptionsAnnotationKey"]; }
+		public string SourceApplication { get; }
+		public NSObject Annotation { get; }
+	}
+
+	public class UIWindow : UIView
+	{
+		UIWindow () : base (NSObjectFlag.Empty) { }
+		public UIViewController RootViewController { get; set; }
+	}
+
+	public class UIDevice : NSObject
+	{
+		public static UIDevice CurrentDevice { get; } = new UIDevice ();
+		public string Name => Environment.MachineName;
+		public bool CheckSystemVersion (int major, int minor) => false;
+	}
+
+	public enum UIDeviceOrientation : long
+	{
+		Portrait = 1,
+		LandscapeLeft = 3,
+	}
+
+	public enum UIBlurEffectStyle : long { ExtraDark }
+
+	public class UIVisualEffect : NSObject { }
+
+	public class UIBlurEffect : UIVisualEffect
+	{
+		public static UIBlurEffect FromStyle (UIBlurEffectStyle style) => new UIBlurEffect ();
+	}
+
+	public class UIVisualEffectView : UIView
+	{
+		public UIVisualEffectView (UIVisualEffect effect) : base (NSObjectFlag.Empty) { }
 	}
 
 	public class UIImagePickerController : UIViewController
@@ -73,10 +133,33 @@ namespace UIKit
 		public UIImagePickerController () : base (NSObjectFlag.Empty) { }
 	}
 
-	public class UILocalNotification : NSObject { }
+	public class UILocalNotification : NSObject
+	{
+		public NSDate FireDate { get; set; }
+		public NSTimeZone TimeZone { get; set; }
+		public string AlertBody { get; set; }
+		public NSCalendarUnit RepeatInterval { get; set; }
+		public nint ApplicationIconBadgeNumber { get; set; }
+		public string SoundName { get; set; }
+		public NSDictionary UserInfo { get; set; }
+	}
+
 	public class UIAlertViewDelegate : NSObject { }
 	public class UIImage : NSObject { }
 	public class UITraitCollection : NSObject { }
 	public class UIUserNotificationCategory : NSObject { }
-	public class UIUserNotificationSettings : NSObject { }
+	[Flags]
+	public enum UIUserNotificationType : ulong
+	{
+		None = 0,
+		Badge = 1,
+		Sound = 2,
+		Alert = 4,
+	}
+
+	public class UIUserNotificationSettings : NSObject
+	{
+		public static UIUserNotificationSettings GetSettingsForTypes (UIUserNotificationType types, NSSet categories) => new UIUserNotificationSettings { Types = types };
+		public UIUserNotificationType Types { get; private set; }
+	}
 }

@@ -17,7 +17,7 @@ namespace UserNotifications
 	public class UNNotification : NSObject { }
 	public class UNNotificationResponse : NSObject { }
 
-	public class UNUserNotificationCenter : NSObject
+	public partial class UNUserNotificationCenter : NSObject
 	{
 		public static UNUserNotificationCenter Current { get; } = new UNUserNotificationCenter ();
 		public IUNUserNotificationCenterDelegate Delegate { get; set; }

@@ -7,7 +7,6 @@ using CO.Valmelia.Sdk.Core;
 using GSF.lib;
 using GSF.lib.exception;
 using GSF.lib.friends;
-using GSF.lib.logging;
 using GSF.lib.messaging;
 using GSF.lib.uis;
 using JavaCollectionUtil = Java.Util;
@@ -888,7 +887,7 @@ namespace Match.BFGServices
 				} else {
 					SendRequestToFacebookGroup (requestType, unRegisteredRecips.ToArray ());
 				}
-				Kontagent.FireEvent (requestType.ToString(), 1, 1, "social", "message", "gift", new q<string>("messagingFB"), null, false);
+				Kontagent.FireEvent (requestType.ToString(), 1, 1, "social", "message", "gift", new AvailableValue<string>("messagingFB"), null, false);
 			}
 
 			if(registeredRecips.Count > 0)
@@ -906,7 +905,7 @@ namespace Match.BFGServices
 				DateTime endTime = startTime + TimeToExpire;
 
 				The.BFGManager.SendLocalNote(message, registeredRecips.ToArray(), startTime, endTime, requestType, eventName, alertMsg, dialog, button, workflow);
-				Kontagent.FireEvent (requestType.ToString(), registeredRecips.Count, 1, "social", "message", "gift", new q<string>("messaging"), null, false);
+				Kontagent.FireEvent (requestType.ToString(), registeredRecips.Count, 1, "social", "message", "gift", new AvailableValue<string>("messaging"), null, false);
 			}
 			else
 			{

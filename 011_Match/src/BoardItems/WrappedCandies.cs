@@ -85,7 +85,7 @@ namespace Match.BoardItems
 	{
 		public static string Encode(Board board)
 		{
-			var serializer = new BitStream();
+			var serializer = new BitStream(0);
 			serializer.WriteDimension(board.WrappedCandies.Count);
 			foreach (var candy in board.WrappedCandies)
 			{

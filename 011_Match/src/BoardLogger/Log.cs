@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BigFish;
 using Lime;
 using System.IO;
 using System.Linq;
@@ -120,7 +119,7 @@ namespace Match.BoardLogger
             // each other.
             var dateString = Date.ToString("MM.dd.yy H.mm");
             Directory.CreateDirectory(folderPath);
-            Persistence.WriteToFile(Path.Format(dateString), this);
+            Persistence.WriteToFile(string.Format(Path, dateString), this);
         }
 
         public void Dispose()

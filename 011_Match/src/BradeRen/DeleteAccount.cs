@@ -4,8 +4,9 @@ using System.Linq;
 using CyvaRio;
 using Lime;
 using Match.ScreensAndDialogs.Map;
-using static Match.SGFBrainCloudWrapper;
+using static Match.WELRARIOBrainCloudWrapper;
 using Match.AccountDeletion;
+using Match.LORVOZAServices;
 using System.IO;
 
 namespace Match.BradeRen

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Lime;
 using Match.Tutorial;
 using Match.BuildYourIsland.IslandMap;

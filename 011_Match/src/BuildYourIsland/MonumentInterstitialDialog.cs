@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Match.BuildYourIsland.IslandMap;
-using Leanplum;
 using Lime;
 
 namespace Match.BuildYourIsland

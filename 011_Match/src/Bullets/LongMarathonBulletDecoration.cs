@@ -41,7 +41,7 @@ namespace Match.Bullets
 			button.Clicked = () =>
 			{
 				var bonuses = The.EventManager.Marathon.GetMarathonReward(tier);
-				CityRewardInfo reawardInfo = new CityRewardInfo(this.city, bonuses.GenerateBonuses(localize: true))
+				CityRewardInfo reawardInfo = new CityRewardInfo(this.city, bonuses.GenerateBonuses(checkAvailable: true))
 				{
 					Title = The.EventManager.Marathon.GetTitleForReawardInfo(tier, MarathonType.Long),
 				};

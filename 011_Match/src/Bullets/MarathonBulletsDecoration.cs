@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Match.Events;
 using Match.ScreensAndDialogs.Map;

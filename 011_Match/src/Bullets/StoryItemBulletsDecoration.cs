@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Collections.Generic;
 using Match.ScreensAndDialogs.Map;
 using TravelMatch.Types.CustomWidgets;
 using Lime;

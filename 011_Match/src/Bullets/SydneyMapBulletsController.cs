@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Collections.Generic;
 namespace Match.Bullets
 {
     public class SydneyMapBulletsController : MapBulletsController

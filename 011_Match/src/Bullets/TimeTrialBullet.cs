@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Collections.Generic;
 using Match.Events;
 using TravelMatch.Types;
 using Lime;

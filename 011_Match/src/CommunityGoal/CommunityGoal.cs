@@ -753,7 +753,7 @@ namespace Match.CommunityGoal
 			private void OpenLink()
 			{
 				var url = "http://publisher.example/community-for-a-cause";
-				Com.Dalrivel.Belvadex.BfgManager.SharedInstance().ShowWebBrowser(url);
+				Com.Dalrivel.Belvadex.LorvozaManager.SharedInstance().ShowWebBrowser(url);
 			}
 
 			private void MatchUnderlineWithText(SimpleText text, Widget underline)

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using TravelMatch.Types;
 
-namespace Match.ConfigParser;
+namespace Match.ScreensAndDialogs.Map;
 
-[ParseProperties]
+[ConfigParser.ParseProperties]
 public class PuzzleEventConfig
 {
     public CityUnlockRange UnlockRange { get; set; }

@@ -1,7 +1,6 @@
 using Lime;
 using System;
 using System.Collections.Generic;
-using BigFish.Components;
 using TravelMatch;
 using static Match.Utility;
 using TravelMatch.Types.Components;

@@ -5,7 +5,6 @@ using Lime;
 using Match.Testing;
 using Match.Tutorial;
 using TravelMatch.Types.Sam;
-using Texture = Lime.Texture;
 
 
 namespace Match.DecorativeEvents;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Lime;
 using Match.RewardDialogs.New;
 using System.Linq;
-using Lime.Timeline;
 using Match.Tutorial;
 using JetBrains.Annotations;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BigFish.GameProgressSynchronization;
 using Lime;
 
 namespace Match.GameProgressSynchronization;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Match.BoardItems;
 namespace Match.GameScreenHighlights;
 
 /// <summary>

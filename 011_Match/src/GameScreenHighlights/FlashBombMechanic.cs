@@ -95,9 +95,9 @@ public class FlashBombMechanic : Mechanic
 	/// <param name="chain">Current chain level</param>
 	/// <param name="position">Board position (unused)</param>
 	/// <returns>Flash bomb character representation</returns>
-	public override (char? palette, string extra) ToChar(int armour, int chain, IntVector2 position)
+	public override (char? symbol, string extra) ToChar(int armour, int chain, IntVector2 position)
 	{
 		// Uses palette column 19 for the current armour and chain.
-		return (GetPaletteSymbol(armour, chain, symbolIdx: 19), null);
+		return (GetPaletteSymbol(armour, chain, pos: 19), null);
 	}
 }

@@ -19,6 +19,11 @@ namespace Match.GameScreenHighlights
 		Oasis,
 		SonicWave,
 		SonicWaveFirstHit,
-		ColorBomb
+		ColorBomb,
+		Empty,
+		Booster,
+		Collateral,
+		SwapRocket,
+		BarrierRocket
 	}
 }

@@ -25,7 +25,7 @@ public class PlasmaBallMechanic : NoneMechanic
 	/// <param name="chain">Current chain level (unused)</param>
 	/// <param name="position">Position of the mechanic for extra settings</param>
 	/// <returns>Plasma ball extra settings</returns>
-	public override (char? palette, string extra) ToChar(int armour, int chain, IntVector2 position)
+	public override (char? symbol, string extra) ToChar(int armour, int chain, IntVector2 position)
 	{
 		// Gives no palette symbol, so the cell's character comes from other layers or the
 		// fallback.

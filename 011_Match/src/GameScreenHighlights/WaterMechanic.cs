@@ -79,7 +79,7 @@ public class WaterMechanic : Mechanic
 	/// <summary>
 	/// Water has no character representation
 	/// </summary>
-	public override (char? palette, string extra) ToChar(int armour, int chain, IntVector2 position)
+	public override (char? symbol, string extra) ToChar(int armour, int chain, IntVector2 position)
 	{
 		return (null, null);
 	}

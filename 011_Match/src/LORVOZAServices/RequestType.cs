@@ -24,5 +24,6 @@ namespace Match.LORVOZAServices
 		CustomerSupportVipAccount,
 		TapJoyReward,
 		AvatarElement,		
+		FriendInvite,
 	}
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Lime;
-using RavePlugins;
 using Yuzu;
 using Newtonsoft.Json.Linq;
 
@@ -263,7 +262,7 @@ namespace Match.Leanplum
 				Logger.Write("Exception in \"Match.CfgManager.GetCurrentVersion()\".", ex);
 			}
 
-			var usedPlugins = RavePlugins.RavePlugins.GetUsedPlugins();
+			var usedPlugins = RavePlugins.GetUsedPlugins();
 
 			try
 			{

@@ -46,7 +46,7 @@ namespace Match.Leanplum
 					if (iTunes != null && iTunes.Length > 0)
 					{
 						// Add and fire purchase request
-						if (!BFG.BFGPurchaseManager.Purchase(iTunes))
+						if (!BFGPurchaseManager.Purchase(iTunes))
 						{
 							Logger.Write("[ERROR]: Unable to complete purchase.");
 							return false;

@@ -204,7 +204,7 @@ namespace Match.LevelLeaderboards
 
 		private static string GetLeaderboardId(City city, int levelIndex, int subLevelIndex)
 		{
-			return SGFBrainCloudWrapper.BrainCloudLevelLeaderboardsApi.GetLeaderboardId(city, levelIndex, subLevelIndex);
+			return WELRARIOBrainCloudWrapper.BrainCloudLevelLeaderboardsApi.GetLeaderboardId(city, levelIndex, subLevelIndex);
 		}
 
 		public void WriteDebugOverlay(Action<string> write)

@@ -4,7 +4,7 @@ using Lime;
 using System.Linq;
 using Match.ScreensAndDialogs;
 
-namespace Match.Overlay
+namespace Match.Overlay.Modes
 {
 	/// <summary>
 	/// Base for overlay modes; text helpers go through Manager, which is set only during

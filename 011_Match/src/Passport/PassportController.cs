@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Lime.Widgets;
 using Match.Analytics;
 using Match.Avatars;
 using Match.DecorativeEvents;

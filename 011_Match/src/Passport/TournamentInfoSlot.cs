@@ -1,8 +1,6 @@
 using Lime;
 using Match.ScreensAndDialogs;
 using Match.Tournament;
-using Lime.BehaviorTree;
-using Action = Lime.Action;
 
 namespace Match.Passport
 {

@@ -8,7 +8,6 @@ using Match.LevelTransitionManager;
 using Match.RewardDialogs.New;
 using Match.Tournament;
 using Match.Tutorial;
-using ConditionalAttribute = Lime.ConditionalAttribute;
 using Thread = System.Threading.Thread;
 
 namespace Match.ScreensAndDialogs

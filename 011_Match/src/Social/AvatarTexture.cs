@@ -1,6 +1,5 @@
 using System;
 using Lime;
-using Lime.Graphics.Platform;
 
 namespace Match.Social
 {

@@ -28,6 +28,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Android.Net;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 
 namespace Match.SocialManager {
 	public class AndroidSocialManager : CommonSocialManager {
@@ -46,7 +47,7 @@ namespace Match.SocialManager {
 
 		public override void Dispose() {
 			// Rave is stopped before the base class releases its own resources.
-			RaveSocial.OnStop();
+			ValmeLia.OnStop();
 			base.Dispose();
 		}
 
@@ -103,7 +104,7 @@ namespace Match.SocialManager {
 		protected override void RaveLogOut(){
 			if(GetIsLoggedIn()){
 				Logger.Write("[SocialManager]: RaveLogOut");
-				RaveSocial.LogOut();
+				ValmeLia.LogOut();
 			}
 		}
 
@@ -119,7 +120,7 @@ namespace Match.SocialManager {
 		}
 
 		public override bool GetIsAnonymous() {
-			return RaveSocial.IsLoggedIn && RaveSocial.IsLoggedInAsGuest;
+			return ValmeLia.IsLoggedIn && ValmeLia.IsLoggedInAsGuest;
 		}
 
 		protected override bool GetIsConnected() {
@@ -265,10 +266,10 @@ namespace Match.SocialManager {
 				// Facebook becomes the login.
 				if(IsLoggedIn){
 					Logger.Write("[SocialManager]: Trying to connect to facebook");
-					RaveSocial.ConnectTo(ProviderFacebook,listener);
+					ValmeLia.ConnectTo(ProviderFacebook,listener);
 				}else{
 					Logger.Write("[SocialManager]: Trying to login to facebook");
-					RaveSocial.LoginWith(ProviderFacebook,listener);
+					ValmeLia.LoginWith(ProviderFacebook,listener);
 				}
 			}catch(System.Exception ex){
 				Debug.Write("[SocialManager]:  Failed to connect to facebook: {0}", ex);
@@ -284,7 +285,7 @@ namespace Match.SocialManager {
 
 		public override bool IsFacebookTokenStale() {
 			try {
-				if(RaveSocial.IsInitialized) {
+				if(ValmeLia.IsInitialized) {
 					var raveAuthenticationTokenString = RaveAuthentication.GetCurrentTokenFrom(ProviderFacebook);
 					var fbAuthenticationToken = AccessToken.CurrentAccessToken;
 					var fbAuthenticationTokenString = fbAuthenticationToken == null ? null : fbAuthenticationToken.Token;

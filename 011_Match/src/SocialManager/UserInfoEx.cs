@@ -1,4 +1,3 @@
-using BigFish.API;
 using Foundation;
 using Match.BFGServices;
 using static Match.RemoteStorage;

@@ -310,7 +310,7 @@ namespace Match.Testing
 		{
 			statusBar.RunAnimation("Process");
 			string content;
-			SGFBrainCloudWrapper.ExportFile exportFile;
+			WELRARIOBrainCloudWrapper.ExportFile exportFile;
 			GameProgress progress;
 			string fileName;
 			Task task;
@@ -334,7 +334,7 @@ namespace Match.Testing
 					content = new StreamReader(response.Value).ReadToEnd();
 				}
 
-				exportFile = Persistence.ReadFromString<SGFBrainCloudWrapper.ExportFile>(content);
+				exportFile = Persistence.ReadFromString<WELRARIOBrainCloudWrapper.ExportFile>(content);
 				// Single throws unless there is exactly one progress entity; the catch below turns
 				// that into a "Failure" status.
 				progress = exportFile.CustomEntities.Progress.Single().Data;

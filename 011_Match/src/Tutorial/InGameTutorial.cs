@@ -63,7 +63,7 @@ namespace Match.Tutorial
 			return  PowerUps.GetCount(powerUp) > 0 && gameScreen.FindButtonForPowerUp(powerUp) != null;
 		}
 	
-		public void ShowIfRequired(string tutorials1, string tutorials2)
+		public void ShowIfRequired(string tutorials1, string tutorials2 = null)
 		{
 			var tutorialsList = new List<TutorialType> ();
 			this.AddTutorialsFromString (tutorialsList, tutorials1);

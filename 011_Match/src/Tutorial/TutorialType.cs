@@ -240,6 +240,10 @@ namespace Match.Tutorial
 		PuzzleEventFirstCompleteTutorial,
 		AvatarMapTutorial,
 		AvatarPassportTutorial,
-		DecorativeEventLiteMultiplier
+		DecorativeEventLiteMultiplier,
+		MagicHatTutorial,
+		TravelPassWelcomeTutorial,
+		TravelPassPromoTutorial,
+		PremiumLottery
 	}
 }

@@ -5,7 +5,6 @@ using Android.Content.PM;
 using Android.OS;
 using TravelMatch;
 using System.Threading.Tasks;
-using ReactiveWeb.Toolbox;
 
 namespace Match
 {

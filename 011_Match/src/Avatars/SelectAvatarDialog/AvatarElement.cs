@@ -2,7 +2,6 @@ using Lime;
 using Match.BuildYourIsland;
 using Match.BuildYourIsland.Animations;
 using Match.Components;
-using Orientation = Lime.Orientation;
 using Match.Avatars.SelectAvatarDialog.Events;
 
 namespace Match.Avatars.SelectAvatarDialog

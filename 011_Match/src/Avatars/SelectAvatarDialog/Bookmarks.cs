@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Match.BuildYourIsland;
 using Match.Components;
-using Orientation = Lime.Orientation;
 
 namespace Match.Avatars.SelectAvatarDialog
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Lime;
 using Match.Components;
-using Orientation = Lime.Orientation;
 
 namespace Match.Avatars.SelectAvatarDialog
 {

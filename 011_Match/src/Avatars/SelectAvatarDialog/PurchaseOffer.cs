@@ -3,7 +3,6 @@ using Match.BuildYourIsland;
 using Match.BuildYourIsland.Animations;
 using Match.Components;
 using Match.Avatars.Paid;
-using Orientation = Lime.Orientation;
 using Match.Avatars.SelectAvatarDialog.Events;
 
 namespace Match.Avatars.SelectAvatarDialog

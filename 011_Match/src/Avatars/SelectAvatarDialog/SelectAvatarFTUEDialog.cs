@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Lime;
 using ProtoBuf;
 using Match.Avatars.SelectAvatarDialog.Events;
-using Orientation = Lime.Orientation;
 
 namespace Match.Avatars.SelectAvatarDialog
 {

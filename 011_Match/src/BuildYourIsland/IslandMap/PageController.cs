@@ -3,7 +3,6 @@ using Lime;
 using Match.BuildYourIsland.IslandMap.Interface;
 using Match.Tutorial;
 using TravelMatch.Types.Sam;
-using TaskExtensions = Lime.TaskExtensions;
 using CloseMode = Match.Tutorial.TutorialCloseMode;
 
 namespace Match.BuildYourIsland.IslandMap 

@@ -3,7 +3,6 @@ namespace Match.BuildYourIsland.IslandMap
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using BigFish.CrossPromo.Internal;
 	using Lime;
 	using Match.BuildYourIsland.IslandMap.Interface.SidePanel;
 	using Match.BuildYourIsland.IslandMap.MonumentsSummary;

@@ -4,7 +4,7 @@ using Lime;
 using Match.BuildYourIsland;
 using Match.RewardDialogs.New;
 using TravelMatch.Types.Components;
-using static Match.BuildYourIsland.WidgetExtensions;
+using static Match.WidgetExtensions;
 
 namespace Match.Events.TravelPass;
 

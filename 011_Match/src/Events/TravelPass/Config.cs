@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BigFish.GameProgressSynchronization;
 using Match.BuildYourIsland;
 
 namespace Match.Events.TravelPass;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BigFish.Common.DictionaryExtensions;
 
 namespace Match.Events.VIPAccount
 {

@@ -11,6 +11,6 @@ public class BrainCloud : OverlayMode
 	public override void Update(float delta)
 	{	
 		// Output content comes entirely from the wrapper.
-		SGFBrainCloudWrapper.WriteDebugOverlay(AddInfoString);
+		WELRARIOBrainCloudWrapper.WriteDebugOverlay(AddInfoString);
 	}
 }

@@ -2,6 +2,7 @@ namespace Match.RewardDialogs.New
 {
 	using Lime;
 	using Match;
+	using Logger = Match.Logger;
 
 	public static class CityRewardExtension
 	{

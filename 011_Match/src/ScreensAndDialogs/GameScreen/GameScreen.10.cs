@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Lime.Protobuf;
 using Yuzu;
 using Yuzu.Binary;
 using Yuzu.Json;
@@ -605,7 +604,7 @@ public abstract partial class GameScreen : AsyncDialog
 				}
 			}
 			PowerUps.ShowPurchaseDialog(city, type, purchaseHandler, null,
-				allowSmallCoinButton: The.Config.AllowMinimalCoinPackInContextSensitiveIAPsOnGameScreen != 0, withCancel: true);
+				allowMinimalCoinPack: The.Config.AllowMinimalCoinPackInContextSensitiveIAPsOnGameScreen != 0, useCompactShopInfo: true);
 		} else {
 			UsePowerUp(type, button);
 		}

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Lime;
-using BigFishWrapper;
-using Leanplum.Lime;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {

@@ -35,7 +35,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 
 		protected virtual void OnFinishTurns()
 		{
-			if (Board.SpecialLosingEffect(needClear: true) > 0)
+			if (Board.SpecialLosingEffect(noTimeBombsAndBonuses: true) > 0)
 			{
 				Board.BlockSpawn(false);
 				targetShakeAmplitude = 7;
@@ -143,7 +143,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 						break;
 
 					case GoalType.MatchAround:
-						value = matchAroundGoal - Board.NumMatchArounds(needBlocked: false);
+						value = matchAroundGoal - Board.NumMatchArounds(localOnLongboard: false);
 						goalValue = matchAroundGoal;
 						break;
 
@@ -154,7 +154,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 						break;
 
 					case GoalType.Cornerstone:
-						value = deliverStoneGoal - Board.NumCornerstones(checkVisibility: false, needSpawned: false, addDroppedStones: true);
+						value = deliverStoneGoal - Board.NumCornerstones(localOnLongboard: false, localOnBoardExclusive: false, countBlockedByLock: true);
 						toShow = droppedStones;
 						goalValue = deliverStoneGoal;
 						if (extraAnimation != null)
@@ -224,7 +224,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 						break;
 
 					case GoalType.Tile:
-						value = clearTilesGoal - Board.NumArmoredTiles(break2: false, fix8: true);
+						value = clearTilesGoal - Board.NumArmoredTiles(localOnLongboard: false, countBlockedByLock: true);
 						goalValue = clearTilesGoal;
 						break;
 
@@ -419,7 +419,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 					{
 						// The stored count is clamped so it never drops below zero.
 						The.Progress.PowerUpExtraMovesCount = Math.Max(The.Progress.PowerUpExtraMovesCount - 1, 0);
-						DataTrackingPowerUpUseEvent(PowerUp.PowerUpType.ExtraMoves, SpendBoosterType.Standart, 0);
+						DataTrackingPowerUpUseEvent(PowerUpType.ExtraMoves, SpendBoosterType.Standart, 0);
 
 						The.ApplicationData.Save();
 						SetupExtraMovesPanel();
@@ -434,17 +434,17 @@ namespace Match.ScreensAndDialogs.GameScreen
 					else if (losingType == EndOfLimits.Type.Time)
 					{
 						The.Progress.PowerUpExtraTimeCount = Math.Max(The.Progress.PowerUpExtraTimeCount - 1, 0);
-						DataTrackingPowerUpUseEvent(PowerUp.PowerUpType.ExtraTime, SpendBoosterType.Standart, 0);
+						DataTrackingPowerUpUseEvent(PowerUpType.ExtraTime, SpendBoosterType.Standart, 0);
 
 						AddExtraTime(The.Config.TimePurchasingWhenLosing);
 						LimitsGroup["IconTime/AddFX"].RunAnimation("Start");
 						The.SoundManager.PlaySound("+5Moves");
 						The.ApplicationData.Save();
 						SetupExtraTimePanel();
-						var powerUpWidget = FindButtonForPowerUp(PowerUp.PowerUpType.ExtraTime);
+						var powerUpWidget = FindButtonForPowerUp(PowerUpType.ExtraTime);
 						if (powerUpWidget != null)
 						{
-							UpdatePowerUpCount(powerUpWidget, PowerUp.PowerUpType.ExtraTime);
+							UpdatePowerUpCount(powerUpWidget, PowerUpType.ExtraTime);
 						}
 						Board.Locked = false;
 						state = State.Idle;
@@ -453,16 +453,16 @@ namespace Match.ScreensAndDialogs.GameScreen
 					else if (losingType == EndOfLimits.Type.Bomb)
 					{
 						The.Progress.PowerUpFreezerCount = Math.Max(The.Progress.PowerUpFreezerCount - 1, 0);
-						DataTrackingPowerUpUseEvent(PowerUp.PowerUpType.BombFreeze, SpendBoosterType.Standart, 0);
+						DataTrackingPowerUpUseEvent(PowerUpType.BombFreeze, SpendBoosterType.Standart, 0);
 
 						The.ApplicationData.Save();
-						var powerUpWidget = FindButtonForPowerUp(PowerUp.PowerUpType.BombFreeze);
+						var powerUpWidget = FindButtonForPowerUp(PowerUpType.BombFreeze);
 						if (powerUpWidget != null)
 						{
-							UpdatePowerUpCount(powerUpWidget, PowerUp.PowerUpType.BombFreeze);
+							UpdatePowerUpCount(powerUpWidget, PowerUpType.BombFreeze);
 						}
 
-						var bomb = FindButtonForPowerUp(PowerUp.PowerUpType.BombFreeze);
+						var bomb = FindButtonForPowerUp(PowerUpType.BombFreeze);
 						// When the freeze button is not found, the effect is anchored to the
 						// buttons container instead.
 						RunBombFreezeEffect(bomb ?? buttonsContainer, 5);
@@ -487,7 +487,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 				},
 				(spentOnWheel, amount) =>
 				{
-					DataTrackingPowerUpUseEvent(PowerUp.PowerUpType.ExtraMoves, SpendBoosterType.Wheel, spentOnWheel);
+					DataTrackingPowerUpUseEvent(PowerUpType.ExtraMoves, SpendBoosterType.Wheel, spentOnWheel);
 
 					turnLimit += amount;
 					LimitsGroup["IconMoves/AddFX"].RunAnimation("Start");
@@ -502,7 +502,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 				},
 				(spentOnWheel, amount) =>
 				{
-					DataTrackingPowerUpUseEvent(PowerUp.PowerUpType.ExtraTime, SpendBoosterType.Wheel, spentOnWheel);
+					DataTrackingPowerUpUseEvent(PowerUpType.ExtraTime, SpendBoosterType.Wheel, spentOnWheel);
 
 					// An amount equal to the eternal freeze time means the wheel gave an eternal
 					// freeze instead of plain extra time.
@@ -528,7 +528,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 						}
 
 						var finalPowerUp1 = finalPowerUp;
-						bool checkFinalPowerUp = finalPowerUp1 != null && finalPowerUp1.Value == PowerUp.PowerUpType.FrozenTime;
+						bool checkFinalPowerUp = finalPowerUp1 != null && finalPowerUp1.Value == PowerUpType.FrozenTime;
 						if (checkFinalPowerUp)
 						{
 							ResetFinalPowerUp();
@@ -555,9 +555,9 @@ namespace Match.ScreensAndDialogs.GameScreen
 				},
 				(spentOnWheel, amount) =>
 				{
-					DataTrackingPowerUpUseEvent(PowerUp.PowerUpType.BombFreeze, SpendBoosterType.Wheel, spentOnWheel);
+					DataTrackingPowerUpUseEvent(PowerUpType.BombFreeze, SpendBoosterType.Wheel, spentOnWheel);
 
-					var bomb = FindButtonForPowerUp(PowerUp.PowerUpType.BombFreeze);
+					var bomb = FindButtonForPowerUp(PowerUpType.BombFreeze);
 					RunBombFreezeEffect(bomb ?? buttonsContainer, amount);
 					state = State.Idle;
 					idleUpdatesBeforeTutorialCheck = 4;
@@ -571,8 +571,8 @@ namespace Match.ScreensAndDialogs.GameScreen
 					loseHandler.Invoke(true);
 					powerUpUsageStatistics.SpentOnWheels += spentOnWheel;
 				},
-				levelIndex: LevelIdentity == null ? -1 : LevelIdentity.Index,
-				levelSubIndex: LevelIdentity == null ? -1 : LevelIdentity.SubIndex,
+				level: LevelIdentity == null ? -1 : LevelIdentity.Index,
+				subLevel: LevelIdentity == null ? -1 : LevelIdentity.SubIndex,
 				rewardVideoWatched: RewardVideoWatched);
 
 			// An open exit confirmation is closed so it does not stay over the end-of-limits
@@ -709,7 +709,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 		/// </summary>
 		bool PlayGummyDropEffect()
 		{
-			if (Board.SpecialLosingEffect(needClear: true) > 0)
+			if (Board.SpecialLosingEffect(noTimeBombsAndBonuses: true) > 0)
 			{
 				Board.BlockSpawn(false);
 				targetShakeAmplitude = 7;

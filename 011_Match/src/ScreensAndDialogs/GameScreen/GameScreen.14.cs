@@ -110,10 +110,10 @@ namespace Match.ScreensAndDialogs.GameScreen
 				// Stones still due to spawn are subtracted, so the area counts as done when the
 				// cornerstones left equal those pending. Armored tiles only block completion when
 				// the level has no hidden-object goal.
-				bool complete = Board.NumMatchArounds(isLocalArea: true) == 0 && Board.NumCornerstones(true, true, true) - Board.SpawnMoreStones == 0 && (hasHiddenObjectGoal || Board.NumArmoredTiles(true, true) == 0);
+				bool complete = Board.NumMatchArounds(localOnLongboard: true) == 0 && Board.NumCornerstones(true, true, true) - Board.SpawnMoreStones == 0 && (hasHiddenObjectGoal || Board.NumArmoredTiles(true, true) == 0);
 				if (hasHiddenObjectGoal)
 				{
-					complete = complete && Board.NumHiddenObjects(isLocalArea: true) == 0;
+					complete = complete && Board.NumHiddenObjects(localOnLongboard: true) == 0;
 				}
 				if (goals.ContainsKey(GoalType.Ice))
 				{
@@ -121,17 +121,17 @@ namespace Match.ScreensAndDialogs.GameScreen
 				}
 				if (goals.ContainsKey(GoalType.BlockerBomb))
 				{
-					complete = complete && Board.NumBlockerBombs(isLocalArea: true) == 0;
+					complete = complete && Board.NumBlockerBombs(localOnLongboard: true) == 0;
 				}
 				if (goals.ContainsKey(GoalType.Desert))
 				{
-					complete = complete && Board.NumDesertPieces(isLocalArea: true) == 0;
+					complete = complete && Board.NumDesertPieces(localOnLongboard: true) == 0;
 				}
 				if (goals.ContainsKey(GoalType.Trash))
 				{
 					// Periodically respawning trash (period above zero) never blocks the area.
 					// Otherwise, either no local trash or the global destroy goal is enough.
-					complete = complete && (Board.TrashPeriod > 0 || !Board.HaveTrash(isLocalArea: true) || Board.TrashDestroyed >= info.destroyTrashGoal);
+					complete = complete && (Board.TrashPeriod > 0 || !Board.HaveTrash(localOnLongboard: true) || Board.TrashDestroyed >= info.destroyTrashGoal);
 				}
 				if (goals.ContainsKey(GoalType.Walker))
 				{
@@ -139,19 +139,19 @@ namespace Match.ScreensAndDialogs.GameScreen
 				}
 				if (goals.ContainsKey(GoalType.BakingMold))
 				{
-					complete = complete && Board.NumBakingMolds(isLocalArea: true) == 0;
+					complete = complete && Board.NumBakingMolds(localOnLongboard: true) == 0;
 				}
 				if (goals.ContainsKey(GoalType.WrappedCandy))
 				{
-					complete = complete && Board.NumWrappedCandies(isLocalArea: true) == 0;
+					complete = complete && Board.NumWrappedCandies(localOnLongboard: true) == 0;
 				}
 				if (goals.ContainsKey(GoalType.Obstacle))
 				{
-					complete = complete && !Board.HaveObstacles(isLocalArea: true);
+					complete = complete && !Board.HaveObstacles(localOnLongboard: true);
 				}
 				if (goals.ContainsKey(GoalType.Sticker))
 				{
-					complete = complete && !Board.HaveEvilStickers(isLocalArea: true);
+					complete = complete && !Board.HaveEvilStickers(localOnLongboard: true);
 				}
 				return complete;
 			}
@@ -527,7 +527,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			UsePowerUp(powerUpAdState.PowerUpType, null);
 		}
 
-		public void CloseCiapPopup(bool bought, BoosterOrPowerUpItemInfo powerUpInfo = null)
+		public void CloseCiapPopup(bool bought = false, BoosterOrPowerUpItemInfo powerUpInfo = null)
 		{
 			if (CiapPopup != null)
 			{

@@ -93,7 +93,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			yield return Task.WaitWhile(() => !Board.IsFieldStatic2());
 
 			// A failed shuffle marks the level as stuck. The state still returns to Idle below.
-			if (!Board.Shuffle(isTipShuffle: false))
+			if (!Board.Shuffle(allowMatches: false))
 			{
 				isStuck = true;
 			}
@@ -188,7 +188,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 						{
 							FirePowerupHelperEvent(finalPowerUp.Value, "purchase", "");
 						}
-					}, restore: null, allowMinimalSparkPack: The.Config.AllowMinimalCoinPackInContextSensitiveIAPsOnGameScreen != 0, ignoreDisableAutoDialogs: true);
+					}, shopHandler: null, allowMinimalCoinPack: The.Config.AllowMinimalCoinPackInContextSensitiveIAPsOnGameScreen != 0, useCompactShopInfo: true);
 				}
 			}
 		}
@@ -236,7 +236,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 						{
 							FirePowerupHelperEvent(finalPowerUp.Value, "purchase", "");
 						}
-					}, restore: null, allowMinimalSparkPack: The.Config.AllowMinimalCoinPackInContextSensitiveIAPsOnGameScreen != 0, ignoreDisableAutoDialogs: true);
+					}, shopHandler: null, allowMinimalCoinPack: The.Config.AllowMinimalCoinPackInContextSensitiveIAPsOnGameScreen != 0, useCompactShopInfo: true);
 				}
 			}
 		}

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using Match.Analytics.Types;
 using Lime;
 using Yuzu;
-using Leanplum;
 using CyvaRio;
-using BigFish.UserReporting;
 using System.Linq;
 using System.Collections;
 

@@ -24,7 +24,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 {
 	public abstract partial class GameScreen : AsyncDialog
 	{
-		private IEnumerator<object> FlyDecorativeLiteItemTask(Match.BoardItems.Item item, GameScreenIcon icon)
+		private IEnumerator<object> FlyDecorativeLiteItemTask(Match.Item item, GameScreenIcon icon)
 		{
 			Vector2 pos = item.position;
 			Widget ani = (Widget)flyingDecorativeLiteItemProto.DeepCloneFast();
@@ -104,7 +104,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			ani.UnlinkAndDispose();
 		}
 
-		private IEnumerator<object> FlyTicketManiaItemTask(Match.BoardItems.Item item, GameScreenIcon icon)
+		private IEnumerator<object> FlyTicketManiaItemTask(Match.Item item, GameScreenIcon icon)
 		{
 			Vector2 pos = item.position;
 			Widget ani = (Widget)flyingTicketManiaItemProto.DeepCloneFast();
@@ -407,7 +407,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			});
 		}
 
-		private bool TryAnimateDecorativeEventFlyingItem(Match.BoardItems.Item item)
+		private bool TryAnimateDecorativeEventFlyingItem(Match.Item item)
 		{
 			return RunAnimationIfHasIcon<DecorativeEvent>(icon =>
 			{
@@ -415,7 +415,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			});
 		}
 
-		private bool TryAnimateDecorativeEventLiteFlyingItem(Match.BoardItems.Item item)
+		private bool TryAnimateDecorativeEventLiteFlyingItem(Match.Item item)
 		{
 			return RunAnimationIfHasIcon<DecorativeEventLite>(icon =>
 			{
@@ -423,7 +423,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			});
 		}
 
-		private bool TryAnimateTicketManiaFlyingItem(Match.BoardItems.Item item)
+		private bool TryAnimateTicketManiaFlyingItem(Match.Item item)
 		{
 			return RunAnimationIfHasIcon<Match.BuildYourIsland.TicketMania.TicketMania>(icon =>
 			{

@@ -332,7 +332,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			}
 		}
 
-		void Cheer(string message, string soundOverride, bool ignoreBlockVoiceTimer)
+		void Cheer(string message, string soundOverride = null, bool ignoreBlockVoiceTimer = false)
 		{
 			Cheer(message, soundOverride, Root["Messages"], ignoreBlockVoiceTimer);
 		}

@@ -301,7 +301,7 @@ namespace Match.ScreensAndDialogs.GameScreen
         /// With a type given, only that type's button is reset. With null, every power-up button is
         /// reset. Either way the cell highlight is hidden too.
         /// </summary>
-        private void StopPowerUpButtonHighlight(PowerUpType? powerUp)
+        private void StopPowerUpButtonHighlight(PowerUpType? powerUp = null)
         {
             if (powerUp != null)
             {

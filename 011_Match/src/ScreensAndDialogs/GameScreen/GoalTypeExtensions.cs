@@ -29,7 +29,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 		/// Returns None for kinds outside the eight marble goals, e.g. kind 11 gives 24, which
 		/// fails IsMarbleGoal.
 		/// </summary>
-		public static GameScreen.GoalType GetGoalTypeFromMarbleKind (ItemKind kind)
+		public static GameScreen.GoalType GetGoalTypeFromMarbleKind (this ItemKind kind)
 		{
 			var goalType = 16 + ((int)kind - 3);
 			if (GoalTypeExtensions.IsMarbleGoal((GameScreen.GoalType)goalType))

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Lime;
-using Tangerine.UI;
 using Match.RewardDialogs.New;
 using System;
 using System.Linq;

@@ -35,7 +35,7 @@ public class Barcelona : Map
 		/// was introduced; characterIntroduced is static, so it holds for every Barcelona map built
 		/// later in the process.
 		/// </summary>
-		public BarcelonaCollectibleBall(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleBall"])
+		public BarcelonaCollectibleBall(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, metadata: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleBall"])
 		{
 			// Only a still-locked ball schedules the introduction, so the guide is introduced at
 			// most once per lock.
@@ -77,7 +77,7 @@ public class Barcelona : Map
 
 		protected override Resources GetRewardResources() => 500 * Resources.GoldUnit;
 
-		public BarcelonaCollectibleBlower(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleBlower"])
+		public BarcelonaCollectibleBlower(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleBlower"])
 		{
 		}
 	}
@@ -88,7 +88,7 @@ public class Barcelona : Map
 
 		protected override Resources GetRewardResources() => 500 * Resources.GoldUnit;
 
-		public BarcelonaCollectibleBrushes(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleBrushes"])
+		public BarcelonaCollectibleBrushes(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleBrushes"])
 		{
 		}
 	}
@@ -99,7 +99,7 @@ public class Barcelona : Map
 
 		protected override Resources GetRewardResources() => 500000 * Resources.ArtUnit;
 
-		public BarcelonaCollectibleBanderillas(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleBanderillas"])
+		public BarcelonaCollectibleBanderillas(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleBanderillas"])
 		{
 		}
 	}
@@ -110,7 +110,7 @@ public class Barcelona : Map
 
 		protected override Resources GetRewardResources() => 50 * Resources.GreenGemUnit;
 
-		public BarcelonaCollectibleFlowers(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleFlowers"])
+		public BarcelonaCollectibleFlowers(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleFlowers"])
 		{
 		}
 	}
@@ -121,7 +121,7 @@ public class Barcelona : Map
 
 		protected override Resources GetRewardResources() => 500 * Resources.GoldUnit;
 
-		public BarcelonaCollectibleTickets(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleTickets"])
+		public BarcelonaCollectibleTickets(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleTickets"])
 		{
 		}
 	}
@@ -132,7 +132,7 @@ public class Barcelona : Map
 
 		protected override Resources GetRewardResources() => 1000000 * Resources.ArtUnit;
 
-		public BarcelonaCollectibleBlanckets(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleBlanckets"])
+		public BarcelonaCollectibleBlanckets(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleBlanckets"])
 		{
 		}
 	}
@@ -143,7 +143,7 @@ public class Barcelona : Map
 
 		protected override Resources GetRewardResources() => 40 * Resources.GreenGemUnit;
 
-		public BarcelonaCollectiblePaintTubes(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectiblePaintTubes"])
+		public BarcelonaCollectiblePaintTubes(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectiblePaintTubes"])
 		{
 		}
 	}
@@ -154,7 +154,7 @@ public class Barcelona : Map
 
 		protected override Resources GetRewardResources() => 2000000 * Resources.ArtUnit;
 
-		public BarcelonaCollectiblePearls(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectiblePearls"])
+		public BarcelonaCollectiblePearls(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectiblePearls"])
 		{
 		}
 	}
@@ -165,7 +165,7 @@ public class Barcelona : Map
 
 		protected override Resources GetRewardResources() => 1000 * Resources.GoldUnit;
 
-		public BarcelonaCollectibleHats(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleHats"])
+		public BarcelonaCollectibleHats(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["BarcelonaCollectibleHats"])
 		{
 		}
 	}

@@ -35,7 +35,7 @@ public class Berlin : Map
 		/// Unlocked when the city has levels or this class's static flag is set; the flag is
 		/// separate from the other cities' flags.
 		/// </summary>
-		public CollectibleSlippers(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleSlippers"])
+		public CollectibleSlippers(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleSlippers"])
 		{
 			// A locked collectible queues the guide introduction on the map's root task list.
 			if (status == Status.Locked) {
@@ -73,7 +73,7 @@ public class Berlin : Map
 
 		protected override Resources GetRewardResources() => 500 * Resources.GoldUnit;
 
-		public CollectibleEarplugs(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleEarplugs"])
+		public CollectibleEarplugs(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleEarplugs"])
 		{
 		}
 	}
@@ -84,7 +84,7 @@ public class Berlin : Map
 
 		protected override Resources GetRewardResources() => 15 * Resources.GreenGemUnit;
 
-		public CollectibleShoulderStraps(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleShoulderStraps"])
+		public CollectibleShoulderStraps(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleShoulderStraps"])
 		{
 		}
 	}
@@ -95,7 +95,7 @@ public class Berlin : Map
 
 		protected override Resources GetRewardResources() => 1000 * Resources.GoldUnit;
 
-		public CollectiblePrograms(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectiblePrograms"])
+		public CollectiblePrograms(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectiblePrograms"])
 		{
 		}
 	}
@@ -106,7 +106,7 @@ public class Berlin : Map
 
 		protected override Resources GetRewardResources() => 600 * Resources.GoldUnit;
 
-		public CollectibleGloves(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleGloves"])
+		public CollectibleGloves(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleGloves"])
 		{
 		}
 	}
@@ -117,7 +117,7 @@ public class Berlin : Map
 
 		protected override Resources GetRewardResources() => 40 * Resources.GreenGemUnit;
 
-		public CollectibleTies(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleTies"])
+		public CollectibleTies(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleTies"])
 		{
 		}
 	}
@@ -128,7 +128,7 @@ public class Berlin : Map
 
 		protected override Resources GetRewardResources() => 1000000 * Resources.ArtUnit;
 
-		public CollectibleGoggles(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleGoggles"])
+		public CollectibleGoggles(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleGoggles"])
 		{
 		}
 	}
@@ -139,7 +139,7 @@ public class Berlin : Map
 
 		protected override Resources GetRewardResources() => 5 * Resources.GreenGemUnit;
 
-		public CollectibleBooklets(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleBooklets"])
+		public CollectibleBooklets(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleBooklets"])
 		{
 		}
 	}
@@ -150,7 +150,7 @@ public class Berlin : Map
 
 		protected override Resources GetRewardResources() => 1000 * Resources.GoldUnit;
 
-		public CollectibleGauzeMasks(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleGauzeMasks"])
+		public CollectibleGauzeMasks(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleGauzeMasks"])
 		{
 		}
 	}
@@ -161,7 +161,7 @@ public class Berlin : Map
 
 		protected override Resources GetRewardResources() => 15 * Resources.GreenGemUnit;
 
-		public CollectiblePlasticShields(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectiblePlasticShields"])
+		public CollectiblePlasticShields(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectiblePlasticShields"])
 		{
 		}
 	}

@@ -40,7 +40,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// Passes true once the city has any level or the character was introduced, so the
 			/// intro runs at most once per session on a fresh city.
 			/// </summary>
-			public BrasiliaHelmet(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, minLevel: 0, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BrasiliaHelmet"])
+			public BrasiliaHelmet(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, baseLevel: 0, metadata: GetCollectibleMetadataConfigs(owner.City)["BrasiliaHelmet"])
 			{
 				// Locked means the intro has not happened yet; the task waits until the map is
 				// idle.
@@ -77,7 +77,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			private const int AppearsAfterKeyBuildingId = 0;
 
-			public BrasiliaNecklace(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BrasiliaNecklace"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BrasiliaNecklace(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BrasiliaNecklace"], kbId: AppearsAfterKeyBuildingId)
 			{
 				// Same idle animation as the first item, only while the reward waits to be
 				// claimed.
@@ -91,7 +91,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 1;
 
-			public BrasiliaCarMagazine(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BrasiliaCarMagazine"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BrasiliaCarMagazine(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BrasiliaCarMagazine"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -103,7 +103,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 2;
 
-			public BrasiliaBranchOfCoffee(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BrasiliaBranchOfCoffee"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BrasiliaBranchOfCoffee(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BrasiliaBranchOfCoffee"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -115,7 +115,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 4;
 
-			public BrasiliaDocuments(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BrasiliaDocuments"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BrasiliaDocuments(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BrasiliaDocuments"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -127,7 +127,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 5;
 
-			public BrasiliaWristbands(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BrasiliaWristbands"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BrasiliaWristbands(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BrasiliaWristbands"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -139,7 +139,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 6;
 
-			public BrasiliaMotoristGloves(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BrasiliaMotoristGloves"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BrasiliaMotoristGloves(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BrasiliaMotoristGloves"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -151,7 +151,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 8;
 
-			public BrasiliaBandana(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BrasiliaBandana"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BrasiliaBandana(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BrasiliaBandana"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -163,7 +163,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 9;
 
-			public BrasiliaWideBrimmedHat(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BrasiliaWideBrimmedHat"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BrasiliaWideBrimmedHat(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BrasiliaWideBrimmedHat"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -175,7 +175,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 10;
 
-			public BrasiliaBlueprint(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BrasiliaBlueprint"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BrasiliaBlueprint(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BrasiliaBlueprint"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);

@@ -36,7 +36,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// <summary>
 			/// Unlocked once any level exists in the city data or the intro has already run.
 			/// </summary>
-			public BucharestSurl(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, minLevel: 0, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BucharestSurl"])
+			public BucharestSurl(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, baseLevel: 0, metadata: GetCollectibleMetadataConfigs(owner.City)["BucharestSurl"])
 			{
 				// Still locked: queue a task on the map root that introduces the character when
 				// the map is idle.
@@ -72,7 +72,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			private const int AppearsAfterKeyBuildingId = 0;
 
-			public BucharestTablet(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BucharestTablet"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BucharestTablet(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BucharestTablet"], kbId: AppearsAfterKeyBuildingId)
 			{
 				// Animate the character only while the reward waits to be claimed.
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
@@ -85,7 +85,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 1;
 
-			public BucharestSmartphone(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BucharestSmartphone"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BucharestSmartphone(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BucharestSmartphone"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -97,7 +97,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 2;
 
-			public BucharestCap(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BucharestCap"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BucharestCap(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BucharestCap"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -109,7 +109,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 4;
 
-			public BucharestBall(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BucharestBall"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BucharestBall(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BucharestBall"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -121,7 +121,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 5;
 
-			public BucharestCardForMining(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BucharestCardForMining"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BucharestCardForMining(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BucharestCardForMining"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -133,7 +133,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 6;
 
-			public BucharestFlashlight(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BucharestFlashlight"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BucharestFlashlight(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BucharestFlashlight"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -145,7 +145,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 8;
 
-			public BucharestSuitcase(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BucharestSuitcase"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BucharestSuitcase(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BucharestSuitcase"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -157,7 +157,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 9;
 
-			public BucharestScarf(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BucharestScarf"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BucharestScarf(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BucharestScarf"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -169,7 +169,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 10;
 
-			public BucharestTambourine(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["BucharestTambourine"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public BucharestTambourine(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["BucharestTambourine"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);

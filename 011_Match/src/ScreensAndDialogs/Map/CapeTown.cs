@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using BigFishSDK.Extensions.Ads;
 using Lime;
 using TravelMatch.Types;
 using TravelMatch.Types.Configs;

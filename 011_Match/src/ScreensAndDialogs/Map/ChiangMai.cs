@@ -3,6 +3,7 @@ namespace Match.ScreensAndDialogs.Map
 	using System.Collections.Generic;
 	using Lime;
 	using Match;
+	using Toolbox = Match.Toolbox;
 	using TravelMatch.Types.Configs;
 
 	/// <summary>
@@ -398,7 +399,7 @@ namespace Match.ScreensAndDialogs.Map
             /// Every AfterBuildingCollectible here passes orientation 10. Only the key building id
             /// differs between them.
             /// </summary>
-            public ChiangMaiJug(Map owner) : base(owner, AppearsAfterKeyBuildingId, orientation: 10)
+            public ChiangMaiJug(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
             {
                 if (status == Status.Reward)
                 {
@@ -440,7 +441,7 @@ namespace Match.ScreensAndDialogs.Map
                 return "Level21-Collectible";
             }
 
-            public ChiangMaiChefSHat(Map owner) : base(owner, AppearsAfterKeyBuildingId, orientation: 10)
+            public ChiangMaiChefSHat(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
             {
                 if (status == Status.Reward)
                 {
@@ -479,7 +480,7 @@ namespace Match.ScreensAndDialogs.Map
                 return "Level31-Collectible";
             }
 
-            public ChiangMaiGloves(Map owner) : base(owner, AppearsAfterKeyBuildingId, orientation: 10)
+            public ChiangMaiGloves(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
             {
                 if (status == Status.Reward)
                 {
@@ -517,7 +518,7 @@ namespace Match.ScreensAndDialogs.Map
                 return "Level51-Collectible";
             }
 
-            public ChiangMaiBandana(Map owner) : base(owner, AppearsAfterKeyBuildingId, orientation: 10)
+            public ChiangMaiBandana(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
             {
                 if (status == Status.Reward)
                 {
@@ -559,7 +560,7 @@ namespace Match.ScreensAndDialogs.Map
             /// <summary>
             /// No blender is attached for this collectible in any state, unlike most of the others.
             /// </summary>
-            public ChiangMaiHeadphones(Map owner) : base(owner, AppearsAfterKeyBuildingId, orientation: 10)
+            public ChiangMaiHeadphones(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
             {
 
             }
@@ -596,7 +597,7 @@ namespace Match.ScreensAndDialogs.Map
                 return "Level71-Collectible";
             }
 
-            public ChiangMaiCarbine(Map owner) : base(owner, AppearsAfterKeyBuildingId, orientation: 10)
+            public ChiangMaiCarbine(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
             {
                 if (status == Status.Reward)
                 {
@@ -639,7 +640,7 @@ namespace Match.ScreensAndDialogs.Map
             /// <summary>
             /// No blender is attached for this collectible in any state.
             /// </summary>
-            public ChiangMaiOil(Map owner) : base(owner, AppearsAfterKeyBuildingId, orientation: 10)
+            public ChiangMaiOil(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
             {
             }
         }
@@ -674,7 +675,7 @@ namespace Match.ScreensAndDialogs.Map
                 return "Level101-Collectible";
             }
 
-            public ChiangMaiDish(Map owner) : base(owner, AppearsAfterKeyBuildingId, orientation: 10)
+            public ChiangMaiDish(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
             {
                 if (status == Status.Reward)
                 {
@@ -716,7 +717,7 @@ namespace Match.ScreensAndDialogs.Map
             /// <summary>
             /// No blender is attached for this collectible in any state.
             /// </summary>
-            public ChiangMaiHat(Map owner) : base(owner, AppearsAfterKeyBuildingId, orientation: 10)
+            public ChiangMaiHat(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
             {
             }
         }

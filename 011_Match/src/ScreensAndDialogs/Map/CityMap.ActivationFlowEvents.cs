@@ -51,7 +51,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		protected abstract class ExtendedCollectible : BasicCollectible
 		{
-			public ExtendedCollectible(Map owner, bool characterAlreadyIntroduced, int baseLevel, string rootName = null, string iconTexturePath = null, CollectibleMetadata metadata = null, int itemsCount = 10, bool initialTextWithIcon = false, Func<bool> shouldShow = null) : base(owner, characterAlreadyIntroduced, baseLevel, rootName, iconTexturePath, metadata, itemsCount, initialTextWithIcon, shouldShow)
+			public ExtendedCollectible(Map owner, bool characterAlreadyIntroduced, int baseLevel = 0, string rootName = null, string iconTexturePath = null, CollectibleMetadata metadata = null, int itemsCount = 10, bool initialTextWithIcon = false, Func<bool> shouldShow = null) : base(owner, characterAlreadyIntroduced, baseLevel, rootName, iconTexturePath, metadata, itemsCount, initialTextWithIcon, shouldShow)
 			{
 			}
 

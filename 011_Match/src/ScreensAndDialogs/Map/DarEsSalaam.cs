@@ -37,7 +37,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// True once the city has a level or the character was introduced; otherwise the item
 			/// starts locked and waits for the intro.
 			/// </summary>
-			public DarEsSalaamStatuette(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, minLevel: 0, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamStatuette"])
+			public DarEsSalaamStatuette(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, baseLevel: 0, metadata: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamStatuette"])
 			{
 				// Locked means the intro is still pending, so a task waits for the map to be idle.
 				if (status == Status.Locked) {
@@ -73,7 +73,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			private const int AppearsAfterKeyBuildingId = 0;
 
-			public DarEsSalaamKnife(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamKnife"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DarEsSalaamKnife(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamKnife"], kbId: AppearsAfterKeyBuildingId)
 			{
 				// Animate the character only while the reward waits to be claimed.
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
@@ -86,7 +86,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 1;
 
-			public DarEsSalaamClutch(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamClutch"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DarEsSalaamClutch(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamClutch"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -98,7 +98,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 2;
 
-			public DarEsSalaamHat(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamHat"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DarEsSalaamHat(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamHat"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -110,7 +110,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 4;
 
-			public DarEsSalaamWalkieTalkie(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamWalkieTalkie"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DarEsSalaamWalkieTalkie(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamWalkieTalkie"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -122,7 +122,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 5;
 
-			public DarEsSalaamApron(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamApron"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DarEsSalaamApron(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamApron"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -134,7 +134,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 6;
 
-			public DarEsSalaamCarvingTools(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamCarvingTools"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DarEsSalaamCarvingTools(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamCarvingTools"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -146,7 +146,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 8;
 
-			public DarEsSalaamPalette(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamPalette"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DarEsSalaamPalette(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamPalette"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -158,7 +158,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 9;
 
-			public DarEsSalaamSunglasses(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamSunglasses"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DarEsSalaamSunglasses(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamSunglasses"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -170,7 +170,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 10;
 
-			public DarEsSalaamGloves(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamGloves"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DarEsSalaamGloves(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DarEsSalaamGloves"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);

@@ -67,7 +67,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 0;
 
-			public DenverMagnifyingGlass(Map owner) : base(owner, AppearsAfterKeyBuildingId, metaData: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverMagnifyingGlass)], translate: false)
+			public DenverMagnifyingGlass(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverMagnifyingGlass)], initialTextWithIcon: false)
 			{
 				if (status == Status.Reward)
 				{
@@ -82,7 +82,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 1;
 
-			public DenverSpray(Map owner) : base(owner, AppearsAfterKeyBuildingId, metaData: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverSpray)], translate: false)
+			public DenverSpray(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverSpray)], initialTextWithIcon: false)
 			{
 				if (status == Status.Reward)
 				{
@@ -97,7 +97,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 2;
 
-			public DenverHeadphones(Map owner) : base(owner, AppearsAfterKeyBuildingId, metaData: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverHeadphones)], translate: false)
+			public DenverHeadphones(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverHeadphones)], initialTextWithIcon: false)
 			{
 				if (status == Status.Reward)
 				{
@@ -115,7 +115,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			const int AppearsAfterKeyBuildingId = 4;
 
-			public DenverPortableRadioSet(Map owner) : base(owner, AppearsAfterKeyBuildingId, metaData: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverPortableRadioSet)], translate: false)
+			public DenverPortableRadioSet(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverPortableRadioSet)], initialTextWithIcon: false)
 			{
 				if (status == Status.Reward)
 				{
@@ -130,7 +130,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 5;
 
-			public DenverVisorCap(Map owner) : base(owner, AppearsAfterKeyBuildingId, metaData: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverVisorCap)], translate: false)
+			public DenverVisorCap(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverVisorCap)], initialTextWithIcon: false)
 			{
 				if (status == Status.Reward)
 				{
@@ -145,7 +145,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 6;
 
-			public DenverBowTie(Map owner) : base(owner, AppearsAfterKeyBuildingId, metaData: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverBowTie)], translate: false)
+			public DenverBowTie(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverBowTie)], initialTextWithIcon: false)
 			{
 				if (status == Status.Reward)
 				{
@@ -163,7 +163,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			const int AppearsAfterKeyBuildingId = 8;
 
-			public DenverHelmet(Map owner) : base(owner, AppearsAfterKeyBuildingId, metaData: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverHelmet)], translate: false)
+			public DenverHelmet(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverHelmet)], initialTextWithIcon: false)
 			{
 				if (status == Status.Reward)
 				{
@@ -178,7 +178,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 9;
 
-			public DenverMusicalNotes(Map owner) : base(owner, AppearsAfterKeyBuildingId, metaData: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverMusicalNotes)], translate: false)
+			public DenverMusicalNotes(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverMusicalNotes)], initialTextWithIcon: false)
 			{
 				if (status == Status.Reward)
 				{
@@ -193,7 +193,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 10;
 
-			public DenverThermos(Map owner) : base(owner, AppearsAfterKeyBuildingId, metaData: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverThermos)], translate: false)
+			public DenverThermos(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverThermos)], initialTextWithIcon: false)
 			{
 				if (status == Status.Reward)
 				{

@@ -26,8 +26,8 @@ namespace Match.ScreensAndDialogs.Map
 			public DetroitHeadphones(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0,
 				collectibleFx: null,
 				characterFx: null,
-				configs: GetCollectibleMetadataConfigs(owner.City)["DetroitHeadphones"],
-				movingSpeed: 10)
+				metadata: GetCollectibleMetadataConfigs(owner.City)["DetroitHeadphones"],
+				itemsCount: 10)
 			{
 				// Queued as a root task because the map is not yet ready to be the top dialog
 				// while collectibles are being created.
@@ -61,7 +61,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 0;
 
-			public DetroitRolledUpDrawing(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["DetroitRolledUpDrawing"], movingSpeed: 10)
+			public DetroitRolledUpDrawing(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["DetroitRolledUpDrawing"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -74,7 +74,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 1;
 
-			public DetroitCD(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["DetroitCD"], movingSpeed: 10)
+			public DetroitCD(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["DetroitCD"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -87,7 +87,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 2;
 
-			public DetroitCarSparePart(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["DetroitCarSparePart"], movingSpeed: 10)
+			public DetroitCarSparePart(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["DetroitCarSparePart"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -103,7 +103,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 4;
 
-			public DetroitNotebook(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["DetroitNotebook"], movingSpeed: 10)
+			public DetroitNotebook(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["DetroitNotebook"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -116,7 +116,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 5;
 
-			public DetroitBraidedBracelets(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["DetroitBraidedBracelets"], movingSpeed: 10)
+			public DetroitBraidedBracelets(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["DetroitBraidedBracelets"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -129,7 +129,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 6;
 
-			public DetroitNecklace(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["DetroitNecklace"], movingSpeed: 10)
+			public DetroitNecklace(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["DetroitNecklace"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -142,7 +142,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 8;
 
-			public DetroitFingerlessGloves(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["DetroitFingerlessGloves"], movingSpeed: 10)
+			public DetroitFingerlessGloves(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["DetroitFingerlessGloves"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -155,7 +155,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 9;
 
-			public DetroitFlatCap(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["DetroitFlatCap"], movingSpeed: 10)
+			public DetroitFlatCap(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["DetroitFlatCap"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -168,7 +168,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 10;
 
-			public DetroitProtectiveGlasses(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["DetroitProtectiveGlasses"], movingSpeed: 10)
+			public DetroitProtectiveGlasses(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["DetroitProtectiveGlasses"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);

@@ -35,7 +35,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// <summary>
 			/// Unlocked when the city has any level or the intro already ran this session.
 			/// </summary>
-			public DurbanCap(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, minLevel: 0, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DurbanCap"])
+			public DurbanCap(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, baseLevel: 0, metadata: GetCollectibleMetadataConfigs(owner.City)["DurbanCap"])
 			{
 				// Locked: the intro is pending, so a waiting task is added to the map root.
 				if (status == Status.Locked) {
@@ -69,7 +69,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			private const int AppearsAfterKeyBuildingId = 0;
 
-			public DurbanDisc(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DurbanDisc"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DurbanDisc(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DurbanDisc"], kbId: AppearsAfterKeyBuildingId)
 			{
 				// Animate the character only while the reward waits to be claimed.
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
@@ -82,7 +82,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 1;
 
-			public DurbanSugarCane(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DurbanSugarCane"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DurbanSugarCane(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DurbanSugarCane"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -94,7 +94,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 2;
 
-			public DurbanGlobe(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DurbanGlobe"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DurbanGlobe(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DurbanGlobe"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -106,7 +106,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 4;
 
-			public DurbanSpray(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DurbanSpray"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DurbanSpray(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DurbanSpray"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -118,7 +118,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 5;
 
-			public DurbanCaneKnife(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DurbanCaneKnife"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DurbanCaneKnife(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DurbanCaneKnife"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -130,7 +130,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 6;
 
-			public DurbanBinoculars(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DurbanBinoculars"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DurbanBinoculars(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DurbanBinoculars"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -142,7 +142,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 8;
 
-			public DurbanCricketBall(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DurbanCricketBall"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DurbanCricketBall(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DurbanCricketBall"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -154,7 +154,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 9;
 
-			public DurbanPamphlets(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DurbanPamphlets"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DurbanPamphlets(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DurbanPamphlets"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);
@@ -166,7 +166,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private const int AppearsAfterKeyBuildingId = 10;
 
-			public DurbanGloves(Map owner) : base(owner, metadataConfig: GetCollectibleMetadataConfigs(owner.City)["DurbanGloves"], appearsAfterKeyBuildingId: AppearsAfterKeyBuildingId)
+			public DurbanGloves(Map owner) : base(owner, metadata: GetCollectibleMetadataConfigs(owner.City)["DurbanGloves"], kbId: AppearsAfterKeyBuildingId)
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget ch)) {
 					Toolbox.AttachSimpleAnimationBlender(ch, 7);

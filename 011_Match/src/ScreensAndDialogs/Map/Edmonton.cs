@@ -338,7 +338,7 @@ namespace Match.ScreensAndDialogs.Map
 			
 			protected override string GetGoalString() => "[21638]Edmonton: Collect all briefcase";
 			
-			public EdmontonBriefcase(Map owner) : base(owner, AppearsAfterKeyBuildingId, amount: 10, translate:false)
+			public EdmontonBriefcase(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10, initialTextWithIcon:false)
 			{
 				// A quest still waiting for its reward gets its character animated; other states
 				// leave the widget as it is.
@@ -364,7 +364,7 @@ namespace Match.ScreensAndDialogs.Map
 			
 			protected override string GetGoalString() => "[21640]Edmonton: Collect all microscope";
 			
-			public EdmontonMicroscope(Map owner) : base(owner, AppearsAfterKeyBuildingId, amount: 10, translate:false)
+			public EdmontonMicroscope(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10, initialTextWithIcon:false)
 			{
 				if (status == Status.Reward)
 				{
@@ -388,7 +388,7 @@ namespace Match.ScreensAndDialogs.Map
 			
 			protected override string GetGoalString() => "[21642]Edmonton: Collect all notepad";
 			
-			public EdmontonNotepad(Map owner) : base(owner, AppearsAfterKeyBuildingId, amount: 10, translate:false)
+			public EdmontonNotepad(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10, initialTextWithIcon:false)
 			{
 				if (status == Status.Reward)
 				{
@@ -415,7 +415,7 @@ namespace Match.ScreensAndDialogs.Map
 			
 			protected override string GetGoalString() => "[21644]Edmonton: Collect all helmet";
 			
-			public EdmontonHelmet(Map owner) : base(owner, AppearsAfterKeyBuildingId, amount: 10, translate:false)
+			public EdmontonHelmet(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10, initialTextWithIcon:false)
 			{
 				if (status == Status.Reward)
 				{
@@ -439,7 +439,7 @@ namespace Match.ScreensAndDialogs.Map
 			
 			protected override string GetGoalString() => "[21646]Edmonton: Collect all VR headset";
 			
-			public EdmontonVRHeadset(Map owner) : base(owner, AppearsAfterKeyBuildingId, amount: 10, translate:false)
+			public EdmontonVRHeadset(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10, initialTextWithIcon:false)
 			{
 				if (status == Status.Reward)
 				{
@@ -463,7 +463,7 @@ namespace Match.ScreensAndDialogs.Map
 			
 			protected override string GetGoalString() => "[21648]Edmonton: Collect all chisel";
 			
-			public EdmontonChisel(Map owner) : base(owner, AppearsAfterKeyBuildingId, amount: 10, translate:false)
+			public EdmontonChisel(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10, initialTextWithIcon:false)
 			{
 				if (status == Status.Reward)
 				{
@@ -490,7 +490,7 @@ namespace Match.ScreensAndDialogs.Map
 			
 			protected override string GetGoalString() => "[21650]Edmonton: Collect all bison figurine";
 			
-			public EdmontonBisonFigurine(Map owner) : base(owner, AppearsAfterKeyBuildingId, amount: 10, translate:false)
+			public EdmontonBisonFigurine(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10, initialTextWithIcon:false)
 			{
 				if (status == Status.Reward)
 				{
@@ -514,7 +514,7 @@ namespace Match.ScreensAndDialogs.Map
 			
 			protected override string GetGoalString() => "[21652]Edmonton: Collect all necklace";
 			
-			public EdmontonNecklace(Map owner) : base(owner, AppearsAfterKeyBuildingId, amount: 10, translate:false)
+			public EdmontonNecklace(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10, initialTextWithIcon:false)
 			{
 				if (status == Status.Reward)
 				{
@@ -538,7 +538,7 @@ namespace Match.ScreensAndDialogs.Map
 			
 			protected override string GetGoalString() => "[21654]Edmonton: Collect all sandwich";
 			
-			public EdmontonSandwich(Map owner) : base(owner, AppearsAfterKeyBuildingId, amount: 10, translate:false)
+			public EdmontonSandwich(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10, initialTextWithIcon:false)
 			{
 				if (status == Status.Reward)
 				{

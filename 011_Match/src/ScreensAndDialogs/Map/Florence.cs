@@ -144,7 +144,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// The first character is already introduced once any level is done, or once it was
 			/// introduced earlier in this run.
 			/// </summary>
-			public FlorenceChisels(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0, order: 10)
+			public FlorenceChisels(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0, itemsCount: 10)
 			{
 				// Only a hidden character gets the deferred introduction task.
 				if (status == Status.Hidden) {
@@ -185,7 +185,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString() => "[14622]Florence: Collect all Drawing Accessories";
 
-			public FlorenceDrawingAccessories(Map owner) : base(owner, AppearsAfterKeyBuildingId, order: 10)
+			public FlorenceDrawingAccessories(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}
@@ -202,7 +202,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString() => "[14624]Florence: Collect all Hammers";
 
-			public FlorenceHammers(Map owner) : base(owner, AppearsAfterKeyBuildingId, order: 10)
+			public FlorenceHammers(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}
@@ -219,7 +219,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString() => "[14626]Florence: Collect all Ice Creams";
 
-			public FlorenceIceCreams(Map owner) : base(owner, AppearsAfterKeyBuildingId, order: 10)
+			public FlorenceIceCreams(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}
@@ -239,7 +239,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString() => "[14628]Florence: Collect all Tortillas";
 
-			public FlorenceTortillas(Map owner) : base(owner, AppearsAfterKeyBuildingId, order: 10)
+			public FlorenceTortillas(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}
@@ -256,7 +256,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString() => "[14630]Florence: Collect all Drawings";
 
-			public FlorenceDrawings(Map owner) : base(owner, AppearsAfterKeyBuildingId, order: 10)
+			public FlorenceDrawings(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}
@@ -273,7 +273,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString() => "[14632]Florence: Collect all Painted plates";
 
-			public FlorencePaintedPlates(Map owner) : base(owner, AppearsAfterKeyBuildingId, order: 10)
+			public FlorencePaintedPlates(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}
@@ -293,7 +293,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString() => "[14634]Florence: Collect all Cheeses";
 
-			public FlorenceCheeses(Map owner) : base(owner, AppearsAfterKeyBuildingId, order: 10)
+			public FlorenceCheeses(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}
@@ -310,7 +310,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString() => "[14636]Florence: Collect all Spatulas";
 
-			public FlorenceSpatulas(Map owner) : base(owner, AppearsAfterKeyBuildingId, order: 10)
+			public FlorenceSpatulas(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}
@@ -327,7 +327,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString() => "[14638]Florence: Collect all Prosciuttos";
 
-			public FlorenceProsciuttos(Map owner) : base(owner, AppearsAfterKeyBuildingId, order: 10)
+			public FlorenceProsciuttos(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}

@@ -21,8 +21,8 @@ namespace Match.ScreensAndDialogs.Map
 			public FoodFest2022Notebook(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0,
 				collectibleFx: null,
 				characterFx: null,
-				configs: GetCollectibleMetadataConfigs(owner.City)["FoodFest2022Notebook"],
-				movingSpeed: 10)
+				metadata: GetCollectibleMetadataConfigs(owner.City)["FoodFest2022Notebook"],
+				itemsCount: 10)
 			{
 				// The intro starts only once this event map has no levels and the character has
 				// not been introduced.
@@ -52,7 +52,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 0;
 
-			public FoodFest2022BabyBottle(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["FoodFest2022BabyBottle"], movingSpeed: 10)
+			public FoodFest2022BabyBottle(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["FoodFest2022BabyBottle"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -65,7 +65,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 1;
 
-			public FoodFest2022FestivalFlag(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["FoodFest2022FestivalFlag"], movingSpeed: 10)
+			public FoodFest2022FestivalFlag(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["FoodFest2022FestivalFlag"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -78,7 +78,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 2;
 
-			public FoodFest2022Megaphone(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["FoodFest2022Megaphone"], movingSpeed: 10)
+			public FoodFest2022Megaphone(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["FoodFest2022Megaphone"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -94,7 +94,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 3;
 
-			public FoodFest2022Smartphone(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["FoodFest2022Smartphone"], movingSpeed: 10)
+			public FoodFest2022Smartphone(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["FoodFest2022Smartphone"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -107,7 +107,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 4;
 
-			public FoodFest2022Spork(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["FoodFest2022Spork"], movingSpeed: 10)
+			public FoodFest2022Spork(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["FoodFest2022Spork"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);

@@ -123,7 +123,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// The character is already introduced once any level is done, or once it was
 			/// introduced earlier in this run.
 			/// </summary>
-			public GardenParty2TeaCakes(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0, order: 10)
+			public GardenParty2TeaCakes(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0, itemsCount: 10)
 			{
 				if (status == Status.Hidden) {
 					m.Root.Tasks.Add(IntroduceTask);
@@ -160,7 +160,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString() => "[13851]GardenParty2: Collect all bows";
 
-			public GardenParty2Bows(Map owner) : base(owner, AppearsAfterKeyBuildingId, order: 10)
+			public GardenParty2Bows(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}
@@ -179,7 +179,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString() => "[13849]GardenParty2: Collect all party goer";
 
-			public GardenParty2PartyGoer(Map owner) : base(owner, AppearsAfterKeyBuildingId, order: 10)
+			public GardenParty2PartyGoer(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}
@@ -201,7 +201,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString() => "[13855]GardenParty2: Collect all strings of lights";
 
-			public GardenParty2StringsOfLights(Map owner) : base(owner, AppearsAfterKeyBuildingId, order: 10)
+			public GardenParty2StringsOfLights(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}

@@ -60,7 +60,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 0;
 
-			public GqeberhaFormerPortElizabethHandkerchief(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethHandkerchief"], movingSpeed: 10)
+			public GqeberhaFormerPortElizabethHandkerchief(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethHandkerchief"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -73,7 +73,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 1;
 
-			public GqeberhaFormerPortElizabethArtifact(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethArtifact"], movingSpeed: 10)
+			public GqeberhaFormerPortElizabethArtifact(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethArtifact"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -86,7 +86,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 2;
 
-			public GqeberhaFormerPortElizabethSurfboard(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethSurfboard"], movingSpeed: 10)
+			public GqeberhaFormerPortElizabethSurfboard(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethSurfboard"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -103,7 +103,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 4;
 
-			public GqeberhaFormerPortElizabethPipette(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethPipette"], movingSpeed: 10)
+			public GqeberhaFormerPortElizabethPipette(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethPipette"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -116,7 +116,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 5;
 
-			public GqeberhaFormerPortElizabethJewelry(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethJewelry"], movingSpeed: 10)
+			public GqeberhaFormerPortElizabethJewelry(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethJewelry"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -129,7 +129,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 6;
 
-			public GqeberhaFormerPortElizabethBinoculars(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethBinoculars"], movingSpeed: 10)
+			public GqeberhaFormerPortElizabethBinoculars(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethBinoculars"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -142,7 +142,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 8;
 
-			public GqeberhaFormerPortElizabethBriefcase(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethBriefcase"], movingSpeed: 10)
+			public GqeberhaFormerPortElizabethBriefcase(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethBriefcase"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -155,7 +155,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 9;
 
-			public GqeberhaFormerPortElizabethBucketHat(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethBucketHat"], movingSpeed: 10)
+			public GqeberhaFormerPortElizabethBucketHat(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethBucketHat"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -168,7 +168,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 10;
 
-			public GqeberhaFormerPortElizabethMagnifyingGlass(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethMagnifyingGlass"], movingSpeed: 10)
+			public GqeberhaFormerPortElizabethMagnifyingGlass(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethMagnifyingGlass"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);

@@ -161,8 +161,8 @@ namespace Match.ScreensAndDialogs.Map
 					owner,
 					introduce: owner.cityData.Levels.Count > 0 || characterIntroduced,
 					id: 0,
-					collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["Halloween2021Megaphones"],
-					speed: 10
+					metadata: GetCollectibleMetadataConfigs(owner.City)["Halloween2021Megaphones"],
+					itemsCount: 10
 				)
 			{
 				if (status == Status.NotCollected) {
@@ -195,7 +195,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 0;
 
 			public Halloween2021Brushes(Map owner)
-				: base(owner, keyBuildingId: AppearsAfterKeyBuildingId, speed: 10, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["Halloween2021Brushes"])
+				: base(owner, kbId: AppearsAfterKeyBuildingId, itemsCount: 10, metadata: GetCollectibleMetadataConfigs(owner.City)["Halloween2021Brushes"])
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -210,7 +210,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 1;
 
 			public Halloween2021ScrewDrivers(Map owner)
-				: base(owner, keyBuildingId: AppearsAfterKeyBuildingId, speed: 10, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["Halloween2021ScrewDrivers"])
+				: base(owner, kbId: AppearsAfterKeyBuildingId, itemsCount: 10, metadata: GetCollectibleMetadataConfigs(owner.City)["Halloween2021ScrewDrivers"])
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -225,7 +225,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 2;
 
 			public Halloween2021Dresses(Map owner)
-				: base(owner, keyBuildingId: AppearsAfterKeyBuildingId, speed: 10, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["Halloween2021Dresses"])
+				: base(owner, kbId: AppearsAfterKeyBuildingId, itemsCount: 10, metadata: GetCollectibleMetadataConfigs(owner.City)["Halloween2021Dresses"])
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -240,7 +240,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 3;
 
 			public Halloween2021Scissors(Map owner)
-				: base(owner, keyBuildingId: AppearsAfterKeyBuildingId, speed: 10, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["Halloween2021Scissors"])
+				: base(owner, kbId: AppearsAfterKeyBuildingId, itemsCount: 10, metadata: GetCollectibleMetadataConfigs(owner.City)["Halloween2021Scissors"])
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -255,7 +255,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 4;
 
 			public Halloween2021Headphones(Map owner)
-				: base(owner, keyBuildingId: AppearsAfterKeyBuildingId, speed: 10, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["Halloween2021Headphones"])
+				: base(owner, kbId: AppearsAfterKeyBuildingId, itemsCount: 10, metadata: GetCollectibleMetadataConfigs(owner.City)["Halloween2021Headphones"])
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {

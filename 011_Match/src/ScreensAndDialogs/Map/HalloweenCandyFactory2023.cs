@@ -220,7 +220,7 @@ namespace Match.ScreensAndDialogs.Map
             /// </summary>
             private const int AppearsAfterKeyBuildingId = 0;
 
-            public HalloweenCandyFactory2023Cookbooks(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(HalloweenCandyFactory2023Cookbooks)])
+            public HalloweenCandyFactory2023Cookbooks(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(HalloweenCandyFactory2023Cookbooks)])
             {
             }
         }
@@ -229,7 +229,7 @@ namespace Match.ScreensAndDialogs.Map
         {
             private const int AppearsAfterKeyBuildingId = 1;
 
-            public HalloweenCandyFactory2023IngredientVials(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(HalloweenCandyFactory2023IngredientVials)])
+            public HalloweenCandyFactory2023IngredientVials(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(HalloweenCandyFactory2023IngredientVials)])
             {
             }
         }
@@ -238,7 +238,7 @@ namespace Match.ScreensAndDialogs.Map
         {
             private const int AppearsAfterKeyBuildingId = 2;
 
-            public HalloweenCandyFactory2023Straws(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(HalloweenCandyFactory2023Straws)])
+            public HalloweenCandyFactory2023Straws(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(HalloweenCandyFactory2023Straws)])
             {
             }
         }
@@ -247,7 +247,7 @@ namespace Match.ScreensAndDialogs.Map
         {
             private const int AppearsAfterKeyBuildingId = 3;
 
-            public HalloweenCandyFactory2023Scepters(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(HalloweenCandyFactory2023Scepters)])
+            public HalloweenCandyFactory2023Scepters(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(HalloweenCandyFactory2023Scepters)])
             {
             }
         }
@@ -256,7 +256,7 @@ namespace Match.ScreensAndDialogs.Map
         {
             private const int AppearsAfterKeyBuildingId = 4;
 
-            public HalloweenCandyFactory2023Scissors(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(HalloweenCandyFactory2023Scissors)])
+            public HalloweenCandyFactory2023Scissors(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(HalloweenCandyFactory2023Scissors)])
             {
             }
         }

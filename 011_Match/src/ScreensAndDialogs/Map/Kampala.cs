@@ -47,8 +47,8 @@ namespace Match.ScreensAndDialogs.Map
 					owner,
 					introduce: owner.cityData.Levels.Count > 0 || characterIntroduced,
 					id: 0,
-					collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["KampalaWorkJournal"],
-					speed: 10
+					metadata: GetCollectibleMetadataConfigs(owner.City)["KampalaWorkJournal"],
+					itemsCount: 10
 				)
 			{
 				// Only an uncollected character needs the intro. A rewarded one only gets the idle
@@ -107,7 +107,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 1;
 
 			public KampalaBinoculars(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["KampalaBinoculars"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["KampalaBinoculars"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -122,7 +122,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 2;
 
 			public KampalaMask(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["KampalaMask"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["KampalaMask"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -140,7 +140,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 4;
 
 			public KampalaDecoration(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["KampalaDecoration"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["KampalaDecoration"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -155,7 +155,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 5;
 
 			public KampalaMicrophone(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["KampalaMicrophone"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["KampalaMicrophone"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -170,7 +170,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 6;
 
 			public KampalaSunglasses(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["KampalaSunglasses"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["KampalaSunglasses"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -188,7 +188,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 8;
 
 			public KampalaStrawHat(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["KampalaStrawHat"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["KampalaStrawHat"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -203,7 +203,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 9;
 
 			public KampalaCoffeeCup(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["KampalaCoffeeCup"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["KampalaCoffeeCup"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -218,7 +218,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 10;
 
 			public KampalaDrum(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["KampalaDrum"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["KampalaDrum"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {

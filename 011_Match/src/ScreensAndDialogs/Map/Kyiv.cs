@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Lime;
-using Lime.Combinators;
 using SerializationTask = System.Tuple<System.Action, System.Func<bool>>;
 using ActionAndTime = System.Tuple<System.Action, float>;
 using TravelMatch.Types.Configs;
@@ -9,7 +8,7 @@ using TravelMatch.Types;
 
 namespace Match.ScreensAndDialogs.Map
 {
-	public class Kyiv : TravelMatch.Game.World.Map.Map
+	public class Kyiv : Map
 	{
 		protected override void SetupArrivalSplinePoints(SplinePoint startPoint, SplinePoint endPoint)
 		{
@@ -61,7 +60,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// was introduced earlier in this process. The flag is static, so it is shared by every
 			/// map instance but held only in memory.
 			/// </summary>
-			public KyivFeatherPen(TravelMatch.Game.World.Map.Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced)
+			public KyivFeatherPen(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced)
 			{
 				// Only an inactive collectible schedules the introduction. Otherwise the
 				// constructor adds no task.
@@ -133,7 +132,7 @@ namespace Match.ScreensAndDialogs.Map
 				return "[19243]Kyiv: Collect all Figurine poet Taras Shevchenko";
 			}
 
-			public KyivFigurinePoetTarasShevchenko(TravelMatch.Game.World.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
+			public KyivFigurinePoetTarasShevchenko(Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
 		}
 
 		class KyivBelt : AfterBuildingCollectible
@@ -169,7 +168,7 @@ namespace Match.ScreensAndDialogs.Map
 				return "[19245]Kyiv: Collect all Belt";
 			}
 
-			public KyivBelt(TravelMatch.Game.World.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
+			public KyivBelt(Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
 		}
 
 		class KyivWateringCan : AfterBuildingCollectible
@@ -204,7 +203,7 @@ namespace Match.ScreensAndDialogs.Map
 				return "[19247]Kyiv: Collect all Watering can";
 			}
 
-			public KyivWateringCan(TravelMatch.Game.World.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
+			public KyivWateringCan(Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
 		}
 
 		class KyivWalkieTalkie : AfterBuildingCollectible
@@ -240,7 +239,7 @@ namespace Match.ScreensAndDialogs.Map
 				return "[19249]Kyiv: Collect all Walkie talkie";
 			}
 
-			public KyivWalkieTalkie(TravelMatch.Game.World.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
+			public KyivWalkieTalkie(Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
 		}
 
 		class KyivFigurineFalcon : AfterBuildingCollectible
@@ -275,7 +274,7 @@ namespace Match.ScreensAndDialogs.Map
 				return "[19251]Kyiv: Collect all Figurine falcon";
 			}
 
-			public KyivFigurineFalcon(TravelMatch.Game.World.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
+			public KyivFigurineFalcon(Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
 		}
 
 		class KyivNecklace : AfterBuildingCollectible
@@ -310,7 +309,7 @@ namespace Match.ScreensAndDialogs.Map
 				return "[19253]Kyiv: Collect all Necklace";
 			}
 
-			public KyivNecklace(TravelMatch.Game.World.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
+			public KyivNecklace(Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
 		}
 
 		class KyivEpaulettes : AfterBuildingCollectible
@@ -346,7 +345,7 @@ namespace Match.ScreensAndDialogs.Map
 				return "[19255]Kyiv: Collect all Epaulettes";
 			}
 
-			public KyivEpaulettes(TravelMatch.Game.World.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
+			public KyivEpaulettes(Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
 		}
 
 		class KyivProtectiveGlasses : AfterBuildingCollectible
@@ -381,7 +380,7 @@ namespace Match.ScreensAndDialogs.Map
 				return "[19257]Kyiv: Collect all Protective glasses";
 			}
 
-			public KyivProtectiveGlasses(TravelMatch.Game.World.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
+			public KyivProtectiveGlasses(Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
 		}
 
 		class KyivPapakha : AfterBuildingCollectible
@@ -416,7 +415,7 @@ namespace Match.ScreensAndDialogs.Map
 				return "[19259]Kyiv: Collect all Papakha";
 			}
 
-			public KyivPapakha(TravelMatch.Game.World.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
+			public KyivPapakha(Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
 		}
 
 		/// <summary>

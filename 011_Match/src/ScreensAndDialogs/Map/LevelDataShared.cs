@@ -10,6 +10,8 @@ namespace Match.ScreensAndDialogs.Map
 		public bool IsHard;
 		public bool BuildingRushMultiplierApplied;
 		public float BuildingRushMultiplier;
+		public bool MagicHatMultiplierApplied;
+		public int MagicHatMultiplier;
 		public int TravelJarCoins;
 		public int RewardedVideoPercentageBonus;
 		public int RewardedVideoFixedGoldBonus;
@@ -34,6 +36,7 @@ namespace Match.ScreensAndDialogs.Map
 		public int BingoBalls;
 		public int CascadeEventScoresCount;
 		public int TicketManiaItemsCount;
+		public int TravelPassItemsCount;
 
 		public float ResourceBoosterMultiplier;
 		public Rewards ResourceBoosterRewards;

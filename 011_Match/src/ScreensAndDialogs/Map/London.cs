@@ -106,7 +106,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleButter(Map owner) : base(
 				owner,
-				keyBuildingToUnlock: AppearsAfterKeyBuildingId,
+				kbId: AppearsAfterKeyBuildingId,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleButter"])
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget character))
@@ -130,7 +130,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleUniformButton(Map owner) : base(
 				owner,
-				keyBuildingToUnlock: AppearsAfterKeyBuildingId,
+				kbId: AppearsAfterKeyBuildingId,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleUniformButton"])
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget character))
@@ -154,7 +154,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleCoats(Map owner) : base(
 				owner,
-				keyBuildingToUnlock: AppearsAfterKeyBuildingId,
+				kbId: AppearsAfterKeyBuildingId,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleCoats"])
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget character))
@@ -182,7 +182,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleBolwerHats(Map owner) : base(
 				owner,
-				keyBuildingToUnlock: AppearsAfterKeyBuildingId,
+				kbId: AppearsAfterKeyBuildingId,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleBolwerHats"])
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget character))
@@ -207,7 +207,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectiblePiercingRings(Map owner) : base(
 				owner,
-				keyBuildingToUnlock: AppearsAfterKeyBuildingId,
+				kbId: AppearsAfterKeyBuildingId,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectiblePiercingRings"])
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget character))
@@ -232,7 +232,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleBallsOfWool(Map owner) : base(
 				owner,
-				keyBuildingToUnlock: AppearsAfterKeyBuildingId,
+				kbId: AppearsAfterKeyBuildingId,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleBallsOfWool"])
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget character))
@@ -257,7 +257,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleRivets(Map owner) : base(
 				owner,
-				keyBuildingToUnlock: AppearsAfterKeyBuildingId,
+				kbId: AppearsAfterKeyBuildingId,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleRivets"])
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget character))
@@ -281,7 +281,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleTeaCrackers(Map owner) : base(
 				owner,
-				keyBuildingToUnlock: AppearsAfterKeyBuildingId,
+				kbId: AppearsAfterKeyBuildingId,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleTeaCrackers"])
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget character))
@@ -305,7 +305,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleMetalSpikes(Map owner) : base(
 				owner,
-				keyBuildingToUnlock: AppearsAfterKeyBuildingId,
+				kbId: AppearsAfterKeyBuildingId,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleMetalSpikes"])
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out Widget character))

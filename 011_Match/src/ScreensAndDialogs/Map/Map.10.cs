@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
-using Leanplum;
 using Lime;
 using Match.Analytics;
 using Match.AnimationAcceleration;
@@ -35,7 +34,7 @@ namespace Match.ScreensAndDialogs.Map
 				// Data is saved only when the event list came from the server.
 				The.ApplicationData.Save();
 			}
-			base.BulletsController.GetDecorationOfType<DailyEventBulletsDecoration>()?.Update();
+			BulletsController.GetDecorationOfType<DailyEventBulletsDecoration>()?.Update();
 			// Without an active event the goal slot is removed and the method ends early, so the
 			// code below may assume the event exists.
 			if (!haveDailyEvent)
@@ -91,7 +90,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (!Camera.IsDraggingLocked && cityData.DailyEvent != null)
 				{
-					List<global::Match.Bullets.Bullet> bulletsWithSymbols = base.BulletsController.Decorations.GetDecorationOfType<DailyEventBulletsDecoration>().GetBulletsWithSymbols();
+					List<global::Match.Bullets.Bullet> bulletsWithSymbols = BulletsController.Decorations.GetDecorationOfType<DailyEventBulletsDecoration>().GetBulletsWithSymbols();
 					if (bulletsWithSymbols.Any())
 					{
 						ZoomAndFlyToFromGoal(bulletsWithSymbols[NumericExtensions.Wrap(zoomLevelIndex, 0, bulletsWithSymbols.Count - 1)].Button, zoomDeeply: false, horizonalOnly: false, zoomAction: false, zoomToAsLastSection: true);
@@ -338,7 +337,7 @@ namespace Match.ScreensAndDialogs.Map
 				// once is bounded by the bits queued.
 				value = buttonsLockKeyQueue.Dequeue();
 				bulletLockBits[lockKey] = value;
-				foreach (Button button in base.BulletsController.EnumerateAllBullets().Select((global::Match.Bullets.Bullet b) => b.Button))
+				foreach (Button button in BulletsController.EnumerateAllBullets().Select((global::Match.Bullets.Bullet b) => b.Button))
 				{
 					Widget widget = button.TryFind<Widget>("BulletAdd");
 					if (widget != null)
@@ -416,7 +415,7 @@ namespace Match.ScreensAndDialogs.Map
 			// early.
 			bulletLockBits.Remove(lockKey);
 			UnlockButtons(value);
-			foreach (Button button in base.BulletsController.EnumerateAllBullets().Select((global::Match.Bullets.Bullet b) => b.Button))
+			foreach (Button button in BulletsController.EnumerateAllBullets().Select((global::Match.Bullets.Bullet b) => b.Button))
 			{
 				Widget widget = button.TryFind<Widget>("BulletAdd");
 				if (widget != null)
@@ -479,11 +478,11 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				Toolbox.LogCustomPlacement("map_after_level_failed");
 				The.LeanplumManager.PostTrackingEvent("navigateFailLevel");
-				placementForNextGlobeEnter = global::Match.ScreensAndDialogs.Map.GlobalMap.PlacementAfterEnter.Failed;
+				placementForNextGlobeEnter = global::Match.GlobalMap.PlacementAfterEnter.Failed;
 			}
 			else
 			{
-				placementForNextGlobeEnter = global::Match.ScreensAndDialogs.Map.GlobalMap.PlacementAfterEnter.Won;
+				placementForNextGlobeEnter = global::Match.GlobalMap.PlacementAfterEnter.Won;
 				LevelCompleted?.Invoke(payload);
 			}
 		}
@@ -740,7 +739,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		protected virtual bool CanPlayLevel(int level)
 		{
-			if (cityFlowManager.IsNonRepeatableFlowFinished && CanShowPopups() && !IsCameraFlyingToViewTarget && !resDropping && coinFlyEffect == null && AllCollectiblesAreStatic() && (base.BulletsController.IsBulletClickable(level) || !city.IsInFlow()) && badgeManager.GetFirstBadgeOfType<global::BuildingRush.Badge>()?.IsShowingAnimation() != true)
+			if (cityFlowManager.IsNonRepeatableFlowFinished && CanShowPopups() && !IsCameraFlyingToViewTarget && !resDropping && coinFlyEffect == null && AllCollectiblesAreStatic() && (BulletsController.IsBulletClickable(level) || !city.IsInFlow()) && badgeManager.GetFirstBadgeOfType<global::BuildingRush.Badge>()?.IsShowingAnimation() != true)
 			{
 				return true;
 			}

@@ -766,7 +766,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		private void DrawBorder()
 		{
-			if (city.IsReskinnableCity() && !ReskinnableCity.ReskinnableCityConfig.GetConfig(city).DrawTiles) {
+			if (city.IsReskinnableCity() && !Match.ReskinnableCity.ReskinnableCityConfig.GetConfig(city).DrawTiles) {
 				return;
 			}
 

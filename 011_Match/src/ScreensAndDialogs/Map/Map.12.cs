@@ -10,7 +10,6 @@ using Match.ScreensAndDialogs.Map;
 using Match.ScreensAndDialogs.Map.Offers;
 using Match.Social;
 using Match.Tutorial;
-using Logger = BigFish.Common.Logger;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -565,7 +565,7 @@ namespace Match.ScreensAndDialogs.Map
    if (!gm.TrySelectAnyPromoCity()) {
     var selectPin = !CityExtensions.NotUsingPin(city) && CityExtensions.IsAvailable(city) && (!CityExtensions.IsEventCity(city) || CityTools.IsUnlockedByPromo(city));
     // A completed reskinnable city leaves the globe's default selection untouched.
-    if (!city.IsReskinnableCity() ||  !ReskinnableCity.ReskinnableCityConfig.GetConfig(city).IsCompleted()) {
+    if (!city.IsReskinnableCity() ||  !Match.ReskinnableCity.ReskinnableCityConfig.GetConfig(city).IsCompleted()) {
      gm.SelectCity(selectPin ? gm.GetCityInfo(city) : gm.GetCurrentCityInfo());
     }
    }

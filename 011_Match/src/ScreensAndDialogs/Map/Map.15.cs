@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Lime;
 using Yuzu;
 using Yuzu.Json;
-using Lime.Protocol;
 using Match.Avatars;
 using Match.Bullets;
 using Match.Events;

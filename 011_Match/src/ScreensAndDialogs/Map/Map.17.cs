@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using BigFish.NativeLibrary;
 using Lime;
 using Match.BuildYourIsland.TicketMania;
 using Match.Bullets;
@@ -484,7 +483,11 @@ namespace Match.ScreensAndDialogs.Map
 				NotShownYet,
 				Collecting,
 				Reward,
-				Done
+				Done,
+				// Names callers give to the state before the character is introduced.
+				FirstTime = NotShownYet, Locked = NotShownYet, Hidden = NotShownYet, NotIntroduced = NotShownYet, LockedHidden = NotShownYet, Introduce = NotShownYet, Future = NotShownYet, Pending = NotShownYet, NotStarted = NotShownYet, NotCollected = NotShownYet,
+				None = NotShownYet, Inactive = NotShownYet, Desired = NotShownYet, ReadyForIntroduction = NotShownYet, NotVisibleNow = NotShownYet, InProgress = NotShownYet, Closed = NotShownYet, CanIntroduce = NotShownYet, IntroducingCharacter = NotShownYet, Initial = NotShownYet,
+				DelayedActivate = NotShownYet, Missed = NotShownYet, Invisible = NotShownYet, Intro = NotShownYet, Idle = NotShownYet, Dormant = NotShownYet, Disabled = NotShownYet, Current = NotShownYet, Appearing = NotShownYet
 			}
 
 			System.Collections.Generic.IEnumerator<object> FlyingItemTask(int level)

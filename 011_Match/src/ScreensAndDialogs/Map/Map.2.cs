@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using Match.BuildYourIsland.TicketMania;
 using JetBrains.Annotations;
 using Lime;
-using Leanplum;
 using IronSource;
 using Yuzu;
 using System;
@@ -12,12 +11,9 @@ using System.Collections.Generic;
 using System.Linq;
 using TravelMatch.Types.Components;
 using GridRow = Match.BuildYourIsland.TicketMania.GridRow;
-using BigFish.LeanplumIntegration;
-using BigFish.Token;
 using static Match.Boosters;
 using static Match.Board;
 using Match.Advertisement;
-using Lime.Graphics.Platform;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -13,33 +13,8 @@ namespace Match.ScreensAndDialogs.Map
     /// marathon: flags and medals on level markers, the opening camera tour with tap-to-skip, and
     /// reward claiming.
     /// </summary>
-    public class Map : AsyncDialog, IMapInternals, ICameraSettings, IIslandBadgeHandler
+    public partial class Map : AsyncDialog, IMapInternals, ICameraSettings, IIslandBadgeHandler
 	{
-        protected internal CityData cityData { get; }
-
-        protected internal List<Button> currentFadingPartBullets { get; }
-
-        private Goal backpackGoal;
-        private bool isSkipMarathonStartAnimationButtonShown;
-        private Goal marathonGoal;
-        protected City city;
-        protected LevelsGroup levels;
-        internal bool handlingMarathonBeginningTask;
-        internal bool closing;
-        protected MapGoals goals;
-        protected BadgeManager badgeManager;
-        protected Match.Components.Lives livesComponent;
-
-        public Button CurrentBulletButton { get; }
-
-        public bool IsCameraFlyingToViewTarget { get; }
-
-        public City City { get; }
-
-        public virtual float MapScaleMax { get; }
-
-        protected List<BasicCollectible> basicCollectibles;
-
         /// <summary>
         /// Maps a city to its map class. Cities without their own case go through the fallback
         /// checks in order: puzzle event, then time gate, then event city, then the plain Map. The

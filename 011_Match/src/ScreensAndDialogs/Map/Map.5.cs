@@ -26,7 +26,6 @@ using static Match.Marathon;
 using Match.ScreensAndDialogs.Map;
 using TravelMatch;
 using TravelMatch.Types.Sam;
-using BigFish.Platform.iOS;
 using Match.BuildYourIsland.MonumentSkinReward;
 using Yuzu;
 using BuildingRush = Match.BuildingRush;
@@ -658,7 +657,7 @@ namespace Match.ScreensAndDialogs.Map
 			Reopen(-2, true);
 		}
 
-		private void Reopen(int progressAdvanceBranch, bool leaveMusic)
+		private void Reopen(int progressAdvanceBranch, bool leaveMusic = true)
 		{
 			if (closing)
 				return;
@@ -694,7 +693,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 		}
 		
-		protected Button GetBullet(int level, int subLevel)
+		protected Button GetBullet(int level, int subLevel = -1)
 		{
 			return BulletsController[level, subLevel].Button;
 		}

@@ -9,7 +9,6 @@ using static Match.Utility;
 using Newtonsoft.Json;
 using TravelMatch.Types;
 using Button = Lime.Button;
-using CityExtensions = TravelMatch.Types.CityExtensions;
 using Community = Match.CommunityGoal.Community;
 using CommunityGoal = Match.CommunityGoal.CommunityGoal;
 using DeferredActionQueueManager =

@@ -3,9 +3,8 @@ namespace Match.ScreensAndDialogs.Map
     using System.Collections.Generic;
     using System.Linq;
     using Lime;
-    using BigFishTV;
-    using BigFishTV.WebAPI;
     using Match;
+    using Toolbox = Match.Toolbox;
     using Passport;
     using static GlobalMap;
     using static GlobalMap;

@@ -11,7 +11,6 @@ namespace Match.ScreensAndDialogs.Map
 	using TravelMatch.Types.Sam;
 	using Yuzu;
 	using City = Match.City;
-	using HorizontalAlignment = Lime.HorizontalAlignment;
 	using Logger = Toolbox.Logger;
 	using Vector2 = Lime.Vector2;
 	using BuildYourIsland;

@@ -772,7 +772,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 			secretAreaProgressBarAnimated = false;
 		}
-		protected internal void ShowUncompleteBulletsIfNecessary(bool zoomOnBullet)
+		protected internal void ShowUncompleteBulletsIfNecessary(bool zoomOnBullet = false)
 		{
 			var shouldHideBullets = AreUncompletedBulletsShouldBeHidden();
 			// Reveals only on the hidden to shown transition, so repeated calls do not start

@@ -13,7 +13,6 @@ using static Match.Utility;
 using TravelMatch.Types;
 using TravelMatch.Types.Configs;
 using Badge = BuildingRush.Badge;
-using Color = Lime.Color;
 using FlagsAttribute = System.FlagsAttribute;
 using String = System.String;
 
@@ -21,7 +20,6 @@ namespace Match.ScreensAndDialogs.Map
 {
 	public partial class Map : AsyncDialog, IMapInternals, ICameraSettings, Match.BuildYourIsland.TicketMania.IIslandBadgeHandler
 	{
-		protected internal CityData cityData { get; }
 		private Goal backpackGoal = null;
 		private bool isSkipMarathonStartAnimationButtonShown = false;
 		private Goal marathonGoal = null;
@@ -172,9 +170,9 @@ namespace Match.ScreensAndDialogs.Map
 		protected bool cityCompletionActive = false;
 		private bool nextTownTransitionInProgress;
 		private int ticketManiaRewardItemsCount;
-		private static Dictionary<TravelMatch.Types.City, List<SoConfig>> CachedSoConfigs = new Dictionary<City, List<SoConfig>>();
-		private static Dictionary<TravelMatch.Types.City, List<KeyBuildingConfig>> CachedKbConfigs = new Dictionary<City, List<KeyBuildingConfig>>();
-		private static Dictionary<TravelMatch.Types.City, OrderedDictionary<string, CollectibleMetadata>> CachedCollectibleConfigs;
+		private static Dictionary<City, List<SoConfig>> CachedSoConfigs = new Dictionary<City, List<SoConfig>>();
+		private static Dictionary<City, List<KeyBuildingConfig>> CachedKbConfigs = new Dictionary<City, List<KeyBuildingConfig>>();
+		private static Dictionary<City, OrderedDictionary<string, CollectibleMetadata>> CachedCollectibleConfigs;
 		private static Dictionary<City, MapConfig> CachedMapConfigConfigs = new Dictionary<City, MapConfig>();
 		private NodeAssetLoader<Lime.Frame> cityStuffLoader;
 		private NodeAssetLoader<Lime.Frame> innerMapLoader;

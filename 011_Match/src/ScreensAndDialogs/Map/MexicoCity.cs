@@ -118,7 +118,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override Resources GetRewardResources() => Resources.Parse("2500000D");
 
 			public MexicoCityWoodPieces(Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				collectibleMetadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityWoodPieces)]) { }
+				metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityWoodPieces)]) { }
 		}
 
 		private class MexicoCityMayanCalendars : AfterBuildingCollectible
@@ -128,7 +128,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override Resources GetRewardResources() => Resources.Parse("2000000H");
 
 			public MexicoCityMayanCalendars(Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				collectibleMetadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityMayanCalendars)]) { }
+				metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityMayanCalendars)]) { }
 		}
 
 		private class MexicoCityMarionetas : AfterBuildingCollectible
@@ -138,7 +138,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override Resources GetRewardResources() => Resources.Parse("60GG");
 
 			public MexicoCityMarionetas(Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				collectibleMetadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityMarionetas)]) { }
+				metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityMarionetas)]) { }
 		}
 
 		private class MexicoCityPanamaHats : AfterBuildingCollectible
@@ -148,7 +148,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override Resources GetRewardResources() => Resources.Parse("45GG");
 
 			public MexicoCityPanamaHats(Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				collectibleMetadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityPanamaHats)]) { }
+				metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityPanamaHats)]) { }
 		}
 
 		private class MexicoCityGuitarStrings : AfterBuildingCollectible
@@ -158,7 +158,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override Resources GetRewardResources() => Resources.Parse("600C");
 
 			public MexicoCityGuitarStrings(Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				collectibleMetadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityGuitarStrings)]) { }
+				metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityGuitarStrings)]) { }
 		}
 
 		private class MexicoCityChocolatePieces : AfterBuildingCollectible
@@ -168,7 +168,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override Resources GetRewardResources() => Resources.Parse("3000000D");
 
 			public MexicoCityChocolatePieces(Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				collectibleMetadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityChocolatePieces)]) { }
+				metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityChocolatePieces)]) { }
 		}
 
 		private class MexicoCitySilverBlocks : AfterBuildingCollectible
@@ -178,7 +178,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override Resources GetRewardResources() => Resources.Parse("65GG");
 
 			public MexicoCitySilverBlocks(Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				collectibleMetadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCitySilverBlocks)]) { }
+				metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCitySilverBlocks)]) { }
 		}
 
 		private class MexicoCityBowls : AfterBuildingCollectible
@@ -188,7 +188,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override Resources GetRewardResources() => Resources.Parse("3500000B");
 
 			public MexicoCityBowls(Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				collectibleMetadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityBowls)]) { }
+				metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityBowls)]) { }
 		}
 
 		private class MexicoCityBelts : AfterBuildingCollectible
@@ -198,7 +198,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override Resources GetRewardResources() => Resources.Parse("2000000H");
 
 			public MexicoCityBelts(Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				collectibleMetadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityBelts)]) { }
+				metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityBelts)]) { }
 		}
 	}
 }

@@ -26,8 +26,8 @@ namespace Match.ScreensAndDialogs.Map
 			public MonterreyCowboyHat(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0,
 				collectibleFx: null,
 				characterFx: null,
-				configs: GetCollectibleMetadataConfigs(owner.City)["MonterreyCowboyHat"],
-				movingSpeed: 10)
+				metadata: GetCollectibleMetadataConfigs(owner.City)["MonterreyCowboyHat"],
+				itemsCount: 10)
 			{
 				// Desired means the introduction has not run yet, so it is queued on the map root
 				// rather than run inside the constructor.
@@ -67,7 +67,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 0;
 
-			public MonterreyGasBurner(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["MonterreyGasBurner"], movingSpeed: 10)
+			public MonterreyGasBurner(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["MonterreyGasBurner"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -80,7 +80,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 1;
 
-			public MonterreyRosary(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["MonterreyRosary"], movingSpeed: 10)
+			public MonterreyRosary(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["MonterreyRosary"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -93,7 +93,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 2;
 
-			public MonterreyTie(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["MonterreyTie"], movingSpeed: 10)
+			public MonterreyTie(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["MonterreyTie"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -109,7 +109,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 4;
 
-			public MonterreyCamera(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["MonterreyCamera"], movingSpeed: 10)
+			public MonterreyCamera(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["MonterreyCamera"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -122,7 +122,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 5;
 
-			public MonterreyHeadband(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["MonterreyHeadband"], movingSpeed: 10)
+			public MonterreyHeadband(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["MonterreyHeadband"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -135,7 +135,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 6;
 
-			public MonterreyHelmet(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["MonterreyHelmet"], movingSpeed: 10)
+			public MonterreyHelmet(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["MonterreyHelmet"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -148,7 +148,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 8;
 
-			public MonterreyArmbands(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["MonterreyArmbands"], movingSpeed: 10)
+			public MonterreyArmbands(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["MonterreyArmbands"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -161,7 +161,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 9;
 
-			public MonterreyPuffyTie(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["MonterreyPuffyTie"], movingSpeed: 10)
+			public MonterreyPuffyTie(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["MonterreyPuffyTie"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);
@@ -174,7 +174,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			const int AppearsAfterKeyBuildingId = 10;
 
-			public MonterreyParachute(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, configs: GetCollectibleMetadataConfigs(owner.City)["MonterreyParachute"], movingSpeed: 10)
+			public MonterreyParachute(Map owner) : base(owner, AppearsAfterKeyBuildingId, null, null, metadata: GetCollectibleMetadataConfigs(owner.City)["MonterreyParachute"], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var ch)) {
 					ch.AttachSimpleAnimationBlender(AnimationCategory.Show);

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using BigFish;
 using Match;
 using TravelMatch;
 using TravelMatch.Types;
 using Match.ScreensAndDialogs.Map;
 using TravelMatch.Types.Configs;
 using TravelMatch.Types.Sam;
-using PointObject = Lime.PointObject;
 
 namespace Match.ScreensAndDialogs.Map
 {
@@ -50,7 +48,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString () => "[7461]Montreal: Collectible at level 11 goal";
 
-			public MontrealPaints (Map owner) : base (owner, AppearsAfterKeyBuildingId, lastLevelId: 10)
+			public MontrealPaints (Map owner) : base (owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}
@@ -65,7 +63,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString () => "[7463]Montreal: Collectible at level 21 goal";
 
-			public MontrealButtons (Map owner) : base (owner, AppearsAfterKeyBuildingId, lastLevelId: 10)
+			public MontrealButtons (Map owner) : base (owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}
@@ -80,7 +78,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString () => "[7465]Montreal: Collectible at level 31 goal";
 
-			public MontrealSharpingStones (Map owner) : base (owner, AppearsAfterKeyBuildingId, lastLevelId: 10)
+			public MontrealSharpingStones (Map owner) : base (owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 		}
@@ -95,7 +93,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString () => "[7467]Montreal: Collectible at level 51 goal";
 
-			public MontrealPuckTraps (Map owner) : base (owner, AppearsAfterKeyBuildingId, lastLevelId: 10) { }
+			public MontrealPuckTraps (Map owner) : base (owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
 		}
 
 		class MontrealLogAtHim : AfterBuildingCollectible
@@ -108,7 +106,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString () => "[7469]Montreal: Collectible at level 61 goal";
 
-			public MontrealLogAtHim (Map owner) : base (owner, AppearsAfterKeyBuildingId, lastLevelId: 10) { }
+			public MontrealLogAtHim (Map owner) : base (owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
 		}
 
 		class MontrealHats : AfterBuildingCollectible
@@ -121,7 +119,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString () => "[7471]Montreal: Collectible at level 71 goal";
 
-			public MontrealHats (Map owner) : base (owner, AppearsAfterKeyBuildingId, lastLevelId: 10) { }
+			public MontrealHats (Map owner) : base (owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
 		}
 
 		class MontrealAxes : AfterBuildingCollectible
@@ -134,7 +132,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString () => "[7473]Montreal: Collectible at level 91 goal";
 
-			public MontrealAxes (Map owner) : base (owner, AppearsAfterKeyBuildingId, lastLevelId: 10) { }
+			public MontrealAxes (Map owner) : base (owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
 		}
 
 		class MontrealGoals : AfterBuildingCollectible
@@ -147,7 +145,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString () => "[7475]Montreal: Collectible at level 101 goal";
 
-			public MontrealGoals (Map owner) : base (owner, AppearsAfterKeyBuildingId, lastLevelId: 10) { }
+			public MontrealGoals (Map owner) : base (owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
 		}
 
 		class MontrealSwordKnots : AfterBuildingCollectible
@@ -160,7 +158,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString () => "[7477]Montreal: Collectible at level 111 goal";
 
-			public MontrealSwordKnots (Map owner) : base (owner, AppearsAfterKeyBuildingId, lastLevelId: 10) { }
+			public MontrealSwordKnots (Map owner) : base (owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
 		}
 
 		protected override IEnumerator<object> SetupControlsAsync ()

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using BigFish;
 using Match;
 using TravelMatch;
 using TravelMatch.Types;
@@ -166,7 +165,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString () => "[17185]MoonLanding: Collect all Cards";
 
-			public MoonLandingCards (Map owner) : base (owner, AppearsAfterKeyBuildingId, lastLevelId: 10) { }
+			public MoonLandingCards (Map owner) : base (owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
 		}
 
 		class MoonLandingHeadsets : AfterBuildingCollectible
@@ -189,7 +188,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString () => "[17187]MoonLanding: Collect all Headsets";
 
-			public MoonLandingHeadsets (Map owner) : base (owner, AppearsAfterKeyBuildingId, lastLevelId: 10) { }
+			public MoonLandingHeadsets (Map owner) : base (owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
 		}
 
 		class MoonLandingHelmets : AfterBuildingCollectible
@@ -212,7 +211,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetGoalString () => "[17189]MoonLanding: Collect all Helmets";
 
-			public MoonLandingHelmets (Map owner) : base (owner, AppearsAfterKeyBuildingId, lastLevelId: 10) { }
+			public MoonLandingHelmets (Map owner) : base (owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
 		}
 
 		/// <summary>

@@ -261,7 +261,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// already run in this process. Only a first visit that hasn't introduced the character
 			/// yet passes false.
 			/// </summary>
-			public MumbaiCricketBall(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, maxCount: 10)
+			public MumbaiCricketBall(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, itemsCount: 10)
 			{
 				// The intro task is queued only while the collectible is Active. Any other status
 				// skips it, so the character is never introduced twice through this path.
@@ -304,7 +304,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[15752]Mumbai: Bollywood Star asks for Scarf at level 11"; }
 			protected override string GetGoalString() { return "[15753]Mumbai: Collect all Scarf"; }
 
-			public MumbaiScarf(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MumbaiScarf(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -320,7 +320,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[15754]Mumbai: Startupper asks for Tie at level 21"; }
 			protected override string GetGoalString() { return "[15755]Mumbai: Collect all Tie"; }
 
-			public MumbaiTie(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MumbaiTie(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -336,7 +336,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[15756]Mumbai: Cricket Player asks for Batting Gloves at level 31"; }
 			protected override string GetGoalString() { return "[15757]Mumbai: Collect all Batting Gloves"; }
 
-			public MumbaiBattingGloves(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MumbaiBattingGloves(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -355,7 +355,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[15758]Mumbai: Astrologer asks for Medalion at level 51"; }
 			protected override string GetGoalString() { return "[15759]Mumbai: Collect all Medalion"; }
 
-			public MumbaiMedalion(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MumbaiMedalion(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -371,7 +371,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[15760]Mumbai: Bollywood Star asks for Watch at level 61"; }
 			protected override string GetGoalString() { return "[15761]Mumbai: Collect all Watch"; }
 
-			public MumbaiWatch(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MumbaiWatch(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -387,7 +387,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[15762]Mumbai: Engineer asks for Safety Jacket at level 71"; }
 			protected override string GetGoalString() { return "[15763]Mumbai: Collect all Safety Jacket"; }
 
-			public MumbaiSafetyJacket(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MumbaiSafetyJacket(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -407,7 +407,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[15764]Mumbai: Astrologer asks for Bracelets at level 91"; }
 			protected override string GetGoalString() { return "[15765]Mumbai: Collect all Bracelets"; }
 
-			public MumbaiBracelets(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MumbaiBracelets(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -423,7 +423,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[15766]Mumbai: Astrologer asks for Book at level 101"; }
 			protected override string GetGoalString() { return "[15767]Mumbai: Collect all Book"; }
 
-			public MumbaiBook(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MumbaiBook(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -447,7 +447,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// Every quest here asks for 10 items. A change must also be reflected in the goal
 			/// wording shown to the player.
 			/// </summary>
-			public MumbaiBluetoothHeadset(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MumbaiBluetoothHeadset(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 

@@ -56,7 +56,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// Passes true when the city already has level data or the intro ran this session. A
 			/// fresh first visit passes false.
 			/// </summary>
-			public MunichBook(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, maxCount: 10)
+			public MunichBook(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, itemsCount: 10)
 			{
 				if (status == CollectibleStatus.Active) {
 					m.Root.Tasks.Add(IntroduceTask);
@@ -89,7 +89,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[8647]Munich: Sternsinger asks for gilded apples at level 11"; }
 			protected override string GetGoalString() { return "[8648]Munich: collect all gilded apples"; }
 
-			public MunichGildedApples(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MunichGildedApples(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -103,7 +103,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[8649]Munich: Nutcracker asks for golden nuts at level 21"; }
 			protected override string GetGoalString() { return "[8650]Munich: collect all golden nuts"; }
 
-			public MunichGoldenNuts(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MunichGoldenNuts(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -117,7 +117,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[8651]Munich: Snow White asks for bunches at level 31"; }
 			protected override string GetGoalString() { return "[8652]Munich: collect all bunches"; }
 
-			public MunichBunches(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MunichBunches(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -135,7 +135,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[8653]Munich: Baron Munchausen asks for cherries at level 51"; }
 			protected override string GetGoalString() { return "[8654]Munich: collect all cherries"; }
 
-			public MunichCherries(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MunichCherries(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -149,7 +149,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[8655]Munich: Sternsinger asks for fireworks at level 61"; }
 			protected override string GetGoalString() { return "[8656]Munich: collect all fireworks"; }
 
-			public MunichFirework(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MunichFirework(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -163,7 +163,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[8657]Munich: Nutcracker asks for soldiers at level 71"; }
 			protected override string GetGoalString() { return "[8658]Munich: collect all soldiers"; }
 
-			public MunichSoldiers(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MunichSoldiers(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -177,7 +177,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[8659]Munich: Snow White asks for seeds at level 91"; }
 			protected override string GetGoalString() { return "[8660]Munich: collect all seeds"; }
 
-			public MunichSeeds(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MunichSeeds(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -191,7 +191,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[8661]Munich: Baron Munchausen asks for bags at level 101"; }
 			protected override string GetGoalString() { return "[8662]Munich: collect all bags"; }
 
-			public MunichBags(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MunichBags(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 
@@ -205,7 +205,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetInitialString() { return "[8663]Munich: Nutcracker asks for cannons at level 111"; }
 			protected override string GetGoalString() { return "[8664]Munich: collect all cannons"; }
 
-			public MunichCannons(Map owner) : base(owner, AppearsAfterKeyBuildingId, maxCount: 10)
+			public MunichCannons(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10)
 			{
 			}
 

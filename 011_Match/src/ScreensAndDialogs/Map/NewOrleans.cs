@@ -34,7 +34,7 @@ public class NewOrleans : Map
 
 		protected override Resources GetRewardResources() => 40 * Resources.GreenGemUnit;
 
-		public CollectibleBeads(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleBeads"])
+		public CollectibleBeads(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleBeads"])
 		{
 		}
 	}
@@ -45,7 +45,7 @@ public class NewOrleans : Map
 
 		protected override Resources GetRewardResources() => 500000 * Resources.ArtUnit;
 
-		public CollectibleGentlemanButtons(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleGentlemanButtons"])
+		public CollectibleGentlemanButtons(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleGentlemanButtons"])
 		{
 		}
 	}
@@ -56,7 +56,7 @@ public class NewOrleans : Map
 
 		protected override Resources GetRewardResources() => 1000 * Resources.GoldUnit;
 
-		public CollectibleChainForHours(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleChainForHours"])
+		public CollectibleChainForHours(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleChainForHours"])
 		{
 		}
 	}
@@ -67,7 +67,7 @@ public class NewOrleans : Map
 
 		protected override Resources GetRewardResources() => 50 * Resources.GreenGemUnit;
 
-		public CollectibleClothBags(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleClothBags"])
+		public CollectibleClothBags(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleClothBags"])
 		{
 		}
 	}
@@ -78,7 +78,7 @@ public class NewOrleans : Map
 
 		protected override Resources GetRewardResources() => 1000 * Resources.GoldUnit;
 
-		public CollectibleLongPins(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleLongPins"])
+		public CollectibleLongPins(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleLongPins"])
 		{
 		}
 	}
@@ -89,7 +89,7 @@ public class NewOrleans : Map
 
 		protected override Resources GetRewardResources() => 500000 * Resources.ArtUnit;
 
-		public CollectibleMusicSheets(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleMusicSheets"])
+		public CollectibleMusicSheets(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleMusicSheets"])
 		{
 		}
 	}
@@ -100,7 +100,7 @@ public class NewOrleans : Map
 
 		protected override Resources GetRewardResources() => 1000 * Resources.GoldUnit;
 
-		public CollectibleNails(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleNails"])
+		public CollectibleNails(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleNails"])
 		{
 		}
 	}
@@ -111,7 +111,7 @@ public class NewOrleans : Map
 
 		protected override Resources GetRewardResources() => 1000000 * Resources.ScienceUnit;
 
-		public CollectibleSaxPlayerCoins(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleSaxPlayerCoins"])
+		public CollectibleSaxPlayerCoins(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleSaxPlayerCoins"])
 		{
 		}
 	}
@@ -126,7 +126,7 @@ public class NewOrleans : Map
 		/// Unlocked at once if the city has levels or the static flag was set earlier in the
 		/// process; otherwise starts locked and waits for the intro.
 		/// </summary>
-		public CollectibleValves(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleValves"])
+		public CollectibleValves(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleValves"])
 		{
 			// Only the locked case needs the intro task.
 			if (status == Status.Locked) {
@@ -162,7 +162,7 @@ public class NewOrleans : Map
 
 		protected override Resources GetRewardResources() => 20 * Resources.GreenGemUnit;
 
-		public CollectibleVampirePackets(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadataConfigs: GetCollectibleMetadataConfigs(owner.City)["CollectibleVampirePackets"])
+		public CollectibleVampirePackets(Map owner) : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleVampirePackets"])
 		{
 		}
 	}

@@ -170,8 +170,8 @@ namespace Match.ScreensAndDialogs.Map
 			/// A city that already has level data, or a character that was already introduced,
 			/// passes true here.
 			/// </summary>
-			public CollectiblePlants(Match.ScreensAndDialogs.Map.Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, haveDoneLocation: 0, 
-				metadataConfig: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectiblePlants)], minLevels: 10)
+			public CollectiblePlants(Match.ScreensAndDialogs.Map.Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, baseLevel: 0, 
+				metadata: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectiblePlants)], itemsCount: 10)
 			{
 				if (status == Status.Introduce)
 				{
@@ -280,7 +280,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 
 			public CollectibleBooks(Match.ScreensAndDialogs.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				metadataConfig: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleBooks)], minLevels: 10)
+				metadata: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleBooks)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -310,7 +310,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 
 			public CollectiblePaintings(Match.ScreensAndDialogs.Map.Map owner) : base(owner,
-				AppearsAfterKeyBuildingId, metadataConfig: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectiblePaintings)], minLevels: 10)
+				AppearsAfterKeyBuildingId, metadata: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectiblePaintings)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -340,7 +340,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 
 			public CollectibleGemPieces(Match.ScreensAndDialogs.Map.Map owner) : base(owner,
-				AppearsAfterKeyBuildingId, metadataConfig: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleGemPieces)], minLevels: 10)
+				AppearsAfterKeyBuildingId, metadata: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleGemPieces)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -370,7 +370,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 
 			public CollectibleScripts(Match.ScreensAndDialogs.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				metadataConfig: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleScripts)], minLevels: 10)
+				metadata: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleScripts)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -400,7 +400,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 
 			public CollectibleLightbulbs(Match.ScreensAndDialogs.Map.Map owner) : base(owner,
-				AppearsAfterKeyBuildingId, metadataConfig: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleLightbulbs)], minLevels: 10)
+				AppearsAfterKeyBuildingId, metadata: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleLightbulbs)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -430,7 +430,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 
 			public CollectibleNecklace(Match.ScreensAndDialogs.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				metadataConfig: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleNecklace)], minLevels: 10)
+				metadata: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleNecklace)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -460,7 +460,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 
 			public CollectibleRareCoins(Match.ScreensAndDialogs.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				metadataConfig: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleRareCoins)], minLevels: 10)
+				metadata: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleRareCoins)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -499,7 +499,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 
 			public CollectibleTaxiCash(Match.ScreensAndDialogs.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				metadataConfig: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleTaxiCash)], minLevels: 10)
+				metadata: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleTaxiCash)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -559,7 +559,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 
 			public CollectibleFrogs(Match.ScreensAndDialogs.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				metadataConfig: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleFrogs)], minLevels: 10)
+				metadata: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleFrogs)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{

@@ -62,7 +62,7 @@ namespace Match.ScreensAndDialogs.Map
 
 					if (status == Status.Reward && Root.TryFind("Char", out var icon))
 					{
-						global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+						Toolbox.AttachSimpleAnimationBlender(icon, 7);
 					}
 				}
 			}
@@ -285,7 +285,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -299,7 +299,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -313,7 +313,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -327,7 +327,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -341,7 +341,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}

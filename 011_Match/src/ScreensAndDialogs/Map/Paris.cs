@@ -45,7 +45,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// The two nulls are passed as positional arguments in front of the metadata config.
 			/// </summary>
 			public CollectibleBubble(Match.ScreensAndDialogs.Map.Map owner) : base(owner,
-				AppearsAfterKeyBuildingId, null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleBubble)], minLevels: 10)
+				AppearsAfterKeyBuildingId, null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleBubble)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -71,7 +71,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 9;
 			
 			public CollectibleChocolate(Match.ScreensAndDialogs.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleChocolate)], minLevels: 10)
+				null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleChocolate)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -95,7 +95,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 1;
 			
 			public CollectibleCollar(Match.ScreensAndDialogs.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId,
-				null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleCollar)], minLevels: 10)
+				null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleCollar)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -119,7 +119,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 8;
 			
 			public CollectibleGlasses(Match.ScreensAndDialogs.Map.Map owner) : base(owner,
-				AppearsAfterKeyBuildingId, null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleGlasses)], minLevels: 10)
+				AppearsAfterKeyBuildingId, null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleGlasses)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -143,7 +143,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 5;
 			
 			public CollectibleMagazine(Match.ScreensAndDialogs.Map.Map owner) : base(owner,
-				AppearsAfterKeyBuildingId, null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleMagazine)], minLevels: 10)
+				AppearsAfterKeyBuildingId, null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleMagazine)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -174,8 +174,8 @@ namespace Match.ScreensAndDialogs.Map
 			static bool characterIntroduced;
 
 			public CollectibleMimeBall(Match.ScreensAndDialogs.Map.Map owner)
-				: base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, haveDoneLocation: 0,
-					metadataConfig: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleMimeBall)], minLevels: 10)
+				: base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, baseLevel: 0,
+					metadata: Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleMimeBall)], itemsCount: 10)
 			{
 				if (status == Status.Introduce)
 				{
@@ -221,7 +221,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 0;
 
 			public CollectiblePaintTube(Match.ScreensAndDialogs.Map.Map owner) : base(owner,
-				AppearsAfterKeyBuildingId, null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectiblePaintTube)], minLevels: 10)
+				AppearsAfterKeyBuildingId, null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectiblePaintTube)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -245,7 +245,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 2;
 			
 			public CollectiblePaperFlower(Match.ScreensAndDialogs.Map.Map owner) : base(owner,
-				AppearsAfterKeyBuildingId, null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectiblePaperFlower)], minLevels: 10)
+				AppearsAfterKeyBuildingId, null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectiblePaperFlower)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -269,7 +269,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 10;
 			
 			public CollectiblePetard(Match.ScreensAndDialogs.Map.Map owner) : base(owner,
-				AppearsAfterKeyBuildingId, null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectiblePetard)], minLevels: 10)
+				AppearsAfterKeyBuildingId, null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectiblePetard)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{
@@ -293,7 +293,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 6;
 			
 			public CollectibleScissors(Match.ScreensAndDialogs.Map.Map owner) : base(owner,
-				AppearsAfterKeyBuildingId, null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleScissors)], minLevels: 10)
+				AppearsAfterKeyBuildingId, null, null, Map.GetCollectibleMetadataConfigs(owner.City)[nameof(CollectibleScissors)], itemsCount: 10)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
 				{

@@ -40,8 +40,8 @@ namespace Match.ScreensAndDialogs.Map
 					owner,
 					introduce: owner.cityData.Levels.Count > 0 || characterIntroduced,
 					id: 0,
-					collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["PerthMask"],
-					speed: 10
+					metadata: GetCollectibleMetadataConfigs(owner.City)["PerthMask"],
+					itemsCount: 10
 				)
 			{
 				// Only the uncollected state queues the intro. The reward state only attaches the
@@ -78,7 +78,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 0;
 
 			public PerthPruner(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["PerthPruner"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["PerthPruner"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -93,7 +93,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 1;
 
 			public PerthBook(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["PerthBook"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["PerthBook"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -108,7 +108,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 2;
 
 			public PerthJackhammer(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["PerthJackhammer"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["PerthJackhammer"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -126,7 +126,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 4;
 
 			public PerthGoldChain(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["PerthGoldChain"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["PerthGoldChain"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -141,7 +141,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 5;
 
 			public PerthStrawHat(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["PerthStrawHat"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["PerthStrawHat"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -156,7 +156,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 6;
 
 			public PerthGlasses(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["PerthGlasses"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["PerthGlasses"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -174,7 +174,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 8;
 
 			public PerthSportsBottle(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["PerthSportsBottle"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["PerthSportsBottle"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -189,7 +189,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 9;
 
 			public PerthVisor(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["PerthVisor"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["PerthVisor"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -204,7 +204,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 10;
 
 			public PerthFlashlight(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["PerthFlashlight"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["PerthFlashlight"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {

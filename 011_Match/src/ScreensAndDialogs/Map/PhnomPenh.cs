@@ -279,7 +279,7 @@ namespace Match.ScreensAndDialogs.Map
             /// introduction has already run. Only a brand-new city with no prior introduction
             /// passes false.
             /// </summary>
-            public PhnomPenhFlowers(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0, null, null, null, compensationFlowerMinToShow: 10)
+            public PhnomPenhFlowers(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0, null, null, null, itemsCount: 10)
             {
                 // The introduction is queued only for a collectible still in the New status, so it
                 // does not replay for one already in progress or finished.
@@ -348,7 +348,7 @@ namespace Match.ScreensAndDialogs.Map
             /// <summary>
             /// Every character in this city passes 10 as compensationFlowerMinToShow.
             /// </summary>
-            public PhnomPenhBalls(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PhnomPenhBalls(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         class PhnomPenhParrots : AfterBuildingCollectible
@@ -373,7 +373,7 @@ namespace Match.ScreensAndDialogs.Map
             protected override string GetInitialString() { return "[16074]PhnomPenh: Parrot Seller asks for Parrots at level 21"; }
             protected override string GetGoalString() { return "[16075]PhnomPenh: Collect all Parrots"; }
 
-            public PhnomPenhParrots(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PhnomPenhParrots(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         class PhnomPenhStrings : AfterBuildingCollectible
@@ -398,7 +398,7 @@ namespace Match.ScreensAndDialogs.Map
             protected override string GetInitialString() { return "[16076]PhnomPenh: Guy with Skor Chhaiyam asks for Strings at level 31"; }
             protected override string GetGoalString() { return "[16077]PhnomPenh: Collect all Strings"; }
 
-            public PhnomPenhStrings(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PhnomPenhStrings(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         /// <summary>
@@ -431,7 +431,7 @@ namespace Match.ScreensAndDialogs.Map
             /// </summary>
             protected override string GetGoalString() { return "[16079]PhnomPenh: Collect all Cloth"; }
 
-            public PhnomPenhCloth(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PhnomPenhCloth(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         class PhnomPenhHats : AfterBuildingCollectible
@@ -456,7 +456,7 @@ namespace Match.ScreensAndDialogs.Map
             protected override string GetInitialString() { return "[16080]PhnomPenh: Parrot Seller asks for Hats at level 61"; }
             protected override string GetGoalString() { return "[16081]PhnomPenh: Collect all Hats"; }
 
-            public PhnomPenhHats(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PhnomPenhHats(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         class PhnomPenhFans : AfterBuildingCollectible
@@ -481,7 +481,7 @@ namespace Match.ScreensAndDialogs.Map
             protected override string GetInitialString() { return "[16082]PhnomPenh: Fortune Teller asks for Fans at level 71"; }
             protected override string GetGoalString() { return "[16083]PhnomPenh: Collect all Fans"; }
 
-            public PhnomPenhFans(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PhnomPenhFans(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         /// <summary>
@@ -510,7 +510,7 @@ namespace Match.ScreensAndDialogs.Map
             protected override string GetInitialString() { return "[16084]PhnomPenh: Apsara asks for Bracelets at level 91"; }
             protected override string GetGoalString() { return "[16085]PhnomPenh: Collect all Bracelets"; }
 
-            public PhnomPenhBracelets(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PhnomPenhBracelets(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         class PhnomPenhCards : AfterBuildingCollectible
@@ -535,7 +535,7 @@ namespace Match.ScreensAndDialogs.Map
             protected override string GetInitialString() { return "[16086]PhnomPenh: Fortune Teller asks for Cards at level 101"; }
             protected override string GetGoalString() { return "[16087]PhnomPenh: Collect all Cards"; }
 
-            public PhnomPenhCards(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PhnomPenhCards(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         /// <summary>
@@ -564,7 +564,7 @@ namespace Match.ScreensAndDialogs.Map
             protected override string GetInitialString() { return "[16088]PhnomPenh: Sepak Takraw Player asks for Hair scrunchies at level 111"; }
             protected override string GetGoalString() { return "[16089]PhnomPenh: Collect all Hair scrunchies"; }
 
-            public PhnomPenhHairScrunchies(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PhnomPenhHairScrunchies(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
     }
 }

@@ -73,7 +73,7 @@ namespace Match.ScreensAndDialogs.Map
             /// <summary>
             /// The base receives true when the city already has levels or the introduction has run.
             /// </summary>
-            public PragueMidBooks(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0, null, null, null, compensationFlowerMinToShow: 10)
+            public PragueMidBooks(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0, null, null, null, itemsCount: 10)
             {
                 // The introduction is queued only for a New collectible.
                 if (status == CollectibleStatus.New)
@@ -118,7 +118,7 @@ namespace Match.ScreensAndDialogs.Map
                 return Resources.Parse("80000D");
             }
 
-            public PragueSpinnerRings(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PragueSpinnerRings(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         class PragueClappers : AfterBuildingCollectible
@@ -142,7 +142,7 @@ namespace Match.ScreensAndDialogs.Map
                 return Resources.Parse("100000B");
             }
 
-            public PragueClappers(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PragueClappers(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         class PragueRulers : AfterBuildingCollectible
@@ -162,7 +162,7 @@ namespace Match.ScreensAndDialogs.Map
                 return Resources.Parse("15GG");
             }
 
-            public PragueRulers(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PragueRulers(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace Match.ScreensAndDialogs.Map
                 return Resources.Parse("100000B");
             }
 
-            public PragueMaps(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PragueMaps(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         class PragueFlowers : AfterBuildingCollectible
@@ -205,7 +205,7 @@ namespace Match.ScreensAndDialogs.Map
                 return Resources.Parse("80000D");
             }
 
-            public PragueFlowers(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PragueFlowers(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         class PraguePhotos : AfterBuildingCollectible
@@ -225,7 +225,7 @@ namespace Match.ScreensAndDialogs.Map
                 return Resources.Parse("250C");
             }
 
-            public PraguePhotos(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PraguePhotos(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace Match.ScreensAndDialogs.Map
                 return Resources.Parse("5GG");
             }
 
-            public PragueBlueprints(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PragueBlueprints(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         class PragueBoxesOfCandy : AfterBuildingCollectible
@@ -268,7 +268,7 @@ namespace Match.ScreensAndDialogs.Map
                 return Resources.Parse("150000H");
             }
 
-            public PragueBoxesOfCandy(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PragueBoxesOfCandy(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         class PragueWoodenPieces : AfterBuildingCollectible
@@ -288,7 +288,7 @@ namespace Match.ScreensAndDialogs.Map
                 return Resources.Parse("4GG");
             }
 
-            public PragueWoodenPieces(Map owner) : base(owner, AppearsAfterKeyBuildingId, compensationFlowerMinToShow: 10) { }
+            public PragueWoodenPieces(Map owner) : base(owner, AppearsAfterKeyBuildingId, itemsCount: 10) { }
         }
 
         /// <summary>

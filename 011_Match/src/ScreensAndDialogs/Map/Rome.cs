@@ -99,7 +99,7 @@ namespace Match.ScreensAndDialogs.Map
 			public CollectibleCatullusStrings(Map owner) : base(
 				owner,
 				owner.cityData.Levels.Count > 0 || characterIntroduced,
-				showPriority: 0,
+				baseLevel: 0,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleCatullusStrings"])
 			{
 				// Any status other than first-time removes the pigeon node, so a returning player
@@ -165,8 +165,8 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			public CollectibleWomanBottles(Map owner) : base(
 				owner,
-				showRandomly: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
-				showPriority: 10,
+				characterAlreadyIntroduced: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
+				baseLevel: 10,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleWomanBottles"])
 			{
 				// Returns true only when this handler introduced its character, which tells the
@@ -218,8 +218,8 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleSoldierBoards(Map owner) : base(
 				owner,
-				showRandomly: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
-				showPriority: 30,
+				characterAlreadyIntroduced: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
+				baseLevel: 30,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleSoldierBoards"])
 			{
 				m.OnAfterKeyBuildingContructed += buildingId => {
@@ -267,8 +267,8 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleVirgilLeaves(Map owner) : base(
 				owner,
-				showRandomly: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
-				showPriority: 50,
+				characterAlreadyIntroduced: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
+				baseLevel: 50,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleVirgilLeaves"])
 			{
 				m.OnAfterKeyBuildingContructed += buildingId => {
@@ -316,8 +316,8 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleCatullusBirds(Map owner) : base(
 				owner,
-				showRandomly: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
-				showPriority: 60,
+				characterAlreadyIntroduced: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
+				baseLevel: 60,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleCatullusBirds"])
 			{
 				m.OnAfterKeyBuildingContructed += buildingId => {
@@ -365,8 +365,8 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleWomanRings(Map owner) : base(
 				owner,
-				showRandomly: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
-				showPriority: 70,
+				characterAlreadyIntroduced: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
+				baseLevel: 70,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleWomanRings"])
 			{
 				m.OnAfterKeyBuildingContructed += buildingId => {
@@ -434,8 +434,8 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleWarriorCopies(Map owner) : base(
 				owner,
-				showRandomly: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
-				showPriority: 80,
+				characterAlreadyIntroduced: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
+				baseLevel: 80,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleWarriorCopies"])
 			{
 				m.OnAfterKeyBuildingContructed += buildingId => {
@@ -483,8 +483,8 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleVirgilOars(Map owner) : base(
 				owner,
-				showRandomly: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
-				showPriority: 90,
+				characterAlreadyIntroduced: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
+				baseLevel: 90,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleVirgilOars"])
 			{
 				m.OnAfterKeyBuildingContructed += buildingId => {
@@ -545,8 +545,8 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleCatulusKisses(Map owner) : base(
 				owner,
-				showRandomly: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
-				showPriority: 100,
+				characterAlreadyIntroduced: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
+				baseLevel: 100,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleCatulusKisses"])
 			{
 				m.OnAfterKeyBuildingContructed += buildingId => {
@@ -594,8 +594,8 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CollectibleWomanCalls(Map owner) : base(
 				owner,
-				showRandomly: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
-				showPriority: 110,
+				characterAlreadyIntroduced: owner.cityData.IsKeyBuildingConstructed(AppearsAfterKeyBuildingId),
+				baseLevel: 110,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectibleWomanCalls"])
 			{
 				m.OnAfterKeyBuildingContructed += buildingId => {

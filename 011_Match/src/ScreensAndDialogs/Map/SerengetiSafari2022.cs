@@ -1,5 +1,4 @@
 using Lime;
-using Lime.Xml;
 using System.Collections.Generic;
 
 namespace Match.ScreensAndDialogs.Map
@@ -30,7 +29,7 @@ namespace Match.ScreensAndDialogs.Map
             public SerengetiSafari2022Microphones(Map owner)
                 : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced,
                       groundAnimationFrame: 0,
-                      model: GetCollectibleMetadataConfigs(owner.City)[nameof(SerengetiSafari2022Microphones)])
+                      metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(SerengetiSafari2022Microphones)])
             {
                 if (status == Status.Missed)
                     m.Root.Tasks.Add(IntroduceTask());
@@ -61,7 +60,7 @@ namespace Match.ScreensAndDialogs.Map
             /// </summary>
             const int AppearsAfterKeyBuildingId = 0;
             public SerengetiSafari2022CorkHats(Map owner)
-                : base(owner, AppearsAfterKeyBuildingId, model: GetCollectibleMetadataConfigs(owner.City)[nameof(SerengetiSafari2022CorkHats)])
+                : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(SerengetiSafari2022CorkHats)])
             {
                 // The blend value 7 here matches the other collectibles on this map.
                 if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
@@ -73,7 +72,7 @@ namespace Match.ScreensAndDialogs.Map
         {
             const int AppearsAfterKeyBuildingId = 1;
             public SerengetiSafari2022Sausages(Map owner)
-                : base(owner, AppearsAfterKeyBuildingId, model: GetCollectibleMetadataConfigs(owner.City)[nameof(SerengetiSafari2022Sausages)])
+                : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(SerengetiSafari2022Sausages)])
             {
                 if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
                     character.AttachSimpleAnimationBlender(7);
@@ -84,7 +83,7 @@ namespace Match.ScreensAndDialogs.Map
         {
             const int AppearsAfterKeyBuildingId = 2;
             public SerengetiSafari2022BirthdayInvations(Map owner)
-                : base(owner, AppearsAfterKeyBuildingId, model: GetCollectibleMetadataConfigs(owner.City)[nameof(SerengetiSafari2022BirthdayInvations)])
+                : base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(SerengetiSafari2022BirthdayInvations)])
             {
                 if (status == Status.Reward && Root.TryFind<Widget>("Char", out var character))
                     character.AttachSimpleAnimationBlender(7);

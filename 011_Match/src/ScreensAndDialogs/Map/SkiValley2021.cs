@@ -28,7 +28,7 @@ namespace Match.ScreensAndDialogs.Map
 
 					if (status == Status.Reward && Root.TryFind("Char", out var icon))
 					{
-						global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+						Toolbox.AttachSimpleAnimationBlender(icon, 7);
 					}
 				}
 			}
@@ -69,7 +69,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -83,7 +83,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -97,7 +97,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}

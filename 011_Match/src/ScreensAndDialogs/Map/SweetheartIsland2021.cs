@@ -36,7 +36,7 @@ namespace Match.ScreensAndDialogs.Map
 
 					if (status == Status.Reward && Root.TryFind("Char", out var icon))
 					{
-						global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+						Toolbox.AttachSimpleAnimationBlender(icon, 7);
 					}
 				}
 			}
@@ -70,7 +70,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -84,7 +84,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -98,7 +98,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}

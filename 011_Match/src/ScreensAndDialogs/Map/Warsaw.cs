@@ -38,8 +38,8 @@ namespace Match.ScreensAndDialogs.Map
 					owner,
 					introduce: owner.cityData.Levels.Count > 0 || characterIntroduced,
 					id: 0,
-					collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["WarsawSheetMusic"],
-					speed: 10
+					metadata: GetCollectibleMetadataConfigs(owner.City)["WarsawSheetMusic"],
+					itemsCount: 10
 				)
 			{
 				// Uncollected characters queue the intro task. Rewarded ones get the 7-frame
@@ -76,7 +76,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 0;
 
 			public WarsawBook(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["WarsawBook"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["WarsawBook"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -91,7 +91,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 1;
 
 			public WarsawHelmet(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["WarsawHelmet"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["WarsawHelmet"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -106,7 +106,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 2;
 
 			public WarsawSouvenir(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["WarsawSouvenir"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["WarsawSouvenir"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -124,7 +124,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 4;
 
 			public WarsawPen(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["WarsawPen"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["WarsawPen"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -139,7 +139,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 5;
 
 			public WarsawWhistle(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["WarsawWhistle"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["WarsawWhistle"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -154,7 +154,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 6;
 
 			public WarsawBowTie(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["WarsawBowTie"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["WarsawBowTie"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -172,7 +172,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 8;
 
 			public WarsawBeads(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["WarsawBeads"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["WarsawBeads"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -187,7 +187,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 9;
 
 			public WarsawCap(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["WarsawCap"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["WarsawCap"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {
@@ -202,7 +202,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 10;
 
 			public WarsawGlasses(Map owner)
-				: base(owner, AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["WarsawGlasses"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["WarsawGlasses"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {

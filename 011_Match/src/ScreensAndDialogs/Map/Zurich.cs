@@ -47,7 +47,7 @@ namespace Match.ScreensAndDialogs.Map
 
 					if (status == Status.Reward && Root.TryFind("Char", out var icon))
 					{
-						global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+						Toolbox.AttachSimpleAnimationBlender(icon, 7);
 					}
 				}
 			}
@@ -82,7 +82,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -96,7 +96,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -110,7 +110,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -124,7 +124,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -138,7 +138,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -152,7 +152,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -166,7 +166,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -180,7 +180,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}
@@ -194,7 +194,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (status == Status.Reward && Root.TryFind("Char", out var icon))
 				{
-					global::Toolbox.AttachSimpleAnimationBlender(icon, 7);
+					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
 			}
 		}

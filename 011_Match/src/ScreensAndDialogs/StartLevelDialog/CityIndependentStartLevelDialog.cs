@@ -1,5 +1,4 @@
 using Lime;
-using Colors = Lime.Colors;
 using Application = Lime.Application;
 
 namespace Match.ScreensAndDialogs.StartLevelDialog

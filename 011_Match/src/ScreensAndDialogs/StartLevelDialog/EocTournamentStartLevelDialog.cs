@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using Lime;
 using Match.Tutorial;
-using Tangerine.Core;
 
 namespace Match.ScreensAndDialogs.StartLevelDialog
 {

@@ -8,7 +8,6 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 	using Map;
 	using ScreensAndDialogs.GameScreen;
 	using Match.Tutorial;
-    using Kontagent;
 
 	public class StartLevelDialog : Dialog
 	{
@@ -346,11 +345,11 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 					(object)new { levelNum = levelIndex + 1 };
 
 				// The tier is clamped to 0 to 3 for analytics. A value of -1 is reported as 0.
-				Kontagent.Kontagent.FireEvent(kontagentName, numItems, tier.Clamp(0, 3),
+				Kontagent.FireEvent(kontagentName, numItems, tier.Clamp(0, 3),
 					"economy", "prelevel", "purchase", param2);
 
 
-				Kontagent.Kontagent.FireEvent(kontagentName, price, 0,
+				Kontagent.FireEvent(kontagentName, price, 0,
 					"economy", "premium_currency_spend", "item_purchase", param2);
 
                 // The label uses numbers that start at 1. For example, level index 4 with branch 1
@@ -484,11 +483,11 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 			}
 
 			sendKontagentBoosterPurchaseEvent = (kontagentName, numItems, price) => {
-				Kontagent.Kontagent.FireEvent(
+				Kontagent.FireEvent(
 					kontagentName, numItems, 0,
 					"economy", "prelevel", "purchase",
 					new { levelNum = soLevelIndex + 1 });
-				Kontagent.Kontagent.FireEvent(
+				Kontagent.FireEvent(
 					kontagentName, price, 0,
 					"economy", "premium_currency_spend", "item_purchase",
 					new { levelNum = soLevelIndex + 1 });
@@ -968,7 +967,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 				The.Progress.RewardedVideoStartLevelLastSeenDateTime = TimeServer.GetTime();
 				onCompleteRewardedVideo.SafeInvoke();
 
-				Kontagent.Kontagent.FireEvent("watched", 1,1, "rewarded_video", "start_level", "", new { on_off = "ironsource" });
+				Kontagent.FireEvent("watched", 1,1, "rewarded_video", "start_level", "", new { on_off = "ironsource" });
 			};
 
 			  if (VideoAdManager.IsAdReady(VideoAdManager.VideoLocation.StartOfLevel)) {

@@ -6,8 +6,6 @@ using Lime;
 using Match.ScreensAndDialogs.GameScreen;
 using System.IO;
 using static Match.DataTracking;
-using BigFish.Assets;
-using BigFish;
 using System.Collections;
 using Match.Tutorial;
 using TravelMatch.Types;

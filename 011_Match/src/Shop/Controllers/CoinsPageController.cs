@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BigFish.Framework;
-using BigFish.Framework.Input;
 using Lime;
 using Match.Advertisement;
 using Match.Events;

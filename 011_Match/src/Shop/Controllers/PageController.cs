@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Collections.Generic;
-using BigFish.iOS.SDK;
 using Lime;
 using Match.Components;
 using static Match.DataTracking;

@@ -4,7 +4,6 @@ using System.Linq;
 using Lime;
 using Match.ExtraLives;
 using Match.Shop.Upgrades;
-using Tangerine.Core;
 using Yuzu;
 
 namespace Match.Shop.Controllers

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Lime;
 using Match.BuildYourIsland.IslandMap;
 using Match.Events.GummyOlympics.Dialogs;
@@ -48,7 +49,7 @@ namespace Match.Source.Utility
 				CheckForEmptyCollections = true,
 				Meta = new MetaOptions
 				{
-					RequiredAttribute = typeof(YuzuMember),
+					RequiredAttribute = typeof(YuzuMemberAttribute),
 					MemberAttribute = typeof(FlagsAttribute)
 				}
 			},

@@ -7,9 +7,7 @@ using Android.OS;
 using Android.App;
 using Android.Widget;
 using Android.Graphics;
-using TravelMatch.Game.Utility;
 using System.Reflection;
-using RaveSocial;
 using System.Linq;
 
 namespace TravelMatch.Android

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.OS;
 using Lime;
 using Android.Support.V4.App;
-using TravelMatch.Game.Utility;
 using Android.Graphics;
 using Android.Widget;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BigFishSDK.Utils.Extensions;
 using Match.Events.GummyOlympics.Dialogs.Common;
 using Lime;
 

@@ -6,7 +6,6 @@ using Match.Events.GummyOlympics.Dialogs.Common;
 using Match.Events.GummyOlympics.Dialogs.EventDialog.PlayGroup;
 using Match.ScreensAndDialogs.Map;
 using Match.Tutorial;
-using WidgetExtensions = Match.Events.GummyOlympics.Dialogs.WidgetExtensions;
 
 namespace Match.Events.GummyOlympics.Dialogs.EventDialog.FlowEvents
 {

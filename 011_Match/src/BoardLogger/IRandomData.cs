@@ -1,0 +1,9 @@
+namespace Match.BoardLogger
+{
+	/// <summary>
+	/// A random-number event recorded in a board log frame.
+	/// </summary>
+	public interface IRandomData
+	{
+	}
+}

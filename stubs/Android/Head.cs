@@ -1,0 +1,377 @@
+// Stand-in for the Mono.Android host classes that the Android head (activities, services, notifications) names:
+// lifecycle methods are plain virtuals that the start calls; intents and bundles keep their extras; the system
+// services, alarms and notifications answer their type's default, as no Android system runs here.
+using System;
+using System.Collections.Generic;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Views;
+
+namespace Android
+{
+	public sealed class Resource
+	{
+		public sealed class Style
+		{
+			public const int ThemeNoTitleBarFullScreen = 16973831;
+		}
+	}
+}
+
+namespace Android.Runtime
+{
+	public static class ResourceIdManager
+	{
+		public static void UpdateIdValues () { }
+	}
+}
+
+namespace Java.Lang
+{
+	public sealed partial class Class
+	{
+		public string Name { get; private set; }
+		public static Class FromType (Type type) => new Class { Name = type.FullName };
+	}
+
+	public sealed partial class String
+	{
+		public static String ValueOf (string value) => new String (value);
+	}
+
+	public static class JavaSystem
+	{
+		public static long CurrentTimeMillis () => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds ();
+		public static string GetProperty (string key) => null;
+	}
+}
+
+namespace Java.Interop
+{
+	[AttributeUsage (AttributeTargets.Method)]
+	public sealed class ExportAttribute : Attribute { }
+}
+
+namespace Java.IO
+{
+	public class File : Java.Lang.Object { }
+}
+
+namespace Android.Content
+{
+	public abstract partial class Context
+	{
+		public const string ActivityService = "activity";
+		public const string AlarmService = "alarm";
+		public const string JobSchedulerService = "jobscheduler";
+
+		protected Context () { }
+		public Context ApplicationContext => this;
+		public string PackageName => null;
+		public Android.Content.Res.Resources Resources { get; } = new Android.Content.Res.Resources ();
+		public Java.Lang.Object GetSystemService (string name) => null;
+		public virtual void StartActivity (Intent intent) { }
+		public ComponentName StartService (Intent service) => null;
+		public Intent RegisterReceiver (BroadcastReceiver receiver, IntentFilter filter) => null;
+		public void UnregisterReceiver (BroadcastReceiver receiver) { }
+		public virtual void SetTheme (int resid) { }
+	}
+
+	public sealed class ComponentName : Java.Lang.Object
+	{
+		public ComponentName (Context context, Java.Lang.Class cls) { }
+	}
+
+	public partial class Intent
+	{
+		public Intent () { }
+		public Intent (Context packageContext, Type type) { Class = Java.Lang.Class.FromType (type); }
+		public string Action { get; }
+		public Android.Net.Uri Data { get; }
+		public Java.Lang.Class Class { get; }
+		public Bundle Extras { get; private set; }
+
+		Intent Put (string name, object value)
+		{
+			(Extras ??= new Bundle ()).Put (name, value);
+			return this;
+		}
+
+		public Intent PutExtra (string name, bool value) => Put (name, value);
+		public Intent PutExtra (string name, int value) => Put (name, value);
+		public Intent PutExtra (string name, string value) => Put (name, value);
+
+		public Intent PutExtras (Bundle extras)
+		{
+			foreach (var p in extras.Values)
+				Put (p.Key, p.Value);
+			return this;
+		}
+
+		public bool GetBooleanExtra (string name, bool defaultValue) => Extras == null ? defaultValue : Extras.Get (name, defaultValue);
+		public int GetIntExtra (string name, int defaultValue) => Extras == null ? defaultValue : Extras.Get (name, defaultValue);
+		public string GetStringExtra (string name) => Extras?.Get<string> (name, null);
+	}
+}
+
+namespace Android.Content.Res
+{
+	public sealed partial class Resources
+	{
+		public string GetString (int id) => null;
+	}
+}
+
+namespace Android.Content.PM
+{
+	public enum ScreenOrientation
+	{
+		Landscape = 0,
+		SensorPortrait = 7,
+	}
+}
+
+namespace Android.OS
+{
+	public sealed partial class Bundle
+	{
+		internal readonly Dictionary<string, object> Values = new Dictionary<string, object> ();
+
+		internal void Put (string key, object value) { Values[key] = value; }
+		internal T Get<T> (string key, T defaultValue) => Values.TryGetValue (key, out var v) && v is T t ? t : defaultValue;
+		public string GetString (string key, string defaultValue) => Get (key, defaultValue);
+	}
+
+	public enum BuildVersionCodes
+	{
+		JellyBean = 16,
+	}
+
+	public static class Build
+	{
+		public static class VERSION
+		{
+			/// <summary>The host's API level; no device is there, so it stays 0 unless the start sets it.</summary>
+			public static BuildVersionCodes SdkInt;
+		}
+	}
+
+	public static class SystemClock
+	{
+		public static long ElapsedRealtime () => System.Environment.TickCount64;
+	}
+
+	public static class Environment
+	{
+		public const string DirectoryMovies = "Movies";
+		public static Java.IO.File GetExternalStoragePublicDirectory (string type) => null;
+	}
+}
+
+namespace Android.Views
+{
+	[Flags]
+	public enum StatusBarVisibility
+	{
+		Visible = 0,
+		LayoutStable = 0x100,
+		LayoutHideNavigation = 0x200,
+		LayoutFullscreen = 0x400,
+	}
+
+	[Flags]
+	public enum SystemUiFlags
+	{
+		Fullscreen = 0x4,
+	}
+
+	public partial class View
+	{
+		internal View () { }
+		public StatusBarVisibility SystemUiVisibility { get; set; }
+	}
+
+	public class Window : Java.Lang.Object
+	{
+		public View DecorView { get; } = new View ();
+	}
+}
+
+namespace Android.App
+{
+	public sealed partial class ActivityAttribute
+	{
+		public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
+	}
+
+	[AttributeUsage (AttributeTargets.Class)]
+	public sealed class ServiceAttribute : Attribute
+	{
+		public bool Enabled { get; set; }
+		public bool Exported { get; set; }
+		public string Permission { get; set; }
+	}
+
+	public static class Application
+	{
+		public static System.Threading.SynchronizationContext SynchronizationContext { get; } = new System.Threading.SynchronizationContext ();
+	}
+
+	/// <summary>Lifecycle virtuals that the start calls in the host's order; the bases do nothing.</summary>
+	public partial class Activity
+	{
+		public Activity () { }
+		public Intent Intent { get; set; }
+		public Window Window { get; } = new Window ();
+		public Android.Content.PM.ScreenOrientation RequestedOrientation { get; set; }
+		public void Finish () { }
+		protected virtual void OnCreate (Bundle savedInstanceState) { }
+		protected virtual void OnStart () { }
+		protected virtual void OnResume () { }
+		protected virtual void OnPause () { }
+		protected virtual void OnStop () { }
+		protected virtual void OnDestroy () { }
+		protected virtual void OnNewIntent (Intent intent) { }
+		protected virtual void OnActivityResult (int requestCode, Result resultCode, Intent data) { }
+		public virtual void OnBackPressed () { }
+		public virtual void OnLowMemory () { }
+		public virtual void OnConfigurationChanged (Android.Content.Res.Configuration newConfig) { }
+		public virtual void OnWindowFocusChanged (bool hasFocus) { }
+		public virtual bool OnPrepareOptionsMenu (IMenu menu) => false;
+	}
+
+	public abstract class Service : Context
+	{
+		public virtual void OnCreate () { }
+		public virtual void OnDestroy () { }
+	}
+
+	public abstract class IntentService : Service
+	{
+		protected abstract void OnHandleIntent (Intent intent);
+	}
+
+	public sealed class ActivityManager : Java.Lang.Object
+	{
+		public int MemoryClass => 0;
+	}
+
+	public sealed class Notification : Java.Lang.Object { }
+
+	[Flags]
+	public enum PendingIntentFlags
+	{
+		UpdateCurrent = 0x8000000,
+		CancelCurrent = 0x10000000,
+		OneShot = 0x40000000,
+	}
+
+	public sealed class PendingIntent : Java.Lang.Object
+	{
+		public static PendingIntent GetActivity (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => null;
+		public static PendingIntent GetBroadcast (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => null;
+	}
+
+	public enum AlarmType
+	{
+		ElapsedRealtime = 3,
+	}
+
+	public sealed class AlarmManager : Java.Lang.Object
+	{
+		public void Set (AlarmType type, long triggerAtMillis, PendingIntent operation) { }
+	}
+}
+
+namespace Android.App.Job
+{
+	public enum BackoffPolicy
+	{
+		Linear = 0,
+	}
+
+	public enum NetworkType
+	{
+		Any = 1,
+	}
+
+	public sealed class JobParameters : Java.Lang.Object { }
+
+	public abstract class JobService : Service
+	{
+		public abstract bool OnStartJob (JobParameters @params);
+		public abstract bool OnStopJob (JobParameters @params);
+		public void JobFinished (JobParameters @params, bool wantsReschedule) { }
+	}
+
+	public sealed partial class JobScheduler
+	{
+		public int Schedule (JobInfo job) => 0;
+		public void Cancel (int jobId) { }
+	}
+
+	public sealed partial class JobInfo
+	{
+		public sealed class Builder : Java.Lang.Object
+		{
+			public Builder (int jobId, ComponentName jobService) { }
+			public Builder SetBackoffCriteria (long initialBackoffMillis, BackoffPolicy backoffPolicy) => this;
+			public Builder SetRequiredNetworkType (NetworkType networkType) => this;
+			public Builder SetRequiresCharging (bool requiresCharging) => this;
+			public Builder SetRequiresDeviceIdle (bool requiresDeviceIdle) => this;
+			public JobInfo Build () => new JobInfo ();
+		}
+	}
+}
+
+namespace Android.Widget
+{
+	public class RemoteViews : Java.Lang.Object
+	{
+		public RemoteViews (string packageName, int layoutId) { }
+		public void SetTextViewText (int viewId, string text) { }
+	}
+}
+
+namespace Android.Support.V4.App
+{
+	public partial class FragmentActivity
+	{
+		public FragmentActivity () { }
+	}
+
+	public class NotificationCompat : Java.Lang.Object
+	{
+		public abstract class Style : Java.Lang.Object { }
+
+		public class BigTextStyle : Style
+		{
+			public BigTextStyle BigText (string cs) => this;
+			public BigTextStyle SetBigContentTitle (string title) => this;
+			public BigTextStyle SetSummaryText (string cs) => this;
+		}
+
+		public class Builder : Java.Lang.Object
+		{
+			public Builder (Context context, string channelId) { }
+			public Builder SetAutoCancel (bool autoCancel) => this;
+			public Builder SetContentIntent (PendingIntent intent) => this;
+			public Builder SetContentText (string text) => this;
+			public Builder SetContentTitle (string title) => this;
+			public Builder SetCustomContentView (Android.Widget.RemoteViews contentView) => this;
+			public Builder SetLargeIcon (Android.Graphics.Bitmap icon) => this;
+			public Builder SetSmallIcon (int icon) => this;
+			public Builder SetStyle (Style style) => this;
+			public Builder SetWhen (long when) => this;
+			public Notification Build () => new Notification ();
+		}
+	}
+
+	public sealed class NotificationManagerCompat : Java.Lang.Object
+	{
+		public static NotificationManagerCompat From (Context context) => new NotificationManagerCompat ();
+		public void Notify (int id, Notification notification) { }
+		public void CancelAll () { }
+	}
+}
