@@ -44,7 +44,7 @@ namespace Match
 				return;
 			}
 			value = 0;
-			scoreUpdater.Set(0, instant: true);
+			scoreUpdater.Set(0, immediate: true);
 
 			playBoard.CalcBoardMaxMins(out var max, out var min);
 			isAnimated = true;
@@ -70,7 +70,7 @@ namespace Match
 		public void Add(int score, float duration = 0.5f)
 		{
 			value += score;
-			scoreUpdater.Set(value, instant: false, duration: duration);
+			scoreUpdater.Set(value, immediate: false, duration: duration);
 		}
 
 		public void Update(float delta)

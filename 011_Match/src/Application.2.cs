@@ -916,6 +916,9 @@ namespace Match
 			return gdprShown;
 		}
 
+		public void ReloadLocalizationDictionary(string baseName) =>
+			Lime.Localization.Dictionary = ReadLocalizationDictionaryAsync(CancellationToken.None, true, baseName).Result;
+
 		public IEnumerator<object> ReloadLocalizationDictionaryTask(string baseName = "Dictionary")
 		{
 			var task = ReadLocalizationDictionaryAsync(CancellationToken.None, checkProgress: true, baseName);

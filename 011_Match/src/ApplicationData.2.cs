@@ -30,7 +30,7 @@ namespace Match
 		}
 
 		static string GetLastSyncedProfilePath(string owner) =>
-			Path.Combine(Toolbox.GetDataDirectory(Toolbox.DataDirectoryType.Documents), GetOrCreateProfileFolderPath(owner), "LastSynced");
+			Path.Combine(Toolbox.GetDataDirectory(DataDirectoryType.Documents), GetOrCreateProfileFolderPath(owner), "LastSynced");
 
 		public void SaveLastSyncedProfile(string owner, GameProgress progress) =>
 			The.Persistence.WriteToFile(GetLastSyncedProfilePath(owner), progress, Lime.Persistence.Format.Yuzu);

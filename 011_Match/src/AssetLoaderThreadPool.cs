@@ -62,7 +62,7 @@ namespace Match
 			// the work ends, even when it throws.
 			Action wrapWork = () => {
 				try {
-					AssetBundle.SetCurrent(bundle, forbidUnloadAssetBundle: false);
+					AssetBundle.SetCurrent(bundle, false);
 					action();
 				} finally {
 					aggregateAssetBundle?.UnlockAttaching();

@@ -94,7 +94,7 @@ namespace Match
 			}
 		}
 
-		protected bool TryRunHideAnimation(Animation animation, string marker)
+		protected bool TryRunHideAnimation(Animation animation, string marker = "Hide")
 		{
 			if (animation.TryRun(marker))
 			{

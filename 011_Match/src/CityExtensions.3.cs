@@ -367,7 +367,7 @@ namespace Match
                 // A city with no case reads the map's key building configs. If the map has none,
                 // the result is null rather than an exception.
                 default:
-                    List<KeyBuildingConfig> configs = Map.GetKBConfigs(city);
+                    var configs = Map.GetKBConfigs(city);
                     if (configs != null)
                     {
                         return configs[kbId].HelperMessage;

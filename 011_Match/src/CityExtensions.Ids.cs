@@ -31,6 +31,19 @@ namespace Match
 
 		public static string GetString(this City city) => city.Id();
 
+		/// <summary>The city whose Id() is <paramref name="id"/>.</summary>
+		public static bool TryParseCity(this string id, out City city)
+		{
+			foreach (var c in Toolbox.GetEnumValues<City>()) {
+				if (c.Id() == id) {
+					city = c;
+					return true;
+				}
+			}
+			city = default;
+			return false;
+		}
+
 		public static string NextCityId(this City city) => city.NextCity().Id();
 
 		/// <summary>The bundle field of DLCBundles named as the city's id; a reskinnable city has a bundle per config id; null where the city has none.</summary>

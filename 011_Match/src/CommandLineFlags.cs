@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using Yuzu.Util;
 using Lime;
 using static System.Environment;
 

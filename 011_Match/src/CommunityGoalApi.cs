@@ -22,7 +22,7 @@ namespace Match
 			json["name"] = communityGoalName;
 			json["contribution"] = contribution;
 			var serverUrl = RemoteStorage.GetServerUrl() + "/commit_contribution_to_community_goal.php";
-			var result = await Instance.PostString(serverUrl, json.ToString());
+			var result = await Instance.PostString(serverUrl, json.ToString(), default);
 			// A success reply must have an empty body; any text is turned into an error so callers
 			// never treat an unexpected reply as a committed contribution.
 			if (result.Status == StatusCode.Ok && !result.Value.IsNullOrWhiteSpace())

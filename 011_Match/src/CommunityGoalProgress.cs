@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ProtoBuf;
 using Yuzu;
-using Yuzu.Metadata;
 
 namespace Match
 {

@@ -76,7 +76,7 @@ namespace Match
 				builder
 					.SetCity(city)
 					.SetOnExitAction(onExit)
-					.SetRequiredPages(ShopPages.Vouchers)
+					.SetRequiredPages(new[] { ShopPages.Vouchers })
 					.SetRequestedPage(ShopPages.Vouchers);
 				return builder.Build(ShopType.Unknown);
 			}
@@ -113,7 +113,7 @@ namespace Match
 				builder
 					.SetCity(city)
 					.SetOnExitAction(onExit)
-					.SetRequiredPages(ShopPages.Pearls)
+					.SetRequiredPages(new[] { ShopPages.Pearls })
 					.SetRequestedPage(ShopPages.Pearls);
 				return builder.Build(ShopType.Unknown);
 			}

@@ -129,7 +129,8 @@ namespace Match
 			FireEvent("economy", kind, subject ?? "", action, amount, new StandardStats(), new LocationStats(city, level, tier),
 				new UserStats(), new BalanceStats(city), new FlagStats());
 
-		public static void FireEventSpendGold(int amount, string subject, City? city = null) => FireEconomyEvent("spend", "gold", amount, subject, city);
+		public static void FireEventSpendGold(int amount, string subject, City? city = null, string level = "", int tier = 0) =>
+			FireEconomyEvent("spend", "gold", amount, subject, city, level, tier);
 
 		public static void FireEventSpendVouchers(int amount, string subject, City? city = null) => FireEconomyEvent("spend", "vouchers", amount, subject, city);
 

@@ -73,9 +73,12 @@ namespace Match
 
 		public class LocationStats : StatGroup
 		{
+			public City? LocationCity { get; }
+
 			public LocationStats(City? city = null, string lvl_title = "", int tier = 0, int difficulty = 0, string mp_myStageType = "",
 				string reason = "", int attempt = 0, bool mp_miss = false, bool blockerBombs = false, object level_hash = null, int helper = 0)
 			{
+				LocationCity = city;
 				Set("city", city?.ToString() ?? "");
 				Set("level", lvl_title ?? "");
 				Set("tier", tier);

@@ -335,8 +335,8 @@ public class Dialog : IDisposable
 	{
 		// Both animators are cloned so the layout code can rebuild the live keys from the
 		// originals without drift.
-		w.Animators.TryFind("Size", out var sizeAnimator, nodeId: null);
-		w.Animators.TryFind("Position", out var positionAnimator, nodeId: null);
+		w.Animators.TryFind("Size", out var sizeAnimator, animationId: null);
+		w.Animators.TryFind("Position", out var positionAnimator, animationId: null);
 		
 		w.Components.Add(new SavedSizeAndPositionComponent {
 			Size = w.Size,

@@ -24,7 +24,7 @@ namespace Match
 		public static bool TryParse(string config, out DifficultyConfig result)
 		{
 			MsonObject obj;
-			if (MsonParser.MsonParser.TryParse(config, out obj)) {
+			if (MsonParser.TryParse(config, out obj)) {
 				var dict = obj.AsDictionary;
 				result = new DifficultyConfig();
 

@@ -289,11 +289,11 @@ namespace Match
 
 			var cityProgress = progress.GetCityData (city);
 			Resources resourcesBefore = new Resources (
-				gemsResources: progress.GemsResources,
-				techResources: cityProgress.TechResources,
-				scienceResources: cityProgress.ScienceResources,
-				artResources: cityProgress.ArtResources,
-				baseResources: progress.Gold
+				greenGem: progress.GemsResources,
+				tech: cityProgress.TechResources,
+				science: cityProgress.ScienceResources,
+				art: cityProgress.ArtResources,
+				gold: progress.Gold
 			);
 
 			// A hint records no change. It stores the price being hinted as Required, so Diff
@@ -317,11 +317,11 @@ namespace Match
 
 			var cityProgress = progress.GetCityData (city);
 			Resources resourcesBefore = new Resources (
-				gemsResources: progress.GemsResources,
-				techResources: cityProgress.TechResources,
-				scienceResources: cityProgress.ScienceResources,
-				artResources: cityProgress.ArtResources,
-				baseResources: progress.Gold
+				greenGem: progress.GemsResources,
+				tech: cityProgress.TechResources,
+				science: cityProgress.ScienceResources,
+				art: cityProgress.ArtResources,
+				gold: progress.Gold
 			);
 
 			var levelConfig = CityTools.GetConfig (city);

@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using RainbowDash;
 using TravelMatch.Types;
 using Match.ScreensAndDialogs.Map;
+using Match.Tutorial;
 using static Lime.StringExtensions;
 using Schema = Match.Analytics.StatisticsSchema.Data.EventData;
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Lime;
 using Match.ScreensAndDialogs.Map;
 using Match.Overlay.Modes;

@@ -855,7 +855,7 @@ namespace Match
             if (otherAction == null)
                 return MessageActionType.UNKOWN;
 
-            return Toolbox.TryParseEnum(otherAction.type, true, out var type)
+            return Toolbox.TryParseEnum<MessageActionType>(otherAction.type, true, out var type)
                 ? type
                 : MessageActionType.UNKOWN;
         }

@@ -8,6 +8,7 @@ using Lime;
 using Match.DecorativeEvents;
 using Match.DecorativeEventsLite;
 using Match.Tournament;
+using Match.Tutorial;
 using Match.ExtraLives;
 using Match.LiveOpsLite;
 using Match.BuildYourIsland;

@@ -490,7 +490,7 @@ namespace Match
 			Root["TravelVoucherGroup/Rotation/Btn"].Clicked = () => {
 				new ShopBuilder()
 					.SetOnExitAction((sender, auto) => RefreshVoucherCounter(true))
-					.SetRequiredPages(ShopPages.Vouchers)
+					.SetRequiredPages(new[] { ShopPages.Vouchers })
 					.SetRequestedPage(ShopPages.Vouchers)
 					.Build(ShopType.Vouchers);
 			};

@@ -16,11 +16,11 @@ namespace Match
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.IsKeyPressed(key);
-                }, Key.Control, responseConditionValue: true)
+                }, Key.Control, addKeyToDescription: true)
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.WasKeyPressed(key);
-                }, Key.J, responseConditionValue: true)
+                }, Key.J, addKeyToDescription: true)
                 .Build(delegate
                 {
                     CfgManager.LoadConfigAsync(Toolbox.GetRaveID(), The.Progress);
@@ -30,7 +30,7 @@ namespace Match
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.WasKeyPressed(key);
-                }, Key.L, responseConditionValue: true)
+                }, Key.L, addKeyToDescription: true)
                 .Build(delegate
                 {
                     Widget badgeWidget = Node.Load<Widget>("Shell/Events/LiveOpsLite/EventBadge");
@@ -45,7 +45,7 @@ namespace Match
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.WasKeyPressed(key);
-                }, Key.A, responseConditionValue: true)
+                }, Key.A, addKeyToDescription: true)
                 .Build(delegate
                 {
                     TrialLifeLifter.TrialLifeLifter.Badge badge = badgeManager.GetFirstBadgeOfType<TrialLifeLifter.TrialLifeLifter.Badge>();
@@ -56,7 +56,7 @@ namespace Match
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.WasKeyPressed(key);
-                }, Key.S, responseConditionValue: true)
+                }, Key.S, addKeyToDescription: true)
                 .Build(delegate
                 {
                     BadgeManager.UseNewMaterial = !BadgeManager.UseNewMaterial;
@@ -66,7 +66,7 @@ namespace Match
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.WasKeyPressed(key);
-                }, Key.P, responseConditionValue: true)
+                }, Key.P, addKeyToDescription: true)
                 .Build(delegate
                 {
                     Widget badgeWidget = (Root["ControlPanel"] as Widget).DescendantsOf<Widget>("FakeBadge").LastOrDefault();
@@ -88,11 +88,11 @@ namespace Match
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.IsKeyPressed(key);
-                }, Key.Control, responseConditionValue: true)
+                }, Key.Control, addKeyToDescription: true)
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.WasKeyPressed(key);
-                }, Key.S, responseConditionValue: true)
+                }, Key.S, addKeyToDescription: true)
                 .Build(delegate
                 {
                     DumpManager.SaveApplicationDataDumpLocally();
@@ -102,11 +102,11 @@ namespace Match
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.IsKeyPressed(key);
-                }, Key.Control, responseConditionValue: true)
+                }, Key.Control, addKeyToDescription: true)
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.WasKeyPressed(key);
-                }, Key.R, responseConditionValue: true)
+                }, Key.R, addKeyToDescription: true)
                 .Build(delegate
                 {
                     DumpManager.ApplyLocalApplicationDataDump();
@@ -116,7 +116,7 @@ namespace Match
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.WasKeyPressed(key);
-                }, Key.Number0, responseConditionValue: true)
+                }, Key.Number0, addKeyToDescription: true)
                 .Build(delegate
                 {
                     RotateCamera(0f, 0f);
@@ -126,11 +126,11 @@ namespace Match
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.IsKeyPressed(key);
-                }, Key.T, responseConditionValue: true)
+                }, Key.T, addKeyToDescription: true)
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.WasKeyPressed(key);
-                }, Key.Mouse0, responseConditionValue: true)
+                }, Key.Mouse0, addKeyToDescription: true)
                 .Build(delegate
                 {
                     // The tag keeps more than one debug tutorial from running at once.
@@ -144,7 +144,7 @@ namespace Match
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.WasKeyPressed(key);
-                }, Key.F, responseConditionValue: true)
+                }, Key.F, addKeyToDescription: true)
                 .Build(delegate
                 {
                     SelectCity(cityInfoChain[0]);
@@ -155,7 +155,7 @@ namespace Match
                 {
                     // Key L is also bound to the fake-badge cheat, so one press triggers both.
                     return Input.WasKeyPressed(key);
-                }, Key.L, responseConditionValue: true)
+                }, Key.L, addKeyToDescription: true)
                 .Build(delegate
                 {
                     SelectCity(cityInfoChain.Last());
@@ -165,7 +165,7 @@ namespace Match
                 .AddKeyCondition(delegate (Key key)
                 {
                     return Input.WasKeyPressed(key);
-                }, Key.C, responseConditionValue: true)
+                }, Key.C, addKeyToDescription: true)
                 .Build(delegate
                 {
                     SelectCity(GetCurrentCityInfo());

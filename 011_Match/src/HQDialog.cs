@@ -9,7 +9,7 @@ namespace Match
 		private WebBrowser browser;
 
 		public HQDialog(Action onBack = null)
-		:base(@"Shell/HQDialog", show: "Show", backgroundWidget: Layer.Dialog, disableBackPressed: false, purchaseLocation: DataTracking.PurchaseLocation.None)
+		:base(@"Shell/HQDialog", animation: "Show", layer: Layer.Dialog, purchaseLocation: DataTracking.PurchaseLocation.None)
 		{
 			this.onBack = onBack;
 			var btnClose = Root["BtnClose"];

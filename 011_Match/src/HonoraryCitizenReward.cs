@@ -11,7 +11,7 @@ namespace Match
 		public static bool CanBeShown => !The.Progress.HonoraryCitizen && The.Progress.IsEligibleForHonoring;
 
 		public HonoraryCitizenReward() :
-			base(@"Shell/HonoraryCitizenReward", show: "Show", backgroundWidget: Layer.Dialog, disableBackPressed: false, purchaseLocation: DataTracking.PurchaseLocation.None)
+			base(@"Shell/HonoraryCitizenReward", "Show", Layer.Dialog, false, purchaseLocation: DataTracking.PurchaseLocation.None)
 		{
 			// Saved immediately, so the reward is not offered again even if the dialog is never
 			// dismissed.

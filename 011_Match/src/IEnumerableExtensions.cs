@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Lime;
 
 namespace Match
@@ -57,6 +58,19 @@ namespace Match
 			foreach (var e in events) {
 				e.Unblock(blockSource);
 			}
+		}
+
+		/// <summary> Up to count items picked at random, in their original order. </summary>
+		public static IEnumerable<T> GetRandomSubsequence<T>(this IEnumerable<T> items, int count)
+		{
+			var list = items.ToList();
+			return Enumerable.Range(0, list.Count).OrderBy(_ => Mathf.RandomGenerator.Next()).Take(count).OrderBy(i => i).Select(i => list[i]);
+		}
+
+		public static IEnumerable<T> Shuffle<T>(this IEnumerable<T> items, Random random = null)
+		{
+			random ??= Mathf.RandomGenerator;
+			return items.OrderBy(_ => random.Next()).ToList();
 		}
 	}
 }

@@ -1,5 +1,5 @@
 using Lime;
-using Match.ScreensAndDialogs;
+using StartLevelDialog = Match.ScreensAndDialogs.StartLevelDialog;
 
 namespace Match
 {

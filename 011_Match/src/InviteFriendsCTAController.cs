@@ -256,7 +256,7 @@ namespace Match
 			{
 				return false;
 			}
-			if (!The.Progress.GetCityData(City.Sydney).IsLevelUnlocked(minLevel - 1))
+			if (!The.Progress.GetCityData(City.Sydney).IsLevelUnlocked(minLevel - 1, -1))
 			{
 				return false;
 			}

@@ -30,7 +30,7 @@ public class ListViewWithSliderBG : ListView
 			// frame must contain that child.
 			sliderBG.InsertAfter(frame["SliderGroup"]);
 			sliderBGShowHide = new ShowHide(sliderBG.DefaultAnimation);
-			sliderBGShowHide.Hide(immediately: true);
+			sliderBGShowHide.Hide(true);
 			Content.LateTasks.Add(ShowSliderBGWhenScrollingTask());
 			Content.LateTasks.Add(AdjustSliderBGTask());
 		}
@@ -45,7 +45,7 @@ public class ListViewWithSliderBG : ListView
 			// the background is hidden.
 			lateTask.Advance(1f);
 		}
-		sliderBGShowHide?.Hide(immediately: true);
+		sliderBGShowHide?.Hide(true);
 		slider.RunAnimation("Def");
 	}
 

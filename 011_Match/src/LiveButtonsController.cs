@@ -183,7 +183,7 @@ namespace Match
             {
                 // Rounds up, so a wait of 1.2 hours is shown as 2 hours.
                 int hours = (int)Math.Ceiling(The.ApplicationData.TimeUntilNextLifeShareOrRequest().TotalHours);
-                new AlertDialog(StringExtensions.Localize("[6494]You've requested all the lives you can! Come back in {0} to ask your friends again!", Toolbox.FormatHours(hours)), Layer.Alert);
+                new AlertDialog(Lime.StringExtensions.Localize("[6494]You've requested all the lives you can! Come back in {0} to ask your friends again!", Toolbox.FormatHours(hours)), Layer.Alert);
                 return;
             }
 
@@ -198,7 +198,7 @@ namespace Match
             if (The.BrainCloud.MessagingEnabled)
             {
                 var rewardType = Social.SocialRequestType.AskForLife;
-                var prize = new PrizeData(0, "Life", PrizeCategory.Lives, rewardType);
+                var prize = new PrizeData(0, "Life", PrizeCategory.Lives, rewardType, null);
 
                 new SelectFriends(SelectFriends.Type.AskForLife, prize, "[6869]You've asked for lives!", location, city);
                 if (onSuccess != null)

@@ -424,7 +424,7 @@ namespace Match
 		void BtnBuyLivesClick()
 		{
 			Root.RunAnimation("Shade");
-			var buyLives = new BuyLives(city);
+			var buyLives = new BuyLives(city, true);
 			// The wheel-of-fortune wait starts only after a successful purchase that included the
 			// lifter.
 			buyLives.Closed = delegate(bool success, bool lifterPurchased)

@@ -38,7 +38,7 @@ namespace Match
 		/// list.
 		/// </summary>
 		public LotteryTicket(bool allowGifts, Widget map = null, SelectPrizeHandler selectPrizeHandler = null, bool claimRequiresConnection = false, City? city = null)
-			: base("Shell/LotteryTicket", "Show", Layer.Dialog, dataTrackingPurchasePlace: DataTracking.PurchaseLocation.None)
+			: base("Shell/LotteryTicket", "Show", Layer.Dialog, purchaseLocation: DataTracking.PurchaseLocation.None)
 		{
 			this.city = city;
 			this.allowGifts = allowGifts;

@@ -21,7 +21,7 @@ namespace Match
 		private Action closed;
 
 		public LotteryTicketGet(Message msg, Action closed)
-			: base("Shell/LotteryTicketGet", "Show", dataTrackingPurchasePlace: DataTracking.PurchaseLocation.None)
+			: base("Shell/LotteryTicketGet", "Show", purchaseLocation: DataTracking.PurchaseLocation.None)
 		{
 			(Root["ButtonCaption"] as IText).OverflowMode = TextOverflowMode.Minify;
 			(Root["Title"] as IText).OverflowMode = TextOverflowMode.Minify;

@@ -462,7 +462,7 @@ namespace Match
 			return !isDisabledManualy && Config.Enabled && IsAssetsAvailable();
 		}
 
-		public override bool NeedToShowExitConfirmation(LostResourcesBubble.SetupSettings settings)
+		public override bool NeedToShowExitConfirmation(City city, int level, int subLevel, int tier, bool turnMade)
 		{
 			// Confirmation is only needed when leaving would lose a streak above the base index.
 			return IsActive() && Progress.LevelStarted && Progress.CurrentMultiplierIndex != 0;

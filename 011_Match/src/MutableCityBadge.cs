@@ -14,7 +14,7 @@ namespace Match
         public override bool ShouldShow() {
             // The bundle for the current skin must attach before the badge shows.
             return base.ShouldShow() &&
-			       cityId.GetReskinnableCityBundle().Attach();
+			       DLCBundles.GetReskinnableCityBundle(cityId).Attach();
         }
     }
 }

@@ -1151,7 +1151,7 @@ namespace Match
 
 				// A reskinnable city with an unknown config has no map to return to, so the player
 				// goes to the global map.
-				if (CityTools.IsReskinnableCity(city) && ReskinnableCityConfig.GetConfig(city).IsUnknown)
+				if (city.IsReskinnableCity() && ReskinnableCityConfig.GetConfig(city).IsUnknown)
 				{
 					ReturnToGlobalMap();
 				}
@@ -1288,7 +1288,7 @@ namespace Match
 				}
 			}, delegate { /* no-op */ }, delegate
 			{
-				if (CityTools.IsReskinnableCity(city) && ReskinnableCityConfig.GetConfig(city).IsUnknown)
+				if (city.IsReskinnableCity() && ReskinnableCityConfig.GetConfig(city).IsUnknown)
 				{
 					ReturnToGlobalMap();
 				}

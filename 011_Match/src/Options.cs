@@ -177,7 +177,7 @@ namespace Match
 					CloseWithoutInvocation();
 					new Options(allowSelectedLang, onBack);
 				},
-				platform: Platform.All);
+				supportedPlatforms: Platform.All);
 
 			base.FillDebugMenuItems(menu);
 		}

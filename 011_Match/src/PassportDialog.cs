@@ -394,7 +394,7 @@ namespace Match
 
 		private void FlyCoins(Widget source, int flyAmount, Func<int> score)
 		{
-			Root.Tasks.Add(FlyItem(() => flyingCoinPrototype.Clone(), source, Root["NotEnoughCoins"]["CoinsGroup"], goldCounter, flyAmount, score));
+			Root.Tasks.Add(FlyItem(() => flyingCoinPrototype.Clone<Widget>(), source, Root["NotEnoughCoins"]["CoinsGroup"], goldCounter, flyAmount, score));
 		}
 
 		private void FlyBoosters(Widget source, int flyAmount, Func<int> score, List<ChestBonus> rewards)
@@ -402,7 +402,7 @@ namespace Match
 			List<ChestBonus> boosters = rewards.Where((ChestBonus r) => r.IsBooster || r.IsPowerUp || r.Type == ChestBonusType.Lives || r.Type == ChestBonusType.InfiniteLives).ToList();
 			Func<Widget> itemFactory = delegate
 			{
-				Widget widget = flyingBoosterPrototype.Clone();
+				Widget widget = flyingBoosterPrototype.Clone<Widget>();
 				widget["CounterGroup"].Visible = false;
 				widget["EffectTime"].Visible = false;
 				widget["Bar"].Visible = false;
@@ -422,7 +422,7 @@ namespace Match
 
 		public void FlyVouchers(Widget source, int flyAmount, Func<int> score)
 		{
-			Root.Tasks.Add(FlyItem(() => flyingVoucherPrototype.Clone(), source, Root["Vouchers"]["TravelVoucher"], voucherCounter, flyAmount, score));
+			Root.Tasks.Add(FlyItem(() => flyingVoucherPrototype.Clone<Widget>(), source, Root["Vouchers"]["TravelVoucher"], voucherCounter, flyAmount, score));
 		}
 
 		/// <summary>

@@ -419,7 +419,7 @@ namespace Match {
 			int kiteIndex = distance > 400 ? 1 : 2;
 			var props = new KiteProjecileProperties() {
 				KiteFX = "KiteNewHitFX",
-				KiteWidget = BoardAnimsFrame.Find<Widget>("Kite_" + kiteIndex).Clone(),
+				KiteWidget = BoardAnimsFrame.Find<Widget>("Kite_" + kiteIndex).Clone<Widget>(),
 				ShouldColorized = true,
 				Color = color
 			};
@@ -517,7 +517,7 @@ namespace Match {
 				break;
 			}
 			int kiteIndex = distance > 400 ? 1 : 2;
-			var kite = new KiteProjectile(BoardAnimsFrame.Find<Widget>("Kite_" + kiteIndex).Clone(), 
+			var kite = new KiteProjectile(BoardAnimsFrame.Find<Widget>("Kite_" + kiteIndex).Clone<Widget>(), 
 				CellCenter(src), 
 				CellCenter(dst), 
 				flyingTime, ItemWalkerSwapTime, 

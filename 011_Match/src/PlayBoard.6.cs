@@ -714,7 +714,7 @@ namespace Match
 						if (diff == directions[i]) {
 							// The swap counts as successful only when neither cell is squeezed. A
 							// squeezed cell leaves the clicked cell selected.
-							success = TrySwap(directions[i].X, directions[i].Y, false) && !last.isSqueezed && !curr.isSqueezed;
+							success = TrySwap(directions[i].X, directions[i].Y) && !last.isSqueezed && !curr.isSqueezed;
 							break;
 						}
 					}

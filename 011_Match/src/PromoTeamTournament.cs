@@ -14,7 +14,7 @@ namespace Match
 		private bool closing;
 		private bool hideRemainder;
 
-		public PromoTeamTournament(Tournament.TournamentGoalType goalType, CloseHandler onClose, bool hideCheckGroup = false, string scenePath = "Shell/Events/TeamTournament/PromoTeamTournament") : base(scenePath, "Show", Layer.Dialog, destroyOnClose: false, DataTracking.PurchaseLocation.None)
+		public PromoTeamTournament(Tournament.TournamentGoalType goalType, CloseHandler onClose, bool hideCheckGroup = false, string scenePath = "Shell/Events/TeamTournament/PromoTeamTournament") : base(scenePath, "Show", Layer.Dialog, false, DataTracking.PurchaseLocation.None)
 		{
 			this.onClose = onClose;
 			Root["CityName"].Text = "[27892]Team Tournament";

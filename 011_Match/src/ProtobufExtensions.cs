@@ -69,6 +69,17 @@ namespace Match
 			hash.Add(SoIndex);
 			return hash.ToHashCode();
 		}
+
+		[GeneratedCode("DeepCloneGenerator", "0.0.1")]
+		public ExtendedLevelIdentity DeepClone()
+		{
+			var other = (ExtendedLevelIdentity)MemberwiseClone();
+			other.LevelIdentity = LevelIdentity?.DeepClone();
+			return other;
+		}
+
+		[GeneratedCode("DeepCloneGenerator", "0.0.1")]
+		object ICloneable.Clone() => DeepClone();
 	}
 
 	[ProtoContract]
@@ -82,5 +93,18 @@ namespace Match
 		[YuzuMember]
 		[ProtoMember(2)]
 		public ChestBonus[] Rewards = Array.Empty<ChestBonus>();
+
+		[GeneratedCode("DeepCloneGenerator", "0.0.1")]
+		public MarathonReward DeepClone()
+		{
+			var other = (MarathonReward)MemberwiseClone();
+			if (Rewards != null) {
+				other.Rewards = Array.ConvertAll(Rewards, r => r?.DeepClone());
+			}
+			return other;
+		}
+
+		[GeneratedCode("DeepCloneGenerator", "0.0.1")]
+		object ICloneable.Clone() => DeepClone();
 	}
 }

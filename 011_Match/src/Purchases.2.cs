@@ -3,7 +3,7 @@ using Lime;
 
 namespace Match
 {
-	static partial class Purchases
+	public static partial class Purchases
 	{
 		/// <summary>The product id without the store prefix.</summary>
 		public static string GetShortId(string id)

@@ -105,7 +105,7 @@ namespace Match
 
 		protected override void Spin ()
 		{
-			if (!closed && state == State.Unlocked) {
+			if (!closed && state == State.Rotating) {
 				// The result is chosen before the stop starts; the deceleration is solved so the
 				// wheel stops on that sector.
 				int sector = SelectRandomSector();

@@ -449,7 +449,7 @@ namespace Match
                                 {
                                     Logger.Write("[RemoteStorage] showing conflict dialog!");
 
-                                    WELRARIOBrainCloudWrapper.DumpProgresses(local: The.Progress, remote: downloadedProgress);
+                                    WELRARIOBrainCloudWrapper.DumpProgresses(currentProgress: The.Progress, remoteProgress: downloadedProgress);
                                 }
 
                                 DebugData debugData;
@@ -906,7 +906,7 @@ namespace Match
             // Any status other than Success becomes NetworkError and also sets the shared
             // SyncError. This branch reads Exception.Message, so it relies on Exception being set
             // on failure.
-            if (task.Result.Status != GameHttpClient.StatusCode.Success)
+            if (task.Result.Status != GameHttpClient.StatusCode.Ok)
             {
                 ThrowOrLogException(throwExceptions, task.Result.Exception.Message);
                 result.NetworkErrorMessage = task.Result.Exception.Message;

@@ -269,7 +269,7 @@ namespace Match
 			// Обновляем количество золота игрока
 			var goldGroup = Root["OurCoins"];
 			goldCounter = new ScoreUpdater(goldGroup, 0);
-			goldCounter.Set(The.Progress.Gold, instantly: true);
+			goldCounter.Set(The.Progress.Gold, immediate: true);
 			(goldGroup as IText).OverflowMode = TextOverflowMode.WrapEllipsis;
 
 			// Картинка ресурса

@@ -58,7 +58,7 @@ namespace Match
                         var remoteResult = new RemoteStorage.GameProgressDownloadResult();
                         yield return RemoteStorage.DownloadGameProgressByUserId(Toolbox.GetRaveID(), remoteResult, false);
 
-                        if (remoteResult.Status == RemoteStorage.DownloadProgressStatus.Success)
+                        if (remoteResult.Status == RemoteStorage.GameProgressDownloadResult.StatusCode.Ok)
                         {
                             // A failed decompression leaves remoteClone null, which the fallback
                             // below covers.

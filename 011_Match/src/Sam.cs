@@ -351,7 +351,7 @@ namespace Match
 			}
 
 			if (skin == Skin.Auto) {
-				skin = default(City?).GetSamSkin();
+				skin = (Skin)default(City?).GetSamSkin();
 			}
 
 			// Sub-skins are handled entirely by ApplySubSkin, so the availability check below does

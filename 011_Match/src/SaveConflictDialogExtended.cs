@@ -26,8 +26,8 @@ namespace Match
 
 		private void CommonSetup(GameProgress local, GameProgress server)
 		{
-			int lp = local.CalcTotalLevelsCompleted();
-			int sp = server.CalcTotalLevelsCompleted();
+			int lp = local.TotalLevelsCompleted;
+			int sp = server.TotalLevelsCompleted;
 
 			// Ties go to the device animation, since lp >= sp picks "Device".
 			Root["FutherProgressGroup"].RunAnimation(lp >= sp ? "Device" : "Server");

@@ -53,7 +53,7 @@ namespace Match
             }
         }
 
-        public void Set(int value, bool immediate, float duration = -1)
+        public void Set(int value, bool immediate = false, float duration = -1)
         {
             // The duration is stored even for immediate sets, so a later RollTo without an
             // explicit duration still uses the last value passed here.

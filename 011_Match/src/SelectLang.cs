@@ -53,7 +53,7 @@ namespace Match
 			listView.ScrollPosition = scrollPosition;
 			foreach (var i in list)
 			{
-				Widget clone = template.Clone();
+				Widget clone = template.Clone<Widget>();
 				MakeAllButtonsDraggable(clone);
 				clone.Id = "LanguageSlot_" + i.Code;
 				clone["CaptionImg"].RunAnimation(i.Code);

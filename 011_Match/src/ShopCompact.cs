@@ -724,7 +724,7 @@ namespace Match
 				.Item("Reset permanent purchases", () =>
 				{
 					The.Progress.PermanentPurchases.Clear();
-				}, platform: RainbowDash.Platform.All);
+				}, supportedPlatforms: RainbowDash.Platform.All);
 
 			RainbowDash.Section reopenSection = menu.Section("Reopen with");
 			bool canShowStarterPack = The.Progress.CanOfferStarterPackInShop();
@@ -735,7 +735,7 @@ namespace Match
 			reopenSection.Item(currentState, () =>
 			{
 				Reopen(necessaryCoins, minCoinPack);
-			}, platform: RainbowDash.Platform.All);
+			}, supportedPlatforms: RainbowDash.Platform.All);
 
 			RainbowDash.Section coinsAmountSection = reopenSection.SubSection($"Need coins amount: {necessaryCoins}");
 			int[] amounts = { -10000, -1000, -100, -50, -25, -10, -1, 1, 10, 25, 50, 100, 1000, 10000 };
@@ -744,7 +744,7 @@ namespace Match
 				coinsAmountSection.Item(amount.ToString(), () =>
 				{
 					Reopen(necessaryCoins + amount, minCoinPack);
-				}, platform: RainbowDash.Platform.All);
+				}, supportedPlatforms: RainbowDash.Platform.All);
 			}
 
 
@@ -753,7 +753,7 @@ namespace Match
 			{
 				int savedCoinPackIndex = j;
 				coinsPackSection.Item(Purchases.CoinPacksProductIds[savedCoinPackIndex], () => Reopen(necessaryCoins, savedCoinPackIndex),
-					platform: RainbowDash.Platform.All);
+					supportedPlatforms: RainbowDash.Platform.All);
 			}
 
 			if (isInfiniteLivesPromoEnabled)
@@ -762,7 +762,7 @@ namespace Match
 				{
 					The.Config.InfiniteLivesPromoEnabled = 0;
 					Reopen(necessaryCoins, minCoinPack);
-				}, platform: RainbowDash.Platform.All);
+				}, supportedPlatforms: RainbowDash.Platform.All);
 			}
 			else
 			{
@@ -775,7 +775,7 @@ namespace Match
 						End = TimeServer.GetTime() + TimeSpan.FromDays(1)
 					};
 					Reopen(necessaryCoins, minCoinPack);
-				}, platform: RainbowDash.Platform.All);
+				}, supportedPlatforms: RainbowDash.Platform.All);
 			}
 
 			reopenSection.Item(The.Application.StarterPackActiveForcedly ? "Disabled starter pack" : "Enabled starter pack", () =>
@@ -786,7 +786,7 @@ namespace Match
 				{
 					The.Progress.PermanentPurchases.Remove("StarterPack");
 				}
-			}, platform: RainbowDash.Platform.All);
+			}, supportedPlatforms: RainbowDash.Platform.All);
 
 			// This adds a coins entry just large enough for the starter pack to cover the need, so
 			// that offer shows after reopening.
@@ -804,7 +804,7 @@ namespace Match
 					});
 				}
 				Reopen(necessaryCoins, minCoinPack);
-			}, platform: RainbowDash.Platform.All);
+			}, supportedPlatforms: RainbowDash.Platform.All);
 			
 			base.FillDebugMenuItems(menu);
 		}

@@ -104,7 +104,7 @@ namespace Match
 				The.Progress.Gold -= price;
 				onConfirm.SafeInvoke();
 				DataTracking.FireEventSpendGold(price,"skip_boat");
-				EconomyTracker.NewEvent("skip_boat", EconomyTracker.EconomyEventType.CustomEvent, new Resources(){ Gold = -price }, playingInCity);
+				EconomyTracker.NewEvent("skip_boat", EconomyTracker.EconomyEventType.CustomEvent, new Resources(){ Gold = -price }, playingInCity, The.Progress);
 				Close();
 			}
 			else

@@ -77,10 +77,13 @@ namespace Match
 			return music = Play("Audio/Music/" + name, AudioChannelGroup.Music, loop, fadeinTime: fadeIn);
 		}
 
-		public void StopMusic(float fadeOut = 0.5f)
+		/// <summary>Returns the name of the music it stopped, or null when none was playing.</summary>
+		public string StopMusic(float fadeOut = 0.5f)
 		{
+			var stopped = music != null ? Music : null;
 			music?.Stop(fadeOut);
 			music = null;
+			return stopped;
 		}
 
 		public void StopAmbient()

@@ -95,7 +95,7 @@ namespace Match
 				{
 					foreach (var travelPromo in The.Config.TravelPromo)
 					{
-						if (GetPromoType(travelPromo) != PromoType.Invalid && travelPromo.IsEffective(TimeServer.GetTime(false)))
+						if (GetPromoType(travelPromo) != PromoType.Invalid && travelPromo.IsEffective(TimeServer.GetTime(false), The.Progress))
 						{
 							return travelPromo;
 						}

@@ -10,7 +10,7 @@ namespace Match
 	{
 		[YuzuMember]
 		[ProtoMember(2)]
-		public ProtoDateTime LastUnstuck = new ProtoDateTime();
+		public Lime.ProtoDateTime LastUnstuck = new Lime.ProtoDateTime();
 
 		[YuzuMember]
 		[ProtoMember(1)]
@@ -31,7 +31,7 @@ namespace Match
 		public StuckProgress DeepClone()
 		{
 			var other = (StuckProgress)this.MemberwiseClone();
-			if (this.LastUnstuck != null) other.LastUnstuck = (ProtoDateTime)this.LastUnstuck.Clone();
+			if (this.LastUnstuck != null) other.LastUnstuck = (Lime.ProtoDateTime)this.LastUnstuck.Clone();
 			return other;
 		}
 

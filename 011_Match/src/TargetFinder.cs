@@ -2,7 +2,6 @@ using System;
 using Lime;
 using Match.BoardLogger;
 using Match.Testing;
-using static Yuzu.MiscHelpers;
 
 namespace Match;
 

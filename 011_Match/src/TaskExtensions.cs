@@ -267,5 +267,45 @@ namespace Match
 				return result;
 			}
 		}
+
+		/// <summary>
+		/// Waits while its predicate answers true, the predicate being a plain function checked on every poll.
+		/// </summary>
+		public class FastWaitPredicate : WaitPredicate
+		{
+			protected Func<bool> predicate;
+
+			public FastWaitPredicate() { }
+
+			public FastWaitPredicate(Func<bool> predicate)
+			{
+				this.predicate = predicate;
+			}
+
+			public override bool Evaluate() => predicate();
+
+			public static FastWaitPredicate CompletedPredicate => new FastWaitPredicate(() => false);
+
+			public static FastWaitPredicate WaitWhile(Func<bool> predicate) => new FastWaitPredicate(predicate);
+
+			public static FastWaitPredicate WaitTask(Task task) => WaitWhile(() => !task.Completed);
+
+			/// <summary>Passes on the waited time, so a timed predicate runs as it would on its own.</summary>
+			public static FastWaitPredicate FromWaitPredicate(WaitPredicate wait)
+			{
+				var result = new FastWaitPredicate();
+				result.predicate = () => {
+					wait.TotalTime = result.TotalTime;
+					return wait.Evaluate();
+				};
+				return result;
+			}
+
+			public static FastWaitPredicate WaitUntilMarker(Animation animation, string marker)
+			{
+				var frameId = animation.Markers[marker].Frame;
+				return WaitWhile(() => animation.IsRunning && animation.Frame < frameId);
+			}
+		}
 	}
 }

@@ -37,7 +37,16 @@ namespace Match
 			return Directory.Exists(directory);
 		}
 
-		public static void AttachSimpleAnimationBlender(this Widget widget, int frames) =>
+		/// <summary>The passport needs the network; the message is the alert its callers show otherwise.</summary>
+		public static bool IsPassportAvailable() => IsNetworkAvailable();
+
+		public static bool TryGetPassportUnavailableMessage(out string message)
+		{
+			message = IsPassportAvailable() ? null : "[6491]An Internet connection is required to use Passport. Please try again later.";
+			return message != null;
+		}
+
+		public static void AttachSimpleAnimationBlender(this Widget widget, int frames = 7) =>
 			widget.Components.GetOrAdd<AnimationBlender>().Duration = AnimationUtils.FramesToSeconds(frames);
 
 		public static float MoveAngleTo(float angle, float target, float step)

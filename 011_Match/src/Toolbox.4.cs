@@ -28,7 +28,7 @@ namespace Match
 
 		public static bool SandCastleMarbleReplacementEnabled() => The.Config.SandCastleMarbleReplacementUnlockRange.IsEffective(TimeServer.GetTime());
 
-		public static bool TokyoReplacedWithShanghai() => The.Config.ShanghaiPromoUnlock.IsEffective(TimeServer.GetTime());
+		public static bool TokyoReplacedWithShanghai() => The.Config.ShanghaiPromoUnlock.IsEffective(TimeServer.GetTime(), The.Progress);
 
 		public static bool IsBFGGiftingEnabled() => The.Config.BFGGiftingEnabledGoogle != 0;
 	}

@@ -48,11 +48,11 @@ namespace Match
 
 		public static bool IsIPhoneX() => false;
 
-		public static string GetDataDirectory(DataDirectoryType type)
+		public static string GetDataDirectory(Match.DataDirectoryType type)
 		{
-			var root = Environment.GetFolderPath(type == DataDirectoryType.Documents
+			var root = Environment.GetFolderPath(type == Match.DataDirectoryType.Documents
 				? Environment.SpecialFolder.Personal : Environment.SpecialFolder.LocalApplicationData);
-			var dir = type == DataDirectoryType.Cache ? Path.Combine(root, "Cache") : root;
+			var dir = type == Match.DataDirectoryType.Cache ? Path.Combine(root, "Cache") : root;
 			Directory.CreateDirectory(dir);
 			return dir;
 		}
@@ -74,7 +74,7 @@ namespace Match
 			System.Text.RegularExpressions.Regex.Split(list ?? "", @",(?![^(]*\))")
 				.Select(item => ChestBonusConfig.TryParse(item, out var config) ? config : null).Where(c => c != null).ToList();
 
-		public static bool IsNullOrEmpty<T>(IEnumerable<T> items) => items == null || !items.Any();
+		public static bool IsNullOrEmpty<T>(this IEnumerable<T> items) => items == null || !items.Any();
 
 		public static bool IsNaN(float f) => float.IsNaN(f);
 
@@ -88,7 +88,7 @@ namespace Match
 
 		public static float Lerp(float t, float a, float b) => a + (b - a) * t;
 
-		public static int RoundTo(int value, int step) => step <= 0 ? value : (int)Math.Round((double)value / step) * step;
+		public static int RoundTo(this int value, int step) => step <= 0 ? value : (int)Math.Round((double)value / step) * step;
 
 		public static float SineSoftMotion(float t) => (1f - MathF.Cos(t * MathF.PI)) / 2f;
 
@@ -98,11 +98,11 @@ namespace Match
 			return degrees < 0 ? degrees + 360f : degrees;
 		}
 
-		public static T Random<T>(IList<T> list) => list[Mathf.RandomInt(list.Count)];
+		public static T Random<T>(this IList<T> list) => list[Mathf.RandomInt(list.Count)];
 
 		public static T RandomOrDefault<T>(IList<T> list) => list == null || list.Count == 0 ? default : Random(list);
 
-		public static void Randomize<T>(IList<T> list, System.Random random = null)
+		public static void Randomize<T>(this IList<T> list, System.Random random = null)
 		{
 			random ??= new System.Random();
 			for (int i = list.Count - 1; i > 0; i--) {
@@ -113,8 +113,6 @@ namespace Match
 
 		/// <summary>Calls the action for one random item of the first non-empty sequence.</summary>
 		public static bool ForRandomIn<T>(IEnumerable<T> items, Action<T> action) => ForRandomIn(items, null, action);
-
-		public static bool ForRandomIn<T>(IEnumerable<T> items, Action<T> action, IEnumerable<T> fallback) => ForRandomIn(items, fallback, action);
 
 		public static bool ForRandomIn<T>(IEnumerable<T> items, IEnumerable<T> fallback, Action<T> action)
 		{
@@ -128,6 +126,17 @@ namespace Match
 			return false;
 		}
 
+		/// <summary>Calls the action for one item picked by the given generator (the shared one when null); false when there are none.</summary>
+		public static bool ForRandomIn<T>(this IEnumerable<T> items, Action<T> action, System.Random random)
+		{
+			var list = items?.ToList();
+			if (list == null || list.Count == 0) {
+				return false;
+			}
+			action(list[random?.Next(list.Count) ?? Mathf.RandomInt(list.Count)]);
+			return true;
+		}
+
 		public static string RandomString(int length)
 		{
 			const string chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
@@ -137,9 +146,9 @@ namespace Match
 		/// <summary>Not signed in: no player id.</summary>
 		public static string GetRaveID() => string.Empty;
 
-		public static char GetCohort(string id) => string.IsNullOrEmpty(id) ? '0' : char.ToUpperInvariant(id[id.Length - 1]);
+		public static char? GetCohort(string id) => string.IsNullOrEmpty(id) ? null : char.ToUpperInvariant(id[id.Length - 1]);
 
-		public static bool IsInCohort(string id, char[] cohorts) => cohorts != null && cohorts.Contains(GetCohort(id));
+		public static bool IsInCohort(string id, char[] cohorts) => cohorts != null && GetCohort(id) is char c && cohorts.Contains(c);
 
 		public static int[] TryParseVersion(string version)
 		{
@@ -172,7 +181,7 @@ namespace Match
 
 		public static bool IsSecondVersionGreaterThanFirst(int[] first, int[] second) => CompareVersions(second, first) > 0;
 
-		public static string GetFormattedTime(TimeSpan time, bool showDays = true, bool hasSeconds = false, bool show0Hours = false,
+		public static string GetFormattedTime(this TimeSpan time, bool showDays = true, bool hasSeconds = false, bool show0Hours = false,
 			bool useDays = true, bool showHoursIfNonZero = false, bool showFullHours = true, bool forceHours = false, bool format = true,
 			bool enableRounding = false, bool addWhitespaces = false) =>
 			GetFormattedTime((long)time.TotalSeconds, showDays, hasSeconds, show0Hours, useDays, showHoursIfNonZero, showFullHours,
@@ -229,7 +238,7 @@ namespace Match
 		public static DateTime DateTimeFromUnixTimeMilliseconds(long ms) => DateTimeOffset.FromUnixTimeMilliseconds(ms).UtcDateTime;
 
 		/// <summary>An unlock that ends at or beyond the maximal date never expires.</summary>
-		public static bool Permanently(DateTime until) => until.Year >= 9999;
+		public static bool Permanently(this DateTime until) => until.Year >= 9999;
 
 		public static bool AreByteArraysEqual(byte[] a, byte[] b) => a != null && b != null && a.AsSpan().SequenceEqual(b);
 
@@ -244,7 +253,7 @@ namespace Match
 			return lines.ToArray();
 		}
 
-		public static void LogCustomPlacement(string placement) => Logger.Write("[CustomPlacement]: " + placement);
+		public static void LogCustomPlacement(string placementName) => Logger.Write("[CustomPlacement]: " + placementName);
 
 		public static void DebugLog(string format, params object[] args) => Logger.Debug(args.Length == 0 ? format : string.Format(format, args));
 

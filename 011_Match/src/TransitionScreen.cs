@@ -161,7 +161,7 @@ namespace Match
             {
                 return new Image {
                     Size = The.World.Size,
-                    Layer = Layer.LoadingCrossfade,
+                    Layer = (int)Layer.LoadingCrossfade,
                     Shader = ShaderId.Silhouette,
                     Color = Color4.Black,
                     Opacity = 0f,
@@ -243,7 +243,7 @@ namespace Match
             {
                 var frame = Node.Load<Frame>(path);
                 frame.Id = Id;
-                frame.Layer = Layer.LoadingCrossfade;
+                frame.Layer = (int)Layer.LoadingCrossfade;
                 frame.Size = The.World.Size;
 
                 var imageGroup = frame.TryFind<Widget>("ImageGroup");
@@ -283,7 +283,7 @@ namespace Match
             protected override IEnumerator<object> TransitionTask()
             {
                 frame = CreateFrame(path);
-                locker = new LockingFrame(The.World, Layer.LoadingCrossfade, "TransitionTask");
+                locker = new LockingFrame(The.World, (int)Layer.LoadingCrossfade, "TransitionTask");
                 var dialog = new FadeTransitionDialog(frame, "Show");
                 frame.CenterOnParent();
 

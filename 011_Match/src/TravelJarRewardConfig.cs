@@ -19,7 +19,7 @@ namespace Match
 		public static bool TryParse(string str, out TravelJarRewardConfig config)
 		{
 			MsonObject obj;
-			if (MsonParser.MsonParser.TryParse(str, out obj))
+			if (MsonParser.TryParse(str, out obj))
 			{
 				config = new TravelJarRewardConfig();
 				config.Dict = obj.AsDictionary;

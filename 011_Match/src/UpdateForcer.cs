@@ -129,7 +129,7 @@ public class UpdateForcer : Dialog
 			return;
 		}
 
-		List<string> lockedGameInfo;
+		string[] lockedGameInfo;
 		// FileShare.ReadWrite lets this read overlap with the server task rewriting the same file.
 		using (var f = new FileStream (GetLockFilePath (), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
 			lockedGameInfo = Toolbox.ReadStrings (f);
@@ -175,7 +175,7 @@ public class UpdateForcer : Dialog
 		// back the hourly retry.
 		LastUpdateTime = TimeServer.GetTime (false);
 		var versionFileLines = Toolbox.ReadStrings (versionFile.Value);
-		if (versionFileLines.Count == 0) {
+		if (versionFileLines.Length == 0) {
 			Logger.Info ("Game version file is empty.");
 			yield break;
 		}
@@ -221,7 +221,7 @@ public class UpdateForcer : Dialog
 		var messageFileLines = Toolbox.ReadStrings (messageFile.Value);
 		// Without both message and URL nothing is locked, so a broken message file never locks the
 		// game.
-		if (messageFileLines.Count < 2) {
+		if (messageFileLines.Length < 2) {
 			Logger.Warn ("Update message file has invalid format. First line must contain a message, second line must contain an URL");
 			yield break;
 		}

@@ -136,7 +136,7 @@ namespace Match
 			if (flag)
 			{
 				int num2 = hasPayed ? The.Config.PayersRewardedVideoMinLevelCompleted : The.Config.NonPayersRewardedVideoMinLevelCompleted;
-				flag &= (num2 <= The.Progress.CalcTotalLevelsCompleted ());
+				flag &= (num2 <= The.Progress.TotalLevelsCompleted);
 				NoVideoReason = "under min levels played";
 			}
 			// The daily-count and interval checks run only for players who have paid. The

@@ -19,7 +19,7 @@ namespace Match
 		public override bool ShouldShow()
 		{
 			return base.ShouldShow() &&
-			       cityId.GetReskinnableCityBundle().Attach();
+			       DLCBundles.GetReskinnableCityBundle(cityId).Attach();
 		}
 
 		protected override void InitInternal() {

@@ -37,17 +37,17 @@ namespace Match
 		{
 			var wheelSection = menu.Section("WheelOfFortune");
 			var configsSection = wheelSection.SubSection("Configs");
-			configsSection.Item("Default", () => Config = new DefaultWheelOfFortuneConfig(), platform: Platform.All);
-			configsSection.Item("Cheat", () => Config = new CheatWheelOfFortuneConfig(), platform: Platform.All);
+			configsSection.Item("Default", () => Config = new DefaultWheelOfFortuneConfig(), supportedPlatforms: Platform.All);
+			configsSection.Item("Cheat", () => Config = new CheatWheelOfFortuneConfig(), supportedPlatforms: Platform.All);
 
 			var movesConfig = MovesWheelOfFortuneRewardConfig.Instance;
-			wheelSection.CheckBox("Moves mode enabled", () => movesConfig.Enabled, () => movesConfig.Enabled = !movesConfig.Enabled, platform: Platform.All);
+			wheelSection.CheckBox("Moves mode enabled", () => movesConfig.Enabled, () => movesConfig.Enabled = !movesConfig.Enabled, supportedPlatforms: Platform.All);
 			
 			var timeBombConfig = TimeBombWheelOfFortuneRewardConfig.Instance;
-			wheelSection.CheckBox("TimeBomb mode enabled", () => timeBombConfig.Enabled, () => timeBombConfig.Enabled = !timeBombConfig.Enabled, platform: Platform.All);
+			wheelSection.CheckBox("TimeBomb mode enabled", () => timeBombConfig.Enabled, () => timeBombConfig.Enabled = !timeBombConfig.Enabled, supportedPlatforms: Platform.All);
 			
 			var timeConfig = TimeWheelOfFortuneRewardConfig.Instance;
-			wheelSection.CheckBox("Time mode enabled", () => timeConfig.Enabled, () => timeConfig.Enabled = !timeConfig.Enabled, platform: Platform.All);
+			wheelSection.CheckBox("Time mode enabled", () => timeConfig.Enabled, () => timeConfig.Enabled = !timeConfig.Enabled, supportedPlatforms: Platform.All);
 		}
 
 		protected override bool DisableBackgroundRendering => true;
@@ -168,7 +168,7 @@ namespace Match
 		private void SkipConfirmation()
 		{
 			if (reward != null && reward != WheelOfFortuneReward.Nothing) {
-				new Confirmation("[23705]You'll lose your reward if you skip the timer! Are you sure you want to do it right now?", Skip, hideCancelButton: true);
+				new Confirmation("[23705]You'll lose your reward if you skip the timer! Are you sure you want to do it right now?", Skip, cancelButtonVisible: false);
 			}
 			else {
 				Skip();
@@ -178,7 +178,7 @@ namespace Match
 		private void RewardedVideoConfirmation()
 		{
 			if (reward != null && reward != WheelOfFortuneReward.Nothing) {
-				new Confirmation("[23705]You'll lose your reward if you skip the timer! Are you sure you want to do it right now?", RewardedVideoSkip, hideCancelButton: true);
+				new Confirmation("[23705]You'll lose your reward if you skip the timer! Are you sure you want to do it right now?", RewardedVideoSkip, cancelButtonVisible: false);
 			}
 			else {
 				RewardedVideoSkip();
@@ -367,7 +367,7 @@ namespace Match
 			}
 			else if (state == State.Locked)
 			{
-				new Confirmation("[2577]You must wait for the wheel to re-charge before using!");
+				new Confirmation("[2577]You must wait for the wheel to re-charge before using!", null);
 			}
 		}
 
@@ -503,7 +503,7 @@ namespace Match
 			{
 				// This casts the boxed enum value captured by each lambda into the forced outcome
 				// for the next spin.
-				rewardsSection.Item(value.ToString(), () => forcedNextReward = (WheelOfFortuneReward)value, platform: Platform.All);
+				rewardsSection.Item(value.ToString(), () => forcedNextReward = (WheelOfFortuneReward)value, supportedPlatforms: Platform.All);
 			}
 		}
 
@@ -817,7 +817,7 @@ namespace Match
 		
 		protected virtual void ShowCloseConfirmation() 
 		{
-			new Confirmation("[6862]You'll lose your reward! Are you sure you want to exit?", CloseWithCancel, hideCancelButton: true, cancel: () => closed = false);
+			new Confirmation("[6862]You'll lose your reward! Are you sure you want to exit?", CloseWithCancel, cancelButtonVisible: false, onCancel: () => closed = false);
 		}
 
 		private void SetupFlyingResources(Widget flyingWidget, Widget targetIcon, Widget targetText, int startValue, int addValue)

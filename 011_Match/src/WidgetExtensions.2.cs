@@ -103,8 +103,9 @@ namespace Match
 
 		public static Frame AsFrame(this Widget widget) => widget as Frame;
 
-		public static IEnumerable<T> TryFindNodesRegexId<T>(this Node root, string pattern) where T : Node =>
-			root.Descendants.OfType<T>().Where(n => n.Id != null && Regex.IsMatch(n.Id, pattern));
+		/// <summary>Descendants whose id matches the pattern, by id (the first of a repeated id).</summary>
+		public static Dictionary<string, T> TryFindNodesRegexId<T>(this Node root, string pattern) where T : Node =>
+			root.Descendants.OfType<T>().Where(n => n.Id != null && Regex.IsMatch(n.Id, pattern)).DistinctBy(n => n.Id).ToDictionary(n => n.Id);
 
 		/// <summary>The widget's rotation added to its parents' up to the ancestor (not counted).</summary>
 		public static float CalculateRotationUpToWidget(this Widget widget, Widget ancestor)

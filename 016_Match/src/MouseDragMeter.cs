@@ -7,7 +7,7 @@ namespace Match
 		public Vector2 Direction;
 		Vector2 dragOrigin;
 
-		Input Input => The.Window.Input;
+		WindowInput Input => The.Window.Input;
 
 		public MouseDragMeter(Vector2 direction)
 		{

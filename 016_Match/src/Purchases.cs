@@ -125,7 +125,7 @@ namespace Match
 			}
 		}
 
-		static string GetFullSKU(string value)
+		public static string GetFullSKU(string value)
 		{
 			return "com.dalrivel.gummydropgoogle." + value;
 		}
@@ -482,10 +482,5 @@ namespace Match
                 }
             }
         }
-	}
-
-	public class NotImplementedForCityException : Lime.Exception
-	{
-		public NotImplementedForCityException(City city) : base("Not implemented for {0}", city.Id()) {}
 	}
 }

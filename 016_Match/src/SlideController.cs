@@ -97,6 +97,15 @@ namespace Match
 			ToggleDraw(0);
 		}
 
+		/// <summary>Jumps to fully open, with no animation and no callbacks.</summary>
+		public void OpenImmediately() => Shift = MaxShift;
+
+		public void Dispose()
+		{
+			ActiveAreaWidget.Updating -= tasks.Update;
+			tasks.Stop();
+		}
+
 		void ToggleDraw(float value)
 		{
 			Dragging.SafeInvoke();

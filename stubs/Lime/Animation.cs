@@ -368,7 +368,7 @@ namespace Lime
 		object IKeyframe.Value { get => Value; set => Value = (T)value; }
 	}
 
-	public interface IKeyframeCollection : IEnumerable<IKeyframe>
+	public partial interface IKeyframeCollection : IEnumerable<IKeyframe>
 	{
 		void AddRange(IEnumerable<IKeyframe> keys);
 		bool Remove(IKeyframe key);

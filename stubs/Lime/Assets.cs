@@ -177,7 +177,7 @@ namespace Lime
 	/// <summary>
 	/// A blank texture: all its pixels transparent.
 	/// </summary>
-	public class Texture2D : ITexture
+	public partial class Texture2D : ITexture
 	{
 		public Size ImageSize { get; protected set; }
 		public Size SurfaceSize => ImageSize;

@@ -87,7 +87,7 @@ namespace Lime
 		}
 	}
 
-	public class NodeComponentCollection : IEnumerable<NodeComponent>
+	public partial class NodeComponentCollection : IEnumerable<NodeComponent>
 	{
 		readonly Node owner;
 		readonly List<NodeComponent> list = new List<NodeComponent>();

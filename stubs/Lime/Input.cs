@@ -31,16 +31,15 @@ namespace Lime
 			F4 = New(), F5 = New(), F6 = New(), F7 = New(), F8 = New(), F9 = New(), F10 = New(), F11 = New(), F12 = New();
 
 		// Shortcuts get keys of their own, after the plain ones.
-		public static readonly Dictionary<Key, Shortcut> ShortcutMap = new Dictionary<Key, Shortcut>();
+		public static readonly Dictionary<Shortcut, Key> ShortcutMap = new Dictionary<Shortcut, Key>();
 
 		public static Key MapShortcut(Key main) => MapShortcut(Modifiers.None, main);
 
 		public static Key MapShortcut(Modifiers modifiers, Key main)
 		{
 			var shortcut = new Shortcut(modifiers, main);
-			var key = ShortcutMap.FirstOrDefault(kv => kv.Value.Equals(shortcut)).Key;
-			if (key.Code == 0) {
-				ShortcutMap.Add(key = New(), shortcut);
+			if (!ShortcutMap.TryGetValue(shortcut, out var key)) {
+				ShortcutMap.Add(shortcut, key = New());
 			}
 			return key;
 		}
@@ -83,7 +82,7 @@ namespace Lime
 	/// The input of the window: what the simulator set this frame, against the frame before. Mouse and touch positions are
 	/// in desktop units; MousePosition maps them through MousePositionTransform.
 	/// </summary>
-	public class WindowInput
+	public partial class WindowInput
 	{
 		bool[] now = new bool[512];
 		bool[] before = new bool[512];
@@ -175,7 +174,7 @@ namespace Lime
 	/// A widget's view of the window input: nothing while a scope is restricted to a widget that isn't this one or an
 	/// ancestor of it, or while a filter refuses the key.
 	/// </summary>
-	public class WidgetInput
+	public partial class WidgetInput
 	{
 		static readonly List<Widget> scopes = new List<Widget>();
 		readonly Widget widget;

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Lime
 {
-	public struct IntVector2 : IEquatable<IntVector2>
+	public partial struct IntVector2 : IEquatable<IntVector2>
 	{
 		public int X;
 		public int Y;
@@ -88,7 +88,7 @@ namespace Lime
 		public override int GetHashCode() => HashCode.Combine(A, B);
 	}
 
-	public struct Vector3
+	public partial struct Vector3
 	{
 		public float X;
 		public float Y;
@@ -144,7 +144,7 @@ namespace Lime
 	/// <summary>
 	/// Row-vector 4x4 matrix, like Matrix32: a * b applies a, then b.
 	/// </summary>
-	public struct Matrix44
+	public partial struct Matrix44
 	{
 		public float M11, M12, M13, M14, M21, M22, M23, M24, M31, M32, M33, M34, M41, M42, M43, M44;
 

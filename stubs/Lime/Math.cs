@@ -55,7 +55,7 @@ namespace Lime
 	/// <summary>
 	/// Row-vector affine matrix: a point p maps to p.X * U + p.Y * V + T; a * b applies a, then b.
 	/// </summary>
-	public struct Matrix32
+	public partial struct Matrix32
 	{
 		public float UX;
 		public float UY;
@@ -196,7 +196,7 @@ namespace Lime
 		public static explicit operator Size(Vector2 v) => new Size((int)v.X, (int)v.Y);
 	}
 
-	public static class Mathf
+	public static partial class Mathf
 	{
 		static readonly Random random = new Random();
 
@@ -224,7 +224,7 @@ namespace Lime
 		// Into min..max, counting round: max + 1 gives min.
 		public static int Wrap(int v, int min, int max) => min + ((v - min) % (max - min + 1) + max - min + 1) % (max - min + 1);
 		public static bool RandomBool(Random rng = null) => (rng ?? RandomGenerator).Next(2) == 0;
-		public static T RandomItem<T>(IList<T> items) => items[random.Next(items.Count)];
+		public static T RandomItem<T>(this IList<T> items) => items[random.Next(items.Count)];
 		public static T RandomOf<T>(params T[] items) => RandomItem(items);
 
 		public static Vector2 CatmullRomSpline(float t, Vector2 p0, Vector2 p1, Vector2 p2, Vector2 p3) =>
@@ -246,7 +246,7 @@ namespace Lime
 		public static float UniformRandom(float median, float dispersion) => median + dispersion * (random.NextSingle() - 0.5f);
 	}
 
-	public static class NumericExtensions
+	public static partial class NumericExtensions
 	{
 		public static float Min(this float a, float b) => Math.Min(a, b);
 		public static float Max(this float a, float b) => Math.Max(a, b);

@@ -33,15 +33,13 @@ namespace Lime
 
 	public class LocalizationDictionary : Dictionary<string, string> { }
 
-	public static class Localization
+	public static partial class Localization
 	{
 		public static LocalizationDictionary Dictionary { get; set; } = new LocalizationDictionary();
 		public static bool UseNumericKeys { get; set; }
 
 		public static string GetCurrentLanguage() => Application.CurrentLanguage;
 		public static CultureInfo GetCurrentCultureInfo() => Application.CurrentCultureInfo;
-
-		public static string Localize(this int value, string format) => value.ToString(format, CultureInfo.InvariantCulture);
 	}
 
 	public static class StringExtensions

@@ -270,7 +270,7 @@ namespace Lime
 	/// <summary>
 	/// A node's children; a node joins one parent at a time.
 	/// </summary>
-	public class NodeList : Collection<Node>
+	public partial class NodeList : Collection<Node>
 	{
 		// The child of that Id, or null.
 		public Node TryFind(string id) => this.FirstOrDefault(n => n.Id == id);

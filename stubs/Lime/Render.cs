@@ -191,7 +191,7 @@ namespace Lime
 
 	public struct BlendState { }
 
-	public static class BlendingExtensions
+	public static partial class BlendingExtensions
 	{
 		public static BlendState GetBlendState(this Blending blending) => new BlendState();
 	}

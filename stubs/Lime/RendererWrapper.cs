@@ -91,7 +91,7 @@ namespace Lime
 		public Viewport(int x, int y, int width, int height) : this(new WindowRect { X = x, Y = y, Width = width, Height = height }) { }
 	}
 
-	public class RendererWrapper
+	public partial class RendererWrapper
 	{
 		readonly Stack<RendererWrapper> states = new Stack<RendererWrapper>();
 

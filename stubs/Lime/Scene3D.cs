@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Lime
 {
-	public struct Quaternion
+	public partial struct Quaternion
 	{
 		public float X;
 		public float Y;

@@ -27,7 +27,7 @@ namespace Lime
 		public T Value { get; set; }
 	}
 
-	public class Task : IDisposable
+	public partial class Task : IDisposable
 	{
 		readonly Stack<IEnumerator<object>> stack = new Stack<IEnumerator<object>>();
 		object waitFor;

@@ -209,7 +209,7 @@ namespace Lime
 	/// <summary>
 	/// The content is a widget in the frame; ScrollPosition moves it back along the scroll axis.
 	/// </summary>
-	public class ScrollView
+	public partial class ScrollView
 	{
 		public ScrollView(Frame frame, ScrollDirection scrollDirection = ScrollDirection.Vertical, bool processChildrenFirst = false,
 			Widget content = null)
@@ -269,7 +269,7 @@ namespace Lime
 
 		public void StopScrolling() { }
 
-		public class ScrollViewContentWidget : Frame { }
+		public partial class ScrollViewContentWidget : Frame { }
 	}
 
 	// No slider is driven.
@@ -279,7 +279,7 @@ namespace Lime
 			bool processChildrenFirst = false) : base(frame, scrollDirection, processChildrenFirst) { }
 	}
 
-	public class ListView : ScrollView
+	public partial class ListView : ScrollView
 	{
 		// No mouse wheel here.
 		public ListView(Frame frame, ScrollDirection scrollDirection = ScrollDirection.Vertical, bool processChildrenFirst = false,
@@ -294,7 +294,6 @@ namespace Lime
 		public float ScrollToItemVelocity { get; set; }
 		public bool ScrollBySlider { get; set; }
 		public bool ManualItemsPositioning { get; set; }
-		public float ContentLength => ProjectToScrollAxis(Content.Size);
 
 		public IEnumerator<Node> GetEnumerator() => Content.Nodes.GetEnumerator();
 		public void RemoveAll(Predicate<Widget> match) => Content.Nodes.OfType<Widget>().Where(w => match(w)).ToList().ForEach(w => w.Unlink());

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace Lime
 {
-	public struct Vector2 : IEquatable<Vector2>
+	public partial struct Vector2 : IEquatable<Vector2>
 	{
 		public float X;
 		public float Y;

@@ -173,7 +173,7 @@ namespace Lime
 		Squeeze
 	}
 
-	public interface IText
+	public partial interface IText
 	{
 		string Text { get; set; }
 		TextOverflowMode OverflowMode { get; set; }

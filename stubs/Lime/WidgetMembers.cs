@@ -138,7 +138,7 @@ namespace Lime
 		public override int GetHashCode() => (int)Value;
 	}
 
-	public struct Quadrangle
+	public partial struct Quadrangle
 	{
 		public Vector2 V1;
 		public Vector2 V2;

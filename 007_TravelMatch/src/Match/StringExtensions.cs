@@ -22,6 +22,8 @@ namespace Match
 			return true;
 		}
 
+		public static string Format(this string format, params object[] args) => string.Format(format, args);
+
 		/// <summary>
 		/// Converts to snake_case, for example "HTTPServer2Go" gives "http_server2_go" and "My
 		/// Name" gives "my_name".
@@ -78,7 +80,7 @@ namespace Match
 		/// <summary>
 		/// Splits a string into substrings that are based on the characters in an array. And trims returned parts
 		/// </summary>
-		public static string[] SplitTrim(this string value, char separator, bool removeEmptyEntries)
+		public static string[] SplitTrim(this string value, char separator, bool removeEmptyEntries = false)
 		{
 			var opts = removeEmptyEntries ? StringSplitOptions.RemoveEmptyEntries : StringSplitOptions.None;
 			return TrimEntries(value.Split(separator, opts), removeEmptyEntries);
@@ -87,7 +89,7 @@ namespace Match
 		/// <summary>
 		/// Splits a string into substrings that are based on the characters in an array. And trims returned parts
 		/// </summary>
-		public static string[] SplitTrim(this string value, string separator, bool removeEmptyEntries)
+		public static string[] SplitTrim(this string value, string separator, bool removeEmptyEntries = false)
 		{
 			var opts = removeEmptyEntries ? StringSplitOptions.RemoveEmptyEntries : StringSplitOptions.None;
 			return TrimEntries(value.Split(separator, opts), removeEmptyEntries);

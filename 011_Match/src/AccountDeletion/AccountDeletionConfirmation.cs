@@ -52,7 +52,7 @@ namespace Match.AccountDeletion
 		{
 			// Deletion is passed to BFGServices; the result alerts below are the dialogs for its
 			// outcomes.
-			BFGServices.DeleteAccount.Perform();
+			BradeRen.DeleteAccount.Perform();
 		}
 	}
 

@@ -212,7 +212,7 @@ namespace Match.Advertisement
 			yield return result.Value.WaitTillEnd();
 			if(Globals.CheatsEnabled && ShouldSimulateError)
 			{
-				Write("[AdvertisementManager]: Error simulated, reset rewarded and set error status");
+				Logger.Write("[AdvertisementManager]: Error simulated, reset rewarded and set error status");
 				result.Value.SetStatus(AdvertisementStatus.Error);
 				result.Value.Rewarded = false;
 			}

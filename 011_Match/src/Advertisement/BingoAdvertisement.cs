@@ -34,7 +34,7 @@ namespace Match.Advertisement
             var isPayer = The.Progress.IsPayer();
             var config = The.Config;
 
-            var iapProbability = Utility.GetEstimationByPayerStatus(The.Progress, everythingStartedTime, isPayer);
+            var iapProbability = Analytics.Models.Utility.GetEstimationByPayerStatus(The.Progress, everythingStartedTime, isPayer);
             // Greater or equal: a probability equal to the limit already restricts, unlike the
             // other ads here, which use strictly greater.
             if (iapProbability >= config.RewardedVideoBingoIapProbabilityRestriction)

@@ -42,7 +42,7 @@ namespace Match.Advertisement
             var isPayer = The.Progress.IsPayer();
             var config = The.Config;
 
-            var iapProbability = Utility.GetEstimationByPayerStatus(The.Progress, everythingStartedTime, isPayer);
+            var iapProbability = Analytics.Models.Utility.GetEstimationByPayerStatus(The.Progress, everythingStartedTime, isPayer);
             // Strictly greater, so a probability equal to the limit still allows the ad.
             if (iapProbability > config.RewardedVideoDailyRewardIapProbabilityRestriction)
             {

@@ -30,7 +30,7 @@ namespace Match.Advertisement
             var isPayer = The.Progress.IsPayer();
             var limit = The.Config.RewardedVideoStartLevelExtraMovesIapProbabilityRestriction;
             
-            var iapProbability = Utility.GetEstimationByPayerStatus(The.Progress, everythingStartedTime, isPayer);
+            var iapProbability = Analytics.Models.Utility.GetEstimationByPayerStatus(The.Progress, everythingStartedTime, isPayer);
             if (iapProbability > limit)
             {
                 restrictionReason = $"IAP probability is greater than {limit}";

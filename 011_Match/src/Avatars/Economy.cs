@@ -106,7 +106,7 @@ namespace Match.Avatars
             new ShopBuilder()
                 .SetRequestedPage(ShopPages.Tickets)
                 .SetCity(null)
-                .SetRequiredPages(ShopPages.Tickets)
+                .SetRequiredPages(new[] { ShopPages.Tickets })
                 .SetOnExitAction(onExit)
                 .Build(ShopType.Avatars);
         }

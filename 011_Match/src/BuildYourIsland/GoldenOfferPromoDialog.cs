@@ -11,7 +11,7 @@ namespace Match.BuildYourIsland
 		public bool IsPurchased { get; private set; }
 
 		public GoldenOfferPromoDialog(TicketMania.TicketMania @event, City? city) :
-			base($"{@event.GetFolderPath()}/GoldenOfferPromoDialog", "Show", Widgets.Layer.Dialog, false,
+			base($"{@event.GetFolderPath()}/GoldenOfferPromoDialog", "Show", Layer.Dialog, false,
 				DataTracking.PurchaseLocation.None, true, false)
 		{
 			this.@event = @event;

@@ -22,7 +22,7 @@ namespace Match.BuildYourIsland
         private string productId;
 
         public MonumentStatueIAPDialog(MonumentStatueIAP.MonumentStatueIAP @event):base(
-            $"{@event.GetFolderPath()}/Promo", "Show", Layer.Dialog, preloadBeforeShow: false)
+            $"{@event.GetFolderPath()}/Promo", "Show", Layer.Dialog)
         {
             this.@event = @event;
             // Picks the first product whose ShortId ends with the lowercased StatueId. If none

@@ -160,8 +160,8 @@ namespace Match.BuildYourIsland
                 other.IntroducedNewMonuments = new global::System.Collections.Generic.HashSet<string> ((string[]) this.IntroducedNewMonuments.ToArray().Clone());
             }
             if (this.MonumentStatuesPopupProgress != null) {
-                other.MonumentStatuesPopupProgress = new global::System.Collections.Generic.SortedDictionary<string, global::Match.BuildYourIsland.PopupProgress> ();
-                foreach (var __KeyValue in this.MonumentStatuesPopupProgress) other.MonumentStatuesPopupProgress.Add (__KeyValue.Key, __KeyValue.Value != null ? __KeyValue.Value.DeepClone() : (global::Match.BuildYourIsland.PopupProgress) null);
+                other.MonumentStatuesPopupProgress = new global::System.Collections.Generic.SortedDictionary<string, global::Match.PopupProgress> ();
+                foreach (var __KeyValue in this.MonumentStatuesPopupProgress) other.MonumentStatuesPopupProgress.Add (__KeyValue.Key, __KeyValue.Value != null ? __KeyValue.Value.DeepClone() : (global::Match.PopupProgress) null);
             }
             if (this.BadgeProgress != null) {
                 other.BadgeProgress = this.BadgeProgress.DeepClone();
@@ -296,8 +296,8 @@ namespace Match.BuildYourIsland
                 other.PurchasedNewSpecialOffers = new global::System.Collections.Generic.HashSet<string> ((string[]) this.PurchasedNewSpecialOffers.ToArray().Clone());
             }
             if (this.ApologizeRewards != null) {
-                other.ApologizeRewards = new global::System.Collections.Generic.List<global::Match.BuildYourIsland.ChestBonus> (this.ApologizeRewards.Count);
-                foreach (global::Match.BuildYourIsland.ChestBonus __item in this.ApologizeRewards) other.ApologizeRewards.Add (__item != null ? __item.DeepClone() : (global::Match.BuildYourIsland.ChestBonus) null);
+                other.ApologizeRewards = new global::System.Collections.Generic.List<global::Match.ChestBonus> (this.ApologizeRewards.Count);
+                foreach (global::Match.ChestBonus __item in this.ApologizeRewards) other.ApologizeRewards.Add (__item != null ? __item.DeepClone() : (global::Match.ChestBonus) null);
             }
             if (this.MonumentGeneratedDailyOffers != null) {
                 other.MonumentGeneratedDailyOffers = new global::System.Collections.Generic.List<global::Match.BuildYourIsland.DailyOfferProgress> (this.MonumentGeneratedDailyOffers.Count);
@@ -334,8 +334,8 @@ namespace Match.BuildYourIsland
             // FameGoal is copied as a value; only the reward list needs a deep copy.
             ThresholdProgress other = (ThresholdProgress) this.MemberwiseClone ();
             if (this.Rewards != null) {
-                other.Rewards = new global::System.Collections.Generic.List<global::Match.BuildYourIsland.ChestBonus> (this.Rewards.Count);
-                foreach (global::Match.BuildYourIsland.ChestBonus __item in this.Rewards) other.Rewards.Add (__item != null ? __item.DeepClone() : (global::Match.BuildYourIsland.ChestBonus) null);
+                other.Rewards = new global::System.Collections.Generic.List<global::Match.ChestBonus> (this.Rewards.Count);
+                foreach (global::Match.ChestBonus __item in this.Rewards) other.Rewards.Add (__item != null ? __item.DeepClone() : (global::Match.ChestBonus) null);
             }
             return other;
         }
@@ -571,8 +571,8 @@ namespace Match.BuildYourIsland
                 other.CooldownEndTime = (global::Lime.ProtoDateTime) this.CooldownEndTime.Clone();
             }
             if (this.CurrentPeriodicRewards != null) {
-                other.CurrentPeriodicRewards = new global::System.Collections.Generic.List<global::Match.BuildYourIsland.ChestBonus> (this.CurrentPeriodicRewards.Count);
-                foreach (global::Match.BuildYourIsland.ChestBonus __item in this.CurrentPeriodicRewards) other.CurrentPeriodicRewards.Add (__item != null ? __item.DeepClone() : (global::Match.BuildYourIsland.ChestBonus) null);
+                other.CurrentPeriodicRewards = new global::System.Collections.Generic.List<global::Match.ChestBonus> (this.CurrentPeriodicRewards.Count);
+                foreach (global::Match.ChestBonus __item in this.CurrentPeriodicRewards) other.CurrentPeriodicRewards.Add (__item != null ? __item.DeepClone() : (global::Match.ChestBonus) null);
             }
             if (this.ChargedUntil != null) {
                 other.ChargedUntil = (global::Lime.ProtoDateTime) this.ChargedUntil.Clone();

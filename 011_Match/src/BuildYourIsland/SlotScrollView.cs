@@ -130,7 +130,7 @@ namespace Match.BuildYourIsland
 				{
 					if (parent.Animations.TryFind(id, out var a))
 					{
-						a.ApplyAnimators();
+						a.ApplyAnimators(false);
 						break;
 					}
 				}

@@ -20,7 +20,7 @@ namespace Match.BuildYourIsland
         protected override IEnumerator<object> InitializeTask()
         {
             // The hours are truncated, not rounded: a duration of 47.9 hours shows as 47.
-            Root.Find<IText>("Description").SetLocalizeArguments(((int)duration.TotalHours).ToString());
+            ((IText)Root["Description"]).SetLocalizeArguments(((int)duration.TotalHours).ToString());
             Root.Find<Lime.Widget>("BtnOk").Clicked += Close;
             
             // Holds a locking frame until the dialog root is gone, so input elsewhere stays

@@ -68,10 +68,10 @@ namespace Match.BuildYourIsland
 			var counterComponent = Root["TicketCounterContent"].Components.Get<CounterComponent>();
 			Root.Components.Get<TravelMatch.Types.Components.OrientationComponent>().OrientationApplied += () => {
 				counterComponent.SetCustomText(counterComponent.CounterTextWidget.GetNode(counterComponent.Owner).Text,
-					customDigitsCount: The.Application.IsPortraitOrientation ? portraitDigitsCount : null);
+					digitCount: The.Application.IsPortraitOrientation ? portraitDigitsCount : null);
 			};
 			counterComponent.SetCount(@event.IslandEvent.EconomyManager.Tickets, 
-				customDigitsCount: The.Application.IsPortraitOrientation ? portraitDigitsCount : null);
+				digitCount: The.Application.IsPortraitOrientation ? portraitDigitsCount : null);
 			
 			StateAni = new SimpleStateAnimation<State>(Root);
 			Root.Tasks.Add(TimerUpdateTask);

@@ -523,7 +523,7 @@ namespace Match.CIAP {
 			UpdateSlotPrice(slot, price);
 			while (true) {
 				yield return 1f;
-				if(!IsNullOrWhiteSpace(price)) {
+				if(!string.IsNullOrWhiteSpace(price)) {
 					price = Purchases.GetPrice(productId);
 					UpdateSlotPrice(slot, price);
 				}
@@ -542,7 +542,7 @@ namespace Match.CIAP {
 				priceRoot.SwitchAnimation("NotConnected", null, false);
 				return;
 			}
-			if (IsNullOrWhiteSpace(price)) {
+			if (string.IsNullOrWhiteSpace(price)) {
 				priceRoot.SwitchAnimation("TryToConnect", null, false);
 			} else {
 				priceRoot.SwitchAnimation("Connected", null, false);

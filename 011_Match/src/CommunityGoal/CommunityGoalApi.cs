@@ -29,7 +29,7 @@ namespace Match.CommunityGoal
 			var response = await GameHttpClient.Instance.PostString(url, jsonObject.ToString(), CancellationToken.None);
 			// An OK status with a non-blank body is downgraded to Error, so callers only need to
 			// check Status.
-			if (response.Status == GameHttpClient.StatusCode.OK && !StringExtensions.IsNullOrWhiteSpace(response.Value)) {
+			if (response.Status == GameHttpClient.StatusCode.Ok && !StringExtensions.IsNullOrWhiteSpace(response.Value)) {
 				response.Status = GameHttpClient.StatusCode.Error;
 				response.Exception = new CommunityGoalApiUnexpectectedResponse("Expected empty string but receive: " + response.Value);
 			}
@@ -51,7 +51,7 @@ namespace Match.CommunityGoal
 				Status = response.Status,
 				Exception = response.Exception,
 			};
-			if (response.Status == GameHttpClient.StatusCode.OK) {
+			if (response.Status == GameHttpClient.StatusCode.Ok) {
 				try {
 					var json = JObject.Parse(response.Value);
 					// "progress" is read as a string and then parsed. A missing key, a non-numeric

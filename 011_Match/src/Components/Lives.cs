@@ -262,7 +262,7 @@ namespace Match.Components
 			}
 			else if (availableNetwork && !The.Progress.CanRestoreLives() && (trialLifeLifter.IsActive() || trialLifeLifter.IsOfferAvailable()))
 			{
-				var dialog = new TrialLifeLifter.TrialLifeLifter.PurchaseDialog();
+				var dialog = new TrialLifeLifter.TrialLifeLifter.PurchaseDialog(null);
 
 				onDialogCreated?.Invoke(dialog);
 			}

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using TravelMatch;
 using static Match.Utility;
 using TravelMatch.Types.Components;
+using Match.Tutorial;
 
 namespace Match.DecorativeEvents
 {

@@ -21,40 +21,40 @@ namespace Match.DecorativeEvents
 			private void Initialize()
 			{
 				// Names are one-based and zero-padded, so stage 0 spot 2 maps to "Button_01-03".
-				base.Button = Dialog.SpotButtonsContainer.Find<Lime.Widget>($"Button_{Stage + 1:00}-{Num + 1:00}");
-				base.Visual = Dialog.SpotsContainer.Find<Lime.Widget>($"Spot_{Stage + 1:00}-{Num + 1:00}");
-				base.Visual.RunAnimation("Def");
-				defaultFocusTarget = base.Visual.TryFind<Lime.Widget>("FocusTarget") ?? base.Visual["Decs"];
-				portraitFocusTarget = base.Visual.TryFind<Lime.Widget>("PortraitFocusTarget");
-				landscapeFocusTarget = base.Visual.TryFind<Lime.Widget>("LandscapeFocusTarget");
-				base.Button["ValueGroup"].Components.Get<CounterComponent>().SetCount(price);
+				Button = Dialog.SpotButtonsContainer.Find<Lime.Widget>($"Button_{Stage + 1:00}-{Num + 1:00}");
+				Visual = Dialog.SpotsContainer.Find<Lime.Widget>($"Spot_{Stage + 1:00}-{Num + 1:00}");
+				Visual.RunAnimation("Def");
+				defaultFocusTarget = Visual.TryFind<Lime.Widget>("FocusTarget") ?? Visual["Decs"];
+				portraitFocusTarget = Visual.TryFind<Lime.Widget>("PortraitFocusTarget");
+				landscapeFocusTarget = Visual.TryFind<Lime.Widget>("LandscapeFocusTarget");
+				Button["ValueGroup"].Components.Get<CounterComponent>().SetCount(price);
 				Lime.Widget widget;
 				// A saved entry for this stage and spot means it was already built. It shows the
 				// built decoration, hides the buy button and makes the decoration clickable.
 				if (StageProgress.TryGetValue(Stage, out Dictionary<int, int> dictionary) && dictionary != null && dictionary.TryGetValue(Num, out int value))
 				{
-					base.Visual.RunAnimation("Shown");
-					base.Visual["Decs"].TryRunAnimation($"{value + 1}");
+					Visual.RunAnimation("Shown");
+					Visual["Decs"].TryRunAnimation($"{value + 1}");
 					// After the build animation ends the decoration loops its idle. The quiet
 					// variant is preferred when the scene has one.
-					base.Visual["Decs"].AnimationStopped += delegate
+					Visual["Decs"].AnimationStopped += delegate
 					{
-						var node = (Lime.Node)base.Visual["Decs"];
+						var node = (Lime.Node)Visual["Decs"];
 						if (!node.TryRunAnimation("IdleNoSound", $"Dec{Type + 1}Ani"))
 						{
 							node.TryRunAnimation("Idle", $"Dec{Type + 1}Ani");
 						}
 					};
 					Type = value;
-					base.Button.Visible = false;
+					Button.Visible = false;
 					EnableClickOnVisual();
 				}
-				widget = base.Button["SpotBtn"];
+				widget = Button["SpotBtn"];
 				widget.Clicked = (Action)Delegate.Combine(widget.Clicked, (Action)delegate
 				{
 					SpotButtonClicked();
 				});
-				widget = base.Visual["Decs"];
+				widget = Visual["Decs"];
 				widget.Clicked = (Action)Delegate.Combine(widget.Clicked, (Action)delegate
 				{
 					VisualClicked?.Invoke();
@@ -63,7 +63,7 @@ namespace Match.DecorativeEvents
 				// the completed progress.
 				string eventFolder = ((Dialog.Progress == null) ? DecorativeEvent.GetFolderPath(Dialog.CompletedProgress) : DecorativeEvent.GetFolderPath(Dialog.Progress));
 
-				base.Button["DecIcon"].Sprite = new SerializableSprite($"{eventFolder}/" + $"Assets/Spot/{Stage + 1:00}-{Num + 1:00}");
+				Button["DecIcon"].Sprite = new SerializableSprite($"{eventFolder}/" + $"Assets/Spot/{Stage + 1:00}-{Num + 1:00}");
 				// The very first spot of the first stage shows no price group.
 				if (Stage == 0 && Num == 0)
 				{
@@ -89,7 +89,7 @@ namespace Match.DecorativeEvents
 
 			public void HideBlinking()
 			{
-				Lime.Widget widget = base.Visual["Decs"];
+				Lime.Widget widget = Visual["Decs"];
 				// Stopping the tagged task first keeps a pending glow from restarting after the
 				// blinking is cleared.
 				Dialog.Root.Tasks.StopByTag((object)WaitVisualAniAndRunGlowTaskTag);
@@ -112,8 +112,8 @@ namespace Match.DecorativeEvents
 
 			public void HideValueGroup()
 			{
-				base.Button["ValueGroup"].Visible = false;
-				base.Button["ButtonBox_2"].Visible = false;
+				Button["ValueGroup"].Visible = false;
+				Button["ButtonBox_2"].Visible = false;
 			}
 
 			public void TryShowVisual()
@@ -121,19 +121,19 @@ namespace Match.DecorativeEvents
 				// A spot with nothing built always previews the first decoration, type 0.
 				if (!IsBuilt)
 				{
-					base.Visual.SwitchAnimation("Show", null, false);
+					Visual.SwitchAnimation("Show", null, false);
 					pendingType = 0;
-					((Lime.Node)base.Visual["Decs"]).RunAnimation($"{pendingType + 1}");
+					((Lime.Node)Visual["Decs"]).RunAnimation($"{pendingType + 1}");
 					((Lime.Node)Dialog.Root).Tasks.Add(WaitVisualAniAndRunGlowTask(pendingType), WaitVisualAniAndRunGlowTaskTag);
 					return;
 				}
 				pendingType = Type;
-				base.Visual["Decs"].SwitchAnimation("Glow", $"Dec{pendingType + 1}Ani", true);
+				Visual["Decs"].SwitchAnimation("Glow", $"Dec{pendingType + 1}Ani", true);
 			}
 
 			public bool IsButtonOnScreen(bool checkFullyOnScreen)
 			{
-				Rectangle bounds = base.Button.CalcAABBInSpaceOf(The.World);
+				Rectangle bounds = Button.CalcAABBInSpaceOf(The.World);
 				Vector2 Size = The.World.Size;
 				if (checkFullyOnScreen)
 				{
@@ -156,71 +156,71 @@ namespace Match.DecorativeEvents
 				// An unbuilt spot, or one whose scene has no "ChangeRedecor" animation, plays
 				// "Change" and then glows through the delayed task. The running glow task is
 				// stopped first so only the latest type glows.
-				if (!IsBuilt || !base.Visual.TryRunAnimation("ChangeRedecor"))
+				if (!IsBuilt || !Visual.TryRunAnimation("ChangeRedecor"))
 				{
-					base.Visual.RunAnimation("Change");
+					Visual.RunAnimation("Change");
 					Dialog.Root.Tasks.StopByTag((object)WaitVisualAniAndRunGlowTaskTag);
 					Dialog.Root.Tasks.Add(WaitVisualAniAndRunGlowTask(type), WaitVisualAniAndRunGlowTaskTag);
 				}
 				else
 				{
-					base.Visual["Decs"].SwitchAnimation("Glow", $"Dec{type + 1}Ani", true);
+					Visual["Decs"].SwitchAnimation("Glow", $"Dec{type + 1}Ani", true);
 				}
-				((Lime.Node)base.Visual["Decs"]).RunAnimation($"{type + 1}");
+				((Lime.Node)Visual["Decs"]).RunAnimation($"{type + 1}");
 			}
 
 			public void EnableClickOnVisual()
 			{
-				((Lime.Node)base.Visual["Decs"]).HitTestTarget = true;
+				((Lime.Widget)Visual["Decs"]).HitTestTarget = true;
 			}
 
 			public void DisableClickOnVisual()
 			{
-				((Lime.Node)base.Visual["Decs"]).HitTestTarget = false;
+				((Lime.Widget)Visual["Decs"]).HitTestTarget = false;
 			}
 
 			public IEnumerator<object> TryHideButton()
 			{
 				// Showing and hiding skip the work when the button is already in the target state,
 				// which makes repeated calls harmless.
-				if (!base.Button["SpotBase"].GloballyVisible)
+				if (!Button["SpotBase"].GloballyVisible)
 				{
 					yield break;
 				}
-				yield return base.Button.RunAnimation("Hide");
-				base.Button.Find<ParticleEmitter>("ParticleEmitter").ClearParticles();
-				base.Button.Visible = false;
+				yield return Button.RunAnimation("Hide");
+				Button.Find<ParticleEmitter>("ParticleEmitter").ClearParticles();
+				Button.Visible = false;
 			}
 
 			public IEnumerator<object> TryShowButton(bool redecorate = false)
 			{
-				if (base.Button["SpotBase"].GloballyVisible)
+				if (Button["SpotBase"].GloballyVisible)
 				{
 					yield break;
 				}
-				base.Button.Visible = true;
+				Button.Visible = true;
 				if (redecorate)
 				{
-					yield return base.Button.RunAnimation("ShowDecor");
+					yield return Button.RunAnimation("ShowDecor");
 				}
-				else if (base.Button.TryRunAnimation("ShowDelay"))
+				else if (Button.TryRunAnimation("ShowDelay"))
 				{
 					// "ShowDelay" is started by TryRunAnimation, so yielding the button waits on
 					// the animation it is already playing.
-					yield return base.Button;
+					yield return Button;
 				}
 				else
 				{
-					yield return base.Button.RunAnimation("Show");
+					yield return Button.RunAnimation("Show");
 				}
 			}
 
 			public void TryShowButtonImmediately()
 			{
-				if (!base.Button["SpotBase"].GloballyVisible)
+				if (!Button["SpotBase"].GloballyVisible)
 				{
-					base.Button.Visible = true;
-					base.Button.RunAnimation("Shown");
+					Button.Visible = true;
+					Button.RunAnimation("Shown");
 				}
 			}
 
@@ -230,7 +230,7 @@ namespace Match.DecorativeEvents
 				// For example, a camera scale of 1.5 with an aspect ratio of 3 gives 1.5 * 3 / 4.5
 				// = 1, so the button is drawn at its authored size.
 				float scale = value * AspectRatio / ButtonScaleMultiplier;
-				base.Button.Scale = new Lime.Vector2(scale, scale);
+				Button.Scale = new Lime.Vector2(scale, scale);
 			}
 
 			public Lime.Widget GetFocusTarget()
@@ -244,14 +244,14 @@ namespace Match.DecorativeEvents
 
 			public void RunEnoughResourcesAnimation()
 			{
-				base.Button["ValueGroup"].SwitchAnimation("Ready", null, false);
-				base.Button["SpotBase"].SwitchAnimation("Ready", null, false);
+				Button["ValueGroup"].SwitchAnimation("Ready", null, false);
+				Button["SpotBase"].SwitchAnimation("Ready", null, false);
 			}
 
 			public void StopEnoughResourcesAnimation()
 			{
-				base.Button["ValueGroup"].SwitchAnimation("Def", null, false);
-				base.Button["SpotBase"].SwitchAnimation("Def", null, false);
+				Button["ValueGroup"].SwitchAnimation("Def", null, false);
+				Button["SpotBase"].SwitchAnimation("Def", null, false);
 			}
 
 			public void ApplyChanges()
@@ -269,7 +269,7 @@ namespace Match.DecorativeEvents
 				pendingType = -1;
 				if (Type == -1)
 				{
-					base.Visual.RunAnimation("Hide");
+					Visual.RunAnimation("Hide");
 				}
 				else
 				{

@@ -210,7 +210,7 @@ namespace Match.DecorativeEvents
 			private void Update(float delta)
 			{
 				var timeLeft = @event.GetTimeLeft();
-				badgeTimeWidget.Text = Toolbox.GetFormattedTime(timeLeft, true);
+				badgeTimeWidget.Text = Match.Toolbox.GetFormattedTime(timeLeft, true);
 
 				var newIsMultiplierActive = @event.IsMultiplierActive(TimeServer.GetTime());
 
@@ -243,7 +243,7 @@ namespace Match.DecorativeEvents
 				}
 				
 				var multiplierTimeLeftInMs = @event.GetMultiplierTimeLeft(progress);
-				multiplierTimerText.Text = Toolbox.GetFormattedTime(multiplierTimeLeftInMs, true);
+				multiplierTimerText.Text = Match.Toolbox.GetFormattedTime(multiplierTimeLeftInMs, true);
 			}
 		}
 		#endregion
@@ -351,7 +351,7 @@ namespace Match.DecorativeEvents
 			{
 				// A maxValue of 0 gives a non-finite ratio here.
 				var coeff = value / maxValue;
-				Toolbox.SetProgressBar(progressBar, "CapacityMin", "CapacityMax", coeff);
+				Match.Toolbox.SetProgressBar(progressBar, "CapacityMin", "CapacityMax", coeff);
 				progressBar.Find<SimpleText>("Value1").Text = $"{value}/{maxValue}";
 				progressBar["StickerGreenGroup"].RunAnimation("Start");
 				progressBar["Gift"].RunAnimation("Def");
@@ -393,7 +393,7 @@ namespace Match.DecorativeEvents
 			public IEnumerator<object> UpdateProgress(int progressTo, Widget splineStart)
 			{
 				SetupSplineEffect(splineStart, maxValue);
-				yield return Toolbox.WaitMarkerPass(splineGroup, "UpdateProgressHere");
+				yield return Match.Toolbox.WaitMarkerPass(splineGroup, "UpdateProgressHere");
 
 				float currentAnimationTime = 0;
 				var delta = progressTo - value;
@@ -406,11 +406,11 @@ namespace Match.DecorativeEvents
 				while (currentAnimationTime < animationDuration)
 				{
 					newValue = value + delta * currentAnimationTime / animationDuration;
-					Toolbox.SetProgressBar(progressBar, "CapacityMin", "CapacityMax", newValue / maxValue);
+					Match.Toolbox.SetProgressBar(progressBar, "CapacityMin", "CapacityMax", newValue / maxValue);
 					yield return null;
 					currentAnimationTime += Task.Current.Delta;
 				}
-				Toolbox.SetProgressBar(progressBar, "CapacityMin", "CapacityMax", progressTo / maxValue);
+				Match.Toolbox.SetProgressBar(progressBar, "CapacityMin", "CapacityMax", progressTo / maxValue);
 				progressBar.Find<SimpleText>("Value1").Text = $"{progressTo}/{maxValue}";
 				value = progressTo;
 			}

@@ -10,8 +10,6 @@ namespace Match.DecorativeEvents
     {
         public partial class DecorativeEventDialog : AsyncDialog
         {
-            public delegate void SpotPurchasedDelegate(Spot spot);
-
             private static readonly object MoveToSpotTaskTag = new object();
             public static readonly object SelectSpotTaskTag = new object();
             protected static readonly object spotClickAnimationTaskTag = new object();

@@ -32,7 +32,7 @@ namespace Match.DecorativeEvents
 				yield return Toolbox.WaitMarkerPass(dialog.SpotButtonsContainer, "Stage2Done");
 				var info = GetResourceTutorialInfo();
 				dialog.ResetDragging();
-				var tutorial = dialog.ShowTutorialScene(info, samSkin: dialog.Event.GetSamSkin(progress.EventName));
+				var tutorial = dialog.ShowTutorialScene(info, skin: dialog.Event.GetSamSkin(progress.EventName));
 				var badgeButton = Root["Badge"].Find<Button>("BtnEvent");
 				// The badge is shown but must not react to taps while the tutorial is up; hit
 				// testing is restored once the dialog disappears.
@@ -133,7 +133,7 @@ namespace Match.DecorativeEvents
 				int savedLayer = redecorateButton.Layer;
 				dialog.ResetDragging();
 				TutorialScene tutorial = dialog.ShowTutorialScene(tutorialInfo,
-					samSkin: @event.GetSamSkin(progress.EventName));
+					skin: @event.GetSamSkin(progress.EventName));
 				redecorateButton.Layer = tutorial.Dialog.RootLayer + 1;
 				// Tapping the highlighted button also closes the tutorial; the handler is removed
 				// afterwards so later taps don't close an old scene.
@@ -180,7 +180,7 @@ namespace Match.DecorativeEvents
 				int savedLayer = redecorateButton.Layer;
 				dialog.ResetDragging();
 				TutorialScene tutorial = dialog.ShowTutorialScene(tutorialInfo,
-					samSkin: @event.GetSamSkin(progress.EventName));
+					skin: @event.GetSamSkin(progress.EventName));
 				redecorateButton.Layer = tutorial.Dialog.RootLayer + 1;
 				Action closeTutorial = () => { tutorial.Close(); };
 				redecorateButton.Clicked += closeTutorial;
@@ -213,7 +213,7 @@ namespace Match.DecorativeEvents
 					int savedLayer = redecorateButton.Layer;
 					dialog.ResetDragging();
 					TutorialScene tutorial = dialog.ShowTutorialScene(tutorialInfo,
-						samSkin: @event.GetSamSkin(completedProgress.EventName));
+						skin: @event.GetSamSkin(completedProgress.EventName));
 					redecorateButton.Layer = tutorial.Dialog.RootLayer + 1;
 					Action closeTutorial = () => { tutorial.Close(); };
 					redecorateButton.Clicked += closeTutorial;

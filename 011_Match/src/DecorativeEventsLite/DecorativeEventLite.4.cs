@@ -50,7 +50,7 @@ namespace Match.DecorativeEventsLite
 				var tutorial = GetRedecorateSpotTutorialInfo(button);
 				var buttonLayer = button.Layer;
 				dialog.ResetDragging();
-				var tutorialInstance = dialog.ShowTutorialScene(tutorial, sam: @event.GetSamSkin(progress.EventName));
+				var tutorialInstance = dialog.ShowTutorialScene(tutorial, skin: @event.GetSamSkin(progress.EventName));
 
 				void onTutorialClick()
 				{

@@ -89,7 +89,7 @@ namespace Match.DecorativeEventsLite
 				yield return dialog.Spots[0].TryHideButton(forceInvisible:true);
 				var tutorInfo = GetWelcomeTutorialInfo();
 				var tutorial = dialog.ShowTutorialScene(tutorInfo, 
-					samSkin: dialog.Event.GetSamSkin(progress.EventName));
+					skin: dialog.Event.GetSamSkin(progress.EventName));
 				yield return tutorial.Dialog.WaitForDisappear();
 
 				// Locks the root until the UI step, or the cleanup in TutorialsTask, disposes this
@@ -112,7 +112,7 @@ namespace Match.DecorativeEventsLite
 				Root["ProgressBar"].Layer = 26;
 
 				var tutorial = dialog.ShowTutorialScene(tutorInfo, 
-					samSkin:dialog.Event.GetSamSkin(progress.EventName));
+					skin:dialog.Event.GetSamSkin(progress.EventName));
 				// The tutorial scene now blocks input itself, so the frame left by the welcome
 				// step is dropped here.
 				lockingFrame?.Dispose();
@@ -153,7 +153,7 @@ namespace Match.DecorativeEventsLite
 					yield return dialog.FocusOnSpot(spot, false, 70);
 					yield return spot.TryShowButton();
 					tutorial = dialog.ShowTutorialScene(tutorInfo,
-						samSkin: dialog.Event.GetSamSkin(progress.EventName));
+						skin: dialog.Event.GetSamSkin(progress.EventName));
 				}
 				// Only the spot button takes input while the non-blocking hint is up. Tapping it
 				// closes the hint.
@@ -178,7 +178,7 @@ namespace Match.DecorativeEventsLite
 				IsRunningTutorial = true;
 				var tutorInfo = GetCloseDialogTutorialInfo();
 				choosingTutorial = dialog.ShowTutorialScene(tutorInfo,
-					samSkin: dialog.Event.GetSamSkin(progress.EventName));
+					skin: dialog.Event.GetSamSkin(progress.EventName));
 				yield return choosingTutorial.Dialog.WaitForDisappear();
 				yield return ui.Show(true, false);
 				IsRunningTutorial = false;
@@ -197,7 +197,7 @@ namespace Match.DecorativeEventsLite
 				var tutorInfo = GetChoosingTutorialInfo();
 				dialog.ResetDragging();
 				choosingTutorial = dialog.ShowTutorialScene(tutorInfo,
-					samSkin:dialog.Event.GetSamSkin(progress.EventName));
+					skin:dialog.Event.GetSamSkin(progress.EventName));
 				yield return choosingTutorial.Dialog.WaitForDisappear();
 
 				IsRunningTutorial = false;

@@ -26,7 +26,7 @@ namespace Match.Events
 
 		public void FillCheatSection(Section section)
 		{
-			section.Item("Reset progress", () => Progress = null, platforms: Platform.All);
+			section.Item("Reset progress", () => Progress = null, supportedPlatforms: Platform.All);
 
 			var progressionSection = section.SubSection("Stages");
 			if (Config.Thresholds.Length == Config.Rewards.Count)
@@ -37,7 +37,7 @@ namespace Match.Events
 					progressionSection.Item($"{stage} ({string.Join(", ", Config.Rewards[i].Value)})", () =>
 					{
 						Progress.Score = Config.Thresholds.Take(stage - 1).Sum();
-					}, platforms: Platform.All);
+					}, supportedPlatforms: Platform.All);
 				}
 			}
 
@@ -54,7 +54,7 @@ namespace Match.Events
 					cascadeEventCheatPendingScores = int.Parse(number);
 				}
 #endif
-			}, platforms: Platform.All);
+			}, supportedPlatforms: Platform.All);
 			scoring.Item("Add collected scores", () =>
 			{
 #if RAINBOWDASH
@@ -67,7 +67,7 @@ namespace Match.Events
 					Progress.Score += int.Parse(number);
 				}
 #endif
-			}, platforms: Platform.All);
+			}, supportedPlatforms: Platform.All);
 
 			var animation = section.SubSection("Animate score collection");
 			animation.Item("Add scores and play reward animation", () =>
@@ -84,32 +84,32 @@ namespace Match.Events
 					RunCascadeFlowEvent();
 				}
 #endif
-			}, () => IsActive(), platforms: Platform.All);
+			}, () => IsActive(), supportedPlatforms: Platform.All);
 			animation.Item("Play reward animation (add 100 scores)", () =>
 			{
 				Progress.Score += 100;
 				CurrentCollectedItems += 100;
 				RunCascadeFlowEvent();
-			}, () => IsActive(), platforms: Platform.All);
+			}, () => IsActive(), supportedPlatforms: Platform.All);
 			animation.Item("Play reward animation (add 1000 scores)", () =>
 			{
 				Progress.Score += 1000;
 				CurrentCollectedItems += 1000;
 				RunCascadeFlowEvent();
-			}, () => IsActive(), platforms: Platform.All);
+			}, () => IsActive(), supportedPlatforms: Platform.All);
 			animation.Item("Play reward animation (add 10000 scores)", () =>
 			{
 				Progress.Score += 10000;
 				CurrentCollectedItems += 10000;
 				RunCascadeFlowEvent();
-			}, () => IsActive(), platforms: Platform.All);
+			}, () => IsActive(), supportedPlatforms: Platform.All);
 			animation.Item("Play reward animation (pass threshold)", () =>
 			{
 				int scoresDelta = Progress.Thresholds.Take(CalculateProgress(Progress.Score).Stage + 1).Sum() - Progress.Score;
 				Progress.Score += scoresDelta;
 				CurrentCollectedItems += scoresDelta;
 				RunCascadeFlowEvent();
-			}, () => IsActive(), platforms: Platform.All);
+			}, () => IsActive(), supportedPlatforms: Platform.All);
 		}
 
 		protected int cascadeEventCheatPendingScores = 0;

@@ -128,7 +128,7 @@ namespace Match.Events
                 giftBox.Enabled = clickable;
 				giftBox.Clicked = () =>
 				{
-					new RewardInfo(rewards, invokeAnalytics: true).Title = "[18712] Cascade event reward description PLACEHOLDER";
+					new RewardInfo(rewards, true).Title = "[18712] Cascade event reward description PLACEHOLDER";
 				};
             }
         }

@@ -85,7 +85,7 @@ namespace Match.Events
 			
 			// The "Get{n}" animation decides which of Reward01..Reward06 are visible, so it must
 			// finish advancing before those widgets are checked.
-			root.RunAnimation($"Get{bonuses.Count}", "RewardNumber").Advance();
+			root.RunAnimation($"Get{bonuses.Count}", "RewardNumber").Advance(0);
 
 			var rewardWidgets = root["Rewards"];
 

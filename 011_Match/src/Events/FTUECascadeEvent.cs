@@ -17,17 +17,17 @@ namespace Match.Events
 			var eventCheats = menu.Section("FTUE Cascade Event");
 			
 			var configs = eventCheats.SubSection("Configs");
-			configs.Item("Enable default config", () => Config = new FTUECascadeEventConfig(), platform: Platform.All);
+			configs.Item("Enable default config", () => Config = new FTUECascadeEventConfig(), supportedPlatforms: Platform.All);
 			configs.Item("Enable test config", () => {
 					// Clears the progress so the test config creates fresh progress instead of
 					// reusing old progress with other thresholds.
 					this.Progress = null;
 					Config = new FTUECascadeEventTestConfig();
-				},	platform: Platform.All);
+				},	supportedPlatforms: Platform.All);
 			configs.CheckBox("Enabled",
 				() => Config.Enabled,
 				() => Config.Enabled = !Config.Enabled,
-				platform: Platform.All);
+				supportedPlatforms: Platform.All);
 
 			FillCheatSection(eventCheats);
 		}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Lime;
 using Match.ScreensAndDialogs.Map;
 using TravelMatch.Types;
+using TravelMatch.Types.Components;
 
 namespace Match.Events {
 	public class TimeTrialEventBadge : EventBadge<TimeTrialEvent> {

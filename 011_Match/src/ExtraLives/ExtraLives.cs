@@ -86,7 +86,7 @@ namespace Match.ExtraLives
 			}
 		}
 
-		public void ApplyBonus(System.TimeSpan bonusTime, GameProgress.GameProgress gameProgress = null)
+		public void ApplyBonus(System.TimeSpan bonusTime, GameProgress gameProgress = null)
 		{
 			if (!IsEnabled())
 			{
@@ -204,7 +204,7 @@ namespace Match.ExtraLives
 		/// Progress is keyed by LivesAmount, so each variant keeps its own range. A missing entry
 		/// is created and stored.
 		/// </summary>
-		public Progress GetOrAddProgress(GameProgress.GameProgress gameProgress)
+		public Progress GetOrAddProgress(GameProgress gameProgress)
 		{
 			if (gameProgress.ExtraLivesProgresses.TryGetValue(LivesAmount, out Progress progress))
 			{
@@ -231,16 +231,16 @@ namespace Match.ExtraLives
 					{
 						Disable();
 					}
-				}, platforms: Platform.All);
+				}, supportedPlatforms: Platform.All);
 
 			section.CheckBox("Enable for purchase",
 				() => Config.IsAvailiableForPurchase,
-				() => Config.IsAvailiableForPurchase = !Config.IsAvailiableForPurchase, platforms: Platform.All);
+				() => Config.IsAvailiableForPurchase = !Config.IsAvailiableForPurchase, supportedPlatforms: Platform.All);
 
-			section.Item("Add 1 day", () => ApplyBonus(System.TimeSpan.FromDays(1)), platforms: Platform.All);
+			section.Item("Add 1 day", () => ApplyBonus(System.TimeSpan.FromDays(1)), supportedPlatforms: Platform.All);
 
 			// After removal, the next Progress access recreates an empty entry.
-			section.Item("Remove progress", () => The.Progress.ExtraLivesProgresses.Remove(LivesAmount), platforms: Platform.All);
+			section.Item("Remove progress", () => The.Progress.ExtraLivesProgresses.Remove(LivesAmount), supportedPlatforms: Platform.All);
 		}
 
 		protected override void Disable()

@@ -171,7 +171,7 @@ namespace Match.GameScreenHighlights
                 }
             }
             bs.WriteInt((int)color, 8);
-            result.Add("Baking mold: " + Toolbox.ToBase64Sensible(bs.GetBytes()));
+            result.Add("Baking mold: " + Match.Toolbox.ToBase64Sensible(bs.GetBytes()));
             return result;
         }
 

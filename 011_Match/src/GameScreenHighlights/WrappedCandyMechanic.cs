@@ -90,7 +90,7 @@ namespace Match.GameScreenHighlights
                     bs.WriteDimension(item.HitPoints);
                 }
             }
-            return Toolbox.ToBase64Sensible(bs.GetBytes());
+            return Match.Toolbox.ToBase64Sensible(bs.GetBytes());
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace Match.GameScreenHighlights
         /// </summary>
         public static string TryDecode(string s)
         {
-            var bs = new BitStream(Toolbox.FromBase64Sensible(s.Trim()));
+            var bs = new BitStream(Match.Toolbox.FromBase64Sensible(s.Trim()));
             int count = bs.ReadDimension();
             var pairs = new List<(IntVector2, int)>(count);
             for (int i = 0; i < count; i++) {

@@ -345,7 +345,7 @@ public class LevelTransitionManager
 				The.EventManager.EoCTournament.Progress.TournamentData.EoCCurrentAttempt--;
 			}
 			var attempt = The.EventManager.EoCTournament.Progress.TournamentData.EoCCurrentAttempt;
-			TutorialTypeExtensions.SetAsShown(TutorialType.EoCTournamentTutorialLevel, shownOnPackageIndex: null);
+			TutorialTypeExtensions.SetAsShown(TutorialType.EoCTournamentTutorialLevel);
 			rewards.CommunityGoalContribution = gameScreen.CommunityGoalContribution;
 			rewards.TournamentScore = gameScreen.TournamentScore;
 			rewards.TeamTournamentScore = gameScreen.TeamTournamentScore;
@@ -365,7 +365,7 @@ public class LevelTransitionManager
 			The.EventManager.EoCTournament.Progress.TournamentData.EoCCurrentAttempt = 0;
 			The.EventManager.EoCTournament.Progress.TournamentData.EoCCurrentLevel++;
 			The.EventManager.EoCTournament.Progress.LifetimeCompletedLevels++;
-			The.EventManager.ActualTournament.UpdateGrindBalance(gmLevelWin: false);
+			The.EventManager.ActualTournament.UpdateGrindBalance(grindLevel: false);
 
 			DataTracking.FireEvent(
 				state: "saga",

@@ -66,7 +66,7 @@ namespace Match.LiveOpsLite
 			public override void Update(float delta)
 			{
 				TimeSpan timeSpan = GetTimeLeft();
-				timerText.Text = Toolbox.GetFormattedTime(timeSpan, true, false, false);
+				timerText.Text = global::Match.Toolbox.GetFormattedTime(timeSpan, true, false, false);
 			}
 			private void ShowDialog(System.Action afterClose = null)
 			{
@@ -287,7 +287,7 @@ namespace Match.LiveOpsLite
 
 		private bool CanApplyAnyRule()
 		{
-			var allRules = Toolbox.GetEnumValues<LiveOpsLiteRule>();
+			var allRules = global::Match.Toolbox.GetEnumValues<LiveOpsLiteRule>();
 			foreach (var rule in allRules)
 			{
 				if (CanApplyRule(rule))

@@ -39,7 +39,7 @@ namespace Match.Narrative
 			};
 
 			// The task ends only when the tutorial dialog has disappeared, not when it is shown.
-			yield return dialog.ShowTutorialScene(tutorialInfo, samSkin: SamSkin).Dialog.WaitForDisappear();
+			yield return dialog.ShowTutorialScene(tutorialInfo, skin: SamSkin).Dialog.WaitForDisappear();
 		}
 	}
 }

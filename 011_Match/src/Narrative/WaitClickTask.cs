@@ -17,9 +17,9 @@ namespace Match.Narrative
 			var saved = dialog.Root.HitTestTarget;
 			dialog.Root.HitTestTarget = true;
 			try {
-				yield return new[] {
+				yield return TaskExtensions.WaitAny(new[] {
 					Task.WaitWhile(() => !dialog.Root.WasClicked())
-				}.WaitAny();
+				});
 			} finally {
 				dialog.Root.HitTestTarget = saved;
 			}

@@ -11,7 +11,7 @@ namespace Match.OfferWall
 		/// <summary>
 		/// Registers placements; call before showing by id.
 		/// </summary>
-		void InitOfferWallPlacements(List<OfferWall> offerWallLocations);
+		void InitOfferWallPlacements(List<OfferWallLocation> offerWallLocations);
 		
 		/// <summary>
 		/// onCurrencyEarned gets the earned amount; onAfterInitialize runs when setup is done.

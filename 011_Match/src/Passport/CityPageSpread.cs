@@ -10,7 +10,7 @@ namespace Match.Passport
         public City City { get; }
 
         public CityPageSpread(City city)
-            : base(city.IsEventCity() ? PagesGroup.Puzzles : PagesGroup.City)
+            : base(city.IsEventCity() ? PagesGroup.Puzzles : PagesGroup.ProgressionCity)
         {
             City = city;
         }

@@ -130,7 +130,7 @@ namespace Match.Passport
                         {
                             Root["BtnLogin"].Clicked = BtnLogin_Clicked;
 
-                            avatar = AvatarElement.Create(Root["Avatar"], null);
+                            avatar = ScreensAndDialogs.SceneElements.AvatarElement.Create(Root["Avatar"], null);
                             if (The.Config.NewAvatarsEnabled)
                             {
                                 Root["AvatarGroup"].RunAnimation("New", "AvatarType");

@@ -19,7 +19,7 @@ namespace Match.Passport
 
 				Root["Tip"].RunAnimation(introduceDate ? "StreakWithDate" : "Streak", "TipType");
 				(Root["Value"] as IText).SetLocalizeArguments(longestStreak.Localize());
-				(Root["Tip/StartingFrom"] as IText).SetLocalizeArguments(streakDateLimit.LocalizeShortDate());
+				(Root["Tip/StartingFrom"] as IText).SetLocalizeArguments(Toolbox.LocalizeShortDate(streakDateLimit));
 			}
         }
     }

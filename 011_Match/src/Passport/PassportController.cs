@@ -136,7 +136,7 @@ namespace Match.Passport
 				passport: this,
 				onClick: PuzzleEventsBookmarkClick,
 				isAvailableChecker: IsPuzzlesBookmarkAvailable,
-				The.Config.UseNewPuzzleCollections ? PagesGroup.PuzzleCollections : PagesGroup.Puzzles));
+				The.Config.UseNewPuzzleCollections ? PagesGroup.PuzzlesMain : PagesGroup.Puzzles));
 		}
 
 		private bool IsPuzzlesBookmarkAvailable()
@@ -214,7 +214,7 @@ namespace Match.Passport
 
         private void PuzzleEventsBookmarkClick()
 		{
-			MassPageSwitch(GetFirstGroupPageNode(The.Config.UseNewPuzzleCollections ? PagesGroup.PuzzleCollections : PagesGroup.Puzzles));
+			MassPageSwitch(GetFirstGroupPageNode(The.Config.UseNewPuzzleCollections ? PagesGroup.PuzzlesMain : PagesGroup.Puzzles));
 		}
 
 		private void BuildPagesList()
@@ -474,7 +474,7 @@ namespace Match.Passport
 			}
 		}
 
-		public LinkedListNode<PageSpread>? GetPuzzleCollectionPageAtIndex(string collection, int index)
+		public LinkedListNode<PageSpread>? GetPuzzleCollectionPageAtIndex(string collection, int index = 0)
 		{
 			// This searches only the Puzzles group, but PuzzleCollectionsPageSpread pages can be
 			// under a different group.
@@ -574,7 +574,7 @@ namespace Match.Passport
 			SetPage(GetPageByCity(city), immediate);
 		}
 
-		public void OpenPageGroup(PagesGroup group, bool allowMassSwitch)
+		public void OpenPageGroup(PagesGroup group, bool allowMassSwitch = false)
 		{
 			var page = EnumeratePagesByGroup(group).FirstOrDefault();
 			if(page == null)
@@ -834,8 +834,8 @@ namespace Match.Passport
 					StartFanfareAction();
 				}
 
-				LeftPage!.RunClaimRewardAnimation(cutSceneSpeed: 5f, cutScene: cutScene);
-				RightPage!.RunClaimRewardAnimation(cutSceneSpeed: 5f, cutScene: cutScene);
+				LeftPage!.RunClaimRewardAnimation(speed: 5f, cutScene: cutScene);
+				RightPage!.RunClaimRewardAnimation(speed: 5f, cutScene: cutScene);
 				// Each spread's claim animations finish before the book moves to the next page.
 				while(LeftPage.IsClaiming || RightPage.IsClaiming)
 				{

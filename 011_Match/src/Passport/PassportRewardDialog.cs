@@ -295,14 +295,14 @@ public class PassportRewardDialog : AsyncDialog
 		public WaitPredicate Set(int amount, float duration)
 		{
 			CurrentValue = amount;
-			scoreUpdater.Set(amount, playTransition: false, duration);
+			scoreUpdater.Set(amount, immediate: false, duration);
 			return WaitScoreUpdater();
 		}
 
 		public WaitPredicate Set(int amount, bool instant = false)
 		{
 			CurrentValue = amount;
-			scoreUpdater.Set(amount, instant: instant);
+			scoreUpdater.Set(amount, immediate: instant);
 			return WaitScoreUpdater();
 		}
 
@@ -389,7 +389,7 @@ public class PassportRewardDialog : AsyncDialog
 			{
 				ScoreUpdater updater = new ScoreUpdater(targetNode);
 				updater.Reset(Reward.Amount);
-				updater.Set(0, playTransition: false, rollDuration);
+				updater.Set(0, immediate: false, rollDuration);
 			}
 
 			return Task.WaitForAnimation(Root.RunAnimation("Remove", "RemoveAni"));

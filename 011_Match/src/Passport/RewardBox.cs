@@ -29,6 +29,8 @@ namespace Match.Passport
 		/// Progress of 1 or more counts as complete, so values above 1 can still be claimed.
 		/// </summary>
 		public bool CanClaim => progress >= 1;
+		public bool IsClaimed => CurrentState == State.Claimed;
+		public bool IsClaiming => CurrentState == State.ClaimInProgress;
 		public State CurrentState
 		{
 			get => currentState;

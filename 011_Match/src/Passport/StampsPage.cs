@@ -17,7 +17,9 @@ namespace Match.Passport
 			get { return isClaiming; }
 		}
 
-		public StampsPage(City city, PassportController passport, int stampCount) : base(passport, "PostagesRightPage")
+		public StampsPage(City city, PassportController passport, int stampCount) : this(city, passport, "PostagesRightPage", stampCount) { }
+
+		public StampsPage(City city, PassportController passport, string scene, int stampCount) : base(passport, scene)
 		{
 			Root.RunAnimation("Shown");
 			CityConfig config = CityTools.GetConfig(city);

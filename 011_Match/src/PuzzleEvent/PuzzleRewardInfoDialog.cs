@@ -5,7 +5,6 @@ using Match.ScreensAndDialogs.Map;
 using Match;
 using Match.RewardDialogs.New;
 using TravelMatch;
-using Yuzu.Binary;
 using Toolbox = Match.Toolbox;
 using Vector2 = Lime.Vector2;
 
@@ -153,7 +152,7 @@ namespace Match.PuzzleEvent
 
 			hudBarSmall = Root["HUDBarSmallMore"];
 
-			Button btnCancel = Root["BtnCancel"];
+			Button btnCancel = (Button)Root["BtnCancel"];
 			btnCancel.Clicked += Close;
 			Root.Updated += Update;
 		}
@@ -181,7 +180,7 @@ namespace Match.PuzzleEvent
 		/// </summary>
 		public override void Close()
 		{
-			Button btnCancel = Root["BtnCancel"];
+			Button btnCancel = (Button)Root["BtnCancel"];
 			btnCancel.Clicked -= Close;
 			Root.Updated -= Update;
 			base.Close();

@@ -63,13 +63,6 @@ namespace RainbowDash
     }
 
 
-    public interface ICheatTreeNode
-    {
-        Section Parent { get; set; }
-        string CheatIdText();
-        void EnsureCreated();
-    }
-
     public class CheatCheckBox : ICheatTreeNode
     {
         public Lazy<Widget> LazyWidget;

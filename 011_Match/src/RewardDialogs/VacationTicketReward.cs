@@ -45,7 +45,7 @@ namespace Match.RewardDialogs
 				var rewardTemplate = Root.TryFindNode("Reward0" + (i + 1))?.AsWidget;
 				if (rewardTemplate == null)
 					break;
-				SetupRewardTemplate(rewardTemplate["RewardTemplate"], bonus.Type, bonus.Amount);
+				SetupRewardTemplate(rewardTemplate["RewardTemplate"], bonus);
 			}
 
 			Root["BtnOk"].Clicked = BtnOk_Clicked;

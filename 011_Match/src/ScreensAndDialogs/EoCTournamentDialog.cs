@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using JetBrains.Annotations;
 using Lime;
 using Match.Components;
 using Match.ExtraLives;
@@ -287,11 +288,11 @@ namespace Match.ScreensAndDialogs
 			tournamentProgress = tournamentProgressParameter;
 			mapInternals = mapInternalsParameter;
 
-			IText title = Root[ "TitleGroup/Title" ];
+			IText title = (IText)Root[ "TitleGroup/Title" ];
 			title.OverflowMode = TextOverflowMode.Ellipsis;
 			title.Text = GetTitleText();
 
-			IText subTitleText = Root[ "SubTitleText" ];
+			IText subTitleText = (IText)Root[ "SubTitleText" ];
 			subTitleText.OverflowMode = TextOverflowMode.Ellipsis;
 			subTitleText.Text = GetSubtitleText();
 
@@ -476,7 +477,7 @@ namespace Match.ScreensAndDialogs
 				listView.Insert( lastPlayerIndex, playerWidget );
 				minScore = GetPlayerFromSlot( listView[ 0 ] ).Score;
 				rank = 1;
-				foreach( var slot in listView )
+				foreach( Widget slot in listView )
 				{
 					var p = GetPlayerFromSlot( slot );
 					var score = p.Score;

@@ -8,11 +8,11 @@ namespace Match.ScreensAndDialogs
 	class HUD
 	{
 		public Lime.Widget Root;
-		public Match.ScreensAndDialogs.ScoreUpdater ScoreCoins;
-		public Match.ScreensAndDialogs.ScoreUpdater ScoreHats;
-		public Match.ScreensAndDialogs.ScoreUpdater ScoreBricks;
-		public Match.ScreensAndDialogs.ScoreUpdater ScoreDiamonds;
-		public Match.ScreensAndDialogs.ScoreUpdater ScoreGreenGems;
+		public Match.ScoreUpdater ScoreCoins;
+		public Match.ScoreUpdater ScoreHats;
+		public Match.ScoreUpdater ScoreBricks;
+		public Match.ScoreUpdater ScoreDiamonds;
+		public Match.ScoreUpdater ScoreGreenGems;
 		public Lime.Widget IcoBrick;
 		public Lime.Widget IcoHat;
 		public Lime.Widget IcoDiamond;
@@ -31,12 +31,12 @@ namespace Match.ScreensAndDialogs
 		public HUD(Lime.Widget root)
 		{
 			Root = root;
-			ScoreDiamonds = new Match.ScreensAndDialogs.ScoreUpdater(Root["ArtAmount"], 1000000);
-			ScoreBricks = new Match.ScreensAndDialogs.ScoreUpdater(Root["TechAmount"], 1000000);
-			ScoreHats = new Match.ScreensAndDialogs.ScoreUpdater(Root["ScienceAmount"], 1000000);
+			ScoreDiamonds = new Match.ScoreUpdater(Root["ArtAmount"], 1000000);
+			ScoreBricks = new Match.ScoreUpdater(Root["TechAmount"], 1000000);
+			ScoreHats = new Match.ScoreUpdater(Root["ScienceAmount"], 1000000);
 			// The second argument differs per counter: 1000 for gems, 10000000 for coins.
-			ScoreGreenGems = new Match.ScreensAndDialogs.ScoreUpdater(Root["GemsAmount"], 1000);
-			ScoreCoins = new Match.ScreensAndDialogs.ScoreUpdater(Root["CoinsAmount"], 10000000);
+			ScoreGreenGems = new Match.ScoreUpdater(Root["GemsAmount"], 1000);
+			ScoreCoins = new Match.ScoreUpdater(Root["CoinsAmount"], 10000000);
 			IcoBrick = Root["TechIcon"].AsWidget;
 			IcoHat = Root["ScienceIcon"].AsWidget;
 			IcoDiamond = Root["ArtIcon"].AsWidget;

@@ -55,7 +55,7 @@ namespace Match.ScreensAndDialogs
 		private IConfig Config = new DefaultConfig();
 		private Widget gummyGuy = null;
 		private Task ggAnimationTask = null;
-		private City city = null;
+		private City city;
 		private int wrongMatchesDid = 0;
 		private bool bonusSeen = false;
 		private string cityMusic;

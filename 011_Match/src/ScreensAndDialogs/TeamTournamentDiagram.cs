@@ -14,9 +14,8 @@ namespace Match.ScreensAndDialogs
 
 		public TeamTournamentDiagram() : base(
 			scenePath: "Shell/Events/TeamTournament/Diagram",
-			showAnimationName: "Show",
+			animation: "Show",
 			layer: Layer.Dialog,
-			closeOnClickOutsideArea: false,
 			purchaseLocation: DataTracking.PurchaseLocation.None)
 		{
 			var goal = The.Progress.TeamTournamentProgress.TournamentData.GoalType;

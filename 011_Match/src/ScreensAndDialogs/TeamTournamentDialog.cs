@@ -34,9 +34,8 @@ namespace Match.ScreensAndDialogs
 			Func<bool> isFailedToUpdateScoresFunc = null,
 			string scenePath = "Shell/Events/TeamTournament/TeamTournamentDialog") : base(
 				scenePath: scenePath,
-				showAnimationName: "Show",
+				animation: "Show",
 				layer: Layer.Dialog,
-				closeOnClickOutsideArea: false,
 				purchaseLocation: DataTracking.PurchaseLocation.None
 			)
 		{
@@ -360,7 +359,7 @@ namespace Match.ScreensAndDialogs
 			protected Widget slotTemplate;
 
 			protected Widget slotsLayout;
-			protected ScrollView listView;
+			protected Lime.ScrollView listView;
 			protected TeamTournamentDialog tournamentDialog;
 			protected List<Widget> animatedSlots;
 			public IFontCharSource CharSource => (slotTemplate["Name"] as SimpleText).Font.CharSource;
@@ -382,7 +381,7 @@ namespace Match.ScreensAndDialogs
 
 				animatedSlots = new List<Widget>();
 
-				var content = new ScrollView.ScrollViewContentWidget
+				var content = new Lime.ScrollView.ScrollViewContentWidget
 				{
 					ScrollDirection = ScrollDirection.Vertical,
 					Layout = new LinearLayout(),
@@ -390,7 +389,7 @@ namespace Match.ScreensAndDialogs
 				leaderboard.PushNode(content);
 				content.PushNode(slotsLayout);
 
-				listView = new ScrollView(leaderboard, ScrollDirection.Vertical, content: content);
+				listView = new Lime.ScrollView(leaderboard, ScrollDirection.Vertical, content: content);
 			}
 
 			public void Add(LeaderboardSlot slot)

@@ -530,7 +530,7 @@ namespace Match.ScreensAndDialogs
 			if (bounceTimeout < 0.0f) {
 				bounceTimeout = Mathf.RandomFloat (1.0f, 3.0f);
 				onScreenItems.Clear ();
-				foreach (var w in listView)
+				foreach (Widget w in listView)
 					if (listView.IsItemOnscreen (w))
 						onScreenItems.Add (w);
 

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Lime;
 using Match.BuildYourIsland;
+using Animations = Match.BuildYourIsland.Animations;
 using Match.Events;
 using Match.Shop.Resources;
 using Match.Shop.Tickets;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Match.BuildYourIsland;
+using Animations = Match.BuildYourIsland.Animations;
 using Match.Events;
 
 namespace Match.Shop

@@ -1,4 +1,5 @@
 using Match.BuildYourIsland;
+using Animations = Match.BuildYourIsland.Animations;
 using Lime;
 
 namespace Match.Shop

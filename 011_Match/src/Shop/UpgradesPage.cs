@@ -68,7 +68,7 @@ namespace Match.Shop
 				PowerUpType.BombFreeze, PowerUpType.Cloud, PowerUpType.Oasis, PowerUpType.Sunshine,
 			})
 			{
-				var itemInfo = new BoosterOrPowerUpItemInfo(type, isBooster: false);
+				var itemInfo = new BoosterOrPowerUpItemInfo(type);
 				boosterAndPowerupsInfoList.Add(itemInfo);
 				yield return new BoosterSlot(itemInfo, eventQueue);
 			}

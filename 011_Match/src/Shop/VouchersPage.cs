@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Match.Components;
 using Match.Shop.Vouchers;
 using Match.Events;
+using Match.BuildYourIsland;
 
 namespace Match.Shop
 {

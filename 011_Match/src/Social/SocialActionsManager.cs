@@ -238,7 +238,7 @@ namespace Match.Social
                 yield return RemoteStorage.DownloadGameProgressByFacebookId(friend.FacebookId, result);
                 // On a failed download the friend keeps old progress and timestamp, so the next
                 // pass retries.
-                if (result.Status != RemoteStorage.ProgressDownloadStatus.Success)
+                if (result.Status != RemoteStorage.GameProgressDownloadResult.StatusCode.Ok)
                     yield break;
                 GameProgress? progress = null;
                 var decompressed = false;

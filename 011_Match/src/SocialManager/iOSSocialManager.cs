@@ -554,12 +554,12 @@ namespace Match.SocialManager
 		{
 			Logger.Write("OnRaveAccountDeletionRequestSucceeded Logging Out");
 
-			The.World.Tasks.Add(DeleteAccount.DeleteAccountComplete(true));
+			The.World.Tasks.Add(BradeRen.DeleteAccount.DeleteAccountComplete(true));
 		}
 
 		void OnRaveAccountDeletionRequestFailed(NSNotification notification)
 		{
-			The.World.Tasks.Add(DeleteAccount.DeleteAccountComplete(false));
+			The.World.Tasks.Add(BradeRen.DeleteAccount.DeleteAccountComplete(false));
 
             // The "result" entry of UserInfo holds the numeric AccountDeletionResult.
             var errorCode = (AccountDeletionResult)(notification.UserInfo["result"] as NSNumber).Int32Value;

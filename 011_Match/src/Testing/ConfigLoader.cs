@@ -109,7 +109,7 @@ namespace Match.Testing
 		{
 			statusBar.RunAnimation("Process");
 			var response = await GameHttpClient.Instance.GetStringAsync(remoteConfigDirectory);
-			if (response.Status != GameHttpClient.TaskStatus.Success) {
+			if (response.Status != GameHttpClient.StatusCode.Ok) {
 				ShowAnimation(remoteButton, "Failure");
 				statusBar.RunAnimation("Failure");
 				return;
@@ -182,7 +182,7 @@ namespace Match.Testing
 				}
 			} else {
 				var streamResponse = await GameHttpClient.Instance.GetStreamCopyAsync(path);
-				if (streamResponse.Status != GameHttpClient.TaskStatus.Success) {
+				if (streamResponse.Status != GameHttpClient.StatusCode.Ok) {
 					ShowAnimation(remoteButton, "Failure");
 					statusBar.RunAnimation("Failure");
 					return;
@@ -193,7 +193,7 @@ namespace Match.Testing
 			// Extraction goes to a temporary folder first; the applied folder is replaced only
 			// after extraction has finished.
 			await Task.Run(() => {
-				return CfgManager.ExtractConfigsZip(zippedConfigStream, CfgManager.GetTempConfigDir());
+				return CfgManager.ExtractConfigsZip(zippedConfigStream, CfgManager.GetTempConfigDir(), out _);
 			});
 			if (Directory.Exists(CfgManager.GetDownloadedConfigDir()))
 				Directory.Delete(CfgManager.GetDownloadedConfigDir(), true);
@@ -211,7 +211,7 @@ namespace Match.Testing
 				Directory.CreateDirectory(localConfigDirectory);
 			}
 			var response = await GameHttpClient.Instance.GetStreamCopyAsync(remoteConfigDirectory + fileName + ".zip");
-			if (response.Status != GameHttpClient.TaskStatus.Success) {
+			if (response.Status != GameHttpClient.StatusCode.Ok) {
 				ShowAnimation(remoteButton, "Failure");
 				statusBar.RunAnimation("Failure");
 				return;

@@ -262,7 +262,7 @@ namespace Match.Testing
             label = Path.GetFileNameWithoutExtension(label);
             var key = (label, isLocal);
             if (!configMap.ContainsKey(key)) {
-                var newItem = isLocal ? itemTemplate.Clone() : remoteItemTemplate.Clone();
+                var newItem = isLocal ? itemTemplate.Clone<Button>() : remoteItemTemplate.Clone<Button>();
                 (newItem["Title"] as SimpleText).Text = label;
                 (newItem["Created"] as SimpleText).Text = record.Created.ToString();
                 // The name without extension is used later to rebuild the ".zip" path in

@@ -207,7 +207,7 @@ namespace Match.Testing
 					// treated as Mouse0.
 					action.Key = action.Key ?? Key.Mouse0;
 					bool isActionTypePressed = action.Type == InputActionType.Press;
-					Application.Input.Simulator.SetKeyState(action.Key.Value, isActionTypePressed);
+					Application.Input.Simulator.SetKeyState((Key)action.Key.Value, isActionTypePressed);
 					// A Mouse0 change is mirrored onto Touch0 so that touch-driven UI sees the
 					// same press.
 					if (action.Key == Key.Mouse0) {

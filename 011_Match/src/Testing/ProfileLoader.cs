@@ -252,7 +252,7 @@ namespace Match.Testing
 			isLocal = false;
 			statusBar.RunAnimation("Process");
 			var response = await GameHttpClient.Instance.GetStringAsync(remoteProfileStorageUrl + profileListUrl);
-			if (response.Status != GameHttpClient.TaskStatus.Success)
+			if (response.Status != GameHttpClient.StatusCode.Ok)
 			{
 				ShowAnimation(loadRemoteButton, "Failure");
 				statusBar.RunAnimation("Failure");
@@ -325,7 +325,7 @@ namespace Match.Testing
 					fileName = record.GetFileName("json");
 					string fullName = remoteProfileStorageUrl + downloadProfileUrl + "/" + fileName;
 					var response = await GameHttpClient.Instance.GetStreamCopyAsync(fullName);
-					if (response.Status != GameHttpClient.TaskStatus.Success)
+					if (response.Status != GameHttpClient.StatusCode.Ok)
 					{
 						ShowAnimation(loadRemoteButton, "Failure");
 						statusBar.RunAnimation("Failure");
@@ -390,7 +390,7 @@ namespace Match.Testing
 
 			var fullFileName = record.GetFileName("json");
 			var response = await GameHttpClient.Instance.GetStreamCopyAsync(remoteProfileStorageUrl + downloadProfileUrl + "/" + fullFileName);
-			if (response.Status != GameHttpClient.TaskStatus.Success)
+			if (response.Status != GameHttpClient.StatusCode.Ok)
 			{
 				ShowAnimation(loadRemoteButton, "Failure");
 				statusBar.RunAnimation("Failure");

@@ -227,7 +227,7 @@ namespace Match.Tournament
 								{
 									repetitions[letter] = 0;
 								}
-								outputStrings.Add($"Level number: {nextLevelNumber + 1}. Pack: {letter.pack}. Number in pack: {letter.Number + 1}");
+								outputStrings.Add($"Level number: {nextLevelNumber + 1}. Pack: {letter.Item1}. Number in pack: {letter.Item2 + 1}");
 								++nextLevelNumber;
 							}
 							
@@ -721,7 +721,7 @@ namespace Match.Tournament
 							}
 						}
 
-						new EoCTournamentDialog(tp, mapInternals, isDoneLoadingFunc: isDoneLoadingFuncTaskResult.Value, failedToUpdateScoresFunc: failedToUpdateScoresFunc);
+						new EoCTournamentDialog(tp, mapInternals, isDoneLoadingFunc: isDoneLoadingFuncTaskResult.Value, isFailedToUpdateScoresFunc: failedToUpdateScoresFunc);
 						break;
 					}
 
@@ -1120,7 +1120,7 @@ namespace Match.Tournament
 			}
 
 			DateTime now = TimeServer.GetTime();
-			for (int i = 0; i < The.Config.CityUnlockDates.Length; i++)
+			for (int i = 0; i < The.Config.CityUnlockDates.Count; i++)
 			{
 				DateTime unlockTime = The.Config.CityUnlockDates[i];
 				// True inside the window of EoCTournamentDisablingTimeBeforeCityRelease seconds

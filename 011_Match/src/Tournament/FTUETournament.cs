@@ -10,7 +10,7 @@ using RainbowDash;
 
 namespace Match.Tournament
 {
-	public class FTUETournament : Tournament, FTUEJourneyEvent.IFTUEEvent
+	public class FTUETournament : Tournament, Events.FTUEJourneyEvent.IFTUEEvent
 	{
 		public override IConfig Config { get; set; } = FTUETournamentConfig.Instance;
 		public override TournamentProgress Progress => The.Progress.FTUEJourneyEventProgress?.TournamentProgress;
@@ -106,7 +106,7 @@ namespace Match.Tournament
 			return GetLeagueRewardConfig(league).RewardByRank.TryGetValue(rank, out var rewards) ? rewards : new List<ChestBonusConfig>();
 		}
 
-		public override void PopulateEventData(Event data)
+		public override void PopulateEventData(Analytics.StatisticsSchema.Data.EventData.Event data)
 		{
 			PopulateEventData(data, Progress);
 			// The "ftue_" prefix sets this contest apart in analytics; the base call fills the

@@ -58,6 +58,7 @@ namespace Match.Tournament
 		public int HighestLeague => 1;
 		public int LowestLeague => 1;
 		public bool AllowLeaderboardOverflow => false;
+		public int[] DifficultyCurve => null;
 
 		public UnlockRange UnlockRange { get; private set; }
 

@@ -9,7 +9,6 @@ using System.Security.Cryptography;
 using Match.Tournament;
 
 using ProtoBuf;
-using Yuzu.Binary;
 using Yuzu.Json;
 using static Match.Achievements;
 

@@ -1,3 +1,6 @@
+using System.Linq;
+using System;
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Match.Analytics;
 using Match.RewardDialogs;
@@ -8,7 +11,6 @@ using RainbowDash;
 using TravelMatch.Types.Sam;
 using static Match.IMapInternals;
 using static Match.ScreensAndDialogs.Map.Rewards;
-using static Match.Tutorial.TutorialExtensions;
 using Lime;
 
 #nullable enable
@@ -542,14 +544,14 @@ public class Tournament : Event, IClaimRewardsEvent, IStripesHighlightEvent
                 yield return null;
             if (tp.State == State.ActiveAndRegistered && !tp.TournamentData.WasLeaderboardShown)
             {
-                mapInternals.OnDialogShown(new TournamentDialog(tp, mapInternals, version: GetUiVersion(tp)));
+                mapInternals.OnDialogShown(new TournamentDialog(tp, mapInternals, uiVersion: GetUiVersion(tp)));
             }
         }
     }
 
     protected virtual IEnumerator<object> ShowTournamentDialogTask(IMapInternals mapInternals, Tournament tournament)
     {
-        var tournamentDialog = new TournamentDialog(tournament.Progress!, mapInternals, version: tournament.GetUiVersion(tournament.Progress));
+        var tournamentDialog = new TournamentDialog(tournament.Progress!, mapInternals, uiVersion: tournament.GetUiVersion(tournament.Progress));
         tournamentDialog.Closed += mapInternals.OnDialogClosed;
         mapInternals.OnDialogShown(tournamentDialog);
         yield return tournamentDialog.WaitTillClosed();
@@ -634,7 +636,7 @@ public class Tournament : Event, IClaimRewardsEvent, IStripesHighlightEvent
                             yield return null;
                     }
 
-                    dialog = new TournamentDialog(progress, mapInternals, version: GetUiVersion(progress), isDoneLoadingFunc: isDoneLoadingFuncTaskResult.Value, failedToServerScoresFunc: failedToUpdateScoresFunc);
+                    dialog = new TournamentDialog(progress, mapInternals, uiVersion: GetUiVersion(progress), isDoneLoadingFunc: isDoneLoadingFuncTaskResult.Value, isFailedToUpdateScoresFunc: failedToUpdateScoresFunc);
                     dialog.Closed += mapInternals.OnDialogClosed;
                     break;
                 case State.GracePeriod:
@@ -643,7 +645,7 @@ public class Tournament : Event, IClaimRewardsEvent, IStripesHighlightEvent
                     dialog.Closed += mapInternals.OnDialogClosed;
                     break;
                 case State.FinalLeaderboardPending:
-                    dialog = new TournamentDialog(progress, mapInternals, version: GetUiVersion(progress));
+                    dialog = new TournamentDialog(progress, mapInternals, uiVersion: GetUiVersion(progress));
                     dialog.Closed += mapInternals.OnDialogClosed;
                     break;
                 default:

@@ -9,7 +9,6 @@ using Match.Social;
 using Match.Tournament;
 
 using ProtoBuf;
-using Yuzu.Binary;
 using Yuzu.Json;
 using static Match.Achievements;
 

@@ -56,7 +56,7 @@ namespace Match.Avatars.SelectAvatarDialog
 
         public void FillContentWithElementsOfType(AvatarElementType type, bool isPortrait)
         {
-            listView.ScrollTo(0, instant: true);
+            listView.ScrollTo(0, instantly: true);
             listView.Clear();
             Avatars.Clear();
             var index = 0;

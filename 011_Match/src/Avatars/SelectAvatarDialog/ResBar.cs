@@ -23,7 +23,7 @@ namespace Match.Avatars.SelectAvatarDialog
                 ResourceType.Pearls,
                 ResourceType.Tickets
             };
-            ResourceBar = new ResourceBar(root, resources);
+            ResourceBar = new ResourceBar(root, resources, null);
             ResourceBar.Update(immediate:true);
         }
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Lime;
 using ProtoBuf;
 using Match.Avatars.SelectAvatarDialog.Events;
+using Match.BuildYourIsland;
 
 namespace Match.Avatars.SelectAvatarDialog
 {

@@ -54,7 +54,7 @@ namespace Match.Avatars.SelectAvatarDialog
 			else
 			{
 				var userAvatarElement = AvatarsGroup.Find(UserAvatar.GetElementId(AvatarElementType.Portrait));
-				userAvatarElement.MarkAsSeen(immediately: true);
+				userAvatarElement.MarkAsSeen(instant: true);
 				AvatarsGroup.Select(userAvatarElement);
 			}
 

@@ -64,7 +64,7 @@ namespace Match.Avatars.SelectAvatarDialog
 				ui.AvatarsGroup.Deselect();
 				ui.UserAvatar.SetAvatarElement(avatarElement.Model);
 				ui.UserAvatar.ApplyToWidget(ui.UserAvatarWidget);
-				ui.AvatarsGroup.Select(avatarElement, animate: false);
+				ui.AvatarsGroup.Select(avatarElement, instant: true);
 				ui.PurchaseOffer?.Show(avatarElement);
 				return true;
 			}
@@ -80,7 +80,7 @@ namespace Match.Avatars.SelectAvatarDialog
 			ui.AvatarsGroup.Deselect();
 			ui.UserAvatar.SetAvatarElement(avatarElement.Model);
 			ui.UserAvatar.ApplyToWidget(ui.UserAvatarWidget);
-			ui.AvatarsGroup.Select(avatarElement, animate: false);
+			ui.AvatarsGroup.Select(avatarElement, instant: true);
 			ui.PurchaseOffer?.Hide();
 			return true;
 		}
@@ -142,8 +142,8 @@ namespace Match.Avatars.SelectAvatarDialog
 			using (new LockingFrame(dialog.Root, "TryPurchaseAvatarElementTask", 205))
 			{
 				ui.CloseButton.Enabled = false;
-				ui.ResBar.Update(animate: false);
-				ui.PurchaseOffer.Hide(animate: false);
+				ui.ResBar.Update(immediate: true);
+				ui.PurchaseOffer.Hide(instant: true);
 				avatarElement.CheckMarkDisabled = false;
 				
 				yield return TaskExtensions.WaitAll(new[] { avatarElement.ShowPurchaseCheckAnimation(),
@@ -210,7 +210,7 @@ namespace Match.Avatars.SelectAvatarDialog
 							presentElement = ui.AvatarsGroup.Find(presentElement);
 							if (presentElement != null)
 							{
-								ui.PurchaseOffer.Hide(animate: true);
+								ui.PurchaseOffer.Hide();
 								yield return ui.AvatarsGroup.ScrollTo(presentElement);
 							}
 
@@ -247,7 +247,7 @@ namespace Match.Avatars.SelectAvatarDialog
 							ui.Bookmarks?.Select(bookmarkClicked.Value);
 							ui.AvatarsGroup.FillContentWithElementsOfType(bookmarkClicked.Value, dialog.IsPortrait);
 							var userAvatarElement = ui.AvatarsGroup.Find(ui.UserAvatar.GetElementId(bookmarkClicked.Value));
-							userAvatarElement.MarkAsSeen(immediately: true);
+							userAvatarElement.MarkAsSeen(instant: true);
 							ui.AvatarsGroup.Select(userAvatarElement);
 							The.ApplicationData.Save();
 							break;

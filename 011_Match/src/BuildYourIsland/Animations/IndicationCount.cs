@@ -19,6 +19,9 @@ public class IndicationCount : BasicAnimation
 
 	public bool IsIndicationEnabled => isIndicationEnabled.Value;
 
+	/// <summary>The count last shown; 0 once disabled.</summary>
+	public int Count { get; private set; }
+
 	public IndicationCount(Widget root)
 		: base(root.Animations.Find("Indication"))
 	{
@@ -36,6 +39,7 @@ public class IndicationCount : BasicAnimation
 
 	public WaitPredicate Enable(int count, bool instant = false)
 	{
+		Count = count;
 		string text = ((count > 99) ? "[]99+".Localize() : $"{count}");
 		root.Components.Get<CounterComponent>().SetCustomText(text);
 		// A repeat call with the same state only updates the text and does not restart the
@@ -50,6 +54,7 @@ public class IndicationCount : BasicAnimation
 
 	public WaitPredicate Disable(bool instant = false)
 	{
+		Count = 0;
 		if (isIndicationEnabled != false)
 		{
 			isIndicationEnabled = false;

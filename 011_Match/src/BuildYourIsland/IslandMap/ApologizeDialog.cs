@@ -70,12 +70,12 @@ namespace Match.BuildYourIsland.IslandMap
             ticketCounter = new ScoreUpdater(Root["ResourceBar/ResBarTickets/Amount"]);
             // The tickets are already credited, so the bar starts at the balance minus the reward,
             // e.g. 150 - 50 = 100, and counts up on claim.
-            ticketCounter.Set(@event.EconomyManager.Tickets - ticketReward, immediately: true);
+            ticketCounter.Set(@event.EconomyManager.Tickets - ticketReward, immediate: true);
 
             var ticketCounterReward = Root["RewardsContainer/Tickets/TicketReward"];
             ticketRewardCounter = new ScoreUpdater(ticketCounterReward);
             ticketRewardCounter.ValueChanged = (count) => ((IText) ticketCounterReward).SetLocalizeArguments(count.ToString());
-            ticketRewardCounter.Set(ticketReward, immediately: true);
+            ticketRewardCounter.Set(ticketReward, immediate: true);
 
             // The flow starts only after the show animation, so the buttons cannot be pressed
             // early.
@@ -97,8 +97,8 @@ namespace Match.BuildYourIsland.IslandMap
             // they finish when the icons land.
             float transitionDuration = (float)(flyAni.Markers["FlyEndHere"].Time - flyAni.Markers["FlyHere"].Time);
             yield return Toolbox.WaitMarkerPass(flyAni, "FlyHere");
-            ticketCounter.Set(@event.EconomyManager.Tickets, immediately: false, transitionDuration);
-            ticketRewardCounter.Set(0, immediately: false, transitionDuration);
+            ticketCounter.Set(@event.EconomyManager.Tickets, immediate: false, transitionDuration);
+            ticketRewardCounter.Set(0, immediate: false, transitionDuration);
             
             // Waits for the claim state animation to finish before closing.
             yield return claimPredicate;

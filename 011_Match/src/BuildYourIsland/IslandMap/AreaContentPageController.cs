@@ -42,11 +42,11 @@ namespace Match.BuildYourIsland.IslandMap
                 // next controller is chosen.
                 using(map.LockDragging()) {
                     map.ZoomAndFlyTo(targetArea);
-                    SidePanelPage currentPage = sidePanel.CurrentPage;
+                    Interface.SidePanelPage currentPage = sidePanel.CurrentPage;
                     yield return sidePanel.AreaSwitchAni.SwitchToPreviousArea(targetArea);
                     // The side panel's current page after the switch picks the controller, so
                     // Spots stays on Spots and any other page goes to Upgrades.
-                    if(sidePanel.CurrentPage == SidePanelPage.Spots) {
+                    if(sidePanel.CurrentPage == Interface.SidePanelPage.Spots) {
                         ExitLoop(new SpotsPageController(targetArea, map));
                     } else {
                         ExitLoop(new UpgradesPageController(targetArea, map));
@@ -62,7 +62,7 @@ namespace Match.BuildYourIsland.IslandMap
                 using(map.LockDragging()) {
                     map.ZoomAndFlyTo(targetArea);
                     yield return sidePanel.AreaSwitchAni.SwitchToNextArea(targetArea);
-                    if(sidePanel.CurrentPage == SidePanelPage.Spots) {
+                    if(sidePanel.CurrentPage == Interface.SidePanelPage.Spots) {
                         ExitLoop(new SpotsPageController(targetArea, map));
                     } else {
                         ExitLoop(new UpgradesPageController(targetArea, map));

@@ -22,7 +22,7 @@ namespace Match.BuildYourIsland.IslandMap
 
 			switch (@event)
 			{
-				case SidePanel.AreaClicked areaClicked:
+				case Interface.SidePanel.AreaClicked areaClicked:
 				{
 					var area = areaClicked.Value.Area;
 					if (area.IsUnlocked)
@@ -34,14 +34,14 @@ namespace Match.BuildYourIsland.IslandMap
 							var childPages = sidePanel.MakeChildPagesFor(area);
 							// Child pages start on Spots instantly, so the slide-in shows the
 							// right page without a visible page animation.
-							childPages.PageSwitchAni.SwitchState(AreaChildPages.Page.Spots, instant: true);
+							childPages.PageSwitchAni.SwitchState(Interface.SidePanel.AreaChildPages.Page.Spots, instant: true);
 							yield return childPages.Rebuild();
 							// The fly-to is cut short by any focus-interrupting panel event, but
 							// the child slide-in always runs to the end.
 							yield return TaskExtensions.WaitAll(
 								TaskExtensions.WaitAny(
 									map.ZoomAndFlyTo(area),
-									ui.EventQueue.WaitEvent<SidePanel.IFocusInteraptorEvent>()),
+									ui.EventQueue.WaitEvent<Interface.SidePanel.IFocusInteraptorEvent>()),
 								sidePanel.ChildSwitchAni.SwitchToChildsFor(childPages));
 
 							// Control passes to the spots page only after both the camera and the
@@ -54,7 +54,7 @@ namespace Match.BuildYourIsland.IslandMap
 
 					yield break;
 				}
-				case SidePanel.AreaComingSoonClicked areaComingSoonClicked:
+				case Interface.SidePanel.AreaComingSoonClicked areaComingSoonClicked:
 					yield return AreaComingSoonTutorial();
 					yield break;
 			}
@@ -79,7 +79,7 @@ namespace Match.BuildYourIsland.IslandMap
 			var slot = sidePanel.GetSlot(currentArea);
 			
 			TutorialScene tutor;
-			using (new LockingFrame("LockedAreaTutorial", lineNumber: 65))
+			using (new LockingFrame("LockedAreaTutorial", sourceLineNumber: 65))
 			{
 				yield return sidePanel.AreaScrollView.ScrollTo(slot);
 				yield return slot.TutorialHighlight.Enable();
@@ -122,7 +122,7 @@ namespace Match.BuildYourIsland.IslandMap
 				// Marked as shown before playing, so an interrupted run is never repeated.
 				TutorialType.BuildYourIslandFirstArea.SetAsShown();
 
-				using (new LockingFrame("AreaTutorial", lineNumber: 102))
+				using (new LockingFrame("AreaTutorial", sourceLineNumber: 102))
 				{
 					yield return ui.SidePanel.AreaScrollView.ScrollTo(targetAreaSlot);
 
@@ -137,7 +137,7 @@ namespace Match.BuildYourIsland.IslandMap
 							slot.ShowHideAni.Show(instant: true);
 					}
 
-					yield return targetAreaSlot.StateAni.SwitchState(SidePanel.AreaSlot.SlotState.Unlocked);
+					yield return targetAreaSlot.StateAni.SwitchState(Interface.SidePanel.AreaSlot.SlotState.Unlocked);
 				}
 				var tutorInfo = new TutorialInfo {
 					Text = "[26859]First we should start with decorating the {0}. Let's view what we can do there.".Localize(targetAreaSlot.Area.Name.LocalizeAndApplyBracketsWithText()),

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Lime;
 using Match.BuildYourIsland.IslandMap.ChargeMonument;
 using Match.Tutorial;
@@ -49,7 +50,7 @@ namespace Match.BuildYourIsland.IslandMap
             var slotTemplate = Root["SlotTemplate"];
             foreach (var packConfig in monument.CurrentSkin.Model.Config.ChargePackConfigs)
             {
-                var slotWidget = slotTemplate.Clone();
+                var slotWidget = slotTemplate.Clone<Widget>();
                 var slot = new ChargePackSlot(
                     slotWidget,
                     packConfig,
@@ -67,7 +68,7 @@ namespace Match.BuildYourIsland.IslandMap
             slotTemplate.UnlinkAndDispose();
 
             goldCounter = new ScoreUpdater(Root["OurCoins"], 0);
-            goldCounter.Set(The.Progress.Gold, forceImmediateOutput: true);
+            goldCounter.Set(The.Progress.Gold, immediate: true);
 
             Root.RunAnimation(statue.BonusType, "BonusType");
             ((IText) Root["BonusDescription"]).SetLocalizeArguments(

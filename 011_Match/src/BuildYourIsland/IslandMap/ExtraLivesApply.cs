@@ -5,7 +5,7 @@ namespace Match.BuildYourIsland.IslandMap
 	/// <summary>
 	/// Carries the ExtraLives value; events are equal when values are equal.
 	/// </summary>
-	public class ExtraLivesApply : BasicGameplayEvent<ExtraLives>
+	public class ExtraLivesApply : BasicGameplayEvent<ExtraLives.ExtraLives>
 	{
 	}
 }

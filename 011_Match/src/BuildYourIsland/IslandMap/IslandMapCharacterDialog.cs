@@ -74,14 +74,14 @@ public class IslandMapCharacterDialog : CharactersDialog, IIslandNarrativeTasks
     /// </summary>
     protected override IEnumerator<object> ScenarioTask()
     {
-        yield return map.NarrativeHideIslandUi();
+        yield return map.NarrativeHideIslandUi(false);
         yield return base.ScenarioTask();
         if (isTerminated)
         {
             yield return TaskExtensions.WaitAll<WaitPredicate>(CharactersGroup.ShowHideAni.Hide(),
                 TextBubble.ShowHideAni.Hide(), Mush.ShowHideAni.Hide());
         }
-        yield return map.NarrativeShowIslandUi();
+        yield return map.NarrativeShowIslandUi(false);
     }
 
     private class CharacterTypeComponent : NodeComponent
@@ -169,6 +169,6 @@ public class ShowIslandUi : NarrativeTask<IIslandNarrativeTasks>, IRequiredTask<
 
     protected override IEnumerator<object> Process(IIslandNarrativeTasks map)
     {
-        yield return map.NarrativeShowIslandUi();
+        yield return map.NarrativeShowIslandUi(false);
     }
 }

@@ -193,7 +193,7 @@ namespace Match.BuildYourIsland.IslandMap
 			{
 				if (Camera.ScrollWidget.Input.WasMousePressed(0) && !Camera.IsDragLocking && UI.SidePanel.OpenCloseAni.IsOpen)
 				{
-					UI.EventQueue.Enqueue(BasicEventInstanced<SidePanel.ClickOnMap>.Instance);
+					UI.EventQueue.Enqueue(BasicEventInstanced<Interface.SidePanel.ClickOnMap>.Instance);
 				}
 				yield return null;
 			}

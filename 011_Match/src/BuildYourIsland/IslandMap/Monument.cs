@@ -366,6 +366,7 @@ namespace Match.BuildYourIsland.IslandMap
         public override string GetAssetsDirectory() => @event.GetMonumentStatueDirectory(Id);
         public NodeAssetLoader<Widget> GetInfoBadgeSceneLoader() => new NodeAssetLoader<Widget>(GetAssetsDirectory() + "/InfoBadge");
         public NodeAssetLoader<Widget> GetReskinBadgeSceneLoader() => new NodeAssetLoader<Widget>(GetAssetsDirectory() + "/ReskinBadge");
+        public NodeAssetLoader<Widget> GetWhatsNewLoader() => new NodeAssetLoader<Widget>(GetAssetsDirectory() + "/WhatsNewScene");
         /// <summary>
         /// Shows the unlock time as day, month and year through a localized format.
         /// </summary>

@@ -37,7 +37,7 @@ namespace Match.BuildYourIsland.IslandMap
             {
                 for (int i = 1; i < items.Length; i++)
                 {
-                    slots.Add(template.Clone());
+                    slots.Add(template.Clone<Widget>());
                 }
             });
             

@@ -5,7 +5,7 @@ namespace Match.BuildYourIsland.IslandMap
 	/// <summary>
 	/// Carries the offer value; equal events share an equal offer.
 	/// </summary>
-	public class MonumentStatueIAPBegan : BasicGameplayEvent<MonumentStatueIAP>
+	public class MonumentStatueIAPBegan : BasicGameplayEvent<MonumentStatueIAP.MonumentStatueIAP>
 	{
 	}
 }

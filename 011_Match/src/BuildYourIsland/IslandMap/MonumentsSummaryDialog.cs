@@ -54,7 +54,7 @@ namespace Match.BuildYourIsland.IslandMap
 			Root.Components.Get<Orientation>().OrientationApplied += () =>
 			{
 				Animation rootOrientationAnimation = Root.Animations.Find("Orientations");
-				rootOrientationAnimation.ApplyAnimators();
+				rootOrientationAnimation.ApplyAnimators(false);
 				rootOrientationAnimation.IsRunning = false;
 
 				AdjustRootSize();

@@ -3,7 +3,7 @@ using Lime;
 using Match.BuildYourIsland.IslandMap.Interface;
 using Match.Tutorial;
 using TravelMatch.Types.Sam;
-using CloseMode = Match.Tutorial.TutorialCloseMode;
+using CloseMode = Match.TutorialCloseMode;
 
 namespace Match.BuildYourIsland.IslandMap 
 {
@@ -23,12 +23,12 @@ namespace Match.BuildYourIsland.IslandMap
 
 			switch (@event)
 			{
-				case SidePanel.ClickOnMap _:
+				case Interface.SidePanel.ClickOnMap _:
 				case BackButtonPressed _:
-				case SidePanel.CloseSidePanelClicked _:
+				case Interface.SidePanel.CloseSidePanelClicked _:
 					yield return CloseSidePanel();
 					yield break;
-				case SidePanel.DragStarted dragStarted:
+				case Interface.SidePanel.DragStarted dragStarted:
 					// Invalid drags are logged and ignored rather than treated as a close.
 					if (!dragStarted.IsValid())
 					{
@@ -45,10 +45,10 @@ namespace Match.BuildYourIsland.IslandMap
 					yield return CloseSidePanel();
 					yield break;
 				
-				case TicketCounter.TicketsClicked _:
+				case Interface.TicketCounter.TicketsClicked _:
 					yield return CommonFunctional.OpenShopDialog(map, ShopPages.Tickets);
 					yield break;
-				case PearlCounter.PearlCounterClicked _:
+				case Interface.PearlCounter.PearlCounterClicked _:
 					yield return CommonFunctional.OpenShopDialog(map, ShopPages.Pearls);
 					yield break;
 			}

@@ -20,11 +20,11 @@ namespace Match.BuildYourIsland.IslandMap
 		{
 			switch (sidePanel.CurrentPage)
 			{
-				case SidePanelPage.Areas:
+				case Interface.SidePanelPage.Areas:
 					return new AreasPageController(map);
-				case SidePanelPage.Spots:
+				case Interface.SidePanelPage.Spots:
 					return new SpotsPageController(sidePanel.CurrentArea, map);
-				case SidePanelPage.Upgrades:
+				case Interface.SidePanelPage.Upgrades:
 					return new UpgradesPageController(sidePanel.CurrentArea, map);
 				default:
 					return null;

@@ -346,7 +346,7 @@ namespace Match.BuildYourIsland.IslandMap
                 }
             }
 
-            private WaitPredicate WaitResourcesFlyTrigger() => Toolbox.WaitMarkerPass(spot.Root, "FlyResourcesHere", "BuildingConfirmation");
+            private WaitPredicate WaitResourcesFlyTrigger() => Match.Toolbox.WaitMarkerPass(spot.Root, "FlyResourcesHere", "BuildingConfirmation");
 
             public WaitPredicate AfterFocus()
             {

@@ -96,7 +96,7 @@ namespace Match.BuildYourIsland.IslandMap
                     }
                     yield return TryPurchaseSpotSkin();
                     break;
-                case PearlCounter.PearlCounterClicked:
+                case Interface.PearlCounter.PearlCounterClicked:
                     yield return CommonFunctional.OpenShopDialog(map, ShopPages.Pearls);
                     break;
                 case SkinClicked<SpotSkinSlot> slot:

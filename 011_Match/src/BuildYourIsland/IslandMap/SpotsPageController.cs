@@ -14,7 +14,7 @@ namespace Match.BuildYourIsland.IslandMap
 		{
 			// Counts every construction of this page for the area; PreviousAreaTutorial fires only
 			// when the count is exactly 2, that is on the second opening of the side panel.
-			area.SidePanelOpenCounter += 1u;
+			area.SidePanelOpenCounter += 1;
 		}
 
 		public override IEnumerator<object> HandleEvent(object @event, TaskResult<bool> wasHandled)

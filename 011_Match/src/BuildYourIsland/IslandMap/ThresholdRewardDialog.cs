@@ -8,10 +8,10 @@ namespace Match.BuildYourIsland.IslandMap
 {
 	public class ThresholdRewardDialog : AsyncDialog
 	{
-		readonly ProgressBar.IslandFlyingRewardObject @object;
+		readonly Interface.ProgressBar.IslandFlyingRewardObject @object;
 		readonly string text;
 
-		public ThresholdRewardDialog(BuildYourIsland @event, ProgressBar.IslandFlyingRewardObject @object, string text) :
+		public ThresholdRewardDialog(BuildYourIsland @event, Interface.ProgressBar.IslandFlyingRewardObject @object, string text) :
 			base(@event.GetFolderPath() + "/ThresholdRewardDialog.Sam")
 		{
 			this.@object = @object;

@@ -90,7 +90,7 @@ public class UiController
 				switch (gameplayEvent)
 				{
 				case TicketManiaBegan:
-					ui.Badges.TicketManiaBadge.SetShown(value: true);
+					ui.Badges.TicketManiaBadge.SetShown(true);
 					break;
 				case TicketManiaEnded:
 					ui.Badges.TicketManiaBadge.RefreshShown();
@@ -103,32 +103,32 @@ public class UiController
 					yield return TryShowGoldenOffer();
 					break;
 				case StarterPackBegan:
-					ui.Badges.StarterPackBadge.SetShown(value: true);
+					ui.Badges.StarterPackBadge.SetShown(true);
 					yield return CommonFunctional.OpenStarterPackPromoDialog(map);
 					break;
 				case StarterPackEnded:
-					ui.Badges.StarterPackBadge.SetShown(value: false);
+					ui.Badges.StarterPackBadge.SetShown(false);
 					break;
 				case SpecialOfferBegan:
-					ui.Badges.SpecialOfferBadge.SetShown(value: true);
+					ui.Badges.SpecialOfferBadge.SetShown(true);
 					yield return CommonFunctional.OpenSpecialOfferPromoDialog(map);
 					break;
 				case SpecialOfferEnded:
-					ui.Badges.SpecialOfferBadge.SetShown(value: false);
+					ui.Badges.SpecialOfferBadge.SetShown(false);
 					break;
 				case MonumentStatueIAPBegan monumentStatueIAPBegan:
 					// First throws if no badge matches the event, so every MonumentStatueIAP event
 					// must have a badge registered in BadgeManager.
-					ui.Badges.BadgeManager.Badges.OfType<MonumentStatueIAPBadge>().First((MonumentStatueIAPBadge b) => b.@event == monumentStatueIAPBegan.Value).SetShown(value: true);
+					ui.Badges.BadgeManager.Badges.OfType<MonumentStatueIAPBadge>().First((MonumentStatueIAPBadge b) => b.@event == monumentStatueIAPBegan.Value).SetShown(true);
 					break;
 				case MonumentStatueIAPEnded monumentStatueIAPEnded:
-					ui.Badges.BadgeManager.Badges.OfType<MonumentStatueIAPBadge>().First((MonumentStatueIAPBadge b) => b.@event == monumentStatueIAPEnded.Value).SetShown(value: false);
+					ui.Badges.BadgeManager.Badges.OfType<MonumentStatueIAPBadge>().First((MonumentStatueIAPBadge b) => b.@event == monumentStatueIAPEnded.Value).SetShown(false);
 					break;
 				case SeasonalSpecialOfferBegan:
-					ui.Badges.SeasonalSpecialOfferBadge.SetShown(value: true);
+					ui.Badges.SeasonalSpecialOfferBadge.SetShown(true);
 					break;
 				case SeasonalSpecialOfferEnded:
-					ui.Badges.SeasonalSpecialOfferBadge.SetShown(value: false);
+					ui.Badges.SeasonalSpecialOfferBadge.SetShown(false);
 					break;
 				case ExtraLivesApply extraLivesApply:
 					// Only the first apply request gets the animation. LockingFrame blocks input
@@ -190,8 +190,8 @@ public class UiController
 						}
 					}, delegate
 					{
-						ui.TicketCounter.Set(map.EconomyManager.Tickets, withAnimation: false);
-						ui.PearlCounter.Set(map.EconomyManager.Pearls, withAnimation: false);
+						ui.TicketCounter.Set(map.EconomyManager.Tickets, instant: true);
+						ui.PearlCounter.Set(map.EconomyManager.Pearls, instant: true);
 					});
 					yield return inbox.WaitForDisappear();
 					if (waitingTask != null)
@@ -476,9 +476,9 @@ public class UiController
 					AreaChildPages childPages = ui.SidePanel.MakeChildPagesFor(area);
 					// The child page is forced to Spots before the rebuild, so the rebuild and the
 					// switch happen without animation on the right page.
-					childPages.PageSwitchAni.SwitchState(AreaChildPages.Page.Spots, now: true);
+					childPages.PageSwitchAni.SwitchState(AreaChildPages.Page.Spots, instant: true);
 					yield return childPages.Rebuild();
-					yield return ui.SidePanel.ChildSwitchAni.SwitchToChildsFor(childPages, instantly: true);
+					yield return ui.SidePanel.ChildSwitchAni.SwitchToChildsFor(childPages, instant: true);
 				}
 				else
 				{
@@ -491,24 +491,24 @@ public class UiController
 					SpotSlot slot = ui.SidePanel.GetSlot(targetSpot);
 					if (slot != null)
 					{
-						ui.SidePanel.CurrentChildPages.SpotScrollView.ScrollTo(slot, instantly: true);
-						slot.NewSkinTutorialAni.Show(instantly: true);
+						ui.SidePanel.CurrentChildPages.SpotScrollView.ScrollTo(slot, instant: true);
+						slot.NewSkinTutorialAni.Show(instant: true);
 					}
 				}
 			}
 		}
 		else
 		{
-			ui.SidePanel.ChildSwitchAni.SwitchPageTo(ChildSwitch.Page.Areas, instantly: true);
+			ui.SidePanel.ChildSwitchAni.SwitchPageTo(ChildSwitch.Page.Areas, instant: true);
 			AreaSlot currentSlot = ui.SidePanel.GetSlot(map.GetCurrentArea());
 			// Hides the current area's slot and every slot after it. IndexOf returning -1 would
 			// skip nothing and hide all slots. currentSlot itself is then made locked and
 			// selected.
 			foreach (BasicAreaSlot item in ui.SidePanel.AreaScrollView.Slots.Skip(ui.SidePanel.AreaScrollView.Slots.ToArray().IndexOf(currentSlot)))
 			{
-				item.ShowHideAni.Hide(instantly: true);
+				item.ShowHideAni.Hide(instant: true);
 			}
-			currentSlot.StateAni.SwitchState(AreaSlot.SlotState.Locked, now: true);
+			currentSlot.StateAni.SwitchState(AreaSlot.SlotState.Locked, instant: true);
 			currentSlot.SelectionAni.Select();
 		}
 	}
@@ -531,9 +531,9 @@ public class UiController
 		// returns.
 		yield return TaskExtensions.WaitAll(new WaitPredicate[]
 		{
-			ui.BottomHud.ShowHideAni.Show(instantly: false),
-			ui.OptionsButton.ShowHideAni.Show(instantly: false),
-			ui.SidePanel.ShowHideAni.Show(instantly: false)
+			ui.BottomHud.ShowHideAni.Show(instant: false),
+			ui.OptionsButton.ShowHideAni.Show(instant: false),
+			ui.SidePanel.ShowHideAni.Show(instant: false)
 		});
 		// Child pages are cleared so the next PrepareSidePanel rebuilds them from the current
 		// state.
@@ -590,7 +590,7 @@ public class UiController
 				// Saved as soon as the apology rewards are consumed, before any UI, so a crash
 				// cannot grant them twice.
 				The.ApplicationData.Save();
-				ui.TicketCounter.Set(map.EconomyManager.Tickets, withAnimation: true);
+				ui.TicketCounter.Set(map.EconomyManager.Tickets, instant: false);
 				// Flies to a named spot only if both the area and the spot exist. Otherwise the
 				// dialog opens without moving the camera.
 				if (map.Areas.TryGetValue("Area3", out var archArea))
@@ -637,7 +637,7 @@ public class UiController
 			yield return dialog.WaitTillClosed();
 			if (dialog.IsPurchased)
 			{
-				map.UI.PearlCounter.Set(map.EconomyManager.Pearls, withAnimation: true);
+				map.UI.PearlCounter.Set(map.EconomyManager.Pearls, instant: false);
 				yield return dialog.WaitForDisappear();
 			}
 		}

@@ -7,7 +7,7 @@ namespace Match.BuildYourIsland.IslandMap
 	using Match.BuildYourIsland.IslandMap.Interface.SidePanel;
 	using Match.BuildYourIsland.IslandMap.MonumentsSummary;
 	using Match.Tutorial;
-	using WidgetExtensions = TravelMatch.Utils.Extensions.WidgetExtensions;
+	using WidgetExtensions = Match.WidgetExtensions;
 
 	/// <summary>
 	/// Side-panel page for one area's upgrades, effects and monuments. Events for items of another
@@ -38,7 +38,7 @@ namespace Match.BuildYourIsland.IslandMap
 						this.map.EconomyManager.GetUpgradesUnseenActivityCount(this.area.Model), false);
 
 					WaitPredicate pageTask = this.sidePanel.CurrentChildPages.PageSwitchAni.SwitchState(
-						SidePanel.AreaChildPages.Page.Spots, false);
+						Interface.SidePanel.AreaChildPages.Page.Spots, false);
 
 					if (this.map.EconomyManager.CanAccessPearls())
 					{
@@ -49,7 +49,7 @@ namespace Match.BuildYourIsland.IslandMap
 					this.ExitLoop(new SpotsPageController(this.area, this.map));
 
 					break;
-				case SidePanel.UpgradeToggleClicked upgradeToggleClickedEvent:
+				case Interface.SidePanel.UpgradeToggleClicked upgradeToggleClickedEvent:
 				{
 					PremiumUpgradeSlot clickedSlot = upgradeToggleClickedEvent.Value;
 					Upgrade clickedUpgrade = clickedSlot.Upgrade;
@@ -61,7 +61,7 @@ namespace Match.BuildYourIsland.IslandMap
 
 					yield return TaskExtensions.WaitAny(
 						this.map.ZoomAndFlyTo(upgradeToggleClickedEvent.Value.Upgrade),
-						this.ui.EventQueue.WaitEvent<SidePanel.IFocusInteraptorEvent>());
+						this.ui.EventQueue.WaitEvent<Interface.SidePanel.IFocusInteraptorEvent>());
 
 					// Activating an upgrade first deactivates the upgrades it shares with, so at
 					// most one of a shared group stays active. The model is updated before any
@@ -109,7 +109,7 @@ namespace Match.BuildYourIsland.IslandMap
 
 					break;
 				}
-				case SidePanel.EffectToggleClicked effectToggleClickedEvent:
+				case Interface.SidePanel.EffectToggleClicked effectToggleClickedEvent:
 				{
 					EffectSlot clickedSlot = effectToggleClickedEvent.Value;
 					Effect clickedEffect = clickedSlot.Effect;
@@ -121,7 +121,7 @@ namespace Match.BuildYourIsland.IslandMap
 
 					yield return TaskExtensions.WaitAny(
 						this.map.ZoomAndFlyTo(effectToggleClickedEvent.Value.Effect),
-						this.ui.EventQueue.WaitEvent<SidePanel.IFocusInteraptorEvent>());
+						this.ui.EventQueue.WaitEvent<Interface.SidePanel.IFocusInteraptorEvent>());
 
 					if (!clickedEffect.Model.IsActive)
 					{
@@ -157,7 +157,7 @@ namespace Match.BuildYourIsland.IslandMap
 
 					break;
 				}
-				case SidePanel.UpgradeClicked upgradeClickedEvent:
+				case Interface.SidePanel.UpgradeClicked upgradeClickedEvent:
 				{
 					bool isTargetAreaUpgrade = upgradeClickedEvent.Value.Upgrade?.Area == this.area;
 					if (!isTargetAreaUpgrade)
@@ -230,7 +230,7 @@ namespace Match.BuildYourIsland.IslandMap
 
 					break;
 				}
-				case SidePanel.EffectClicked effectClickedEvent:
+				case Interface.SidePanel.EffectClicked effectClickedEvent:
 				{
 					bool isTargetAreaEffect = effectClickedEvent.Value.Effect?.Area == this.area;
 					if (!isTargetAreaEffect)
@@ -292,7 +292,7 @@ namespace Match.BuildYourIsland.IslandMap
 
 					break;
 				}
-				case SidePanel.MonumentSummaryClicked _:
+				case Interface.SidePanel.MonumentSummaryClicked _:
 				{
 					// Closes the side panel and hides whichever counter set is showing at the same
 					// time. HideAll runs only after both finish; the monument sequence receives
@@ -311,7 +311,7 @@ namespace Match.BuildYourIsland.IslandMap
 					this.ExitLoop(null);
 					break;
 				}
-				case SidePanel.MonumentClicked monumentClickedEvent:
+				case Interface.SidePanel.MonumentClicked monumentClickedEvent:
 				{
 					bool isTargetAreaMonument = monumentClickedEvent.Value.Monument?.Area == this.area;
 					if (!isTargetAreaMonument)
@@ -370,7 +370,7 @@ namespace Match.BuildYourIsland.IslandMap
 
 					break;
 				}
-				case SidePanel.MonumentFocusClicked monumentEvent:
+				case Interface.SidePanel.MonumentFocusClicked monumentEvent:
 				{
 					bool isTargetAreaMonument = monumentEvent.Value.Monument?.Area == this.area;
 					// Focusing is ignored for monuments that are not built yet.
@@ -388,12 +388,12 @@ namespace Match.BuildYourIsland.IslandMap
 						// can cut off the camera move.
 						yield return TaskExtensions.WaitAny(
 							this.map.ZoomAndFlyTo(monumentEvent.Value.Monument),
-							this.ui.EventQueue.WaitEvent<SidePanel.IFocusInteraptorEvent>());
+							this.ui.EventQueue.WaitEvent<Interface.SidePanel.IFocusInteraptorEvent>());
 					}
 
 					break;
 				}
-				case SidePanel.UpgradeFocusClicked upgradeEvent:
+				case Interface.SidePanel.UpgradeFocusClicked upgradeEvent:
 				{
 					bool isTargetAreaUpgrade = upgradeEvent.Value.Upgrade?.Area == this.area;
 					if (!isTargetAreaUpgrade)
@@ -406,11 +406,11 @@ namespace Match.BuildYourIsland.IslandMap
 
 					yield return TaskExtensions.WaitAny(
 						this.map.ZoomAndFlyTo(upgradeEvent.Value.Upgrade),
-						this.ui.EventQueue.WaitEvent<SidePanel.IFocusInteraptorEvent>());
+						this.ui.EventQueue.WaitEvent<Interface.SidePanel.IFocusInteraptorEvent>());
 
 					break;
 				}
-				case SidePanel.EffectFocusClicked effectEvent:
+				case Interface.SidePanel.EffectFocusClicked effectEvent:
 				{
 					bool isTargetAreaEffect = effectEvent.Value.Effect?.Area == this.area;
 					if (!isTargetAreaEffect)
@@ -423,7 +423,7 @@ namespace Match.BuildYourIsland.IslandMap
 
 					yield return TaskExtensions.WaitAny(
 						this.map.ZoomAndFlyTo(effectEvent.Value.Effect),
-						this.ui.EventQueue.WaitEvent<SidePanel.IFocusInteraptorEvent>());
+						this.ui.EventQueue.WaitEvent<Interface.SidePanel.IFocusInteraptorEvent>());
 
 					break;
 				}

@@ -91,7 +91,7 @@ namespace Match.BuildYourIsland.IslandMap
 			WaitPredicate ticketCounterAni;
 			// On the upgrades page with pearl access, both counters appear as a union group;
 			// otherwise only the ticket counter shows, and the pearl counter is hidden below.
-			if (SidePanel.CurrentPage == SidePanelPage.Upgrades && map.EconomyManager.CanAccessPearls())
+			if (SidePanel.CurrentPage == Interface.SidePanelPage.Upgrades && map.EconomyManager.CanAccessPearls())
 			{
 				ticketCounterAni = CountersGroup.ShowUnionCounters();
 			}
@@ -182,7 +182,7 @@ namespace Match.BuildYourIsland.IslandMap
 				SidePanel.ShowHideAni.Hide(),
 				countersAni,
 				purchaseMode == UpgradePurchaseMode.NotEnoughToBuild ?
-					ReskinMenu.PriceTooltip.ShowHideAni.Show(noDelay: true) :
+					ReskinMenu.PriceTooltip.ShowHideAni.Show(instant: true) :
 					ReskinMenu.PriceTooltip.ShowHideAni.Hide(instant: true),
 				ProgressBar.ShowHideAni.Hide(),
 				Badges.ShowHideAni.Hide(),
@@ -219,7 +219,7 @@ namespace Match.BuildYourIsland.IslandMap
 				SidePanel.ShowHideAni.Hide(),
 				countersAni,
 				purchaseMode == UpgradePurchaseMode.NotEnoughToBuild ?
-					ReskinMenu.PriceTooltip.ShowHideAni.Show(noDelay: true) :
+					ReskinMenu.PriceTooltip.ShowHideAni.Show(instant: true) :
 					ReskinMenu.PriceTooltip.ShowHideAni.Hide(instant: true),
 				ProgressBar.ShowHideAni.Hide(),
 				Badges.ShowHideAni.Hide(),

@@ -235,7 +235,7 @@ namespace Match.BuildYourIsland.MonumentStatueIAP
 				dialog.Closed += () =>
 				{
 					// The badge is hidden on close whether or not the statue was bought.
-					map.BadgeManager.TryHideBadge(this, hide: true);
+					map.BadgeManager.TryHideBadge(this, true);
 					map.ShowUI();
 					if(dialog.IsPurchased)
 						Purchased?.Invoke();

@@ -326,7 +326,7 @@ namespace Match.BuildYourIsland.SeasonalSpecialOffer
         /// </summary>
         protected override string InternalPath => "SeasonalSpecialOffer/" + PackId;
 
-        public override Badge GetBadge(IMapInternals map)
+        public override Match.Badge GetBadge(IMapInternals map)
         {
             return null;
         }

@@ -57,7 +57,7 @@ namespace Match.BuildYourIsland.SpecialOffer
 		{
 			globalMap.HideUI();
 
-			var promo = new SpecialOfferDialog(@event);
+			var promo = new SpecialOfferDialog(@event, null);
 			// The UI stays hidden until the dialog closes; on purchase the map badge goes away so
 			// it cannot reopen an offer that is already bought.
 			yield return promo.WaitTillClosed();

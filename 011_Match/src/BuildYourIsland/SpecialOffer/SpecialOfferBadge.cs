@@ -88,7 +88,7 @@ namespace Match.BuildYourIsland.SpecialOffer
 		IEnumerator<object> ShowDialogTask(GlobalMap globalMap)
 		{
 			globalMap.HideUI();
-			var dialog = new SpecialOfferDialog(@event);
+			var dialog = new SpecialOfferDialog(@event, null);
 			yield return dialog.WaitTillClosed();
 			if(dialog.IsPurchased)
 			{

@@ -47,7 +47,7 @@ public class RewardGroup
 			// Timed bonus amounts are in seconds; 259200 becomes 3 days, and any part-day is
 			// dropped.
 			int days = Reward.Amount / 60 / 60 / 24;
-			((IText)(object)Root["DescriptionGroup/Text"]).SetLocalizeArguments(days.FormatDays());
+			((IText)(object)Root["DescriptionGroup/Text"]).SetLocalizeArguments(Toolbox.FormatDays(days));
 		}
 		// Avatar elements pick the marker by avatar type; other rewards use the reward type name,
 		// and a missing marker is logged as an error.
@@ -56,7 +56,7 @@ public class RewardGroup
 			AvatarLibrary avatarLibrary = new AvatarLibrary(The.Config.AvatarsConfig);
 			if (avatarLibrary.TryGetModelByAvatarElementId(Reward.AvatarElementId, out var avatarModel))
 			{
-				Root["DescriptionGroup"].RunAnimation(avatarModel.Data.Type);
+				Root["DescriptionGroup"].RunAnimation(avatarModel.Data.Type.ToString());
 			}
 		}
 		else

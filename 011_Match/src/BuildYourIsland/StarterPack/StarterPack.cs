@@ -76,7 +76,7 @@ public sealed class StarterPack : CompoundChildEvent
 		return false;
 	}
 
-	public override void PopulateEventData(Event data)
+	public override void PopulateEventData(Match.Analytics.StatisticsSchema.Data.EventData.Event data)
 	{
 	}
 

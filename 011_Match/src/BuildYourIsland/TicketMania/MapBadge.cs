@@ -17,7 +17,7 @@ public class MapBadge : Badge
 			// Without a visible dialog acting as island badge handler the click does nothing.
 			if (Dialog.VisibleDialogs.OfType<IIslandBadgeHandler>().FirstOrDefault() is IIslandBadgeHandler handler)
 			{
-				TicketManiaPromoDialog promo = new TicketManiaPromoDialog(@event, handler.PromoState, firstTime: true, needTutorial);
+				TicketManiaPromoDialog promo = new TicketManiaPromoDialog(@event, handler.PromoState, true, needTutorial);
 				promo.Closed += delegate
 				{
 					handler.OnPromoDialogClosed(promo.IsCTAClicked);

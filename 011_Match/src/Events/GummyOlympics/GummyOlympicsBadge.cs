@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Lime;
 using RainbowDash;
 using TravelMatch.Types;
+using TravelMatch.Types.Components;
 
 namespace Match.Events.GummyOlympics
 {

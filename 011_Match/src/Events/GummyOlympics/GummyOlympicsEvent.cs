@@ -629,9 +629,9 @@ namespace Match.Events.GummyOlympics
 			// Takes the threshold entry just before this cup, whose Medal is the running total
 			// needed to reach it. For the first cup there is none, so the default entry with Medal
 			// 0 is used.
-			var item = Config.EnumerateCupThresholds().TakeWhile(item => item.Cup != cup).LastOrDefault();
+			var item = Config.EnumerateCupThresholds().TakeWhile(item => item.cup != cup).LastOrDefault();
 
-			int cupMedalCount = Math.Max(0, medalCount - item.Medal);
+			int cupMedalCount = Math.Max(0, medalCount - item.cumulativeThreshold);
 			if(cup == GummyOlympicsCup.Gold) {
 				// Gold repeats in stages. Only the medals within the current Gold stage count, so
 				// with a Gold threshold of 5 and 12 medals past Silver, progress is 2.
@@ -649,10 +649,10 @@ namespace Match.Events.GummyOlympics
 
 			int medalCount = GetCompetitionMedalsCount(competition);
 
-			var item = Config.EnumerateCupThresholds().TakeWhile(item => item.Cup != cup).LastOrDefault();
+			var item = Config.EnumerateCupThresholds().TakeWhile(item => item.cup != cup).LastOrDefault();
 
 			int cupThreshold = Config.CupsThresholds[cup];
-			int cupMedalCount = Math.Max(0, medalCount - item.Medal);
+			int cupMedalCount = Math.Max(0, medalCount - item.cumulativeThreshold);
 			if(cup == GummyOlympicsCup.Gold) {
 				// Same per-stage wrap as in GetCupProgress, so the remainder runs from 1 up to the
 				// Gold threshold and never reaches 0.
@@ -685,23 +685,23 @@ namespace Match.Events.GummyOlympics
 		{
 			// Picks the highest threshold already reached. Below the first threshold this yields
 			// the default entry.
-			var lastOrDefault = Config.EnumerateCupThresholds().LastOrDefault(item => medalCount >= item.Medal);
+			var lastOrDefault = Config.EnumerateCupThresholds().LastOrDefault(item => medalCount >= item.cumulativeThreshold);
 			// The default entry (cup 0, medal 0) means no cup has been earned, reported as a null
 			// cup with stage 0.
-			if(lastOrDefault is { Cup: 0, Medal: 0 }) {
+			if(lastOrDefault is { cup: 0, cumulativeThreshold: 0 }) {
 				return default;
 			}
 
-			if(lastOrDefault.Cup == GummyOlympicsCup.Gold) {
-				int cupThreshold = Config.CupsThresholds[lastOrDefault.Cup];
-				int cupMedalCount = medalCount - lastOrDefault.Medal;
+			if(lastOrDefault.cup == GummyOlympicsCup.Gold) {
+				int cupThreshold = Config.CupsThresholds[lastOrDefault.cup];
+				int cupMedalCount = medalCount - lastOrDefault.cumulativeThreshold;
 
 				// Stage counts completed Gold repeats. With a threshold of 5 and 12 medals past
 				// the Gold start, the stage is 2.
-				return (lastOrDefault.Cup, cupMedalCount / cupThreshold);
+				return (lastOrDefault.cup, cupMedalCount / cupThreshold);
 			}
 			else {
-				return (lastOrDefault.Cup, 0);
+				return (lastOrDefault.cup, 0);
 			}
 		}
 

@@ -112,7 +112,7 @@ public class Badge : EventBadge<TravelPassEvent>
             progressBar.AdvanceProgressTo(Mathf.Min(remainingPoints, currentAdjustedStage.Threshold), dontAnimate: true);
         }
 
-        indicationAni.AdjustForCount(toStart, dontAnimate: true);
+        indicationAni.AdjustForCount(toStart, true);
 
         // The completed look is set only when the shown points match the event's, meaning no
         // collect animation is still pending.
@@ -199,7 +199,7 @@ public class Badge : EventBadge<TravelPassEvent>
                     {
                         count++;
                     }
-                    yield return indicationAni.AdjustForCount(count, dontAnimate: false);
+                    yield return indicationAni.AdjustForCount(count, false);
                 }
             }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Match.Events.TravelPass;
 
 public class InfographicsDialog : AsyncDialog

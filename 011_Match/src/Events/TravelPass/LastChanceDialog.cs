@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Collections.Generic;
 using Lime;
 using Match.Events.TravelPass.CommonRewardList;
 

@@ -1,3 +1,6 @@
+using System.Linq;
+using System;
+using System.Collections.Generic;
 using Lime;
 using Match.BuildYourIsland;
 using Match.Events.TravelPass.Offer;

@@ -81,4 +81,17 @@ public class Progress : ICloneable
 	[YuzuMember]
 	[ProtoMember(14)]
 	public bool EndingPending;
+
+	public Progress DeepClone()
+	{
+		var clone = (Progress)MemberwiseClone();
+		clone.StageProgresses = StageProgresses?.ConvertAll(s => s?.DeepClone());
+		clone.CompletedRewardsToClaim = CompletedRewardsToClaim?.ConvertAll(r => r?.DeepClone());
+		clone.ElitePassRewards = ElitePassRewards?.ConvertAll(r => r?.DeepClone());
+		clone.PopupProgress = PopupProgress?.DeepClone();
+		clone.CollectYourRewardsNotifiedStages = CollectYourRewardsNotifiedStages == null ? null : new List<int>(CollectYourRewardsNotifiedStages);
+		return clone;
+	}
+
+	object ICloneable.Clone() => DeepClone();
 }

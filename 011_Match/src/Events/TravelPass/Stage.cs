@@ -15,9 +15,9 @@ namespace Match.Events.TravelPass
 		public int ChestTier => @event.Config.StageConfigs.ElementAtOrDefault(Index)?.ChestTier ?? 1;
 
 		readonly StageProgress progress;
-		readonly TravelPass.TravelPassEvent @event;
+		readonly TravelPassEvent @event;
 
-		public Stage(int index, TravelPass.TravelPassEvent @event)
+		public Stage(int index, TravelPassEvent @event)
 		{
 			Index = index;
 			this.@event = @event;

@@ -39,4 +39,14 @@ public class StageProgress : ICloneable
 		FreeBranch.Rewards = ChestBonusExtensions.GenerateBonuses(stageConfig.FreeBranchRewards);
 		PremiumBranch.Rewards = ChestBonusExtensions.GenerateBonuses(stageConfig.PremiumBranchRewards);
 	}
+
+	public StageProgress DeepClone()
+	{
+		var clone = (StageProgress)MemberwiseClone();
+		clone.FreeBranch = FreeBranch?.DeepClone();
+		clone.PremiumBranch = PremiumBranch?.DeepClone();
+		return clone;
+	}
+
+	object ICloneable.Clone() => DeepClone();
 }

@@ -18,4 +18,13 @@ public class StageRewardProgress : ICloneable
 	[YuzuMember]
 	[ProtoMember(2)]
 	public List<ChestBonus> Rewards = new List<ChestBonus>();
+
+	public StageRewardProgress DeepClone()
+	{
+		var clone = (StageRewardProgress)MemberwiseClone();
+		clone.Rewards = Rewards?.ConvertAll(r => r?.DeepClone());
+		return clone;
+	}
+
+	object ICloneable.Clone() => DeepClone();
 }

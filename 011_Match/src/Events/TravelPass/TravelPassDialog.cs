@@ -232,7 +232,7 @@ namespace Match.Events.TravelPass
                     ?? eocSlot;
             // The centring is delayed by one task step, presumably so the slots have been laid out
             // before their positions are read.
-            Root.Tasks.Add(Task.Delay(delay: 0f, () =>
+            Root.Tasks.Add(Task.Delay(0f, () =>
             {
                 ScrollToCenter(targetSlot, instant: true);
             }));

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using static Match.Events.VIPAccount.SpinTheWheel.Slot;
 
 namespace Match.Events.VIPAccount;

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using Match.Events.VIPAccount.IAP;
 using Match.Events.VIPAccount.SpinTheWheel;
 using Lime;

@@ -1,3 +1,4 @@
+using System;
 using Lime;
 namespace Match.Events.VIPAccount;
 
@@ -26,7 +27,7 @@ public static class InstantRewardInfo
 			{
 				// Each button is found by the enum value as its name, so enum members must match
 				// widget names.
-				Widget widget = rewardsContainer.Find<Button>((rewardType));
+				Widget widget = rewardsContainer.Find<Button>((rewardType.ToString()));
 				widget.Clicked = (Action)Delegate.Combine(widget.Clicked, new Action(delegate
 				{
 					// The loop variable is captured per iteration, so each handler shows its own
@@ -35,10 +36,10 @@ public static class InstantRewardInfo
 				}));
 			}
 		}
-		Button button = rewardsContainer.Find<Button>((RewardType.ExtraLives));
-		Button button2 = rewardsContainer.Find<Button>((RewardType.ExtraResources));
+		Button button = rewardsContainer.Find<Button>((RewardType.ExtraLives.ToString()));
+		Button button2 = rewardsContainer.Find<Button>((RewardType.ExtraResources.ToString()));
 		Match.ScreensAndDialogs.SceneElements.AvatarElement
-			.Create(rewardsContainer.Find<Button>((RewardType.AvatarFrame))["AvatarGroup"])
+			.Create(rewardsContainer.Find<Button>((RewardType.AvatarFrame.ToString()))["AvatarGroup"])
 			.SetAvatarElement(Match.Avatars.AvatarLibraryHelper.VipAccountAvatarElementData);
 		button.Find<RichText>("LivesCount/LivesCount").SetLocalizeArguments(livesCount.Localize("N0"));
 		button2.Find<RichText>("BoostPercent").SetLocalizeArguments(resourceBoost.Localize("N0"));

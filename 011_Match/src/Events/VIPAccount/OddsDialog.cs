@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using static Match.Events.VIPAccount.SpinTheWheel.Slot;
 using Match.RewardDialogs;
 using Lime;
@@ -31,7 +33,7 @@ public abstract class OddsDialog : AsyncDialog
 		// the lookup throws.
 		foreach (var (itemRarity, chestBonuses) in Rewards)
 		{
-			Widget widget = Root.Find<Widget>((itemRarity));
+			Widget widget = Root.Find<Widget>((itemRarity.ToString()));
 			Frame content = widget.Find<Frame>("Container");
 			// Chances are rounded to whole percent, so 12.6 shows as "13%".
 			widget.Find<SimpleText>("Odd").Text = $"[]{itemRarityChances[itemRarity].Round().Localize("N0")}%".Localize();

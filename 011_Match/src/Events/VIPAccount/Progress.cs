@@ -1,3 +1,4 @@
+using System;
 using ProtoBuf;
 using System.CodeDom.Compiler;
 

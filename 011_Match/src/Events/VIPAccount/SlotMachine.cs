@@ -34,7 +34,7 @@ namespace Match.Events.VIPAccount
 		private Slot GetRandomPremiumSlot(List<Slot> slots) =>
 			Toolbox.Random(slots.FindAll(s => s.Rarity == Slot.ItemRarity.Premium));
 
-		public void SetActive() => listView.SetActive(isActive: true, false);
+		public void SetActive() => listView.SetActive(true, false);
 
 		public void OnClose() => listView.OnClose();
 

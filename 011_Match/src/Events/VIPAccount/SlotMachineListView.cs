@@ -1,3 +1,6 @@
+using System.Linq;
+using System;
+using System.Collections.Generic;
 using Match.Events.VIPAccount.SpinTheWheel;
 using Match.ScreensAndDialogs;
 using Lime;

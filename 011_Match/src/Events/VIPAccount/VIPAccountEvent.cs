@@ -13,7 +13,7 @@ namespace Match.Events.VIPAccount
 {
 	public class VIPAccountEvent : CompoundEvent, IResourceBoosterEvent
 	{
-		public Event IAPEvent;
+		public IAP.Event IAPEvent;
 
 		public SpinTheWheel.Event SpinTheWheelEvent;
 
@@ -29,7 +29,7 @@ namespace Match.Events.VIPAccount
 
 		public VIPAccountEvent()
 		{
-			IAPEvent = new Event(this);
+			IAPEvent = new IAP.Event(this);
 			SpinTheWheelEvent = new SpinTheWheel.Event(this);
 			RepurchaseIAPEvent = new RepurchaseIAP.Event(this);
 

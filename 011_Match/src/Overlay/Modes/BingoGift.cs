@@ -5,7 +5,7 @@ namespace Match.Overlay.Modes
 {
     public class BingoGift : OverlayMode
     {
-        public ReefBranch CurrentReefBranch = null;
+        public ReefBranch? CurrentReefBranch = null;
 
         public BingoGift() : base("BingoGift")
         {

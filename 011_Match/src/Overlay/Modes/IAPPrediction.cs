@@ -3,6 +3,8 @@ using Match.Analytics.Models;
 
 namespace Match.Overlay.Modes
 {
+    using Utility = Match.Analytics.Models.Utility;
+
     public class IAPPrediction : OverlayMode
     {
         public IAPPrediction() : base("IAPPrediction")

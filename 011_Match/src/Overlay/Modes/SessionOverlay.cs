@@ -15,7 +15,7 @@ namespace Match.Overlay.Modes
 		public override void Update(float delta)
 		{
 			AddInfoString($"Session: {The.Progress.SessionProgress.SessionNumber}");
-			AddInfoString($"ActiveDays: {Utility.GetActiveDays(The.Progress)}");
+			AddInfoString($"ActiveDays: {Analytics.Models.Utility.GetActiveDays(The.Progress)}");
 		}
 	}
 }

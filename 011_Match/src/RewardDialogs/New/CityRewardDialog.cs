@@ -4,13 +4,6 @@ using Lime;
 
 namespace Match.RewardDialogs.New
 {
-	public enum GiftBoxType
-	{
-		Gold, 
-		Silver,
-		Red
-	}
-
 	public class CityCompletionRewardDialog : CityRewardDialog
 	{
 		public CityCompletionRewardDialog(City city, IEnumerable<ChestBonus> rewards, GiftBoxType boxType, bool loadOnConstruct = true)

@@ -178,7 +178,7 @@ namespace Match.RewardDialogs.New
             // Timed bonuses fill the description text with their duration before the animation is
             // chosen.
             if (reward.IsTimedBonus) {
-                ((IText)Root["DescriptionGroup/Text"]).SetLocalizeArguments(new string[] { reward.Amount.FormatHoursAndMinutesSimultaneously() });
+                ((IText)Root["DescriptionGroup/Text"]).SetLocalizeArguments(new string[] { Toolbox.FormatHoursAndMinutesSimultaneously(reward.Amount) });
             }
 
 			// Avatar elements pick their animation by element type, and nothing runs if the id is

@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using Yuzu;
-using Yuzu.Binary;
 using Yuzu.Json;
-using Yuzu.Util;
 
 public abstract partial class GameScreen : AsyncDialog
 {

@@ -117,7 +117,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 						Marker tStart = eternalFX.DefaultAnimation.Markers["Start"];
 						// The freeze lasts from the Start marker to the TimeChange marker of the
 						// effect animation, converted from frames to seconds.
-						freezeTimeForFrozenTimeBoosterAnimation = AnimationUtils.FramesToSeconds(tChange.Frame - tStart.Frame);
+						freezeTimeForFrozenTimeBoosterAnimation = (float)AnimationUtils.FramesToSeconds(tChange.Frame - tStart.Frame);
 						LimitsGroup.RunAnimation("Show", "EternalFreezeAni");
 						The.ApplicationData.Save();
 						DataTrackingPowerUpUseEvent(type, SpendBoosterType.Standart, 0);

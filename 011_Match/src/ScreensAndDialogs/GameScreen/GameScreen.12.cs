@@ -6,7 +6,6 @@ using System.Linq;
 using Lime;
 using Match.Testing;
 using Yuzu;
-using Yuzu.Metadata;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {

@@ -13,7 +13,6 @@ using Match.Tutorial;
 using RainbowDash;
 using Yuzu;
 using Lime;
-using ImpactLogger = Yuzu.Logger;
 
 namespace Match.ScreensAndDialogs.GameScreen
 {

@@ -8,7 +8,6 @@ using Match.BoardItems;
 using Match.Tutorial;
 using TravelMatch.Types.Sam;
 using Widget = Lime.Widget;
-using Octilinear = Match.BoardItems.Octilinear;
 using Match.Advertisement;
 
 namespace Match.ScreensAndDialogs.GameScreen

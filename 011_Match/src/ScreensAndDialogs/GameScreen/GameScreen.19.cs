@@ -300,7 +300,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 				// With cheats on, any level completion clears the saved bot checkpoint.
 				LevelComplete += (won, lose, abort, loseWithoutTakingAnyLives) =>
 					{
-						Testing.Bot.SavedCheckpoint = null;
+						Match.Testing.Bot.SavedCheckpoint = null;
 					};
 			}
 

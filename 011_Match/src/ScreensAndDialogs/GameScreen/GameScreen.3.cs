@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Lime;
 using Match.BoardItems;
 using Yuzu;
-using static HapticType;
-using static VisualEffectType;
 using System.Linq;
 using Match.Tutorial;
 

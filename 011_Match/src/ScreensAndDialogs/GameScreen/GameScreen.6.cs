@@ -13,7 +13,6 @@ using Match.Testing;
 using Match.Tournament;
 using TravelMatch;
 using TravelMatch.Types.Components;
-using CloseCallEvent = Match.Events.CloseCallEvent;
 using Task = Lime.Task;
 using Widget = Lime.Widget;
 using GameProgress = Match.GameProgress;

@@ -203,7 +203,7 @@ public abstract partial class GameScreen : AsyncDialog
 		boardContainer.HitTestTarget = true;
 		using (new LockingFrame(Root, "LevelTransitionTask", 2600))
 		{
-			yield return Init(replaceBoard: false, Board, needToEraseMarbles:false);
+			yield return Init(false, Board, false);
 		}
 		OrientationChanged();
 		yield return null;

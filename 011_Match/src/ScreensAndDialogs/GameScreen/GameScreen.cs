@@ -454,7 +454,7 @@ namespace Match.ScreensAndDialogs.GameScreen
             // On timed levels where time is not frozen, a freeze-time hint is checked every frame.
             // When one is found, the timer is set to the full delay so the hint shows at once. The
             // checked flag is cleared so a "show" event is sent for it.
-            if (finalPowerUp == null && hasTimeLimit && timeFrozen == TimeFrozenType.Not)
+            if (finalPowerUp == null && hasTimeLimit && timeFrozen == TimeFrozenType.None)
             {
                 if ((!The.Config.NewHighlightsEnabled || (The.Config.NewHighlightsEnabled && (!Board.IsLongboard || Board.IsOnLastLongboardArea())))
                     && The.Config.NewBehaviourForPowerUpHelperEnabled != 0)

@@ -84,9 +84,9 @@ namespace Match.ScreensAndDialogs.Map {
             // The arrival spline starts from this offset with zero tangent weight, so the path
             // leaves with no curve at the start.
             startPoint.Position = new Vector2(0.0f, 6.5f);
-            startPoint.TangentAngle = Mathf.DegToRad(0);
+            startPoint.TangentAngle = Mathf.DegToRad*(0);
             startPoint.TangentWeight = 0;
-            endPoint.TangentAngle = Mathf.DegToRad(0);
+            endPoint.TangentAngle = Mathf.DegToRad*(0);
         }
         
         /// <summary>
@@ -132,7 +132,7 @@ namespace Match.ScreensAndDialogs.Map {
             
             public AbuDhabiHelmets(Match.ScreensAndDialogs.Map.Map owner) : 
                     base(owner, (owner.cityData.Levels.Count > 0) || characterIntroduced) {
-                if ((this.status == CharacterStatus.AtLevelOpenDialog)) {
+                if ((this.status == Status.AtLevelOpenDialog)) {
                     this.Root.Tasks.Add(IntroduceTask);
                 }
             }

@@ -243,27 +243,27 @@ namespace Match.ScreensAndDialogs.Map
 				// no effect on the value.
 				AddOffer(
 					level: 09,
-					animationName: "Level09-Offer",
-					gain: "50000D",
-					cost: "50C");
+					"Level09-Offer",
+					"50000D",
+					"50C");
 				// A gain string may list several resources, separated by commas.
 				AddOffer(
 					level: 117,
-					animationName: "Level117-Offer",
-					gain: "250000D,3GG",
-					cost: "450C");
+					"Level117-Offer",
+					"250000D,3GG",
+					"450C");
 				// Spots give their gain together with a cutscene nested under their own animation
 				// widget.
 				AddSpot(
 					level: 45,
-					animationName: "Level45-Spot",
-					sceneName: "Level45-Spot/CutScene",
-					gain: "120000H,3GG");
+					"Level45-Spot",
+					"Level45-Spot/CutScene",
+					"120000H,3GG");
 				AddSpot(
 					level: 82,
-					animationName: "Level82-Spot",
-					sceneName: "Level82-Spot/CutScene",
-					gain: "200000D,5GG");
+					"Level82-Spot",
+					"Level82-Spot/CutScene",
+					"200000D,5GG");
 			}
 		}
 	}

@@ -255,7 +255,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// Only a hidden character needs the intro. A character that starts visible skips
 				// the task entirely.
-				if (status == CollectibleCharacter.Status.Hidden) {
+				if (status == Status.Hidden) {
 					m.Root.Tasks.Add(IntroduceTask);
 				}
 			}

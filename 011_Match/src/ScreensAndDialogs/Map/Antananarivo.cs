@@ -308,7 +308,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// The introduction runs only while the quest is still Invisible. An already
 				// visible quest never queues the task.
-				if (status == MapObjective.Status.Invisible) {
+				if (status == Status.Invisible) {
 					m.Root.Tasks.Add(IntroduceTask);
 				}
 			}

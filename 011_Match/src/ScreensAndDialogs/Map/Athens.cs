@@ -239,27 +239,27 @@ namespace Match.ScreensAndDialogs.Map
 				// An offer can cost a resource other than C: this one costs 1500000H.
 				AddOffer(
 					level: 22,
-					animationName: "Level22-Offer",
-					gain: "1600000B,2000000D",
-					cost: "1500000H");
+					"Level22-Offer",
+					"1600000B,2000000D",
+					"1500000H");
 				// Costs 25GG and gives 2500000H, the reverse of the resources used elsewhere.
 				AddOffer(
 					level: 115,
-					animationName: "Level115-Offer",
-					gain: "2500000H",
-					cost: "25GG");
+					"Level115-Offer",
+					"2500000H",
+					"25GG");
 				// Spots give their gain together with a cutscene nested under their own animation
 				// widget.
 				AddSpot(
 					level: 46,
-					animationName: "Level46-Spot",
-					sceneName: "Level46-Spot/CutScene",
-					gain: "1800000H,1600000D");
+					"Level46-Spot",
+					"Level46-Spot/CutScene",
+					"1800000H,1600000D");
 				AddSpot(
 					level: 89,
-					animationName: "Level89-Spot",
-					sceneName: "Level89-Spot/CutScene",
-					gain: "2300000B,30GG");
+					"Level89-Spot",
+					"Level89-Spot/CutScene",
+					"2300000B,30GG");
 			}
 		}
 	}

@@ -1,5 +1,6 @@
 using Lime;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Match.ScreensAndDialogs.Map
 {
@@ -97,7 +98,7 @@ namespace Match.ScreensAndDialogs.Map
 				float scale = (cameraTarget.Scale.X + cameraTarget.Scale.Y) / 2;
 				// Waits until both the flight and the zoom settle before locking the camera to the
 				// target, or the finale would start mid-move.
-				ZoomAndFlyTo(cameraTarget, scale, automatically: false, smooth: false, true);
+				ZoomAndFlyTo(cameraTarget, scale, false, false, true);
 				yield return Task.WaitWhile(() => IsCameraFlyingToViewTarget
 					|| Mathf.Abs(Camera.TargetViewScale - Camera.ViewScale) > 0.000001f);
 				Camera.CameraTargetWidget = cameraTarget;

@@ -58,7 +58,7 @@ namespace Match.ScreensAndDialogs.Map
 			ReloadPlayButtons();
 
 			// The back-to-boat button appears only once the player is on the easy or hard branch.
-			if (GetCurrentBranch(city) != ReefBranch.Common) {
+			if (GetCurrentBranch(city) != ReefBranch.None) {
 				Widget root = Root["BtnBigBarrierReefBackToBoat"];
 				root[city + "Group"].Visible = true;
 				root.Visible = true;
@@ -132,7 +132,7 @@ namespace Match.ScreensAndDialogs.Map
 			if (completedLevels.resetLevel != -1) {
 				int resetLevel = completedLevels.resetLevel;
 				completedLevels.resetLevel = -1;
-				Root.Tasks.Add(BackFromLevelTask(completedLevels.resetLevelBranch, resetLevel));
+				Root.Tasks.Add(BackFromLevelTask(completedLevels.resetLevelBranch, resetLevel, false));
 			}
 		}
 

@@ -191,7 +191,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// The introduction is queued only while the collectible has not started, so later
 				// visits skip it.
-				if (status == StatusType.NotStarted)
+				if (status == Status.NotStarted)
 					m.Root.Tasks.Add(IntroduceTask);
 			}
 

@@ -304,7 +304,7 @@ namespace Match.ScreensAndDialogs.Map
 				)
 			{
 				// The introduction is queued only while the collectible has not started.
-				if (status == StatusType.NotStarted)
+				if (status == Status.NotStarted)
 					m.Root.Tasks.Add(IntroduceTask);
 			}
 

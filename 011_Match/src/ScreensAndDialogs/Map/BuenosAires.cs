@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Lime;
 
 namespace Match.ScreensAndDialogs.Map;
@@ -90,7 +92,7 @@ public class BuenosAires : Map
 
         // The flight targets the first widget of the stage, because multi-widget stages share a
         // location. The position is converted into the "Map" widget's space.
-        ZoomAndFlyTo(upgrade[0].CalcPositionInSpaceOf(map["Map"]), -1, withoutZoom: false, withoutPan: false);
+        ZoomAndFlyTo(upgrade[0].CalcPositionInSpaceOf(map["Map"]), -1, false, false);
         while (IsCameraFlyingToViewTarget)
         {
             yield return null;

@@ -252,7 +252,7 @@ public class Chengdu : Map {
 		public ChengduHairAccessories(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0) {
 			// The task runs on the map root's task list, so it stops when that root's tasks are
 			// torn down with the map.
-			if (status == State.Initial) m.Root.Tasks.Add(IntroduceTask);
+			if (status == Status.Initial) m.Root.Tasks.Add(IntroduceTask);
 		}
 
 		IEnumerator<object> IntroduceTask() {

@@ -324,7 +324,7 @@ namespace Match.ScreensAndDialogs.Map
             /// value follows the length of SoConfigs: adding or removing story goals shifts it. For
             /// example, 14 goals would give index 1.
             /// </summary>
-            public ChiangMaiClip(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, index: SoConfigs.Length / 2 - 6, minDistToCamTarget: null)
+            public ChiangMaiClip(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, SoConfigs.Length / 2 - 6, null)
             {
                 // The introduction task is queued only while the collectible is in the Reward
                 // state. Otherwise the constructor does nothing more.

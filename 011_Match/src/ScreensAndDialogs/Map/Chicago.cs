@@ -237,14 +237,14 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			public ChicagoJars (Map owner) : base (
 				owner: owner,
-				introduced: owner.cityData.Levels.Count > 0 || characterIntroduced,
-				appearsAfterLevelIndex: 0,
-				appearsAfterBuilding: default,
-				appearsAfterBuildingIndex:default,
+				owner.cityData.Levels.Count > 0 || characterIntroduced,
+				0,
+				default,
+				default,
 				metadata:default,
 				itemsCount: 10,
-				keepFirstPlaceholders: default,
-				lastItemIsSameAsFirst: default)
+				default,
+				default)
 			{
 				// Only a quest that has not started schedules the introduction. Started or
 				// finished quests skip it.

@@ -19,7 +19,7 @@ namespace Match.ScreensAndDialogs.Map
 		// Note. This is default map wrapper for collectible flow.
 		protected class DefaultIntroduceCollectible : ExtendedCollectible
 		{
-			public DefaultIntroduceCollectible(Map owner, CollectibleMetadata metadata)
+			public DefaultIntroduceCollectible(Map owner, CollectibleMetadata metadata = null)
 				: base(owner, owner.cityData.Levels.Count > 0 || owner.cityData.ArrivalShown, 0, metadata: metadata)
 			{
 				if (status == Status.Disabled)

@@ -129,14 +129,14 @@ namespace Match.ScreensAndDialogs.Map
 
 			public ComicConBadges (Map owner) : base (
 				owner: owner,
-				introduced: owner.cityData.Levels.Count > 0 || characterIntroduced,
-				appearsAfterLevelIndex: 0,
-				appearsAfterBuilding: default,
-				appearsAfterBuildingIndex: default,
+				owner.cityData.Levels.Count > 0 || characterIntroduced,
+				0,
+				default,
+				default,
 				metadata: default,
 				itemsCount: 10,
-				keepFirstPlaceholders: default,
-				lastItemIsSameAsFirst: default)
+				default,
+				default)
 			{
 				// A quest that is already finished shows its character in the done pose right
 				// away. A quest not yet started waits for the intro.

@@ -29,7 +29,7 @@ namespace Match.ScreensAndDialogs.Map
             var badge = map.BadgeManager.GetFirstBadgeOfType<ConversionOffersBadge>();
             // This blocks input only while the tutorial info is built. It is disposed before the
             // scene is shown, so taps can reach the accent area.
-            var lockingFrame = new LockingFrame(taskDescription: nameof(PlayEventTask));
+            var lockingFrame = new LockingFrame(memberName: nameof(PlayEventTask));
             var info = new TutorialInfo {
                 Text = "[29866] We have a great offer for you. Check out the offer with maximum benefit!",
                 Accent = TutorialAccent.Badge,
@@ -74,7 +74,7 @@ namespace Match.ScreensAndDialogs.Map
         {
             LockingFrame lockingFrame = null;
             if (ShouldCreateLockingFrame(map)) {
-                lockingFrame = new LockingFrame(taskDescription: nameof(PlayEventTask));
+                lockingFrame = new LockingFrame(memberName: nameof(PlayEventTask));
             }
             // Scrolling on the city map waits until the crossfade closes.
             if (map is Map) {

@@ -32,7 +32,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// The metadata key is nameof the class, so renaming a class changes its key, and a
 			/// missing entry makes the indexer fail when the quest is built.
 			/// </summary>
-			public DenverBinoculars(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0, metaData: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverBinoculars)], translate: false)
+			public DenverBinoculars(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0, metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(DenverBinoculars)])
 			{
 				if (status == Status.Inactive)
 					m.Root.Tasks.Add(IntroduceTask());

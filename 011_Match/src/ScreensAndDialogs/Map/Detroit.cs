@@ -24,8 +24,8 @@ namespace Match.ScreensAndDialogs.Map
 			/// has completed.
 			/// </summary>
 			public DetroitHeadphones(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0,
-				collectibleFx: null,
-				characterFx: null,
+				null,
+				null,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["DetroitHeadphones"],
 				itemsCount: 10)
 			{

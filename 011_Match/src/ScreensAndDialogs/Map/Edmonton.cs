@@ -275,7 +275,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// run, so the introduction is only offered to a player who has neither. The base also
 			/// gets 0 and 10 items to collect.
 			/// </summary>
-			public EdmontonNanoparticle(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0, amount: 10, translate: false)
+			public EdmontonNanoparticle(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0, itemsCount: 10)
 			{
 				// An inactive quest schedules the introduction on the map root, so it runs as
 				// frames go by and not inside this constructor.

@@ -19,8 +19,8 @@ namespace Match.ScreensAndDialogs.Map
 			static bool characterIntroduced;
 
 			public FoodFest2022Notebook(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0,
-				collectibleFx: null,
-				characterFx: null,
+				null,
+				null,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["FoodFest2022Notebook"],
 				itemsCount: 10)
 			{

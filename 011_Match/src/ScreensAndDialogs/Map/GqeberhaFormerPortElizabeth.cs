@@ -22,10 +22,10 @@ namespace Match.ScreensAndDialogs.Map
 			/// flag is set. Otherwise it starts in Desired status and the intro task is queued.
 			/// </summary>
 			public GqeberhaFormerPortElizabethFan(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0,
-				collectibleFx: null,
-				characterFx: null,
-				configs: GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethFan"],
-				movingSpeed: 10)
+				null,
+				null,
+				GetCollectibleMetadataConfigs(owner.City)["GqeberhaFormerPortElizabethFan"],
+				itemsCount: 10)
 			{
 				// The intro task is queued only in Desired status; in Reward status the show
 				// animation is attached to "Char" instead.

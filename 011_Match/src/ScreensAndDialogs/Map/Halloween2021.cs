@@ -159,8 +159,8 @@ namespace Match.ScreensAndDialogs.Map
 			public Halloween2021Megaphones(Map owner)
 				: base(
 					owner,
-					introduce: owner.cityData.Levels.Count > 0 || characterIntroduced,
-					id: 0,
+					owner.cityData.Levels.Count > 0 || characterIntroduced,
+					0,
 					metadata: GetCollectibleMetadataConfigs(owner.City)["Halloween2021Megaphones"],
 					itemsCount: 10
 				)

@@ -142,10 +142,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public Halloween2024Megaphones(Map owner) : base(
 				owner,
-				appearsCondition: owner.cityData.Levels.Count > 0 || characterIntroduced, 0, null, null,
+				owner.cityData.Levels.Count > 0 || characterIntroduced, 0, null, null,
 				GetCollectibleMetadataConfigs(owner.City)[nameof(Halloween2024Megaphones)],
-				maxGoalCount: 10,
-				replay: false)
+				10,
+				false)
 			{
 				if (status == Status.Appearing) {
 					m.Root.Tasks.Add(IntroduceTask());
@@ -181,7 +181,7 @@ namespace Match.ScreensAndDialogs.Map
 			public Halloween2024Brushes(Map owner) : base(
 				owner, AppearsAfterKeyBuildingId, null, null,
 				GetCollectibleMetadataConfigs(owner.City)[nameof(Halloween2024Brushes)],
-				maxGoalCount: 10, replay: false)
+				10, false)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var charRw)) {
 					Toolbox.AttachSimpleAnimationBlender(charRw, (int)BlendingLayers.CharacterA);
@@ -196,7 +196,7 @@ namespace Match.ScreensAndDialogs.Map
 			public Halloween2024LightBulbs(Map owner) : base(
 				owner, AppearsAfterKeyBuildingId, null, null,
 				GetCollectibleMetadataConfigs(owner.City)[nameof(Halloween2024LightBulbs)],
-				maxGoalCount: 10, replay: false)
+				10, false)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var charRw)) {
 					Toolbox.AttachSimpleAnimationBlender(charRw, (int)BlendingLayers.CharacterA);
@@ -211,7 +211,7 @@ namespace Match.ScreensAndDialogs.Map
 			public Halloween2024Dresses(Map owner) : base(
 				owner, AppearsAfterKeyBuildingId, null, null,
 				GetCollectibleMetadataConfigs(owner.City)[nameof(Halloween2024Dresses)],
-				maxGoalCount: 10, replay: false)
+				10, false)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var charRw)) {
 					Toolbox.AttachSimpleAnimationBlender(charRw, (int)BlendingLayers.CharacterA);
@@ -226,7 +226,7 @@ namespace Match.ScreensAndDialogs.Map
 			public Halloween2024Scissors(Map owner) : base(
 				owner, AppearsAfterKeyBuildingId, null, null,
 				GetCollectibleMetadataConfigs(owner.City)[nameof(Halloween2024Scissors)],
-				maxGoalCount: 10, replay: false)
+				10, false)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var charRw)) {
 					Toolbox.AttachSimpleAnimationBlender(charRw, (int)BlendingLayers.CharacterA);
@@ -241,7 +241,7 @@ namespace Match.ScreensAndDialogs.Map
 			public Halloween2024Headphones(Map owner) : base(
 				owner, AppearsAfterKeyBuildingId, null, null,
 				GetCollectibleMetadataConfigs(owner.City)[nameof(Halloween2024Headphones)],
-				maxGoalCount: 10, replay: false)
+				10, false)
 			{
 				if (status == Status.Reward && Root.TryFind<Widget>("Char", out var charRw)) {
 					Toolbox.AttachSimpleAnimationBlender(charRw, (int)BlendingLayers.CharacterA);

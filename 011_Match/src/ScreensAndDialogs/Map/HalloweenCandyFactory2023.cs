@@ -153,7 +153,7 @@ namespace Match.ScreensAndDialogs.Map
             var cameraTarget = Root.TryFind<Widget>($"Building_{buildingId + 1}Ani/AfterBuildCameraTarget");
             if (cameraTarget != null)
             {
-                FlyTo(cameraTarget.CalcPositionInSpaceOf(map), cameraSpeedMultiplier: 50);
+                FlyTo(cameraTarget.CalcPositionInSpaceOf(map), 50);
                 yield return Camera.WaitForCameraFlyingToViewTarget();
             }
             if (cityblockAnimation != null)

@@ -4,7 +4,6 @@ using Yuzu;
 using Lime;
 using Match;
 using Match.ScreensAndDialogs;
-using MaterialIcon = TravelMatch.Types.Configs.MaterialIcon;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -279,7 +279,7 @@ public class Hyderabad : Map
         /// </summary>
         public HyderabadBrushes(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced)
         {
-            if (status == CharacterStatus.Waiting)
+            if (status == Status.Waiting)
                 m.Root.Tasks.Add(IntroduceTask);
         }
 

@@ -117,7 +117,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		protected override void AnimateResourceBarAfterKeyBuildingPurchased(KeyBuildingDesc desc)
 		{
-			RefreshMoneyAndResources(refreshFlags: RefreshFlags.All);
+			RefreshMoneyAndResources(flags: RefreshFlags.All);
 
 		}
 

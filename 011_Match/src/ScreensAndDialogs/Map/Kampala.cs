@@ -45,8 +45,8 @@ namespace Match.ScreensAndDialogs.Map
 			public KampalaWorkJournal(Map owner)
 				: base(
 					owner,
-					introduce: owner.cityData.Levels.Count > 0 || characterIntroduced,
-					id: 0,
+					owner.cityData.Levels.Count > 0 || characterIntroduced,
+					0,
 					metadata: GetCollectibleMetadataConfigs(owner.City)["KampalaWorkJournal"],
 					itemsCount: 10
 				)
@@ -92,7 +92,7 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 0;
 
 			public KampalaGloves(Map owner)
-				: base(owner, keyBuildingId: AppearsAfterKeyBuildingId, collectibleMetadataConfigs: GetCollectibleMetadataConfigs(owner.City)["KampalaGloves"], speed: 10)
+				: base(owner, AppearsAfterKeyBuildingId, metadata: GetCollectibleMetadataConfigs(owner.City)["KampalaGloves"], itemsCount: 10)
 			{
 				if (status == Status.Reward) {
 					if (Root.TryFind("Char", out Widget charWidget)) {

@@ -52,7 +52,7 @@ namespace Match.ScreensAndDialogs.Map
 			public CollectiblePunkPin(Map owner) : base(
 				owner,
 				owner.cityData.Levels.Count > 0 || characterIntroduced,
-				firstAnimationFrame: 0,
+				0,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["CollectiblePunkPin"])
 			{
 				// The introduction runs as a task because it must wait for the map to settle; a

@@ -275,17 +275,17 @@ new SoConfig
             base(
                 owner,
                 owner.cityData.Levels.Count > 0 || characterIntroduced,
-                textureAtlas: null,
+                rootName: null,
                 iconTexturePath: null,
                 metadata: null,
-                maxToCollect: 10,
-                isVideoLayout: false,
-                sampleImagesSource: null
+                itemsCount: 10,
+                initialTextWithIcon: false,
+                shouldShow: null
             )
         {
             // The introduction task is queued only while the collectible has not appeared yet, so
             // a second map instance whose status has moved on does not queue it again.
-            if (status == AppearingStatus.NotAppeared)
+            if (status == Status.NotAppeared)
             {
                 m.Root.Tasks.Add(IntroduceTask);
             }

@@ -530,7 +530,7 @@ namespace Match.ScreensAndDialogs.Map
 			if (buildingRushBadge != null && rewards.BuildingRushMultiplierApplied)
 			{
 				int forcedMultiplier = 1;
-				global::BuildingRush.BuildingRushState buildingRushState = The.Progress.BuildingRushState;
+				global::Match.BuildingRush.BuildingRushState buildingRushState = The.Progress.BuildingRushState;
 				// The multiplier is treated as pending when there is no per-level table, or when
 				// the table's value for the last level is still above the current multiplier.
 				bool multiplierPending = buildingRushState.LevelMultipliers == null || (buildingRushState.LevelMultipliers.TryGetValue(buildingRushState.LastLevel, out var value) && buildingRushState.GetCurrentMultiplier() < value);
@@ -739,7 +739,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		protected virtual bool CanPlayLevel(int level)
 		{
-			if (cityFlowManager.IsNonRepeatableFlowFinished && CanShowPopups() && !IsCameraFlyingToViewTarget && !resDropping && coinFlyEffect == null && AllCollectiblesAreStatic() && (BulletsController.IsBulletClickable(level) || !city.IsInFlow()) && badgeManager.GetFirstBadgeOfType<global::BuildingRush.Badge>()?.IsShowingAnimation() != true)
+			if (cityFlowManager.IsNonRepeatableFlowFinished && CanShowPopups() && !IsCameraFlyingToViewTarget && !resDropping && coinFlyEffect == null && AllCollectiblesAreStatic() && (BulletsController.IsBulletClickable(level) || !city.IsInFlow()) && badgeManager.GetFirstBadgeOfType<global::Match.BuildingRush.Badge>()?.IsShowingAnimation() != true)
 			{
 				return true;
 			}
@@ -750,14 +750,14 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			if (cityFlowManager.IsNonRepeatableFlowFinished && CanShowPopups() && !IsCameraFlyingToViewTarget && !resDropping && coinFlyEffect == null && AllCollectiblesAreStatic())
 			{
-				return badgeManager.GetFirstBadgeOfType<global::BuildingRush.Badge>()?.IsShowingAnimation() != true;
+				return badgeManager.GetFirstBadgeOfType<global::Match.BuildingRush.Badge>()?.IsShowingAnimation() != true;
 			}
 			return false;
 		}
 
 		private void TryShowBuildingRushCityFinishedNotification(float multiplier)
 		{
-			global::BuildingRush.BuildingRushState buildingRushState = The.Progress.BuildingRushState;
+			global::Match.BuildingRush.BuildingRushState buildingRushState = The.Progress.BuildingRushState;
 			bool messageAlreadyShown = buildingRushState.CityFinishedMessageShownTime > buildingRushState.ActivationTime;
 			bool inUnlockRange = The.Config.BuildingRushUnlockRange.IsEffectiveInclusive(TimeServer.GetTime());
 			// Shown only when the rush ended with the city finished, the message was not shown

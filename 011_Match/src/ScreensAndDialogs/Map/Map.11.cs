@@ -820,7 +820,7 @@ namespace Match.ScreensAndDialogs.Map
 		protected virtual void ClickedOnLockedBullet(int level)
 		{
 		}
-		protected virtual void BulletClicked(int level, int subLevel)
+		protected virtual void BulletClicked(int level, int subLevel = -1)
 		{
 			BulletClicked(level, subLevel, ReefCityMap.ReefBranch.None);
 		}

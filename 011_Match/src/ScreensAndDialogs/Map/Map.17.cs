@@ -487,7 +487,7 @@ namespace Match.ScreensAndDialogs.Map
 				// Names callers give to the state before the character is introduced.
 				FirstTime = NotShownYet, Locked = NotShownYet, Hidden = NotShownYet, NotIntroduced = NotShownYet, LockedHidden = NotShownYet, Introduce = NotShownYet, Future = NotShownYet, Pending = NotShownYet, NotStarted = NotShownYet, NotCollected = NotShownYet,
 				None = NotShownYet, Inactive = NotShownYet, Desired = NotShownYet, ReadyForIntroduction = NotShownYet, NotVisibleNow = NotShownYet, InProgress = NotShownYet, Closed = NotShownYet, CanIntroduce = NotShownYet, IntroducingCharacter = NotShownYet, Initial = NotShownYet,
-				DelayedActivate = NotShownYet, Missed = NotShownYet, Invisible = NotShownYet, Intro = NotShownYet, Idle = NotShownYet, Dormant = NotShownYet, Disabled = NotShownYet, Current = NotShownYet, Appearing = NotShownYet
+				DelayedActivate = NotShownYet, Missed = NotShownYet, Invisible = NotShownYet, Intro = NotShownYet, Idle = NotShownYet, Dormant = NotShownYet, Disabled = NotShownYet, Current = NotShownYet, Appearing = NotShownYet, Waiting = NotShownYet, HiddenCharacter = NotShownYet, NotAppeared = NotShownYet, AtLevelOpenDialog = NotShownYet
 			}
 
 			System.Collections.Generic.IEnumerator<object> FlyingItemTask(int level)

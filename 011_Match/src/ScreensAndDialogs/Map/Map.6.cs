@@ -11,22 +11,10 @@ using TravelMatch.Types;
 using Button = Lime.Button;
 using Community = Match.CommunityGoal.Community;
 using CommunityGoal = Match.CommunityGoal.CommunityGoal;
-using DeferredActionQueueManager =
-	TravelMatch.Common.DeferredActionQueueManager;
-using Goal = Match.Goals.Goal;
 using MarbleEvent = Match.MarbleEvent;
 using Match.Events;
-using Player = Match.Player;
 using PrizeData = Match.PrizeData;
-using TicketManiaPath = Match.BuildYourIsland.TicketMania.TicketManiaPath;
-using Tips = Match.Tips;
 using Vector2 = Lime.Vector2;
-using HbButtonBounded =
-	Match.ScreensAndDialogs.DialogUtilities.StateWidgets.HardButtonBounded;
-using HbStateWidgetButtonBase =
-	Match.ScreensAndDialogs.DialogUtilities.StateWidgets.HardButtonBase;
-using SubscriptionManager =
-	Match.Marketing.SubscriptionManager.SubscriptionManager;
 
 namespace Match.ScreensAndDialogs.Map
 {

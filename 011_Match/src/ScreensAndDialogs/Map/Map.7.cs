@@ -14,7 +14,6 @@ namespace Match.ScreensAndDialogs.Map
     using TravelMatch.Types;
     using TravelMatch.Types.Sam;
     using BuildYourIsland.TicketMania;
-    using MoveLetter = Match.MoveLetter;
 
     public partial class Map : AsyncDialog, IMapInternals, ICameraSettings, IIslandBadgeHandler
     {

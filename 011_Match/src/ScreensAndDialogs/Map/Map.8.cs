@@ -11,13 +11,12 @@ namespace Match.ScreensAndDialogs.Map
 	using TravelMatch.Types.Sam;
 	using Yuzu;
 	using City = Match.City;
-	using Logger = Toolbox.Logger;
 	using Vector2 = Lime.Vector2;
 	using BuildYourIsland;
-    using OfferConfig = Map.Offers.OfferConfig;
+    using OfferConfig = Offers.OfferConfig;
 	using Match.Bullets;
 
-	public partial class Map : AsyncDialog, IMapInternals, ICameraSettings, IIslandBadgeHandler
+	public partial class Map : AsyncDialog, IMapInternals, ICameraSettings, Match.BuildYourIsland.TicketMania.IIslandBadgeHandler
 	{
 		void InitResourceBuilding(int id, ResourceBuildingType type, Widget building, Widget plate, int level)
 		{

@@ -37,7 +37,6 @@ using Match.Components;
 using Match.RewardDialogs.New;
 using Match.Tutorial;
 using TravelMatch.Types.Sam;
-using Yuzu.AwakeInit;
 using System.Linq;
 using Match.BuildYourIsland.TicketMania;
 using Match.Avatars;
@@ -490,7 +489,7 @@ namespace Match.ScreensAndDialogs.Map
 					CalcTargetPoint = () => anim.CalcPositionInSpaceOf(The.World),
 					Accent = TutorialAccent.Circle,
 					UpdateHighlightEveryFrame = true,
-					SamAnimation = SamAnimation.idle,
+					SamAnimation = SamAnimation.Idle,
 					ReleaseCallback = scene =>
 					{
 						if (closing || IsClosed)
@@ -588,7 +587,7 @@ namespace Match.ScreensAndDialogs.Map
 			return Camera.ZoomAndFlyTo(w, scale, immediately, isFlyingSlow, useRealRootSize);
 		}
 
-		protected internal bool ZoomAndFlyTo(Vector2 position, float scale, bool isScalingSlow = false, bool immediately = false, bool clamp = true, bool isFlyingSlow = false, bool useRealRootSize = true, float? flySpeed = null)
+		protected internal bool ZoomAndFlyTo(Vector2 position, float scale = -1f, bool isScalingSlow = false, bool immediately = false, bool clamp = true, bool isFlyingSlow = false, bool useRealRootSize = true, float? flySpeed = null)
 		{
 			return Camera.ZoomAndFlyTo(position, scale, isScalingSlow, immediately, clamp, isFlyingSlow, useRealRootSize, flySpeed);
 		}

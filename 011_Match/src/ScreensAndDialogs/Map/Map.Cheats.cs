@@ -448,7 +448,7 @@ namespace Match.ScreensAndDialogs.Map
 
             mainSection.Item("Progress levels until selected", ProgressLevelsUntilSelected);
 
-            AddCheatWithReopen(mainSection, "Make all Key buildings built", () => CheatBuildAllKeyBuildings());
+            AddCheatWithReopen(mainSection, "Make all Key buildings built", () => CheatBuildAllKeyBuildings(false));
 
             AddCheatWithReopen(mainSection, "Make all KB built except last", () => CheatBuildAllKeyBuildings(true));
 

@@ -12,7 +12,7 @@ using Match.Source.Utility;
 using static Match.Utility;
 using TravelMatch.Types;
 using TravelMatch.Types.Configs;
-using Badge = BuildingRush.Badge;
+using Badge = Match.BuildingRush.Badge;
 using FlagsAttribute = System.FlagsAttribute;
 using String = System.String;
 

@@ -578,7 +578,7 @@ namespace Match.ScreensAndDialogs.Map
 		/// force runs the "Shown" or "Hidden" state animations at once and resets the flash state,
 		/// instead of only reacting to changes.
 		/// </summary>
-		private void UpdateUnlockCountdown(bool force)
+		private void UpdateUnlockCountdown(bool force = false)
 		{
 			if (unlockCountdownAddTimeBtn != null)
 			{

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Lime;
 using Yuzu;
-using Yuzu.Binary;
 using R = Match.R.Scenes.Map.Map;
 using TravelMatch.Types;
 using TravelMatch.Types.Configs;

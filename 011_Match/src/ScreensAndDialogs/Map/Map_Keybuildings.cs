@@ -32,7 +32,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				var vectorToTarget = target.CalcTransitionToSpaceOf(map["Map"]) * (target.Size / 2);
 				ZoomAndFlyTo(target, MapScaleMax);
-				progressBar.Layer = Layer.ShopCoinEffect;
+				progressBar.Layer = (int)Layer.ShopCoinEffect;
 				progressBar["SecretAreaSearchBtn"].HitTestMethod = HitTestMethod.Skip;
 			}
 			else
@@ -61,7 +61,7 @@ namespace Match.ScreensAndDialogs.Map
 			// that changed them.
 			if (!onArrival)
 			{
-				progressBar.Layer = Layer.Default;
+				progressBar.Layer = (int)Layer.Default;
 				progressBar["SecretAreaSearchBtn"].HitTestMethod = HitTestMethod.Contents;
 			}
 		}
@@ -539,7 +539,7 @@ namespace Match.ScreensAndDialogs.Map
 			var bn = (freeKBWithGift ? cityStuff["BtnGiftAni"].Clone() : cityStuff["BtnResourseAni"].Clone()) as Widget;
 			var btnRes = bn["BtnResourse"];
 			btnRes.Id = $"{btnRes.Id}_{id}";
-			bn.Layer = Layer.CityBuilding;
+			bn.Layer = (int)Layer.CityBuilding;
 			bn.InsertBefore(buildAnim);
 			bn.Position = position;
 			// Base scale is 2. Johannesburg divides it by 1.6, which gives 1.25, and some event

@@ -78,7 +78,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			public MexicoCityCoralPieces(Map owner) :
 				base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0,
-					collectibleMetadataConfig: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityCoralPieces)])
+					metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(MexicoCityCoralPieces)])
 			{
 				if (status == CollectibleStatus.Inactive)
 				{

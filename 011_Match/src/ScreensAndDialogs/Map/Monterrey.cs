@@ -24,8 +24,8 @@ namespace Match.ScreensAndDialogs.Map
 			/// was introduced earlier; only then is the introduction skipped.
 			/// </summary>
 			public MonterreyCowboyHat(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0,
-				collectibleFx: null,
-				characterFx: null,
+				null,
+				null,
 				metadata: GetCollectibleMetadataConfigs(owner.City)["MonterreyCowboyHat"],
 				itemsCount: 10)
 			{

@@ -65,7 +65,7 @@ namespace Match.ScreensAndDialogs.Map
 						bulletsLockedByMoscowWall = false;
 						// Runs again here because the call made during setup may have been skipped
 						// while the wall lock was still set.
-						ShowUncompleteBulletsIfNecessary(calledFromSetup: false); // only for case first status retreive failed, then we element animation coulkd failed on initial call by timeout condition
+						ShowUncompleteBulletsIfNecessary(false); // only for case first status retreive failed, then we element animation coulkd failed on initial call by timeout condition
 						BulletUnhidden(null);
 					};
 				};
@@ -209,14 +209,14 @@ namespace Match.ScreensAndDialogs.Map
 			public MoscowNeeds(Moscow owner)
 				: base(
 					owner: owner,
-					appears: owner.cityData.Levels.Count > 0 || owner.bookVisible,
-					appearsAfterKeyBuildingId: 0,
-					rewardResources: null,
-					rewardPrizeWidget: null,
+					owner.cityData.Levels.Count > 0 || owner.bookVisible,
+					0,
+					null,
+					null,
 					metadata: null,
-					timeToLive: 10,
-					hasVideoAd: false,
-					adVideoPurpose: null
+					10,
+					false,
+					null
 				)
 			{
 				this.moscow = owner;
@@ -347,7 +347,7 @@ namespace Match.ScreensAndDialogs.Map
 			protected float DelayBeforeFlyingToBook = 0.2f;
 			
 			public AfterBuildingCollectible(Map owner, int kbId)
-				: base(owner: owner, kbId: kbId, rewardResources: null, rewardPrizeWidget: null, metadata: null, timeToLive: 10, hasVideoAd: false, isVideoFree: null)
+				: base(owner: owner, kbId: kbId, null, null, metadata: null, 10, false, null)
 			{
 			}
 			protected override void HideCharacterAndGiveReward()

@@ -594,7 +594,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			void AddOfferAuto(CityConfig config, int level, string rootId, Resources defGives, Resources defNeeds)
 			{
-				AddOffer(level, rootId, GetPrizeResources(config, level), GetRequiredResources(config, level));
+				AddOffer(level, rootId, GetPrizeResources(config, level, defGives), GetRequiredResources(config, level, defNeeds));
 			}
 			
 			public override void CreateEvents()
@@ -614,7 +614,7 @@ namespace Match.ScreensAndDialogs.Map
 			public override void PrepareEvents()
 			{
 				base.PrepareEvents();
-				((NewYork) m).PrepareCutSceneAnimations(14, "Level14-Spot", "Level14-Spot/CutScene");
+				((NewYork) m).PrepareCutSceneAnimations(14, "Level14-Spot", "Level14-Spot/CutScene", Resources.Zero);
 			}
 		}
 	}

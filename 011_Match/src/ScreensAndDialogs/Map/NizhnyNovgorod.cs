@@ -257,7 +257,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// The introduction is queued only while the quest is still Locked. A collectible
 				// built from saved data in any other state never gets the wait task.
-				if (status == CollectibleState.Locked)
+				if (status == Status.Locked)
 				{
 					// The task is added to the map root's task list, so it runs only while that
 					// root is updated and it stops together with the map.

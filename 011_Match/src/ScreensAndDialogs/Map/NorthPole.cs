@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lime;
-using static Match.ScreensAndDialogs.Map.SupplyOrderDialog;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Lime;
 using TravelMatch.Types.Configs;
-using static Match.ScreensAndDialogs.Map.SupplyOrderDialog;
 
 namespace Match.ScreensAndDialogs.Map
 {

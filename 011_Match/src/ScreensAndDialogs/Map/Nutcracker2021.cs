@@ -60,7 +60,7 @@ namespace Match.ScreensAndDialogs.Map
 				else
 				{
 
-					if (status == Status.Reward && Root.TryFind("Char", out var icon))
+					if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 					{
 						Toolbox.AttachSimpleAnimationBlender(icon, 7);
 					}
@@ -283,7 +283,7 @@ namespace Match.ScreensAndDialogs.Map
 			public Nutcracker2021Hat(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["Nutcracker2021Hat"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -297,7 +297,7 @@ namespace Match.ScreensAndDialogs.Map
 			public Nutcracker2021Cape(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["Nutcracker2021Cape"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -311,7 +311,7 @@ namespace Match.ScreensAndDialogs.Map
 			public Nutcracker2021Crown(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["Nutcracker2021Crown"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -325,7 +325,7 @@ namespace Match.ScreensAndDialogs.Map
 			public Nutcracker2021Apron(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["Nutcracker2021Apron"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -339,7 +339,7 @@ namespace Match.ScreensAndDialogs.Map
 			public Nutcracker2021Ribbon(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["Nutcracker2021Ribbon"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}

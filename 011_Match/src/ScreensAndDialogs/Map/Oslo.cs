@@ -74,7 +74,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// The intro runs as a task on the map root, not in the constructor, because it
 				// must wait for dialogs and camera moves to settle.
-				if (status == State.HiddenCharacter)
+				if (status == Status.HiddenCharacter)
 				{
 					m.Root.Tasks.Add(IntroduceTask);
 				}

@@ -95,7 +95,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// The intro task is queued only while the collectible is still in its initial
 				// state. Collectibles built later in another state skip it entirely.
-				if (status == State.Initial)
+				if (status == Status.Initial)
 				{
 					m.Root.Tasks.Add(IntroduceTask);
 				}

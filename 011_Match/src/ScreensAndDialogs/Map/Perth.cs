@@ -38,8 +38,8 @@ namespace Match.ScreensAndDialogs.Map
 			public PerthMask(Map owner)
 				: base(
 					owner,
-					introduce: owner.cityData.Levels.Count > 0 || characterIntroduced,
-					id: 0,
+					owner.cityData.Levels.Count > 0 || characterIntroduced,
+					0,
 					metadata: GetCollectibleMetadataConfigs(owner.City)["PerthMask"],
 					itemsCount: 10
 				)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Lime;
 using TravelMatch.Types.Configs;
-using static Match.WidgetHelpers;
 
 namespace Match.ScreensAndDialogs.Map
 {

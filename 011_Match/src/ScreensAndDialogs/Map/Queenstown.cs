@@ -71,11 +71,11 @@ namespace Match.ScreensAndDialogs.Map
 			/// Starts as already introduced if the city has any levels or the intro ran earlier in
 			/// this process, so a fresh city plays the intro only once.
 			/// </summary>
-			public QueenstownPiecesofBones(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, debugNumberOfLevelsBeforeAppear: 10)
+			public QueenstownPiecesofBones(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 10)
 			{
 				// Only a quest still in progress schedules the intro; in any other status no task
 				// is added.
-				if (status == Player.ExtendedCollectible.Status.InProgress) {
+				if (status == Status.InProgress) {
 					m.Root.Tasks.Add(IntroduceTask);
 				}
 			}
@@ -307,10 +307,10 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// Offers and spots are tied to key building ids in the level range (24, 42, 82,
 				// 97), not the zero-based quest indexes used above.
-				AddOffer(keyBuildingId: 24, animationName: "Level24-Offer", offeredBoosters: "140000B", formattedForwardedAmount: "160C");
-				AddOffer(keyBuildingId: 97, animationName: "Level97-Offer", offeredBoosters: "200000B,4GG", formattedForwardedAmount: "355C");
-				AddSpot(keyBuildingId: 42, animationName: "Level42-Spot", customResourcesUrl: "Level42-Spot/CutScene", offeredBoosters: "180000B,2GG");
-				AddSpot(keyBuildingId: 82, animationName: "Level82-Spot", customResourcesUrl: "Level82-Spot/CutScene", offeredBoosters: "180000H,3GG");
+				AddOffer(24, "Level24-Offer", "140000B", "160C");
+				AddOffer(97, "Level97-Offer", "200000B,4GG", "355C");
+				AddSpot(42, "Level42-Spot", "Level42-Spot/CutScene", "180000B,2GG");
+				AddSpot(82, "Level82-Spot", "Level82-Spot/CutScene", "180000H,3GG");
 			}
 		}
 	}

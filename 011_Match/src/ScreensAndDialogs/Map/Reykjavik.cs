@@ -270,10 +270,10 @@ namespace Match.ScreensAndDialogs.Map
 			/// Counts as introduced if the city already has levels or the intro ran this session,
 			/// so the intro plays only at a fresh start.
 			/// </summary>
-			public ReykjavikClipboards(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, debugNumberOfLevelsBeforeAppear: 10)
+			public ReykjavikClipboards(Map owner) : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 10)
 			{
 				// The intro task is scheduled only while the quest is in progress.
-				if (status == Player.ExtendedCollectible.Status.InProgress) {
+				if (status == Status.InProgress) {
 					m.Root.Tasks.Add(IntroduceTask);
 				}
 			}

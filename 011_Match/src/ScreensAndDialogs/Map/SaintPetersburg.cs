@@ -67,7 +67,7 @@ namespace Match.ScreensAndDialogs.Map
 				: base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0, null, null, Map.GetCollectibleMetadataConfigs(owner.City)["SaintPetersburgCakes"], 10, false, null)
 			{
 				// We run task on unlocked map only
-				if (status == CollectibleDialog.Status.Unlocked) {
+				if (status == CollectibleStatus.Unlocked) {
 					// The task is only queued while the collectible is unlocked, so locked or
 					// finished quests never start the introduction.
 					m.Root.Tasks.Add(IntroduceTask);

@@ -44,7 +44,7 @@ namespace Match.ScreensAndDialogs.Map
 				: base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced, 0, null, null, null, 10, false, null)
 			{
 				// We run task on unlocked map only
-				if (status == CollectibleDialog.Status.Unlocked) {
+				if (status == CollectibleStatus.Unlocked) {
 					m.Root.Tasks.Add(IntroduceTask);
 				}
 			}

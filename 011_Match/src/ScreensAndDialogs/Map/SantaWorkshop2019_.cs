@@ -61,7 +61,7 @@ namespace Match.ScreensAndDialogs.Map
             public SantaWorkshop2019_CoverSlut(Map owner) : base(
                 owner,
                 owner.cityData.Levels.Count > 0 || characterIntroduced,
-                collectRequirement: 0)
+                0)
             {
                 if (this.status == Status.Future)
                 {

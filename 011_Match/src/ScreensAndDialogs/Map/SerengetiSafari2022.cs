@@ -28,7 +28,7 @@ namespace Match.ScreensAndDialogs.Map
 
             public SerengetiSafari2022Microphones(Map owner)
                 : base(owner, owner.cityData.Levels.Count > 0 || characterIntroduced,
-                      groundAnimationFrame: 0,
+                      0,
                       metadata: GetCollectibleMetadataConfigs(owner.City)[nameof(SerengetiSafari2022Microphones)])
             {
                 if (status == Status.Missed)

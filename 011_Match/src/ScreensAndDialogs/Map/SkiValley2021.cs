@@ -26,7 +26,7 @@ namespace Match.ScreensAndDialogs.Map
 				else
 				{
 
-					if (status == Status.Reward && Root.TryFind("Char", out var icon))
+					if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 					{
 						Toolbox.AttachSimpleAnimationBlender(icon, 7);
 					}
@@ -67,7 +67,7 @@ namespace Match.ScreensAndDialogs.Map
 			public SkiValley2021FirstAidKits(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["SkiValley2021FirstAidKits"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -81,7 +81,7 @@ namespace Match.ScreensAndDialogs.Map
 			public SkiValley2021ActionCameras(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["SkiValley2021ActionCameras"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -95,7 +95,7 @@ namespace Match.ScreensAndDialogs.Map
 			public SkiValley2021Snowboard(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["SkiValley2021Snowboard"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}

@@ -34,7 +34,7 @@ namespace Match.ScreensAndDialogs.Map
 				else
 				{
 
-					if (status == Status.Reward && Root.TryFind("Char", out var icon))
+					if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 					{
 						Toolbox.AttachSimpleAnimationBlender(icon, 7);
 					}
@@ -68,7 +68,7 @@ namespace Match.ScreensAndDialogs.Map
 			public SweetheartIsland2021CocoaBeans(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["SweetheartIsland2021CocoaBeans"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -82,7 +82,7 @@ namespace Match.ScreensAndDialogs.Map
 			public SweetheartIsland2021Gloves(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["SweetheartIsland2021Gloves"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -96,7 +96,7 @@ namespace Match.ScreensAndDialogs.Map
 			public SweetheartIsland2021Diamonds(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["SweetheartIsland2021Diamonds"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}

@@ -101,7 +101,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			public TashkentVests(Map owner) : base(owner,
 				owner.cityData.Levels.Count > 0 || characterIntroduced,
-				keyBuildingId: 0, appearsAfterKeyBuildingId: null, character: null, collectibleMetadata: null)
+				0, null, null, null)
 			{
 				// The introduction waits on the root task list instead of running here, because
 				// the map may still be building or covered by another dialog while the constructor

@@ -78,7 +78,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			public TheSweetShopCanes(Map owner) : base(owner,
 				owner.cityData.Levels.Count > 0 || characterIntroduced,
-				keyBuildingId: 0, appearsAfterKeyBuildingId: null, character: null, collectibleMetadata: null)
+				0, null, null, null)
 			{
 				if (status == Status.IntroducingCharacter) {
 					m.Root.Tasks.Add(IntroduceTask);

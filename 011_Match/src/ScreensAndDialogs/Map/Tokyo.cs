@@ -73,7 +73,7 @@ public class Tokyo : Map
 						// AnimationStopped (from a double tap or a repeated stop) drops no extra
 						// gems.
 						if (The.Progress.AcceptedMapOffers.Add(id)) { // To prevent double tap.
-							DropResources(ani["DropContainer"], gift, immediately: true);
+							DropResources(ani["DropContainer"], gift, true);
 							RefreshPassportGoals();
 							Root.Tasks.Add(Task.Delay(3, () => {
 								root.RunAnimation("Check");
@@ -116,7 +116,7 @@ public class Tokyo : Map
 						// This check sits inside the delayed task because several taps can queue
 						// several delays; only the first one pays out.
 						if (The.Progress.AcceptedMapOffers.Add(id)) {
-							DropResources(root["DropContainer"], GiftResourcesOrDefault(94, The.Config.TokyoSkyLanternsRewardGold * Resources.GoldUnit), immediately: true);
+							DropResources(root["DropContainer"], GiftResourcesOrDefault(94, The.Config.TokyoSkyLanternsRewardGold * Resources.GoldUnit), true);
 							RefreshPassportGoals();
 						}
 					}));
@@ -301,7 +301,7 @@ public class Tokyo : Map
 				offerRoot.RunAnimation("Shown");
 				offerRoot["Btn"].DraggableClicked(() => {
 					if (The.Progress.AcceptedMapOffers.Add(offerId)) {
-						DropResources(offerRoot["DropContainer"], GiftResourcesOrDefault(13, The.Config.TokyoManekiNekoRewardGold * Resources.GoldUnit), immediately: true);
+						DropResources(offerRoot["DropContainer"], GiftResourcesOrDefault(13, The.Config.TokyoManekiNekoRewardGold * Resources.GoldUnit), true);
 						RefreshPassportGoals();
 						(offerRoot).RunAnimation("GetCoins");
 						offerRoot["Btn"].Clicked = null;

@@ -76,7 +76,7 @@ namespace Match.ScreensAndDialogs.Map
 			return false;
 		}
 
-		IEnumerator<object> WaitForArrivalMessageAndResumeAnimation(ScreensAndDialogs.Dialog msgDialog)
+		IEnumerator<object> WaitForArrivalMessageAndResumeAnimation(Dialog msgDialog)
 		{
 			yield return msgDialog.WaitForDisappear();
 			ResumeAnimationSequence();

@@ -283,12 +283,12 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			public VallettaShawl(Map owner)
 				: base(owner,
-					alreadyAppeared: owner.cityData.Levels.Count > 0 || characterIntroduced,
-					minNonCollectiblesBeforeAppearing: 0,
-					scroll: null,
-					dialog: null,
-					goal: null,
-					sqrDistToClickableObjectAcceptsArrivalEvent: 10
+					owner.cityData.Levels.Count > 0 || characterIntroduced,
+					0,
+					null,
+					null,
+					null,
+					10
 				)
 			{
 				// The task is queued on the map root only while the collectible is appearing. In

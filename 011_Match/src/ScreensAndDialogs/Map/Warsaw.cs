@@ -36,8 +36,8 @@ namespace Match.ScreensAndDialogs.Map
 			public WarsawSheetMusic(Map owner)
 				: base(
 					owner,
-					introduce: owner.cityData.Levels.Count > 0 || characterIntroduced,
-					id: 0,
+					owner.cityData.Levels.Count > 0 || characterIntroduced,
+					0,
 					metadata: GetCollectibleMetadataConfigs(owner.City)["WarsawSheetMusic"],
 					itemsCount: 10
 				)

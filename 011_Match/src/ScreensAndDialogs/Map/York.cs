@@ -53,7 +53,7 @@ namespace Match.ScreensAndDialogs.Map
             public YorkRegent(Map owner) : base(
                 owner,
                 owner.cityData.Levels.Count > 0 || characterIntroduced,
-                collectRequirement: 0)
+                0)
             {
                 // The intro is queued only when the base class left the collectible in Future,
                 // i.e. neither condition above held.

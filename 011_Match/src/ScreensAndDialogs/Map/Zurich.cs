@@ -45,7 +45,7 @@ namespace Match.ScreensAndDialogs.Map
 				else
 				{
 
-					if (status == Status.Reward && Root.TryFind("Char", out var icon))
+					if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 					{
 						Toolbox.AttachSimpleAnimationBlender(icon, 7);
 					}
@@ -80,7 +80,7 @@ namespace Match.ScreensAndDialogs.Map
 			public ZurichCheeseGrater(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["ZurichCheeseGrater"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -94,7 +94,7 @@ namespace Match.ScreensAndDialogs.Map
 			public ZurichNewspaper(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["ZurichNewspaper"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -108,7 +108,7 @@ namespace Match.ScreensAndDialogs.Map
 			public ZurichTyroleanHat(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["ZurichTyroleanHat"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -122,7 +122,7 @@ namespace Match.ScreensAndDialogs.Map
 			public ZurichMagnifyingGlass(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["ZurichMagnifyingGlass"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -136,7 +136,7 @@ namespace Match.ScreensAndDialogs.Map
 			public ZurichOpenBook(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["ZurichOpenBook"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -150,7 +150,7 @@ namespace Match.ScreensAndDialogs.Map
 			public ZurichSilkScarf(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["ZurichSilkScarf"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -164,7 +164,7 @@ namespace Match.ScreensAndDialogs.Map
 			public ZurichApron(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["ZurichApron"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -178,7 +178,7 @@ namespace Match.ScreensAndDialogs.Map
 			public ZurichTweezers(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["ZurichTweezers"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}
@@ -192,7 +192,7 @@ namespace Match.ScreensAndDialogs.Map
 			public ZurichLamb(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId, null, null, GetCollectibleMetadataConfigs(owner.City)["ZurichLamb"], 10)
 			{
-				if (status == Status.Reward && Root.TryFind("Char", out var icon))
+				if (status == Status.Reward && Root.TryFind("Char", out Widget icon))
 				{
 					Toolbox.AttachSimpleAnimationBlender(icon, 7);
 				}

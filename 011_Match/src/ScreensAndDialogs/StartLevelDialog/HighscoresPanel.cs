@@ -285,7 +285,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 			if (!The.ApplicationData.CanShareLifeToday()) {
 				// Rounded up so a wait of 0.2 h shows as 1 hour rather than 0.
 				int hours = (int)Math.Ceiling(The.ApplicationData.TimeUntilNextLifeShareOrRequest().TotalHours);
-				new AlertDialog(StringExtensions.Localize("[6121]You've given all you can give! Come back in {0} to give your friends items!", Toolbox.FormatHours(hours)), Layer.Alert);
+				new AlertDialog(Lime.StringExtensions.Localize("[6121]You've given all you can give! Come back in {0} to give your friends items!", Toolbox.FormatHours(hours)), Layer.Alert);
 				return;
 			}
 			// The button is disabled only when messaging is on; otherwise the click does nothing.
@@ -304,7 +304,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 			yield return Messaging.DefaultHandleResponseTask(taskResult.Value);
 			Logger.Write("[HighscoresPanel]: response from sending life to " + friend.RaveId + " handled");
 			if (taskResult.Value.IsSuccess) {
-				string messageText = StringExtensions.Localize("[5761]You sent a life to {0}!", friend.Name);
+				string messageText = Lime.StringExtensions.Localize("[5761]You sent a life to {0}!", friend.Name);
 				var agent = new PromptAskForLife(friend, messageText);
 				yield return agent.WaitForDisappear();
 			}

@@ -4,7 +4,6 @@ using Match.ReskinnableCity;
 using Match.ScreensAndDialogs.Map;
 using TravelMatch.Types;
 using TravelMatch.Types.Configs;
-using Yuzu.Metadata;
 
 namespace Match.ScreensAndDialogs.StartLevelDialog;
 
@@ -25,7 +24,7 @@ public class SoStartLevelDialogInitializer : StartLevelDialogInitializer
 		data.InitializeSODialog = true;
 		// French puts a space before the colon, so the separator is " : " for "fr" and ": " for
 		// every other language, including an empty language, which falls back to "en".
-		string text = (string.IsNullOrWhiteSpace(Application.CurrentLanguage) ? "en" : Application.CurrentLanguage.ToLower());
+		string text = (string.IsNullOrWhiteSpace(Lime.Application.CurrentLanguage) ? "en" : Lime.Application.CurrentLanguage.ToLower());
 		string devider = ((text == "fr") ? " : " : ": ");
 		((IText)data.Root["SOLVL/SOTitle"]).TextProcessor += delegate(ref string text, Widget widget)
 		{

@@ -30,7 +30,7 @@ public class StartLevelExitConfirmationDialog : Dialog
 		// Extra moves take priority over a rewarded-video booster; with neither, the coin
 		// multiplier reward text is shown.
 		string bonus = (extraMoves ? "[49]+5 Moves" : (rewardedVideoBooster.HasValue ? Boosters.GetLocalization(rewardedVideoBooster.Value) : null));
-		((Widget)base.Root.Find<RichText>("Title")).Text = ((bonus == null) ? "[24480]If you quit now,\n you will lose <sp>{0} coins</sp> bonus!".Localize(StartOfLevelMultiplierAdvertisement.GetRewardText(forOneLevel: false)) : "[27362]If you quit now, you will lose your bonus: <sp>{0}</sp>".Localize(bonus));
+		((Widget)base.Root.Find<RichText>("Title")).Text = ((bonus == null) ? "[24480]If you quit now,\n you will lose <sp>{0} coins</sp> bonus!".Localize(StartOfLevelMultiplierAdvertisement.GetRewardText(false)) : "[27362]If you quit now, you will lose your bonus: <sp>{0}</sp>".Localize(bonus));
 	}
 
 	/// <summary>

@@ -124,7 +124,7 @@ public abstract class StartLevelPreloadedAsyncAssetDialog : AsyncDialog
 	public override void FillDebugMenuItems(Menu menu)
 	{
 		Section section = menu.Section("Main");
-		section.Item("Get many Boosts", StartLevelDialogInitializer.GetManyBoostsCheat, null, value: false, Platform.All);
+		section.Item("Get many Boosts", StartLevelDialogInitializer.GetManyBoostsCheat, null, false, Platform.All);
 		if (data.SetTierCheatHandler != null)
 		{
 			int normalLevelTier = data.NormalLevelTier;
@@ -132,26 +132,26 @@ public abstract class StartLevelPreloadedAsyncAssetDialog : AsyncDialog
 			section2.Item((normalLevelTier == 0) ? "Tier 1 (current)" : "Tier 1", delegate
 			{
 				SetTierCheatHandler(0);
-			}, null, value: false, Platform.All);
+			}, null, false, Platform.All);
 			section2.Item((normalLevelTier == 1) ? "Tier 2 (current)" : "Tier 2", delegate
 			{
 				SetTierCheatHandler(1);
-			}, null, value: false, Platform.All);
+			}, null, false, Platform.All);
 			section2.Item((normalLevelTier == 2) ? "Tier 3 (current)" : "Tier 3", delegate
 			{
 				SetTierCheatHandler(2);
-			}, null, value: false, Platform.All);
+			}, null, false, Platform.All);
 			section2.Item((normalLevelTier == 3) ? "Tier 3 replay (current)" : "Tier 3 replay", delegate
 			{
 				// Tier 3 replay goes through the data callback, not the local handler.
 				data.SetTierCheatHandler(3);
-			}, null, value: false, Platform.All);
+			}, null, false, Platform.All);
 		}
 		section.Item("Reset BoosterSuggestion cooldown", delegate
 		{
 			The.Progress.PreLevelBoosterHighlightStats ??= new PreLevelBoosterHighlight();
 			The.Progress.PreLevelBoosterHighlightStats.LastTimeShowed = DateTime.MinValue;
-		}, null, value: false, Platform.All);
+		}, null, false, Platform.All);
 		base.FillDebugMenuItems(menu);
 	}
 

@@ -91,7 +91,7 @@ namespace Match.Shop.Compact
                             // wait could never end.
                             stopDelay = true;
                             WheelOfFortuneFree.WheelDelayWaitPredicate = null;
-                            yield return WheelOfFortuneFree.WaitWheelOfFortuneIfNeeded(isHardPurchase: true);
+                            yield return WheelOfFortuneFree.WaitWheelOfFortuneIfNeeded(true);
                             // Sets back the color that was turned red in InitializeTask, before
                             // the counter rolls up.
                             dialog.ScoreUpdater.GetWidget().Color = initialColor;

@@ -70,7 +70,7 @@ namespace Match.Shop.Controllers
             yield return Purchases.MakePurchaseTask(productId, shopDialog.City, successResult);
         }
 
-        protected IEnumerator<object> ChangePageTask(Match.Shop.Pages.Page nextPage)
+        protected IEnumerator<object> ChangePageTask(Match.Shop.Page nextPage)
         {
             yield return rootController.ChangePageTask(nextPage);
             // The page switch finishes before the loop exits, and the controller for the new page

@@ -85,7 +85,7 @@ namespace Match.Shop.Controllers
                     eventQueue.TryDequeue(out DailyOffersRegenerated _);
                     break;
                 case SlotClicked<DailyOffersInfoSlot> { Value: var slot }:
-                    slot.ChangeTip(text: false);
+                    slot.ChangeTip(false);
                     break;
                 case SlotClicked<DailyOfferSlot> { Value: var slot }:
                     // Progress is changed in PurchaseDailyOffer before any animation runs, so
@@ -157,14 +157,14 @@ namespace Match.Shop.Controllers
                         shopDialog.ResourceBar.Update(false);
                         yield return ThisPage.RemoveSlotTask(
                             slot: slot,
-                            delay: 0.0875f);
+                            duration: 0.0875f);
 
                         // Only offers that have no slot yet are added, so the new upgraded offers
                         // are appended without duplicating the ones already shown.
                         var offers = The.Progress.SellOffers.Offers.Except(ThisPage.Slots.OfType<DailyOfferSlot>().Select(s => s.Offer)).ToArray();
                         yield return ThisPage.PopulateDailyOffersSlotsTask(offers);
 
-                        ThisPage.Slots.OfType<DailyOffersInfoSlot>().First().ResetCount(animated: false);
+                        ThisPage.Slots.OfType<DailyOffersInfoSlot>().First().ResetCount(immediate: true);
                     }
                     break;
                 case SlotClicked<GreenGemSlot> { Value: var slot }:
@@ -229,7 +229,7 @@ namespace Match.Shop.Controllers
                 EconomyTracker.NewEvent(
                     "tc_upgraded",
                     EconomyTracker.EconomyEventType.CustomEvent,
-                    new Resources { Gold = -The.Config.UpgradeOffersCountPrice },
+                    new Match.Resources { Gold = -The.Config.UpgradeOffersCountPrice },
                     ThisPage.City,
                     The.Progress);
                 return true;
@@ -359,7 +359,7 @@ namespace Match.Shop.Controllers
                 EconomyTracker.NewEvent(
                     "trade_center_buy_resources",
                     EconomyTracker.EconomyEventType.CustomEvent,
-                    new Resources { Gold = -price, Art = resourceType == ResourceType.Art ? amount : 0, Tech = resourceType == ResourceType.Tech ? amount : 0, Science = resourceType == ResourceType.Science ? amount : 0 },
+                    new Match.Resources { Gold = -price, Art = resourceType == ResourceType.Art ? amount : 0, Tech = resourceType == ResourceType.Tech ? amount : 0, Science = resourceType == ResourceType.Science ? amount : 0 },
                     rootController.City.Value,
                     The.Progress);
             }
@@ -390,7 +390,7 @@ namespace Match.Shop.Controllers
                 EconomyTracker.NewEvent(
                     "trade_center_cell_resources",
                     EconomyTracker.EconomyEventType.CustomEvent,
-                    new Resources { Gold = slot.Offer.OffersGold, Art = -(slot.Offer.ResourceType == ExchangeDialog.Resource.Art ? slot.Price : 0), Tech = -(slot.Offer.ResourceType == ExchangeDialog.Resource.Tech ? slot.Price : 0), Science = -(slot.Offer.ResourceType == ExchangeDialog.Resource.Science ? slot.Price : 0) },
+                    new Match.Resources { Gold = slot.Offer.OffersGold, Art = -(slot.Offer.ResourceType == ExchangeDialog.Resource.Art ? slot.Price : 0), Tech = -(slot.Offer.ResourceType == ExchangeDialog.Resource.Tech ? slot.Price : 0), Science = -(slot.Offer.ResourceType == ExchangeDialog.Resource.Science ? slot.Price : 0) },
                     ThisPage.City,
                     The.Progress);
             }
@@ -417,7 +417,7 @@ namespace Match.Shop.Controllers
             EconomyTracker.NewEvent(
                 "trade_center_drill",
                 EconomyTracker.EconomyEventType.CustomEvent,
-                new Resources { Art = -slot.ArtCost, Tech = -slot.TechCost, Science = -slot.ScienceCost, GreenGem = 1 },
+                new Match.Resources { Art = -slot.ArtCost, Tech = -slot.TechCost, Science = -slot.ScienceCost, GreenGem = 1 },
                 ThisPage.City,
                 The.Progress);
         }

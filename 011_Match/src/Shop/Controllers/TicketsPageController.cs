@@ -397,7 +397,7 @@ namespace Match.Shop.Controllers
 			// The hint stays until the player presses the mouse or any event arrives.
 			yield return Task.WaitWhile(() => !(The.Window.Input.WasMousePressed() || eventQueue.Any()));
 
-			yield return shopDialog.Root.RunBlendedAnimation("Def", blendDuration: 0.15f, animationName: "AntiStuckTutorial", visibleOnly: true);
+			yield return shopDialog.Root.RunBlendedAnimation("Def", blendDuration: 0.15f, animationId: "AntiStuckTutorial", visibleOnly: true);
 		}
 		
 		private IEnumerator<object> GoldenOfferTutorialTask()

@@ -79,7 +79,7 @@ namespace Match.Shop.Resources
 			priceText = priceGroup.Find<SimpleText>("Price");
 
 			scoreUpdater = new ScoreUpdater(Root["Amount"], 0);
-			scoreUpdater.Set(amount, withAnimation: true);
+			scoreUpdater.Set(amount, immediate: false);
 
 			// The id is set after sellRate, so it includes the real price and not 0.
 			Root.Id = $"DailyOffer_{Price}";

@@ -7,7 +7,7 @@ namespace Match.Shop.Tickets
 {
 	public class DailyOffersInfoSlot : BasicSlot, IUpdatableSlot, IScrollViewSlot
 	{
-		BuildYourIsland @event;
+		BuildYourIsland.BuildYourIsland @event;
 
 		IText timerText;
 
@@ -17,7 +17,7 @@ namespace Match.Shop.Tickets
 
 		public ShowHide TooltipShowHideAni { get; private set; }
 
-		public DailyOffersInfoSlot(BuildYourIsland @event, EventQueue eventQueue)
+		public DailyOffersInfoSlot(BuildYourIsland.BuildYourIsland @event, EventQueue eventQueue)
 		{
 			this.@event = @event;
 			this.eventQueue = eventQueue;

@@ -7,7 +7,7 @@ namespace Match.Shop.Tickets
 
 	public class DailyOffersUpgradeSlot : BasicSlot
 	{
-		BuildYourIsland @event;
+		BuildYourIsland.BuildYourIsland @event;
 
 		EventQueue eventQueue;
 
@@ -15,7 +15,7 @@ namespace Match.Shop.Tickets
 
 		public int Price => The.Config.UpgradeOffersCountPrice;
 
-		public DailyOffersUpgradeSlot(BuildYourIsland @event, EventQueue eventQueue)
+		public DailyOffersUpgradeSlot(BuildYourIsland.BuildYourIsland @event, EventQueue eventQueue)
 		{
 			this.@event = @event;
 			this.eventQueue = eventQueue;

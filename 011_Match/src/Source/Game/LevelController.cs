@@ -23,7 +23,7 @@ namespace Match.Source.Game
         protected readonly Dialog dialog;
         protected readonly City city;
         protected Dialog startLevelDialog;
-        protected ScreensAndDialogs.GameScreen.GameScreen gameScreen;
+        protected Match.ScreensAndDialogs.GameScreen.GameScreen gameScreen;
         protected Dialog replayDialog;
         protected Rewards rewards;
 
@@ -62,7 +62,7 @@ namespace Match.Source.Game
             dialog.Close();
             // The video flags gathered in the start dialog are passed through here, so they must
             // be reset before each replay.
-            gameScreen = new ScreensAndDialogs.GameScreen.GameScreenImplementation(city, info.GetAllBoards(), -1, -1, 0, true, "1",
+            gameScreen = new Match.ScreensAndDialogs.GameScreen.GameScreenImplementation(city, info.GetAllBoards(), -1, -1, 0, true, "1",
                 !replay, !The.Progress.InfiniteLives(), new LevelIdentity(city, 0, -1), true, "Shell/GameScreenNew", extraMovesVideoWatched, rewardedVideoBooster);
             gameScreen.StartLoading();
             // Callbacks are attached before loading finishes so a level end is never missed.
@@ -158,7 +158,7 @@ namespace Match.Source.Game
         private IEnumerator<object> CrossfadeFromGameScreenTask(bool won)
         {
             gameScreen.Close();
-            var map = ScreensAndDialogs.Map.Map.Create(city, null, -2, -1, -1, false, false);
+            var map = Match.ScreensAndDialogs.Map.Map.Create(city, null, -2, -1, -1, false, false);
             map.StartLoading();
             yield return map.WaitTillLoaded();
             if (won)

@@ -9,6 +9,7 @@ using Task = System.Threading.Tasks.Task;
 using Lime;
 using Match.BuildYourIsland.IslandMap;
 using Match.Events.GummyOlympics.Dialogs;
+using EventDialog = Match.Events.GummyOlympics.Dialogs.EventDialog;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.Map;
 using Newtonsoft.Json;

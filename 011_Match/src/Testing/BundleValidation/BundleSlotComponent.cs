@@ -185,7 +185,7 @@ namespace Match.Testing.BundleValidation
 
 		void InstallBundle()
 		{
-			Bundle.StartDownload(oneTry: false, onlyImportant: true);
+			Bundle.StartDownload(false, true);
 			buttonsShown = false;
 		}
 

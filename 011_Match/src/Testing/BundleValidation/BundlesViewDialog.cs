@@ -352,7 +352,7 @@ namespace Match.Testing.BundleValidation
         {
             // ignoreInstalled is false, so a bundle that is already installed ends the wait loop
             // at once.
-            bundle.StartDownload(ignoreInstalled: false, startDownloadImmediately: true);
+            bundle.StartDownload(false, true);
             Logger.Write($"[VALIDATE_BUNDLES]: Downloading {bundle.Id}");
             int attempts = 0;
             while (!bundle.Installed)
@@ -420,7 +420,7 @@ namespace Match.Testing.BundleValidation
 
                 // Add bundle to downloadingList and start download.
                 downloadingList.Add(bundle);
-                bundle.StartDownload(ignoreInstalled: false, startDownloadImmediately: true);
+                bundle.StartDownload(false, true);
 
                 // Remove bundle from downloadingList after it finishes downloading.
                 FileDownloader.DownloadCallback onDownloadCompleted = null;

@@ -49,7 +49,7 @@ namespace Match.Testing.Time
 			var task = GameHttpClient.Instance.GetStringAsync("https://timeshift.example/rawlist");
 			yield return Toolbox.YieldUntilIsCompleted(task);
 			// On any other status the list is left as it was.
-			if (task.Result.Status == GameHttpClient.TaskStatus.Ok) {
+			if (task.Result.Status == GameHttpClient.StatusCode.Ok) {
 				string[] options = task.Result.Value.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 				FillListView(options);
 			}

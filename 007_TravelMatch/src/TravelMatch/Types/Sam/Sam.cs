@@ -27,7 +27,26 @@ namespace TravelMatch.Types.Sam
 		HardWin01,
 		HardLose01,
 		FromConfusedToIdle,
-		ConfusLoop
+		ConfusLoop,
+		TapAnywhere,
+		Tap,
+		Talk,
+		Talk1,
+		Bye,
+		Idle,
+		FalingFromBox,
+		Stand,
+		OpenClose,
+		Normal,
+		Explaining,
+		Win,
+		Typewrite,
+		Skewers,
+		Indicate,
+		Happiness,
+		Handshake,
+		Dances,
+		Attention
 	}
 
 	/// <summary>

@@ -48,7 +48,7 @@ namespace Match.BuildYourIsland.IslandMap.ChargeMonument
             // Starts from 0 and is set to the real cost instantly, so no count-up is seen on open.
             scoreUpdater = new ScoreUpdater(price, 0,
                 (int v) => { price.Text = $"<coins> </coins> {v}"; });
-            scoreUpdater.Set(pack.Cost, instant: true);
+            scoreUpdater.Set(pack.Cost, immediate: true);
             switch (activationType)
             {
                 case MonumentStatueActivationType.Usage:
@@ -79,7 +79,7 @@ namespace Match.BuildYourIsland.IslandMap.ChargeMonument
 
             // The countdown takes exactly as long as the animation needs to go from the marker to
             // "CountUntilHere", so the price hits 0 in sync.
-            float duration = animation.CalcDurationForMarker("Countdown", "CountUntilHere");
+            float duration = (float)animation.CalcDurationForMarker("Countdown", "CountUntilHere");
 
             var marker = animation.Markers["Countdown"];
             Action countdownAction = null;

@@ -29,7 +29,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface
 		{
 			Root = root;
 			ShowHideAni = new ShowHide(root);
-			BadgeManager = new BadgeManager(root["ControlPanel"]);
+			BadgeManager = new BadgeManager((Frame)root["ControlPanel"]);
 
 			var specialOfferBadge = new SpecialOffer.Badge(map.Event.SpecialOffer, true) {
 				Clicked = () => queue.Enqueue(SpecialOfferBadgeClicked.Instance)

@@ -22,6 +22,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface
 		public SidePanel.NotEnoughTickets NotEnoughAni { get; private set; }
 		public Animations.ShowHide PlusShowHideAni { get; private set; }
 		public TicketCounter.ResourcesFly ResourcesFlyAni { get; private set; }
+		public TicketCounter.IntroTickets IntroTicketsAni { get; private set; }
 
 		public int CurrentValue { get; private set; }
 
@@ -35,6 +36,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface
 			Root = root;
 			NotEnoughAni = new SidePanel.NotEnoughTickets(Root.Animations.Find("NotEnoughAni"));
 			ResourcesFlyAni = new TicketCounter.ResourcesFly(Root, ResourceFlyTarget);
+			IntroTicketsAni = new TicketCounter.IntroTickets(Root, ResourceFlyTarget);
 			PlusShowHideAni = new Animations.ShowHide(root.Animations.Find("BtnPlusHide"));
 
 			// Nine digits is the limit used in portrait; in landscape null is passed, leaving the
@@ -44,13 +46,13 @@ namespace Match.BuildYourIsland.IslandMap.Interface
 			scoreUpdater = new ScoreUpdater(	
 				counterComponent.CounterTextWidget.GetNode(counterComponent.Owner),
 				0,
-				v => counterComponent.SetCount(v, orientationMaxDigits: The.Application.IsPortraitOrientation ? portraitDigitsCount : null)
+				v => counterComponent.SetCount(v, digitCount: The.Application.IsPortraitOrientation ? portraitDigitsCount : null)
 			);
 
 			// When the orientation changes, the text already shown is set again with that
 			// orientation's digit limit, rather than the stored value.
 			counterComponent.Owner.Components.Get<TravelMatch.Types.Components.OrientationComponent>().OrientationApplied += () => {
-				counterComponent.SetCustomText(counterComponent.CounterTextWidget.GetNode(counterComponent.Owner).Text,orientationMaxDigits: The.Application.IsPortraitOrientation ? portraitDigitsCount : null);
+				counterComponent.SetCustomText(counterComponent.CounterTextWidget.GetNode(counterComponent.Owner).Text,digitCount: The.Application.IsPortraitOrientation ? portraitDigitsCount : null);
 			};
 
 			resourceSubstract = new TicketCounter.ResourceSubstract(root, scoreUpdater);

@@ -40,7 +40,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface
                     return SidePanelPage.Areas;
                 }
 
-                return CurrentChildPages.PageSwitchAni.State == ChildSwitchPages.Spots
+                return CurrentChildPages.PageSwitchAni.State == AreaChildPages.Page.Spots
                     ? SidePanelPage.Spots
                     : SidePanelPage.Upgrades;
             }

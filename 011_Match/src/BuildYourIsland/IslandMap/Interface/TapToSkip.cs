@@ -9,7 +9,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface
 	public class TapToSkip : ITapToSkipElement
 	{
 		public Widget Root { get; }
-		public Button SkipButton => Root["TapToSkipBtn"];
+		public Button SkipButton => (Button)Root["TapToSkipBtn"];
 		public ShowHide TapToSkipShowHideAni { get; }
 		public EventQueue EventQueue { get; }
 

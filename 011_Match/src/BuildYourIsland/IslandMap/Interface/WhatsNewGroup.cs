@@ -136,7 +136,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface
 			foreach (var i in rewards) {
 				switch (i) {
 					case EconomyManager.DuplicateReward reward:
-						var ticketsSlot = new WhatsNew.TicketsSlot(ticketsSlotTemplate.Clone(), reward.Tickets);
+						var ticketsSlot = new WhatsNew.TicketsSlot(ticketsSlotTemplate.Clone<Widget>(), reward.Tickets);
 						ticketsSlot.Clicked = () => {
 							EventQueue.Enqueue(new WhatsNew.SlotClicked {
 								Value = ticketsSlot
@@ -149,7 +149,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface
 					// plain skin slot.
 					case EconomyManager.RandomSpotSkinReward reward:
 						var randomSkinSlot = new WhatsNew.RandomSkinSlot(
-							randomSkinSlotTemplate.Clone(),
+							randomSkinSlotTemplate.Clone<Widget>(),
 							map.Areas[reward.Skin.Spot.Area.Id].Spots[reward.Skin.Spot.Id].AllSkins[reward.Skin.Id],
 							reward.Fame);
 						randomSkinSlot.Clicked = () => {
@@ -160,7 +160,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface
 						SlotScrollView.Add(randomSkinSlot);
 						break;
 					case EconomyManager.SpotSkinReward spotSkin:
-						var skinSlot = new WhatsNew.SkinSlot(skinSlotTemplate.Clone(),
+						var skinSlot = new WhatsNew.SkinSlot(skinSlotTemplate.Clone<Widget>(),
 							map.Areas[spotSkin.Skin.Spot.Area.Id].Spots[spotSkin.Skin.Spot.Id].AllSkins[spotSkin.Skin.Id],
 							spotSkin.Fame);
 						skinSlot.Clicked = () => {
@@ -171,7 +171,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface
 						SlotScrollView.Add(skinSlot);
 						break;
 					case EconomyManager.UpgradeReward upgrade:
-						var upgradeSlot = new WhatsNew.UpgradeSlot(upgradeSlotTemplate.Clone(),
+						var upgradeSlot = new WhatsNew.UpgradeSlot(upgradeSlotTemplate.Clone<Widget>(),
 							map.Areas[upgrade.Upgrade.Area.Id].Upgrades[upgrade.Upgrade.Id],
 							upgrade.Fame);
 						upgradeSlot.Clicked = () => {
@@ -182,7 +182,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface
 						SlotScrollView.Add(upgradeSlot);
 						break;
 					case EconomyManager.EffectReward effect:
-						var effectSlot = new WhatsNew.EffectSlot(effectSlotTemplate.Clone(),
+						var effectSlot = new WhatsNew.EffectSlot(effectSlotTemplate.Clone<Widget>(),
 							map.Areas[effect.Effect.Area.Id].Effects[effect.Effect.Id]);
 						effectSlot.Clicked = () => {
 							EventQueue.Enqueue(new WhatsNew.SlotClicked {

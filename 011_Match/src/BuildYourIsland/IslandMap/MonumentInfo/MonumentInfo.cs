@@ -16,7 +16,7 @@ namespace Match.BuildYourIsland.IslandMap.MonumentInfo
 		public Widget Root { get; }
 
 		public ShowHide ShowHideAni { get; }
-		public TicketCounter.IntroTickets FlyBonusAni { get; }
+		public Interface.TicketCounter.IntroTickets FlyBonusAni { get; }
 
 		public Widget ResourceFlyTarget => Root["SplineTarget"];
 
@@ -26,7 +26,7 @@ namespace Match.BuildYourIsland.IslandMap.MonumentInfo
 			ShowHideAni = new ShowHide(root);
 			// This reads ResourceFlyTarget, which looks up Root, so Root must be assigned before
 			// this line.
-			FlyBonusAni = new TicketCounter.IntroTickets(root, ResourceFlyTarget);
+			FlyBonusAni = new Interface.TicketCounter.IntroTickets(root, ResourceFlyTarget);
 
 			ShowHideAni.Hide(true);
 		}
@@ -50,19 +50,19 @@ namespace Match.BuildYourIsland.IslandMap.MonumentInfo
 		{
 			Root = root;
 			ShowHideAni = new ShowHide(root);
-			FlyTicketsAni = new TicketCounter.IntroTickets(root, ResourceFlyTarget);
+			FlyTicketsAni = new Interface.TicketCounter.IntroTickets(root, ResourceFlyTarget);
 
 			// In portrait the count is formatted to 9 digits. In landscape a null digit count
 			// leaves the formatting to SetCount.
 			var portraitDigitsCount = 9;
 			var counterComponent = root["TicketCounterContent"].Components.Get<CounterComponent>();
 			scoreUpdater = new ScoreUpdater(counterComponent.CounterTextWidget.GetNode(counterComponent.Owner), 0,
-				(v) => counterComponent.SetCount(v, digitsCount: The.Application.IsPortraitOrientation ? portraitDigitsCount : null));
+				(v) => counterComponent.SetCount(v, digitCount: The.Application.IsPortraitOrientation ? portraitDigitsCount : null));
 			// When the orientation changes, the text already shown is reformatted with the new
 			// digit count. This keeps a roll in progress from jumping to its end value.
 			counterComponent.Owner.Components.Get<OrientationComponent>().OrientationApplied += () =>
 				counterComponent.SetCustomText(counterComponent.CounterTextWidget.GetNode(counterComponent.Owner).Text,
-					digitsCount: The.Application.IsPortraitOrientation ? portraitDigitsCount : null);
+					digitCount: The.Application.IsPortraitOrientation ? portraitDigitsCount : null);
 
 			ShowHideAni.Hide(true);
 		}

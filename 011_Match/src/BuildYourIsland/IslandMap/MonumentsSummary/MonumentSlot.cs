@@ -18,7 +18,9 @@ namespace Match.BuildYourIsland.IslandMap.MonumentsSummary
 			Reskin,
 			Locked,
 			PreviousLocked,
-			PreviousLockedComingSoon
+			PreviousLockedComingSoon,
+			WithMoney,
+			WithoutMoney
 		}
 		public class StateAnimation : BasicAnimation
 		{
@@ -178,7 +180,7 @@ namespace Match.BuildYourIsland.IslandMap.MonumentsSummary
 		/// </summary>
 		IEnumerator<object> CooldownTrackerTask()
 		{
-			IText timer = Root["TimerText"];
+			IText timer = (IText)Root["TimerText"];
 			while (true)
 			{
 				var time = TimeServer.GetTime();

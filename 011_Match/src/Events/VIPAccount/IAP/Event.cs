@@ -6,7 +6,6 @@ using static Match.Analytics.StatisticsSchema.Data.EventData;
 using Match.Events.VIPAccount.SpinTheWheelEvent;
 using static Match.Source.Game.CompoundEvent;
 using Match.Tutorial;
-using CheatConfig = Config.CheatConfig;
 using TutorialType = Match.Tutorial.TutorialType;
 
 namespace Match.Events.VIPAccount.IAP
@@ -164,8 +163,8 @@ namespace Match.Events.VIPAccount.IAP
 
         protected override string InternalPath => "IAP";
 
-        public override Match.Badge GetBadge(Maps.IMapInternals map) => new Badge(this, map);
+        public override Match.Badge GetBadge(IMapInternals map) => new Badge(this, map);
 
-        public EventDialog ShowEventDialog(Maps.IMapInternals map) => new EventDialog(this, map);
+        public EventDialog ShowEventDialog(IMapInternals map) => new EventDialog(this, map);
     }
 }

@@ -19,5 +19,15 @@ namespace Match.Events.VIPAccount.IAP
 		public BadgeProgress BadgeProgress = new BadgeProgress();
 		[ProtoMember(4), YuzuMember]
 		public bool IsOfferShown;
+
+		public Progress DeepClone()
+		{
+			var clone = (Progress)MemberwiseClone();
+			clone.PopupProgress = PopupProgress?.DeepClone();
+			clone.BadgeProgress = BadgeProgress?.DeepClone();
+			return clone;
+		}
+
+		object ICloneable.Clone() => DeepClone();
 	}
 }

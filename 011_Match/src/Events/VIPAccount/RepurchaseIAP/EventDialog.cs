@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Lime;
 using RainbowDash;
+using Match.Source.ScreensAndDialogs;
 using Event = Match.Events.VIPAccount.RepurchaseIAP.Event;
 
 namespace Match.Events.VIPAccount.RepurchaseIAP

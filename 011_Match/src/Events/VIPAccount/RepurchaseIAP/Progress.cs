@@ -31,5 +31,19 @@ namespace Match.Events.VIPAccount.RepurchaseIAP
 		public List<ChestBonusConfig> PremiumRewards;
 		[ProtoMember(8), YuzuMember]
 		public bool IsOfferShown;
+
+		public Progress DeepClone()
+		{
+			var clone = (Progress)MemberwiseClone();
+			clone.PopupProgress = PopupProgress?.DeepClone();
+			clone.BasicRewards = BasicRewards?.ConvertAll(r => r?.DeepClone());
+			clone.MediumRewards = MediumRewards?.ConvertAll(r => r?.DeepClone());
+			clone.AdvancedRewards = AdvancedRewards?.ConvertAll(r => r?.DeepClone());
+			clone.HighRewards = HighRewards?.ConvertAll(r => r?.DeepClone());
+			clone.PremiumRewards = PremiumRewards?.ConvertAll(r => r?.DeepClone());
+			return clone;
+		}
+
+		object ICloneable.Clone() => DeepClone();
 	}
 }

@@ -128,6 +128,8 @@ namespace Match.Events.VIPAccount.SpinTheWheel {
 			return false;
 		}
 
+		public override void PopulateEventData(Match.Analytics.StatisticsSchema.Data.EventData.Event data) { }
+
 		public override string DataTrackingName => RootEvent.DataTrackingName;
 
 

@@ -7,9 +7,9 @@ namespace Match.Events.VIPAccount.SpinTheWheelEvent
 {
     public class ChanceCalculator
     {
-        private readonly Event @event;
+        private readonly SpinTheWheel.Event @event;
 
-        public ChanceCalculator(Event @event) =>
+        public ChanceCalculator(SpinTheWheel.Event @event) =>
             this.@event = @event;
 
         /// <summary>

@@ -7,12 +7,12 @@ namespace Match.Events.VIPAccount.SpinTheWheelEvent
 {
     public class RepurchaseDialog : PurchaseBaseAsyncDialog
     {
-        private readonly Event evt;
+        private readonly SpinTheWheel.Event evt;
 
         protected override string PurchaseButtonName => "BtnPurchase";
         protected override string PurchaseId => Purchases.VIPAccountProductId;
 
-        public RepurchaseDialog(Event @event) : base(Path.Combine(@event.RootEvent.GetFolderPath(), "Repurchase"), DataTracking.PurchaseLocation.Extension)
+        public RepurchaseDialog(SpinTheWheel.Event @event) : base(Path.Combine(@event.RootEvent.GetFolderPath(), "Repurchase"), DataTracking.PurchaseLocation.Extension)
         {
             evt = @event;
             StartLoading();

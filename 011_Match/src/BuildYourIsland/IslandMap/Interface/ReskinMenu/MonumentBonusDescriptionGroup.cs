@@ -51,7 +51,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface.ReskinMenu
 			monumentStatue.Model.BonusType.SetupBonusDescription(monumentStatue.Model.Config.ChargedEffect, Root["ChargedEffect"]);
 			// Without charge access the state is pinned to Disabled here; the tracker leaves it
 			// alone in that case.
-			if (economyManager.CanAccessMonumentCharge(ignorePearlCredited: true))
+			if (economyManager.CanAccessMonumentCharge(true))
 			{
 				chargeStateAni.SwitchState(monumentStatue.Model.GetChargeState(economyManager, TimeServer.GetTime()), instant:true);
 			}

@@ -72,8 +72,8 @@ namespace Match.BuildYourIsland.IslandMap.Interface.SidePanel
             monumentSummarySlotTemplate = Root["MonumentSummarySlotTemplate"];
             
             // ExclusiveDrag is set on both lists so a drag scrolls only the list it started in.
-            SpotScrollView = new SlotScrollView<BasicSlot>((Frame)Root["SpotList"]) { ExclusiveDrag = true };
-            UpgradeScrollView = new SlotScrollView<BasicSlot>((Frame)Root["UpgradeList"]) { ExclusiveDrag = true };
+            SpotScrollView = new SlotScrollView<BasicSlot>((Frame)Root["SpotList"], ScrollDirection.Vertical) { ExclusiveDrag = true };
+            UpgradeScrollView = new SlotScrollView<BasicSlot>((Frame)Root["UpgradeList"], ScrollDirection.Vertical) { ExclusiveDrag = true };
             
             PageSwitchAni = new TransitionStateAnimation<Page>(Root.Animations.Find("Pages"));
 

@@ -7,7 +7,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface.SidePanel
 	/// Handles areas switchings in the sidePanel.
 	/// </summary>
 	
-	public class AreaSwitch : BuildYourIsland.Animations.BasicAnimation
+	public class AreaSwitch : Match.BuildYourIsland.Animations.BasicAnimation
 	{
 		readonly SidePanelGroup sidePanel;
 		

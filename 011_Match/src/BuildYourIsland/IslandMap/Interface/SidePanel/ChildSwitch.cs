@@ -5,7 +5,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface.SidePanel
 	/// Child animation to open, when user clicks on an area from the first SidePanel page.
 	/// </summary>
 	
-	public class ChildSwitch : BuildYourIsland.Animations.BasicAnimation
+	public class ChildSwitch : Match.BuildYourIsland.Animations.BasicAnimation
 	{
 		SidePanelGroup sidePanel;
 		

@@ -1,6 +1,6 @@
 namespace Match.BuildYourIsland.IslandMap.Interface.SidePanel
 {
-	public class Selection : BuildYourIsland.Animations.BasicAnimation
+	public class Selection : Match.BuildYourIsland.Animations.BasicAnimation
 	{
 		public bool IsSelected => isSelected.Value;
 		

@@ -6,7 +6,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface.TapBar
     /// <summary>
     /// Plays the tap bar's progress animation at a given position.
     /// </summary>
-    public class TapProgress : BasicAnimation
+    public class TapProgress : Animations.BasicAnimation
     {
         private TapBarGroup bar;
         public TapProgress(TapBarGroup bar) : base(bar.Root.Animations.Find("TapProgress"))

@@ -12,7 +12,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface.WhatsNew
         /// no animation.
         /// </summary>
         public FameMapObjectSlot(Widget root, int fame)
-            : base(root)
+            : base(root, fame)
         {
             ((IText)Root["FameReward"]).SetLocalizeArguments(fame.ToString());
             FameShowHideAni = new ShowHide(root.Animations.Find("FameShowHide"));

@@ -19,7 +19,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface.WhatsNew
         /// <param name="root">Root widget.</param>
         /// <param name="monumentStatue">The associated monument statue.</param>
         public MonumentStatueSlot(Widget root, MonumentStatue monumentStatue)
-            : base(root)
+            : base(root, 0)
         {
             this.MonumentStatue = monumentStatue;
             // The statue's string form makes the widget id, so two slots for the same statue would

@@ -14,7 +14,7 @@ namespace Match.Events.GummyOlympics.Dialogs.Common
 		{
 			this.@event = @event;
 			ShowHideAni = new ShowHide(root);
-			ShowHideAni.Hide(immediately: true);
+			ShowHideAni.Hide(true);
 			timeText = root["TimerText"] as IText;
 			
 			// The time left is reformatted on every update of the root widget, even while hidden.

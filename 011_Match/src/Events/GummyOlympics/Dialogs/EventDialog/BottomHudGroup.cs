@@ -94,7 +94,7 @@ namespace Match.Events.GummyOlympics.Dialogs.EventDialog
 			showHideAni = new ShowHide(root);
 			// Starts hidden without animating, so the first Show of the dialog animates the bar
 			// in.
-			showHideAni.Hide(isInstant: true);
+			showHideAni.Hide(true);
 
 			lockableUIElements = new List<ILockableUIElement>
 			{

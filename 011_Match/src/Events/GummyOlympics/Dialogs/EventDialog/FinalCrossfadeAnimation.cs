@@ -18,7 +18,7 @@ namespace Match.Events.GummyOlympics.Dialogs.EventDialog
 		public IEnumerator<object> Show()
 		{
 			animation.Run("CrossfadeShow");
-			return animation.WaitUntilMarker("CrossfadeStart");
+			return TaskExtensions.WaitUntilMarker(animation, "CrossfadeStart");
 		}
 	}
 }

@@ -465,13 +465,13 @@ namespace Match.Events.GummyOlympics.Dialogs.EventDialog
 			// textures are released before discarding and collecting.
 			yield return null;
 
-			yield return 3.WaitRendering();
+			yield return TaskExtensions.WaitRendering(3);
 
 			// This is a cheap operation if textures are not discarded and may save some memory if it's
 			// needed.
 			TexturePool.Instance.DiscardTexturesUnderPressure();
 
-			yield return 1.WaitRendering();
+			yield return TaskExtensions.WaitRendering(1);
 
 			GC.Collect();
 		}
@@ -526,9 +526,9 @@ namespace Match.Events.GummyOlympics.Dialogs.EventDialog
 			return new GummyOlympicsRewardInfo(dialog.Event.Config.EventMainReward.GenerateBonuses(), "[30923]Complete all 3 areas to get a great reward!", "Shell/UiScenes/Shade");
 		}
 
-		public static InfographicsDialog CreateInfographicsDialog(GummyOlympicsDialog dialog)
+		public static Common.InfographicsDialog CreateInfographicsDialog(GummyOlympicsDialog dialog)
 		{
-			return new InfographicsDialog(dialog.Event.GetFolderPath() + "/Infographics");
+			return new Common.InfographicsDialog(dialog.Event.GetFolderPath() + "/Infographics");
 		}
 		
 		public static WaitPredicate TransitFromGameScreen(GummyOlympicsEvent @event, LevelTrackerPayload payload)

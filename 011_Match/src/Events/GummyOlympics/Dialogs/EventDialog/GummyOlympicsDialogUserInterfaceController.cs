@@ -50,7 +50,7 @@ public class GummyOlympicsDialogUserInterfaceController
 				if (playGroup.State == State.BackToCompleted && playGroup.StateAnimation.IsRunning)
 				{
 					playGroup.StoptTapToPlayTimer();
-					playGroup.SetState(State.BackToCompleted, forceApply: true);
+					playGroup.SetState(State.BackToCompleted, true);
 				}
 			}
 		};
@@ -102,7 +102,7 @@ public class GummyOlympicsDialogUserInterfaceController
 					if (playGroup.IsTapToPlayActive && playGroup.State != State.BackToCompleted && (!(inputEvent is PlayGroupButtonClicked playGroupButtonClicked) || !(playGroupButtonClicked.Competition == playGroup.Competition)))
 					{
 						playGroup.StoptTapToPlayTimer();
-						playGroup.SetState(State.BackToCompleted, forceApply: false);
+						playGroup.SetState(State.BackToCompleted, false);
 					}
 				}
 				switch (inputEvent)
@@ -236,7 +236,7 @@ public class GummyOlympicsDialogUserInterfaceController
 	/// </summary>
 	private IEnumerator<object> OpenShopDialog(ShopPages? requestedPage = null)
 	{
-		ShopBuilder shopBuilder = new ShopBuilder().SetCity(City.GummyOlympics).SetRequiredPages(ShopPages.Coins, ShopPages.Upgrades);
+		ShopBuilder shopBuilder = new ShopBuilder().SetCity(City.GummyOlympics).SetRequiredPages(new[] { ShopPages.Coins, ShopPages.Upgrades });
 		if (requestedPage.HasValue)
 		{
 			shopBuilder.SetRequestedPage(requestedPage.Value);
@@ -288,7 +288,7 @@ public class GummyOlympicsDialogUserInterfaceController
 		case State.Completed:
 		case State.FinalCompleted:
 		case State.BackToCompleted:
-			playGroup.SetState(State.FirstTapToPlay, forceApply: false);
+			playGroup.SetState(State.FirstTapToPlay, false);
 			playGroup.StartTapToPlayTimer();
 			break;
 		case State.FirstTapToPlay:
@@ -303,7 +303,7 @@ public class GummyOlympicsDialogUserInterfaceController
 				PlayGroup.PlayGroup playGroupVertical = dialog.UserInterface.PlayGroupsVertical[competitionIndex];
 				// Both the horizontal and vertical layouts are animated together so they stay in
 				// the same state whichever orientation is shown.
-				yield return TaskExtensions.WaitAll(playGroupHorizontal.SetState(State.Complete, forceApply: true), playGroupVertical.SetState(State.Complete, forceApply: true));
+				yield return TaskExtensions.WaitAll(playGroupHorizontal.SetState(State.Complete, true), playGroupVertical.SetState(State.Complete, true));
 				yield return playGroup.ShowHideFinalPlayButton.Hide();
 				// HUD elements are hidden before the final animation and shown again in reverse
 				// order afterward.
@@ -316,8 +316,8 @@ public class GummyOlympicsDialogUserInterfaceController
 					playGroupHorizontal.CompetitionProgressAnimation.PlayFullAnimation();
 					playGroupVertical.CompetitionProgressAnimation.PlayFullAnimation();
 				});
-				yield return TaskExtensions.WaitAll(playGroup.SetState(State.Completed, forceApply: true), playGroupHorizontal.SetState(State.Completed, forceApply: false), playGroupVertical.SetState(State.Completed, forceApply: false));
-				yield return TaskExtensions.WaitAll(playGroup.SetState(State.FinalCompleted, forceApply: true), playGroupHorizontal.SetState(State.FinalCompleted, forceApply: false), playGroupVertical.SetState(State.FinalCompleted, forceApply: false));
+				yield return TaskExtensions.WaitAll(playGroup.SetState(State.Completed, true), playGroupHorizontal.SetState(State.Completed, false), playGroupVertical.SetState(State.Completed, false));
+				yield return TaskExtensions.WaitAll(playGroup.SetState(State.FinalCompleted, true), playGroupHorizontal.SetState(State.FinalCompleted, false), playGroupVertical.SetState(State.FinalCompleted, false));
 				yield return dialog.UserInterface.CompetitionFinalAnimation.Hide(competitionIndex + 1);
 				yield return TaskExtensions.WaitAll(dialog.UserInterface.EventProgressBar.ShowHideAni.Show(), dialog.UserInterface.Timer.ShowHideAni.Show());
 				yield return TaskExtensions.WaitAll(dialog.UserInterface.BottomHud.ShowHideAni.Show(), dialog.UserInterface.OptionsButton.ShowHideAni.Show(), dialog.UserInterface.InfographicsButton.ShowHideAni.Show(), dialog.UserInterface.TrophyRoomButton.ShowHideAni.Show());

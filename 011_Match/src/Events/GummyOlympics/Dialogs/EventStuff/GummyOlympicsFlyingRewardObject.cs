@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Collections.Generic;
 using Lime;
 
 namespace Match.Events.GummyOlympics.Dialogs.EventStuff;

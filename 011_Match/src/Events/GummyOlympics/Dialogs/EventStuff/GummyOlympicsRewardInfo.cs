@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Lime;
 
 namespace Match.Events.GummyOlympics.Dialogs.EventStuff;

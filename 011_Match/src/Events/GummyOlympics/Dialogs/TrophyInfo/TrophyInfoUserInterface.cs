@@ -46,22 +46,22 @@ namespace Match.Events.GummyOlympics.Dialogs.TrophyInfo
 			// The current slot shows the last earned cup and its extension level.
 			CurrentTrophy = new Trophy(root["TrophySlotCurrent"], Competition);
 			var currentCup = @event.GetLastEarnedCup(Competition);
-			CurrentTrophy.SetState(currentCup.lastEarnedCup, currentCup.lastEarnedCupExtension);
+			CurrentTrophy.SetState(currentCup.Cup, currentCup.Stage);
 			
 			NextTrophy = new Trophy(root["TrophySlotNext"], Competition);
 			var nextCup = @event.GetNextCup(Competition);
-			NextTrophy.SetState(nextCup.nextCup, nextCup.nextCupExtension);
+			NextTrophy.SetState(nextCup.Cup, nextCup.Stage);
 			
 			// The goal is the medal threshold of the next cup; the lookup throws if the config has
 			// no entry for that cup.
-			var nextCupMedals = @event.Config.CupsThresholds[nextCup.nextCup];
+			var nextCupMedals = @event.Config.CupsThresholds[nextCup.Cup];
 			ProgressBar.SetGoalAmount(nextCupMedals);
 			
 			// Progress toward the next cup, passed straight to the progress bar animation.
-			var progress = @event.GetCompetitionCupProgress(Competition, nextCup.nextCup);
+			var progress = @event.GetCompetitionCupProgress(Competition, nextCup.Cup);
 			ProgressBar.ProgressAnimation.AdvanceProgressTo(progress);
 			
-			ProgressBar.TrophyTierAnimation.SetState(nextCup.nextCup, nextCup.nextCupExtension);
+			ProgressBar.TrophyTierAnimation.SetState(nextCup.Cup, nextCup.Stage);
 		}
 	}
 }

@@ -40,7 +40,7 @@ namespace Match.Events.GummyOlympics.Dialogs.TrophyInfo
 						case CompetitionRewardInfoButtonClicked ev and {Competition: var competitionName}:
 							// If the next cup has no rewards configured, the click is dropped and
 							// no window is shown.
-							if (!dialog.Event.TryGetRewardsForCompetitionCup(competitionName, dialog.Event.GetNextCup(competitionName).nextCup,
+							if (!dialog.Event.TryGetRewardsForCompetitionCup(competitionName, dialog.Event.GetNextCup(competitionName).Cup,
 									out var chestBonuses))
 							{
 								// continue here moves on to the next queued event and skips the
@@ -49,7 +49,7 @@ namespace Match.Events.GummyOlympics.Dialogs.TrophyInfo
 							}
 							var neededMedals = dialog.Event.GetRemainsCompetitionMedalsToThreshold(competitionName);
 							var infoWindow = new GummyOlympicsCompetitionRewardInfo(chestBonuses, competitionName, neededMedals,
-								isCompetitionRewardInfo: true);
+								true);
 							// Waits for the info window to close before reading more input.
 							yield return infoWindow.WaitForDisappear();
 							break;

@@ -86,7 +86,7 @@ namespace Match.Events.GummyOlympics.Dialogs.TrophyRoom
                         int remains =
                             dialog.Event.GetRemainsCompetitionMedalsToThreshold(competition);
                         GummyOlympicsCompetitionRewardInfo compRewardInfo =
-                            new GummyOlympicsCompetitionRewardInfo(rewards, competition, remains: remains, true, "Shell/UiScenes/Shade");
+                            new GummyOlympicsCompetitionRewardInfo(rewards, competition, remains, true, "Shell/UiScenes/Shade");
                         yield return compRewardInfo.WaitForDisappear();
                     }
                     else if (@event is ExitButtonClicked || @event is BackButtonPressed)
@@ -259,7 +259,7 @@ namespace Match.Events.GummyOlympics.Dialogs.TrophyRoom
         {
             // Checks stands from last to first, so the last stand with a cup is picked. Returns
             // null if none has one.
-            foreach (TrophyStand stand in userInterface.TrophiesGroup.Trophies.Reverse())
+            foreach (TrophyStand stand in userInterface.TrophiesGroup.Trophies.AsEnumerable().Reverse())
             {
                 var cup = dialog.Event.GetLastEarnedCup(stand.Competition);
                 if (cup.Item1 != null)

@@ -54,20 +54,20 @@ namespace Match.Events.GummyOlympics.Dialogs.TrophyUpgrade
 			var currentCup = @event.GetLastEarnedCup(Competition);
 			// The slot starts on the last earned cup; the upgrade animation then moves it to the
 			// next cup.
-			TrophySlot.SetState(currentCup.lastEarnedCup, currentCup.lastEarnedCupExtension);
+			TrophySlot.SetState(currentCup.Cup, currentCup.Stage);
 			
 			var nextCup = @event.GetNextCup(Competition);
 			
 			// The goal is the next cup's medal threshold; the lookup throws if the config has no
 			// entry for that cup.
-			var nextCupMedals = @event.Config.CupsThresholds[nextCup.nextCup];
+			var nextCupMedals = @event.Config.CupsThresholds[nextCup.Cup];
 			ProgressBar.SetGoalAmount(nextCupMedals);
 			
 			// Progress toward the next cup sets where the bar starts.
-			var progress = @event.GetCompetitionCupProgress(Competition, nextCup.nextCup);
+			var progress = @event.GetCompetitionCupProgress(Competition, nextCup.Cup);
 			ProgressBar.ProgressAnimation.AdvanceProgressTo(progress);
 			
-			ProgressBar.TrophyTierAnimation.SetState(nextCup.nextCup, nextCup.nextCupExtension);
+			ProgressBar.TrophyTierAnimation.SetState(nextCup.Cup, nextCup.Stage);
 		}
 	}
 }

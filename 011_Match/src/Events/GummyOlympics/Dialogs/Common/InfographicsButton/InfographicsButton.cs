@@ -23,7 +23,7 @@ namespace Match.Events.GummyOlympics.Dialogs.Common.InfographicsButton
 			Root = root["ButtonInfo"];
 			Root.Clicked += () => eventQueue.Enqueue(InfographicsButtonClicked.Instance);
 			ShowHideAni = new ShowHide(root);
-			ShowHideAni.Hide(immediately: true);			
+			ShowHideAni.Hide(true);			
 		}
 
 		public void Lock()

@@ -63,7 +63,7 @@ namespace Match.Events.GummyOlympics.Dialogs.Common.ProgressBar
 			if (instant || duration == 0f)
 			{
 				SetProgressBar(to);
-				scoreUpdater.Set(value, instant: true);
+				scoreUpdater.Set(value, true);
 				return TaskExtensions.CompletedPredicate;
 			}
 			var moveTask = progressBar.Root.Tasks.Add(
@@ -72,7 +72,7 @@ namespace Match.Events.GummyOlympics.Dialogs.Common.ProgressBar
 			// Advancing with zero delta applies the starting fraction in this frame instead of the
 			// next one.
 			moveTask.Advance(0f);
-			scoreUpdater.Set(value, instant: false, duration: duration);
+			scoreUpdater.Set(value, false, duration: duration);
 			// Completes only when both the bar movement and the score counter have finished.
 			return TaskExtensions.WaitAll(
 				moveTask.WaitTask(),

@@ -51,7 +51,7 @@ public class GummyOlympicsCompleteEvent : MapFlowEvent<GummyOlympicsDialog>
         yield return rewardDialog.ShowUI();
         yield return rewardDialog.ShowRewards();
         rewardDialog.ShowClaimButton();
-        gummyOlympicsDialog.UserInterface.Hide(animated: true);
+        gummyOlympicsDialog.UserInterface.Hide();
         Widget splineStartPoint = new Widget
         {
             Anchors = Anchors.CenterH | Anchors.CenterV

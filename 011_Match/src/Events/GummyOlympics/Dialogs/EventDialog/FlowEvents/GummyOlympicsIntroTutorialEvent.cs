@@ -102,7 +102,7 @@ namespace Match.Events.GummyOlympics.Dialogs.EventDialog.FlowEvents
 			void OnPlayButtonClicked()
 			{
 				playButton.Root.Clicked -= OnPlayButtonClicked;
-				playTask = gummyOlympicsDialog.PlayButtonClicked(@event.Progress.Data.CityData.Levels.Count);
+				playTask = GummyOlympicsDialog.PlayButtonClicked(gummyOlympicsDialog, @event.Progress.Data.CityData.Levels.Count);
 			}
 
 			IEnumerator<object> PlayButtonEvent()

@@ -68,7 +68,7 @@ namespace Match.Events.GummyOlympics.Dialogs.EventDialog.PlayGroup
 			TrophyTierAnimation.SetState(lastEarnedCup, lastEarnedStreak);
 			CompetitionAnimation.SetState(competitionName);
 			// Starts hidden; callers reveal the group through ShowHideAni.
-			ShowHideAni.Hide(immediately: true);
+			ShowHideAni.Hide(true);
 			lockableUIElements = new List<ILockableUIElement>
 			{
 				PlayButton,

@@ -1,0 +1,9 @@
+namespace Match.BuildYourIsland.IslandMap.MonumentInfo
+{
+	/// <summary>
+	/// Marks the monument info events that interrupt a bonus claim.
+	/// </summary>
+	public interface IClaimInterruptor
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Match.Source
+{
+	/// <summary>Marks a test list entry (TestUnit).</summary>
+	public interface ITestUnit
+	{
+	}
+}
