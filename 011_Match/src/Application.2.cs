@@ -32,7 +32,6 @@ using Match.SocialManager;
 using Foundation;
 using ReskinnableCityConfig = Match.ReskinnableCity.ReskinnableCityConfig;
 using SamSkin = TravelMatch.Types.Sam.SamSkin;
-using TimeServer = Match.BFGServices.TimeServer;
 using _Point = System.Drawing.Point;
 using UIKit;
 using UserNotifications;
@@ -160,6 +159,7 @@ namespace Match
 		public static bool IsMain(Thread thread) => Lime.Application.IsMain(thread);
 		public static Thread CurrentThread => Lime.Application.CurrentThread;
 		public static WindowInput Input => Lime.Application.Input;
+		public static SoftKeyboard SoftKeyboard => Lime.Application.SoftKeyboard;
 
 		public bool StarterPackActiveForcedly;
 		/// <summary>
@@ -1823,7 +1823,7 @@ namespace Match
 			CfgManager.ReloadingConfigAllowed = true;
 			Logger.Write("Start config initialization");
 			World.Updating += CfgManager.OnUpdateFrame;
-			if (CfgManager.IsBfgConfigServerDisabled() && Directory.Exists(CfgManager.GetDownloadedConfigDir()))
+			if (CfgManager.IsLorvozaConfigServerDisabled() && Directory.Exists(CfgManager.GetDownloadedConfigDir()))
 			{
 				Directory.Delete(CfgManager.GetDownloadedConfigDir(), recursive: true);
 			}
@@ -2343,7 +2343,7 @@ namespace Match
 			{
 				if (Window.Input.WasKeyPressed(Key.F11))
 				{
-					ResolutionSimulatePresets.Instance.SwitchToNextScreenResolution();
+					ResolutionSimulatePresets.Instance.SwitchToNextScreenResolution(false);
 					OrientationChanged.SafeInvoke();
 				}
 

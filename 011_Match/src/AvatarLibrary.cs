@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
 using Match.Avatars;
+using Match.Avatars.CityBased;
 using Match.Avatars.Default;
 using Match.Avatars.Paid;
 using Match.Avatars.Reward;

@@ -128,8 +128,8 @@ namespace Match
 			var boostersCount = Quantities.Length;
 			for (int boosterIndex = 0; boosterIndex < boostersCount; boosterIndex++) {
 				yield return new ShopOfferDataTrackingInfo(
-					boosterItemName: $"{boosterDataTrackingName}_{Quantities[boosterIndex]}",
-				    boosterPrice: $"{Prices[boosterIndex]}"
+					id: $"{boosterDataTrackingName}_{Quantities[boosterIndex]}",
+				    price: $"{Prices[boosterIndex]}"
 				    );
 			}
 		}

@@ -7,6 +7,7 @@ using System.Collections;
 using Match.ScreensAndDialogs;
 using Match.AnimationAcceleration;
 using TravelMatch.Types;
+using Match.Social;
 
 namespace Match
 {

@@ -12,6 +12,7 @@ using Match.SocialManager;
 using Match.Source.Utility;
 using RainbowDash;
 using TravelMatch.Types;
+using TravelMatch.Types.Components;
 using TravelMatch.Types.Sam;
 using Yuzu;
 

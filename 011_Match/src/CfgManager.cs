@@ -244,7 +244,7 @@ namespace Match
 
         public static bool IsLorvozaConfigServerDisabled()
         {
-            return The.Application.CommandLineFlags[CommandLineFlag.DisableLorvozaConfigServer];
+            return The.Application.CommandLineFlags[CommandLineFlag.DisableBfgConfigServer];
         }
 
         public static void OverrideConfigsCheat(string cfgZipPath)
@@ -387,20 +387,6 @@ namespace Match
         public static bool IsEditableConfigAvailable(string fileName)
         {
             return File.Exists(GetEditableConfigDir() + fileName);
-        }
-
-        public static bool FileExists(string fileName, bool onlyLocal = false)
-        {
-            onlyLocal |= UseLocalConfigsOnly;
-            // Check downloaded config firstly
-            if (!onlyLocal && File.Exists(GetDownloadedConfigDir() + fileName))
-                return true;
-            // Then check locally available configs
-            if (File.Exists(GetEditableConfigDir() + fileName))
-                return true;
-            if (AssetBundle.Current.FileExists(GetInternalConfigDir() + fileName))
-                return true;
-            return false;
         }
 
         private static IEnumerable<string> EnumerateLocalFiles()

@@ -14,7 +14,7 @@ namespace Match
         {
             map = currentMap;
             Root ["BtnPlay"].Clicked = () => {
-                tasks.Add(ButtonPlayClicked());
+                Root.Tasks.Add(ButtonPlayClicked());
             };
             Root["BtnClose"].Clicked = () => {
                 Hide("Hide");

@@ -640,7 +640,7 @@ namespace Match
 		{
 			List<string> lines;
 			using (Stream s = CfgManager.OpenConfigFile(configName)) {
-				lines = Toolbox.ReadStrings(s);
+				lines = Toolbox.ReadStrings(s).ToList();
 			}
 			// Blank lines are dropped so they never become empty words or split tagged sections.
 			lines.RemoveAll(line => { return line.IsNullOrWhiteSpace(); });

@@ -213,7 +213,7 @@ namespace Match
 
 			for (var i = 0; i < cityCount; ++i)
 			{
-				var currentTier = cityData.GetTier(i);
+				var currentTier = cityData.GetTier(i, -1);
 				for (var j = 0; j < 3; ++j)
 				{
 					if (j >= currentTier)

@@ -63,7 +63,7 @@ namespace Match
 
 			public override TimeSpan GetTimeLeft()
 			{
-				return GetTimeLeft(The.Progress.CommunityGoalProgress);
+				return CommunityGoal.GetTimeLeft(The.Progress.CommunityGoalProgress);
 			}
 		}
 
@@ -336,7 +336,7 @@ namespace Match
 						}
 					}
 					else
-					if (task.Result.Status == GameHttpClient.TaskResult.ResultStatus.Ok)
+					if (task.Result.Status == GameHttpClient.StatusCode.Ok)
 					{
 						// The local counter drops only after the server confirms, so a crash
 						// before this line resends the points. It never loses them.
@@ -409,7 +409,7 @@ namespace Match
 				}
 			}
 			else
-			if (task.Result.Status == GameHttpClient.TaskResult.ResultStatus.Ok)
+			if (task.Result.Status == GameHttpClient.StatusCode.Ok)
 			{
 				var prevTotalContribution = progress.TotalContribution;
 				progress.TotalContribution = task.Result.Value;
@@ -984,7 +984,7 @@ namespace Match
 							// The test goal is set to the current server total plus 10000. A
 							// failed fetch clears the flag so the next Goal read retries. Until a
 							// fetch succeeds, Goal reads 0.
-							if (t.Status == TaskStatus.RanToCompletion && t.Result.Exception == null && t.Result.Status == GameHttpClient.TaskResult.ResultStatus.Ok)
+							if (t.Status == TaskStatus.RanToCompletion && t.Result.Exception == null && t.Result.Status == GameHttpClient.StatusCode.Ok)
 							{
 								initializedGoal = t.Result.Value + 10000;
 							}

@@ -54,7 +54,7 @@ namespace Match
 			// not reach this button unless init runs again.
 			btnDailyEvent.Clicked += onClick.SafeInvoke;
 
-			var doubleTapComponent = Root.Components.Get<TravelMatch.Types.DoubleTapBadgeComponent>();
+			var doubleTapComponent = Root.Components.Get<TravelMatch.Types.Components.DoubleTapBadgeComponent>();
 			doubleTapComponent.GetIsEnabled = IsDoubleTapEnabled;
 			// The lambda reads the city field on each tap, so it follows cities set later by
 			// UpdateInfo.

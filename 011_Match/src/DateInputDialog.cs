@@ -38,7 +38,7 @@ namespace Match
 			failText.Text = mismatchMessage;
 			failText.Visible = false;
 
-			Node buttonOk = Root["BtnOk"];
+			Widget buttonOk = Root["BtnOk"];
 			buttonOk.Clicked += ButtonOkClicked;
 
 			daysEditor = EditorHelper.Create(Root["DaysGroup/Editor"] as SimpleText);

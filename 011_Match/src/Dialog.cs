@@ -155,6 +155,10 @@ public class Dialog : IDisposable
 		}
 	}
 
+	// Callers show no use of shade or city beyond passing them.
+	public Dialog(string scenePath, string animation, Layer layer, bool shade, City city, bool showManually = false, PurchaseLocation purchaseLocation = PurchaseLocation.None)
+		: this(scenePath, animation, layer, showManually, purchaseLocation) { }
+
 	protected void LoadFromProto(Frame windowProto, Layer layer, bool cloneProto = true)
 	{
 		var timer = new Stopwatch();

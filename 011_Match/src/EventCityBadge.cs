@@ -1,6 +1,7 @@
 using Lime;
 using System;
 using TravelMatch.Types;
+using TravelMatch.Types.Components;
 
 namespace Match
 {

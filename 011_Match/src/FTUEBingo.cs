@@ -321,7 +321,7 @@ namespace Match
 			return true;
 		}
 
-		public override void PopulateEventData(Event data)
+		public override void PopulateEventData(Analytics.StatisticsSchema.Data.EventData.Event data)
 		{
 			PopulateEventData(data, Progress);
 			// The start date tags analytics, so each start gets a distinct event name.

@@ -65,7 +65,7 @@ namespace Match
 			} else {
 				var name = "[37]Yeah!".Localize();
 				var description = "[18723]I've just finished level {0} in {1}!".Localize(lvlTitle, city.GetLocalizationName("P"));
-				yield return The.SocialManager.PostUserWall(name, description, imagePath: "Cup.png");
+				yield return The.SocialManager.PostUserWall(name, description, icon: "Cup.png");
 				// Close only after the wall post finishes.
 				Close();
 			}

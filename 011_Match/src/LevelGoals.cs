@@ -37,7 +37,7 @@ namespace Match
 				loader != null
 					? AsyncDialog.RequestInitializeForPreloaded(loader)
 					: AsyncDialog.RequestInitializeForPath("Shell/LevelGoals.Sam"),
-				showAnimation: showAnimation)
+				showAnimation)
 		{
 			this.isEocTournament = isEocTournament;
 			this.levelInfo = levelInfo;

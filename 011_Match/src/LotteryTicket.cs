@@ -1,4 +1,5 @@
 using Lime;
+using Match.Social;
 using System;
 using System.Collections.Generic;
 using System.Linq;

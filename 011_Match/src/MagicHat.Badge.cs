@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Lime;
 using TravelMatch.Types;
+using TravelMatch.Types.Components;
 
 namespace Match
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Lime;
 using TravelMatch.Types;
+using TravelMatch.Types.Components;
 
 namespace Match
 {

@@ -1,5 +1,6 @@
 using System;
 using Lime;
+using Match.Events.VIPAccount;
 using System.Linq;
 
 namespace Match
@@ -92,8 +93,8 @@ namespace Match
 					var wasActivated = vip.SpinTheWheelEvent.IsActive();
 					var event_ = vip.IAPEvent;
 					var dialog = !wasActivated
-						? new VIPAccount.Shop.EventDialog(event_) as Dialog
-						: new VIPAccount.SpinTheWheelEvent.RepurchaseDialog(vip.SpinTheWheelEvent);
+						? new Events.VIPAccount.Shop.EventDialog(event_) as Dialog
+						: new Events.VIPAccount.SpinTheWheelEvent.RepurchaseDialog(vip.SpinTheWheelEvent);
 					dialog.Closed += () =>
 					{
 						if (vip.SpinTheWheelEvent.IsActive() && !vip.SpinTheWheelEvent.ShouldAttractAttention)

@@ -135,7 +135,7 @@ namespace Match {
 						// The cell is locked before it is marked to break, so the pieces above
 						// stay put until the break has played out.
 						cells[x, y].LockFromFalling(lockedFromFallingTimer);
-						cells[x, y].AutoBreak();
+						cells[x, y].AutoBreak(float.Epsilon);
 						if (breakType.HasValue) {
 							cells[x, y].autoBreakAttribute = breakType.Value;
 						}

@@ -5,6 +5,8 @@ namespace Match
 {
 	public static partial class Purchases
 	{
+		public const string AbilityResourceExchange = "AbilityResourceExchange";
+
 		/// <summary>The product id without the store prefix.</summary>
 		public static string GetShortId(string id)
 		{

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
+using Match.Shop;
 using Yuzu;
 
 namespace Match

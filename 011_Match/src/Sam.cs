@@ -294,6 +294,8 @@ namespace Match
 			return sam;
 		}
 
+		public static Sam ApplySkin(Widget root, global::TravelMatch.Types.Sam.SamSkin skin, Animation defaultAnimation = Animation.Static) => ApplySkin(root, (Skin)skin, defaultAnimation);
+
 		public static Sam ApplySubSkin(Widget root, Skin subSkin, Skin mainSkin = Skin.Default)
 		{
 			Sam sam = new Sam(root, true);

@@ -22,6 +22,10 @@ namespace Match
 			root["LikeCounter"].Text = StartOfLevelMultiplierAdvertisement.GetRewardText(false);
 		}
 
+		public override void Update(int count)
+		{
+		}
+
 		/// <summary>
 		/// The icon appears only on levels where a reward video was watched for this payload.
 		/// </summary>

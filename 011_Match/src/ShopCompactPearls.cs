@@ -45,7 +45,7 @@ namespace Match
 			}
 			{
 				var builder = new ShopBuilder();
-				builder.SetCity(city).SetOnExitAction(onExit).SetRequiredPages(ShopPages.Pearls).SetRequestedPage(ShopPages.Pearls);
+				builder.SetCity(city).SetOnExitAction(onExit).SetRequiredPages(new[] { ShopPages.Pearls }).SetRequestedPage(ShopPages.Pearls);
 				return builder.Build(ShopType.Unknown);
 			}
 		}

@@ -290,7 +290,7 @@ namespace Match
 
 			var packPrice = Purchases.GetPrice(packPurchaseId);
 
-			dataTracker?.AddInfoAboutIAP(new ShopOfferDataTrackingInfo(packPurchaseId.GetShortId(), packPrice));
+			dataTracker?.AddInfoAboutIAP(new ShopOfferDataTrackingInfo(Purchases.GetShortId(packPurchaseId), packPrice));
 
 			UpdateSlotPrice(slot, packPrice);
 

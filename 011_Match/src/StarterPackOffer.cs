@@ -28,7 +28,7 @@ namespace Match
 		protected override bool DisableBackgroundUpdating => true;
 
 		public StarterPackOffer()
-			: base("Shell/StarterPackOfferNEW", "Show", Layer.Dialog, false, DataTracking.PurchaseLocation.None, wideAlert: true, false)
+			: base("Shell/StarterPackOfferNEW", "Show", Layer.Dialog, false, DataTracking.PurchaseLocation.None, true, false)
 		{
 			StartLoading();
 		}

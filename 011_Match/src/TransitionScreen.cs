@@ -91,7 +91,7 @@ namespace Match
         public static bool IsTransitionRunning()
         {
             Frame frame;
-            return The.World.TryFind(Id, out frame) && frame.Layer == Layer.LoadingCrossfade;
+            return The.World.TryFind(Id, out frame) && frame.Layer == (int)Layer.LoadingCrossfade;
         }
 
         public static bool IsTransitionTaskRunning()

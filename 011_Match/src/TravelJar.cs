@@ -247,7 +247,7 @@ namespace Match
                 start = The.Progress.PiggyBankUnlockStart.ToString("yyyy-MM-dd"),
                 end = The.Progress.PiggyBankUnlockFinish.ToString("yyyy-MM-dd"),
                 time_left = (float)(The.Progress.PiggyBankUnlockFinish - TimeServer.GetTime()).TotalSeconds,
-                iap = Purchases.TravelJarProductId.ShortId,
+                iap = Purchases.GetShortId(Purchases.TravelJarProductId),
                 coins_min = The.Config.TravelJarMinimumBalance,
                 coins_max = The.Config.TravelJarMaximumBalance,
                 coins_cur = The.Progress.PiggyBankBalance

@@ -11,6 +11,7 @@ namespace Match
 		Cell,
 		Fade,
 		Badge,
-		Custom
+		Custom,
+		RoundedRectangle
 	}
 }

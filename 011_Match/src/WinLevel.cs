@@ -49,7 +49,7 @@ namespace Match
 		public WinLevel(City city, LevelInfo info, int score, int myBestScore, int previousAttempts, bool topLevel, string lvlTitle,
 			LevelIdentity levelIdentity, int tier, int soLevelIndex, bool surpriseReward, bool backpackEnabled,
 			bool isEoCTournament = false, bool cheatRunBeatFriendByScoreAnimation = false, bool cheatRunBeatFriendByProgressAnimation = false)
-			: base(GetScenePath(Toolbox.NewSO(city, info)), "Show", Layer.Dialog, false, location: DataTracking.PurchaseLocation.None)
+			: base(GetScenePath(Toolbox.NewSO(city, info)), "Show", Layer.Dialog, false, DataTracking.PurchaseLocation.None)
 		{
 			// preloading should be started as soon as possible
 			ScreensAndDialogs.Map.Map.PreloadAssets(city);

@@ -7,7 +7,7 @@ using System.Threading;
 
 namespace Lime
 {
-	public static class Application
+	public static partial class Application
 	{
 		static readonly List<Action> queued = new List<Action>();
 		static readonly Thread mainThread = Thread.CurrentThread;

@@ -72,7 +72,7 @@ namespace Lime
 	/// <summary>
 	/// Its bundles, searched last attached first.
 	/// </summary>
-	public class AggregateAssetBundle : AssetBundle
+	public partial class AggregateAssetBundle : AssetBundle
 	{
 		readonly List<AssetBundle> bundles = new List<AssetBundle>();
 

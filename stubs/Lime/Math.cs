@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Lime
 {
-	public struct Color4
+	public partial struct Color4
 	{
 		public byte R;
 		public byte G;
@@ -136,7 +136,7 @@ namespace Lime
 	/// <summary>
 	/// A is the top-left corner, B the bottom-right one.
 	/// </summary>
-	public struct Rectangle
+	public partial struct Rectangle
 	{
 		public Vector2 A;
 		public Vector2 B;

@@ -85,14 +85,14 @@ namespace Lime
 		public void Push(IPresenter presenter) => Insert(0, presenter);
 	}
 
-	public abstract class RenderObject
+	public abstract partial class RenderObject
 	{
 		public abstract void Render();
 
 		protected virtual void OnRelease() { }
 	}
 
-	public abstract class WidgetRenderObject : RenderObject
+	public abstract partial class WidgetRenderObject : RenderObject
 	{
 		public void CaptureRenderState(Widget widget) { }
 
@@ -246,7 +246,7 @@ namespace Lime
 		public FragmentShader(string source) : base(source) { }
 	}
 
-	public class ShaderProgram
+	public partial class ShaderProgram
 	{
 		public ShaderProgram(IEnumerable<Shader> shaders, IEnumerable<AttribLocation> attribLocations, IEnumerable<Sampler> samplers) { }
 

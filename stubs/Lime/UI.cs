@@ -26,7 +26,7 @@ namespace Lime
 		public static readonly Thickness Zero = new Thickness();
 	}
 
-	public class LayoutConstraints
+	public partial class LayoutConstraints
 	{
 		public Vector2 MinSize { get; set; }
 		public Vector2 MaxSize { get; set; } = Vector2.PositiveInfinity;

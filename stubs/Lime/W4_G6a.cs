@@ -35,7 +35,7 @@ namespace Lime
 
 	public static partial class Mathf
 	{
-		public static int RandomInt(Random rng, int max) => rng.Next(max);
+		public static int RandomInt(this Random rng, int max) => rng.Next(max);
 		public static int RandomInt(Random rng, int min, int max) => (int)rng.NextInt64(min, max + 1L);
 		public static Vector2 Abs(Vector2 v) => new Vector2(Math.Abs(v.X), Math.Abs(v.Y));
 		public static float Wrap(float v, float min, float max) => min + (((v - min) % (max - min)) + (max - min)) % (max - min);

@@ -1,6 +1,7 @@
 #nullable enable
 
 using Foundation;
+using System;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 

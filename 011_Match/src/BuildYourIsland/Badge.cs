@@ -20,7 +20,7 @@ namespace Match.BuildYourIsland
 		public ShowHide DownloadingAni { get; }
 		public EnableDisable AttentionAni { get; }
 		public IndicationCount IndicationAni { get; }
-		public TravelMatch.Types.DoubleTapBadgeComponent DoubleTapComponent => Root.Components.Get<TravelMatch.Types.DoubleTapBadgeComponent>();
+		public TravelMatch.Types.Components.DoubleTapBadgeComponent DoubleTapComponent => Root.Components.Get<TravelMatch.Types.Components.DoubleTapBadgeComponent>();
 
 		private BadgeProgress badgeProgress => Event?.Progress?.BadgeProgress;
 

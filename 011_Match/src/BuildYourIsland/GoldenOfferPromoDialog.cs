@@ -25,7 +25,7 @@ namespace Match.BuildYourIsland
 		/// </summary>
 		protected override IEnumerator<object> InitializeTask()
 		{
-			if (@event.Config.GoldenOfferPurchaseType == GoldenOfferPurchaseType.RealMoney)
+			if (@event.Config.GoldenOfferPurchaseType == GoldenOfferPurchaseType.IAP)
 				Root.Tasks.Add(UpdatePriceTask).Advance();
 			else
 			{

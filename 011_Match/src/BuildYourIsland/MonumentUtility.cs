@@ -14,7 +14,7 @@ namespace Match.BuildYourIsland
         /// bonuses followed by every key-building reward.
         /// </summary>
         public static bool TryGetCityRewards(
-            TravelMatch.WonderCity.City city,
+            City city,
             out IEnumerable<ChestBonusConfig> rewards
         )
         {

@@ -10,11 +10,13 @@ namespace Match.BuildYourIsland
 	/// Wraps a ScrollView whose content uses a LinearLayout along the scroll axis; the Slots list
 	/// and the content node order are kept in step by index.
 	/// </summary>
-	public class SlotScrollView<T> : IDisposable where T : IScrollViewSlot
+	public class SlotScrollView<T> : IDisposable, ISlotScrollView where T : IScrollViewSlot
 	{
 		public IReadOnlyList<T> Slots { get; private set; }
 
 		public Widget Content => scrollView.Content;
+		public Frame Frame => scrollView.Frame;
+		public float ProjectToScrollAxis(Vector2 v) => scrollView.ProjectToScrollAxis(v);
 		protected ScrollView scrollView { get; private set; }
 
 		private List<T> slots;
@@ -52,7 +54,12 @@ namespace Match.BuildYourIsland
 		/// With no scroll range the fraction is reported as the middle, 0.5, rather than dividing
 		/// by zero.
 		/// </summary>
-		public float ScrollFraction => ScrollRange == 0 ? 0.5f : ScrollPosition / ScrollRange;
+		public float ScrollFraction
+		{
+			get => ScrollRange == 0 ? 0.5f : ScrollPosition / ScrollRange;
+			set => ScrollTo(value * ScrollRange, true);
+		}
+		public bool ContentFits => IsContentFits;
 		public bool IsContentFits => scrollView.ProjectToScrollAxis(scrollView.Frame.Size - scrollView.Content.Size) >= 0;
 		/// <summary>
 		/// Unlike IsContentFits, this measures the bounding box of child widgets, which differs

@@ -352,7 +352,7 @@ namespace Match.BuildYourIsland
 						var showCoins = CompactShopBuilder.ShowCoinsOrDefault(City.BuildYourIsland, Event.Progress.Price, (_, success) => {
 							retryPurchase = success;
 							dialogCalledBack = true;
-						}, productId, sourceDialog: null);
+						}, productId);
 
 						if (showCoins) {
 							yield return Task.WaitWhile(() => !dialogCalledBack);
@@ -373,7 +373,7 @@ namespace Match.BuildYourIsland
 					case NewSpecialOfferConfig.PurchaseCurrency.Tickets:
 						var ticketsDialog = new ShopBuilder()
 							.SetCity(city)
-							.SetRequiredPages(ShopPages.Tickets)
+							.SetRequiredPages(new[] { ShopPages.Tickets })
 							.SetRequestedPage(ShopPages.Tickets)
 							.Build(ShopType.Unknown);
 
@@ -386,7 +386,7 @@ namespace Match.BuildYourIsland
 					case NewSpecialOfferConfig.PurchaseCurrency.Pearls:
 						var badgeDialog = new ShopBuilder()
 							.SetCity(city)
-							.SetRequiredPages(ShopPages.Pearls)
+							.SetRequiredPages(new[] { ShopPages.Pearls })
 							.SetRequestedPage(ShopPages.Pearls)
 							.Build(ShopType.Unknown);
 

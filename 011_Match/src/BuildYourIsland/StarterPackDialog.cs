@@ -24,7 +24,7 @@ namespace Match.BuildYourIsland
         private string currentPrice = null;
         private bool isNetworkAvailiable = false;
         
-        public StarterPackDialog(StarterPack.StarterPack starterPack, bool showManually = false) : base(starterPack.GetFolderPath() + "/StarterPack", "Show", loadingOverlay: showManually)
+        public StarterPackDialog(StarterPack.StarterPack starterPack, bool showManually = false) : base(starterPack.GetFolderPath() + "/StarterPack", "Show", showManually: showManually)
         {
             this.starterPack = starterPack;
             // Marked as shown when the dialog is built, before loading finishes, so the flag is

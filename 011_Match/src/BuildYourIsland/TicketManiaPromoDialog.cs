@@ -97,7 +97,7 @@ namespace Match.BuildYourIsland
 				// The tutorial starts only after the show animation, so the finger lands on the
 				// button where it settled; the scene is disposed once the tutorial has gone.
 				OnAfterShow += () => {
-					var tutor = ShowTutorialScene(tutorialInfo, scene: scene);
+					var tutor = ShowTutorialScene(tutorialInfo, customScene: scene);
 					IEnumerator<object> WaitTutorialTask()
 					{
 						yield return tutor.WaitClickThrough();

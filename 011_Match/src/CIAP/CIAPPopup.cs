@@ -8,7 +8,6 @@ using Match.Advertisement;
 using static Lime.StringExtensions;
 using TravelMatch;
 using Yuzu.Json;
-using ShopOffersDataTracking = DataTracking.Flavor.PopupShopOffers;
 
 namespace Match.CIAP {
 	public class CIAPPopup {
@@ -343,7 +342,7 @@ namespace Match.CIAP {
 				// constructor.
 				var offer = availableConversionOffers.Count == 3 ? availableConversionOffers[1] : availableConversionOffers.Last();
 				var rewardTemplateWidget = root["ConversionOffersSlot"];
-				var rewardTemplateSlot = new ConversionOfferSlotComponent(offer, OnConversionOfferPurchased, priceWatcherDisabled: false);
+				var rewardTemplateSlot = new ConversionOfferSlotComponent(offer, OnConversionOfferPurchased, false);
 				rewardTemplateWidget.Components.Add(rewardTemplateSlot);
 				yield return rewardTemplateSlot.InitializeTask();
 				products.Add(ConversionOffersEvent.GetProductInfo(offer.Product));

@@ -190,7 +190,7 @@ public class CityResourceOfferPackDialog : AsyncDialog
                             // A default resource means no scroll target, used for the coins page.
                             if (r.Value.Item2 != default)
                             {
-                                builder.RequestScrollToResources(r.Value.Item2);
+                                builder.RequestScrollToResources(r.Value.Item2, false);
                             }
 
                             builder.SetOnExitAction((_, _) =>
@@ -296,7 +296,7 @@ public class CityResourceOfferPackDialog : AsyncDialog
         {
             using (new LockingFrame(The.World, nameof(CoinsPurchaseTask)))
             {
-                @event.PurchaseOffer(city, offer);
+                @event.PurchaseOffer(city, offer, true);
                 IsPurchased = true;
                 yield return 0.2f;
             }

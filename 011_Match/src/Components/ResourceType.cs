@@ -13,5 +13,6 @@ namespace Match.Components
 		Art,
 		Tickets,
 		Pearls,
+		Booster,
 	}
 }

@@ -170,7 +170,7 @@ namespace Match.DecorativeEvents
             {
                 // The first time the second-spot tutorial appears it must be closed by hand. After
                 // that, any input closes it.
-                var closeMode = Tutorial.TutorialType.DecorativeItemSecondSpotFirstTime.IsShown() ? TutorialCloseMode.OnInputPass : TutorialCloseMode.Manual;
+                var closeMode = Tutorial.TutorialType.DecorativeItemSecondSpotFirstTime.IsShown() ? TutorialCloseMode.ClickThrough : TutorialCloseMode.ManualBlocking;
                 return new TutorialInfo()
                 {
                     Text = @event.GetSecondDecorationTutorialMessage(),

@@ -322,7 +322,7 @@ namespace Match.DecorativeEvents
 				timerText = Root["Timer"];
 				onClick = delegate
 				{
-					new DecorativeEvent.DecorativeEventMultiplierPromoDialog(progress, @event);
+					new DecorativeEvent.DecorativeEventMultiplierPromoDialog(progress, @event, null, false);
 				};
 				// The state is cached so Update restarts the animation only when the multiplier
 				// turns on or off.
@@ -808,13 +808,13 @@ namespace Match.DecorativeEvents
 						// keeps running after that.
 						if (timeToShowSpotHelper < 0f)
 						{
-							SpotHelper.Show();
+							SpotHelper.Show(false);
 						}
 						timeToShowSpotHelper -= Task.Current.Delta;
 					}
 					else
 					{
-						SpotHelper.Hide();
+						SpotHelper.Hide(false);
 						timeToShowSpotHelper = dialog.Event.SpotHelperDelay;
 					}
 					yield return null;

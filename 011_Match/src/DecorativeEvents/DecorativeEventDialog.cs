@@ -378,7 +378,7 @@ namespace Match.DecorativeEvents
                 }
             }
 
-            protected void TrySelectSpot(Spot spotToSelect)
+            internal void TrySelectSpot(Spot spotToSelect)
             {
                 // Outside redecorating, only spots of the current stage can be selected. During
                 // redecorating, only built spots can be selected. Only one selection task runs at

@@ -833,7 +833,7 @@ namespace Match.DecorativeEventsLite
 				Root.Tasks.StopByTag(updateTimerTaskTag);
 				// Advance(0) runs the first step right away, so the timer text is updated without
 				// waiting a frame.
-				Root.Tasks.Add(UpdateTimerTask, updateTimerTaskTag).Advance(0);
+				Root.Tasks.Add(updateTimerTask, updateTimerTaskTag).Advance(0);
 			}
 
 			private void PurchaseHandler(bool success, string id, string transactionId, bool restoring)

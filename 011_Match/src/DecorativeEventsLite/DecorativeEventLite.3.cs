@@ -199,7 +199,7 @@ namespace Match.DecorativeEventsLite
 				// clicks pass through.
 				TutorialCloseMode closeMode = TutorialType.DecorativeLiteItemSecondSpotFirstTime.IsShown()
 					? TutorialCloseMode.ClickThrough
-					: TutorialCloseMode.Blocking;
+					: TutorialCloseMode.ManualBlocking;
 				
 				return new TutorialInfo
 				{
@@ -353,7 +353,7 @@ namespace Match.DecorativeEventsLite
 				timerText = Root["Timer"];
 				onClick = () =>
 				{
-					DecorativeEventLiteMultiplierPromoDialog multiplierPromoDialog = new DecorativeEventLiteMultiplierPromoDialog(progress, @event);
+					DecorativeEventLiteMultiplierPromoDialog multiplierPromoDialog = new DecorativeEventLiteMultiplierPromoDialog(progress, @event, null, false);
 				};
 
 				// The active state is cached so that Update switches animations only on a change
@@ -619,7 +619,7 @@ namespace Match.DecorativeEventsLite
 						parentRoot.Visible = false;
 				};
 				tutorialFlow = new DecorativeEventLiteDialogTutorialFlow(this, camera, ui, true);
-				ui = new UI(this, UI.UIType.Completed);
+				ui = new UI(this, UI.UIType.Completed, false);
 				ui.IsRedecorationAllowed += IsRedecorationAllowed;
 				Root["Spots"].RunAnimation("Completed");
 				Widget target = Root["Spots/Camera"];
@@ -743,11 +743,11 @@ namespace Match.DecorativeEventsLite
 					yield return null;
 				// The tutorial is marked shown before it is displayed, so it is not offered again
 				// even if the dialog closes.
-				tutorialType.SetAsShown(false);
+				tutorialType.SetAsShown(save: false);
 				Widget redecorationBtn = Root["Main/NextDecorationContainer/Redecorate"];
 				TutorialInfo tutorialInfo = new TutorialInfo
 				{
-					CloseMode = TutorialCloseMode.Blocking,
+					CloseMode = TutorialCloseMode.ManualBlocking,
 					Highlight = TutorialHighlight.Arrow,
 					Text = Root["Main/HintGroup/Text"].GetLocalized(),
 					Accent = TutorialAccent.None,
@@ -805,7 +805,7 @@ namespace Match.DecorativeEventsLite
 				       tutorialType.IsShown() ||
 				       (Root.Visible == false || Shown == false))
 					yield return null;
-				tutorialType.SetAsShown(false);
+				tutorialType.SetAsShown(save: false);
 				
 				Widget redecorationBtn = Root["Main/NextDecorationContainer/Redecorate"];
 

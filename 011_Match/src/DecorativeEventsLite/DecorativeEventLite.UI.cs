@@ -17,7 +17,7 @@ namespace Match.DecorativeEventsLite
 			private readonly DecorativeEventLiteDialog dialog;
 
 			private UIType Type { get; set; }
-			private Widget Root => dialog.Root;
+			internal Widget Root => dialog.Root;
 
 			private UIType previousType;
 			private List<Widget> fullUIElements;

@@ -228,7 +228,7 @@ namespace Match.DecorativeEventsLite
 					Text = @event.GetUiTutorialMessage().Localize(dialog.Spots.Count),
 					ForcePlacement = TutorialPlacement.Auto,
 					PositionMode = PositionMode.Bottom,
-					ForceSize = (isPortraitSizeOption ? TutorialSize.Big : TutorialSize.Normal),
+					ForceSize = (isPortraitSizeOption ? TutorialSize.Big : TutorialSize.Small),
 					ForceCompact = true,
 					CalcTargetPoints = () =>
 					{

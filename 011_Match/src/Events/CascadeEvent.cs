@@ -194,7 +194,7 @@ namespace Match.Events
 
 		public bool ShouldAnimateMarbles(ItemKind type)
 		{
-			return IsActive() && Progress.Type == CascadeEventType.Collect && type == Progress.CollectedMarble;
+			return IsActive() && Progress.Type == CascadeEventType.Marbles && type == Progress.CollectedMarble;
 		}
 		public event Func<bool> SkipAnimation;
 		public ISprite GetItemSprite()

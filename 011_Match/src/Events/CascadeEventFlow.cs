@@ -58,11 +58,11 @@ namespace Match.Events
 				overlay.Input.RestrictScope();
 			}
 
-			progressBar = new CascadeEventProgressBar(progressBarWidget["ProgressBar"], @event, @event.CurrentCollectedItems, animationRunner: accelerator.Runner);
+			progressBar = new CascadeEventProgressBar(progressBarWidget["ProgressBar"], @event, @event.CurrentCollectedItems, runner: accelerator.Runner);
 			progressBar.HideRewardIcon();
 
 			rewardIcon = overlay["RewardGroup"];
-			progressBar.SetupRewardIcon(rewardIcon, initialStage);
+			progressBar.SetupRewardIcon(rewardIcon, initialStage, false);
 		}
 
 		/// <summary>
@@ -354,7 +354,7 @@ namespace Match.Events
 		{
 			// The bar restarts at score 0 of the new stage before the "RewardNew" animation plays.
 			progressBar.SetScore(new CascadeEventStageProgress(stage, 0));
-			progressBar.SetupRewardIcon(rewardIcon, stage);
+			progressBar.SetupRewardIcon(rewardIcon, stage, false);
 			rewardIcon.Update(0);
 			
 			progressBarWidget["Spline"]

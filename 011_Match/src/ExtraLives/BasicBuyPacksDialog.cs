@@ -121,7 +121,7 @@ namespace Match.ExtraLives
 						Purchase(pack);
 					}
 				},
-				source: $"store_pack_{pack.Cost}"));
+				$"store_pack_{pack.Cost}"));
 		}
 
 		/// <summary>

@@ -285,6 +285,8 @@ namespace Match.ExtraLives
 
 		public override bool ShouldBeInEventStats() => false;
 
+		public override void PopulateEventData(Analytics.StatisticsSchema.Data.EventData.Event data) { }
+
 		protected override void FillDebugOverlay(System.Action<string> writeLine)
 		{
 			writeLine($"Lives count : {LivesAmount}");

@@ -145,7 +145,7 @@ namespace Match.GameProgressSynchronization
                 // NetworkError that LoadProgressOrLogout sets afterwards.
                 void SetSyncStatus(GameProgressSynchronizationStatus status)
                 {
-                    if (syncStatus.Value != GameProgressSynchronizationStatus.Unknown)
+                    if (syncStatus.Value != GameProgressSynchronizationStatus.None)
                     {
                         return;
                     }
@@ -569,7 +569,7 @@ namespace Match.GameProgressSynchronization
             var serverSynchronizationInfo = new ServerSynchronizationInfo
             {
                 Checksum = checksums.XXHash64,
-                Timestamp = TimeServer.GetTime().DateTimeToUnixTimeMilliseconds(),
+                Timestamp = Toolbox.DateTimeToUnixTimeMilliseconds(TimeServer.GetTime()),
                 ClientVersion = Toolbox.GetAppVersion(),
                 Platform = Toolbox.GetCurrentPlatform().ToString().ToLowerInvariant()
             };

@@ -20,7 +20,8 @@ namespace Match.LevelLeaderboards
 						data.LevelLeaderboardSource = (LevelLeaderboardSource)(((int)v + 1) % Toolbox.GetEnumValues<LevelLeaderboardSource>().Length);
 						data.Save();
 					}
-				}
+				},
+				Toolbox.GetEnumValues<LevelLeaderboardSource>().Length
 			);
 
 			// Saved right away so the setting persists; leaderboards built later pick it up.

@@ -47,7 +47,7 @@ namespace Lime
 					Owner.ClipChildren == ClipMethod.StencilTest)
 				{
 					AddSelfToRenderChain(chain, Owner.Layer);
-					var globalSubTreeBound = Owner.CalcAABBInSpaceOf(The.World);
+					var globalSubTreeBound = Owner.CalcAABBInSpaceOf(Match.The.World);
 					// Layer 0 means the frame inherits its parent's current layer.
 					renderChain.CurrentLayer = Owner.Layer == 0 ? chain.CurrentLayer : Owner.Layer;
 					renderChain.ClipRegion = Rectangle.Intersect(chain.ClipRegion, globalSubTreeBound);

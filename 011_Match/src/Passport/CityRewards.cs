@@ -151,7 +151,7 @@ namespace Match.Passport
         {
             if (Toolbox.IsTravellingEnabled()) {
 
-                var dialog = new SpendVouchersDialog(City);
+                var dialog = new SpendVouchersDialog(City, SpendVouchersDialog.Mode.Default);
                 yield return dialog.WaitForDisappear();
                 // Set whether or not vouchers were actually spent; the refresh then plays the
                 // unlock animation once.
@@ -236,8 +236,8 @@ namespace Match.Passport
 			foreach (var rewardBox in claimableRewards)
 				rewardBox.Claim();
 
-			cutScene.FlyCoins(spawnZone, coinToFly, cutScene.CoinsPerCity);
-			cutScene.FlyBoosters(spawnZone, starToFly, cutScene.BoostersPerCity);
+			cutScene.FlyCoins(le, coinToFly, cutScene.CoinsPerCity);
+			cutScene.FlyBoosters(le, starToFly, cutScene.BoostersPerCity);
         }
     }
 }

@@ -80,7 +80,7 @@ namespace Match.Passport
 			}
 
 			eventGroup["BtnCityEvent"].Clicked = () => {
-				Passport.SetPage(city, isInFlow: false);
+				Passport.SetPage(city, false);
 			};	
 			
 			((IText)eventGroup["BtnClaim/Title"]).OverflowMode = TextOverflowMode.Minify;

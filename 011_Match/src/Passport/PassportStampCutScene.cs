@@ -51,7 +51,7 @@ namespace Match.Passport
 			public Controller(Widget root, City city) : base(root)
 			{
 				this.city = city;
-				Open(new OpenCityStrategy(city, isInFlow: true));
+				Open(new OpenCityStrategy(city, true));
 			}
 
 			/// <summary>

@@ -66,8 +66,8 @@ namespace Match.Passport
                 (
                     passport: Passport,
                     root: piecePack["PuzzleL/Content"],
-                    puzzleInfo: activePuzzle,
-                    onPuzzleEndedCallback: UpdateIndications
+                    puzzle: activePuzzle,
+                    onPuzzleClicked: UpdateIndications
                 );
             }
             else if (GetComingSoonPuzzle() is var comingSoonPuzzle and not null)
@@ -98,8 +98,8 @@ namespace Match.Passport
                 (
                     passport: Passport,
                     root: Root["PuzzleR"],
-                    puzzleInfo: unfinishedPuzzle,
-                    onPuzzleEndedCallback: UpdateIndications
+                    puzzle: unfinishedPuzzle,
+                    onPuzzleClicked: UpdateIndications
                 );
             }
             else

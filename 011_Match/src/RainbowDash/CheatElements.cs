@@ -454,6 +454,8 @@ namespace RainbowDash
             return cs;
         }
 
+        public Item Item(Button button) => Item(button.Text, button.Clicked);
+
         public Item Item(
             string text, Action action, Func<bool> enabled = null, bool enabledInForceStageMode = false,
             Platform supportedPlatforms = Platform.All)

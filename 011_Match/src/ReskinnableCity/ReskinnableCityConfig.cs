@@ -77,7 +77,7 @@ namespace Match.ReskinnableCity
 
 		public List<CollectibleConfig> Collectibles = new();
 
-		public List<KeyBuildingConfig> KeyBuildings = new();
+		public List<ScreensAndDialogs.Map.KeyBuildingConfig> KeyBuildings = new();
 
 		public bool DrawTiles = true;
 

@@ -68,7 +68,7 @@ namespace Match.RewardDialogs
 					base.Close();
 				});
 			}
-			Match.ScreensAndDialogs.Map.Toolbox.AddDebugInfoMenu(menu);
+			Toolbox.AddDebugInfoMenu(menu);
 			menu.Show();
 		}
 

@@ -23,7 +23,7 @@ namespace Match.RewardDialogs
 		}
 
         public VacationTicketReward()
-            : base(@"Shell/VacationTicketReward.Sam", suppressCarnival: true, city: City.Sydney) {
+            : base(@"Shell/VacationTicketReward.Sam", city: City.Sydney) {
 		Sam.Clip(Root);
 		Sam.ApplySkin(Root);
 

@@ -93,7 +93,7 @@ namespace Match.ScreensAndDialogs
 			{
 				The.ApplicationData.Save();
 				The.SocialManager.TrySync();
-			}, eocTournament: "eoc_tournament" );
+			}, dataTrackingLocation: "eoc_tournament" );
 			livesComponent.LivesChanged();
 			livesComponent.Update();
 
@@ -555,7 +555,7 @@ namespace Match.ScreensAndDialogs
 				if( UpdateForcer.IsGameLocked )
 				{
 					locker?.Dispose();
-					new UpdateForcer( needToClearInputQueue : false );
+					new UpdateForcer( false );
 				}
 			}));
 		}

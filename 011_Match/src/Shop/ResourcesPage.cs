@@ -27,7 +27,7 @@ namespace Match.Shop
 		{
 			// Throws if the shop has no city set.
 			City = shop.City.Value;
-			The.Progress.PrepareGreenGemOffer(City);
+			The.Progress.PrepareGreenGemOffer(City, false);
 		}
 
 		protected override IEnumerable<BasicSlot> CreateSlots()

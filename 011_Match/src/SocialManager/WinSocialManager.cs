@@ -23,6 +23,10 @@ namespace Match.SocialManager {
 			return null;
 		}
 
+		public string GetFacebookAccessToken() => null;
+
+		public UserInfoEx GetUserInfo() => new UserInfoEx { RaveId = RaveIdCache.CurrentRaveId };
+
 		/// <summary>
 		/// Does nothing when not connected, so LoggedOut is raised at most once per simulated
 		/// login.
@@ -62,11 +66,11 @@ namespace Match.SocialManager {
 			return false;
 		}
 
-		public void ShowLoginOrStatusDialog() {
-			RequestFacebookConnection();
+		public void ShowLoginOrStatusDialog(LoginPlacement placement) {
+			RequestFacebookConnection(placement);
 		}
 
-		public void RequestFacebookConnection() {
+		public void RequestFacebookConnection(LoginPlacement placement) {
 			// Only one of connect or sync runs at a time because both share the syncing flag.
 			if (!connected && !syncing) {
 				syncing = true;

@@ -8,7 +8,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Task = System.Threading.Tasks.Task;
 using Match;
-using Yuzu.Metadata;
 using Match.Testing;
 using Match.ScreensAndDialogs.GameScreen;
 using Match.Analytics.Types;

@@ -19,8 +19,8 @@ namespace Match.Tournament
 		public override bool IsActive()
 		{
 			return Progress != null
-				&& Progress.State >= State.Started
-				&& Progress.State <= State.SoftEnded;
+				&& Progress.State >= State.ActiveNotRegistered
+				&& Progress.State <= State.EndPending;
 		}
 
 		public override bool IsAvailable()

@@ -113,6 +113,23 @@ namespace Match.ConfigParser
 
 		}
 
+		public static Task<T> LoadFromStreamAsync(Stream stream, string sourceName = "FileStream")
+			=> LoadFromStreamAsync(stream, (parser) => new GenericLoaderContext(sourceName, parser));
+
+		public static async Task<T> LoadFromStreamAsync(Stream fileStream, Func<Parser, ParserContext> contextFactory)
+		{
+			using (StreamReader sr = new StreamReader(fileStream)) {
+				var lines = new List<string>();
+
+				string line;
+				while ((line = await sr.ReadLineAsync().ConfigureAwait(false)) != null) {
+					lines.Add(line);
+				}
+
+				return LoadFromLines(lines, contextFactory);
+			}
+		}
+
 		/// <summary>
 		/// Use this to load anything that can provide lines of text
 		/// </summary>

@@ -41,7 +41,7 @@ namespace Match.Avatars.Paid
 			// The animation marker is the resource type's enum name, so each currency needs a
 			// matching marker.
 			avatarElement.Root["Currency"].RunAnimation(ResourceType.ToString(), "ResourceType");
-			avatarElement.CurrencyIndication.Show(isNew: true);
+			avatarElement.CurrencyIndication.Show(true);
 			avatarElement.CheckMarkDisabled = true;
 		}
 	}

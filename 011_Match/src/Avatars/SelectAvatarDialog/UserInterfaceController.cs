@@ -241,8 +241,8 @@ namespace Match.Avatars.SelectAvatarDialog
 							// Waits a frame before marking the old tab's elements seen and
 							// switching content to the clicked type.
 							yield return null;
-							ui.AvatarsGroup.MarkElementsAsSeen();
-							ui.Bookmarks?.RefreshNewIndication(ui.Bookmarks.SelectedType);
+							ui.AvatarsGroup.MarkElementsAsSeen(false);
+							ui.Bookmarks?.RefreshNewIndication(ui.Bookmarks.SelectedType, false);
 							ui.Bookmarks?.MarkCurrentAsSeen();
 							ui.Bookmarks?.Select(bookmarkClicked.Value);
 							ui.AvatarsGroup.FillContentWithElementsOfType(bookmarkClicked.Value, dialog.IsPortrait);

@@ -30,7 +30,7 @@ namespace Match.BuildYourIsland.IslandMap
         ScoreUpdater ticketCounter;
         ScoreUpdater ticketRewardCounter;
 
-        public ApologizeDialog(BuildYourIsland @event, List<ChestBonus> rewards) : base(@event.GetFolderPath() + "/ApologizeDialog", "Show", Layer.Dialog, isBackgrounded: false, DataTracking.PurchaseLocation.None, true, showCurrencies: false)
+        public ApologizeDialog(BuildYourIsland @event, List<ChestBonus> rewards) : base(@event.GetFolderPath() + "/ApologizeDialog", "Show", Layer.Dialog, false, DataTracking.PurchaseLocation.None, true, false)
         {
             this.@event = @event;
             this.rewards = rewards;

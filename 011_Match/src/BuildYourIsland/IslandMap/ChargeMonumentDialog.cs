@@ -229,7 +229,7 @@ namespace Match.BuildYourIsland.IslandMap
                     UpdateHighlightEveryFrame = true
                 },
                 City.BuildYourIsland,
-                frame: frame
+                customScene: frame
             );
 
             using var _1 = Root["MonumentGroupGroup"].PushToLayer(layer);

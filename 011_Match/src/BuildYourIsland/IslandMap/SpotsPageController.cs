@@ -350,7 +350,7 @@ namespace Match.BuildYourIsland.IslandMap
 						CalcTargetPoint = () => targetSpotSlot.Root["UniversalIconGroup"].GlobalCenter,
 						UpdateHighlightEveryFrame = true
 					};
-					var tutor = map.ShowTutorialScene(tutorInfo, City.BuildYourIsland, skinScene: sceneCopyAsset.Asset);
+					var tutor = map.ShowTutorialScene(tutorInfo, City.BuildYourIsland, customScene: sceneCopyAsset.Asset);
 					yield return tutor.WaitClickThrough();
 				}
 			}

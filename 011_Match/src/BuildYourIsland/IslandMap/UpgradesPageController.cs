@@ -550,7 +550,7 @@ namespace Match.BuildYourIsland.IslandMap
 					// while it is showing.
 					ui.EventQueue.Clear();
 
-					TutorialScene scene = map.ShowTutorialScene(info, sceneAsset: sceneResult.Asset);
+					TutorialScene scene = map.ShowTutorialScene(info, customScene: sceneResult.Asset);
 
 					// Input is limited to the build button until the scene disappears.
 					using (WidgetExtensions.RestrictInputScopeForTutorialClick(targetMonumentSlot.BuildButton, scene))

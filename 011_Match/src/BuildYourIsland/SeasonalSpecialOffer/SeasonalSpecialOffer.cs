@@ -34,6 +34,7 @@ namespace Match.BuildYourIsland.SeasonalSpecialOffer
 
         public string PackId => Progress.PackId;
         public string ProductId => Purchases.GetFullSKU(Config.IAPId);
+        public Product Product => Product.Products.GetValueOrDefault(ProductId);
         public bool IsApplyPending { get; private set; }
         public List<ChestBonus> Rewards => Progress.Rewards;
         public override UnlockRange UnlockRange => Progress.UnlockRange;

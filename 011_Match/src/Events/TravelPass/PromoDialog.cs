@@ -25,7 +25,7 @@ public class PromoDialog : CommonPromoDialog
         {
             // Marked as shown before display, so the forced no-exit view appears once even if the
             // dialog is left some other way.
-            TutorialType.TravelPassPromoTutorial.SetAsShown(requireSync: true);
+            TutorialType.TravelPassPromoTutorial.SetAsShown(save: true);
             canExit = false;
             Root!["BtnClose"].Visible = false;
         }

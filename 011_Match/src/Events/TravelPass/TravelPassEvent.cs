@@ -744,7 +744,7 @@ namespace Match.Events.TravelPass
 
 			section.Item("Show CollectYourRewardsDialog", () =>
 			{
-				new CollectYourRewardsDialog(this, GetCurrentStage());
+				new CollectYourRewardsDialog(this, GetCurrentStage(), null);
 			});
 			section.Item("Show UnclaimedRewardsDialog", () =>
 			{
@@ -769,7 +769,7 @@ namespace Match.Events.TravelPass
 			});
 			section.Item("Show LastChanceDialog", () =>
 			{
-				new LastChanceDialog(this);
+				new LastChanceDialog(this, null);
 			});
 
 			void InitAndCallback()

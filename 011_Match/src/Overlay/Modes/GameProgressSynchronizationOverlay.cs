@@ -112,7 +112,7 @@ namespace Match.Overlay.Modes
                     // previous server profile instead of clearing it.
                     The.BrainCloud.DownloadProgress(result =>
                     {
-                        if (result.Status == OperationResult.Success)
+                        if (result.Status == RemoteStorage.GameProgressDownloadResult.StatusCode.Ok)
                         {
                             serverProfile = result.BrainCloudData;
                         }

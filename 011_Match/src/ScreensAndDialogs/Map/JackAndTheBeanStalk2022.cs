@@ -160,7 +160,7 @@ namespace Match.ScreensAndDialogs.Map {
         /// Resources are refreshed at once without animation.
         /// </summary>
         protected override void AnimateResourceBarAfterKeyBuildingPurchased(KeyBuildingDesc desc) {
-            this.RefreshMoneyAndResources(animate: false, RefreshFlags.All);
+            this.RefreshMoneyAndResources(immediate: true, RefreshFlags.All);
         }
         
         private IEnumerator<object> AnimateBeanStalkBullet() {

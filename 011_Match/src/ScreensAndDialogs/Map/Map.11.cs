@@ -310,7 +310,7 @@ namespace Match.ScreensAndDialogs.Map
 				The.World.Tasks.Add(PlaySOLevelTask(startLevelDialog, tracker));
 			}, () => {
 				RefreshMoneyAndResources(false, RefreshFlags.Gold);
-			});
+			}, null);
 			startLevelDialog.OnAfterShow += () => Root.Visible = false;
 			startLevelDialog.Closed += () => Root.Visible = true;
 		}
@@ -320,7 +320,7 @@ namespace Match.ScreensAndDialogs.Map
 			leaveMusicOnClose = true;
 			if (TransitionScreen.IsGameScreenTransitionEnabledForCity(city)) {
 				yield return TransitionScreen.Transit(city.CrossfadeToGameScenePath(), tracker.PlayAsync(),
-					onTransitionCovered: () => { startLevelDialog?.Close(); }
+					afterFadeIn: () => { startLevelDialog?.Close(); }
 				);
 			} else {
 				yield return tracker.PlayAsync();

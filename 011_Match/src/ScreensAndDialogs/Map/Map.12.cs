@@ -111,7 +111,7 @@ namespace Match.ScreensAndDialogs.Map
 				TransitionScreen.Transit(
 					CityExtensions.CrossfadeToGameScenePath(city),
 					PlayTask(null, tracker),
-					onTransited: () => {
+					afterFadeIn: () => {
 						startLevelDialog?.Close();
 					}
 				);

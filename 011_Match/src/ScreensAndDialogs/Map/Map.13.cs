@@ -59,7 +59,7 @@ namespace Match.ScreensAndDialogs.Map
 		private void ShowCcsButton()
 		{
 			if (!BFGCCS.IsBFGCrossPromotionEnabled()) return;
-			var xOffset = 25;
+			var xOffset = 25f;
 			var yOffset = 120;
 			if (The.Application.IsPortraitOrientation)
 			{
@@ -134,11 +134,11 @@ namespace Match.ScreensAndDialogs.Map
 
 		protected virtual void ApplyMapSkin()
 		{
-			if (Toolbox.IsSkinEnabled(Skins.ChristmasSkin))
+			if (Toolbox.IsSkinEnabled(Skins.Christmas))
 			{
 				SetupMapSkin("Shell/Skins/ChristmasSkin");
 			}
-			else if (Toolbox.IsSkinEnabled(Skins.HalloweenSkin))
+			else if (Toolbox.IsSkinEnabled(Skins.Halloween))
 			{
 				// The Halloween2018 city gets no Halloween skin overlay.
 				if (city != City.Halloween2018)
@@ -146,15 +146,15 @@ namespace Match.ScreensAndDialogs.Map
 					SetupMapSkin("Shell/Skins/HalloweenSkin");
 				}
 			}
-			else if (Toolbox.IsSkinEnabled(Skins.DiaDeMuertosSkin))
+			else if (Toolbox.IsSkinEnabled(Skins.HalloweenMuertos))
 			{
 				SetupRandomMapSkin(new[] {"Shell/Skins/HalloweenMuertosSkin01","Shell/Skins/HalloweenMuertosSkin02"});
 			}
-			else if (Toolbox.IsSkinEnabled(Skins.EasterSkin))
+			else if (Toolbox.IsSkinEnabled(Skins.Easter))
 			{
 				SetupMapSkin("Shell/Skins/EasterSkin");
 			}
-			else if (Toolbox.IsSkinEnabled(Skins.BirthdaySkin))
+			else if (Toolbox.IsSkinEnabled(Skins.Birthday))
 			{
 				SetupRandomMapSkin(new[] { "Shell/Skins/BirthdaySkin01" });
 			}
@@ -459,7 +459,7 @@ namespace Match.ScreensAndDialogs.Map
 					result = new ResourceLocation {
 						Tag = tag,
 						Id = $"{level}:{id}",
-						CameraTarget = TryFindCameraTarget(scene),
+						CameraTarget = owner.TryFindCameraTarget(scene),
 						LocationRoot = scene,
 						Resources = gives,
 						FinalTag = tag,
@@ -500,7 +500,7 @@ namespace Match.ScreensAndDialogs.Map
 				{
 					result = new ResourceLocation {
 						LocationRoot = scene,
-						CameraTarget = TryFindCameraTarget(scene),
+						CameraTarget = owner.TryFindCameraTarget(scene),
 						Tag = tag,
 						Id = "Basic_" + Toolbox.RandomString(5),
 						Resources = gives,

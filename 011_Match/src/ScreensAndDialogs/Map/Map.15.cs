@@ -429,7 +429,7 @@ namespace Match.ScreensAndDialogs.Map
 
 				if (target != null)
 				{
-					map.ZoomAndFlyTo(target, animate: false);
+					map.ZoomAndFlyTo(target, immediately: true);
 					yield return Task.WaitWhile(() => map.IsCameraFlyingToViewTarget);
 					yield return map.ShowMapTutorialTask("[11923]Sydney RB merging tutorial", target);
 				}

@@ -332,7 +332,7 @@ namespace Match.ScreensAndDialogs.Map
 				var cheer = new CityCompletionRewardDialog(city, UniversalRewardDialog.GenerateRandomCheatRewards(), GiftBoxType.Tier0, true);
 			});
 
-			sResources.Item("Toggle prelevels speedup", isChecked: () => city.IsPrelevelSpeedUpEnabledInCity(), callback: () => {
+			sResources.CheckBox("Toggle prelevels speedup", isChecked: () => city.IsPrelevelSpeedUpEnabledInCity(), onSwitch: () => {
 				city.TogglePrelevelSpeedUp();
 			});
 

@@ -132,7 +132,7 @@ namespace Match.ScreensAndDialogs.Map
                     cityData.Levels.Add(new LevelStats());
                 var stats = cityData.Levels[i];
                 // Branch lists are recreated with 3 stars each.
-                int branchCount = Toolbox.GetValueOrDefault(branches, i);
+                int branchCount = branches.GetValueOrDefault(i);
                 if (branchCount > 0)
                 {
                     stats.BranchLevels = new List<LevelStats>();

@@ -75,7 +75,7 @@ namespace Match.ScreensAndDialogs.Map
                             Toolbox.UpdateOneFrame(parentOfPivot);
                         }
 
-                        Owner.ZoomAndFlyTo(pos, Owner.map.Scale.X, isAnimated: false);
+                        Owner.ZoomAndFlyTo(pos, Owner.map.Scale.X, immediately: true);
                     };
 
                     // Caps the dialog's zoom so that, multiplied by the map's current scale

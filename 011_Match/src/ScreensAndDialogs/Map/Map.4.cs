@@ -310,7 +310,7 @@ namespace Match.ScreensAndDialogs.Map
 
 				if (type == FlyResourceType.SecretAreaItem)
 				{
-					UpdateSecretAreaProgressBar(withAnimation: false);
+					UpdateSecretAreaProgressBar(immediate: true);
 				}
 				else if (type == FlyResourceType.TicketManiaItem)
 				{

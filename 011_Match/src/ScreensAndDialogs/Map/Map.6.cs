@@ -8,6 +8,7 @@ using Match.Source.Utility;
 using static Match.Utility;
 using Newtonsoft.Json;
 using TravelMatch.Types;
+using TravelMatch.Types.Components;
 using Button = Lime.Button;
 using Community = Match.CommunityGoal.Community;
 using CommunityGoal = Match.CommunityGoal.CommunityGoal;
@@ -171,7 +172,7 @@ namespace Match.ScreensAndDialogs.Map
         /// </summary>
         protected IEnumerator<object> WaitForMapActivitiesTask()
         {
-            yield return Task.WaitWhile(delegate
+            yield return Task.WaitWhile(delegate()
             {
                 return !IsLoaded || !cityData.ArrivalShown ||
                        (travelJarBadge != null && !travelJarBadge.UpdateBalance) ||

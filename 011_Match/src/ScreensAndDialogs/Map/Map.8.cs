@@ -8,6 +8,7 @@ namespace Match.ScreensAndDialogs.Map
 	using static ScreensAndDialogs.TournamentDialog;
 	using SocialManager;
 	using static Toolbox;
+	using Toolbox = Match.Toolbox;
 	using TravelMatch.Types.Sam;
 	using Yuzu;
 	using City = Match.City;
@@ -350,7 +351,7 @@ namespace Match.ScreensAndDialogs.Map
 			anim.RunAnimation("Start");
 			// The building is removed at the HideBuilding marker, while the dust animation keeps
 			// playing on top of the plate.
-			while (!Toolbox.HasAnimationPassedMarkerOrStopped(anim, "HideBuilding"))
+			while (!anim.HasAnimationPassedMarkerOrStopped("HideBuilding"))
 				yield return 0;
 			onBuildingRemove.SafeInvoke();
 			// Yielding the widget waits until its animation has finished before unlinking it.
@@ -419,7 +420,7 @@ namespace Match.ScreensAndDialogs.Map
 				    i < BulletsController.Bullets.Count)
 				{
 					highlightButtons.Add(BulletsController.Bullets[i].Button);
-					if (cityData.IsLevelCurrent(i))
+					if (cityData.IsLevelCurrent(i, -1))
 						currentLevelIndex = highlightButtons.Count - 1;
 				}
 			}

@@ -246,7 +246,7 @@ namespace Match.ScreensAndDialogs.Map
 
             mainSection.Item("Get many Boosts and Power-ups", GetManyBoostsAndPowerUpsCheat);
 
-            mainSection.Item("Show help stuck friends dialog", () => SelectFriends.ShowHelpStuckFriends(), platforms: Platform.Gameroom | Platform.PC | Platform.Amazon | Platform.Google | Platform.iOS);
+            mainSection.Item("Show help stuck friends dialog", () => SelectFriends.ShowHelpStuckFriends(), supportedPlatforms: Platform.Gameroom | Platform.PC | Platform.Amazon | Platform.Google | Platform.iOS);
 
             mainSection.Item("help friends dialog", () =>
             {
@@ -255,7 +255,7 @@ namespace Match.ScreensAndDialogs.Map
                     ;
                 _ = new SelectFriends(SelectFriends.Type.HelpStuckFriends, prizeData, null,
                     "help_stuck_friends");
-            }, platforms: Platform.Gameroom | Platform.PC | Platform.Amazon | Platform.Google | Platform.iOS);
+            }, supportedPlatforms: Platform.Gameroom | Platform.PC | Platform.Amazon | Platform.Google | Platform.iOS);
 
             
             var gameScreenSection = menu.Section("Game Screen");

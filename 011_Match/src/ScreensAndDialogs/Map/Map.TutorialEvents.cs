@@ -354,9 +354,9 @@ namespace Match.ScreensAndDialogs.Map
 		// ExtraLives
 		public abstract class ExtraLivesEvent<T> : MapFlowEvent<T> where T : IMapInternals
 		{
-			protected ExtraLives @event;
+			protected ExtraLives.ExtraLives @event;
 
-			public ExtraLivesEvent(ExtraLives @event)
+			public ExtraLivesEvent(ExtraLives.ExtraLives @event)
 			{
 				this.@event = @event;
 			}
@@ -377,7 +377,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		public class ExtraLivesProlongationEvent<T> : ExtraLivesEvent<T> where T : IMapInternals
 		{
-			public ExtraLivesProlongationEvent(ExtraLives @event) : base(@event) { }
+			public ExtraLivesProlongationEvent(ExtraLives.ExtraLives @event) : base(@event) { }
 
 			public override bool ShowOnce => false;
 
@@ -392,7 +392,7 @@ namespace Match.ScreensAndDialogs.Map
 				if (map.HasBadgeManager) {
 					// First throws if no badge of this kind belongs to this event, so a badge
 					// manager must hold one whenever a prolongation request exists.
-					var badge = map.BadgeManager.Badges.OfType<Badge>().First(b => b.@event == @event);
+					var badge = map.BadgeManager.Badges.OfType<ExtraLives.Badge>().First(b => b.@event == @event);
 
 					// Scrolling must wait until hiding badges are gone; one frame plus a manual
 					// Update brings the layout up to date before the scroll target is measured.
@@ -421,7 +421,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		public class ExtraLivesFirstApplyEvent<T> : ExtraLivesEvent<T> where T : IMapInternals
 		{
-			public ExtraLivesFirstApplyEvent(ExtraLives @event) : base(@event) { }
+			public ExtraLivesFirstApplyEvent(ExtraLives.ExtraLives @event) : base(@event) { }
 
 			public override bool ShowOnce => false;
 
@@ -436,7 +436,7 @@ namespace Match.ScreensAndDialogs.Map
 
 					using (new LockingFrame(dialog.Root)) {
 						if (map.HasBadgeManager) {
-							var badge = map.BadgeManager.Badges.OfType<Badge>().First(b => b.@event == @event);
+							var badge = map.BadgeManager.Badges.OfType<ExtraLives.Badge>().First(b => b.@event == @event);
 
 							yield return map.BadgeManager.ShowExtraLivesBadgeFirstTimeTask(badge);
 						}
@@ -453,7 +453,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		public class ExtraLivesShopReopenEvent<T> : ExtraLivesEvent<T> where T : IMapInternals
 		{
-			public ExtraLivesShopReopenEvent(ExtraLives @event) : base(@event) { }
+			public ExtraLivesShopReopenEvent(ExtraLives.ExtraLives @event) : base(@event) { }
 
 			public override bool ShowOnce => false;
 
@@ -472,7 +472,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			private bool wasActive;
 
-			public ExtraLivesEndingEvent(ExtraLives @event) : base(@event)
+			public ExtraLivesEndingEvent(ExtraLives.ExtraLives @event) : base(@event)
 			{
 				// Sampled at construction, so an effect that is already inactive then never
 				// produces an ending.
@@ -515,7 +515,7 @@ namespace Match.ScreensAndDialogs.Map
 			public TrialLifeLifterPromoEvent()
 			{
 				@event = The.EventManager.TrialLifeLifter;
-				popup = new TrialLifeLifter.TrialLifeLifter.Popup(@event);
+				popup = new TrialLifeLifter.TrialLifeLifter.Popup(@event, null);
 			}
 
 			public override bool ShouldShow(Map map)
@@ -646,7 +646,7 @@ namespace Match.ScreensAndDialogs.Map
 				var expirationDialog = @event.Config.DiscountMode != TrialLifeLifter.TrialLifeLifter.Discount.DiscountMode.AfterEvent ||
 					 @event.Config.ExpirationSaleDuration.TotalSeconds == 0 ?
 					 new TrialLifeLifter.TrialLifeLifter.ExpirationDialog() :
-					 new TrialLifeLifter.TrialLifeLifter.PurchaseDialog();
+					 new TrialLifeLifter.TrialLifeLifter.PurchaseDialog(null);
 				yield return expirationDialog.WaitForDisappear();
 				// The expiration dialog may open further dialogs; the trial is finished only once
 				// the map is the top dialog again, so the lives and badge animations play on a

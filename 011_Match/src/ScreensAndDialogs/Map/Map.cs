@@ -110,7 +110,7 @@ namespace Match.ScreensAndDialogs.Map
 		protected internal Func<int, Lime.Node, bool> CustomBuiltKeyBuildingSetup;
 		protected internal Func<int, bool> CustomKeyBuildingClick = progressId => false;
 		protected internal Func<int, bool> OnAfterKeyBuildingContructed = progressId => false;
-		protected BeforeGoldRewardDelegate OnBeforeGoldReward = (bool clickOnGoldReward, Lime.Node NodeChain, ref int gold) => { };
+		protected BeforeGoldRewardDelegate OnBeforeGoldReward = delegate { };
 		protected Action OnAfterGoldReward = () => { };
 		protected GlobalMap preloadedGlobalMap;
 		private bool forceRefresh;
@@ -218,7 +218,7 @@ namespace Match.ScreensAndDialogs.Map
 		private bool livesWasNotFull;
 		private bool travelJarScreenShown;
 		private bool mustChangeSpotCutscene;
-		private MsgGroupStatus msgGroupStatus = MsgGroupStatus.Hide;
+		private MsgGroupStatus msgGroupStatus = MsgGroupStatus.None;
 		private Lime.Widget msgGroup;
 		private Lime.Task higlightTask;
 		private Lime.Widget gummyTournamentGroup;

@@ -764,19 +764,19 @@ namespace Match.ScreensAndDialogs.Map
 				() => The.Progress.Gold);
 
 			ResourceBindings["BtnGems"] = new ResourceBinding(
-				() => openShop.Invoke(ShopPages.Resources, builder => builder.RequestScrollToResources(ResourceType.Gems)),
+				() => openShop.Invoke(ShopPages.Resources, builder => builder.RequestScrollToResources(ResourceType.Gems, false)),
 				() => The.Progress.GemsResources);
 
 			ResourceBindings["BtnTech"] = new ResourceBinding(
-				() => openShop.Invoke(ShopPages.Resources, builder => builder.RequestScrollToResources(ResourceType.Tech)),
+				() => openShop.Invoke(ShopPages.Resources, builder => builder.RequestScrollToResources(ResourceType.Tech, false)),
 				() => cityData.TechResources);
 
 			ResourceBindings["BtnScience"] = new ResourceBinding(
-				() => openShop.Invoke(ShopPages.Resources, builder => builder.RequestScrollToResources(ResourceType.Science)),
+				() => openShop.Invoke(ShopPages.Resources, builder => builder.RequestScrollToResources(ResourceType.Science, false)),
 				() => cityData.ScienceResources);
 
 			ResourceBindings["BtnArt"] = new ResourceBinding(
-				() => openShop.Invoke(ShopPages.Resources, builder => builder.RequestScrollToResources(ResourceType.Art)),
+				() => openShop.Invoke(ShopPages.Resources, builder => builder.RequestScrollToResources(ResourceType.Art, false)),
 				() => cityData.ArtResources);
 
 			ResourceBindings["BtnVouchers"] = new ResourceBinding(

@@ -273,7 +273,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			IEnumerator<object> WaitForMarker(Node ani, string marker)
 			{
-				while (!Toolbox.HasAnimationPassedMarkerOrStopped(ani, marker))
+				while (!ani.HasAnimationPassedMarkerOrStopped(marker))
 				{
 					// Pauses the book animation whenever a dialog covers the map, and restores
 					// normal speed once the marker is passed or the animation stops.
@@ -333,7 +333,7 @@ namespace Match.ScreensAndDialogs.Map
 				if (((Moscow)m).rewardBullet != null)
 				{
 					yield return 3.0f;
-					m.ZoomAndFlyTo(((Moscow)m).rewardBullet, instantly: true);
+					m.ZoomAndFlyTo(((Moscow)m).rewardBullet, immediately: true);
 				}
 			}
 		}
@@ -403,7 +403,7 @@ namespace Match.ScreensAndDialogs.Map
 					// Waits four seconds here, against three in the Needles task, before flying to
 					// the reward bullet.
 					yield return 4.0f;
-					m.ZoomAndFlyTo(((Moscow)m).rewardBullet, instantly: true);
+					m.ZoomAndFlyTo(((Moscow)m).rewardBullet, immediately: true);
 				}
 
 			}

@@ -473,7 +473,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			if (desc.Cost.Any())
 			{
-				RefreshMoneyAndResources(refreshFlags: RefreshFlags.All);
+				RefreshMoneyAndResources(flags: RefreshFlags.All);
 			}
 			// Must be set before the zoom below, because MapScaleMax reads it.
 			isLastKeyBuildingAndRewardSequence = isAllKeyBuildingsBuilt;
@@ -620,7 +620,7 @@ namespace Match.ScreensAndDialogs.Map
 				var hasRewardsToCollect = true;
 				if (CanShowPopups())
 				{
-					ChildDialog = new BuildingInfoNew(city, buildingId, () => OnKeyBuildingInfoDialogClosed(buildingId), hasRewardsToCollect);
+					ChildDialog = new BuildingInfoNew(city, buildingId, () => OnKeyBuildingInfoDialogClosed(buildingId, true), hasRewardsToCollect);
 					yield return 0.25f;
 					OnBuildingInfoOpenedAfterConstruction(buildingId);
 					if (ChildDialog == null)

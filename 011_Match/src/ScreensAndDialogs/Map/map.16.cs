@@ -751,7 +751,7 @@ namespace Match.ScreensAndDialogs.Map {
 					return false;
 				}
 				// In HomeTown, a locked tier whose key tier is 2 counts as holding no item.
-				if (m.city == City.HomeTown && NormalLevelTracker.TierLocked (m.city, level) && m.levels.GetKeyTier (level) == 2) {
+				if (m.city == City.HomeTown && NormalLevelTracker.TierLocked (m.city, level, -1) && m.levels.GetKeyTier (level) == 2) {
 					return false;
 				}
 				if ((level < cityData.Levels.Count && cityData.Levels [level].KeyTierAlreadyCompleted) || m.GetTier (level) > m.levels.GetKeyTier (level)) {

@@ -25,7 +25,7 @@ public abstract class StartLevelPreloadedAsyncAssetDialog : AsyncDialog
 	/// away and the next PreloadAsset starts a new load.
 	/// </summary>
 	protected StartLevelPreloadedAsyncAssetDialog(StartLevelDialogData data, bool shouldShade = true)
-		: base((preloadingAsset != null) ? RequestInitializeForPreloaded(preloadingAsset) : RequestInitializeForPath("Shell/StartLevelDialogNEW"), "Show", Layer.Dialog, isGameplayDialog: false, DataTracking.PurchaseLocation.None, closeOnUnhandledTouch: true, shouldShade)
+		: base((preloadingAsset != null) ? RequestInitializeForPreloaded(preloadingAsset) : RequestInitializeForPath("Shell/StartLevelDialogNEW"), "Show", Layer.Dialog, false, DataTracking.PurchaseLocation.None, true, shouldShade)
 	{
 		preloadingAsset = null;
 		this.data = data;

@@ -39,7 +39,7 @@ namespace Match.Shop.Coins
                 eventQueue.Enqueue(new SlotClicked<RewardedVideoSlot> { Value = this });
             };
             ShowHideAni = new ShowHide(Root);
-            ShowHideAni.Show(onlyAnimation: true);
+            ShowHideAni.Show(true);
             yield break;
         }
 

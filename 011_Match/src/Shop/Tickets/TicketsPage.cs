@@ -63,7 +63,7 @@ namespace Match.Shop.Tickets
 			}
 			
 			if (@event.TicketMania.IsGoldenOfferActive()) {
-				if (@event.TicketMania.Config.GoldenOfferPurchaseType == TicketManiaConfig.GoldenOfferPurchaseTypeEnum.IAP) {
+				if (@event.TicketMania.Config.GoldenOfferPurchaseType == GoldenOfferPurchaseType.IAP) {
 					yield return new GoldenOfferIAPSlot(eventQueue);
 				} else {
 					yield return new GoldenOfferPearlsSlot(eventQueue);

@@ -336,7 +336,7 @@ namespace Match.Testing.BundleValidation
 					}
 					case "Kb": {
 						using (var stream = bundle.OpenFile(path, FileMode.Open)) {
-							GenericConfigLoader<List<KeyBuildingConfig>>.LoadFromStream(stream, path);
+							GenericConfigLoader<List<ScreensAndDialogs.Map.KeyBuildingConfig>>.LoadFromStream(stream, path);
 						}
 						break;
 					}

@@ -22,6 +22,9 @@ namespace TravelMatch.Types.Components
 		public Action OnDoubleTap;
 		public Func<bool> GetIsEnabled;
 
+		// Puts the double-tap group straight into its hidden state.
+		public void Hide() => TapGroup.GetNode(Owner)?.RunAnimation("Hidden", "ShowHide");
+
 		/// <summary>
 		/// Moves the click handler from the old owner's button to the new one, so a button is never
 		/// left holding it.

@@ -46,7 +46,23 @@ namespace TravelMatch.Types.Sam
 		Happiness,
 		Handshake,
 		Dances,
-		Attention
+		Attention,
+		Hint,
+		Joy,
+		ThinkingAndMove,
+		AllAnxious,
+		Hug,
+		Lose,
+		Talking,
+		PointRightTapAnywhere,
+		Speak,
+		Thinking1,
+		Celebrate,
+		Idle04,
+		Theta,
+		Will,
+		WelcomeBack,
+		Happy
 	}
 
 	/// <summary>

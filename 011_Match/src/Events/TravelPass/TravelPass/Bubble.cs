@@ -359,10 +359,10 @@ namespace Match.Events.TravelPass.TravelPass
                 var result = new TaskResult<bool>();
                 // The bind is stopped as soon as nextBindTarget is replaced by another call to
                 // BindTo.
-                yield return new[] {
+                yield return TaskExtensions.RunParallelAny(new[] {
                     nextBindTarget.BindTask(this, hidePredicate, result),
                     Task.Repeat(() => currentTarget == nextBindTarget)
-                }.RunParallelAny();
+                });
                 yield return hidePredicate;
                 if (result.Value)
                 {
