@@ -346,7 +346,7 @@ namespace Match
             return false;
         }
 
-        public void Save(Avatar avatar, bool shouldInvalidate = true)
+        public void Save(Avatars.Avatar avatar, bool shouldInvalidate = true)
         {
             // Validation runs before the avatar is copied into progress, so only the fixed version
             // is stored.

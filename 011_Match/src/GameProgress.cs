@@ -791,7 +791,7 @@ namespace Match
 
 		private int? totalLevelsCompleted;
 		private int? totalLevelsCompletedInFlow;
-		private Avatar userAvatar;
+		private Avatars.Avatar userAvatar;
 		private City? cachedCurrentCity;
 		private Task validateCachedCity;
 
@@ -949,13 +949,13 @@ namespace Match
 			return copy;
 		}
 
-		public Avatar UserAvatar {
+		public Avatars.Avatar UserAvatar {
 			get 
 			{
 				if (userAvatar == null)
 				{
 					var library = new AvatarLibrary(The.Config.AvatarsConfig);
-					userAvatar = new Avatar(this, library);
+					userAvatar = new Avatars.Avatar(this, library);
 
 					// Verify if the user avatar contains the Honorary frame, if it doesn't, updates the user avatar 
 					// to include the Honorary frame and saves only if the player is an honorary citizen.
@@ -966,7 +966,7 @@ namespace Match
 							userAvatar.SetAvatarElement(model);
 							library.Save(userAvatar, true);
 
-							userAvatar = new Avatar(this, library);
+							userAvatar = new Avatars.Avatar(this, library);
 						}
 
 						AvatarsProgress.HasHonoraryFrameBeenApplied = true;

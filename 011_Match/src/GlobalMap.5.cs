@@ -13,7 +13,6 @@ using static Match.BuildingRush;
 using Match.Tournament;
 using static Match.TravelJar;
 using static Match.Marathon;
-using Match.CommunityGoal;
 using static Match.DailyEvent;
 using static Match.DecorativeEvents.DecorativeEvent;
 using static Match.DecorativeEventsLite.DecorativeEventLite;

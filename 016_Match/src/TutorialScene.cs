@@ -2,18 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lime;
-using Sam = Match.Overworld.Sam;
+using TravelMatch.Types.Sam;
 using RainbowDash;
 
 namespace Match
 {
-	public class TutorialScene : ITutorial
+	public partial class TutorialScene : ITutorial
 	{
 		public readonly TutorialInfo Info;
 		public TutorialSceneDialog Dialog { get { return dialog; } }
 		public bool Closed { get { return dialog == null || dialog.IsClosed; } }
 
-		private Sam.Skin? skin;
+		private SamSkin? skin;
 		private TutorialSceneDialog dialog;
 		private Layer layer;
 
@@ -35,21 +35,22 @@ namespace Match
 		private Vector2? bottomSmallBubbleInitialPosition;
 		#endregion // Tutorial Bubbles Positions
 
-		public TutorialScene(TutorialInfo info, Layer layer, City? city = null, Sam.Skin? skin = null)
+		public TutorialScene(TutorialInfo info, Layer layer = Layer.DialogTutorial, City? city = null, SamSkin? samSkin = null, Frame customScene = null)
 		{
 			Info = info;
 			this.city = city;
-			this.skin = skin;
+			this.skin = samSkin;
+			this.customScene = customScene;
 			this.layer = layer;
 
 			// Only one tutorial may be shown at a time, so any open one is dropped without
 			// animation before this one registers itself.
-			if (TutorialDialog.Instance != null && !TutorialDialog.Instance.Closed)
+			if (Instance != null && !Instance.Closed)
 			{
-				TutorialDialog.Instance.Close(immediate: true);
+				Instance.Close(immediate: true);
 			}
 
-			TutorialDialog.Instance = this;
+			Instance = this;
 		}
 
 		public void ReloadFrame(Rectangle[] targetRectangles = null)
@@ -70,7 +71,7 @@ namespace Match
 
 				// Cached templates are shared by every scene, so each dialog works on a deep clone
 				// and never edits the cached frame.
-				Frame frameNode = (Frame)GetCachedFrame(options.Item1).DeepCloneFast();
+				Frame frameNode = (Frame)(customScene ?? GetCachedFrame(options.Item1)).DeepCloneFast();
 
 				var scaleGroupName = string.Format("{0}Group{1}", options.Item1, options.Item2);
 
@@ -469,11 +470,7 @@ namespace Match
 			             Info.CalcCircleAccentRadius() :
 			             Info.CircleAccentRadius;
 
-			var rect = Info.CalcTargetRect != null ?
-			           Info.CalcTargetRect() :
-			           Info.CalcTargetPoint != null ?
-			           					CreateRect(Info.CalcTargetPoint(), radius) :
-			            				new Rectangle(0, 0, 0, 0);
+			var rect = new Rectangle(0, 0, 0, 0);
 
 			return Info.CalcTargetRects != null ?
 			       Info.CalcTargetRects() :
@@ -494,8 +491,8 @@ namespace Match
 			// A missing skin falls back to the city's skin, so either skin or city must be set
 			// unless Intro is used.
 			dialog = new TutorialSceneDialog(frame, layer, Info.SafeText,
-											   Info.Intro ? Sam.Skin.Intro : (this.skin ?? this.city.GetSamSkin()),
-											   Info.SamAnimation ?? Sam.Animation.None);
+											   Info.Intro ? SamSkin.Intro : (this.skin ?? this.city.GetSamSkin()),
+											   Info.SamAnimation ?? SamAnimation.Def);
 
 			dialog.OrientationChanged += OrientationChanged;
 			dialog.CloseRequested += DialogRequestsClosing;
@@ -538,7 +535,7 @@ namespace Match
 				// frame is swapped.
 				if (invokeReleaseCallback)
 				{
-					TutorialDialog.Instance = null;
+					Instance = null;
 					Info.ReleaseCallback.SafeInvoke(this);
 				}
 			}

@@ -10,8 +10,6 @@ using Newtonsoft.Json;
 using TravelMatch.Types;
 using TravelMatch.Types.Components;
 using Button = Lime.Button;
-using Community = Match.CommunityGoal.Community;
-using CommunityGoal = Match.CommunityGoal.CommunityGoal;
 using MarbleEvent = Match.MarbleEvent;
 using Match.Events;
 using PrizeData = Match.PrizeData;

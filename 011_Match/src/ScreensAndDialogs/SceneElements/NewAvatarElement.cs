@@ -49,7 +49,7 @@ namespace Match.ScreensAndDialogs.SceneElements
 
 		public void SetUserAvatar(AvatarData avatarData)
 		{
-			new Avatar(avatarData).ApplyToWidget(root["NewAvatar"], GetSkin());
+			new Avatars.Avatar(avatarData).ApplyToWidget(root["NewAvatar"], GetSkin());
 		}
 
 		/// <summary>
@@ -78,7 +78,7 @@ namespace Match.ScreensAndDialogs.SceneElements
 			default:
 				return;
 			}
-			new Avatar(data).ApplyToWidget(root["NewAvatar"], GetSkin());
+			new Avatars.Avatar(data).ApplyToWidget(root["NewAvatar"], GetSkin());
 		}
 	}
 }
