@@ -86,7 +86,9 @@ namespace Match
 
 		public static double Sqr(double x) => x * x;
 
-		public static float Lerp(float t, float a, float b) => a + (b - a) * t;
+		public static float Lerp(float t, float a, float b) => Mathf.Lerp(t, a, b);
+
+		public static double Lerp(double t, double a, double b) => a + (b - a) * t;
 
 		public static int RoundTo(this int value, int step) => step <= 0 ? value : (int)Math.Round((double)value / step) * step;
 
@@ -99,6 +101,9 @@ namespace Match
 		}
 
 		public static T Random<T>(this IList<T> list) => list[Mathf.RandomInt(list.Count)];
+
+		/// <summary>An item of the list picked by the given generator, so a seeded generator repeats its picks.</summary>
+		public static T Random<T>(this IList<T> list, System.Random random) => list[random.Next(list.Count)];
 
 		public static T RandomOrDefault<T>(IList<T> list) => list == null || list.Count == 0 ? default : Random(list);
 

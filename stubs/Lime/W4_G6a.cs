@@ -36,7 +36,7 @@ namespace Lime
 	public static partial class Mathf
 	{
 		public static int RandomInt(this Random rng, int max) => rng.Next(max);
-		public static int RandomInt(Random rng, int min, int max) => (int)rng.NextInt64(min, max + 1L);
+		public static int RandomInt(Random rng, int min, int max) => RandomInt(min, max, rng);
 		public static Vector2 Abs(Vector2 v) => new Vector2(Math.Abs(v.X), Math.Abs(v.Y));
 		public static float Wrap(float v, float min, float max) => min + (((v - min) % (max - min)) + (max - min)) % (max - min);
 		public static int Truncate(this float v) => (int)v;

@@ -48,7 +48,7 @@ namespace Lime
 
 	public static partial class Mathf
 	{
-		public static float RandomFloat(this Random rng, float min, float max) => min + (max - min) * rng.NextSingle();
+		public static float RandomFloat(this Random rng, float min, float max) => RandomFloat(min, max, rng);
 	}
 
 	public enum LineCap
