@@ -12,6 +12,9 @@ namespace Match
 		[ProtoMember(1)]
 		public ActivityTracker VoluntaryViewsTracker = new ActivityTracker();
 
+		/// <summary>Ad revenue counted for the payer grade; progress records no ad revenue, so there is none.</summary>
+		public double GetRevenueForCurrentGrade() => 0;
+
 		[GeneratedCode("DeepCloneGenerator", "0.0.1")]
 		public AdvertisementProgress DeepClone()
 		{

@@ -141,6 +141,19 @@ namespace Match
 		public bool IsPortraitOrientation => ResolutionExtendedManager.Instance.GetMainWindowOrientationIsPortrait();
 		public Func<bool> ShouldDisplayAdsHandler;
 		public bool ChinaGameMode = false;
+		/// <summary>While on, the social features (sharing, posting) are hidden.</summary>
+		public bool NonSocialMode;
+		FrameRecorder recordedFrames;
+
+		/// <summary>Starts keeping the frames drawn, for a video.</summary>
+		public void StartRecordingFrames() => recordedFrames = new FrameRecorder();
+
+		public FrameRecorder StopRecordingFrames()
+		{
+			var frames = recordedFrames;
+			recordedFrames = null;
+			return frames;
+		}
 		public ChinaBuildTypeEnum ChinaBuildType = ChinaBuildTypeEnum.UNKNOWN;
 
 		// Only one instance of InternetConnectionMonitoringTask must be running.
@@ -742,9 +755,9 @@ namespace Match
 			LocalNotifications.OnWindowActivated();
 			Window.Activated += LocalNotifications.OnWindowActivated;
 
-			The.BrainCloud.Initialize(initSocket: true);
+			The.BrainCloud.Initialize(true);
 
-			World.Tasks.Add(DeleteAccount.TryDeletePendingSupplimentalAccounts());
+			World.Tasks.Add(BradeRen.DeleteAccount.TryDeletePendingSupplimentalAccounts());
 
 			Logger.Write("Application Created");
 
@@ -787,7 +800,7 @@ namespace Match
 			{
 				openglVersion = "unknown";
 			}
-			DataTracking.FireEvent("app", "glinfo", "", openglVersion);
+			DataTracking.FireEvent("app", "glinfo", "", openglVersion, 0);
 
 			CommonSocialManager.SetLoginPlacement(LoginPlacement.AppInitialization);
 
@@ -888,17 +901,17 @@ namespace Match
 			if (!The.ApplicationData.SplashAndIntroShown)
 			{
 				Logger.Info("Launching intro globe");
-				preloadedScreen = GlobalMap.Create(doIntro: true, destroyOnCloseIntro: false, showIslandIAPStoreOnShow: true, blockerMode: true);
+				preloadedScreen = GlobalMap.Create(intro: true, showManually: true);
 			}
 			else if (introBackgroundMusic)
 			{
 				Logger.Info("Launching minigame globe");
-				preloadedScreen = GlobalMap.Create(doIntro: false, destroyOnCloseIntro: false, showIslandIAPStoreOnShow: false, blockerMode: true, startBuildYourIsland: true);
+				preloadedScreen = GlobalMap.Create(showManually: true, islandMiniGame: true);
 			}
 			else
 			{
 				Logger.Info("Launching common globe");
-				preloadedScreen = GlobalMap.Create(doIntro: true, destroyOnCloseIntro: true, showIslandIAPStoreOnShow: false, blockerMode: true);
+				preloadedScreen = GlobalMap.Create(intro: true, showManually: true);
 			}
 
 			yield return preloadedScreen.WaitTillLoaded();
@@ -1433,7 +1446,7 @@ namespace Match
 																					// among unlocked cities, then completed puzzle
 																					// cities, then completed decorative events.
 																					autoDownload = true;
-																					foreach (var rscCity in Toolbox.EnumerateAvailableCitiesPriorityApplied())
+																					foreach (var rscCity in Toolbox.EnumerateAvailableCities())
 																					{
 																						var rscBundle = rscCity.GetBundle();
 																						if (rscBundle != null && !rscBundle.Installed && rscCity.IsUnlocked())
@@ -1754,7 +1767,7 @@ namespace Match
 				{
 					var sw = new Stopwatch();
 					sw.Start();
-					LocalNotifications.Schedule(print: false, updatePurchases: false, updateEnergyNotifications: false, force: true);
+					LocalNotifications.Schedule(false, false, false, true);
 					sw.Stop();
 					Logger.Write("[Diagnostic]: Scheduling local notifications: {0}ms", sw.ElapsedMilliseconds);
 				}
@@ -2020,7 +2033,7 @@ namespace Match
 			}
 
 			GameBoxManager.Instance.DownloadAllMessages();
-			Inbox.Instance.DownloadMessages();
+			Leanplum.Inbox.Inbox.Instance.DownloadMessages();
 			The.BrainCloud.CustomerSupport.PostFetchMessagesTask();
 			Logger.Info("=== PreloadFirstScreen ===");
 			yield return PreloadFirstScreenTask();
@@ -2229,7 +2242,7 @@ namespace Match
 						}
 
 						requestForDLCDownload = false;
-						bundle.StartDownload(autoDownload, respondToDownloadTooFrequentlyError: true);
+						bundle.StartDownload(autoDownload);
 						int fails = 0;
 						bool isNotFoundOnServer = false;
 						while (!bundle.Installed)
@@ -2269,7 +2282,7 @@ namespace Match
 								{
 									yield return 5;
 								}
-								bundle.StartDownload(autoDownload, respondToDownloadTooFrequentlyError: true);
+								bundle.StartDownload(autoDownload);
 							}
 							currentDownloadingDLCProgress = bundle.Progress;
 							yield return 1;

@@ -10,6 +10,12 @@ namespace Match
 		[ProtoMember(75)]
 		public Match.LVKB01.Model.AppData LVKB01Data = new Match.LVKB01.Model.AppData();
 
+		[ProtoMember(76)]
+		public Match.LVKB00.Model.AppData LVKB00Data = new Match.LVKB00.Model.AppData();
+
+		[ProtoMember(77)]
+		public Match.ScreensAndDialogs.Map.LasVegas.LasVegasData LasVegasData = new Match.ScreensAndDialogs.Map.LasVegas.LasVegasData();
+
 		/// <summary>Like SwitchProgress, but the new owner's progress is given (local replacement, server copy or fresh).</summary>
 		public void SwitchProgressTo(string owner, GameProgress progress)
 		{

@@ -353,6 +353,27 @@ namespace Match
 			yield return System.Threading.Tasks.Task.Run(() => Load(empty)).YieldUntilIsCompleted();
 		}
 		
+		/// <summary>A copy for the background save: the progress is cloned deeply, the other members are shared.</summary>
+		public object Clone()
+		{
+			var clone = (ApplicationData)MemberwiseClone();
+			clone.Progress = Progress?.DeepClone();
+			return clone;
+		}
+
+		/// <summary>Reads the data file at path (a file, or a folder holding one), its Yuzu form first when asked.</summary>
+		private static bool TryFindAndLoadProgressSync(bool useYuzu, string path, ref ApplicationData result)
+		{
+			var file = Directory.Exists(path) ? Path.Combine(path, GetDataFileName()) : path;
+			if (useYuzu)
+			{
+				result = new AsyncStorage(Path.GetDirectoryName(file), new YuzuStorageImplementation(Lime.Persistence.Format.Yuzu)).Load<ApplicationData>(Path.GetFileName(file) + "Yuzu", (p, exception) => DumpApplicationDataFile(p));
+			}
+			result ??= new AsyncStorage(Path.GetDirectoryName(file), new LegacyStorageImplementation()).Load<ApplicationData>(Path.GetFileName(file), (p, exception) => DumpApplicationDataFile(p));
+			result?.OnLoaded();
+			return result != null;
+		}
+
 		private static bool TryFindAndLoadProgress(bool useYuzu, ref ApplicationData result)
 		{
 			if (!AsyncStorageEnabled)
@@ -637,7 +658,7 @@ namespace Match
 			// With cheated time, LastTimeSeen is taken from real time.
 			if (Toolbox.CheatsEnabled() && TimeServer.CheatedTime.TotalSeconds > 0.0)
 			{
-				Progress.LastTimeSeen = TimeServer.GetTime(disableCheat: true);
+				Progress.LastTimeSeen = TimeServer.GetTime() - TimeServer.CheatedTime;
 			}
 			if (Toolbox.CheatsEnabled() && WelcomeBack.SetDaysSinceLastPlayed > 0)
 			{
@@ -885,7 +906,7 @@ namespace Match
 		}
 
 		/// <returns>true if progress was loaded</returns>
-		private bool TryLoadProfile(string owner, out GameProgress result)
+		internal bool TryLoadProfile(string owner, out GameProgress result)
 		{
 			GameProgress LoadSync()
 			{
@@ -1206,7 +1227,7 @@ namespace Match
 				yield return Task.WaitWhile(() => Lime.Localization.Dictionary.Count == 0);
 				if (force)
 				{
-					var d = new NoInternetConnectionDialog(Layer.Alert, isRestartOfflineDialog: true);
+					var d = new NoInternetConnectionDialog(Layer.Alert);
 					yield return d.WaitForDisappear();
 				}
 				else

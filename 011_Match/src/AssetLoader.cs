@@ -182,6 +182,7 @@ namespace Match
 		}
 
 		protected AssetResult assetResult;
+		protected readonly object disposeLock = new object();
 
 		public AssetLoader(string path) : base(path)
 		{
@@ -251,10 +252,19 @@ namespace Match
 		
 		protected void EndLoadAsset(ref T asset)
 		{
-			assetResult.OnLoaded(asset);
-			isLoaded = true;
-			isLoading = false;
+			lock (disposeLock) {
+				// A loader disposed while loading (no result left) lets go of what arrives.
+				if (assetResult == null) {
+					DisposeAfterLoad(ref asset);
+				} else {
+					assetResult.OnLoaded(asset);
+				}
+				isLoaded = true;
+				isLoading = false;
+			}
 		}
+
+		protected virtual void DisposeAfterLoad(ref T asset) => (asset as IDisposable)?.Dispose();
 
 		protected sealed override void LoadSyncInternal()
 		{

@@ -18,6 +18,7 @@ namespace Match
 
 		private readonly Queue<Action> scheduledActions = new Queue<Action>();
 		private volatile int idleThreadCount;
+		private List<Action> transaction;
 
 		public AssetLoaderThreadPool(string poolName, int? threadCount = null)
 		{
@@ -40,6 +41,10 @@ namespace Match
 		public void EnqueueWork(Action action)
 		{
 			lock (threadPoolLock) {
+				if (transaction != null) {
+					transaction.Add(action);
+					return;
+				}
 				// A pool thread with no idle peer runs the action inline instead of queuing it, so
 				// nested work from a busy pool can't deadlock waiting for itself.
 				if (idleThreadCount > 0 || !IsPoolThread(Thread.CurrentThread)) {
@@ -70,6 +75,42 @@ namespace Match
 			};
 			aggregateAssetBundle?.LockAttaching();
 			EnqueueWork(wrapWork);
+		}
+
+		/// <summary>Holds the work enqueued until EndTransaction, which hands it to the workers together.</summary>
+		public void BeginTransaction()
+		{
+			lock (threadPoolLock) {
+				transaction ??= new List<Action>();
+			}
+		}
+
+		public void EndTransaction()
+		{
+			List<Action> actions;
+			lock (threadPoolLock) {
+				actions = transaction;
+				transaction = null;
+			}
+			actions?.ForEach(EnqueueWork);
+		}
+
+		/// <summary>Steps the coroutine on a worker, with the caller's asset bundle, until it ends; the predicate waits for that.</summary>
+		public TaskExtensions.FastWaitPredicate RunTaskAssetsSafe(IEnumerator<object> steps, float delta = 0f, bool yieldBetweenSteps = true)
+		{
+			var ended = false;
+			EnqueueAssetsSafeWork(() => {
+				try {
+					for (var task = new Lime.Task(steps); !task.Completed; task.Advance(delta)) {
+						if (yieldBetweenSteps) {
+							Thread.Yield();
+						}
+					}
+				} finally {
+					ended = true;
+				}
+			});
+			return TaskExtensions.FastWaitPredicate.WaitWhile(() => !ended);
 		}
 
 		public IEnumerator<object> EnqueueAssetsSafeWorkAndWait(Action action)

@@ -301,6 +301,9 @@ namespace Match
             }
         }
 
+        public AvatarElementModel GetModelByAvatarElementId(string id) =>
+            TryGetModelByAvatarElementId(id, out var model) ? model : throw new KeyNotFoundException($"No avatar element {id}");
+
         public bool TryGetModelByAvatarElementId(string id, out AvatarElementModel model)
         {
             model = EnumerateAllElementsModel().FirstOrDefault(element => element.Id == id);

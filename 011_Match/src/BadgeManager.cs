@@ -598,5 +598,31 @@ namespace Match
 			buttonDownDisabled = false;
 			buttonDownGroup.Visible = buttonDownGroupVisibleSaved;
 		}
+
+		/// <summary>
+		/// Badges take no taps until EnableButtons; with withScrollButtons the scroll buttons don't either.
+		/// </summary>
+		public void DisableButtons (bool withScrollButtons)
+		{
+			SetButtonsEnabled (false, withScrollButtons);
+		}
+
+		public void EnableButtons ()
+		{
+			SetButtonsEnabled (true, true);
+		}
+
+		void SetButtonsEnabled (bool enabled, bool withScrollButtons)
+		{
+			foreach (var badge in badges) {
+				if (badge.Root != null) {
+					badge.Root.Enabled = enabled;
+				}
+			}
+			if (withScrollButtons) {
+				buttonUpGroup.Enabled = enabled;
+				buttonDownGroup.Enabled = enabled;
+			}
+		}
 	}
 }

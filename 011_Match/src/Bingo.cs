@@ -309,7 +309,7 @@ namespace Match
 				The.EventManager.ActualBingo.IsCompleted()
 					? "[25686] You've completed all Bingo Rounds! Thank you for playing!"
 					: "[25687] The Gummy Bingo event is over! Thanks for playing!",
-				null, null, null, null, SamSkin.Sam, SamAnimation.Happy, SocialManager.LoginPlacement.Unknown, "");
+				null, null, null, null, SamSkin.Default, SamAnimation.Happy, SocialManager.LoginPlacement.Unknown, "");
 		}
 
 		public virtual void StartNewRound(BingoProgress progress)
@@ -1287,7 +1287,7 @@ namespace Match
 							};
 					}
 				};
-				var tutorial = new TutorialScene(info, Layer.DialogTutorial, null, SamSkin.SamReef, this.tutorialScene);
+				var tutorial = new TutorialScene(info, Layer.DialogTutorial, null, SamSkin.Reef, this.tutorialScene);
 				tutorial.ReloadFrame();
 				tutorial.Dialog.Root["CloseButton"].Clicked += delegate
 				{
@@ -1302,7 +1302,7 @@ namespace Match
 
 			private IEnumerator<object> ShowGiftDiagram()
 			{
-				var diagram = new GiftDialog(The.Progress.GetCurrentCity(), "BingoBall", "[23430] Here some Bingo Balls to get started!", 2, null, SamSkin.SamReef);
+				var diagram = new GiftDialog(The.Progress.GetCurrentCity(), "BingoBall", "[23430] Here some Bingo Balls to get started!", 2, null, SamSkin.Reef);
 				diagram.Root["BallGroup"].RunAnimation("Letter", "State");
 				yield return diagram.WaitForDisappear();
 			}
@@ -3192,7 +3192,7 @@ namespace Match
 					Text = "[25689]Now you know everything about Gummy Bingo! Go play levels with Bingo balls and don't lose to collect it!",
 					SamAnimation = SamAnimation.WelcomeBack
 				};
-				var tutorial = new TutorialScene(info, Layer.DialogTutorial, null, SamSkin.SamReef);
+				var tutorial = new TutorialScene(info, Layer.DialogTutorial, null, SamSkin.Reef);
 				tutorial.ReloadFrame();
 				yield return tutorial.Dialog.WaitForDisappear();
 			}
@@ -3511,7 +3511,7 @@ namespace Match
 			{
 				var tournament = The.EventManager.EoCTournament;
 				var tournamentProgress = tournament.GetTournamentProgress();
-				if (tournamentProgress == null || tournament.Config.KillSwitch == TournamentConfigExtensions.KillSwitchState.On)
+				if (tournamentProgress == null || tournament.Config.KillSwitch != 0)
 				{
 					return false;
 				}

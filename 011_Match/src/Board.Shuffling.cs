@@ -168,7 +168,7 @@ namespace Match
 				"Shuffle",
 				null,
 				0f,
-				SoundInstance.Priority.Normal,
+				50,
 				1f,
 				0.5f, // minPitch
 				1f, // maxPitch
@@ -689,7 +689,7 @@ namespace Match
 				carpetAnimation.Position = CellCenter(cell.Position);
 				animatedCarpetShowing[cell.Position.X, cell.Position.Y] = carpetAnimation;
 				carpetAnimation.RunAnimation("Grow");
-				SoundManager.Instance.PlaySound("Slime_" + Mathf.RandomInt(1, 5), null, 0f, SoundInstance.Priority.Normal, 1f, 0.5f, 1f, false);
+				SoundManager.Instance.PlaySound("Slime_" + Mathf.RandomInt(1, 5), null, 0f, 50, 1f, 0.5f, 1f, false);
 				carpetAnimation.AnimationStopped += () => {
 					carpetAnimation.UnlinkAndDispose();
 					animatedCarpetShowing[cell.Position.X, cell.Position.Y] = null;
@@ -796,7 +796,7 @@ namespace Match
 				var volume = 1f;
 				foreach (var k in pairs) {
 					tasks.Add(Task.Delay(k.Item2 * 0.1f, () => {
-						SoundManager.Instance.PlaySound("Generator_Regular_Shutdown", null, volume, default(SoundInstance.Priority), 1f, 1f, 1f, false);
+						SoundManager.Instance.PlaySound("Generator_Regular_Shutdown", null, volume, 0, 1f, 1f, 1f, false);
 						// The first shutdown sound plays at volume 1 and each later one gets 1
 						// less, so only the first is heard.
 						volume -= 1;

@@ -10,8 +10,8 @@ namespace Match
 {
 	public class BoosterOrPowerUpItemInfo
 	{
-		public bool IsBooster => Booster != BoosterType.INVALID;
-		public bool IsPowerUp => PowerUp != PowerUpType.INVALID;
+		public bool IsBooster => Booster != (BoosterType)(-1);
+		public bool IsPowerUp => PowerUp != (PowerUpType)(-1);
 
 		public readonly string Type;
 		public readonly int[] Quantities;
@@ -23,7 +23,7 @@ namespace Match
 		public BoosterOrPowerUpItemInfo(BoosterType type)
 		{
 			Booster = type;
-			PowerUp = PowerUpType.INVALID;
+			PowerUp = (PowerUpType)(-1);
 			Type = type.ToString();
 			// Missing prices become an empty array, so Prices.Length can be read safely and later
 			// code sees no packs.
@@ -43,7 +43,7 @@ namespace Match
 		/// </summary>
 		public BoosterOrPowerUpItemInfo(PowerUpType type, bool useCompactShopInfo = false)
 		{
-			Booster = BoosterType.INVALID;
+			Booster = (BoosterType)(-1);
 			PowerUp = type;
 			Type = type.ToString();
 			Prices = (useCompactShopInfo ? PowerUps.GetPackPricesForCompactShop(type) : PowerUps.GetPackPrices(type)) ?? Array.Empty<int>();

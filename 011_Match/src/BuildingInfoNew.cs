@@ -160,7 +160,7 @@ namespace Match
 					ChestBonusConfig[] notNullBonusConfigs = The.Config.KeyBuildingInfoShareBonus.Where(b => ChestBonus.IsAvailable(b.Type)).ToArray();
 					if (notNullBonusConfigs.Length > 0)
 					{
-						bonus = cityBonuses[id] = notNullBonusConfigs.Random().TryGenerateBonus(generateRandom: true);
+						bonus = cityBonuses[id] = notNullBonusConfigs.Random().TryGenerateBonus(true);
 					}
 				}
 				if(bonus != null)

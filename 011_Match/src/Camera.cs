@@ -16,6 +16,8 @@ namespace Match
             Horizontal = 1,
             HorizontalMixed = 2,
             Captured = 3,
+            Disabled = 4,
+            Keyboard = 5,
         }
         public ScrollMode ScrollingMode { get; set; } = ScrollMode.Captured;
 

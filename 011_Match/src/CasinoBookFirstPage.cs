@@ -75,7 +75,7 @@ namespace Match
 		{
 			yield return dialog.WaitForDisappear();
 
-			this.editor = Toolbox.MakeEditor(this.Root["UserName"] as SimpleText);
+			this.editor = EditorHelper.Create(this.Root["UserName"] as SimpleText);
 			this.editor.FocusableWidget.SetFocus();
 
 			this.Root.Tasks.Add(this.OnEnterUsernameTask);

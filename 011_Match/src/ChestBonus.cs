@@ -109,6 +109,9 @@ public class ChestBonus: ICloneable, IDeepEquals<ChestBonus>
     }
 
     public bool IsAvatarElement => Type == ChestBonusType.AvatarElement;
+    public bool IsExtraLives => Type is ChestBonusType.ExtraLives1 or ChestBonusType.ExtraLives2 or ChestBonusType.ExtraLives6;
+    /// <summary>A spot skin that names its area, spot and skin, not one picked at random.</summary>
+    public bool IsExactBuildYourIslandSkin() => Type == ChestBonusType.BuildYourIslandSpotSkin && AreaId != null && SpotId != null && SkinId != null;
 
     public override string ToString()
     {
@@ -488,7 +491,7 @@ public class ChestBonus: ICloneable, IDeepEquals<ChestBonus>
                 break;
 
             case ChestBonusType.BingoBall:
-                The.EventManager.ActualBingo.GenerateBingoBalls(Amount, isCountedToStatistics: true);
+                The.EventManager.ActualBingo.GenerateBingoBalls(Amount);
                 break;
             
             case ChestBonusType.BuildYourIslandTickets:

@@ -294,6 +294,9 @@ namespace Match
 
 	public static class ChestBonusExtensions
 	{
+		public static bool ContainsAvatar(this IEnumerable<ChestBonus> rewards, Avatars.AvatarElementData data) =>
+			rewards.Any(r => r.IsAvatarElement && r.AvatarElementId == data.Id);
+
 		public static List<ChestBonus> WithBingoBalls(this List<ChestBonus> rewards)
 		{
 			if (rewards.Count != 0

@@ -186,6 +186,15 @@ namespace Match
         ExtraLives6,
 
         [ProtoEnum]
-        AvatarElement
+        AvatarElement,
+
+        [ProtoEnum]
+        AvatarFrame,
+
+        [ProtoEnum]
+        CreatureGuide_BBRE,
+
+        [ProtoEnum]
+        CreatureGuide_BBRH
     }
 }

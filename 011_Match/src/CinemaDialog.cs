@@ -28,7 +28,7 @@ namespace Match
         void ShowNoRenraTecVideoAlert ()
         {
             if (!Toolbox.IsNetworkAvailable ()) {
-                var noInternetDialog = new NoInternetConnectionDialog (true);
+                var noInternetDialog = new NoInternetConnectionDialog ();
             } else {
                 new AlertDialog ("[8166]No Renratec video available at the time.".Localize ());
             }

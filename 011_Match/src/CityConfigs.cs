@@ -135,9 +135,20 @@ namespace Match
 			return Task.Run(() => Get(city));
 		}
 
+		static LasVegasConfig lvConfig;
+
+		public static LasVegasConfig GetLVConfig()
+		{
+			if (lvConfig == null)
+				using (var stream = CfgManager.OpenConfigFile("LasVegasKB/Config.txt"))
+					lvConfig = Match.ConfigParser.GenericConfigLoader<LasVegasConfig>.LoadFromStream(stream, "LasVegasKB/Config.txt");
+			return lvConfig;
+		}
+
 		public static void Invalidate()
 		{
 			Toolbox.DebugLog($"[{nameof(CityConfigs)}]: Invalidated");
+			lvConfig = null;
 			// Configs already handed out stay in use. Only later calls to Get rebuild them.
 			configs.Clear();
 		}

@@ -387,6 +387,8 @@ namespace Match
 			}
 		}
 
+		public bool IsSecondaryLevelActivated(string id) => int.TryParse(id, out var i) && i >= 0 && i < SecondaryLevels.Count && SecondaryLevels[i].Status == SecondaryLevelStatus.Activated;
+
 		public bool IsLevelCompleted(int level)
 		{
 			return IsLevelCompleted(level, -1);
@@ -513,6 +515,8 @@ namespace Match
 			var keyBuildingsOpened = numLevels / 10;
 			return id < keyBuildingsOpened;
 		}
+
+		public bool IsLastKeyBuildingOpened(City city) => IsKeyBuildingOpened(city.GetConfigLight().KeyBuildingsCount - 1, city);
 
 		/// <summary>
 		/// Generates new daily event. Returns true on success. May fail if an error happened

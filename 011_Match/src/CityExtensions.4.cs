@@ -24,7 +24,7 @@ public static partial class CityExtensions
 			// lookup for that city.
 			return city switch {
 				City.MutableCity or
-					City.WeekendGetawayCity => city.GetConfig().KeyBuildings,
+					City.WeekendGetawayCity => ReskinnableCityConfig.GetConfig(city).KeyBuildings,
 
 				City.Seattle => Seattle.KbConfigs,
 				City.ComicCon => ComicCon.KbConfigs,
@@ -104,7 +104,7 @@ public static partial class CityExtensions
 			};
 		}
 		else
-			return city.GetConfig().KeyBuildings;
+			return ReskinnableCityConfig.GetConfig(city).KeyBuildings;
 	}
 
 	/// <summary>

@@ -11,7 +11,7 @@ public static partial class CityExtensions
 	/// variants by remainder, so consecutive values cycle through them. Everest is checked before
 	/// the switch and always gets its single sequence.
 	/// </summary>
-	public static void SetupCornerstoneTextures(this City city, Board board, int num)
+	public static void SetupCornerstoneTextures(this City city, Board board, int num = 0)
 	{
 		if (city.IsEverest())
 		{

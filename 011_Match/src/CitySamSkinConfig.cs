@@ -88,7 +88,7 @@ namespace Match
 				}
 				// Each key is the city id, so it is handed to InitCity; entries are unusable for
 				// GetCity until this runs.
-				foreach (var (k, v) in samSkinConfigs)
+				foreach (var (k, v) in (IDictionary<string, CitySamSkinConfig>)samSkinConfigs)
 				{
 					v.InitCity(k);
 				}

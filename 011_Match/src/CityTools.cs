@@ -164,9 +164,9 @@ namespace Match
 				for (var i = 0; i < data.ResourceBuildings.Count; i++)
 				{
 					var resourceBuilding = data.ResourceBuildings[i];
-					if (resourceBuilding.Type == ResourceBuildingType.NotChosen)
+					if (resourceBuilding.Type == ResourceBuildingType.None)
 					{
-						resourceBuilding.Type = config.ResourceBuildings[i].SpecificType != ResourceBuildingType.NotChosen
+						resourceBuilding.Type = config.ResourceBuildings[i].SpecificType != ResourceBuildingType.None
 							? config.ResourceBuildings[i].SpecificType : ResourceBuildingType.Generator;
 						resourceBuilding.LastResourcesCollectedTime = TimeServer.GetTime(false);
 					}

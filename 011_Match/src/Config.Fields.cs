@@ -1609,7 +1609,7 @@ namespace Match
 		public bool ShopAdCoinPayoutShouldLimitNonPayers;
 		public int ShopBestValueCoinPack;
 		public int ShopBestValueVoucherPack;
-		public int[] ShopCoinPackAmounts;
+		public int[] ShopCoinPackAmounts, ShopCoinPackAmountsPH, ShopCoinPackAmountsPHa, ShopCoinPackAmountsPHa2;
 		public bool ShopCoinPacksDescendingOrder;
 		public int ShopMostPopularCoinPack;
 		public int ShopMostPopularVoucherPack;

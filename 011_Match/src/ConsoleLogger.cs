@@ -13,7 +13,8 @@ namespace Match
 		/// Defaults to the complement of None, so levels are enabled before any saved settings are
 		/// loaded.
 		/// </summary>
-		[YuzuRequired] public LogLevel LogLevel = ~LogLevel.None;
+		[YuzuRequired] public LogLevel LogLevel = DefaultLogLevel;
+		public const LogLevel DefaultLogLevel = ~LogLevel.None;
 
 		public static string LogSettingsPath {
 			get { return Path.Combine(Toolbox.GetDataDirectory(DataDirectoryType.Documents), "LogSettings.json"); }

@@ -90,5 +90,14 @@ namespace Match
 			}
 			yield return to;
 		}
+
+		/// <summary>As <see cref="SinMotion"/>, eased along a square root: fast at first, slow at the end.</summary>
+		public static IEnumerable<float> SqrtMotion(float time, float from, float to)
+		{
+			for (float t = 0; t < time; t += Current?.Delta ?? Lime.Task.Current?.Delta ?? time) {
+				yield return from + (to - from) * (float)Math.Sqrt(t / time);
+			}
+			yield return to;
+		}
 	}
 }

@@ -377,6 +377,8 @@ namespace Match
         public static DLCBundle TeamTournament;
         public static DLCBundle TimeTrial;
         public static DLCBundle GummyOlympics;
+        public static DLCBundle TravelPass;
+        public static DLCBundle MagicHat;
         public static DLCBundle DecorativeEventCommon;
         public static DLCBundle VipAccount;
         public static DLCBundle CityResourceOfferPack;
@@ -773,9 +775,11 @@ namespace Match
             DLCBundles.TeamTournament = CreateBundle("TeamTournament", null, true, () => false);
             DLCBundles.TimeTrial = CreateBundle("TimeTrial", null, true, () => false);
             DLCBundles.GummyOlympics = CreateBundle("GummyOlympics", null, true, () => false);
+            DLCBundles.MagicHat = CreateBundle("MagicHat", null, true, () => false);
             DLCBundles.DecorativeEventCommon = CreateBundle("DecorativeEventCommon", null, true, () => false);
             DLCBundles.BuildYourIsland = CreateBundle("BuildYourIsland", null, true, () => false);
             DLCBundles.VipAccount = CreateBundle("VipAccount", null, true, () => false);
+            DLCBundles.TravelPass = CreateBundle("TravelPass", null, true, () => false);
             // The bundle name is "CityResourceOffer", not the field name.
             DLCBundles.CityResourceOfferPack = CreateBundle("CityResourceOffer", null, true, () => false);
             DLCBundles.Main = CreateBundle("Main", null, true, () => false);
@@ -847,6 +851,11 @@ namespace Match
                 return bundle;
             }
         }
+
+        /// <summary>
+        /// The mutable city is a reskinnable city: its bundle is the reskinnable bundle of the id.
+        /// </summary>
+        public static DLCBundle GetMutableCityBundle(string id) => GetReskinnableCityBundle(id);
 
         /// <summary>
         /// Returns a pending replacement still waiting to install, or null when none waits.

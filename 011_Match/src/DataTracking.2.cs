@@ -55,7 +55,7 @@ namespace Match
 
 		public class CollectData
 		{
-			public int Coins, Art, Tech, Science, Tickets;
+			public int Coins, Art, Tech, Science, Tickets, Pearls;
 		}
 
 		public class CollectStats : StatGroup
@@ -67,6 +67,7 @@ namespace Match
 				Set("collect_tech", data.Tech);
 				Set("collect_science", data.Science);
 				Set("collect_tickets", data.Tickets);
+				Set("collect_pearls", data.Pearls);
 			}
 
 			public CollectStats(IEnumerable<ChestBonus> bonuses)
@@ -79,9 +80,9 @@ namespace Match
 
 		public class GiftingStats : StatGroup
 		{
-			public GiftingStats(LORVOZAServices.RequestType requestType, string recipientRaveId, string senderRaveId)
+			public GiftingStats(string requestType, string recipientRaveId, string senderRaveId)
 			{
-				Set("gift_type", requestType.ToString());
+				Set("gift_type", requestType);
 				Set("gift_recipient", recipientRaveId);
 				Set("gift_sender", senderRaveId);
 			}

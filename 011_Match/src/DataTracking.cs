@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
+using Foundation;
 
 namespace Match
 {
@@ -14,7 +16,7 @@ namespace Match
 			None, Promo, Extension, BuildYourIsland, StartLevel, Shop, Passport, Map, GlobalMap, GameScreen, ConversionOffers
 		}
 
-		public static void FireEvent(string state, string region, string subject, string action, int value, params StatGroup[] statGroups)
+		public static void FireEvent(string state, string region, string subject = "", string action = "", int value = 0, params StatGroup[] statGroups)
 		{
 			var fields = new Dictionary<string, object>();
 			foreach (var group in statGroups.Where(g => g != null)) {
@@ -29,8 +31,25 @@ namespace Match
 		public abstract class StatGroup
 		{
 			internal readonly Dictionary<string, object> Fields = new Dictionary<string, object>();
+			readonly string name;
+
+			protected StatGroup(string name = null) => this.name = name;
 
 			protected void Set(string key, object value) => Fields[key] = value;
+
+			/// <summary>The fields are set when the group is made, so nothing is left to build.</summary>
+			public void TryBuild() { }
+
+			public virtual bool HasValue => Fields.Count > 0;
+
+			public virtual void ToString(StringBuilder sb, int indent)
+			{
+				foreach (var field in Fields) {
+					sb.Append(' ', indent).Append(name).Append(name == null ? "" : ".").Append(field.Key).Append(" = ").Append(field.Value).AppendLine();
+				}
+			}
+
+			public virtual NSDictionary ToNSDictionary() => NSDictionary.FromObjectsAndKeys(Fields.Values.Select(v => (object)v?.ToString()).ToArray(), Fields.Keys.ToArray());
 		}
 
 		public class StandardStats : StatGroup
@@ -69,6 +88,17 @@ namespace Match
 		public class EventStats : StatGroup
 		{
 			public EventStats(params Event[] events) => Set("events", string.Join(",", events.Select(e => e.GetType().Name)));
+		}
+
+		/// <summary>The memory game's counters from the progress.</summary>
+		public class MemoryGameStats : StatGroup
+		{
+			public MemoryGameStats()
+			{
+				var progress = The.Progress.MemoryGameProgress;
+				Set("memory_game_played", progress.TimesPlayed);
+				Set("memory_game_completed", progress.TimesCompleted);
+			}
 		}
 
 		public class LocationStats : StatGroup

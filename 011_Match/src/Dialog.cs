@@ -316,6 +316,25 @@ public class Dialog : IDisposable
 	{
 	}
 
+	/// <summary>For the dialog's life, a tap on the cheats hot spot opens a menu with the debug info.</summary>
+	protected void AddDefaultCheatsMenu() => Root.Tasks.Add(Task.Repeat(() => {
+		if (WasCheatsHotSpotClicked()) {
+			var menu = new RainbowDash.Menu(The.World, 31);
+			Toolbox.AddDebugInfoMenu(menu);
+			menu.Show();
+		}
+		return true;
+	}));
+
+	/// <summary>Runs the node's orientation marker for this screen: the custom one, else the iPhone X, 4:3 or narrow one where
+	/// the screen is so, else the plain one.</summary>
+	protected virtual void ApplyOrientationAnimation(Node node, string name, string preferredCustom, string preferredNarrow, string preferredIPad, string preferredExtraWide, string preferredIPhoneX)
+	{
+		bool Run(string marker) => marker != null && node.TryRunAnimation(marker);
+		var _ = Run(preferredCustom) || Toolbox.IsIPhoneX() && Run(preferredIPhoneX) || The.Application.IsWindowSize4x3 && Run(preferredIPad)
+			|| The.Application.IsWindowSizeNarrow && Run(preferredNarrow) || Run(name);
+	}
+
 	protected bool WasCheatsHotSpotClicked()
 	{
 		// The hot spot is the open 50x50 square at the top-left corner. Its edges at 0 and 50 do

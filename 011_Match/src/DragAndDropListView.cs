@@ -215,7 +215,7 @@ namespace Match
 
 		public IEnumerator<Widget> GetEnumerator()
 		{
-			return listView.GetEnumerator();
+			return listView.Cast<Widget>().GetEnumerator();
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()

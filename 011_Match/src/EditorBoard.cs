@@ -30,6 +30,9 @@ namespace Match
 		ITexture discrepantCellTexture;
 		ITexture fallDirectionTexture;
 		ITexture boxBlurredTexture;
+		ITexture[] highlightTextures = { new SerializableTexture("Shell/Board/Items/Add"), new SerializableTexture("Shell/Board/Items/VWallHighlight"), new SerializableTexture("Shell/Board/Items/HWallHighlight") };
+		ITexture randomItemTexture = new SerializableTexture("Shell/Board/Items/Random");
+		Frame frame => hdl;
 		public static readonly Color4 LightBlue = new Color4(128, 255, 255);
 
 		public Action OnBoardChanged;
@@ -340,9 +343,9 @@ namespace Match
 			return lastSavedIndex != undoRedoIndex;
 		}
 
-		public override void Attach(Frame frame)
+		public override void Attach(Frame frame, bool legacyBoardUpdates)
 		{
-			base.Attach(frame);
+			base.Attach(frame, legacyBoardUpdates);
 			if (cornerstoneTargets != null)
 			{
 				foreach (Widget c in cornerstoneTargets)
@@ -584,7 +587,7 @@ namespace Match
 				LongboardActiveArea area = LongboardActiveAreas[i];
 				Vector2 inset = Vector2.Zero;
 				Vector2 outset = Vector2.Zero;
-				if (area.Direction == Direction.None)
+				if (area.Direction == LongboardDirection.Vertical)
 				{
 					first.Y = area.First;
 					last.Y = area.Last;
@@ -768,7 +771,7 @@ namespace Match
 						else
 						{
 							// Under the ice bomb tool, items of kind -9 do not get a timer.
-							if ((CurrentTool != EditorTool.IceBomb) || (cell.Item.kind != -9))
+							if ((CurrentTool != EditorTool.IceBomb) || (cell.Item.kind != ItemKind.BlockerBomb))
 							{
 								// A new timer starts at 3 turns and each further click adds one.
 								// Example: clicks on a plain item give 3, then 4, then 5.
@@ -826,7 +829,7 @@ namespace Match
 				if (cell.Item != null)
 				{
 					// Only item kinds 0 and above, or random items, can carry a bonus.
-					if (cell.Item.kind >= 0 || cell.Item.kind == ItemRandom)
+					if (cell.Item.kind >= 0 || cell.Item.kind == ItemKind.Random)
 					{
 						// Bonuses cycle None, then Horizontal, then Vertical, then Area, then back
 						// to Horizontal. None is only reached through erasing.
@@ -1011,42 +1014,42 @@ namespace Match
 						{
 							// Control applies the change to every trash item of the clicked kind
 							// on the board.
-							if (cell.Item.kind == -13)
+							if (cell.Item.kind == ItemKind.Trash1)
 							{
-								EnumerateCells().Where(c => c.Item != null && c.Item.kind == cell.Item.kind).ToList().ForEach(c => c.Item.kind = -14);
+								EnumerateCells().Where(c => c.Item != null && c.Item.kind == cell.Item.kind).ToList().ForEach(c => c.Item.kind = ItemKind.Trash2);
 							}
 							else
 							{
-								if (cell.Item.kind == -14)
+								if (cell.Item.kind == ItemKind.Trash2)
 								{
-									EnumerateCells().Where(c => c.Item != null && c.Item.kind == cell.Item.kind).ToList().ForEach(c => c.Item.kind = -15);
+									EnumerateCells().Where(c => c.Item != null && c.Item.kind == cell.Item.kind).ToList().ForEach(c => c.Item.kind = ItemKind.Trash3);
 								}
 								else
 								{
-									if (cell.Item.kind == -15)
+									if (cell.Item.kind == ItemKind.Trash3)
 									{
-										EnumerateCells().Where(c => c.Item != null && c.Item.kind == cell.Item.kind).ToList().ForEach(c => c.Item.kind = -13);
+										EnumerateCells().Where(c => c.Item != null && c.Item.kind == cell.Item.kind).ToList().ForEach(c => c.Item.kind = ItemKind.Trash1);
 									}
 								}
 							}
 						}
 						else if (!TrashToolLocked)
 						{
-							if (cell.Item.kind == -13)
+							if (cell.Item.kind == ItemKind.Trash1)
 							{
-								cell.Item.kind = -14;
+								cell.Item.kind = ItemKind.Trash2;
 							}
 							else
 							{
-								if (cell.Item.kind == -14)
+								if (cell.Item.kind == ItemKind.Trash2)
 								{
-									cell.Item.kind = -15;
+									cell.Item.kind = ItemKind.Trash3;
 								}
 								else
 								{
-									if (cell.Item.kind == -15)
+									if (cell.Item.kind == ItemKind.Trash3)
 									{
-										cell.Item.kind = -13;
+										cell.Item.kind = ItemKind.Trash1;
 									}
 								}
 							}
@@ -1076,7 +1079,7 @@ namespace Match
 						}
 						cell.Item = new Item()
 						{
-							kind = kind,
+							kind = (ItemKind)kind,
 						};
 					}
 				}
@@ -1172,7 +1175,7 @@ namespace Match
 								if (cell.Item.turnLimit > 3)
 								{
 									cell.Item.turnLimit--;
-									cell.Item.iceBomb = CurrentTool == EditorTool.IceBomb && cell.Item.kind != -9;
+									cell.Item.iceBomb = CurrentTool == EditorTool.IceBomb && cell.Item.kind != ItemKind.BlockerBomb;
 								}
 							}
 							cell.Item.turnsLeft = cell.Item.turnLimit;
@@ -1318,44 +1321,44 @@ namespace Match
 				{
 					if (isControlPressed)
 					{
-						if (cell.Item.kind == -13)
+						if (cell.Item.kind == ItemKind.Trash1)
 						{
 							// Lowest-level trash is removed with its item, and higher levels drop
 							// a level.
-							EnumerateCells().Where(c => c.Item != null && c.Item.kind == -13).ToList().ForEach(c => c.Item = null);
+							EnumerateCells().Where(c => c.Item != null && c.Item.kind == ItemKind.Trash1).ToList().ForEach(c => c.Item = null);
 						}
 						else
 						{
-							if (cell.Item.kind == -14)
+							if (cell.Item.kind == ItemKind.Trash2)
 							{
-								EnumerateCells().Where(c => c.Item != null && c.Item.kind == -14).ToList().ForEach(c => c.Item.kind = -13);
+								EnumerateCells().Where(c => c.Item != null && c.Item.kind == ItemKind.Trash2).ToList().ForEach(c => c.Item.kind = ItemKind.Trash1);
 							}
 							else
 							{
-								if (cell.Item.kind == -15)
+								if (cell.Item.kind == ItemKind.Trash3)
 								{
-									EnumerateCells().Where(c => c.Item != null && c.Item.kind == -15).ToList().ForEach(c => c.Item.kind = -14);
+									EnumerateCells().Where(c => c.Item != null && c.Item.kind == ItemKind.Trash3).ToList().ForEach(c => c.Item.kind = ItemKind.Trash2);
 								}
 							}
 						}
 					}
 					else if (!TrashToolLocked)
 					{
-						if (cell.Item.kind == -13)
+						if (cell.Item.kind == ItemKind.Trash1)
 						{
 							cell.Item = null;
 						}
 						else
 						{
-							if (cell.Item.kind == -14)
+							if (cell.Item.kind == ItemKind.Trash2)
 							{
-								cell.Item.kind = -13;
+								cell.Item.kind = ItemKind.Trash1;
 							}
 							else
 							{
-								if (cell.Item.kind == -15)
+								if (cell.Item.kind == ItemKind.Trash3)
 								{
-									cell.Item.kind = -14;
+									cell.Item.kind = ItemKind.Trash2;
 								}
 							}
 						}
@@ -1600,19 +1603,19 @@ namespace Match
 				string arg = cell.Item.turnLimit <= 9 ? $"0{cell.Item.turnLimit}" : $"{cell.Item.turnLimit}";
 				RenderInfoString(cell.Item.position, 30f / ResolutionWorldCoordinator.Instance.WorldScale, arg);
 			}
-			if (cell.Item.kind == -9)
+			if (cell.Item.kind == ItemKind.BlockerBomb)
 			{
 				var coords = GetCellCoords(cell.Item.position);
 				// Random-based items of kind -9 use the last palette colour and get the
 				// random-item texture half-transparent on top.
-				if (cell.Item.blockerBombBasisItemKind == ItemRandom)
+				if (cell.Item.blockerBombBasisItemKind == ItemKind.Random)
 				{
-					DrawSpriteOverCell(blockerBombTexture, coords.X, coords.Y, palette.Last());
+					DrawSpriteOverCell(blockerBombTexture, coords.X, coords.Y, palette.Last().Value);
 					DrawSpriteOverCell(randomItemTexture, coords.X, coords.Y, new Color4(255, 255, 255, 128));
 				}
 				else
 				{
-					DrawSpriteOverCell(blockerBombTexture, coords.X, coords.Y, palette[cell.Item.blockerBombBasisItemKind]);					
+					DrawSpriteOverCell(blockerBombTexture, coords.X, coords.Y, palette[cell.Item.blockerBombBasisItemKind.ToString()]);					
 				}
 			}
 		}
@@ -1696,7 +1699,7 @@ namespace Match
 				for (int j = array.GetLowerBound(1); j <= upperBound2; j++)
 				{
 					Cell cell = array[i, j];
-					if (cell != null && cell.Item != null && (cell.Item.kind == kind || cell.Item.blockerBombBasisItemKind == kind))
+					if (cell != null && cell.Item != null && (cell.Item.kind == (ItemKind)kind || cell.Item.blockerBombBasisItemKind == (ItemKind)kind))
 					{
 						cell.Item = null;
 					}
@@ -1856,7 +1859,7 @@ namespace Match
 							}
 							cell.Item = new Item()
 							{
-								kind = (int)CurrentTool - (int)EditorTool.Item1,
+								kind = (ItemKind)((int)CurrentTool - (int)EditorTool.Item1),
 							};
 						}
 						break;
@@ -1926,7 +1929,7 @@ namespace Match
 							}
 						}
 						break;
-					case EditorTool.IceCube:
+					case EditorTool.IceCubeLv1:
 						if (cell != null && !cell.IsMatchAround && cell.blocked == 0 && !cell.BlockedByLock)
 						{
 							cell.blocked = 9;
@@ -1989,7 +1992,7 @@ namespace Match
 						{
 							cell.Item = new Item()
 							{
-								kind = -13
+								kind = ItemKind.Trash1
 							};
 						}
 						break;
@@ -1998,7 +2001,7 @@ namespace Match
 						{
 							cell.Item = new Item()
 							{
-								kind = -14
+								kind = ItemKind.Trash2
 							};
 						}
 						break;
@@ -2007,7 +2010,7 @@ namespace Match
 						{
 							cell.Item = new Item()
 							{
-								kind = -15
+								kind = ItemKind.Trash3
 							};
 						}
 						break;
@@ -2016,18 +2019,18 @@ namespace Match
 						{
 							cell.Item = new Item
 							{
-								kind = -1
+								kind = ItemKind.Cornerstone
 							};
 						}
 						break;
 					case EditorTool.BlockerBomb:
 						// Blocker bombs wrap an existing item of kind 3 or above and remember that
 						// kind.
-						if (cell != null && cell.Item != null && cell.Item.kind > 2)
+						if (cell != null && cell.Item != null && cell.Item.kind > ItemKind.Marble3)
 						{
 							cell.Item = new Item
 							{
-								kind = -9,
+								kind = ItemKind.BlockerBomb,
 								blockerBombBasisItemKind = cell.Item.kind
 							};
 						}
@@ -2049,7 +2052,7 @@ namespace Match
 						{
 							cell.Item = new Item()
 							{
-								kind = -2
+								kind = ItemKind.FlashBomb
 							};
 							cell.blocked = 0;
 						}
@@ -2059,7 +2062,7 @@ namespace Match
 						{
 							cell.Item = new Item()
 							{
-								kind = ItemRandom
+								kind = ItemKind.Random
 							};
 						}
 						break;
@@ -2068,7 +2071,7 @@ namespace Match
 						{
 							cell.Item = new Item()
 							{
-								kind = -19,
+								kind = ItemKind.ExtraMovesBomb,
 							};
 						}
 						break;
@@ -2298,7 +2301,7 @@ namespace Match
 							}
 						}
 						break;
-					case EditorTool.IceCube:
+					case EditorTool.IceCubeLv1:
 						if (flag)
 						{
 							var list = EnumerateCells().Where(c => c.IsIce).ToList();
@@ -2316,7 +2319,7 @@ namespace Match
 								cell.originallyBlocked = 0;
 								// A key holder of kind -20 lives only inside ice, so it goes when
 								// the ice does.
-								if (cell.Item != null && cell.Item.kind == -20)
+								if (cell.Item != null && cell.Item.kind == ItemKind.Key)
 								{
 									cell.Item = null;
 								}
@@ -2348,7 +2351,7 @@ namespace Match
 						}
 						break;
 					case EditorTool.TrashLv1:
-						if (cell != null && cell.Item != null && cell.Item.kind == -13 && TrashToolLocked)
+						if (cell != null && cell.Item != null && cell.Item.kind == ItemKind.Trash1 && TrashToolLocked)
 						{
 							if (!flag)
 							{
@@ -2357,7 +2360,7 @@ namespace Match
 						}
 						break;
 					case EditorTool.TrashLv2:
-						if (cell != null && cell.Item != null && cell.Item.kind == -14 && TrashToolLocked)
+						if (cell != null && cell.Item != null && cell.Item.kind == ItemKind.Trash2 && TrashToolLocked)
 						{
 							if (!flag)
 							{
@@ -2366,7 +2369,7 @@ namespace Match
 						}
 						break;
 					case EditorTool.TrashLv3:
-						if (cell != null && cell.Item != null && cell.Item.kind == -15 && TrashToolLocked)
+						if (cell != null && cell.Item != null && cell.Item.kind == ItemKind.Trash3 && TrashToolLocked)
 						{
 							if (!flag)
 							{
@@ -2432,7 +2435,7 @@ namespace Match
 							else
 							{
 								cell.Item.bonus = BonusType.None;
-								if (cell.Item.kind == -2)
+								if (cell.Item.kind == ItemKind.FlashBomb)
 								{
 									cell.Item = null;
 								}
@@ -2460,7 +2463,7 @@ namespace Match
 						if (cell != null && cell.Item != null && cell.Item.hasKey)
 						{
 							cell.Item.hasKey = false;
-							if (cell.Item.kind == -20)
+							if (cell.Item.kind == ItemKind.Key)
 							{
 								cell.Item = null;
 							}
@@ -2541,14 +2544,14 @@ namespace Match
 			// A plain item gets a key only with no block, no timer and no lock, and not on items
 			// of kind -9. Otherwise, an unlocked ice cell gets a new key holder of kind -20, which
 			// replaces any item it had.
-			if (cell.Item != null && cell.blocked == 0 && cell.Item.turnLimit == 0 && !cell.BlockedByLock && cell.Item.kind != -9)
+			if (cell.Item != null && cell.blocked == 0 && cell.Item.turnLimit == 0 && !cell.BlockedByLock && cell.Item.kind != ItemKind.BlockerBomb)
 			{
 				cell.Item.hasKey = true;
 			}
 			else if (cell.IsIce && !cell.BlockedByLock)
 			{
 				cell.Item = new Item();
-				cell.Item.kind = -20;
+				cell.Item.kind = ItemKind.Key;
 				cell.Item.hasKey = true;
 			}
 		}

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using ProtoBuf;
 using Yuzu;
 
@@ -9,11 +11,14 @@ namespace Match
 		[YuzuMember, ProtoMember(396)]
 		public ServerSynchronizationInfo ServerSynchronizationInfo;
 
-		public ulong CalcCheckSumXXHash64() =>
-			System.IO.Hashing.XxHash64.HashToUInt64(System.Text.Encoding.UTF8.GetBytes(CalcCheckSumXXHash64Debug()));
+		public ulong CalcCheckSumXXHash64() => System.IO.Hashing.XxHash64.HashToUInt64(
+			System.Text.Encoding.UTF8.GetBytes(string.Concat(CalcCheckSumXXHash64Debug().Select(f => f.Item1 + f.Item2))));
 
-		/// <summary>The text that the XXHash64 checksum is taken of: the progress as JSON, with the per-save fields reset as for the brainCloud checksum.</summary>
-		public string CalcCheckSumXXHash64Debug()
+		/// <summary>
+		/// What the XXHash64 checksum is taken of: the progress as JSON, with the per-save fields reset as for the brainCloud
+		/// checksum, as (field, value) pairs.
+		/// </summary>
+		public List<(string, string)> CalcCheckSumXXHash64Debug()
 		{
 			lock (CityDataLockObject) {
 				CalculatingCheckSum = true;
@@ -21,7 +26,7 @@ namespace Match
 				var json = The.Persistence.WriteToJsonString(this);
 				checkSumResets.Restore();
 				CalculatingCheckSum = false;
-				return json;
+				return Newtonsoft.Json.Linq.JObject.Parse(json).Properties().Select(f => (f.Name, f.Value.ToString(Newtonsoft.Json.Formatting.None))).ToList();
 			}
 		}
 
@@ -39,5 +44,16 @@ namespace Match
 
 		[ProtoMember(399)]
 		public Match.LVKB01.Model.ProgressData LVKB01Data = new Match.LVKB01.Model.ProgressData();
+
+		[ProtoMember(401)]
+		public Match.LVKB00.Model.ProgressData LVKB00Data = new Match.LVKB00.Model.ProgressData();
+
+		/// <summary>When the player last ticked "hide" on the casino bet reminder.</summary>
+		[YuzuMember, ProtoMember(402)]
+		public System.DateTime LasVegasBetReminderHideCheckmarkChecked;
+
+		/// <summary>When the last Las Vegas cinema video was watched to the end.</summary>
+		[YuzuMember, ProtoMember(403)]
+		public System.DateTime LasVegasCinemaLastTime;
 	}
 }

@@ -462,6 +462,8 @@ namespace Match
 		[YuzuMember, ProtoMember(209)]
 		public int MarathonCity;
 
+		public bool IsMarathonActive(City city) => The.EventManager.Marathon.IsActive() && MarathonCity == (int)city;
+
 		[YuzuMember, ProtoMember(210)]
 		public int MarathonStartLevel;
 
@@ -1274,6 +1276,13 @@ namespace Match
 			cachedCurrentCity = null;
 		}
 
+		/// <summary>The VIP period bought through the VIP account offer is running.</summary>
+		public bool IsVIPActive() => The.EventManager.VIPAccount.SpinTheWheelEvent.IsActive();
+
+		public static int EverestLevelPack => The.Config.EverestLevelPack;
+
+		public int GetLevelPack(City city) => Toolbox.GetActiveLevelPack(city);
+
 		public int GetMaxLives()
 		{
 			var trialLifeLifter = The.EventManager.TrialLifeLifter;
@@ -1439,6 +1448,8 @@ namespace Match
 		{
 			return PermanentPurchases.Contains(purchaseId);
 		}
+
+		public bool IsAnyPurchased(IEnumerable<string> purchaseIds) => purchaseIds.Any(IsPurchased);
 
 		public bool IsLifeLifterPurchased()
 		{
@@ -1795,6 +1806,13 @@ namespace Match
 
 		[YuzuMember, ProtoMember(373)]
 		public Match.Events.VIPAccount.Progress VIPAccountProgress = new Match.Events.VIPAccount.Progress();
+
+		/// <summary>The unlock range of the last global gift claimed; one gift per configured range.</summary>
+		[YuzuMember, ProtoMember(420)]
+		public UnlockRange LastReceivedGlobalGift;
+
+		[YuzuMember, ProtoMember(421)]
+		public OutbackChallengeStatus OutbackChallenge;
 
 		[YuzuMember, ProtoMember(374)]
 		public DateTime RewardedVideoResetDateTime = DateTime.MinValue;
@@ -2708,7 +2726,7 @@ namespace Match
 				suitableCities.RemoveAt(idx);
 				var cityData = GetCityData(city);
 				var levels = new LevelsGroup(city);
-				if (levels.TryLoad(hasToBeCached: true))
+				if (levels.TryLoad())
 				{
 					levels.ExpandBranches(city.GetBranches());
 					if (cityData.GenerateDailyEvent(levels))
@@ -2764,7 +2782,7 @@ namespace Match
 				suitableCities.RemoveAt(idx);
 				var cityData = GetCityData(city);
 				var levels = new LevelsGroup(city);
-				if (levels.TryLoad(hasToBeCached: true))
+				if (levels.TryLoad())
 				{
 					yield return 0;
 					levels.ExpandBranches(city.GetBranches());
@@ -3171,10 +3189,10 @@ namespace Match
 				// Complete preceding pieces of story
 				LevelsGroup levelsGroup = new LevelsGroup(city);
 				// load levels configs before the target level in target city
-				var loaded = levelsGroup.TryLoad(hasToBeCached: true);
+				var loaded = levelsGroup.TryLoad();
 				if (!loaded && CityExtensions.GetBundle(city) != null && CityExtensions.GetBundle(city).Attach())
 				{
-					loaded = levelsGroup.TryLoad(hasToBeCached: true);
+					loaded = levelsGroup.TryLoad();
 				}
 				var branches = CityExtensions.GetBranches(city);
 				levelsGroup.ExpandBranches(branches);

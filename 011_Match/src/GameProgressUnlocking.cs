@@ -184,6 +184,8 @@ namespace Match
 			return true;
 		}
 
+		public bool DeepEquals(UnlockRange other) => Begin == other.Begin && End == other.End;
+
 		public bool IsDefault()
 		{
 			UnlockRange unlockRange = default(UnlockRange);

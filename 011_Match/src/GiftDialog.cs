@@ -46,6 +46,12 @@ namespace Match
 			Root["BtnClaim"].Clicked = Close;
 		}
 
+		/// <summary>One chest bonus, shown by its type's template, from the current city's Sam.</summary>
+		public GiftDialog(ChestBonus reward, string msg, Action onClaim)
+			: this(The.Progress.GetCurrentCity(), reward.Type.ToString(), msg, reward.Amount, onClaim, The.Progress.GetCurrentCity().GetSamSkin())
+		{
+		}
+
 		public GiftDialog(City city, BoosterType booster, int amount, Action onClaim) : base("Shell/HaveAGift", "Show", Layer.Dialog)
 		{
 			Root.Find<SamWidget>("Sam").Skin = city.GetSamSkin();

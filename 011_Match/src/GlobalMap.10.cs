@@ -9,7 +9,6 @@ using UIKit;
 using Lime;
 using Yuzu;
 using Match.Events;
-using Match.Facebook;
 using Facebook;
 using RainbowDash;
 using Match.Analytics;
@@ -105,7 +104,7 @@ namespace Match
 
 						int priceToBackToMap = soFrame.Nodes.IndexOf(node);
 
-						GameScreenImplementation gameScreen = new GameScreenImplementation(City.Seattle, levelInfo.GetAllBoards(), priceToBackToMap, -1, 0, false, node.Id, false, false, null, false, gameScreenAssetPath: "Shell/GameScreenNew");
+						GameScreenImplementation gameScreen = new GameScreenImplementation(City.Seattle, levelInfo.GetAllBoards(), priceToBackToMap, -1, 0, false, node.Id, false, false, null, false, path: "Shell/GameScreenNew");
 						gameScreen.CustomSOAnim = animPath;
 						gameScreen.LevelComplete = (win, lose, replay, loseWithoutLosingLife) =>
 						{
@@ -489,7 +488,7 @@ namespace Match
 			{
 				var res = data.ResourceBuildings[index];
 				var resDesc = cityConfig.ResourceBuildings[index];
-				if (resDesc.SpecificType != ResourceBuildingType.NonResourceBuilding)
+				if (resDesc.SpecificType != ResourceBuildingType.None)
 				{
 					res.Type = resDesc.SpecificType;
 				}

@@ -13,10 +13,8 @@ using Match.Social;
 using TravelMatch.Types;
 using TravelMatch.Types.Sam;
 using Toolbox = Match.Toolbox;
-using MapFlowManager = Match.ScreensAndDialogs.Map.MapFlowManager<Match.GlobalMap>;
-using MapFlowEvent = Match.ScreensAndDialogs.Map.MapFlowEvent<Match.GlobalMap>;
+using MapFlowEvent = Match.MapFlowEvent<Match.GlobalMap>;
 using Match;
-using MathHelper = Match.Components.MathHelper;
 using Match.BuildYourIsland.TicketMania;
 
 
@@ -529,7 +527,7 @@ namespace Match
                 }
                 if (!The.Application.IsPortraitOrientation && Toolbox.IsIPhoneX())
                 {
-                    xOffset += Toolbox.NotchOffset;
+                    xOffset += (int)Toolbox.NotchOffset;
                 }
                 BFGCCS.ShowButton(BFGCCS.Location.BottomLeft, 14f, "title", new Vector2(xOffset, yOffset));
                 return;
@@ -546,7 +544,7 @@ namespace Match
             }
             else if (Toolbox.IsIPhoneX())
             {
-                xOffset += Toolbox.NotchOffset;
+                xOffset += (int)Toolbox.NotchOffset;
             }
             BFGCCS.ShowButton(BFGCCS.Location.BottomLeft, 14f, "globe", new Vector2(xOffset, yOffset));
         }

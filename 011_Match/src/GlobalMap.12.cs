@@ -17,7 +17,6 @@ using Match.BuildYourIsland.TicketMania;
 using static Match.Utility;
 using TravelMatch.Types;
 using TravelMatch.Types.Sam;
-using IosHelper = Match.IosHelper;
 using static Match.BuildYourIsland.EconomyManager;
 
 
@@ -69,7 +68,7 @@ namespace Match
 			currentGm.Close();
 			yield return currentGm.WaitForDisappear();
 			yield return CleanupTransition();
-			var newGm = GlobalMap.Create(false, false, false, false, false, false, null, showComingSoon: true);
+			var newGm = GlobalMap.Create(false, false, false, false, false, false, null);
 			MinigameFromReopen = true;
 			yield return newGm.WaitTillLoaded();
 		}
@@ -142,7 +141,7 @@ namespace Match
 				yield return city.GetBundle().AttachTask(attachResult, false);
 				if (attachResult.Value)
 				{
-					var dialog = new ReskinnableCityPromoDialog(cityInfo.City, cityInfo.Id, close: (accepted, showMuchMore) =>
+					var dialog = new ReskinnableCityPromoDialog(cityInfo.City, cityInfo.Id, onClose: (accepted, showMuchMore) =>
 					{
 						if (accepted)
 						{
@@ -256,7 +255,7 @@ namespace Match
 			{
 				if (The.Progress.LifeLifterPurchaseAnimationRequested && Dialog.Top == this && !WheelOfFortuneFree.WheelIsGoingToShowUp)
 				{
-					yield return livesComponent.ShowLifeLifterPurchaseAnimationTask(onWidgetCreated: () =>
+					yield return livesComponent.ShowLifeLifterPurchaseAnimationTask(onChangeLives: () =>
 					{
 						The.Progress.LifeLifterPurchaseAnimationRequested = false;
 					});
@@ -284,7 +283,7 @@ namespace Match
 
 			yield return The.EventManager.LiveOpsLite.ShowPromoDialogTask(null, null, () =>
 			{
-				Root.Tasks.Add(livesComponent.ShowLiveOpsLiteAttractionAnimationTask(stop: () => !PopupManager.Busy), LiveOpsLiteAttractionAnimationTaskTag);
+				Root.Tasks.Add(livesComponent.ShowLiveOpsLiteAttractionAnimationTask(canShowPredicate: () => !PopupManager.Busy), LiveOpsLiteAttractionAnimationTaskTag);
 			});
 		}
 		
@@ -674,7 +673,7 @@ namespace Match
 
 			void FocusAndSelectCity(CityInfo cityInfo)
 			{
-				globalMap.SelectCity(cityInfo, focusOnMap: false, playClicked: false);
+				globalMap.SelectCity(cityInfo);
 			}
 
 			void OnPlayButtonClicked()

@@ -58,7 +58,7 @@ namespace Match
 				// itself is always refreshed.
 				if (map.cityInfoPopup != null)
 				{
-					map.SetupCitySlotEventsWithoutImages(currentCityInfo, map.cityInfoPopup, forceOverride: false);
+					map.SetupCitySlotEventsWithoutImages(currentCityInfo, map.cityInfoPopup);
 				}
 				map.SetupCitySlotEvents(currentCityInfo);
 				wasEventActive = false;
@@ -85,7 +85,7 @@ namespace Match
 				{
 					yield break;
 				}
-				map.SelectCity(map.buildYourIslandCityInfo, false, forceShowCity2d: false, forceWeakSelection: true, isFirstEventMapAction: true);
+				map.SelectCity(map.buildYourIslandCityInfo, false);
 				yield return Task.WaitWhile(() => map.IsSelectCityTaskRunning);
 				TutorialScene tutor = map.ShowTutorialScene(new TutorialInfo
 				{
@@ -107,7 +107,7 @@ namespace Match
 
 			private AreaModel GetSuitableArea()
 			{
-				AreaModel currentArea = @event.Model.GetCurrentArea(TimeServer.GetTime(considerOfflineTime: false), considerSkipTime: false);
+				AreaModel currentArea = @event.Model.GetCurrentArea(TimeServer.GetTime(considerOfflineTime: false));
 				// A new area is announced only when the current area is still locked, is not the
 				// first area, and has not already been introduced. The id is recorded only after
 				// the tutorial closes, so an interrupted tutorial plays again.
@@ -287,7 +287,7 @@ namespace Match
 					camera.Yaw += Task.Current.Delta * ((float)Math.PI / 2f) * 0.3f;
 					yield return null;
 				}
-				foreach (float item in Task.SinMotion(0.5f, 1f))
+				foreach (float item in Task.SinMotion(0.5f, 1f, 0f))
 				{
 					camera.Yaw += Task.Current.Delta * ((float)Math.PI / 2f) * 0.3f * item;
 					yield return null;
@@ -348,7 +348,7 @@ namespace Match
 				})).Advance(0f);
 				WaitPredicate trackHidePredicate = trackBtnAni.Hide(instant: false);
 				((Node)globe.Root).Tasks.Remove(cameraIdleTask);
-				globe.LookAtCity(globe.buildYourIslandCityInfo, skipPreciseAiming: false, processingThreshold.Speed, zoom: false, immediately: false, EaseInAndOutExtrapolation);
+				globe.LookAtCity(globe.buildYourIslandCityInfo, false, processingThreshold.Speed, false, false, EaseInAndOutExtrapolation);
 				// The final look is driven by LookAtCity with the eased curve. Completion only
 				// plays once the fraction passes 0.95 again.
 				yield return Task.WaitWhile(() => fraction < nearestThreshold);
@@ -366,7 +366,7 @@ namespace Match
 					Task.WaitForAnimation(completionAni)
 				});
 				miniGameRoot.Find<Audio>("CameraZoomOut").Play();
-				Task zoomTask = ((Node)globe.Root).Tasks.Add(globe.ZoomTask(globe.scale, GlobalMap.MaxScale, 1f, animation: true));
+				Task zoomTask = ((Node)globe.Root).Tasks.Add(globe.ZoomTask(globe.scale, GlobalMap.MaxScale, 1f));
 				yield return TaskExtensions.WaitAll(new WaitPredicate[2]
 				{
 					Task.WaitWhile(() => globe.currentLookTask != null),
@@ -538,7 +538,7 @@ namespace Match
 		{
 			public override IEnumerator<object> PlayEventTask(GlobalMap map)
 			{
-				yield return map.SelectCityForTutorial();
+				yield return map.SelectCityForTutorial(false);
 			}
 
 			public override bool ShouldShow(GlobalMap map)
@@ -592,7 +592,7 @@ namespace Match
 			{
 				// The flag is cleared before the alert shows, so the error shows once per request.
 				map.showDownloadError = false;
-				yield return AlertDialog.ShowDownloadError().WaitForDisappear();
+				yield return AlertDialog.ShowDownloadError(null).WaitForDisappear();
 			}
 
 			public override bool ShouldShow(GlobalMap map)
@@ -700,7 +700,7 @@ namespace Match
 					if (city.IsPuzzleEventCity() && The.Config.IsPuzzlePurchaseEnabled(city))
 					{
 						PuzzleCityBadge badge = map.BadgeManager.Badges.OfType<PuzzleCityBadge>().FirstOrDefault((PuzzleCityBadge b) => b.City == city);
-						PuzzleOfferDialog buyDialog = new PuzzleOfferDialog(city, PuzzleOfferDialog.Type.Prolongation, showOnSecondSession: false);
+						PuzzleOfferDialog buyDialog = new PuzzleOfferDialog(city, PuzzleOfferDialog.Type.Prolongation);
 						buyDialog.OnPurchase += delegate(TimeSpan duration)
 						{
 							if (badge != null)
@@ -737,7 +737,7 @@ namespace Match
 				foreach (City city in facebookShareMessages)
 				{
 					CityExtensions.FacebookShareAsset asset = city.GetEventCityFacebookShareAssets();
-					yield return new MapHelperMessage(asset.Text, asset.Message, asset.Icon, asset.Title, city, SamSkin.Business, SamAnimation.Speak05, LoginPlacement.EventCityEnded, city.ToString()).WaitForDisappear();
+					yield return new MapHelperMessage(asset.Text, asset.Message, asset.Icon, asset.Title, city, SamSkin.Business, SamAnimation.Speak05, SocialManager.LoginPlacement.EventCityEnded, city.ToString()).WaitForDisappear();
 					// The city is marked as shared after the prompt closes, whatever the player
 					// chose, so the prompt does not repeat.
 					city.Data(The.Progress).FacebookEventCityCompletedShared = true;

@@ -154,7 +154,7 @@ namespace Match
 			}
 			if (IsCityUnlocked(cityInfo)) {
 				widget["SlotGroup"].RunAnimation("Def");
-				Bundle bundle = cityInfo.GetBundle();
+				var bundle = cityInfo.GetBundle();
 				DateTime unlimitedTime = The.Progress.GetCityData(cityInfo.City).UnlockedUntil;
 				// Counts as temporary only when the global unlock is off, the city is not unlocked
 				// by normal progress, and its unlock time is not permanent.
@@ -210,7 +210,7 @@ namespace Match
             }
 
             // Close popup panel with city details.
-            Root.Tasks.Add(CloseCityInfoPopupTask(withTail: true)).Advance(0);
+            Root.Tasks.Add(CloseCityInfoPopupTask()).Advance(0);
         }
 
 		private void SetupCitySlot(CityInfo cityInfo)
@@ -285,7 +285,7 @@ namespace Match
 		{
 			// Returns null when no slot holds this instance; ScrollCityListToCurrentCity passes
 			// that result straight to ScrollToItem.
-			return cityListView.FirstOrDefault(slot => GetCitySlotData(slot).CityInfo == cityInfo);
+			return cityListView.OfType<Widget>().FirstOrDefault(slot => GetCitySlotData(slot).CityInfo == cityInfo);
 		}
 
 		public void HideCitySlot(City city)
@@ -664,7 +664,7 @@ namespace Match
 			Root.SafeClicked("BtnFacebookLoggedIn", () => {
 				The.SocialManager.ShowLoginOrStatusDialog(SocialManager.LoginPlacement.GlobalMapAvatar);
 			});
-		    avatarElement = AvatarElement.Create(Root["Avatar"], createElementForNewAvatarAnimation: null);
+		    avatarElement = AvatarElement.Create(Root["Avatar"]);
 			The.SocialManager.CheckFacebookStaleness();
 		}
 

@@ -7,7 +7,6 @@ using Match.BuildYourIsland;
 using Match.Events.GummyOlympics;
 using Yuzu;
 using TravelMatch.Types;
-using MusicShowdown = Match.Events.MusicShowdown;
 using Match.ScreensAndDialogs.GameScreen;
 using Match.BuildYourIsland.TicketMania;
 
@@ -76,7 +75,7 @@ namespace Match
 		RenratecCrossPromoGames selectedPromo = RenratecCrossPromoGames.None;
 
 		private readonly object ReopenAfterLoadTaskTag = new object();
-		private int currentMsgCount = LORVOZAServices.Request.GetCount();
+		private int currentMsgCount = BFGServices.Request.GetCount();
 		private string CcsUpdateTaskTag = "BFGCCS";
 		private readonly object LiveOpsLiteAttractionAnimationTaskTag = new object();
 
@@ -368,7 +367,7 @@ namespace Match
 			var cloudsFront = Root["Map/CloudsFront"];
 			var passportGroup = Root["Ui/PassportGroup"];
 
-			btnOptions.Clicked = () => new Options();
+			btnOptions.Clicked = () => new Options(false);
 
 			clouds.RunAnimation("Start");
 			cloudsFront.RunAnimation("Start");
@@ -433,7 +432,7 @@ namespace Match
 			else if (islandMiniGame)
 			{
 				autoRestoreScale = false;
-				Root.Tasks.Add(IslandMiniGameTask).Advance(0);
+				Root.Tasks.Add(RunMinigameTask).Advance(0);
 			}
 			else if (mainMenu)
 			{
@@ -496,7 +495,7 @@ namespace Match
 			CfgManager.OnConfigReload += RequestReinitialization;
 			DLCBundle.BundleAttached += DLCBundle_BundleAttached;
 			var storeGroup = Root["StoreGroup"];
-			storeGroup["InfiniteLives"].AttachSimpleAnimationBlender(animatedLayerIndex: 3);
+			storeGroup["InfiniteLives"].AttachSimpleAnimationBlender();
 			storeGroup["InfiniteLives"]["Fx"].AttachSimpleAnimationBlender();
 			if (WidgetFocusingManager.IsEnabled())
 			{

@@ -55,14 +55,14 @@ namespace Match
 					cityInfo = shouldGoToSydney ? GetCityInfo(City.Sydney) : GetCurrentCityInfo();
 				}
 
-				SelectCity(cityInfo, isAutoSelect: true, playTutorial: !shouldGoToSydney, fireTap: false);
+				SelectCity(cityInfo);
 			}
 			// The stored scale is clamped first, so the zoom animation and later reads get a value
 			// in range.
 			The.Progress.GlobeScale = Mathf.Clamp(The.Progress.GlobeScale, MinScale, MaxScale);
 			Root.Tasks.Add(ZoomTask(scale, The.Progress.GlobeScale, 1, true));
 			Root.RunAnimation("Continue");
-			if (Toolbox.IsSkinEnabled(TravelMatch.Types.Skins.BookbirthdayTheme)) {
+			if (Toolbox.IsSkinEnabled(TravelMatch.Types.Skins.Birthday)) {
 				var birthdaySkin = Root.TryFind<Widget>("MainMenuLegacy/BirthdaySkin/BirthdaySkin");
 				birthdaySkin?.TryRunAnimation("Hide");
 			}
@@ -160,7 +160,7 @@ namespace Match
 		public void OpenPassport()
 		{
 			Close();
-			The.World.Tasks.Add(OpenPassport(new AutoPageSelectionStrategy(openCityStrategy: new OpenCityStrategy(The.Progress.GetCurrentCity()))));
+			The.World.Tasks.Add(OpenPassport(new AutoPageSelectionStrategy(null, new OpenCityStrategy(The.Progress.GetCurrentCity()))));
 		}
 
 		private IEnumerator<object> OpenPassport(IPageSelectionStrategy strategy)
@@ -174,7 +174,8 @@ namespace Match
 				() => TransitionScreen.Transit(
 					"Shell/LoadingCrossfade",
 					TransitToGlobalMapTask(selectedCity)
-				)
+				),
+				selectedCity
 			);
 		}
 
@@ -193,7 +194,7 @@ namespace Match
 			}
 			cityInfo = cityInfo ?? gm.GetCurrentCityInfo();
 
-			gm.SelectCity(cityInfo, playSounds: true, isAutoSelect: false, fireTap: true);
+			gm.SelectCity(cityInfo);
 		}
 
 		private void ProgressUpdated(bool manual)
@@ -451,7 +452,7 @@ namespace Match
 			// The Lives component is created here, after AddTrackingTasks above has already been
 			// given livesComponent.
 			livesComponent = new Lives(Root["Lives"], The.Progress.GetCurrentCity(), () => RefreshVoucherCounter(true), null, "global_map");
-			shopComponent = new ShopComponent(Root["StoreGroup"]);
+			shopComponent = new ShopComponent(Root["StoreGroup"], null);
 			if (!islandMiniGame) {
 				SetupBuildingRush();
 			}

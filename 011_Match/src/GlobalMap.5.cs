@@ -603,7 +603,7 @@ public IEnumerator<object> PassportTransitTask(Match.Passport.IPageSelectionStra
 			{
 				// Unlike the other badges this always selects the current city without animation,
 				// delayed, and attracts map nodes even if they are already shown.
-				SelectCity(GetCurrentCityInfo(), false, useAnimation: false, delay: true, alwaysAttractMapNodes: true);
+				SelectCity(GetCurrentCityInfo(), false);
 			});
 			var backpackBadge = new Backpack.Badge(
 				(backpack) => SelectCityOrFlash(currentCity), 

@@ -525,7 +525,7 @@ namespace Match
             }
             else
             {
-                SelectCity(cityInfo, ignoreIfSamePin: false, forcePopupShow: true);
+                SelectCity(cityInfo);
             }
         }
 
@@ -676,7 +676,7 @@ namespace Match
             fxWidget.Position = originalFxPos;
             if (!(fromCity.Id == comingSoonCityInfo.Id) || !(comingSoonCityInfo is DummyCityInfo))
             {
-                SelectCity(cityInfoChain.Next(fromCity), ignoreIfSamePin: false, forcePopupShow: true);
+                SelectCity(cityInfoChain.Next(fromCity));
             }
             // Undoes the locks set in PreTransit. The count of 1 pairs with LockButtons(1).
             UnlockButtons(1);

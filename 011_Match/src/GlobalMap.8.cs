@@ -269,7 +269,7 @@ namespace Match
 				return;
 
 			CityInfo cityInfo = GetCityInfo(The.EventManager.TicketMania.GetCityToFocusAfterPromo());
-			SelectCity(cityInfo, needZoomOnPin: false, forcedByCurrentCityNavigationButton: false, tryOpenCityPopup: true, playCity: true);
+			SelectCity(cityInfo);
 		}
 
 		IEnumerator<object> PlayBuildYourIslandCity(bool needZoomOnPin)
@@ -327,7 +327,7 @@ namespace Match
 
 			var island = new Match.BuildYourIsland.IslandMap.IslandMapDialog(
 										The.EventManager.BuildYourIsland,
-										i => CloseIsland(i, returnCity), true, autoShow: true);
+										i => CloseIsland(i, returnCity), true);
 			yield return island.WaitTillLoaded();
 
 			GC.Collect();
@@ -403,7 +403,7 @@ namespace Match
 			yield return fromDialog.WaitForDisappear();
 			yield return CleanupTransition();
 
-			var ceremony = new Match.Events.GummyOlympics.Dialogs.EventDialog.GummyOlympicsDialog(The.EventManager.GummyOlympics, autoShow: true);
+			var ceremony = new Match.Events.GummyOlympics.Dialogs.EventDialog.GummyOlympicsDialog(The.EventManager.GummyOlympics);
 			yield return ceremony.WaitTillLoaded();
 
 			GC.Collect();
@@ -550,7 +550,7 @@ namespace Match
 			{
 				cityPlay["BtnPlay"][PlayIcoName].RunAnimation(bundle.ProgressKnown ? "ToPause" : "Pause");
 				cityPlay.RunAnimation(temporallyUnlocked ? "DownloadingTmpUnlocked" : "Downloading");
-				bundle.StartDownload(isVideoAd: false, shouldTrack: true);
+				bundle.StartDownload();
 			}
 			else
 			{
@@ -772,7 +772,7 @@ namespace Match
 			yield return RemoteStorage.DownloadGameProgressByUserId(currentServer,
 				id, progress);
 
-			if (progress.Status == RemoteStorage.GameProgressDownloadResult.StatusCode.Exists)
+			if (progress.Status == RemoteStorage.GameProgressDownloadResult.StatusCode.Ok)
 			{
 				Debug.Write("WOW progress exists: {0}", id);
 

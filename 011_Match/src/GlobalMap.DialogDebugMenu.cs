@@ -590,7 +590,7 @@ namespace Match
 			{
 				City c = city;
 
-				activateCity.Item (city.Id (), () => ActivateEventCityCheat (c));
+				activateCity.Item (city.Id (), () => ActivateEventCityCheat (c, false));
 				activateCitySingle.Item (city.Id (), () => ActivateEventCityCheat (c, true));
 			}
 			

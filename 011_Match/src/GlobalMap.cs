@@ -48,7 +48,7 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 		private FBGroupStatus fbStatus;
 		private bool simulateConnected;
 
-		private IAvatarElement avatarElement;
+		private ScreensAndDialogs.SceneElements.IAvatarElement avatarElement;
 		public Sound music;
 		private bool suppressEoCTournamentPromo;
 
@@ -157,7 +157,7 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 				!cityInfo.City.IsUnlockedInFlow(The.Progress) &&
 				!Toolbox.Permanently(temporarilyUnlockUntilDate));
 
-			SelectCity(cityInfo, repeated: false, centerCity: false, skipTutorial: true, mustGetToNewDestination: true);
+			SelectCity(cityInfo);
 
 			// A bundle that is already downloading or installed needs no new download, and
 			// SelectCity above has already done the selecting.
@@ -188,12 +188,12 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 
 		public void OpenIsland()
 		{
-			PlayCity(buildYourIslandCityInfo, repeated: false, centerCity: false, skipTutorial: false);
+			PlayCity(buildYourIslandCityInfo);
 		}
 
 		public void ReopenWithIslandMiniGame()
 		{
-			TransitionScreen.Transit(() => new GlobalMap(reopenAfterLoad: false, showDownloadError: false));
+			TransitionScreen.Transit(() => new GlobalMap(showDownloadError: false));
 		}
 
 		void InitOnGlobalMapEnteredMapEvents()
@@ -230,8 +230,8 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 			// Puzzle Event solution found passport opening
 			globalMapFlowManager.AddMapFlowEvent(new PuzzleEventOnCompletedOpenPassport(), true);
 
-			globalMapFlowManager.AddMapFlowEvent(new CascadeEventThresholdPassedFlow<GlobalMap>());
-			globalMapFlowManager.AddMapFlowEvent(new CascadeEventEnded<GlobalMap>());
+			globalMapFlowManager.AddMapFlowEvent(new Map.CascadeEventThresholdPassedFlow<GlobalMap>());
+			globalMapFlowManager.AddMapFlowEvent(new Map.CascadeEventEnded<GlobalMap>());
 			globalMapFlowManager.AddMapFlowEvent(new TimeTrialClaimUnclaimedRewards<GlobalMap>());
 			globalMapFlowManager.AddMapFlowEvent(new TimeTrialEndedEvent<GlobalMap>());
 			globalMapFlowManager.AddMapFlowEvent(new ShowInfiniteLivesGift());
@@ -261,7 +261,7 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 			globalMapFlowManager.AddMapFlowEvent(new EoCTournamentEnded<GlobalMap>());
 			// Each extra-lives event gets its own prolongation, first-apply and ending events,
 			// kept in that order.
-			foreach (ExtraLives extraLives in The.EventManager.ExtraLives)
+			foreach (var extraLives in The.EventManager.ExtraLives)
 			{
 				globalMapFlowManager.AddMapFlowEvent(new Map.ExtraLivesProlongationEvent<GlobalMap>(extraLives));
 				globalMapFlowManager.AddMapFlowEvent(new Map.ExtraLivesFirstApplyEvent<GlobalMap>(extraLives));
@@ -298,7 +298,7 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 				}
 			}
 
-			globalMapFlowManager.AddMapFlowEvent(new CascadeEventThresholdNotPassedFlow<GlobalMap>());
+			globalMapFlowManager.AddMapFlowEvent(new Map.CascadeEventThresholdNotPassedFlow<GlobalMap>());
 			globalMapFlowManager.AddMapFlowEvent(new Map.TicketManiaEndedEvent<GlobalMap>());
 			globalMapFlowManager.AddMapFlowEvent(new Map.GoldenOfferPromoFlow<GlobalMap>());
 			globalMapFlowManager.AddMapFlowEvent(new Map.GoldenOfferAfterPurchaseFlow<GlobalMap>());
@@ -532,7 +532,7 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 			};
 
 
-			slideController.Opening += () => OnOpenSidePanel();
+			slideController.Opening += () => OnOpenSidePanel(false);
 			slideController.Dragging += () => OnOpenSidePanel(isDragging: true);
 			slideController.Opened = () => {
 				sidePanelFullyOpened = true;
@@ -570,7 +570,7 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 		IEnumerator<object> SetupCityListPage()
 		{
 			var itemGroup = sidePanel.Find<Lime.Frame>("ItemGroup");
-			cityListView = new CityListView(itemGroup, ScrollDirection.Vertical, useScissors: false) {
+			cityListView = new CityListView(itemGroup, ScrollDirection.Vertical) {
 				ScrollWhenContentFits = false,
 				// It was equalto `Screen.PhysicalHeight`, but it causes the problem that it cant scroll to the city when IsSmallResolution is true
 				// The real physical height are not applied at this point
@@ -648,7 +648,7 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 				cityListView.ResetScroll();
 				if (selectedCitySlot != null)
 				{
-					cityListView.ScrollToItem(selectedCitySlot, animated: false);
+					cityListView.ScrollToItem(selectedCitySlot, true);
 				}
 			}
 
@@ -737,6 +737,19 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 				{
 					cityNameGroup.RunAnimation(hasEvents ? "HasEvents" : "NoEvents");
 				}
+			}
+		}
+
+		/// <summary>Takes the ended Magic Hat's badge off the map.</summary>
+		public void OnMagicHatEnded() => BadgeManager.RemoveFirstBadgeOfType<MagicHat.Badge>();
+
+		/// <summary>Keeps an island's pin shown while the island is visible, every frame.</summary>
+		IEnumerator<object> IslandsPinsTracker(CityInfo cityInfo)
+		{
+			var pin = FindPin(cityInfo);
+			while (true) {
+				pin.Visible = IsPinVisible(cityInfo);
+				yield return null;
 			}
 		}
 	}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Match.BFGServices;
+using Match.BradeRen;
 using Match.LORVOZAServices;
 using Match.Leanplum;
 using Match.Social;
@@ -576,7 +577,7 @@ namespace Match
 							// player sees the message text first, then the remaining rewards.
 							if (rewards.Any(r => r.Type == ChestBonusType.RewardCalendarStreak))
 							{
-								var messageBox = new Confirmation(request.Message);
+								var messageBox = new Confirmation(request.Message, null);
 								yield return Task.WaitWhile(() => !messageBox.IsShown);
 								yield return messageBox.WaitForDisappear();
 

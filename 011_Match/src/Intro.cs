@@ -60,7 +60,7 @@ namespace Match
 			// page-switch marker.
 			Root["BoxAni"].Markers["OpenSwitchPages"].CustomAction = () =>
 			{
-				new Passport.PassportStampCutScene.Controller(Root["Passport"], City.Sydney, showShape: false, isSabaPassport: true);
+				new Passport.PassportStampCutScene.Controller(Root["Passport"], City.Sydney);
 			};
 		}
 

@@ -58,7 +58,7 @@ namespace Match
 			foreach (var bundle in bundles)
 			{
 				var fails = 0;
-				bundle.StartDownload(updateUnloadUnusedTimestamp: false, skipStopDownload: true);
+				bundle.StartDownload(false, true);
 				while (!bundle.Installed)
 				{
 					// Overall progress spreads bundles evenly: with 3 bundles, the second at 50%
@@ -72,12 +72,12 @@ namespace Match
 						if (bundle.NotFoundOnServer)
 						{
 							yield return OpenBundleErrorDialogAndWait();
-							bundle.StartDownload(updateUnloadUnusedTimestamp: false, skipStopDownload: true);
+							bundle.StartDownload(false, true);
 						}
 						else if (!NetworkMonitor.Instance.IsAvailable)
 						{
 							yield return OpenNoNetworkDialogAndWait();
-							bundle.StartDownload(updateUnloadUnusedTimestamp: false, skipStopDownload: true);
+							bundle.StartDownload(false, true);
 						}
 						else
 						{
@@ -92,7 +92,7 @@ namespace Match
 								yield return OpenBundleErrorDialogAndWait();
 								fails = 0;
 							}
-							bundle.StartDownload(updateUnloadUnusedTimestamp: false, skipStopDownload: true);
+							bundle.StartDownload(false, true);
 						}
 					}
 					else
@@ -103,7 +103,7 @@ namespace Match
 				var attachResult = new TaskResult<bool>();
 				// Attaching happens only after install; the progress count moves on even when the
 				// attach result is false.
-				yield return bundle.AttachTask(attachResult, existingBundle: false);
+				yield return bundle.AttachTask(attachResult, false);
 				if (attachResult.Value) 
 				{
 					yield return 1; // Need wait for assets to be initialized

@@ -51,7 +51,7 @@ namespace Match
 			var isHardLevel = levelInfo.IsHard;
 			// The skin is chosen in priority order: EoC tournament, then hard level, then the
 			// city's own skin.
-			var skin = isEocTournament ? SamSkin.EoC : isHardLevel ? SamSkin.GodMode : (SamSkin)city.GetSamSkin();
+			var skin = isEocTournament ? SamSkin.EoCTournament : isHardLevel ? SamSkin.GodMode : (SamSkin)city.GetSamSkin();
 			Root.Find<SamWidget>("Sam").Skin = skin;
 			if (isHardLevel) {
 				Root["HardLevel"].Visible = true;
@@ -84,7 +84,7 @@ namespace Match
 					// These Halloween cities transform the character for dialogs and clip it to
 					// ClippingGroup with a scissor test.
 					if (city == City.Halloween2018 || city == City.Halloween2021 || city == City.Halloween2024) { 
-						characterNode.TransformCharacterForDialogs();
+						Halloween2018.TransformCharacterForDialogs(characterNode);
 
 						(secretaryGroup as Frame).ClipByWidget = Root["ClippingGroup"];
 						(secretaryGroup as Frame).ClipChildren = ClipMethod.ScissorTest;

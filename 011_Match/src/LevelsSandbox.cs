@@ -18,11 +18,11 @@ namespace Match
 	{
 		Menu rainbowDash;
 		Section rootSection;
-		Item refreshButton;
-		Item switchServerButton;
+		RainbowDash.Item refreshButton;
+		RainbowDash.Item switchServerButton;
 		ZipStorer zip;
 		bool downloading;
-		Item highlightedItem;
+		RainbowDash.Item highlightedItem;
 		Color4 highlightedItemColor;
 		/// <summary>
 		/// Static so the download survives reopening: a new instance lists the previous archive
@@ -104,7 +104,7 @@ namespace Match
 					var section = GetSection(Path.GetDirectoryName(i.FilenameInZip), sections);
 					if (!string.IsNullOrEmpty(name)) {
 						var savedEntry = i;
-						Item item = null;
+						RainbowDash.Item item = null;
 						// item is declared first so the lambda captures the variable that is
 						// assigned afterwards.
 						item = section.Item(name, () => OpenLevel(savedEntry, item));
@@ -134,7 +134,7 @@ namespace Match
 			return section;
 		}
 
-		void OpenLevel(ZipStorer.ZipFileEntry entry, Item item)
+		void OpenLevel(ZipStorer.ZipFileEntry entry, RainbowDash.Item item)
 		{
 			if (!CheckLastCity()) {
 				return;
@@ -155,7 +155,7 @@ namespace Match
 
 			var city = Toolbox.EnumerateAvailableCities().Last();
 			var gameScreen = new Match.ScreensAndDialogs.GameScreen.GameScreenImplementation(city,
-				levelInfo.GetAllBoards(), -1, -1, 0, true, tutorialName, true, false);
+				levelInfo.GetAllBoards(), -1, -1, 0, true, tutorialName, true, false, null);
 			gameScreen.StartLoading();
 			gameScreen.LevelComplete = (won, lose, replay, loseWithoutLosingLife) => {
 				gameScreen.Close();

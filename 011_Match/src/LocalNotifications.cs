@@ -1289,7 +1289,7 @@ namespace Match
                      else if (ev.LaunchPhaseIsAvailable())
                      {
                          // event was started
-                         if (ev.Progress.CurrentConversionOfferSetType == ConversionOfferSetType.LaunchSet)
+                         if (ev.Progress.CurrentConversionOfferSetType == ConversionOfferSetType.None)
                          {
                              // we are in the launch phase and didn't click to the event panel yet
                              // show notification as soon as player becomes elligible if that happens in the current event period

@@ -253,7 +253,7 @@ namespace Match
 				ExceptionDispatchInfo.Throw(configResult.Exception);
 			}
 
-			if (configResult.Status != RepeatedHttpRequest.Result.Success || configResult.Value == null)
+			if (configResult.Status != GameHttpClient.StatusCode.Ok || configResult.Value == null)
 			{
 				Logger.Error($"{LoggerTag} Failed to load config for target '{target}'");
 				return (UpdateStatus.DownloadFail, null);
@@ -306,7 +306,7 @@ namespace Match
 				ExceptionDispatchInfo.Throw(dictionariesResult.Exception);
 			}
 
-			if (dictionariesResult.Status != RepeatedHttpRequest.Result.Success || dictionariesResult.Value == null)
+			if (dictionariesResult.Status != GameHttpClient.StatusCode.Ok || dictionariesResult.Value == null)
 			{
 				Logger.Error($"{LoggerTag} Failed to load {fileName}, status {dictionariesResult.Status}, exception {dictionariesResult.Exception}");
 				return UpdateStatus.DownloadFail;

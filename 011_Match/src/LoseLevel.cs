@@ -50,7 +50,7 @@ namespace Match
 			if (levelInfo.IsHard)
 			{
 				Root["HardLevel"].Visible = true;
-				samSkin = SamSkin.SkinHard;
+				samSkin = SamSkin.HardLevel;
 				samAnimation = SamAnimation.AngryHard;
 				Toolbox.ApplyHardLevelDecoration(Root);
 			}
@@ -66,7 +66,7 @@ namespace Match
 			}
 
 			if (isEocTournamentLevel) {
-				samSkin = SamSkin.SkinTentacles;
+				samSkin = SamSkin.EoCTournament;
                 Toolbox.ApplyEoCTournamentDecoration(Root);
 			}
 			
@@ -162,7 +162,7 @@ namespace Match
 						if(city == City.BBQParty || city == City.BBQParty2_ || city == City.BBQParty3_ || city == City.BBQParty2023 || city == City.BBQParty2024) {
 							(Root["SecretaryGroup"] as Frame).ClipChildren = ClipMethod.ScissorTest;
 						}
-						if(Toolbox.IsSkinEnabled(Skins.CarnivalSkin)) {
+						if(Toolbox.IsSkinEnabled(Skins.Carnival)) {
 							Root["SecretaryGroup"].TryRunAnimation("Carnival" + animation);
 						}
 					}

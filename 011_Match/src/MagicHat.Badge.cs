@@ -38,6 +38,13 @@ namespace Match
 			private bool IsShowingMaxMultiplier => displayingMultiplier == @event.Config.Multipliers[MaxMultiplierIndex];
 			private BadgeModel Model => @event.badgeModel;
 
+			public Badge(MagicHat @event, City city, Action onClicked, Action<City> onDoubleTap) : base(@event)
+			{
+				this.city = city;
+				this.onClicked = onClicked;
+				this.onDoubleTap = onDoubleTap;
+			}
+
 			protected override void InitInternal()
 			{
 				Root = Node.Load<Widget>(The.EventManager.MagicHat.GetFolderPath() + "/Badge");

@@ -515,7 +515,7 @@ namespace Match
 
 		public IEnumerator<object> ShowCompletedMessage()
 		{
-			var message = new MapHelperMessage(StringExtensions.Localize("[34371]Magic Hat is now over. Keep checking back for the next one!"),
+			var message = new MapHelperMessage(Lime.StringExtensions.Localize("[34371]Magic Hat is now over. Keep checking back for the next one!"),
 				null, null, null, null, SamSkin.VestWithPlans, SamAnimation.JustBegin, LoginPlacement.Unknown);
 			// The shown time is stamped and saved before waiting for the close, so the message is
 			// not repeated even if the app quits while it is open.

@@ -183,7 +183,7 @@ namespace Match
 		
 			// Marked as shown only after both parts finish. Any early exit above leaves it
 			// unshown, so ShouldShow can offer it again.
-			TutorialType.MagicHatTutorial.SetAsShown(shouldSyncImmediately: true);
+			TutorialType.MagicHatTutorial.SetAsShown();
 		}
 
 		public override bool ShouldShow(ScreensAndDialogs.Map.Map map)

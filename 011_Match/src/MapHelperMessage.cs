@@ -163,6 +163,14 @@ namespace Match
 
 		public float Radius { get; set; }
 
+		public IEnumerator<object> FadeIn(Color4 color, float duration)
+		{
+			Color = color;
+			return Toolbox.FadeIn(this, duration);
+		}
+
+		public IEnumerator<object> FadeOut(float duration) => Toolbox.FadeOut(this, duration);
+
 		public HighlightWidget()
 		{
 			sprite = new SerializableSprite("Game/Stuff/CircleBlured");

@@ -63,7 +63,7 @@ namespace Match {
 					if (!bundle.Downloading) {
 						// Starts a download only when none is running, then waits while it
 						// downloads.
-						bundle.StartDownload(forced:false, force:true);
+						bundle.StartDownload(false, true);
 					}
 					if (bundle.Downloading) {
 						yield return Task.WaitWhile(() => bundle.Downloading);
@@ -96,7 +96,7 @@ namespace Match {
 			// Each invalid map costs one retry; if the bundle was detached meanwhile, it is
 			// reattached with the same budget.
 			do {
-				Map = ScreensAndDialogs.Map.Map.Create(city, payload, progressAdvancedBranch, unlockedNewCard, cheatShowCutscene, backgroundLoading, fromSceneSwitch: true);
+				Map = ScreensAndDialogs.Map.Map.Create(city, payload, progressAdvancedBranch, unlockedNewCard, cheatShowCutscene, backgroundLoading);
 				Map.StartLoading();
 				yield return Map.WaitTillLoaded();
 				if(Map.IsInvalid) {

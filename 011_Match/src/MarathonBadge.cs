@@ -29,6 +29,11 @@ namespace Match
 			};
 		}
 
+		// The widget comes ready from the constructor.
+		protected override void InitInternal() { }
+
+		public override System.TimeSpan GetTimeLeft() => The.Config.MarathonTimeRange.TimeRemaining(TimeServer.GetTime());
+
 		public override bool ShouldHide()
 		{
 			return Shown && !The.Progress.IsMarathonActive(city);

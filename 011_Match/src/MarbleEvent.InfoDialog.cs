@@ -49,6 +49,28 @@ namespace Match
 
 			private LockingFrame lockingFrame;
 
+			public MarbleEventDialog(MarbleEventProgress progress, IMapInternals map, MarbleEvent marbleEvent, Action onClose = null)
+				: base("Shell/Events/MarbleEvents/" + GetBaseEventName(progress) + "/InfoDialog")
+			{
+				this.progress = progress;
+				this.map = map;
+				this.marbleEvent = marbleEvent;
+				nodeComponents = new HashSet<MarbleEventProgressAnimationComponent>();
+				// A stage goal between the last seen and the collected count is granted while the bar fills.
+				thresholdReached = progress.Thresholds.Any(t => t > progress.LastSeenCollected && t <= progress.Collected);
+				shouldShowIntro = progress.LastSeenCollected == 0;
+				timerText = Root["TimeLeftToGetGroup/TimeLeftToGet"];
+				background = Root.TryFind<Widget>("Background");
+				music = The.SoundManager.Music;
+				if (onClose != null) {
+					Closed += onClose;
+				}
+				Root["BtnClose"].Clicked = Close;
+				Root.Updating += Update;
+				TryReplaceMarbleSprite();
+				InitProgressBar();
+			}
+
 			private void TryReplaceMarbleSprite()
 			{
 				ISprite sprite = marbleEvent.GetMarbleSprite();

@@ -14,6 +14,7 @@ using Match.Tutorial;
 using RainbowDash;
 using TravelMatch.Types;
 using TravelMatch.Types.MarbleEvents;
+using TravelMatch.Types.Sam;
 
 namespace Match
 {

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Lime;
-using Match.LORVOZAServices;
+using Match.BFGServices;
 using Match.Social;
 using static Match.WELRARIOBrainCloudWrapper;
 
@@ -40,11 +40,11 @@ namespace Match
 							requestInProgress = false;
 							var currentCity = The.Progress.GetCurrentCity();
 							DataTracking.FireEvent(
-								eventType: "gifting",
+								state: "gifting",
 								action: "send",
-								location: location,
-								sublocationId: type.GetId(),
-								0,
+								region: location,
+								subject: type.GetId(),
+								value: 0,
 								statGroups: new DataTracking.StatGroup[] {
 									new DataTracking.StandardStats(),
 									new DataTracking.LocationStats(currentCity),
@@ -53,7 +53,7 @@ namespace Match
 									new DataTracking.ABTestStats(),
 									new DataTracking.BalanceStats(currentCity),
 									new DataTracking.FlagStats(),
-									new DataTracking.GiftingStats(requestType: type, recipientRaveId: recipientRaveId, senderRaveId: Toolbox.GetRaveID())
+									new DataTracking.GiftingStats(requestType: type.GetId(), recipientRaveId: recipientRaveId, senderRaveId: Toolbox.GetRaveID())
 								}
 							);
 						});
@@ -199,11 +199,11 @@ namespace Match
 						Application.InvokeOnMainThread(() => {
 							var currentCity = The.Progress.GetCurrentCity();
 							DataTracking.FireEvent(
-								eventType: "gifting",
+								state: "gifting",
 								action: "claim",
-								location: "inbox",
-								sublocationId: request.Type,
-								0,
+								region: "inbox",
+								subject: request.Type,
+								value: 0,
 								statGroups: new DataTracking.StatGroup[] {
 										new DataTracking.StandardStats(),
 										new DataTracking.LocationStats(currentCity),

@@ -24,7 +24,7 @@ namespace Match
             Sam.Clip(Root);
             var sam = new Sam(Root, true);
             Sam.ApplySkin(Root, CityExtensions.GetSamSkin(City.MutableCity), Sam.Animation.Static);
-            if (ScreensAndDialogs.Map.MutableCity.Config.IsWeekendGetaway)
+            if (City.MutableCity.IsWeekendGetawayCity())
             {
                 sam.ShowCamera();
             }

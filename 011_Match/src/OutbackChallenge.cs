@@ -16,7 +16,7 @@ namespace Match
 	/// </summary>
 	public class OutbackChallenge : Dialog
 	{
-	    public class NoActiveChallenge : Lime.Exception
+	    public class NoActiveChallenge : Exception
 	    {
 	        public NoActiveChallenge() : base(null)
 	        {
@@ -159,7 +159,7 @@ namespace Match
 	            report = "All good!";
 	        }
 	        
-	        new AlertDialog(report, false);
+	        new AlertDialog(report);
 	    }
 	    
 	    private void Update(float delta)
@@ -297,11 +297,11 @@ namespace Match
 	                // stays open.
 	                if (The.Progress.Lives > 0)
 	                {
-	                    parent.LivesChanged();
+	                    ((IMapInternals)parent).LivesComponent.LivesChanged();
 	                    parent.RefreshMoneyAndResources();
 	                    PlayClick();
 	                }
-	            }, BuyLivesKontagentEventHandler);
+	            });
 	            return;
 	        }
 	        
@@ -312,7 +312,7 @@ namespace Match
 	            levelsLoaded = true;
 	        }
 
-	        var tracker = new NormalLevelTracker(City.OutbackChallenge, levels);
+	        var tracker = new NormalLevelTracker(City.OutbackChallenge, levels, status.KeysCollected, -1, 0, false, null);
 	        tracker.CityToReturn = parent.City;
 	        
 	        parent.TrackerPlay(tracker, Close);

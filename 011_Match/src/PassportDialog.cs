@@ -18,7 +18,6 @@ using Yuzu.Json;
 using Action = System.Action;
 using RainbowDash;
 using Mathf = Lime.Mathf;
-using ICloneable = Yuzu.Util.ICloneable;
 
 namespace Match
 {
@@ -63,7 +62,7 @@ namespace Match
 
 		private class PassportTutorialForOldUsersDialog : Dialog
 		{
-			public PassportTutorialForOldUsersDialog(City? city) : base("Shell/Tutorial.CenterPassport", "Show", Layer.Dialog, hideOthers: false, DataTracking.PurchaseLocation.None)
+			public PassportTutorialForOldUsersDialog(City? city) : base("Shell/Tutorial.CenterPassport", "Show", Layer.Dialog, false, DataTracking.PurchaseLocation.None)
 			{
 				Root.Find<SamWidget>("Sam").Skin = city.GetSamSkin();
 				Widget btnPassportOk = Root["BtnPassportOk"];
@@ -130,7 +129,7 @@ namespace Match
 			TutorialType.GlobalMapPinPick.IsShown() 
 			&& !TutorialType.EventCityPassportStatisticsTutorial.IsShown()
 			&& passport.EnumeratePagesByGroup(PagesGroup.EventCity).Any();
-		public PassportDialog(PassportParams @params, City? ownerCity) : base("Shell/PassportDialog_NEW", null, Layer.Dialog, hideOthers: false, DataTracking.PurchaseLocation.Passport, true, false)
+		public PassportDialog(PassportParams @params, City? ownerCity) : base("Shell/PassportDialog_NEW", null, Layer.Dialog, false, DataTracking.PurchaseLocation.Passport, true, false)
 		{
 			this.@params = @params;
 			this.ownerCity = ownerCity;

@@ -11,7 +11,7 @@ namespace Match
 		public event System.Action Closed = delegate { };
 
 		public PrecontructedAlertDialog(string text) : base(DataTracking.PurchaseLocation.None) {
-			LoadFromFile("Shell/Alert", Layer.Alert, true, City.Sydney, true);
+			LoadFromFile("Shell/Alert", Layer.Alert);
 			var title = Root.Find<RichText>("Title");
 			title.OverflowMode = TextOverflowMode.Minify;
 			title.Text = text;

@@ -21,7 +21,7 @@ namespace Match
             var type = (MarathonType)The.Config.MarathonType;
 
             Sam.Clip(Root);
-            Sam.ApplySkin(Root, Marathon.GetSamSkin(type));
+            Sam.ApplySkin(Root, The.EventManager.Marathon.GetSamSkin(type));
             
             var longMarathon = type == MarathonType.Long;
             Root["CityName"].Text = longMarathon ? "[16872] Long!" : "[11657]MarathonChallangeName";
@@ -46,15 +46,15 @@ namespace Match
             
             // Rewards that are empty in config or fail to generate leave their template slot
             // unfilled.
-            for (var i = 0; i < Marathon.GetMarathonTargetsCount(type); i++)
+            for (var i = 0; i < The.EventManager.Marathon.GetMarathonTargetsCount(type); i++)
             {
-                var cfg = Marathon.GetMarathonReward(i);
+                var cfg = The.EventManager.Marathon.GetMarathonReward(i);
                 if (cfg.Count <= 0) continue;
                 
                 var reward = cfg[0].TryGenerateBonus(true);
                 if (reward == null) continue;
 
-                RewardDialog.SetupRewardTemplate(rewardRoot["Reward0" + (i + 1)], reward);
+                RewardDialogs.RewardDialog.SetupRewardTemplate(rewardRoot["Reward0" + (i + 1)], reward);
             }
 
             Root["Content"].RunAnimation(inNextCity ? rewardBox + "Next" : rewardBox);

@@ -18,6 +18,16 @@ namespace Match
 		[YuzuMember, ProtoMember(3)]
 		public int NumTransactions;
 
+		/// <summary>The payer grade last given to the player; null while none is known.</summary>
+		[YuzuMember, ProtoMember(4)]
+		public int? PayerGrade;
+
+		[YuzuMember, ProtoMember(5)]
+		public Lime.ProtoDateTime LastTimeUpdatedPayerGrade = new Lime.ProtoDateTime();
+
+		/// <summary>The purchase revenue the grade is judged on: what the rolling window of daily purchase values holds.</summary>
+		public double GetRevenueForCurrentGrade() => PurchasesValueStats.UpdateEntriesAndGetTotalValue(TimeServer.GetTime());
+
 		public double PurchasesValueAverage => PurchasesValueTotal / NumTransactions;
 
 		public void TrackPurchase(DateTime now, double value)
@@ -32,6 +42,7 @@ namespace Match
 		{
 			var other = (PurchasesProgress)this.MemberwiseClone();
 			other.PurchasesValueStats = this.PurchasesValueStats != null ? this.PurchasesValueStats.DeepClone() : default(PurchasesValueStats);
+			other.LastTimeUpdatedPayerGrade = (Lime.ProtoDateTime)this.LastTimeUpdatedPayerGrade?.Clone();
 			return other;
 		}
 

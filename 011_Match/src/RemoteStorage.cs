@@ -553,7 +553,7 @@ namespace Match
             { }
         }
 
-        private static void TryMergeVipAccountProgress(GameProgress localProgress, GameProgress downloadedProgress)
+        internal static void TryMergeVipAccountProgress(GameProgress localProgress, GameProgress downloadedProgress)
         {
             var now = TimeServer.GetTime();
             var isLocalUnlocked = localProgress.VIPAccountProgress.SpinTheWheelProgress.UnlockRange.IsEffectiveInclusive(now);

@@ -26,6 +26,8 @@ namespace Match
 		[ProtoEnum]
 		UnderMaintenance,
 		[ProtoEnum]
-		MemoryGame
+		MemoryGame,
+		[ProtoEnum]
+		Generator
 	}
 }

@@ -343,8 +343,7 @@ namespace Match
 							onConfirm?.Invoke();
 							Close();
 						}
-					}, 
-					eventType: "upgrade_port");
+					});
 
 				});
 		}

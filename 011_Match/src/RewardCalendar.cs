@@ -66,7 +66,6 @@ namespace Match
 							Close();
 						},
 						city,
-						saveFunctionality: true,
 						keepStreakArgs: new KeepStreakArgs(price, progression));
 				};
 				goldCounter = new ScoreUpdater(Root["OurCoins"], 0);
@@ -629,7 +628,7 @@ namespace Match
 
 		private static void Claim(City city, List<ChestBonus> prize, bool ad = false)
 		{
-			prize.Apply(The.Progress, city);
+			prize.ForEach(b => b.Apply(city, The.Progress));
 			The.Progress.RewardCalendarProgress.LastClaim = TimeServer.GetTime();
 			The.ApplicationData.Save();
 

@@ -68,7 +68,7 @@ namespace Match
 					debugData.RemoteProfileSource = v;
 					debugData.Save();
 				}
-			});
+			}, 3);
 
 			section.Item("Save profile to braincloud", () => {
 				The.BrainCloud.SaveProgress(The.SocialManager.GetUserInfo(), The.Progress, success => {});
@@ -76,7 +76,7 @@ namespace Match
 
 			section.Item("Load profile from braincloud", () => {
 				The.BrainCloud.DownloadProgress(result => {
-					if (result.Status == BC_Status.SUCCESS)
+					if (result.Status == RemoteStorage.GameProgressDownloadResult.StatusCode.Ok)
 					{
 						The.ApplicationData.Progress = result.BrainCloudData;
 						The.ApplicationData.Progress.Upgrade(The.ApplicationData.ProgressOwner);
@@ -96,7 +96,7 @@ namespace Match
 			});
 
 			section.Item("Load profile from php server", () => {
-				The.World.Tasks.Add(TestNotLoadingZeusScriptBranchUuid());
+				The.World.Tasks.Add(hcv());
 			});
 
 			section.Item("Save profile to php server", () => {
@@ -117,7 +117,7 @@ namespace Match
 				// File.Create returns an open stream that is not disposed here, so the handle
 				// stays open.
 				File.Create(ApplicationData.UseYuzuFilePath);
-				ApplicationData.Load();
+				ApplicationData.Load(false);
 				The.SocialManager.NotifyAboutProgressLoaded(true);
 			});
 
@@ -127,7 +127,7 @@ namespace Match
 				// Deleting the marker makes the next Load fall back to the protobuf file;
 				// File.Delete does not throw if the file is already absent.
 				File.Delete(ApplicationData.UseYuzuFilePath);
-				ApplicationData.Load();
+				ApplicationData.Load(false);
 				The.SocialManager.NotifyAboutProgressLoaded(true);
 			});
 
@@ -291,7 +291,7 @@ namespace Match
 														(status, reasonCode, jsonError, cbObject) => {
 															Logger.Write($"[BC]: Authenticate rave fail : {status} {reasonCode} {jsonError}");
 															Messaging.ClearRequests();
-														}
+														}, null
 					);
 				};
 			});
@@ -531,7 +531,7 @@ namespace Match
 						// The legacy checksum only changes when the download succeeds and its
 						// payload is non-blank and decompresses; any other outcome keeps the last
 						// shown value.
-						if (result.Status == BC_Status.SUCCESS)
+						if (result.Status == RemoteStorage.GameProgressDownloadResult.StatusCode.Ok)
 						{
 							if (!String.IsNullOrWhiteSpace(result.CompressedData) &&
 								RemoteStorage.TryDecompressGameProgress(result.CompressedData, out GameProgress remoteProgress, false)

@@ -155,7 +155,7 @@ namespace Match
 						// Animation data referenced by the scene is preloaded from its .ant file
 						// so clones do not read it again.
 						string fullAnimationPath = $"{Animation.FixAntPath(anim.ContentsPath)}.ant";
-						CacheAnimation(fullAnimationPath, () => Serialization.ReadObject<Animation.AnimationData>(fullAnimationPath));
+						CacheAnimation(fullAnimationPath, () => LegacySerialization.ReadObject<Animation.AnimationData>(fullAnimationPath, AssetBundle.Current.OpenFile(fullAnimationPath)));
 					}
 				}
 				if (!ignoreExternals) {

@@ -102,7 +102,7 @@ namespace Match
 		private IEnumerator<object> PlayHelperAsync(bool replay)
 		{
 			The.EventManager.ActualTournament.OnLevelStarted(city);
-			The.EventManager.TeamTournament.OnLevelStarted(city, eventCity: true);
+			The.EventManager.TeamTournament.OnLevelStarted(city, isSOLevel: true);
 			SecondaryLevelTracker secondaryLevelTracker = this;
             GameScreenImplementation gameScreenImplementation = new GameScreenImplementation(city, levels.tier[3][level].GetAllBoards(), level, -1, 0, true, lvlTitle, !replay, !The.Progress.InfiniteLives(), new LevelIdentity
             {
@@ -162,7 +162,7 @@ namespace Match
 			{
 				if (won)
 				{
-					The.EventManager.ActualTournament.UpdateGrindBalance(adjust: false);
+					The.EventManager.ActualTournament.UpdateGrindBalance(grindLevel: false);
 					DataTracking.FireEvent("saga", "level", "complete", "end", 1, new DataTracking.StatGroup[13]
 					{
 						new DataTracking.StandardStats(),
@@ -224,7 +224,7 @@ namespace Match
 			{
 				// loseCount counts losses across replays of this tracker.
 				loseCount++;
-				progress.OnLevelPlayed(won: false, level, 0, city);
+				progress.OnLevelPlayed(isWon: false, level, 0, city);
 			}
 			if (won)
 			{
@@ -232,7 +232,7 @@ namespace Match
 				The.EventManager.ActualTournament.SubmitScoreIncrement(gameScreen.TournamentScore);
 				// Only the first win unlocks the level and flags new goals. Later wins only
 				// overwrite the collected resources.
-				if (secondaryLevel.Status == SecondaryLevelStatus.Locked)
+				if (secondaryLevel.Status == SecondaryLevelStatus.Initial)
 				{
 					secondaryLevel.Status =  SecondaryLevelStatus.Unlocked;
 					cityData.HasNewGoals = true;
@@ -249,7 +249,7 @@ namespace Match
 					secondaryLevel.CollectedTechResources = gameScreen.GetTechScore() + levelInfo.techReward;
 					secondaryLevel.CollectedSciResources = gameScreen.GetSciScore() + levelInfo.scienceReward;
 				}
-				progress.OnLevelPlayed(won: true, level, 0, city);
+				progress.OnLevelPlayed(isWon: true, level, 0, city);
 			}
 			// A loss still reports zero marbles to the marble event.
 			int marbles = (won ?The.EventManager.MarbleEvent.CurrentCollectedMarbles : 0);

@@ -494,7 +494,7 @@ namespace Match
 			// To prevent double clicking in case when wee have queue of scenes. Is we don't click popup, it should wait its turn.
 			void InnerClosed()
 			{
-				tutorialScene.Close(immediately: false);
+				tutorialScene.Close(immediate: false);
 			}
 
 			tutorialScene = ShowTutorialScene(tutorialInfo, city, null);

@@ -281,7 +281,7 @@ namespace Match
 						return;
 					}
 
-					bundle.StartDownload(resumeDownload: false, willOverwrite: true);
+					bundle.StartDownload(false, true);
 					// Set after StartDownload so that a device with no network never queues an
 					// automatic language switch.
 					selectLanguageBundleAfterDownload = bundle;

@@ -41,8 +41,8 @@ namespace Match
 		{
 			// The task list acts as a guard, so repeated taps while a post is running don't start
 			// a second one.
-			if (!tasks.HasTasks ()) {
-				tasks.Add (PostUserWallTask ());
+			if (!Root.Tasks.AnyTagged (this)) {
+				Root.Tasks.Add (PostUserWallTask (), this);
 			}
 		}
 
@@ -51,7 +51,7 @@ namespace Match
 			// With no access token this only asks for a connection and ends, so the player has to
 			// press OK again once connected.
 			if (The.SocialDatabase.AccessToken == null) {
-				The.SocialManager.RequestFacebookConnection ();
+				The.SocialManager.RequestFacebookConnection (SocialManager.LoginPlacement.Unknown);
 			} else {
 				string title = "[37]Yeah!".Localize ();
 				string name = "[38]I've just finished level {0}!".Localize (lvlTitle);

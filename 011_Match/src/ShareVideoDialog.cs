@@ -202,8 +202,7 @@ namespace Match
 				SocialUser socialUser = friendData.SocialUser;
 				Widget newSlot = sourceSlot.DeepCloneFast ();
 				newSlot.Position = Vector2.Zero;
-				AvatarElement avatarElementn = new AvatarElement (newSlot ["Avatar"], socialUser.GameProgress);
-				avatarElementn.Texture = socialUser.AvatarTexture;
+				AvatarElement.Create (newSlot ["Avatar"], socialUser.GameProgress, socialUser.AvatarSprite);
 				newSlot ["Name"].Text = socialUser.LocalizedName;
 				TruncateBigWords (newSlot ["Name"] as SimpleText);
 				newSlot.Unlink ();
@@ -274,15 +273,15 @@ namespace Match
 
 		void BtnOkClick ()
 		{
-			if (!tasks.HasTasks ()) {
-				tasks.Add (PostUserWallTask ());
+			if (!Root.Tasks.AnyTagged (this)) {
+				Root.Tasks.Add (PostUserWallTask (), this);
 			}
 		}
 
 		IEnumerator<object> PostUserWallTask()
 		{
 			if (The.SocialDatabase.AccessToken == null) {
-				The.SocialManager.RequestFacebookConnection ();
+				The.SocialManager.RequestFacebookConnection (SocialManager.LoginPlacement.Unknown);
 			} else {
 				// The file is written only if no path exists yet; a path still missing after the
 				// write is treated as failure.
@@ -296,7 +295,7 @@ namespace Match
 				// Needs friendDatas to be set; only checked friends are tagged in the post.
 				IEnumerable<string> checkedFriendsIds = from f in friendDatas
 						where f.IsChecked
-						select f.SocialUser.Id;
+						select f.SocialUser.FacebookId;
 				yield return The.SocialManager.PostVideo (title, name, description, video.Path, checkedFriendsIds.ToList ());
 				Close ();
 			}
@@ -309,7 +308,7 @@ namespace Match
 
 		void BtnConnectClick ()
 		{
-			The.SocialManager.RequestFacebookConnection ();
+			The.SocialManager.RequestFacebookConnection (SocialManager.LoginPlacement.Unknown);
 		}
 
 		void SocialManager_Synced ()

@@ -38,7 +38,7 @@ namespace Match
 			// or negative.
 			return new FlyingObjectAnimationBuilder()
 				.Prototype(provider.Invoke(type))
-				.AnimationName()
+				.AnimationName("StartFlight")
 				.StartPoint(startPoint)
 				.EndPoint(resourceBar.GetWidget(type)["Icon"])
 				.Container(objectsContainer)
@@ -59,7 +59,7 @@ namespace Match
 		{
 			return new FlyingObjectAnimationBuilder()
 				.Prototype(provider.Invoke(type))
-				.AnimationName()
+				.AnimationName("StartFlight")
 				.StartPoint(startPoint)
 				.EndPoint(resourceBar.GetWidget(type)["Icon"])
 				.Container(objectsContainer)

@@ -26,7 +26,7 @@ namespace Match
 
 			CityData cityData = The.Progress.GetCityData(boatFromCity);
 			Root["FromValue"].Text = boatFromCity.GetLocalizationName();
-			Root["ToValue"].Text = cityData.BoatSentDestination.Value.GetLocalizationName();
+			Root["ToValue"].Text = ((City)cityData.BoatSentDestination).GetLocalizationName();
 
 			Root["ResAmount"].Text = cityData.BoatSentResourceAmount.Localize();
 			switch (cityData.BoatSentResourceType)
@@ -78,7 +78,7 @@ namespace Match
 			// Despite the names, elapsedSeconds is the total trip time and leftSeconds is the time
 			// passed since sending. Example: a 600 s trip sent 150 s ago shows 0.25 progress and
 			// 450 s left.
-			int elapsedSeconds = boatFromCity.GetBoatTravelTimeTo(cityData.BoatSentDestination.Value);
+			int elapsedSeconds = boatFromCity.GetBoatTravelTimeTo((City)cityData.BoatSentDestination);
 			int leftSeconds = (int)(TimeServer.GetTime() - cityData.BoatSentTimeStamp.Value).TotalSeconds;
 			// Once the trip time has passed, the bar and ETA keep their last values.
 			if (leftSeconds < elapsedSeconds)

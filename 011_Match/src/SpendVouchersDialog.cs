@@ -339,7 +339,7 @@ namespace Match
 			{
 				new Confirmation("[4410]You will need an internet connection to download the city. Are you sure you want to unlock it now?", () => {
 					unlockAction();
-				}, audioTap: null);
+				});
 			}
 			else
 			{

@@ -52,6 +52,9 @@ namespace Match
 			return new CompoundWaitPredicate(WaitType.All, args);
 		}
 
+		public static FastWaitPredicate WaitAll(this IEnumerable<FastWaitPredicate> args) =>
+			FastWaitPredicate.FromWaitPredicate(new CompoundWaitPredicate(WaitType.All, args));
+
 		public static WaitPredicate WaitAny<T>(params T[] args) where T : WaitPredicate
 		{
 			return new CompoundWaitPredicate(WaitType.Any, args);
@@ -82,6 +85,12 @@ namespace Match
 		{
 			yield return task;
 			continuation();
+		}
+
+		public static IEnumerator<object> ContinueWith(this IEnumerator<object> task, IEnumerator<object> continuation)
+		{
+			yield return task;
+			yield return continuation;
 		}
 
 		public static IEnumerator<object> RunParallel(this IEnumerable<Task> tasks, WaitType waitType = WaitType.All)

@@ -19,6 +19,7 @@ namespace Match
 
         // Convenient acces to common entities
         public static Application Application => Application.Instance;
+        public static VideoRecorder VideoRecorder => VideoRecorder.GlobalRecorder;
         public static ApplicationData ApplicationData => ApplicationData.Instance;
         public static GameProgress Progress => ApplicationData.Instance.Progress;
         public static SoundManager SoundManager => SoundManager.Instance;

@@ -95,6 +95,9 @@ namespace Match
 		public static string UpperCaseTextProcessor(string text, IEnumerable<string> exceptLanguages) =>
 			exceptLanguages.Contains(The.Application.CurrentLanguage) ? text : text.ToUpper(GetLocalizationCulture());
 
+		/// <summary>The localized text; the dictionary holds one form per text, so every grammatical case gets it.</summary>
+		public static string LocalizeEx(string @case, string text) => text.Localize();
+
 		public static string LocalizeShortDate(DateTime time) => time.ToString("d", GetLocalizationCulture());
 
 		public static string LocalizeShortTime(DateTime time) => time.ToString("t", GetLocalizationCulture());

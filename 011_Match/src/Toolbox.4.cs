@@ -22,6 +22,10 @@ namespace Match
 		public static bool InfiniteLivesPromoEnabled() =>
 			The.Config.InfiniteLivesPromoEnabled != 0 && The.Config.InfiniteLivesPromoTimeRange.IsEffective(TimeServer.GetTime());
 
+		/// <summary>The free-spin promo needs a valid wheel config and is hidden during the infinite-lives promo unless the config allows both.</summary>
+		public static bool ShouldShowFreeSpin() =>
+			The.Config.IsFreeSpinPromoValid && (!InfiniteLivesPromoEnabled() || The.Config.WheelOfFortuneForIAPDuringInfiniteLivesPromoEnabled != 0);
+
 		public static bool SnowflakeReplacementEnabled() => The.Config.SnowflakeReplacementUnlockRange.IsEffective(TimeServer.GetTime());
 
 		public static bool PinkFlowerReplacementEnabled() => The.Config.PinkFlowerReplacementUnlockRange.IsEffective(TimeServer.GetTime());

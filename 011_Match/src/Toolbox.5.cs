@@ -22,6 +22,23 @@ namespace Match
 			public void Dispose() => The.Application.OrientationChanged -= action;
 		}
 
+		static DeviceOrientation? unlockedOrientations;
+
+		/// <summary>Keeps the screen in its current orientation until UnlockOrientation.</summary>
+		public static void LockOrientation()
+		{
+			unlockedOrientations ??= Lime.Application.SupportedDeviceOrientations;
+			Lime.Application.SupportedDeviceOrientations = The.Application.IsPortraitOrientation ? DeviceOrientation.AllPortraits : DeviceOrientation.AllLandscapes;
+		}
+
+		public static void UnlockOrientation()
+		{
+			if (unlockedOrientations is { } orientations) {
+				Lime.Application.SupportedDeviceOrientations = orientations;
+			}
+			unlockedOrientations = null;
+		}
+
 		/// <summary>
 		/// Takes the template of a flying animation out of its container, to be cloned for each flight; with
 		/// completeOnTrigger, a flight's animation stops at the template's Trigger marker rather than at its end.

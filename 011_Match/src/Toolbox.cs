@@ -18,11 +18,25 @@ namespace Match
 
 		public enum CSIAPType { Coins, Vouchers }
 
+		/// <summary>Context-sensitive IAPs (the compact shop with the pack that covers the shortfall) are on while their config value is non-zero.</summary>
+		public static bool AllowContextSensitiveIAPs(CSIAPType type) =>
+			(type == CSIAPType.Coins ? The.Config.CoinContextSensitiveIAPs : The.Config.VoucherContextSensitiveIAPs) != 0;
+
+		/// <summary>Key buildings offer the missing resources for coins.</summary>
+		public static bool AllowKBContextSensitiveIAPs() => AllowContextSensitiveIAPs(CSIAPType.Coins);
+
 		public static bool ForceStageEnvironment;
 		public static bool UseLocalURLForLasVegas;
+		/// <summary>Base of the casino's server scripts: the game server, or this machine while the cheat is on.</summary>
+		public static Uri GetLVURL() => new Uri(UseLocalURLForLasVegas ? "http://localhost/" : RemoteStorage.GetServerUrl() + "/");
+		/// <summary>Adds a cheat-menu section that shows the app version and the progress owner.</summary>
+		public static void AddDebugInfoMenu(RainbowDash.Menu menu) =>
+			menu.Section("Debug info").Item("Show debug info", () => new AlertDialog($"Version {GetAppVersion()}\nProfile {The.ApplicationData.ProgressOwner}"));
 		public static bool DisableCustomPlacements;
 		public static bool ShowBonusLevelsInStore = true;
 		public static float NotchOffset => IsIPhoneX() ? 44f : 0f;
+		/// <summary>The world's rectangle less the notch at the top.</summary>
+		public static Rectangle CalcWorldAABBWithSafeZone() => new Rectangle(new Vector2(0, NotchOffset), The.World.Size);
 		public static System.Random LogicRng = new System.Random();
 
 		/// <summary>A build without a configured environment is a production build; the stage cheat switches to stage.</summary>
@@ -60,6 +74,67 @@ namespace Match
 		public static string PathCombine(params string[] parts) => Path.Combine(parts);
 
 		public static T[] GetEnumValues<T>() => (T[])Enum.GetValues(typeof(T));
+
+		/// <summary>A secondary level of a city on the new level rotation uses the new secondary-objective screens.</summary>
+		public static bool NewSO(City city, LevelInfo info) => info.isSecondary && city.UsingNewLVLRotation();
+
+		/// <summary>Marks every tutorial that is not a necessary one as shown.</summary>
+		public static void SkipMostAnnoyingTutorials()
+		{
+			foreach (var tutorial in GetEnumValues<Tutorial.TutorialType>().Where(t => !Tutorial.TutorialTypeExtensions.IsNecessary(t))) {
+				Tutorial.TutorialTypeExtensions.SetAsShown(tutorial, save: false);
+			}
+			The.ApplicationData.Save();
+		}
+
+		/// <summary>
+		/// Lines up the container's visible children from its start, in a row or, when vertical, a column (reversed
+		/// on request), each step the child's size plus `spacing` times the container's size.
+		/// </summary>
+		public static void ArrangeChildren(Widget container, bool vertical, bool reverse, float spacing)
+		{
+			var children = container.Nodes.OfType<Widget>().Where(w => w.Visible).ToList();
+			if (reverse) {
+				children.Reverse();
+			}
+			var axis = vertical ? Vector2.Down : Vector2.Right;
+			var position = Vector2.Zero;
+			foreach (var child in children) {
+				child.Position = position;
+				position += axis * (axis * (child.Size + container.Size * spacing)).Length;
+			}
+		}
+
+		/// <summary>Cheat resources of a won level: its fixed reward plus a random share up to each resource goal.</summary>
+		public static Resources RandomResources(LevelInfo info) => new Resources(0,
+			info.techReward + LogicRng.Next(Math.Max(info.engineeringGoal, 0) + 1),
+			info.scienceReward + LogicRng.Next(Math.Max(info.scienceGoal, 0) + 1),
+			info.artReward + LogicRng.Next(Math.Max(info.aestheticsGoal, 0) + 1));
+
+		public static void ApplyHardLevelDecoration(this Widget root) => ApplyColorScheme(root, "HardLevel");
+
+		public static void ApplyEoCTournamentDecoration(this Widget root) => ApplyColorScheme(root, "EoCTournament");
+
+		public static void ApplyCommunityGoalDecoration(this Widget root) => ApplyColorScheme(root, "CommunityGoal");
+
+		public static void ApplyLasVegasDecoration(this Widget root) => ApplyColorScheme(root, "LasVegas");
+
+		/// <summary>Slides the group's volume to the value over the time.</summary>
+		public static IEnumerator<object> SlideVolume(AudioChannelGroup group, float volume, float duration = 0.5f)
+		{
+			foreach (var v in Task.LinearMotion(duration, AudioSystem.GetGroupVolume(group), volume)) {
+				AudioSystem.SetGroupVolume(group, v);
+				yield return null;
+			}
+		}
+
+		/// <summary>Runs the scheme's marker of the "ColorScheme" animation on the root and every descendant that has it.</summary>
+		static void ApplyColorScheme(Widget root, string scheme)
+		{
+			foreach (var node in root.SelfAndDescendants) {
+				node.TryRunAnimation(scheme, "ColorScheme");
+			}
+		}
 
 		public static int CountEnum<T>() where T : struct, Enum => Enum.GetValues<T>().Length;
 
@@ -225,7 +300,7 @@ namespace Match
 		public static string FormatHoursAndMinutesSimultaneously(int seconds) =>
 			seconds % 3600 == 0 || seconds < 60 ? FormatHoursAndMinutes(seconds) : "[]{0}h {1}m".Localize(seconds / 3600, seconds % 3600 / 60);
 
-		public static string FormatBytes(long bytes)
+		public static string FormatBytes(this long bytes)
 		{
 			string[] units = { "B", "KB", "MB", "GB", "TB" };
 			double v = bytes;
@@ -258,7 +333,7 @@ namespace Match
 			return lines.ToArray();
 		}
 
-		public static void LogCustomPlacement(string placementName) => Logger.Write("[CustomPlacement]: " + placementName);
+		public static void LogCustomPlacement(this string placementName) => Logger.Write("[CustomPlacement]: " + placementName);
 
 		public static void DebugLog(string format, params object[] args) => Logger.Debug(args.Length == 0 ? format : string.Format(format, args));
 
@@ -287,7 +362,7 @@ namespace Match
 			}
 		}
 
-		public static void LogExceptions(System.Threading.Tasks.Task task) =>
+		public static void LogExceptions(this System.Threading.Tasks.Task task) =>
 			task.ContinueWith(t => Logger.Write(t.Exception.ToString()), System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
 
 		public static IEnumerator<object> ContinueWith(IEnumerator<object> first, Action then)
@@ -296,6 +371,13 @@ namespace Match
 				yield return first.Current;
 			}
 			then();
+		}
+
+		/// <summary>A task that runs the action when the task list first updates it.</summary>
+		public static IEnumerator<object> ContinueWith(Action then)
+		{
+			then();
+			yield break;
 		}
 
 		public static IEnumerator<object> ContinueWith(IEnumerator<object> first, IEnumerator<object> then)
@@ -353,6 +435,159 @@ namespace Match
 			}
 		}
 
+		/// <summary>A node marked with a skin shows while that skin is enabled.</summary>
+		public static void ApplySkins(Node node)
+		{
+			if (node is Widget widget && widget.Components.Get<TravelMatch.Types.SkinElement>() is { } skin)
+				widget.Visible = IsSkinEnabled(skin.Skin);
+		}
+
+		/// <summary>Lays a text out again with the fonts now in the pool.</summary>
+		public static void ResetFont(this Node node) => (node as IText)?.Invalidate();
+
+		public static bool IsOneOf<T>(this T value, params T[] values) => values.Contains(value);
+
+		/// <summary>The non-zero amounts, each named by its reward-icon marker.</summary>
+		public static List<(string, int)> MakeResourcePairs(int science, int tech, int art, int gems, int gold = 0) =>
+			new[] { ("Science", science), ("Tech", tech), ("Art", art), ("Gems", gems), ("Coins", gold) }.Where(p => p.Item2 != 0).ToList();
+
+		/// <summary>Runs the action once no wheel of fortune is the top dialog.</summary>
+		public static IEnumerator<object> RunOnWheelOfFortuneHiddenTask(Action action)
+		{
+			while (Dialog.Top is WheelOfFortune || Dialog.Top is WheelOfFortuneFree) {
+				yield return null;
+			}
+			action();
+		}
+
+		/// <summary>"150000H, 3GG": amounts (spaces allowed) each with its code: GG gems, B tech (bricks), H science (hats),
+		/// D art (pink gems), C gold. Only the resources named are set; false, and nothing set, if an item doesn't parse.</summary>
+		public static bool TryParseResources(string s, ref int gems, ref int tech, ref int science, ref int art, ref int gold)
+		{
+			var parsed = new Dictionary<string, int>();
+			foreach (var item in s.Split(',')) {
+				var m = System.Text.RegularExpressions.Regex.Match(item.Replace(" ", "").Trim(), @"^(\d+)(GG|B|H|D|C)$");
+				if (!m.Success || !int.TryParse(m.Groups[1].Value, out var amount))
+					return false;
+				parsed[m.Groups[2].Value] = amount;
+			}
+			gems = parsed.GetValueOrDefault("GG", gems);
+			tech = parsed.GetValueOrDefault("B", tech);
+			science = parsed.GetValueOrDefault("H", science);
+			art = parsed.GetValueOrDefault("D", art);
+			gold = parsed.GetValueOrDefault("C", gold);
+			return true;
+		}
+
+		/// <summary>The level pack that the config names for the city; 0, the plain levels, for a city without packs.</summary>
+		public static int GetActiveLevelPack(City city) => city switch {
+			City.BigBarrierReef => The.Config.BigBarrierReefLevelPack,
+			City.Yucatan => The.Config.YucatanLevelPack,
+			City.MutableCity => The.Config.MutableEventLevelPack,
+			City.WeekendGetawayCity => The.Config.WeekendGetawayLevelPack,
+			_ => 0
+		};
+
+		public static void SetActiveLevelPack(City city, int pack)
+		{
+			switch (city) {
+				case City.BigBarrierReef: The.Config.BigBarrierReefLevelPack = pack; break;
+				case City.Yucatan: The.Config.YucatanLevelPack = pack; break;
+				case City.MutableCity: The.Config.MutableEventLevelPack = pack; break;
+				case City.WeekendGetawayCity: The.Config.WeekendGetawayLevelPack = pack; break;
+			}
+		}
+
+		/// <summary>The packs whose level files exist, counted from pack 0 up to the first missing one.</summary>
+		public static int GetLevelPacksCount(City city) => CountPacks(p => LevelsGroup.GetLevelsFile(city.ToString(), -1, p));
+
+		public static int GetEverestLevelPacksCount(City city) => CountPacks(p => city + p.ToString() + ".txt");
+
+		static int CountPacks(Func<int, string> file)
+		{
+			var count = 0;
+			while (CfgManager.FileExists(file(count))) {
+				count++;
+			}
+			return count;
+		}
+
+		/// <summary>Each config's bonus at its minimal amount.</summary>
+		public static List<ChestBonus> GetMinimalReward(IEnumerable<ChestBonusConfig> configs) =>
+			configs.Select(c => new ChestBonus(c.Type, c.MinAmount)).ToList();
+
+		/// <summary>Shows the sign-in icon's marker named after the platform.</summary>
+		public static void ApplySocialIco(Node icon) => icon.TryRunAnimation(Lime.Application.Platform.ToString());
+
+		public static void SetupSocialButton(this Widget icon) => ApplySocialIco(icon);
+
+		/// <summary>The starter pack's reward slots of the container, filled at once; the widgets shown.</summary>
+		public static List<Widget> SetupRewards(List<ChestBonusConfig> configs, Widget container, Action<ChestBonus> onClick = null)
+		{
+			var result = new TaskResult<List<Widget>>();
+			var task = new Task(StarterPackOffer.SetupRewardsTask(configs, 0, container, result, onClick));
+			while (!task.Completed)
+				task.Advance();
+			return result.Value;
+		}
+
+		/// <summary>Flies a clone of the effect from one widget to the other along its "Spline"; the clone calls onFinish and
+		/// unlinks itself when its animation stops.</summary>
+		public static Widget SetupSplineEffect(Widget proto, Widget from, Widget to, Action onFinish = null)
+		{
+			var effect = proto.Clone<Widget>();
+			proto.Parent.AddNode(effect);
+			effect.Visible = true;
+			var spline = effect["Spline"];
+			spline.Find<SplinePoint>("Start").Position = from.Position * from.ParentWidget.CalcTransitionToSpaceOf(effect) / spline.Size;
+			spline.Find<SplinePoint>("End").Position = to.Position * to.ParentWidget.CalcTransitionToSpaceOf(effect) / spline.Size;
+			effect.RunAnimation("Start");
+			effect.AnimationStopped += () => {
+				onFinish?.Invoke();
+				effect.Unlink();
+			};
+			return effect;
+		}
+
+		/// <summary>Hours with the Russian plural: 1 час, 2 часа, 5 часов (11 to 14 take часов).</summary>
+		public static string FormatHoursForRU(int hours)
+		{
+			int n = hours % 100;
+			return $"{hours} " + (n / 10 == 1 || n % 10 == 0 || n % 10 >= 5 ? "часов" : n % 10 == 1 ? "час" : "часа");
+		}
+
+		/// <summary>Travel (unlocking cities with vouchers) has no switch of its own; callers check the passport's unlock.</summary>
+		public static bool IsTravellingEnabled() => true;
+
+		/// <summary>True if the current bundle holds an image or sprite at the path, given without extension.</summary>
+		public static bool ImageExistsInCurrentAssetBundle(string path) =>
+			new[] { ".png", ".jpg", ".dds", ".ktx", ".pvr", ".sprite" }.Any(e => AssetBundle.Current.FileExists(path + e));
+
+		/// <summary>The resources a level pays, read from its level info.</summary>
+		public static Resources ResourcesFromStatistics(City city, int level, int subLevel, int tier, LevelInfo info) =>
+			new Resources { Science = info.scienceReward, Tech = info.techReward, Art = info.artReward };
+
+		/// <summary>Hands the texture of the node and of each descendant widget to the manager.</summary>
+		public static void ProcessTextures(this Node node, TextureManager manager)
+		{
+			foreach (var widget in node.SelfAndDescendants.OfType<Widget>())
+				manager.ProcessTexture(widget.Texture);
+		}
+
 		public static string CalcNodePath(Node node) => node.Parent == null ? node.Id : CalcNodePath(node.Parent) + "/" + node.Id;
+
+		/// <summary>A cheat reward: one to three bonuses of the plain kinds (boosters to lives), 1 to 9 each.</summary>
+		public static List<ChestBonusConfig> CreateDebugReward() =>
+			Enumerable.Range(0, LogicRng.Next(1, 4)).Select(_ => new ChestBonusConfig((ChestBonusType)LogicRng.Next((int)ChestBonusType.Lives + 1), LogicRng.Next(1, 10))).ToList();
+
+		/// <summary>Avatar elements are left out while avatars are off; with <paramref name="convertExtraLives"/>, extra lives
+		/// whose event is off become infinite lives of the same length.</summary>
+		public static List<ChestBonus> ReplaceBonusesThatShouldNotBeShown(this IEnumerable<ChestBonus> rewards, bool convertExtraLives = true) =>
+			rewards.Where(r => !r.IsAvatarElement || The.Config.NewAvatarsEnabled)
+				.Select(r => convertExtraLives && r.IsExtraLives && !r.HasVisualRepresentation() ? new ChestBonus(ChestBonusType.InfiniteLives, r.Amount) : r).ToList();
+
+		/// <summary>Bingo balls are left out while no bingo is active.</summary>
+		public static List<ChestBonus> ReplaceEventBonusesIfNeeded(this List<ChestBonus> rewards) =>
+			rewards.Where(r => r.Type != ChestBonusType.BingoBall || The.EventManager.ActualBingo.IsActive()).ToList();
 	}
 }

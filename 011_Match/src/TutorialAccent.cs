@@ -12,6 +12,8 @@ namespace Match
 		Fade,
 		Badge,
 		Custom,
-		RoundedRectangle
+		RoundedRectangle,
+		Target,
+		Cutout
 	}
 }

@@ -19,6 +19,10 @@ namespace Match
 		FingerRight,
 		FingerLongTap,
 		Custom,
-		FingerTap
+		FingerTap,
+		Off,
+		Circle,
+		SmallGlow,
+		Disabled
 	}
 }

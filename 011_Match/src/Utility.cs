@@ -107,12 +107,12 @@ namespace Match
 					if (city == City.PowerUps || city.IsEverest()) {
 						continue;
 					}
-					var oldLevels = new LevelsGroup (city, generateHatsForLevels: false);
-					if (!oldLevels.TryLoad (generateHatsForImportedLevels: false, loadFromVariables: false, basePath: oldTiersPath, includeKeyBuildingVisitsIntoEquality: false)) {
+					var oldLevels = new LevelsGroup (city);
+					if (!oldLevels.TryLoad (forcedCfgDir: oldTiersPath)) {
 						continue;
 					}
-					var currentLevels = new LevelsGroup (city, generateHatsForLevels: false);
-					if (!currentLevels.TryLoad (generateHatsForImportedLevels: true, loadFromVariables: false, basePath: null, includeKeyBuildingVisitsIntoEquality: false)) {
+					var currentLevels = new LevelsGroup (city);
+					if (!currentLevels.TryLoad ()) {
 						continue;
 					}
 					outputFile.WriteLine ("Checking {0}", city.Id());
@@ -154,6 +154,43 @@ namespace Match
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// Bitmask of the level features (LevelsFeatures.raw) the player has met: each played level by its rating, its
+		/// played branches and the activated secondary levels. Stops once all eight bits are set.
+		/// </summary>
+		public static int DetectPlayerFeatures()
+		{
+			ProtoLevelsFeatures featuresList;
+			using (var stream = CfgManager.OpenConfigFile("LevelsFeatures.raw"))
+				featuresList = Lime.LegacySerialization.ReadObject<ProtoLevelsFeatures>("levels-features", stream);
+			int feature = 0;
+			var processingCity = City.Sydney;
+			try {
+				foreach (var city in Toolbox.EnumerateAvailableCities()) {
+					processingCity = city;
+					var cityData = city.Data(The.Progress);
+					for (int i = 0; i < cityData.Levels.Count; i++) {
+						var levelStats = cityData.Levels[i];
+						feature |= featuresList.Levels(city)[i][Lime.Mathf.Clamp(levelStats.rating - 1, 0, 2)];
+						for (int j = 0; j < levelStats.BranchLevels?.Count; j++) {
+							var brFeatures = featuresList.Branches(city)[i];
+							if (brFeatures != null)
+								feature |= brFeatures[j][Lime.Mathf.Clamp(levelStats.BranchLevels[j].rating - 1, 0, 2)];
+						}
+					}
+					for (int i = 0; i < cityData.SecondaryLevels.Count; i++)
+						if (cityData.SecondaryLevels[i].Status != default(SecondaryLevelStatus))
+							feature |= featuresList.Extras(city)[i];
+					if ((feature & 255) == 255)
+						break;
+				}
+			} catch {
+				// The features gathered before the failure are still returned.
+				Logger.Write(LogLevel.Warning, "Exception while trying to detect player features; last processed city: " + processingCity);
+			}
+			return feature;
 		}
 	}
 }

@@ -194,7 +194,7 @@ namespace Match
 			if (!DrainEncoder ())
 				Debug.Write ("Error: invalid end of stream received from encoder");
 			if (!EGL14.EglMakeCurrent (display, windowSurface, windowSurface, context))
-				throw new Lime.Exception ("EglMakeCurrent failed with error {0}", EGL14.EglGetError ());
+				throw new System.Exception (string.Format ("EglMakeCurrent failed with error {0}", EGL14.EglGetError ()));
 		}
 
 		static string PathInMediaFolder(string file)

@@ -16,7 +16,7 @@ namespace Match
 		/// </summary>
 		public class CustomerSupportInbox
 		{
-			public ICollection<LORVOZAServices.Request> Messages { get; private set; } = Array.Empty<LORVOZAServices.Request>();
+			public ICollection<BFGServices.Request> Messages { get; private set; } = Array.Empty<BFGServices.Request>();
 			/// <summary>
 			/// A message counts as unread only when it is a support message with no ConsumedOn and
 			/// no expiration time set.
@@ -306,11 +306,11 @@ namespace Match
 					{
 						if (result.Item1.IsSuccess)
 						{
-							var messages = new List<LORVOZAServices.Request>();
+							var messages = new List<BFGServices.Request>();
 
 							foreach (var brainCloudCustomerSupportMessageEntity in result.Item2)
 							{
-								var message = LORVOZAServices.Request.FromBrainCloudCustomerSupportMessageEntity(brainCloudCustomerSupportMessageEntity);
+								var message = BFGServices.Request.FromBrainCloudCustomerSupportMessageEntity(brainCloudCustomerSupportMessageEntity);
 								if (message == null)
 								{
 									FailedToParseRequestFromCustomerSupportMessageEntity.ReportEnity(brainCloudCustomerSupportMessageEntity.EntityId);
@@ -372,7 +372,7 @@ namespace Match
 					{
 						// Unlike the throttled task, entries that fail to parse are kept here as
 						// nulls, not filtered out or reported.
-						var messages = result.Item2.Select(LORVOZAServices.Request.FromBrainCloudCustomerSupportMessageEntity).ToList();
+						var messages = result.Item2.Select(BFGServices.Request.FromBrainCloudCustomerSupportMessageEntity).ToList();
 
 						Application.InvokeOnMainThread(() =>
 						{

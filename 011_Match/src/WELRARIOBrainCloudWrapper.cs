@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using Lime;
 using TravelMatch;
 using TravelMatch.Types;
+using Match.Social;
 
 namespace Match
 {
@@ -219,7 +220,7 @@ namespace Match
 				["leanplumClientKey"] = The.LeanplumManager.LeanplumAccessKey
 			};
 
-			var deleteWebhookTask = GameHttpClient.Instance.PostJson (url, jParams);
+			var deleteWebhookTask = GameHttpClient.Instance.PostJson (url, jParams, default);
 
 			yield return Toolbox.YieldUntilIsCompleted (deleteWebhookTask);
 
@@ -231,7 +232,7 @@ namespace Match
 
 			// Any non-Ok HTTP status leaves all the deletion flags false and reports the exception
 			// text as the error.
-			if (deleteWebhookTask.Result.Status != GameHttpClient.ResultStatus.Ok) 
+			if (deleteWebhookTask.Result.Status != GameHttpClient.StatusCode.Ok) 
 			{
 				Logger.BrainCloud ("Account Deletion Network/HTTPS error: " + deleteWebhookTask.Result.Exception?.ToString());
 				error = deleteWebhookTask.Result.Exception.ToString ();
@@ -301,7 +302,7 @@ namespace Match
 			var downloadResult = new RemoteStorage.GameProgressDownloadResult();
 			var id = Toolbox.GetRaveID();
 			yield return RemoteStorage.DownloadGameProgressByUserId(
-				remoteStorageSearchUrl: RemoteStorage.ServerUrl, 
+				server: RemoteStorage.ServerUrl, 
 				userId: id, 
 				result: downloadResult
 			);
@@ -321,7 +322,7 @@ namespace Match
 				// The progress is stored before listeners are notified, so handlers see the
 				// downloaded state.
 				yield return The.ApplicationData.SetProgressSafe (serverProgress);
-				The.SocialManager.NotifyAboutProgressLoaded(force: true);
+				The.SocialManager.NotifyAboutProgressLoaded(true);
 			}
 			else if (downloadResult.Status == RemoteStorage.GameProgressDownloadResult.StatusCode.NotExists)
 			{

@@ -420,9 +420,7 @@ namespace Match
 									SkipRecharge(cost);
 								}
 							},
-							"wof_skip_cooldown",
-							showPromoFirst: true,
-							devPrefsCheckForNonPayers: true);
+							"wof_skip_cooldown");
 					}
 				});
 			}

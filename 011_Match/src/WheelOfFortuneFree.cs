@@ -54,7 +54,7 @@ namespace Match {
 				title.OverflowMode = TextOverflowMode.Ellipsis;
 			wheel = Root["WheelRotated"];
 
-			results = ChestBonusExtensions.GenerateBonuses(this.rewards.Select(r => r.Reward), useRandomness: false, useProbability: true);
+			results = ChestBonusExtensions.GenerateBonuses(this.rewards.Select(r => r.Reward));
 			// Each sector's placeholder is swapped for a reward preview that inherits its Id,
 			// pivot and position, so lookups by "Item" + n and the counter-rotation keep working.
 			// This needs at least as many Item widgets as rewards.

@@ -75,5 +75,45 @@ namespace Match
 
 		public static IEnumerable<T> DescendantsOf<T>(this Node node, string id = null) where T : Node =>
 			node.Descendants.OfType<T>().Where(n => id == null || n.Id == id);
+
+		/// <summary>A queue of clones made for one batch; takers wait on it until their clone is in.</summary>
+		public class QueueBatch<T> : System.Collections.Concurrent.ConcurrentQueue<T>
+		{
+			public readonly int Capacity;
+
+			public QueueBatch(int capacity) => Capacity = capacity;
+		}
+
+		/// <summary>Fills the queue with count clones of the original, then calls back.</summary>
+		public static void CreateCloneBatchTask<T>(T original, int count, QueueBatch<T> queue, bool disposeOriginal, Action onFullyLoaded) where T : Node
+		{
+			for (var i = 0; i < count; i++) {
+				queue.Enqueue(original.Clone<T>());
+			}
+			if (disposeOriginal) {
+				original.Dispose();
+			}
+			onFullyLoaded?.Invoke();
+		}
+
+		public static void CreateCloneBatchTask(this Widget original, int count, out QueueBatch<Widget> queue)
+		{
+			queue = new QueueBatch<Widget>(count);
+			CreateCloneBatchTask(original, count, queue, false, null);
+		}
+
+		/// <summary>Waits until an item can be taken from the queue and hands it over in the result.</summary>
+		public static TaskExtensions.FastWaitPredicate WaitTillDequeue<T>(this System.Collections.Concurrent.ConcurrentQueue<T> queue, out TaskResult<T> result)
+		{
+			var taken = new TaskResult<T>();
+			result = taken;
+			return TaskExtensions.FastWaitPredicate.WaitWhile(() => {
+				if (!queue.TryDequeue(out var item)) {
+					return true;
+				}
+				taken.Value = item;
+				return false;
+			});
+		}
 	}
 }

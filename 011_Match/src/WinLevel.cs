@@ -75,7 +75,7 @@ namespace Match
 			if (info.IsHard)
 			{
 				Root["HardLevel"].Visible = true;
-				samSkin = SamSkin.CidRoman;
+				samSkin = SamSkin.HardLevel;
 				samAnimation = SamAnimation.Will;
 
 				Toolbox.ApplyHardLevelDecoration(Root);
@@ -83,7 +83,7 @@ namespace Match
 
 			if (isEoCTournament)
 			{
-				samSkin = SamSkin.SleepingBeauty;
+				samSkin = SamSkin.EoCTournament;
 			}
 
 			if (surpriseReward) Root["SurpriseRewardGroup"].Visible = true;
@@ -840,7 +840,7 @@ namespace Match
 		{
 			// The player's row uses the higher of this run's score and the previous best, e.g.
 			// score 1200 with best 1500 shows 1500.
-			int currentScore = Mathf.Max(score, myBestScore).Round();
+			int currentScore = Mathf.Max(score, myBestScore);
 			return new FriendData
 			{
 				SocialUser = The.SocialDatabase.Me,

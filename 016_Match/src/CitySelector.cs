@@ -128,8 +128,8 @@ namespace Match
 		void Scroll(int slots)
 		{
 			// Stops any scroll still running so only one animation drives the position.
-			tasks.StopTasks();
-			tasks.Add(ScrollTask(slots * slotProto.Height));
+			Root.Tasks.Stop();
+			Root.Tasks.Add(ScrollTask(slots * slotProto.Height));
 		}
 
 		Task ScrollTask(float offset)

@@ -265,14 +265,14 @@ namespace Match
 			    Application.InvokeOnMainThread(() => {
 					var bought = false;
 					if (id == TravelJarProductId) {
-                        DataTracking.FireEvent("iap", shortId, "success", "end");
+                        DataTracking.FireEvent("iap", shortId, "success", "end", 0);
 					    var p = The.Progress;
                         p.Gold += p.PiggyBankBalance;
                         p.PiggyBankBalance = 0;
                         p.JarIsFullMessageShown = false;
                         p.JarIsPurchasableMessageShown = false;
                         p.PiggyBankLastCollect = TimeServer.GetTime();
-                        p.PiggyBankLastCollectLevel = p.CalcTotalLevelsCompleted();
+                        p.PiggyBankLastCollectLevel = p.TotalLevelsCompleted;
                         p.EnableInfiniteLives(The.Config.___TravelJarInfiniteLivesRewardDuration);
                         ++p.PiggyBankBoughtTimes;
 				        p.PiggyBankJarIsFullEventSent = false;
@@ -281,13 +281,13 @@ namespace Match
 						if (!The.Progress.IsPurchased("AbilityLife")) {
 							The.Progress.SetPurchased("AbilityLife");
 							The.Progress.RestoreLives();
-							DataTracking.FireEvent("iap", shortId, "success", "end");
+							DataTracking.FireEvent("iap", shortId, "success", "end", 0);
 							bought = true;
 						}
 					} else if (id == AbilityResourceExchangeProductId) {
 						if (!The.Progress.IsPurchased("AbilityResourceExchange")) {
 							The.Progress.SetPurchased("AbilityResourceExchange");
-							DataTracking.FireEvent("iap", shortId, "success", "end");
+							DataTracking.FireEvent("iap", shortId, "success", "end", 0);
 							bought = true;
 						}
 						The.Progress.MakeResourceExchangeBuildingConstructed();
@@ -296,60 +296,60 @@ namespace Match
 							The.Progress.SetPurchased("StarterPack");
 							var bonuses = new List<ChestBonus>();
 							foreach (var cfg in The.Config.StarterPackContents) {
-								var bonus = cfg.TryGenerateBonus(useCityMultiplier: false);
+								var bonus = cfg.TryGenerateBonus();
 								if (bonus != null) {
 									bonus.Apply(The.Progress);
 									bonuses.Add(bonus);
 								}
 							}
-							var level = The.Progress.CalcTotalLevelsCompleted();
+							var level = The.Progress.TotalLevelsCompleted;
 							var daysFromInitialization =
 								The.Progress.InitializedTimeStamp == null ? 0 :
 								(int)(TimeServer.GetTime() - The.Progress.InitializedTimeStamp.Value).TotalDays;
 							Kontagent.FireEvent("starter_pack", daysFromInitialization, level, "economy", The.Progress.GetCurrentCity().KontagentName(), "store", transactionId);
-							DataTracking.FireEvent("iap", shortId, "success", "end", collectStats: new DataTracking.CollectStats(bonuses));
-							DataTracking.FireEventCollectChestBonus(bonuses, source: "iap");
+							DataTracking.FireEvent("iap", shortId, "success", "end", 0, new DataTracking.CollectStats(bonuses));
+							DataTracking.FireEventCollectChestBonus(bonuses, "iap");
 							bought = true;
 						}
 					} else if (id == VacationPackageProductId) {
 						bought = true;
-						DataTracking.FireEvent("iap", shortId, "success", "end");
+						DataTracking.FireEvent("iap", shortId, "success", "end", 0);
 					} else {
 						int pack;
 						if ((pack = GetCoinPack(id)) >= 0) {
 							int amount;
 							if (id == CoinPacksProductIdsPH[pack]) {
-								amount = Shop.GetCoinPackAmount(pack, CoinPackAmountsPH);
+								amount = The.Config.GetCoinPackAmount(pack, CoinPackAmountsPH);
 							} else if (id == CoinPacksProductIdsPHa[pack]) {
-								amount = Shop.GetCoinPackAmount(pack, CoinPackAmountsPHa);
+								amount = The.Config.GetCoinPackAmount(pack, CoinPackAmountsPHa);
 							} else if (id == CoinPacksProductIdsPHa2[pack]) {
-							    amount = Shop.GetCoinPackAmount(pack, CoinPackAmountsPHa2);
+							    amount = The.Config.GetCoinPackAmount(pack, CoinPackAmountsPHa2);
 							} else {
-								amount = Shop.GetCoinPackAmount(pack);
+								amount = The.Config.GetCoinPackAmount(pack);
 							}
 							The.Progress.Gold += amount;
-							Kontagent.FireEvent("pack" + (pack + 1), amount, eventType: "economy", interactionType: "premium_currency_collect", sourceType: "store", paymentMethod: transactionId);
-							DataTracking.FireEvent("iap", shortId, "success", "end", collectStats: new DataTracking.CollectStats(gold: amount));
-							DataTracking.FireEventCollectGold(amount, source: "iap");
+							Kontagent.FireEvent("pack" + (pack + 1), amount, 0, "economy", "premium_currency_collect", "store", transactionId);
+							DataTracking.FireEvent("iap", shortId, "success", "end", 0, new DataTracking.CollectStats(new DataTracking.CollectData { Coins = amount }));
+							DataTracking.FireEventCollectGold(amount, "iap");
 							bought = true;
 						} else {
 							if ((pack = GetVoucherPack(id)) >= 0) {
-								var amount = Shop.GetVouchersPackAmount(pack);
+								var amount = Shop.VouchersPage.GetVouchersPackAmount(pack);
 								The.Progress.Vouchers += amount;
-								Kontagent.FireEvent("voucher_pack" + (pack + 1), Shop.GetVouchersPackAmount(pack), eventType: "economy", interactionType: "premium_currency_collect", sourceType: "store", paymentMethod: transactionId);
-								DataTracking.FireEvent("iap", shortId, "success", "end", collectStats: new DataTracking.CollectStats(_vouchers: amount));
-								DataTracking.FireEventCollectVouchers(amount, source: "iap");
+								Kontagent.FireEvent("voucher_pack" + (pack + 1), Shop.VouchersPage.GetVouchersPackAmount(pack), 0, "economy", "premium_currency_collect", "store", transactionId);
+								DataTracking.FireEvent("iap", shortId, "success", "end", amount);
+								DataTracking.FireEventCollectVouchers(amount, "iap");
 								bought = true;
 							} else {
 								if ((pack = GetCoinsBoostPack(id)) >= 0) {
 									var rewardConfig = The.Config.GetCoinsBoostPackReward(pack);
 									var chestBonuses = new List<ChestBonus>();
 									chestBonuses.AddRange(rewardConfig
-										.Select(cfg => cfg.TryGenerateBonus(useCityMultiplier: false))
+										.Select(cfg => cfg.TryGenerateBonus())
 										.Where(b => b != null));
 									chestBonuses.Apply();
-									DataTracking.FireEvent("iap", shortId, "success", "end", collectStats: new DataTracking.CollectStats(chestBonuses));
-									DataTracking.FireEventCollectChestBonus(chestBonuses, source: "iap");
+									DataTracking.FireEvent("iap", shortId, "success", "end", 0, new DataTracking.CollectStats(chestBonuses));
+									DataTracking.FireEventCollectChestBonus(chestBonuses, "iap");
 									bought = true;
 								}
 							}
@@ -371,21 +371,21 @@ namespace Match
                         if (Toolbox.InfiniteLivesPromoEnabled()) {
                             The.Progress.EnableInfiniteLives(GetInfiniteLivesDurationFor(id));
                             if ((The.Config.WheelOfFortuneForIAPDuringInfiniteLivesPromoEnabled != 0) && (The.Config.WheelOfFortuneForIAPEnabled != 0) && (id != StarterPackProductId)) {
-                                new WheelOfFortuneFree(id, () => {
+                                new WheelOfFortuneFree(id, _ => {
                                     The.World.Tasks.Add(DropGoldPurchasedByPH(id));
                                 });
                             } else {
                                 The.World.Tasks.Add(DropGoldPurchasedByPH(id));
                             }
                         } else if ((The.Config.WheelOfFortuneForIAPEnabled != 0) && (id != StarterPackProductId)) {
-                            new WheelOfFortuneFree(id, () => {
+                            new WheelOfFortuneFree(id, _ => {
                                 The.World.Tasks.Add(DropGoldPurchasedByPH(id));
                             });
                         }
 					}
 				});
 			} else {
-				DataTracking.FireEvent("iap", shortId, "failed", "end");
+				DataTracking.FireEvent("iap", shortId, "failed", "end", 0);
 			}
 		}
 
@@ -417,11 +417,11 @@ namespace Match
             }
             int amount;
             if (id == CoinPacksProductIdsPH[pack]) {
-                amount = Shop.GetCoinPackAmount(pack, CoinPackAmountsPH);
+                amount = The.Config.GetCoinPackAmount(pack, CoinPackAmountsPH);
             } else if (id == CoinPacksProductIdsPHa[pack]) {
-                amount = Shop.GetCoinPackAmount(pack, CoinPackAmountsPHa);
+                amount = The.Config.GetCoinPackAmount(pack, CoinPackAmountsPHa);
             } else if (id == CoinPacksProductIdsPHa2[pack]) {
-                amount = Shop.GetCoinPackAmount(pack, CoinPackAmountsPHa2);
+                amount = The.Config.GetCoinPackAmount(pack, CoinPackAmountsPHa2);
             } else {
                 yield break;
             }

@@ -1,6 +1,6 @@
 using CO.Valmelia.Sdk;
 using CO.Valmelia.Sdk.Core;
-using CO.Valmelia.Sdk.RaveSocial;
+using static CO.Valmelia.Sdk.ValmeLia;
 using Lime;
 using System;
 using System.Collections.Generic;
@@ -167,18 +167,18 @@ namespace Match
 					var user = new Social.SocialUser ();
 
 					if (rc.User != null) {
-						user.Id = rc.User.FacebookId;
+						user.FacebookId = rc.User.FacebookId;
 						user.Email = rc.User.Email;
 						user.RaveId = rc.User.RaveId;
 					} else {
 						// Only reached when the contact has no linked user; the indexer assumes a
 						// "Facebook" entry exists for every Facebook contact.
 						var facebookId = rc.ExternalIds["Facebook"];
-						user.Id = facebookId;
+						user.FacebookId = facebookId;
 						user.RaveId = rc.RaveId;
 					}
 					user.Name = rc.DisplayName;
-					user.PictureURL = rc.PictureURL;
+					user.NewPictureUrl = rc.PictureURL;
 					// Every added contact is marked as registered for messaging, whichever branch
 					// filled its ids.
 					user.IsRegisteredForMessaging = true;
@@ -190,7 +190,7 @@ namespace Match
 
 			Lime.Logger.Write("Rave: Friends loaded ({0})", friends.Count);
 
-			Match.Kontagent.FireEvent("count", friends.Count, value: 1, action: "friends", level: "loaded");
+			Match.Kontagent.FireEvent("count", friends.Count, 1, "friends", "loaded");
 
 		}
 	}

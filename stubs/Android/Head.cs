@@ -87,7 +87,7 @@ namespace Android.Content
 	{
 		public Intent () { }
 		public Intent (Context packageContext, Type type) { Class = Java.Lang.Class.FromType (type); }
-		public string Action { get; }
+		public string Action { get; set; }
 		public Android.Net.Uri Data { get; }
 		public Java.Lang.Class Class { get; }
 		public Bundle Extras { get; private set; }
@@ -239,6 +239,28 @@ namespace Android.App
 		public virtual void OnConfigurationChanged (Android.Content.Res.Configuration newConfig) { }
 		public virtual void OnWindowFocusChanged (bool hasFocus) { }
 		public virtual bool OnPrepareOptionsMenu (IMenu menu) => false;
+
+		/// <summary>
+		/// The host's launcher: makes the assembly's [Activity (MainLauncher = true)] class with a MAIN intent, calls
+		/// OnCreate, OnStart and OnResume, runs the engine's window for half of the frames that "--frames N" asks
+		/// (600 by default), then OnPause, OnResume and the other half, and pauses it again.
+		/// </summary>
+		public static void Launch (System.Reflection.Assembly assembly, string [] args)
+		{
+			var i = Array.IndexOf (args, "--frames");
+			var frames = i >= 0 ? int.Parse (args [i + 1]) : 600;
+			var type = Array.Find (assembly.GetTypes (), t => (Attribute.GetCustomAttribute (t, typeof (ActivityAttribute)) as ActivityAttribute)?.MainLauncher == true);
+			var activity = (Activity) Activator.CreateInstance (type);
+			activity.Intent = new Intent { Action = "android.intent.action.MAIN" };
+			activity.OnCreate (null);
+			activity.OnStart ();
+			activity.OnResume ();
+			Lime.Application.RunFrames (frames / 2);
+			activity.OnPause ();
+			activity.OnResume ();
+			Lime.Application.RunFrames (frames - frames / 2);
+			activity.OnPause ();
+		}
 	}
 
 	public abstract class Service : Context
@@ -373,5 +395,49 @@ namespace Android.Support.V4.App
 		public static NotificationManagerCompat From (Context context) => new NotificationManagerCompat ();
 		public void Notify (int id, Notification notification) { }
 		public void CancelAll () { }
+	}
+}
+
+namespace Lime
+{
+	/// <summary>
+	/// The engine's Android side: made once with the game's initializer, which runs when the activity is created
+	/// (no GL surface waits here); the activity hands each lifecycle call on.
+	/// </summary>
+	public class ActivityDelegate
+	{
+		Action gameInitializer;
+
+		public ActivityDelegate (Action gameInitializer)
+		{
+			this.gameInitializer = gameInitializer;
+			Instance = this;
+		}
+
+		public static ActivityDelegate Instance { get; private set; }
+		public Activity Activity { get; private set; }
+		// No GL surface runs here.
+		public Android.Views.View GameView => null;
+
+		public void OnCreate (Activity activity, Bundle bundle)
+		{
+			Activity = activity;
+			var initializer = gameInitializer;
+			gameInitializer = null;
+			initializer?.Invoke ();
+		}
+
+		public void OnStart () { }
+		public void OnResume () => (Application.MainWindow as Window)?.Activate ();
+		public void OnPause () => (Application.MainWindow as Window)?.Deactivate ();
+		public void OnStop () { }
+		public void OnDestroy () { }
+		public void OnBackPressed () { }
+		public void OnLowMemory () { }
+		public void OnActivityResult (int requestCode, Result resultCode, Intent data) { }
+		public void OnConfigurationChanged (Android.Content.Res.Configuration newConfig) { }
+		// No system bars here to hide or show.
+		public static void HideSystemUI () { }
+		public static void ShowSystemUI () { }
 	}
 }

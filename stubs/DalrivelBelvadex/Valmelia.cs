@@ -42,7 +42,15 @@ namespace CO.Valmelia.Sdk.Core
 	public interface IRaveAuthenticationManagerRaveInvalidTokenPolicy : IJavaObject { }
 	public interface IRaveAuthenticationManagerRaveReadinessListener : IJavaObject { }
 	public interface IRaveAuthenticationManagerRaveTokenImportPolicy : IJavaObject { }
-	public interface IRaveContact : IJavaObject { }
+	public interface IRaveContact : IJavaObject
+	{
+		bool IsFacebook { get; }
+		IRaveUser User { get; }
+		System.Collections.Generic.IDictionary<string, string> ExternalIds { get; }
+		string RaveId { get; }
+		string DisplayName { get; }
+		string PictureURL { get; }
+	}
 	public interface IRaveContactsManager : IJavaObject { }
 	public interface IRaveContactsManagerRaveContactsListener : IJavaObject { }
 	public interface IRaveGift : IJavaObject { }

@@ -16,6 +16,7 @@ namespace IronSource_Mediation
 		public static void SetSegment (ISSegment segment) => NotSent ();
 		public static void SetSegmentDelegate (ISSegmentDelegate segmentDelegate) => NotSent ();
 		public static void SetMetaDataWithKey (string key, string value) => NotSent ();
+		public static void SetConsent (bool consent) => NotSent ();
 		public static void LaunchTestSuite (UIViewController viewController) => NotSent ();
 		public static void SetLevelPlayRewardedVideoDelegate (LevelPlayRewardedVideoDelegate rewardedVideoDelegate) => NotSent ();
 		public static void SetLevelPlayInterstitialDelegate (LevelPlayInterstitialDelegate interstitialDelegate) => NotSent ();

@@ -89,7 +89,14 @@ namespace Lime
 		public void LockAttaching() => attachLocked = true;
 		public void UnlockAttaching() => attachLocked = false;
 
-		public void Attach(AssetBundle bundle) => bundles.Add(bundle);
+		// False, and nothing attached, while attaching is locked.
+		public bool Attach(AssetBundle bundle)
+		{
+			if (!attachLocked) {
+				bundles.Add(bundle);
+			}
+			return !attachLocked;
+		}
 		public void Detach(AssetBundle bundle) => bundles.Remove(bundle);
 
 		// Waits for the attach lock to go, then attaches the bundles in order (nulls skipped).
@@ -213,11 +220,13 @@ namespace Lime
 
 	public class RenderTexture : Texture2D
 	{
-		public RenderTexture(int width, int height)
+		public RenderTexture(int width, int height, Format format = Format.RGBA8888)
 		{
 			ImageSize = new Size(width, height);
 		}
 	}
+
+	public enum Format { RGBA8888 }
 
 	// Names a texture of the bundle; none is read.
 	public class SerializableTexture : Texture2D
@@ -366,6 +375,12 @@ namespace Lime
 		public void Stop(float fadeoutTime = 0) { }
 	}
 
+	// No sound device: no stream is ever decoded.
+	public static class OggDecoder
+	{
+		public static int GetCurrentStreamsCount() => 0;
+	}
+
 	/// <summary>
 	/// No sound device: Play gives a stopped sound; the group volumes are kept.
 	/// </summary>
@@ -397,5 +412,11 @@ namespace Lime
 		public static void PauseGroup(AudioChannelGroup group) { }
 		public static void ResumeGroup(AudioChannelGroup group) { }
 		public static void StopAll() { }
+	}
+
+	// The engine's stream of memory blocks: a plain memory stream, the block size its first capacity.
+	public class MemoryBlockStream : System.IO.MemoryStream
+	{
+		public MemoryBlockStream(int blockSize) : base(blockSize) { }
 	}
 }

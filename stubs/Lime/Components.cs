@@ -105,6 +105,13 @@ namespace Lime
 			component.SetOwner(owner);
 		}
 
+		public T Add<T>() where T : NodeComponent, new()
+		{
+			var component = new T();
+			Add(component);
+			return component;
+		}
+
 		// The first component of that type (or derived from it), or null.
 		public T Get<T>() => list.OfType<T>().FirstOrDefault();
 

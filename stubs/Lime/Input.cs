@@ -28,7 +28,9 @@ namespace Lime
 			N = New(), O = New(), P = New(), Q = New(), R = New(), S = New(), T = New(), U = New(), V = New(), W = New(), X = New(),
 			Y = New(), Z = New(), Number0 = New(), Number1 = New(), Number2 = New(), Number3 = New(), Number4 = New(),
 			Number5 = New(), Number6 = New(), Number7 = New(), Number8 = New(), Number9 = New(), F1 = New(), F2 = New(), F3 = New(),
-			F4 = New(), F5 = New(), F6 = New(), F7 = New(), F8 = New(), F9 = New(), F10 = New(), F11 = New(), F12 = New();
+			F4 = New(), F5 = New(), F6 = New(), F7 = New(), F8 = New(), F9 = New(), F10 = New(), F11 = New(), F12 = New(),
+			GamepadA = New(), GamepadB = New(), GamepadStart = New(), GamepadUp = New(), GamepadDown = New(), GamepadDPadUp = New(),
+			GamepadDPadDown = New();
 
 		// Shortcuts get keys of their own, after the plain ones.
 		public static readonly Dictionary<Shortcut, Key> ShortcutMap = new Dictionary<Shortcut, Key>();
@@ -200,6 +202,9 @@ namespace Lime
 		public void RestrictScope() => scopes.Add(widget);
 
 		public void DerestrictScope() => scopes.Remove(widget);
+
+		// Lets input through to what lies under the widget.
+		public void ReleaseAll() => DerestrictScope();
 
 		public bool IsAcceptingMouse() => IsAcceptingKey(Key.Mouse0);
 

@@ -113,7 +113,7 @@ namespace Lime
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
 		public static Vector3 operator *(Vector3 a, float k) => new Vector3(a.X * k, a.Y * k, a.Z * k);
-		public static explicit operator Vector2(Vector3 v) => new Vector2(v.X, v.Y);
+		public static implicit operator Vector2(Vector3 v) => new Vector2(v.X, v.Y);
 
 		public static float DotProduct(Vector3 a, Vector3 b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
 
@@ -149,6 +149,23 @@ namespace Lime
 		public float M11, M12, M13, M14, M21, M22, M23, M24, M31, M32, M33, M34, M41, M42, M43, M44;
 
 		public static readonly Matrix44 Identity = new Matrix44 { M11 = 1, M22 = 1, M33 = 1, M44 = 1 };
+
+		public Matrix44(float m11, float m12, float m13, float m14, float m21, float m22, float m23, float m24,
+			float m31, float m32, float m33, float m34, float m41, float m42, float m43, float m44)
+		{
+			M11 = m11; M12 = m12; M13 = m13; M14 = m14; M21 = m21; M22 = m22; M23 = m23; M24 = m24;
+			M31 = m31; M32 = m32; M33 = m33; M34 = m34; M41 = m41; M42 = m42; M43 = m43; M44 = m44;
+		}
+
+		// The rotation part (the inverse of CreateRotation).
+		public Quaternion Rotation
+		{
+			get {
+				var q = System.Numerics.Quaternion.CreateFromRotationMatrix(new System.Numerics.Matrix4x4(
+					M11, M12, M13, M14, M21, M22, M23, M24, M31, M32, M33, M34, M41, M42, M43, M44));
+				return new Quaternion(q.X, q.Y, q.Z, q.W);
+			}
+		}
 
 		// About the Z axis, in radians.
 		public static Matrix44 CreateRotationZ(float radians)

@@ -33,6 +33,24 @@ namespace Lime
 
 	public class LocalizationDictionary : Dictionary<string, string> { }
 
+	// The dictionary's text form as read here: one "[key]text" line per entry; other lines are skipped.
+	public static class LocalizationDictionaryTextSerializerAsync
+	{
+		static readonly Regex entry = new Regex(@"^\[([^\]]+)\](.*)$");
+
+		public static async System.Threading.Tasks.Task ReadAsync(LocalizationDictionary dictionary, Stream stream, System.Threading.CancellationToken cancellationToken)
+		{
+			using var reader = new StreamReader(stream, leaveOpen: true);
+			string line;
+			while ((line = await reader.ReadLineAsync(cancellationToken)) != null) {
+				var m = entry.Match(line);
+				if (m.Success) {
+					dictionary[m.Groups[1].Value] = m.Groups[2].Value;
+				}
+			}
+		}
+	}
+
 	public static partial class Localization
 	{
 		public static LocalizationDictionary Dictionary { get; set; } = new LocalizationDictionary();
@@ -64,6 +82,12 @@ namespace Lime
 		}
 
 		public static bool IsNullOrWhiteSpace(this string text) => string.IsNullOrWhiteSpace(text);
+	}
+
+	// The engine's remote scripting client: no scripting host to connect to here.
+	public static class RemoteScriptingClientExtension
+	{
+		public static void Initialize() { }
 	}
 
 	public static class Clipboard

@@ -380,7 +380,7 @@ namespace Lime
 			Id = id;
 		}
 
-		public string Id { get; }
+		public string Id { get; set; }
 
 		public T GetNode(Node context) => context != null && context.TryFind(Id, out T node) ? node : null;
 	}

@@ -34,8 +34,9 @@ namespace Lime
 		// Raised after the node's own update, before its children's.
 		public UpdateHandler Updated;
 
-		public delegate void SceneLoadingDelegate(string path, Type type);
-		public delegate void SceneLoadedDelegate(string path, Node instance);
+		// A loading hook may hand back the instance itself (answering true) instead of the scene being read.
+		public delegate bool SceneLoadingDelegate(string path, ref Node instance, bool external, bool ignoreExternals);
+		public delegate void SceneLoadedDelegate(string path, Node instance, bool external);
 		public static ThreadLocal<SceneLoadingDelegate> SceneLoading { get; set; } = new ThreadLocal<SceneLoadingDelegate>();
 		public static ThreadLocal<SceneLoadedDelegate> SceneLoaded { get; set; } = new ThreadLocal<SceneLoadedDelegate>();
 
@@ -86,6 +87,9 @@ namespace Lime
 		public bool IsDescendantOf(Node node) => DescendantOf(node);
 		public Node3D AsNode3D => this as Node3D;
 		public IEnumerable<Node> SameAndDescendants() => SelfAndDescendants;
+
+		// Textures and fonts are never loaded here, so there is nothing to load ahead.
+		public void PreloadAssets() { }
 
 		// Puts the node first among its siblings.
 		public void MoveToForeground()

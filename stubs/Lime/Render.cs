@@ -26,6 +26,8 @@ namespace Lime
 			Point = point;
 			Node = null;
 		}
+
+		public HitTestArgs(Ray ray) : this(Vector2.Zero) { }
 	}
 
 	/// <summary>
@@ -313,5 +315,16 @@ namespace Lime
 		public static void DrawCircle(Vector2 center, float radius, int segments, Color4 color) { }
 		public static void DrawTriangleFan(ITexture texture1, ITexture texture2, Vertex[] vertices, int count) { }
 		public static void DrawTriangleFan(ITexture texture1, ITexture texture2, IMaterial material, Vertex[] vertices, int count) { }
+	}
+
+	// The engine's recorder of the frames drawn: nothing is drawn here, so it holds no frame.
+	public class FrameRecorder
+	{
+		public void Rewind(int frame) { }
+
+		// The next frame's time in milliseconds; -1 past the last.
+		public long ReadPresentationTime() => -1;
+
+		public void PlayFrame() { }
 	}
 }

@@ -39,6 +39,12 @@ namespace Lime
 				(float)(cy * cp * sr - sy * sp * cr), (float)(cy * cp * cr + sy * sp * sr));
 		}
 
+		// The inverse of CreateFromYawPitchRoll: X pitch, Y yaw, Z roll, in radians.
+		public Vector3 ToEulerAngles() => new Vector3(
+			(float)Math.Asin(Math.Clamp(2 * (W * X - Y * Z), -1f, 1f)),
+			(float)Math.Atan2(2 * (W * Y + X * Z), 1 - 2 * (X * X + Y * Y)),
+			(float)Math.Atan2(2 * (W * Z + X * Y), 1 - 2 * (X * X + Z * Z)));
+
 		// The rotation a, then b.
 		public static Quaternion Concatenate(Quaternion a, Quaternion b) => new Quaternion(
 			b.W * a.X + b.X * a.W + b.Y * a.Z - b.Z * a.Y, b.W * a.Y - b.X * a.Z + b.Y * a.W + b.Z * a.X,
@@ -81,10 +87,38 @@ namespace Lime
 		public Matrix44 ViewProjection => Matrix44.Identity;
 	}
 
-	public class WidgetAdapter3D : Node3D { }
+	public struct Plane { }
+
+	public struct Ray
+	{
+		public Vector3 Position;
+		public Vector3 Direction;
+
+		// No plane is placed here, so no ray meets one.
+		public float? Intersects(Plane plane) => null;
+	}
+
+	// The widget drawn flat in the 3D scene.
+	public class WidgetAdapter3D : Node3D
+	{
+		public Widget Widget { get; set; }
+		public Plane GetPlane() => default;
+	}
+
+	public class Model3D : Node3D
+	{
+		public class MeshData
+		{
+			// The mesh file isn't here: empty data.
+			public static MeshData Load(string path) => new MeshData();
+		}
+	}
 
 	public class Viewport3D : Widget
 	{
 		public Camera3D Camera { get; set; }
+
+		// Nothing is projected: the default ray.
+		public Ray ScreenPointToRay(Vector2 position) => default;
 	}
 }

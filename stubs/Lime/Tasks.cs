@@ -54,10 +54,7 @@ namespace Lime
 		public static WaitPredicate WaitForAnimation(IAnimation animation) => WaitWhile(() => ((Animation)animation).IsRunning);
 
 		// The next update.
-		public static IEnumerator<object> WaitForInput()
-		{
-			yield return null;
-		}
+		public static WaitPredicate WaitForInput() => WaitWhile(() => false);
 
 		public static IEnumerator<object> Delay(float seconds, Action action)
 		{

@@ -196,6 +196,7 @@ namespace Lime
 		public class DampingMotionStrategy
 		{
 			public DampingMotionStrategy(float damping, float maxSpeed) { }
+			public DampingMotionStrategy(float damping, float damping2, float maxSpeed) { }
 		}
 	}
 
@@ -282,8 +283,8 @@ namespace Lime
 	public partial class ListView : ScrollView
 	{
 		// No mouse wheel here.
-		public ListView(Frame frame, ScrollDirection scrollDirection = ScrollDirection.Vertical, bool processChildrenFirst = false,
-			bool enableWheelScroll = true) : base(frame, scrollDirection, processChildrenFirst) { }
+		public ListView(Widget frame, ScrollDirection scrollDirection = ScrollDirection.Vertical, bool processChildrenFirst = false,
+			bool enableWheelScroll = true, bool isClippingNeeded = true) : base((Frame)frame, scrollDirection, processChildrenFirst) { }
 
 		// The frame must be a Frame; no slider is driven.
 		public ListView(Widget frame, Widget slider, ScrollDirection scrollDirection = ScrollDirection.Vertical, bool processChildrenFirst = false)

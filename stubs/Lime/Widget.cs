@@ -18,6 +18,8 @@ namespace Lime
 		public float Rotation { get; set; }
 		public Anchors Anchors { get; set; }
 		public bool Visible { get; set; } = true;
+		// Nothing renders here, so it is never raised.
+		public event Action Rendered;
 		public Color4 Color { get; set; } = Color4.White;
 		public Blending Blending { get; set; }
 		public ShaderId Shader { get; set; }
@@ -92,6 +94,9 @@ namespace Lime
 
 	public class Frame : Widget
 	{
+		public Frame() { }
+		// The scene's file isn't here: an empty frame.
+		public Frame(string path) { }
 		public ClipMethod ClipChildren { get; set; }
 		public RenderTarget RenderTarget { get; set; }
 		public Widget ClipByWidget { get; set; }
@@ -272,6 +277,12 @@ namespace Lime
 			}
 			return points;
 		}
+	}
+
+	// Carries a widget along the spline it names; nothing moves here.
+	public class SplineGear : Node
+	{
+		public NodeReference<Spline> SplineRef { get; set; } = new NodeReference<Spline>(null);
 	}
 
 	public class SplinePoint : Node

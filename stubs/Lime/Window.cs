@@ -24,6 +24,8 @@ namespace Lime
 		event Action Rendering;
 		void InvokeOnRendering(Action action);
 		MouseCursor Cursor { get; }
+		// The iOS view controller that hosts the game (UIKit's type lives in the iOS stand-in, which references this one).
+		dynamic UIViewController { get; }
 	}
 
 	public class MouseCursor { }
@@ -64,6 +66,9 @@ namespace Lime
 		public float UnclampedDelta { get; private set; }
 		// No mouse here.
 		public MouseCursor Cursor => null;
+		// No view controller here: none is made without UIKit.
+		public dynamic UIViewController => null;
+		public dynamic UIView => null;
 
 		public Vector2 ClientSize
 		{
@@ -96,10 +101,7 @@ namespace Lime
 		/// </summary>
 		public void RunFrames(int frames, float delta = 1 / 60f)
 		{
-			if (!Active) {
-				Active = true;
-				Activated?.Invoke();
-			}
+			Activate();
 			FPS = 1 / delta;
 			UnclampedDelta = delta;
 			for (var i = 0; i < frames; i++) {
@@ -119,6 +121,14 @@ namespace Lime
 
 		// Frames of the given length for that long.
 		public void RunSeconds(float seconds, float delta = 1 / 60f) => RunFrames((int)Math.Ceiling(seconds / delta), delta);
+
+		public void Activate()
+		{
+			if (!Active) {
+				Active = true;
+				Activated?.Invoke();
+			}
+		}
 
 		public void Deactivate()
 		{

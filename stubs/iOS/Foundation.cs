@@ -74,6 +74,7 @@ namespace Foundation
 		public static NSArray FromStrings (params string [] items) => items == null ? null : FromNSObjects (items.Select (i => new NSString (i)).ToArray ());
 		public nuint Count => (nuint) items.Length;
 		public NativeHandle ValueAt (nuint idx) => items [idx].Handle;
+		public static T [] FromArray<T> (NSArray weakArray) where T : NSObject => weakArray?.items.OfType<T> ().ToArray ();
 	}
 
 	public class NSArray<TKey> : NSArray where TKey : class, INativeObject { }
@@ -223,8 +224,9 @@ namespace Foundation
 
 	public sealed class RegisterAttribute : Attribute
 	{
-		public RegisterAttribute (string name) { }
-		public RegisterAttribute (string name, bool isWrapper) { }
+		public RegisterAttribute (string name) { Name = name; }
+		public RegisterAttribute (string name, bool isWrapper) { Name = name; }
+		public string Name { get; }
 	}
 
 	public sealed class ModelAttribute : Attribute

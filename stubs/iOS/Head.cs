@@ -108,3 +108,16 @@ namespace UserNotifications
 		public void RequestAuthorization (UNAuthorizationOptions options, Action<bool, NSError> completionHandler) => completionHandler?.Invoke (false, null);
 	}
 }
+
+namespace Lime
+{
+	/// <summary>The engine's iOS app delegate: the game's window, and the memory warning handed on to the game.</summary>
+	public class AppDelegate : UIApplicationDelegate
+	{
+		public AppDelegate () { Instance = this; }
+		public static AppDelegate Instance { get; private set; }
+		public UIWindow Window { get; set; } = new UIWindow ();
+		public event Action LowMemory;
+		public override void ReceiveMemoryWarning (UIApplication application) => LowMemory?.Invoke ();
+	}
+}

@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.iOS's UIKit: views and controllers are plain objects; nothing is drawn.
 using System;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
@@ -69,15 +70,33 @@ namespace UIKit
 
 	public delegate void UIApplicationRestorationHandler (NSObject [] uiObjects);
 
-	// The app object: with no UIKit here, Main returns at once and no delegate is made.
+	// The app object. Main plays UIKit's part: it makes the delegate registered under the given name, launches and
+	// activates it, runs the engine's window for the frames that "--frames N" asks (600 by default), then resigns.
 	public class UIApplication : NSObject
 	{
-		public static void Main (string [] args, string principalClassName, string delegateClassName) => Handles.Log ("no UIKit to run " + delegateClassName);
+		public static void Main (string [] args, string principalClassName, string delegateClassName)
+		{
+			var i = Array.IndexOf (args, "--frames");
+			var frames = i >= 0 ? int.Parse (args [i + 1]) : 600;
+			var type = AppDomain.CurrentDomain.GetAssemblies ().Where (a => !a.IsDynamic).SelectMany (a => a.GetExportedTypes ())
+				.First (t => (Attribute.GetCustomAttribute (t, typeof (RegisterAttribute), false) as RegisterAttribute)?.Name == delegateClassName);
+			var app = SharedApplication;
+			var appDelegate = (UIApplicationDelegate) Activator.CreateInstance (type);
+			appDelegate.FinishedLaunching (app, null);
+			app.ApplicationState = UIApplicationState.Active;
+			appDelegate.OnActivated (app);
+			Lime.Application.RunFrames (frames);
+			app.ApplicationState = UIApplicationState.Inactive;
+			appDelegate.OnResignActivation (app);
+			app.ApplicationState = UIApplicationState.Background;
+			appDelegate.DidEnterBackground (app);
+		}
+
 		public static UIApplication SharedApplication { get; } = new UIApplication ();
 		public static readonly NSString LaunchOptionsLocalNotificationKey = new NSString ("UIApplicationLaunchOptionsLocalNotificationKey");
 		public const double BackgroundFetchIntervalMinimum = 0;
 		public UIWindow KeyWindow => null;
-		public UIApplicationState ApplicationState => UIApplicationState.Background;
+		public UIApplicationState ApplicationState { get; private set; } = UIApplicationState.Background;
 		public nint ApplicationIconBadgeNumber { get; set; }
 		public bool IdleTimerDisabled { get; set; }
 		public UIUserNotificationSettings CurrentUserNotificationSettings { get; private set; } = new UIUserNotificationSettings ();
@@ -97,7 +116,7 @@ namespace UIKit
 
 	public class UIWindow : UIView
 	{
-		UIWindow () : base (NSObjectFlag.Empty) { }
+		public UIWindow () : base (NSObjectFlag.Empty) { }
 		public UIViewController RootViewController { get; set; }
 	}
 
@@ -161,5 +180,19 @@ namespace UIKit
 	{
 		public static UIUserNotificationSettings GetSettingsForTypes (UIUserNotificationType types, NSSet categories) => new UIUserNotificationSettings { Types = types };
 		public UIUserNotificationType Types { get; private set; }
+	}
+}
+
+namespace Lime
+{
+	// The engine's iOS views: no Metal device here.
+	public static class MetalGameView
+	{
+		public static bool IsMetalSupported () => false;
+	}
+
+	public class GameController : UIKit.UIViewController
+	{
+		GameController () : base (NSObjectFlag.Empty) { }
 	}
 }

@@ -52,6 +52,9 @@ namespace Match.Advertisement
     {
         public override AdvertisementLocation Location => AdvertisementLocation.InLevelPowerUp;
 
+        /// <summary>Extra per-power-up checks of the ad offer, given whether a start-level ad was watched; none are set.</summary>
+        public static readonly Dictionary<PowerUpType, Func<bool, bool>> FilterPowerUpConditions = new Dictionary<PowerUpType, Func<bool, bool>>();
+
         public override bool IsEnabled()
         {
             return The.Config.RewardedVideoInLevelPowerUpEnabled;

@@ -545,7 +545,8 @@ namespace Match.Analytics
 							ticket_mania != null ||
 							buildyourisland != null ||
 							team_tournament != null ||
-							time_trial != null;
+							time_trial != null ||
+							travel_pass != null;
 					}
 
 					/// <summary>
@@ -695,6 +696,13 @@ namespace Match.Analytics
 								time_trial.ToString(sb, depth + 1);
 								sb.Append('\n');
 							}
+							if (travel_pass != null)
+							{
+								sb.AppendIdent(depth + 1);
+								sb.Append("travel_pass = ");
+								travel_pass.ToString(sb, depth + 1);
+								sb.Append('\n');
+							}
 							sb.AppendIdent(depth);
 							sb.Append('}');
 						}
@@ -749,6 +757,7 @@ namespace Match.Analytics
 						AddChild("buildyourisland", buildyourisland?.ToNSDictionary());
 						AddChild("team_tournament", team_tournament?.ToNSDictionary());
 						AddChild("time_trial", time_trial?.ToNSDictionary());
+						AddChild("travel_pass", travel_pass?.ToNSDictionary());
 						return nsDict;
 					}
 

@@ -98,13 +98,15 @@ namespace Match.Analytics
 						public float? multi;
 						public string end;
 						public float? time_left;
+						public string name;
+						public int? streak;
 						/// <summary>
 						/// True when at least one field is set. Empty strings count as unset, so a
 						/// record with only start = "" reports false.
 						/// </summary>
 						public bool HasValue()
 						{
-							return !string.IsNullOrEmpty(start) || multi.HasValue || !string.IsNullOrEmpty(end) || time_left.HasValue;
+							return !string.IsNullOrEmpty(start) || multi.HasValue || !string.IsNullOrEmpty(end) || time_left.HasValue || !string.IsNullOrEmpty(name) || streak.HasValue;
 						}
 						/// <summary>
 						/// Writes the record as a braced block. Fields are indented one level past
@@ -143,6 +145,18 @@ namespace Match.Analytics
 									sb.AppendIdent (depth + 1);
 									sb.Append ("time_left = ");
 									sb.Append (time_left.Value);
+									sb.Append ('\n');
+								}
+								if (!string.IsNullOrEmpty(name)) {
+									sb.AppendIdent (depth + 1);
+									sb.Append ("name = ");
+									sb.Append (name);
+									sb.Append ('\n');
+								}
+								if (streak.HasValue) {
+									sb.AppendIdent (depth + 1);
+									sb.Append ("streak = ");
+									sb.Append (streak.Value);
 									sb.Append ('\n');
 								}
 								sb.AppendIdent (depth);
@@ -190,6 +204,22 @@ namespace Match.Analytics
 								}
 								var key = new Foundation.NSString ("time_left");
 								var value = new Foundation.NSNumber (time_left.Value);
+								dictionary.TryAdd (key, value);
+							}
+							if (!string.IsNullOrEmpty(name)) {
+								if (dictionary == null) {
+									dictionary = new Foundation.NSMutableDictionary ();
+								}
+								var key = new Foundation.NSString ("name");
+								var value = new Foundation.NSString (name);
+								dictionary.TryAdd (key, value);
+							}
+							if (streak.HasValue) {
+								if (dictionary == null) {
+									dictionary = new Foundation.NSMutableDictionary ();
+								}
+								var key = new Foundation.NSString ("streak");
+								var value = new Foundation.NSNumber (streak.Value);
 								dictionary.TryAdd (key, value);
 							}
 							return dictionary;

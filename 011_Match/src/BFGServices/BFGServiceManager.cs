@@ -218,7 +218,7 @@ namespace Match.BFGServices
 									//only display notification when app is not in foreground
 									//to prevent the message appearing two times
 									if (The.Application.Window.Active == false) {
-										LocalNotifications.ScheduleNotification (message);
+										LocalNotifications.ScheduleNotification (message, 0, 0);
 									}
 
 							}
@@ -539,9 +539,9 @@ namespace Match.BFGServices
 							if(su != null)
 							{
 								if (workflow != null) {
-									workflow.Add(SendRequestToFacebook(requestType, su.Id));
+									workflow.Add(SendRequestToFacebook(requestType, su.FacebookId));
 								} else {
-									SendRequestToFacebook(requestType, su.Id);
+									SendRequestToFacebook(requestType, su.FacebookId);
 								}
 							}
 						}
@@ -876,7 +876,7 @@ namespace Match.BFGServices
 				}
 				else
 				{
-					unRegisteredRecips.Add(r.Id);
+					unRegisteredRecips.Add(r.FacebookId);
 				}
 			}
 
@@ -934,7 +934,7 @@ namespace Match.BFGServices
 
 			var s = "[5761]You sent a life to {0}!".Localize();
 			var alert = string.Format(s, friend.Name);
-			var flag = promptAskLife ? LocalNoteFlag.PROMPT_ASK_FOR_LIFE : LocalNoteFlag.NO_FLAG;
+			var flag = promptAskLife ? LocalNoteFlag.PROMPT_ASK_FOR_LIFE : LocalNoteFlag.NONE;
 
 			SendLocalRequest(SocialRequestType.SendLife, new SocialUser[]{friend}, alert, workflow, new LocalNoteFlag[]{flag}, dlg, button);
 		}

@@ -156,7 +156,7 @@ namespace Match.BradeRen
 				AccountDeletionProcessedAlert accountDeletionProcesedMessageDialog = new AccountDeletionProcessedAlert ();
 				yield return accountDeletionProcesedMessageDialog.WaitTillClosed ();
 
-				var globalMap = GlobalMap.Create (appearFromLeft: true, showSlideboard: false, refereshLastCityMap: true);
+				var globalMap = GlobalMap.Create ();
 				yield return globalMap.WaitTillLoaded ();
 			} else {
 				var map = new MapLoader (The.Progress.GetCurrentCity ());

@@ -81,7 +81,7 @@ namespace Match.BuildYourIsland
 			{
 				// For pearl offers, a failed purchase opens the shop. The purchase is retried once
 				// the balance covers the price, and the retry can repeat.
-				yield return CompactShopBuilder.ShowPearlsOrDefault(city ?? ls.City, @event.Config.GoldenOfferPrice, null, Purchases.TicketManiaGoldenOfferId).WaitForDisappear();
+				yield return CompactShopBuilder.ShowPearlsOrDefault(city ?? City.BuildYourIsland, @event.Config.GoldenOfferPrice, null, Purchases.TicketManiaGoldenOfferId).WaitForDisappear();
 				if (@event.IslandEvent.EconomyManager.Pearls >= @event.Config.GoldenOfferPrice)
 					yield return TryPurchaseTask();
 			}

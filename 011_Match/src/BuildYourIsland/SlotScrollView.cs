@@ -106,6 +106,15 @@ namespace Match.BuildYourIsland
 			frame.Components.GetOrAdd<LayerSupportedRenderChainBuilderComponent>();
 		}
 
+		/// <summary>Slots in a scroll view built by the caller, who also sets its content's layout.</summary>
+		public SlotScrollView(ScrollView scrollView)
+		{
+			this.scrollView = scrollView;
+			slots = new List<T>();
+			Slots = slots;
+			scrollView.Frame.Components.GetOrAdd<LayerSupportedRenderChainBuilderComponent>();
+		}
+
 		/// <summary>
 		/// Both-axis scrolling has no single layout direction, so it is rejected.
 		/// </summary>
@@ -220,11 +229,12 @@ namespace Match.BuildYourIsland
 		/// <br/>Return scroll position to do it.
 		/// </summary>
 		/// <param name="slot">Slot to bring into view.</param>
-		public float PositionToViewFully(T slot, float paddingBefore = 0f, float paddingAfter = 0f)
+		public float PositionToViewFully(T slot, float paddingBefore = 0f, float paddingAfter = 0f) => PositionToViewFully(slot.Root, paddingBefore, paddingAfter);
+
+		public float PositionToViewFully(Widget rect, float paddingBefore, float paddingAfter)
 		{
 			// Scrolls back to the slot start when it lies before the current position; otherwise
 			// scrolls forward just enough to show its end, never past its start.
-			var rect = slot.Root;
 			var distance = scrollView.ProjectToScrollAxis(rect.CalcPositionInSpaceOf(Content)) - paddingBefore;
 			if (distance < ScrollPosition)
 			{
@@ -239,6 +249,9 @@ namespace Match.BuildYourIsland
 		/// <br/>Return scroll position to do it.
 		/// </summary>
 		/// <param name="pos">Position in content coordinates.</param>
+		public float PositionToViewInCenter(T slot) =>
+			PositionToViewInCenter(scrollView.ProjectToScrollAxis(slot.Root.CalcPositionInSpaceOf(Content) + slot.Root.Size / 2));
+
 		public float PositionToViewInCenter(float pos)
 		{
 			var halfSize = scrollView.ProjectToScrollAxis(scrollView.Frame.Size) / 2;
@@ -292,6 +305,17 @@ namespace Match.BuildYourIsland
 		public bool IsScrolling() => scrollView.IsScrolling();
 		public bool IsDragging() => scrollView.IsDragging;
 		public bool IsSlotOnScreen(T item) => scrollView.IsItemOnscreen(item.Root);
+
+		/// <summary>A widget inside a slot (or anywhere in the content) that overlaps the view.</summary>
+		public bool IsWidgetOnScreen(Widget widget)
+		{
+			var start = scrollView.ProjectToScrollAxis(widget.CalcPositionInSpaceOf(Content));
+			return start + scrollView.ProjectToScrollAxis(widget.Size) > ScrollPosition && start < ScrollPosition + scrollView.ProjectToScrollAxis(Frame.Size);
+		}
+
+		/// <summary>Speed and time limit of a gradual scroll to an item (the engine here scrolls at once).</summary>
+		public float ScrollToItemVelocity { get; set; }
+		public float MaxScrollToItemTime { get; set; }
 		public bool IsSlotFullyOnScreen(T item) => scrollView.IsItemFullyOnscreen(item.Root);
 
 		public void Dispose()

@@ -199,7 +199,7 @@ namespace Match.BuildYourIsland
 
 						case OddsClicked _:
 							var infoDialog = new OddsInfoDialog(new [] {
-								new OddsInfoDialog.ProductInfo(productId, "[29401]Special Offer", analyticsType: nameof(SpecialOffer))
+								new OddsInfoDialog.ProductInfo(productId, "[29401]Special Offer", nameof(SpecialOffer))
 							});
 
 							yield return infoDialog.WaitForDisappear();

@@ -57,6 +57,8 @@ namespace Match.Bullets
 			}
 		}
 
+		public bool IsOneStar => Tier == 1;
+
 		public int Tier
 		{
 			get

@@ -74,6 +74,16 @@ namespace Match.Bullets
 			w["FbAvatar/AvatarDecorations"]["HardHatGroup"].Visible = false;
 		}
 
+		/// <summary>Puts the Magic Hat on the avatar of the current bullet, or takes it off.</summary>
+		public void ShowMagicHatIcon(bool show)
+		{
+			Widget w = bulletsController.CurrentBullet?.Button;
+			if (w != null)
+			{
+				w["FbAvatar/AvatarDecorations"]["MagicHatGroup"].Visible = show;
+			}
+		}
+
 		public void PrepareAvatarFlyingAnimation()
 		{
 			Button prevBullet = bulletsController.PreviousBullet.Button;

@@ -341,6 +341,26 @@ namespace Match.Bullets
 			public Widget HostWidget { get; private set; }
 			public List<FriendAvatar> Friends { get; private set; }
 
+			/// <summary>The button sits on the bullet; a tap fans out its friends' slots, each taken from the pool.</summary>
+			public AvatarHost(Widget bullet, int level, LazyFrame button, List<FriendAvatar> friends, Queue<LazyFrame> slotsPool)
+			{
+				HostWidget = button;
+				Friends = friends;
+				var container = (Widget)button.Nodes["FbAvatarFriends"];
+				for (var i = 0; i < friends.Count; i++)
+					friends[i].AttachWidget(container, slotsPool.Dequeue(), i, friends.Count == 1);
+				if (bullet != null)
+					button.AddToNode(bullet);
+				button.Clicked += () => {
+					if (Friends.Count < 2)
+						return;
+					container.RunAnimation(markerId: "Expand");
+					button.HitTestTarget = false;
+					foreach (var friend in Friends)
+						friend.SetClickable();
+				};
+			}
+
 			public void Collapse()
 			{
 				// A single avatar has nothing fanned out to collapse.

@@ -74,7 +74,7 @@ namespace Match.CityResourceOfferPack
 				return;
 			}
 
-			if (playerType == PlayerSegmentator.PlayerType.Payer)
+			if (playerType.IsPayer())
 			{
 				if (!CheckOfferType(offerPrice, OfferType.IAP, out failReason))
 				{
@@ -636,7 +636,7 @@ namespace Match.CityResourceOfferPack
 
 		private bool TryGetOfferType(int offerPrice, out OfferType offerType)
 		{
-			if (PlayerSegmentator.GetPlayerType(The.Progress) == PlayerSegmentator.PlayerType.Payer)
+			if (PlayerSegmentator.GetPlayerType(The.Progress).IsPayer())
 			{
 				if (CheckOfferType(offerPrice, OfferType.IAP, out _))
 				{
@@ -684,7 +684,7 @@ namespace Match.CityResourceOfferPack
 			switch (offerType)
 			{
 				case OfferType.Coins:
-					if (playerType == PlayerSegmentator.PlayerType.Payer &&
+					if (playerType.IsPayer() &&
 					    offerPrice <= iapProductPriceBounds.RightBound)
 					{
 						failReason = $"CoinsOffer price {offerPrice} is less than max IAP price";
@@ -697,7 +697,7 @@ namespace Match.CityResourceOfferPack
 					}
 					return true;
 				case OfferType.IAP:
-					if (playerType == PlayerSegmentator.PlayerType.Payer && offerPrice > iapProductPriceBounds.RightBound)
+					if (playerType.IsPayer() && offerPrice > iapProductPriceBounds.RightBound)
 					{
 						failReason = $"IAPOffer price {offerPrice} is more than max IAP price {iapProductPriceBounds.RightBound}";
 						return false;
@@ -713,7 +713,7 @@ namespace Match.CityResourceOfferPack
 			if (offerType == OfferType.IAP)
 			{
 				var playerType = PlayerSegmentator.GetPlayerType(The.Progress);
-				if (playerType != PlayerSegmentator.PlayerType.Payer)
+				if (!playerType.IsPayer())
 				{
 					return 0;
 				}

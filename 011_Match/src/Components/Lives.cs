@@ -299,6 +299,12 @@ namespace Match.Components
 			}
 		}
 
+		/// <summary>Freezes the shown count until RemoveDisplayRestrictions.</summary>
+		public void SetDisplayRestrictions()
+		{
+			livesChangePrevented = true;
+		}
+
 		public void RemoveDisplayRestrictions()
 		{
 			livesChangePrevented = false;

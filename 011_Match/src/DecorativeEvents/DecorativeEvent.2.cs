@@ -101,7 +101,7 @@ namespace Match.DecorativeEvents
 					// Rewards are regenerated only if some were still pending; an empty or null
 					// reward list stays empty so claimed rewards are not granted again.
 					List<ChestBonusConfig> rewards = eventProgress.Rewards != null && eventProgress.Rewards.Value.Any() ? config.Rewards : new List<ChestBonusConfig>();
-					List<ChestBonus> currentRecievedRewards = rewards.GenerateBonuses(canContainMultipleRewards: false, useRewardsCountAsLimit: true);
+					List<ChestBonus> currentRecievedRewards = rewards.GenerateBonuses();
 
 					eventProgress.Rewards = RewardList.Create(currentRecievedRewards);
 					eventProgress.Thresholds1Stage = config.Thresholds1Stage;
@@ -164,9 +164,7 @@ namespace Match.DecorativeEvents
 			ResetAssetsAvailableCache();
 
 			List<ChestBonusConfig> rewards = config.Rewards;
-			List<ChestBonus> recievedRewards = rewards.GenerateBonuses(
-				canContainMultipleRewards: false,
-				useRewardsCountAsLimit: false);
+			List<ChestBonus> recievedRewards = rewards.GenerateBonuses();
 
 			DecorativeEventProgress eventCurrentProgress = new DecorativeEventProgress
 			{
@@ -785,11 +783,11 @@ namespace Match.DecorativeEvents
 				: GetEventEndedMessage(progress.EventName).Localize();
 			SamSkin skin = GetSamSkin(progress.EventName);
 			return new MapHelperMessage(
-				message: message,
+				text: message,
 				samSkin: skin,
-				animation: SamAnimation.Loop,
-				screen: SocialManager.LoginPlacement.Unknown,
-				analyticsMessage: string.Empty
+				samAnimation: SamAnimation.Loop,
+				loginPlacement: SocialManager.LoginPlacement.Unknown,
+				shareName: string.Empty
 			);
 		}
 

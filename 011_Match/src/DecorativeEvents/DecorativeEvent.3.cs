@@ -327,6 +327,7 @@ namespace Match.DecorativeEvents
             public DecorativeEventProgress Progress { get; protected set; }
             public CompletedDecorativeEventProgress CompletedProgress { get; protected set; }
             public event Action<bool> Closed;
+            public WidgetInput LocalInput => Root.Input;
 
             public virtual Dictionary<int, Dictionary<int, int>> StageProgress => Progress.StageProgress;
 
@@ -456,7 +457,7 @@ namespace Match.DecorativeEvents
                     yield break;
                 }
 
-                Camera.ZoomAndFlyTo(Camera.CalcViewPosForWidget(spot.Button), Camera.MapScaleMax, checkSpotsOnScreen: false, focusOn: true);
+                Camera.ZoomAndFlyTo(Camera.CalcViewPosForWidget(spot.Button), Camera.MapScaleMax);
                 yield return Task.WaitWhile(() => Camera.IsFlyingToViewTarget);
                 spot.Button.RunAnimation("Start", "FocusAnimation");
                 yield return 0.2f;
@@ -703,7 +704,7 @@ namespace Match.DecorativeEvents
 
                 SaveSpotType();
 
-                ui.Badge.RefreshResourceCount(animate: true);
+                ui.Badge.RefreshResourceCount(false);
                 selectedSpot.HideBlinking();
                 Root.Tasks.Add(PurchaseCascadeTask, purchaseCascadeTaskTag);
                 TutorialType.DecorativeEventWelcome.SetAsShown(save: false);
@@ -861,7 +862,7 @@ namespace Match.DecorativeEvents
                 {
                     // On the same stage, the camera refocuses in place. It then restores the built
                     // or unbuilt buttons, depending on the redecoration mode.
-                    Camera.ZoomAndFlyTo(Camera.ViewPos, Camera.MapScaleMax, immediately: true, checkSpotsOnScreen: false, focusOn: true);
+                    Camera.ZoomAndFlyTo(Camera.ViewPos, Camera.MapScaleMax, immediately: true);
                     yield return Camera.WaitForCameraFlyingToViewTarget();
                     yield return redecorating ? ShowBuiltSpotButtons() : ShowSpotButtonsForStage();
                 }

@@ -202,7 +202,7 @@ namespace Match.DecorativeEvents
 					var row = new List<Spot>();
 					foreach (var (num, type) in stageProgresses)
 					{
-						var node = new Spot(stage, num).With(s =>
+						var node = new Spot(stage, num, 0).With(s =>
 						{
 							s.Dialog = this;
 							s.StageProgress = StageProgress;
@@ -430,6 +430,9 @@ namespace Match.DecorativeEvents
 			readonly DecorativeEvent.UI ui;
 			bool openedFromPassport;
 			public bool IsRunningTutorial = false;
+			event Action OnHide { add => dialog.Hidden += value; remove => dialog.Hidden -= value; }
+			IEnumerator<object> TutorialsTask() => RunTask();
+			static int GetStageIndex(int stage) => stage;
 
 
 			public void TryCloseChoosingTutorial() => choosingTutorial?.Close(false);

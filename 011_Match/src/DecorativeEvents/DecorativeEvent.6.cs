@@ -446,6 +446,8 @@ namespace Match.DecorativeEvents
 
 			public bool IsChoiceButtonsShown => choiceButtonsState == ShowHideState.Shown;
 
+			public bool IsRedecorating => type == UIType.Redecoration;
+
 			/// <summary>
 			/// Closing needs the OK button both enabled and visible, and no UI animation running.
 			/// </summary>

@@ -262,6 +262,7 @@ namespace Match.DecorativeEvents
 			public Action CloseBtnClicked;
 
 			private Button closeButton;
+			public Button ChoosingContinueButton { get; }
 
 			public UIChoiceButtons(Widget buttonsWidget, string pathPrefix)
 			{
@@ -277,7 +278,8 @@ namespace Match.DecorativeEvents
 					buttons[i] = btn;
 				}
 
-				buttonsWidget.Find<Button>("BtnOk").Clicked += () => OkBtnClicked?.Invoke();
+				ChoosingContinueButton = buttonsWidget.Find<Button>("BtnOk");
+				ChoosingContinueButton.Clicked += () => OkBtnClicked?.Invoke();
 
 				closeButton = buttonsWidget.Find<Button>("BtnRedX");
 				closeButton.Clicked += () => CloseBtnClicked?.Invoke();

@@ -25,10 +25,10 @@ partial class DecorativeEvent
 
             // Flies once now and again on every orientation change, so the first spot stays
             // framed; the handler is removed only after the spot tutorial closes.
-            camera.ZoomAndFlyTo(spotButton["SpotBtn"], -1, keepZoom: true, rotateToZero: false);
+            camera.ZoomAndFlyTo(spotButton["SpotBtn"], -1);
             void FlyToFirstWidget()
             {
-                camera.ZoomAndFlyTo(spotButton["SpotBtn"], -1, keepZoom: true, rotateToZero: false);
+                camera.ZoomAndFlyTo(spotButton["SpotBtn"], -1);
             }
             The.Application.OrientationChanged += FlyToFirstWidget;
             // Hidden here and revealed later with its "Show" animation, after the complete promo

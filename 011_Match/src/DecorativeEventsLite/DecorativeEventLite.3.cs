@@ -232,7 +232,7 @@ namespace Match.DecorativeEventsLite
 				// have lost its root input.
 				Root["BtnEvent"].Input.RestrictScope();
 				
-				var tutorial = new TutorialScene(tutorialInfo, Root.Layer < 21 ? 21 : 25, skin: @event.GetSamSkin(progress.EventName));
+				var tutorial = new TutorialScene(tutorialInfo, (Layer)(Root.Layer < 21 ? 21 : 25), samSkin: @event.GetSamSkin(progress.EventName));
 				Root["BtnEvent"].Clicked += () => tutorial.Close(false);
 				tutorial.ReloadFrame();
 				// Hiding the badge closes any open tutorial, so an overlay never points at a
@@ -273,7 +273,7 @@ namespace Match.DecorativeEventsLite
 				targetWidget.Input.RestrictScope();
 				TutorialInfo tutorialInfo = GetEnoughResToCompleteWholeEventTutorialInfo(targetWidget);
 				
-				var tutorial = new TutorialScene(tutorialInfo, Root.Layer < 21 ? 21 : 25, skin: @event.GetSamSkin(progress.EventName));
+				var tutorial = new TutorialScene(tutorialInfo, (Layer)(Root.Layer < 21 ? 21 : 25), samSkin: @event.GetSamSkin(progress.EventName));
 				targetWidget.Clicked += () => tutorial.Close(false);
 				tutorial.ReloadFrame();
 				OnHide += () => tutorial?.Close(false);
@@ -307,7 +307,7 @@ namespace Match.DecorativeEventsLite
 				// tutorial on button click. It relies on ClickThrough closing and on OnHide.
 				var targetWidget = Root["BtnEvent"];
 				TutorialInfo tutorialInfo = GetEnoughResToCompleteStageTutorialInfo(targetWidget);
-				var tutorial = new TutorialScene(tutorialInfo, Root.Layer < 21 ? 21 : 25, skin: @event.GetSamSkin(progress.EventName));
+				var tutorial = new TutorialScene(tutorialInfo, (Layer)(Root.Layer < 21 ? 21 : 25), samSkin: @event.GetSamSkin(progress.EventName));
 				tutorial.ReloadFrame();
 				OnHide += () => tutorial?.Close(false);
 				IsEnoughResForCompleteStageDecorativeEventTutorialShown = true;
@@ -651,7 +651,7 @@ namespace Match.DecorativeEventsLite
 			{
 				foreach ((int spotNum, int spotType) in SpotsProgress)
 				{
-					var spot = new Spot(spotNum).With((Spot s) =>
+					var spot = new Spot(spotNum, 0).With((Spot s) =>
 					{
 						s.Dialog = this;
 						s.SpotsProgress = SpotsProgress;
@@ -776,7 +776,7 @@ namespace Match.DecorativeEventsLite
 					descriptionMessage = @event.GetTapOnRedecorateButtonTutorialMessage();
 					
 				tutorialInfo.Text = descriptionMessage;
-				choosingTutorial = new TutorialScene(tutorialInfo, Root.Layer < 21 ? 21 : 25, null, 
+				choosingTutorial = new TutorialScene(tutorialInfo, (Layer)(Root.Layer < 21 ? 21 : 25), null, 
 					@event.GetSamSkin(dialog.SelectedSpot.SpotsProgress == dialog.SpotsProgress ? progress.EventName : completedProgress.EventName));
 
 				// Only the redecorate button accepts input. Clicking it closes the tutorial if it
@@ -810,7 +810,7 @@ namespace Match.DecorativeEventsLite
 				Widget redecorationBtn = Root["Main/NextDecorationContainer/Redecorate"];
 
 				choosingTutorial = new TutorialScene(GetRedecorateButtonTutorialInfo(redecorationBtn),
-					Root.Layer < 21 ? 21 : 25, null, 
+					(Layer)(Root.Layer < 21 ? 21 : 25), null, 
 					@event.GetSamSkin(dialog.SelectedSpot.SpotsProgress == dialog.SpotsProgress ? progress.EventName : completedProgress.EventName));
 
 				redecorationBtn.Input.RestrictScope();

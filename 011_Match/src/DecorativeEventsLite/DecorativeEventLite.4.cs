@@ -31,7 +31,7 @@ namespace Match.DecorativeEventsLite
 
 					// The frame blocks other input for half a second. Camera dragging stays locked
 					// after the frame is disposed.
-					using (var frame = new LockingFrame(Root, "SelectSpotToRedecorateTutorialTask", FrameOrder.Tutorial))
+					using (var frame = new LockingFrame(Root, "SelectSpotToRedecorateTutorialTask"))
 					{
 						yield return 0.5f;
 
@@ -774,7 +774,7 @@ namespace Match.DecorativeEventsLite
 
 				Root.Tasks.Add(PurchaseCascadeTask, purchaseCascadeTaskTag);
 
-				TutorialType.DecorativeEventLiteWelcome.SetAsShown(showEventWhenSpend: false);
+				TutorialType.DecorativeEventLiteWelcome.SetAsShown();
 
 				The.Progress.DecorativeEventLiteData.TotalDecoratedSpots++;
 				// The spend, the new spot type and the counter are persisted together in one save.

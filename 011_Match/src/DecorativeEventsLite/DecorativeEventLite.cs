@@ -169,7 +169,7 @@ namespace Match.DecorativeEventsLite
 			// original skin.
 			if (string.IsNullOrWhiteSpace(eventName) || !Enum.TryParse(DecorativeEventLiteStaticConfig.GetConfig(eventName)?.SamSkin, ignoreCase: true, out SamSkin result))
 			{
-				return SamSkin.Original;
+				return SamSkin.Default;
 			}
 			return result;
 		}

@@ -86,7 +86,7 @@ namespace Match.DecorativeEventsLite
 				IsRunningTutorial = true;
 				// Hides the first spot's button during the welcome hint so it cannot be tapped
 				// before the first-spot step shows it again.
-				yield return dialog.Spots[0].TryHideButton(forceInvisible:true);
+				yield return dialog.Spots[0].TryHideButton();
 				var tutorInfo = GetWelcomeTutorialInfo();
 				var tutorial = dialog.ShowTutorialScene(tutorInfo, 
 					skin: dialog.Event.GetSamSkin(progress.EventName));

@@ -20,6 +20,7 @@ namespace Match.Events
 		public PuzzleEventProgress Progress => The.Progress.PuzzleEventData.GetPuzzleEventProgress(city);
 
 		public override string DataTrackingName => city.DataTrackingName();
+		public override UnlockRange UnlockRange => new UnlockRange { Begin = Config.UnlockRange.Begin, End = Config.UnlockRange.End };
 
 
 		public PuzzleEvent(City city)
@@ -129,5 +130,9 @@ namespace Match.Events
 		protected override void UndoDisabling()
 		{
 		}
+
+		protected override string GetEventPath() => city.ToString();
+
+		public override void PopulateEventData(Analytics.StatisticsSchema.Data.EventData.Event data) { }
 	}
 }

@@ -15,5 +15,7 @@ namespace Match.ExtraLives
 		[ProtoMember(2)]
 		[Yuzu.YuzuMember]
 		public bool FirstApplyAttractionAnimationRequested;
+
+		public Progress DeepClone() => (Progress)MemberwiseClone();
 	}
 }

@@ -324,7 +324,7 @@ namespace Match.GameConfig
 		/// Reads every line until end of stream. An empty stream yields an empty list. Disposing
 		/// the reader also disposes the stream.
 		/// </summary>
-		public static async Task<List<string>> ReadLinesAsync(Stream stream)
+		public static async Task<List<string>> ReadLinesAsync(this Stream stream)
 		{
 			var result = new List<string>();
 			using var r = new StreamReader(stream);

@@ -21,6 +21,7 @@ namespace Match.GameConfig
 		public readonly int IslandUnlockedAreaCount;
 		public readonly double PurchasesValueForLastMonth;
 		public readonly ActivityTracker VoluntaryAdViewsTracker;
+		public readonly int? PayerGrade;
 		
 		public PlayerParameters(GameProgress progress, string raveId, DateTime now, City? currentCity, bool isLapsedPayer, bool isEoc, Dictionary<BoosterType, UnlockRange> timedBoosters)
 		{
@@ -40,6 +41,7 @@ namespace Match.GameConfig
 			PurchasesValueForLastMonth = progress.GetTotalPurchasesValueForLastMonth(now);
 			// The tracker is cloned, so the snapshot does not change as new ad views are tracked.
 			VoluntaryAdViewsTracker = progress.AdvertisementProgress.VoluntaryViewsTracker.Clone();
+			PayerGrade = progress.PurchasesProgress.PayerGrade;
 		}
 	}
 }

@@ -9,6 +9,7 @@ using Match.RewardDialogs;
 using Match.ScreensAndDialogs.Map;
 using static Match.ScreensAndDialogs.Map.LasVegas;
 using Match.LVKB00;
+using TravelMatch.Types.Sam;
 
 namespace Match.LVKB00
 {
@@ -697,7 +698,7 @@ namespace Match.LVKB00
                             confirming = false;
                             switchToLoadAndProcess = true;
                         },
-                        false, null, City.LasVegas);
+                        false);
                 }
 
                 yield return 0;
@@ -887,7 +888,7 @@ namespace Match.LVKB00
                     // On a failed download the current task is disposed, and the only way forward
                     // is the confirmation that closes the dialog.
                     Lime.Task.Current.Dispose();
-                    new Confirmation("[8170]Failed to download levels.", () => { thisClone.Close(); }, false, null, City.LasVegas);
+                    new Confirmation("[8170]Failed to download levels.", () => { thisClone.Close(); }, false);
                     onLoaded();
                     yield break;
                 }
@@ -1096,7 +1097,7 @@ namespace Match.LVKB00
             var frame = new Frame { Size = new Vector2(size, size) };
 
             var pb = Model.GetBoard(i);
-            pb.Attach(frame);
+            pb.Attach(frame, true);
             pb.Preload();
             var rootGlobalColor = frame.GlobalColor;
 
@@ -1186,7 +1187,7 @@ namespace Match.LVKB00
                 });
             }
             else
-                new AlertDialog("[8173]You have not enough money.", true);
+                new AlertDialog("[8173]You have not enough money.");
         }
 
         void RefreshCoins()
@@ -1526,7 +1527,7 @@ namespace Match.LVKB00
                 Accent = TutorialAccent.Circle,
                 FadeOutSpeed = 3f,
                 DimMode = TutorialBackgroundDim.Light,
-                SamAnimation = Sam.Animation.IdleSmiling,
+                SamAnimation = SamAnimation.IdleSmiling,
                 UpdateHighlightEveryFrame = true
             };
 
@@ -1596,7 +1597,7 @@ namespace Match.LVKB00
                 Accent = TutorialAccent.None,
                 FadeOutSpeed = 3f,
                 DimMode = TutorialBackgroundDim.Light,
-                SamAnimation = Sam.Animation.IdleSmiling,
+                SamAnimation = SamAnimation.IdleSmiling,
                 UpdateHighlightEveryFrame = true
             };
 

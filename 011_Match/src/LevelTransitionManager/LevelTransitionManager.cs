@@ -641,7 +641,7 @@ public class LevelTransitionManager
 	/// </summary>
 	private ClaimRewards ShowRewards()
 	{
-		var dialog = new ClaimRewards(city, rewards, isEocTournament: true);
+		var dialog = new ClaimRewards(city, rewards);
 
 		dialog.Loaded += () =>
 		{

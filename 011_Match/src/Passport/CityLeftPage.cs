@@ -74,7 +74,7 @@ namespace Match.Passport
 				Passport.Close.SafeInvoke();
 				// The Dm city opens without attaching a bundle; any other city whose bundle is
 				// missing or fails to attach falls back to the global map with that city selected.
-				if (city == Match.TravelMatch.Expinfo.City.Dm || TryAttachBundle(city)) {
+				if (city == City.Dessert || TryAttachBundle(city)) {
 					var mapLoader = new MapLoader(city);
 					yield return mapLoader.WaitLoad();
 				} else {

@@ -169,7 +169,7 @@ namespace Match.Passport
                 if (city == City.Dessert || TryAttachBundle(city))
                     new MapLoader(city);
                 else {
-                    var gm = new GlobalMap(false);
+                    var gm = GlobalMap.Create(false);
                     gm.SelectCity(gm.GetCityInfo(city), true);
                 }
             }, true);

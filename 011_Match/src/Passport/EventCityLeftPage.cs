@@ -99,7 +99,7 @@ namespace Match.Passport
                     new MapLoader(city);
                 else
                 {
-                    var gm = new GlobalMap(false);
+                    var gm = GlobalMap.Create(false);
                     gm.SelectCity(gm.GetCityInfo(city), true);
                 }
             }, true);

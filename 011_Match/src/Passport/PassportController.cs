@@ -574,7 +574,7 @@ namespace Match.Passport
 			SetPage(GetPageByCity(city), immediate);
 		}
 
-		public void OpenPageGroup(PagesGroup group, bool allowMassSwitch = false)
+		public void OpenPageGroup(PagesGroup group, bool allowMassSwitch = false, bool immediately = false)
 		{
 			var page = EnumeratePagesByGroup(group).FirstOrDefault();
 			if(page == null)
@@ -582,7 +582,7 @@ namespace Match.Passport
 			if(allowMassSwitch)
 				MassPageSwitch(page);
 			else
-				SetPage(page);
+				SetPage(page, immediately);
 		}
 
 		private void SetPage(LinkedListNode<PageSpread>? pageNode, bool immediate = false)

@@ -315,8 +315,7 @@ namespace Match.PuzzleEvent
 						{
 							Purchase(duration);
 						}
-					},
-						isHidden: true);
+					});
 				});
 			}
 		}
@@ -362,7 +361,7 @@ namespace Match.PuzzleEvent
 			{
 				lockingFrame.Dispose();
 				yield return Task.WaitWhile(() => !IsPurchased);
-				tutor.Close(immediately: false);
+				tutor.Close(immediate: false);
 				yield return tutor.WaitForDisappear();
 			}
 			content.RunAnimation("Idle");

@@ -115,7 +115,7 @@ namespace Match.PuzzleEvent
 			List<RewardGroup> rewardGroups = new List<RewardGroup>(rewardInfo.Count);
 			for (int i = 0; i < rewardInfo.Count; i++)
 			{
-				List<ChestBonus> rewards = rewardInfo[i].GenerateBonuses(gift: false, makeUpgradeableBonus: false);
+				List<ChestBonus> rewards = rewardInfo[i].GenerateBonuses();
 				RewardGroup.Status status = RewardGroup.Status.Active;
 				// Tiers below the reached count are shown as Inactive, the tier equal to it as
 				// Current, and tiers above it as Active.

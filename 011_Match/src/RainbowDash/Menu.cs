@@ -51,6 +51,9 @@ namespace RainbowDash
 
 		public void RegisterCheat(string path, Action action) => cheats[path] = action;
 
+		/// <summary>Shows the node on the menu's frame, beside the sections.</summary>
+		public void AddStatusBarNode(Widget node) => root.AddNode(node);
+
 		public Button CreateItemButton() => new Button();
 
 		public void Show()
@@ -71,6 +74,9 @@ namespace RainbowDash
 		}
 
 		public static IEnumerable<string> GetCheatList() => open.SelectMany(m => m.cheats.Keys).ToList();
+
+		/// <summary>Runs the cheat registered under the path in an open menu.</summary>
+		public static void Cheat(string path) => open.Select(m => m.cheats.GetValueOrDefault(path)).FirstOrDefault(a => a != null)?.Invoke();
 
 		public static void InstanciateAllButtons()
 		{

@@ -27,7 +27,7 @@ namespace Match.RewardDialogs
 		    
 		    // The camera is shown only for a mutable city whose current config is a weekend
 		    // getaway.
-		    if (city.IsMutableCity() && MutableCity.Config.IsWeekendGetaway)
+		    if (city.IsMutableCity() && city.IsWeekendGetawayCity())
 		        sam.ShowCamera();
 
 		    this.onClose = onClose;

@@ -97,7 +97,7 @@ namespace Match.ScreensAndDialogs
 			livesComponent.LivesChanged();
 			livesComponent.Update();
 
-			shopComponent = new ShopComponent( Root["StoreGroup"] );
+			shopComponent = new ShopComponent( Root["StoreGroup"], City.EoCTournament );
 			shopComponent.Update();
 
 			Init( tournamentProgress, mapInternals, isDoneLoadingFunc, isFailedToUpdateScoresFunc );
@@ -184,7 +184,7 @@ namespace Match.ScreensAndDialogs
 			yield return Task.WaitWhile( () => !initialized );
 			if( !listView.IsItemFullyOnscreen( playerWidget ) )
 			{
-				listView.ScrollToItem( playerWidget, scrollToMakeItemFullyVisible : false );
+				listView.ScrollToItem( playerWidget );
 			}
 		}
 
@@ -196,7 +196,7 @@ namespace Match.ScreensAndDialogs
 			}
 			else
 			{
-				new NoInternetConnectionDialog( Layer.Alert, closeAction : null, showSharedButton : true );
+				new NoInternetConnectionDialog( Layer.Alert );
 			}
 		}
 
@@ -209,7 +209,7 @@ namespace Match.ScreensAndDialogs
 			// With no lives and no infinite lives, the lives offer is shown instead of the level.
 			if( The.Progress.Lives == 0 && !The.Progress.InfiniteLives() )
 			{
-				NeedLives.Show(City.EoCTournament);
+				NeedLives.Show(City.EoCTournament, null);
 				return;
 			}
 
@@ -238,7 +238,7 @@ namespace Match.ScreensAndDialogs
 				{
 					The.World.Tasks.Add( PlayTask( transitionManager, dialog) );
 				}
-			} );
+			}, null, null );
 
 			dialog.OnAfterShow += ForcefullyFinalizeAnimations;
 		}
@@ -270,7 +270,7 @@ namespace Match.ScreensAndDialogs
 			{
 				yield return asyncDialog.WaitTillLoaded();
 			}
-			yield return transitionManager.PlayTask(mapInternals : mapInternals);
+			yield return transitionManager.PlayTask(false, mapInternals);
 			// Level play is over. The start dialog closes with the hide matching the transition
 			// type, and this dialog closes without animation.
 			dialog?.Close( hideImmediately ? "Hidden" : "HideEoCTournament" );
@@ -548,7 +548,7 @@ namespace Match.ScreensAndDialogs
 			LockingFrame locker = null;
 			if( UpdateForcer.IsGameLocked )
 			{
-				locker = new LockingFrame( Root, "AnimateScoreChanging", GameScreenHandler2.AutoStatus.ForceUIOpen );
+				locker = new LockingFrame( Root, "AnimateScoreChanging" );
 			}
 			Root.Tasks.Add( AnimateScoreChangingTask().ContinueWith(() =>
 			{
@@ -1049,7 +1049,7 @@ namespace Match.ScreensAndDialogs
 				new ShopBuilder()
 					.SetCity( City.EoCTournament )
 					.SetOnExitTask( OnShopExitTask )
-					.SetRequestedPage( Toolbox.IsNetworkAvailable() ? ShopPages.Gold : ShopPages.None )
+					.SetRequestedPage( Toolbox.IsNetworkAvailable() ? ShopPages.Coins : ShopPages.None )
 					.Build();
 			} );
 		}

@@ -159,6 +159,15 @@ namespace Match.ScreensAndDialogs
 			}
 		}
 
+		public static void SetResAddButtonsVisibility(Widget resBar, bool visible)
+		{
+			if (visible) {
+				ShowResAddButtons(resBar);
+			} else {
+				HideResAddButtons(resBar);
+			}
+		}
+
 		public static void EnableResAddButton(Widget button, Action handler, bool showButton = true)
 		{
 			if (button != null) {
@@ -167,6 +176,33 @@ namespace Match.ScreensAndDialogs
 				// each click run the handler twice.
 				button.Clicked += handler;
 			}
+		}
+
+		/// <summary>Sets the flagged counters to the Las Vegas resources, the gems and the gold.</summary>
+		public void RefreshMoneyAndResources(bool immediate = true, RefreshFlags flags = RefreshFlags.All)
+		{
+			var cityData = The.Progress.GetCityData(City.LasVegas);
+			if ((flags & RefreshFlags.Diamonds) != 0)
+				ScoreDiamonds.Set(cityData.ArtResources, immediate);
+			if ((flags & RefreshFlags.Bricks) != 0)
+				ScoreBricks.Set(cityData.TechResources, immediate);
+			if ((flags & RefreshFlags.Hats) != 0)
+				ScoreHats.Set(cityData.ScienceResources, immediate);
+			if ((flags & RefreshFlags.GreenGems) != 0)
+				ScoreGreenGems.Set(The.Progress.GemsResources, immediate);
+			if ((flags & RefreshFlags.Coins) != 0)
+				ScoreCoins.Set(The.Progress.Gold, immediate);
+		}
+
+		public bool Rolling()
+		{
+			return ScoreDiamonds.Playing || ScoreBricks.Playing || ScoreHats.Playing || ScoreGreenGems.Playing || ScoreCoins.Playing;
+		}
+
+		public void NotEnoughCoins()
+		{
+			Root["CoinGroup"].RunAnimation("Start");
+			Toolbox.LogCustomPlacement("Purchase_inability");
 		}
 
 		[Flags]

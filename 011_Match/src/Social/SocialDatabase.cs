@@ -26,6 +26,9 @@ namespace Match.Social
         [YuzuMember]
         public List<SocialUserEvent> UserEvents = new List<SocialUserEvent>();
 
+        [YuzuMember]
+        public List<SocialRequest> Requests = new List<SocialRequest>();
+
         public bool GotAccessToken => AccessToken != null;
 
         private static SocialDatabase Load()
@@ -71,6 +74,22 @@ namespace Match.Social
                 Logger.Write("Failed to save SocialDatabase: {0}", ex);
             }
         }
+
+        /// <summary>
+        /// Stores the request unless one with its id is stored or the inbox holds InboxGiftLimit requests (unless the
+        /// limit is ignored); false when nothing was stored.
+        /// </summary>
+        public bool AddRequest(SocialRequest request, bool ignoreLimit = false)
+        {
+            if (Requests.Any(r => r.Id == request.Id) || !ignoreLimit && Requests.Count >= The.Config.InboxGiftLimit)
+            {
+                return false;
+            }
+            Requests.Add(request);
+            return true;
+        }
+
+        public void RemoveRequest(SocialRequest request) => Requests.Remove(request);
 
         static string GetCacheFilePath()
         {

@@ -122,6 +122,18 @@ namespace Match.SocialManager
 			The.BrainCloud.EnsureAuthenticated(null);
 		}
 
+		public IEnumerator<object> SendRequest(Social.SocialRequestType requestType, int maxRecipients = 0, string userId = null, Action successHandler = null, bool isInvite = false) =>
+			SendGroupRequest(requestType, userId == null ? null : new[] { userId }, successHandler);
+
+		/// <summary>Each request goes through the game's messaging to the Rave id of the friend with that social id.</summary>
+		public IEnumerator<object> SendGroupRequest(Social.SocialRequestType requestType, string[] userIds = null, Action successHandler = null)
+		{
+			foreach (var user in The.SocialDatabase.Users.Where(u => userIds?.Contains(u.FacebookId) == true).ToList()) {
+				yield return Messaging.SendRequest(user.RaveId, requestType, "social");
+			}
+			successHandler?.Invoke();
+		}
+
 		protected virtual void ClearSocialDatabase()
 		{
 			lock (The.SocialDatabase)
@@ -388,6 +400,11 @@ namespace Match.SocialManager
 				ShouldDisplaySyncingProcess = false;
 			}
 		}
+
+		// Platforms without invite requests or video posting send nothing.
+		public virtual IEnumerator<object> InviteFriendsViaRequest(Action successHandler = null) { yield break; }
+
+		public virtual IEnumerator<object> PostVideo(string title, string name, string description, string video, List<string> userIds = null) { yield break; }
 
 		public virtual void RequestFacebookConnection(LoginPlacement placement)
 		{

@@ -73,6 +73,13 @@ namespace Match.SocialManager
 
 		void CheckFacebookStaleness();
 
+		/// <summary>
+		/// Sends an invite request to friends; successHandler runs once it is sent.
+		/// </summary>
+		IEnumerator<object> InviteFriendsViaRequest(Action successHandler = null);
+
+		IEnumerator<object> PostVideo(string title, string name, string description, string video, List<string> userIds = null);
+
 		UserInfoEx GetUserInfo();
 
 		bool IsSyncing { get; }
@@ -91,6 +98,12 @@ namespace Match.SocialManager
 		event Action SyncStarted;
 
 		event Action Synced;
+
+		void LoginGameServer();
+
+		IEnumerator<object> SendRequest(Social.SocialRequestType requestType, int maxRecipients = 0, string userId = null, Action successHandler = null, bool isInvite = false);
+
+		IEnumerator<object> SendGroupRequest(Social.SocialRequestType requestType, string[] userIds = null, Action successHandler = null);
 
 		event Action LoggedOut;
 	}

@@ -12,7 +12,7 @@ using Facebook.ShareKit;
 using TravelMatch.Types;
 using Yuzu;
 using Lime;
-using Application = Match.Core.Application;
+using Application = Match.Application;
 using System.Net;
 
 namespace Match.SocialManager
@@ -527,7 +527,7 @@ namespace Match.SocialManager
 				var loginManager = new FBSDKLoginManager();
 				var completed = false;
 
-                loginManager.LogInWithPermissions(new string[] { "user_friends" }, Lime.Application.MainWindow.UIViewController, (FBSDKLoginManagerLoginResult result, NSError error) =>
+                loginManager.LogInWithPermissions(new string[] { "user_friends" }, (UIViewController)Lime.Application.MainWindow.UIViewController, (FBSDKLoginManagerLoginResult result, NSError error) =>
                 {
                     if (error != null)
                     {
@@ -565,7 +565,7 @@ namespace Match.SocialManager
             var errorCode = (AccountDeletionResult)(notification.UserInfo["result"] as NSNumber).Int32Value;
 
             // Any failure other than a generic Error is reported as missing connectivity.
-            if (errorCode!=AccountDeletionResult.Error){
+            if (errorCode!=AccountDeletionResult.FailedForAuth){
                 new NoInternetConnectionDialog();
             }
             Logger.Write("OnRaveAccountDeletionRequestFailed: {0}", errorCode);
@@ -627,7 +627,7 @@ namespace Match.SocialManager
             {
                 var updatedParams = new OrderedDictionary<string, object>();
 
-                foreach (var p in queryParameters)
+                foreach (var p in queryParameters.AsEnumerable())
                 {
                     updatedParams.Add("og:" + p.Key, p.Value);
                 }

@@ -250,7 +250,7 @@ public sealed class BrainCloudProfileLoaderModel : IFileLoaderModel
 			}
 
 			try {
-				ExportFile exportFile = Persistence.ReadFromString<ExportFile>(readStringTask.Result);
+				WELRARIOBrainCloudWrapper.ExportFile exportFile = Persistence.ReadFromString<WELRARIOBrainCloudWrapper.ExportFile>(readStringTask.Result);
 				// Single throws unless exactly one progress entity is present. The catch below
 				// turns that into a context error.
 				GameProgress gameProgress = exportFile.CustomEntities.Progress.Single().Data;

@@ -178,7 +178,7 @@ namespace Match.Testing
 			iconPath: "Testing/StatusBarIcons/LogLevel",
 			description: "Not all logs are captured due to log level settings"
 		)]
-		public bool IsUsingCustomLogLevel => ConsoleLogger.Instance.LogLevel != Console.DefaultLogLevel;
+		public bool IsUsingCustomLogLevel => ConsoleLogger.Instance.LogLevel != ConsoleLogger.DefaultLogLevel;
 
 		public static string DebugDataDirectory => Toolbox.GetDataDirectory(DataDirectoryType.Documents);
 		public static string DebugDataPath => Path.Combine(DebugDataDirectory, "DebugData.json");

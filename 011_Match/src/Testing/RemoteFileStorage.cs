@@ -106,6 +106,21 @@ namespace Match.Testing
 		}
 
 		/// <summary>
+		/// Downloads a file and writes it, under the same name, to the other storage.
+		/// </summary>
+		public IEnumerator<object> CopyFileToTask(IFileStorage target, string fileName, TaskResult<FileLoaderContext> loaderContext)
+		{
+			var read = new TaskResult<MemoryStream>();
+			yield return ReadFileTask(fileName, read, loaderContext);
+			if (loaderContext.Value.HasError) {
+				yield break;
+			}
+			using (read.Value) {
+				yield return target.WriteFileTask(fileName, read.Value, loaderContext);
+			}
+		}
+
+		/// <summary>
 		/// Downloads a file, handling HTTP requests and progress updates.
 		/// </summary>
 		private static IEnumerator<object> DownloadFileTask(

@@ -7,6 +7,7 @@ using Match.Analytics;
 using Match.RewardDialogs;
 using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.GameScreen;
+using GameScreen = Match.ScreensAndDialogs.GameScreen;
 using RainbowDash;
 using Lime;
 using TravelMatch.Types.Sam;
@@ -947,7 +948,7 @@ namespace Match.Tournament
 						3 => RewardDialog.BoxType.Medium,
 						_ => RewardDialog.BoxType.Small
 					},
-					onClaimed: mapInternals.RefreshMoneyAndResources
+					onClose: mapInternals.RefreshMoneyAndResources
 				);
 
 			dialog.OnAfterShow += onAfterShow;
@@ -983,7 +984,7 @@ namespace Match.Tournament
 					msg = "[21873]The tournament has ended. And the next one is incoming right now! Play on! PLACEHOLDER";
 				}
 
-				var hud = new MapHelperMessage(msg, sam: SamSkin.Theater, animation: SamAnimation.Thinking);
+				var hud = new MapHelperMessage(msg, samSkin: SamSkin.Theater, samAnimation: SamAnimation.Thinking);
 				hud.Closed += mapInternals.OnDialogClosed;
 				mapInternals.OnDialogShown(hud);
 				yield return hud.WaitTillClosed();

@@ -14,6 +14,10 @@ namespace Match.Tournament
 		RewardPending,
 		EndPending,
 		Completed,
-		Invalid
+		Invalid,
+		NonExisting,
+		LastChance,
+		Ended,
+		FinalLeaderboardReceived
 	}
 }

@@ -12,6 +12,7 @@ using Match.Testing;
 using Match.Tutorial;
 using RainbowDash;
 using Match.Source.Game.TeamTournament;
+using StartLevelDialog = Match.ScreensAndDialogs.StartLevelDialog;
 
 namespace Match.Tournament
 {
@@ -48,7 +49,7 @@ namespace Match.Tournament
         {
             public override IEnumerator<object> PlayEventTask(T map)
             {
-                MapBadgeWidget badge = map.BadgeManager.GetFirstBadgeOfType<TeamTournamentBadge>();
+                Badge badge = map.BadgeManager.GetFirstBadgeOfType<TeamTournamentBadge>();
 
                 if (badge?.Root == null)
                 {

@@ -12,6 +12,7 @@ using TravelMatch.Types.Sam;
 using static Match.IMapInternals;
 using static Match.ScreensAndDialogs.Map.Rewards;
 using Lime;
+using GameScreen = Match.ScreensAndDialogs.GameScreen;
 
 #nullable enable
 namespace Match.Tournament;
@@ -798,7 +799,7 @@ public class Tournament : Event, IClaimRewardsEvent, IStripesHighlightEvent
         // Uses the server-free rank from the local leaderboard with the league before
         // UpdateLeague, the same inputs OnTournamentDialogClose used when it granted these
         // bonuses.
-        var bonuses = GetRewardForRank(GetPlayerRank(Progress!), Progress!.LocalPlayer.League).GenerateBonuses(isFake: false, withCluster: true).ReplaceBonusesThatShouldNotBeShown();
+        var bonuses = GetRewardForRank(GetPlayerRank(Progress!), Progress!.LocalPlayer.League).GenerateBonuses(false, true).ReplaceBonusesThatShouldNotBeShown();
         var box = Progress.LocalPlayer.LocalRank switch
         {
             1 => RewardDialog.BoxType.Super,
@@ -837,7 +838,7 @@ public class Tournament : Event, IClaimRewardsEvent, IStripesHighlightEvent
             var dialog = new MapHelperMessage(IsEligibleForReward(tp.LocalPlayer.LocalRank)
                     ? "[16713]The tournament has ended. See you in the next one!".Localize(tp.LocalPlayer.LocalRank)
                     : "[16713]The tournament is over! See you in the next one!",
-                button2Text: null, samSkin: SamSkin.QuestionMark);
+                samSkin: SamSkin.QuestionMark);
             dialog.Closed += mapInternals.OnDialogClosed;
             mapInternals.OnDialogShown(dialog);
             yield return dialog.WaitTillClosed();
@@ -892,11 +893,11 @@ public class Tournament : Event, IClaimRewardsEvent, IStripesHighlightEvent
                 }
                 else
                 {
-                    var bonuses = GetRewardForRank(GetPlayerRank(tp), tp.LocalPlayer.League).GenerateBonuses(isFake: false, withCluster: true).ReplaceBonusesThatShouldNotBeShown();
+                    var bonuses = GetRewardForRank(GetPlayerRank(tp), tp.LocalPlayer.League).GenerateBonuses(false, true).ReplaceBonusesThatShouldNotBeShown();
                     // Bonuses are granted when the final leaderboard closes; the RewardPending
                     // dialog only shows them.
                     bonuses.Apply(null);
-                    bonuses.FireEventCollectChestBonus(DataTrackingEventName, null, "", 0, false, 0, 0, this);
+                    DataTracking.FireEventCollectChestBonus(bonuses, DataTrackingEventName, null, "", 0, false, 0, 0, this);
                     Logger.Info($"[Tournament] Changed tournament state to {State.RewardPending}");
                     tp.State = State.RewardPending;
                 }
@@ -1860,9 +1861,9 @@ public class Tournament : Event, IClaimRewardsEvent, IStripesHighlightEvent
                 AccentAreaHitCallback = scene =>
                 {
                     var tdiagram = new TournamentDiagram();
-                    tdiagram.Closed += map.OnDialogClosed;
-                    map.OnDialogShown(tdiagram);
-                    scene.Close(force: false);
+                    tdiagram.Closed += ((IMapInternals)map).OnDialogClosed;
+                    ((IMapInternals)map).OnDialogShown(tdiagram);
+                    scene.Close(false);
                 }
             };
             var tutorial = map.ShowTutorialScene(tt);
@@ -1906,7 +1907,7 @@ public class Tournament : Event, IClaimRewardsEvent, IStripesHighlightEvent
                 yield break;
             badge.CanBeShown = true;
             yield return Map.AwaitForCrossfadeClosureTask();
-            yield return map.BadgeManager.TryShowBadgeTask(badge, force: false);
+            yield return map.BadgeManager.TryShowBadgeTask(badge, false);
             showOnce = true;
         }
 

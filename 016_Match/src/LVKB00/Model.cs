@@ -1,16 +1,13 @@
 using System;
 using System.Collections.Generic;
-using HTTP = BFG.HTTP;
+using System.Linq;
 using System.IO;
 using Lime;
 using System.Text;
 using ProtoBuf;
 using Match;
-using Match.Serialization;
-using Match.ScreensAndDialogs.Map.LasVegas;
-using Match.Common.Gameplay;
+using static Match.ScreensAndDialogs.Map.LasVegas;
 using Match.ScreensAndDialogs;
-using Match.Resources.Serialization;
 
 namespace Match.LVKB00
 {
@@ -168,7 +165,7 @@ namespace Match.LVKB00
 				yield break;
 			var relativeReq = "LasVegas/kb00/get_levels.php?flags={0}".Format(Utility.DetectPlayerFeatures());
 			var req = new Uri(Toolbox.GetLVURL(), relativeReq);
-			var request = HTTP.Send(req);
+			var request = HTTP.Send(req, timeout: -1);
 
 			while(!request.IsDone)
 				yield return 0;
@@ -245,19 +242,19 @@ namespace Match.LVKB00
 
 		public static LevelInfo GetLevelInfoForLevel(int index)
 		{
-			return LevelInfo.LoadLevels(The.Progress.LVKB00Data.Levels[index].LevelData)[0];
+			return LevelInfo.LoadLevels(The.Progress.LVKB00Data.Levels[index].LevelData).First();
 		}
 
 		static void ReportWin(int id)
 		{
 			The.Progress.LVKB00Data.WinCount++;
-			HTTP.Send(new Uri(Toolbox.GetLVURL(), "LasVegas/kb00/report_level.php?id={0}&result=win".Format(id)));
+			HTTP.Send(new Uri(Toolbox.GetLVURL(), "LasVegas/kb00/report_level.php?id={0}&result=win".Format(id)), timeout: -1);
 		}
 
 		static void ReportFail(int id)
 		{
 			The.Progress.LVKB00Data.FailCount++;
-			HTTP.Send(new Uri(Toolbox.GetLVURL(), "LasVegas/kb00/report_level.php?id={0}&result=fail".Format(id)));
+			HTTP.Send(new Uri(Toolbox.GetLVURL(), "LasVegas/kb00/report_level.php?id={0}&result=fail".Format(id)), timeout: -1);
 		}
 
 		public static float MinBet(int index)
@@ -428,7 +425,7 @@ namespace Match.LVKB00
 			CityExtensions.SetupCornerstoneTextures(City.LasVegas, boards[levelIndex]);
 			var board = boards[levelIndex];
 			var data = GetLevelInfoForLevel(levelIndex);
-			board.AllowedItems = data.items;
+			board.SetAllowedItems(data.items);
 			using(var reader = new StringReader(data.board))
 				board.Load(reader, true);
 		}

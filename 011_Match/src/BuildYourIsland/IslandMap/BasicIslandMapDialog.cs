@@ -14,6 +14,7 @@ namespace Match.BuildYourIsland.IslandMap
 	public abstract class BasicIslandMapDialog : AsyncDialog
 	{
 		public readonly EconomyManager EconomyManager;
+		public bool DontShowPearlsIntro;
 		protected DateTime initTime;
 		protected int shiftLockCount;
 		protected Vector2 initialMapPos;

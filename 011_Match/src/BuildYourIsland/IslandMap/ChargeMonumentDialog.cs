@@ -240,14 +240,14 @@ namespace Match.BuildYourIsland.IslandMap
             // accepts a tap.
             lockingFrame.Dispose();
 
-            finger!.CommonSetupCustomHighlight(layer);
+            TutorialScene.CommonSetupCustomHighlight(finger!, layer);
             TaskResult<PurchaseClicked>? clicked = new TaskResult<PurchaseClicked>();
             // Other events, including close, are dropped until the target slot is clicked; the
             // click is re-queued so EventLoop performs the purchase.
             yield return uiEventQueue.WaitAndDiscardAllExceptTask(clicked!);
             uiEventQueue.Enqueue(clicked!.Value);
 
-            tutorialScene.Close(immediately: false);
+            tutorialScene.Close(false);
             yield return tutorialScene.WaitForDisappear();
         }
     }

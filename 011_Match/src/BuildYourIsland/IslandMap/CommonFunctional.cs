@@ -20,7 +20,7 @@ public static class CommonFunctional
 		var ui = map.UI;
 
 		yield return TaskExtensions.WaitAll(ui.SidePanel.OpenCloseAni.Close(instant),
-			ui.CountersGroup.HideUnionCounters(hideRightCounters: false, hidePlusButtons: false, instant: instant));
+			ui.CountersGroup.HideUnionCounters(instant: instant));
 
 		yield return ui.ReskinMenu.ShowHideAni.Hide(instant);
 
@@ -125,7 +125,7 @@ public static class CommonFunctional
 			yield return TaskExtensions.WaitAll(
 				TaskExtensions.WaitAll(upgrade.GetSharedUpgrades().Where(u => u.StateAni.State is Upgrade.StateAnimation.UpgradeState.Active).Select(u => u.StateAni.Deactivate(false, false))),
 				upgrade.StateAni.Activate(false),
-				map.UI.OpenReskinMenu(upgrade, map.EconomyManager.CanPurchaseUpgrade(upgrade.Model, true) ? UpgradePurchaseMode.Purchase : UpgradePurchaseMode.Buy),
+				map.UI.OpenReskinMenu(upgrade, map.EconomyManager.CanPurchaseUpgrade(upgrade.Model, true) ? UpgradePurchaseMode.EnoughToBuild : UpgradePurchaseMode.NotEnoughToBuild),
 				map.ZoomAndFlyTo(upgrade, false, false));
 
 			yield return new UpgradePurchaseController(map, upgrade, controllerResult).Run();
@@ -189,7 +189,7 @@ public static class CommonFunctional
 					.Where(e => e.StateAni.State is Effect.EffectState.Active)
 					.Select(e => e.StateAni.SwitchState(Effect.EffectState.Inactive, false))),
 				effect.StateAni.SwitchState(Effect.EffectState.Active, false),
-				map.UI.OpenReskinMenu(effect, map.EconomyManager.CanPurchaseEffect(effect.Model, true) ? UpgradePurchaseMode.Purchase : UpgradePurchaseMode.Buy),
+				map.UI.OpenReskinMenu(effect, map.EconomyManager.CanPurchaseEffect(effect.Model, true) ? UpgradePurchaseMode.EnoughToBuild : UpgradePurchaseMode.NotEnoughToBuild),
 				map.ZoomAndFlyTo(effect));
 
 			yield return new EffectReskinController(map, effect, controllerResult).Run();

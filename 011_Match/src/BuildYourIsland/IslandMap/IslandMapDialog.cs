@@ -13,7 +13,6 @@ namespace Match.BuildYourIsland.IslandMap
 		private WidgetExtensions.LayerPusher? introTicketsPusher;
 		private int focusRecursionSerial;
 		public bool IsTicketManiaCTAClicked;
-		public bool DontShowPearlsIntro;
 		public bool RunUpgradesReminderTutorial;
 		private Task mainTask;
 		private Func<IslandMapDialog, WaitPredicate> closeTask;

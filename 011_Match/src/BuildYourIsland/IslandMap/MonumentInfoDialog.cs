@@ -421,7 +421,7 @@ namespace Match.BuildYourIsland.IslandMap
 
             if (isSuccess.Value)
             {
-                IslandMapDialog mapDialog = monument.Area.MapDialog;
+                IslandMapDialog mapDialog = (IslandMapDialog)monument.Area.MapDialog;
 
                 // The claim is saved right away, before any animation, so skipping or closing
                 // during the animations cannot lose the reward.

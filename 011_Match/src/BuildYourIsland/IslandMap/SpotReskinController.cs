@@ -415,8 +415,8 @@ namespace Match.BuildYourIsland.IslandMap
                         Pearls = map.Event.Config.PearlsTutorialGift
                     })
                 });
-            TutorialType.BuildYourIslandSkinOfferIntroductionTutorial.SetAsShown(overrideSave: false);
-            TutorialType.BuildYourIslandSkinPurchaseTutorial.SetAsShown(overrideSave: false);
+            TutorialType.BuildYourIslandSkinOfferIntroductionTutorial.SetAsShown(save: false);
+            TutorialType.BuildYourIslandSkinPurchaseTutorial.SetAsShown(save: false);
             // The event that ended the loop runs now, after the price is zeroed and the gift is
             // granted.
             yield return HandleEvent(eventResult.Value, new());

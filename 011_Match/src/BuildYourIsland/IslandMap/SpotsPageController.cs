@@ -246,7 +246,7 @@ namespace Match.BuildYourIsland.IslandMap
 		/// </summary>
 		IEnumerator<object> PrepareForReskinMenu(Spot spot)
 		{
-			var flyTask = map.ZoomAndFlyTo(spot, selectWidget:false);
+			var flyTask = map.ZoomAndFlyTo(spot);
 			using (map.CompensateShift())
 			{
 				yield return sidePanel.OpenCloseAni.Close(false);

@@ -328,7 +328,7 @@ public class UiController
 				}
 				case SeasonalSpecialOfferBadgeClicked:
 				{
-					SeasonalSpecialOfferDialog dialog = new SeasonalSpecialOfferDialog(map.Event.SeasonalSpecialOffer, fromHud: true)
+					SeasonalSpecialOfferDialog dialog = new SeasonalSpecialOfferDialog(map.Event.SeasonalSpecialOffer, true)
 					{
 						IslandPreviewTransit = delegate
 						{
@@ -597,7 +597,7 @@ public class UiController
 				{
 					if (archArea.Spots.TryGetValue("Arch", out var archSpot))
 					{
-						yield return map.ZoomAndFlyTo(archSpot, useTransition: false);
+						yield return map.ZoomAndFlyTo(archSpot, instant: true);
 					}
 				}
 				yield return new ApologizeDialog(map.Event, apologizeRewards).WaitForDisappear();
@@ -722,7 +722,7 @@ public class UiController
 		sidePanelTutorContinuation = WaitTutor();
 		IEnumerator<object> WaitTutor()
 		{
-			tutor.Close(instantly: false);
+			tutor.Close(false);
 			yield return tutor.WaitForDisappear();
 			restricter.Dispose();
 			pusher.Dispose();
@@ -869,7 +869,7 @@ public class UiController
 		processed.Value = true;
 		IEnumerator<object> WaitTutor()
 		{
-			tutor.Close(instantly: false);
+			tutor.Close(false);
 			yield return tutor.WaitForDisappear();
 			restricter.Dispose();
 			dragLock.Dispose();
@@ -1064,7 +1064,7 @@ public class UiController
 					Value = targetMonument
 				});
 			}
-			tutor.Close(instantly: false);
+			tutor.Close(false);
 			yield return tutor.WaitForDisappear();
 		}
 		dragLock.Dispose();
@@ -1124,7 +1124,7 @@ public class UiController
 		processed.Value = true;
 		IEnumerator<object> WaitTutor()
 		{
-			tutor.Close(instantly: false);
+			tutor.Close(false);
 			yield return tutor.WaitForDisappear();
 			restricter.Dispose();
 			dragLock.Dispose();

@@ -328,7 +328,7 @@ namespace Match.BuildYourIsland.IslandMap
 							yield break;
 						}
 
-						var buyMonumentDialog = new BuyMonumentDialog(this.map.Event, monument.Model);
+						var buyMonumentDialog = new BuyMonumentDialog(this.map.Event, monument.Model, true);
 
 						yield return buyMonumentDialog.WaitFlowFinished();
 
@@ -359,7 +359,7 @@ namespace Match.BuildYourIsland.IslandMap
 						break;
 					}
 
-					StatueSkinModel currentSkin = monument.CurrentSkin;
+					MonumentStatue currentSkin = monument.CurrentSkin;
 
 					yield return this.PrepareForReskinMenu(monument);
 
@@ -466,7 +466,7 @@ namespace Match.BuildYourIsland.IslandMap
 		private IEnumerator<object> PrepareForReskinMenu(ICameraZoomable zoomable)
 		{
 			yield return this.UnselectAllSlots();
-			WaitPredicate flyTask = this.map.ZoomAndFlyTo(zoomable, isNoFocus: true);
+			WaitPredicate flyTask = this.map.ZoomAndFlyTo(zoomable);
 
 			using (IslandMapDialog.SidePanelMapShiftLock _ = this.map.CompensateShift())
 			{

@@ -327,6 +327,9 @@ namespace Match.BuildYourIsland.SeasonalSpecialOffer
         /// </summary>
         protected override string InternalPath => "SeasonalSpecialOffer/" + PackId;
 
+        /// <summary>The asset folder that all packs share.</summary>
+        public string GetCommonFolderPath() => GetFolderPath().Substring(0, GetFolderPath().LastIndexOf('/'));
+
         public override Match.Badge GetBadge(IMapInternals map)
         {
             return null;

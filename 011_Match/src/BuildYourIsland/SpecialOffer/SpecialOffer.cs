@@ -26,7 +26,7 @@ namespace Match.BuildYourIsland.SpecialOffer
 			set { IslandEvent.Progress.EconomyProgress.CurrentNewSpecialOfferProgress = value; }
 		}
 
-		public string     ProductId => App.Purchases.GetSpecialOfferProductId(Progress.IAPId);
+		public string     ProductId => Purchases.GetSpecialOfferProductId(Progress.IAPId);
 		public bool       IsPurchased => IsPurchasedById(Progress.Id);
 		public List<ChestBonus> Rewards => Progress.Rewards;
 
@@ -152,12 +152,12 @@ namespace Match.BuildYourIsland.SpecialOffer
 			{
 				// Uses local time while TryActivate uses the default from TimeServer.GetTime(), so
 				// both must agree for a window to match.
-				if(UnlockRange.IsEffectiveInclusive(TimeServer.GetTime(isUtc: false)))
+				if(UnlockRange.IsEffectiveInclusive(TimeServer.GetTime(local: true)))
 				{
 					// An IAP offer whose product is not among the store's special offer ids is
 					// treated as inactive.
 					if(Progress.PurchaseType == NewSpecialOfferConfig.PurchaseCurrency.IAP &&
-						!App.Purchases.IslandSpecialOfferIds.Contains(ProductId))
+						!Purchases.IslandSpecialOfferIds.Contains(ProductId))
 					{
 						return false;
 					}
@@ -259,9 +259,9 @@ namespace Match.BuildYourIsland.SpecialOffer
 				},
 				Enum.GetValues(typeof(NewSpecialOfferConfig.PurchaseCurrency)).Length);
 			var iaps = specialOffer.SubSection("IAPs");
-			foreach(var id in App.Purchases.IslandSpecialOfferIds)
+			foreach(var id in Purchases.IslandSpecialOfferIds)
 			{
-				string shortId = App.Purchases.GetShortId(id);
+				string shortId = Purchases.GetShortId(id);
 				iaps.Item(
 					shortId,
 					() =>
@@ -311,7 +311,7 @@ namespace Match.BuildYourIsland.SpecialOffer
 				case NewSpecialOfferConfig.PurchaseCurrency.IAP:
 					// IAP returns here; reward granting and analytics for it are not done in this
 					// method.
-					yield return App.Purchases.MakePurchaseTask(ProductId, city, result);
+					yield return Purchases.MakePurchaseTask(ProductId, city, result);
 					yield break;
 				case NewSpecialOfferConfig.PurchaseCurrency.Vouchers:
 					if(The.Progress.Vouchers < Progress.Price)

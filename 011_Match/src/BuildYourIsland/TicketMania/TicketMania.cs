@@ -316,7 +316,7 @@ namespace Match.BuildYourIsland.TicketMania
             ) / (max - min), 0f, 1f);
         }
 
-        public void SetupClaimRewardsBadge(int count, ClaimRewards dialog)
+        public void SetupClaimRewardsBadge(int count, RewardDialogs.ClaimRewards dialog)
         {
             var amount = count;
 
@@ -539,11 +539,11 @@ namespace Match.BuildYourIsland.TicketMania
             CollectedItemsOnLevel = 0;
 
             DataTracking.FireEvent(
-                eventCategory: "meta",
-                eventName: DataTrackingName,
-                param1: "",
-                param2: "start",
-                param3: 0,
+                "meta",
+                DataTrackingName,
+                "",
+                "start",
+                0,
                 new DataTracking.StatGroup[]
                 {
                     new DataTracking.StandardStats(),
@@ -585,11 +585,11 @@ namespace Match.BuildYourIsland.TicketMania
             Progress.EndingMessagePending = true;
 
             DataTracking.FireEvent(
-                eventCategory: "meta",
-                eventName: DataTrackingName,
-                param1: "",
-                param2: "end",
-                param3: 0,
+                "meta",
+                DataTrackingName,
+                "",
+                "end",
+                0,
                 new DataTracking.StatGroup[]
                 {
                     new DataTracking.StandardStats(),
@@ -620,7 +620,7 @@ namespace Match.BuildYourIsland.TicketMania
             // The in-app purchase path leaves the result to MakePurchaseTask. The pearl path
             // reports failure by leaving the result false.
             result.Value = default(bool);
-            if (Config.GoldenOfferPurchaseType == Config.TicketManiaOfferPurchaseType.InAppPurchase)
+            if (Config.GoldenOfferPurchaseType == GoldenOfferPurchaseType.IAP)
             {
                 yield return Purchases.MakePurchaseTask(Purchases.TicketManiaGoldenOfferId, city, result);
                 yield break;

@@ -208,6 +208,13 @@ namespace Match.Events.FTUEJourneyEvent
 
         protected override void UndoDisabling() {}
 
+        /// <summary>The journey lasts as long as the longest of its events.</summary>
+        public override TimeSpan GetTimeLeft() => EnumerateEvents().Max(e => e.GetTimeLeft());
+
+        protected override string GetEventPath() => "FTUEJourney";
+
+        public override void PopulateEventData(Analytics.StatisticsSchema.Data.EventData.Event data) { }
+
         public override void AddCheatSection(Menu menu)
         {
             menu.Section("FTUE Journey Event")

@@ -128,7 +128,7 @@ namespace Match.Events.GummyOlympics
 					tutorial.ToString(),
 					() =>
 					{
-						tutorial.Reset(featureComplete: true);
+						tutorial.Reset();
 					});
 			}
 			tutorialSubsection.Item(
@@ -137,7 +137,7 @@ namespace Match.Events.GummyOlympics
 				{
 					tutorials.ToList().ForEach(tutorial =>
 					{
-						tutorial.Reset(featureComplete: true);
+						tutorial.Reset();
 					});
 				});
 		}

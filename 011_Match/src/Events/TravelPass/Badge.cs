@@ -125,7 +125,7 @@ public class Badge : EventBadge<TravelPassEvent>
     protected override void OnClick()
     {
         var dialog = new TravelPassDialog(@event, map.City);
-        dialog.Closed += () => { Setup(@event.PassPoints); map.RefreshMoneyAndResources(true); };
+        dialog.Closed += () => { Setup(@event.PassPoints); map.RefreshMoneyAndResources(); };
     }
 
     public override bool ShouldShow() => @event.IsActive();

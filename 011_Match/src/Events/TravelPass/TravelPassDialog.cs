@@ -62,7 +62,7 @@ namespace Match.Events.TravelPass
         public TravelPassDialog(TravelPassEvent @event,
                                 City? city = null)
                 : base(string.Concat(@event.GetFolderPath(), "/TravelPassDialog"),
-                    showAnimationName: "Show",
+                    animation: "Show",
                     layer: Layer.Dialog)
         {
             this.@event = @event;
@@ -229,7 +229,7 @@ namespace Match.Events.TravelPass
             var targetSlot =
                     stageScrollView.Slots.OfType<TravelPass.StageSlot>()
                                    .FirstOrDefault(s => !s.Stage.IsCompleted())
-                    ?? eocSlot;
+                    ?? (BasicSlot)eocSlot;
             // The centring is delayed by one task step, presumably so the slots have been laid out
             // before their positions are read.
             Root.Tasks.Add(Task.Delay(0f, () =>

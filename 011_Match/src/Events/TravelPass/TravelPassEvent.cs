@@ -234,7 +234,7 @@ namespace Match.Events.TravelPass
 			Progress.UnlockRange = Config.UnlockRange;
 			if (Progress.Version < The.Config.Version)
 			{
-				Progress.ElitePassRewards = Config.ElitePassRewards.GenerateBonuses(forceAmountRandomization: false);
+				Progress.ElitePassRewards = Config.ElitePassRewards.GenerateBonuses();
 				Progress.Version = The.Config.Version;
 
 				// A newer config rebuilds the stage list, keeping the claimed flags by index for
@@ -304,7 +304,7 @@ namespace Match.Events.TravelPass
 			// same randomized set.
 			if(Progress.ElitePassRewards == null)
 			{
-				Progress.ElitePassRewards = Config.ElitePassRewards.GenerateBonuses(forceAmountRandomization: false);
+				Progress.ElitePassRewards = Config.ElitePassRewards.GenerateBonuses();
 			}
 			if(withPremium)
 			{
@@ -331,8 +331,8 @@ namespace Match.Events.TravelPass
 			DataTracking.FireEvent(
 				"meta",
 				"travel_pass",
-				sub3: "start",
-				stats: new DataTracking.StatGroup[]
+				"", "start", 0,
+				new DataTracking.StatGroup[]
 				{
 					new DataTracking.StandardStats(),
 					new DataTracking.LocationStats(),
@@ -372,8 +372,8 @@ namespace Match.Events.TravelPass
 			DataTracking.FireEvent(
 				"meta",
 				"travel_pass",
-				sub3: "end",
-				stats: new DataTracking.StatGroup[]
+				"", "end", 0,
+				new DataTracking.StatGroup[]
 				{
 					new DataTracking.StandardStats(),
 					new DataTracking.LocationStats(),
@@ -495,9 +495,9 @@ namespace Match.Events.TravelPass
 			return Config.Enabled;
 		}
 
-		public override bool NeedToShowExitConfirmation(LostResourcesBubble.SetupSettings settings)
+		public override bool NeedToShowExitConfirmation(City city, int level = -1, int subLevel = -1, int tier = -1, bool turnMade = true)
 		{
-			return settings.AtLeastOneTurnMade && IsAvailableOnLevel(settings.Tier, settings.City);
+			return turnMade && IsAvailableOnLevel(tier, city);
 		}
 
 		public override void PopulateEventData(Analytics.StatisticsSchema.Data.EventData.Event data)
@@ -577,7 +577,7 @@ namespace Match.Events.TravelPass
 			{
 				// The result is used without a null check, so TryGenerateBonus must return a bonus
 				// here.
-				var eolReward = Config.EndOfMovesReward.TryGenerateBonus(bypassLimits: false);
+				var eolReward = Config.EndOfMovesReward.TryGenerateBonus();
 				eolReward.Apply(The.Progress);
 				DataTracking.FireEventCollectChestBonus(eolReward, "tp_eol_reward");
 			}

@@ -14,7 +14,7 @@ namespace Match.Events.VIPAccount
         /// Loaded through a coroutine and leaves dialogs behind it open, since it is shown over
         /// other screens.
         /// </summary>
-        public InfographicsDialog(VIPAccountEvent @event, System.TimeSpan? customDuration = null) : base($"{@event.GetFolderPath()}/InfographicsDialog", "Show", Layer.Dialog, false, DataTracking.PurchaseLocation.None, useCoroutineToPrepareDialog: true, closeBehindDialogs: false)
+        public InfographicsDialog(VIPAccountEvent @event, System.TimeSpan? customDuration = null) : base($"{@event.GetFolderPath()}/InfographicsDialog", "Show", Layer.Dialog, false, DataTracking.PurchaseLocation.None)
         {
             this.@event = @event;
             this.customDuration = customDuration;
@@ -24,9 +24,7 @@ namespace Match.Events.VIPAccount
         protected override IEnumerator<object> InitializeTask()
         {
             AvatarElement.Create(
-                root: Root["AvatarGroup"],
-                showTooltip: null,
-                onAvatarClick: null).SetAvatarElement(AvatarLibraryHelper.VipAccountAvatarElementData);
+                root: Root["AvatarGroup"]).SetAvatarElement(AvatarLibraryHelper.VipAccountAvatarElementData);
 
             Root.Find<RichText>("BoostPercent").SetLocalizeArguments(new[]
             {

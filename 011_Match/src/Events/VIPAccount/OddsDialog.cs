@@ -17,7 +17,7 @@ public abstract class OddsDialog : AsyncDialog
 	protected abstract Dictionary<ItemRarity, ChestBonus[]> Rewards { get; }
 
 	protected OddsDialog(string path)
-		: base(System.IO.Path.Combine(path, "OddsDialog"), "Show", Layer.Dialog, hideCurtain: false, DataTracking.PurchaseLocation.None, allowClosingByBackScreenTap: true, tryToFullyFillTheFrame: false)
+		: base(System.IO.Path.Combine(path, "OddsDialog"), "Show", Layer.Dialog, false, DataTracking.PurchaseLocation.None)
 	{
 	}
 

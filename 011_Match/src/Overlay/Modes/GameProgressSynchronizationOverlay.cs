@@ -148,7 +148,7 @@ namespace Match.Overlay.Modes
             }
 
             AddInfoString($"{profileName} - LastSyncTime: {progress.ServerSynchronizationInfo?.Timestamp}");
-            AddInfoString($"{profileName} - CurrentChecksum: {HashCalculator.GetHash(progress)}");
+            AddInfoString($"{profileName} - CurrentChecksum: {progress.CalcCheckSumXXHash64()}");
             AddInfoString($"{profileName} - LastSyncChecksum: {progress.ServerSynchronizationInfo?.Checksum}");
         }
     }

@@ -19,6 +19,22 @@ namespace Match.RewardDialogs.New
 
 			public Widget Widget { get; private set; }
 
+			public static IEnumerator<object> LoadAndSetupTask(ChestBonus reward, Widget placeholder)
+			{
+				var item = new ChestBonusItem(reward);
+				yield return item.Loader.LoadAsyncTask();
+				item.Setup(placeholder);
+			}
+
+			/// <summary>An avatar element that isn't timed has no time to show: the template's AvatarTimedGroup is taken out.</summary>
+			public static void RemoveAvatarTimedGroup(ChestBonus reward, Widget placeholder)
+			{
+				if (reward.IsAvatarElement && !(new AvatarLibrary(The.Config.AvatarsConfig).TryGetModelByAvatarElementId(reward.AvatarElementId, out var model)
+					&& model is Avatars.Special.TimedAvatarElementModel)) {
+					placeholder.TryFind<Widget>("AvatarTimedGroup")?.UnlinkAndDispose();
+				}
+			}
+
 			public ChestBonusItem(ChestBonus reward)
 			{
 				// The template scene path is named after the reward type, so each type needs a
@@ -131,6 +147,29 @@ namespace Match.RewardDialogs.New
 						Widget["Ico"].Sprite = new SerializableSprite($"{The.EventManager.BuildYourIsland.GetMonumentStatueDirectory(Reward.StatueId)}/RewardIconBig");
 					}
 				}
+			}
+		}
+
+		/// <summary>Loads the templates of many rewards together; a placeholder takes the first unused item of its reward.</summary>
+		public class ChestBonusItemBatchLoader : IDisposable
+		{
+			readonly List<ChestBonusItem> items;
+
+			public ChestBonusItemBatchLoader(IEnumerable<ChestBonus> rewards) => items = rewards.Select(r => new ChestBonusItem(r)).ToList();
+
+			public void BeginLoad() => items.ForEach(i => i.Loader.LoadAsync());
+
+			public IEnumerator<object> SetupPlaceholderTask(ChestBonus reward, Widget placeholder)
+			{
+				var item = items.FirstOrDefault(i => i.Reward == reward && i.Loader != null) ?? new ChestBonusItem(reward);
+				yield return item.Loader.LoadAsyncTask();
+				item.Setup(placeholder);
+			}
+
+			public void Dispose()
+			{
+				items.ForEach(i => i.Loader?.Dispose());
+				items.Clear();
 			}
 		}
 

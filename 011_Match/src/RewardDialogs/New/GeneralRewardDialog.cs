@@ -224,5 +224,8 @@ namespace Match.RewardDialogs.New
         {
             Description = "";
         }
+
+        /// <summary>The old box sizes, Small to Prize, are the gift boxes of tiers 0 to 4.</summary>
+        public RandomRewardDialog(IEnumerable<ChestBonus> rewards, RewardDialog.BoxType boxType) : this(rewards, (GiftBoxType)boxType) { }
     }
 }

@@ -13,6 +13,8 @@ namespace Match.RewardDialogs.New
 		Tier5,
 		Tier6,
 		Tier7,
-		Tier8
+		Tier8,
+		Easy,
+		Hard
 	}
 }

@@ -506,7 +506,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 					powerUpAdState.IsAdShowing = true;
 				}
 			};
-			Root.Tasks.Add(runPowerUpAdCounter());
+			Root.Tasks.Add(InitializeAndShowCiapPopup());
 		}
 
 		/// <summary>

@@ -219,7 +219,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 					return result;
 				},
 				v => !v.HasValue ? $"Config - {City.ShouldReduceFinalCascadeLength()}" : $"Cheat - {v}",
-				ForceReduceFinalCascadeChanged
+				ForceReduceFinalCascadeChanged, 3
 			);
 
 			mainSection.Item(Board.IsTesting ? "Disable testing mode" : "Enable testing mode", () =>
@@ -492,6 +492,10 @@ namespace Match.ScreensAndDialogs.GameScreen
 			CiapPopup?.Show();
 		}
 
+		public class SimulatedCrashException : Exception
+		{
+			public SimulatedCrashException(string message) : base(message) { }
+		}
 		#endregion
 
 		private partial class PowerUpHighlightThread
@@ -619,6 +623,44 @@ namespace Match.ScreensAndDialogs.GameScreen
 				{
 					return exceptionInfo == null;
 				}
+			}
+
+			/// <summary>
+			/// False while the worker runs or when it failed (rethrown at once under match-3 testing); else the first
+			/// highlight by priority, falling back to the first simplifying one.
+			/// </summary>
+			public bool TryGetPowerUpHighlights(bool isMatch3Testing, out List<IntVector2[]> cells, out PowerUpType? powerUp,
+				out PowerUpDirection? direction, out string boardString, out bool? wasSimplifying)
+			{
+				cells = null;
+				powerUp = null;
+				direction = null;
+				boardString = null;
+				wasSimplifying = null;
+				if (IsWorking())
+				{
+					return false;
+				}
+				if (!IsCompletedCorrectly())
+				{
+					if (isMatch3Testing)
+					{
+						exceptionInfo.Throw();
+					}
+					return false;
+				}
+				wasSimplifying = powerUps.Count == 0;
+				var (types, targets, dirs) = wasSimplifying.Value ? (simplifyingPowerUps, simplifyingPositions, simplifyingDirections) : (powerUps, positions, directions);
+				if (types.Count == 0)
+				{
+					wasSimplifying = null;
+					return false;
+				}
+				cells = targets[0];
+				powerUp = types[0];
+				direction = dirs[0];
+				boardString = GetBoardString();
+				return true;
 			}
 
 			private string GetBoardString()

@@ -14,6 +14,8 @@ namespace Match.ScreensAndDialogs.GameScreen
 	{
 		private sealed partial class SurpriseRewardFlightScope
 		{
+			public Widget anim;
+			public GameScreen.ScreenScope abni;
 			internal void OnFlightFinished()
 			{
 				anim.Unlink();
@@ -57,6 +59,23 @@ namespace Match.ScreensAndDialogs.GameScreen
 			internal bool IsOtherGroup(IntVector2[] arr)
 			{
 				return arr != selectedGroup;
+			}
+		}
+		private sealed class ScreenScope
+		{
+			public GameScreen screen;
+		}
+		private sealed class HiddenObjectFlightScope
+		{
+			public Widget w;
+			public Widget anim;
+			/// <summary>Runs for as long as the flight animation plays.</summary>
+			internal IEnumerator<object> FlightTask()
+			{
+				while (anim.DefaultAnimation.IsRunning)
+				{
+					yield return null;
+				}
 			}
 		}
 		private sealed class GoalClickScope
@@ -297,6 +316,27 @@ namespace Match.ScreensAndDialogs.GameScreen
 			void System.IDisposable.Dispose()
 			{
 			}
+			private IEnumerator<object> init;
+			/// <summary>State 0 starts the screen's Init, 1 steps it, -1 is finished.</summary>
+			bool System.Collections.IEnumerator.MoveNext()
+			{
+				if (this.state == 0)
+				{
+					this.state = 1;
+					this.scope = new GameScreen.ScreenScope { screen = this.screen };
+					this.init = this.screen.Init(this.showGoals, this.prevBoard, this.reinitialization);
+				}
+				if (this.state != 1 || !this.init.MoveNext())
+				{
+					this.state = -1;
+					return false;
+				}
+				this.current = this.init.Current;
+				return true;
+			}
+			object System.Collections.Generic.IEnumerator<object>.Current => this.current;
+			object System.Collections.IEnumerator.Current => this.current;
+			void System.Collections.IEnumerator.Reset() => throw new NotSupportedException();
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace Match.ScreensAndDialogs.GameScreen
         /// once after the board's marble animation setting is updated, so everything after that
         /// runs on a later frame.
         /// </summary>
-        private IEnumerator<object> ShowInitialScreensAsync(bool showGoals, PlayBoard prevBoard)
+        private IEnumerator<object> ShowInitialScreensAsync(bool showGoals, PlayBoard prevBoard, bool reinitialization)
         {
             FireBoardStartDataTrackingEventForCruiseShipIfNecessary();
 
@@ -232,18 +232,18 @@ namespace Match.ScreensAndDialogs.GameScreen
                 };
             }
 
-            Board.CornerstoneDropped = OnCornerstoneDropped;
-            Board.CollectedResource = OnCollectedResource;
+            Board.CornerstoneDropped = ShowStoneCollectedAnimation;
+            Board.CollectedResource = ShowDecorativeItemCollectedAnimation;
             Board.DecorativeItemCollected = OnDecorativeItemCollected;
             Board.DecorativeLiteItemCollected = OnDecorativeLiteItemCollected;
             Board.TicketManiaItemCollected = OnTicketManiaItemCollected;
-            Board.TryToCollectMarble = OnTryToCollectMarble;
+            Board.TryToCollectMarble = OnStoneCollected;
             Board.HiddenObjectCollected = OnHiddenObjectCollected;
-            Board.GeneratorHitted = OnGeneratorHitted;
+            Board.GeneratorHitted = OnGeneratorItemCollected;
             Board.GeneratorGoal = info.GeneratorGoal;
-            Board.GetActiveGoals = GetActiveGoals;
+            Board.GetActiveGoals = GetGoalStorage;
 
-            Board.KiteGeneratorsLaunched = OnKiteGeneratorsLaunched;
+            Board.KiteGeneratorsLaunched = OnKiteGeneratorLaunched;
 
             // Tornados are spawned one at a time and sorted only once, after all of them exist.
             for (var i = 0; i < info.tornados; i++)
@@ -255,10 +255,10 @@ namespace Match.ScreensAndDialogs.GameScreen
 
             if (hasTimeLimit)
             {
-                Board.OnTimeBonus = OnTimeBonus;
+                Board.OnTimeBonus = AddFlyingTimeAnimation;
             }
-            Board.OnSurpriseRewardPopup = position => OnSurpriseRewardPopup(position);
-            Board.OnMarbleSpawned = OnMarbleSpawned;
+            Board.OnSurpriseRewardPopup = position => AddFlyingSurpriseRewardAnimation(position);
+            Board.OnMarbleSpawned = OnItemDropped;
             // Only marbles in the current area are counted as seen here.
             foreach (var cell in Board.EnumerateCellsFromCurrentArea())
             {
@@ -277,15 +277,15 @@ namespace Match.ScreensAndDialogs.GameScreen
                     Board.OnBonusSpawned(cell.Item);
                 }
             }
-            Board.OnSwap = OnSwap;
-            Board.OnFireBonus = OnFireBonus;
-            Board.OnBeginTurn = OnBeginTurn;
+            Board.OnSwap = OnBonusesCombined;
+            Board.OnFireBonus = OnBonusFired;
+            Board.OnBeginTurn = OnNextTurnBegin;
             // These events use +=, unlike the assigned callbacks above. If this method runs again
             // on the same board, the handlers are added a second time.
-            Board.OnEndTurn += OnEndTurn;
+            Board.OnEndTurn += OnFinalPowerUpChanged;
             Board.OnPowerUpApplied += OnPowerUpApplied;
-            Board.OnWindPowerUpFirstCellSelected += OnWindPowerUpFirstCellSelected;
-            Board.OnWindPowerUpFirstCellDeselected += OnWindPowerUpFirstCellDeselected;
+            Board.OnWindPowerUpFirstCellSelected += HighlightNextPowerUpSet;
+            Board.OnWindPowerUpFirstCellDeselected += OnLastAppliedPowerUpPositionChanged;
             Board.OnAllMovesFound = OnAllMovesFound;
             Board.PreventMatchedColumns = true;
             Board.OnChainReaction = OnChainReaction;
@@ -543,7 +543,7 @@ namespace Match.ScreensAndDialogs.GameScreen
                 g.Value["IcoGoalGroup"].RunAnimation("Def");
                 // The closure captures the foreach variable. In C# each iteration gets its own
                 // copy, so every button reports its own goal.
-                g.Value["BtnGoal"].Clicked = () => OnGoalPressed(g);
+                g.Value["BtnGoal"].Clicked = new GoalClickScope { g = g, scope = new ScreenScope { screen = this } }.OnGoalClicked;
                 ((IText)g.Value["GoalsText"]).OverflowMode = TextOverflowMode.Minify;
             }
             Root["Scoremeter"].Visible = !city.IsStreakEventCity();
@@ -662,12 +662,12 @@ namespace Match.ScreensAndDialogs.GameScreen
             }
 
             // In-level mid-game data
-            var hasAdWatchedOnStartLevel
+            hasAdWatchedOnStartLevel
                 = extraMovesVideoWatched
                 || rewardedVideoBooster != null
                 || RewardVideoWatched;
             InLevelPowerUpAdvertisement.TryInitializeLevelData(LevelIdentity);
-            InLevelPowerUpAdvertisementOverlay.UpdateRestrictionReasonOnCurrentLevel = Ad_GetDisableReason;
+            InLevelPowerUpAdvertisementOverlay.UpdateRestrictionReasonOnCurrentLevel = ShouldShowExtraMovesPowerUpAd;
             // A rewarded power-up is offered only if the level allows an ad. Candidates must be
             // both available and configured as valid, and they must pass any per-power-up
             // condition; power-ups with no condition pass. One candidate is picked at random, and
@@ -692,10 +692,10 @@ namespace Match.ScreensAndDialogs.GameScreen
             UpdatePowerUpPage();
             (Root["ExtraMovesGroup"]).RunAnimation("Hidden");
             extraMovesPanelVisible = false;
-            Root["BtnExtraMovesBonus"].Clicked = Bonus_PressExtraMoves;
+            Root["BtnExtraMovesBonus"].Clicked = OnExtraMovesPowerUpHelperClick;
             (Root["ExtraTimeGroup"]).RunAnimation("Hidden");
             extraTimePanelVisible = false;
-            Root["BtnExtraTimeBonus"].Clicked = Bonus_PressExtraTime;
+            Root["BtnExtraTimeBonus"].Clicked = OnExtraTimePowerUpHelperClick;
 
             string panelText = !string.IsNullOrEmpty(info.goalTextOverride)
                 ? info.goalTextOverride

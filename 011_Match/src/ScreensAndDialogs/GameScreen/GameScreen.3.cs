@@ -120,7 +120,7 @@ namespace Match.ScreensAndDialogs.GameScreen
             
             // Only Bomb and Earthquake are considered for the combined suggestion.
             var powerUpsLeft = availablePowerUps
-                .Where(p => p == PowerUpType.Bomb || p == PowerUpType.Earthquake)
+                .Where(p => p == PowerUpType.ColorBomb || p == PowerUpType.Earthquake)
                 .ToList();
 
             var leftPoints = Mathf.Clamp((float)(info.scoreGoal - Board.Score), 0, float.PositiveInfinity);

@@ -237,7 +237,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 		private IEnumerator<object> IntroTask()
 		{
 			// initial animations
-			goalsPanelFiller.FillGoalPanel(Root["GoalsLevel01"], initial: true, Root["GoalsLevel01/TextGoals"]);
+			goalsPanelFiller.FillGoalPanel(Root["GoalsLevel01"], true, Root["GoalsLevel01/TextGoals"]);
 
 			Board.Locked = true;
 			var btnTapAnywhere = Root["BtnTapAnywhere"];

@@ -18,8 +18,8 @@ namespace Match.ScreensAndDialogs.GameScreen
 			var inGameMenuGroupRotation = Root["InGameMenuGroupRotation"];
 			var powerUpHelper = Root["PowerUpHelper"];
 
-			AdjustNodesSize(UILeftTopGroupRotation, goalHelper, ref goalsHelperPosFixup, ref goalsHelperSizeFixup);
-			AdjustNodesSize(inGameMenuGroupRotation, powerUpHelper, ref boosterHelperPosFixup, ref boosterHelperSizeFixup);
+			AdjustHelperForNotch(UILeftTopGroupRotation, goalHelper, ref goalsHelperPosFixup, ref goalsHelperSizeFixup);
+			AdjustHelperForNotch(inGameMenuGroupRotation, powerUpHelper, ref boosterHelperPosFixup, ref boosterHelperSizeFixup);
 
 			UIRightBottomGroupRotation.Position += boosterPanelPosFixup;
 			boosterPanelPosFixup = Vector2.Zero;
@@ -372,7 +372,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			DisposeLoader(ref levelGoalsLoader);
 		}
 
-		protected static void DisposeLoader<T>(ref T loader) where T : AssetLoader
+		protected static void DisposeLoader<T>(ref T loader) where T : AssetLoader, System.IDisposable
 		{
 			if (loader == null)
 				return;
@@ -385,6 +385,13 @@ namespace Match.ScreensAndDialogs.GameScreen
 				The.World.Tasks.Add(DisposeLoader<T>(loader));
 			}
 			loader = null;
+		}
+
+		/// <summary>Disposes the loader once its load has finished.</summary>
+		private static IEnumerator<object> DisposeLoader<T>(T loader) where T : AssetLoader, System.IDisposable
+		{
+			yield return loader.WaitLoadedTask();
+			loader.Dispose();
 		}
 		public static void PreloadAssets()
 		{

@@ -455,7 +455,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 											// check.
 											var levelBelowWall = Board.GetWallBelow(currentCell.Position);
 
-											if (levelBelowWall == Wall.NoWall || levelBelowWall == Wall.Level1)
+											if (levelBelowWall == Wall.None || levelBelowWall == Wall.Level1)
 												continue;
 
 											return false;

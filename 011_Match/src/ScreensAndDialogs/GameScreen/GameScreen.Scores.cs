@@ -14,12 +14,11 @@ namespace Match.ScreensAndDialogs.GameScreen
 		public int GetSciScore(bool visual = false) => GetMarbleScore(2, visual) * costFromLevel[info.scienceLevel];
 
 		/// <summary>
-		/// Runs at the end of Init; subclasses add their own setup.
+		/// Runs at the end of Init: builds the playing screen and shows the start screens; subclasses add their own
+		/// setup before it.
 		/// </summary>
-		protected virtual IEnumerator<object> InitInternal(bool showGoals, PlayBoard prevBoard = null, bool reinitialization = false)
-		{
-			yield break;
-		}
+		protected virtual IEnumerator<object> InitInternal(bool showGoals, PlayBoard prevBoard = null, bool reinitialization = false) =>
+			ShowInitialScreensAsync(showGoals, prevBoard, reinitialization);
 
 		public void SwitchLevelPlaySummaryEnabled()
 		{

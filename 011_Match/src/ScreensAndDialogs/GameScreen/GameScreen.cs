@@ -1,7 +1,10 @@
 using Lime;
+using Match.Analytics.Types;
+using Match.BoardItems;
 using Match.CIAP;
 using Match.GameScreenHighlights;
 using Match.Overlay.Modes;
+using Match.Testing;
 using Match.Tutorial;
 using System;
 using System.Collections.Concurrent;
@@ -576,5 +579,273 @@ namespace Match.ScreensAndDialogs.GameScreen
             }
 
         }
+
+        private bool hasAdWatchedOnStartLevel;
+        private AddTurnsScope freezeTurns;
+
+        /// <summary>
+        /// Ends the level as won: skip-cascade speed and volume are restored, the streak levels put back, a life
+        /// taken at the start refunded, and the win bar shown.
+        /// </summary>
+        protected void Win()
+        {
+            skipFinalCascadeAutoshowTimer?.Stop();
+            skipFinalCascadeAutoshowTimer = null;
+            if (skipFinalCascadeRequested)
+            {
+                skipFinalCascadeRequested = false;
+                Root.Updating -= UpdateRootOnSkipCascade;
+                The.World.Tasks.Add(Toolbox.SlideVolume(AudioChannelGroup.Effects, preCascadeVolume));
+            }
+            RestoreEverestOrReefLevels();
+            if (lifeTaken && The.Progress.Lives < The.Progress.GetMaxLives())
+            {
+                The.Progress.AddLives(1);
+            }
+            LevelPlaySummary.FinishReasonsDescription = FinishReasonFlags.Win;
+            The.SoundManager.PlayMusic(city == City.LasVegas ? "LasVegas/LasVegasWinJingle" : "Win", false);
+            Board.Locked = true;
+            state = State.Won;
+            inGameMenuControl.Hide();
+            uiTasks.Add(ShowWinBar());
+        }
+
+        /// <summary>Waits until this dialog is on top, then shows the win stats; the level completes when they close.</summary>
+        protected virtual IEnumerator<object> ShowWinBar()
+        {
+            while (!IsTopDialog())
+            {
+                yield return null;
+            }
+            AddLivesRefillStats?.Invoke(true, false);
+            if (!ShowWinStats || Bot.Running)
+            {
+                CallLevelComplete(true, false, false, false);
+                yield break;
+            }
+            Root.Tasks.Add(HideGameScreenTask);
+            new WinLevel(city, info, Board.Score, scoremeter.MyBestScore, previousAttempts, hasntBeatenYet, Root["TxtLevel"].Text,
+                LevelIdentity, Tier + 1, soIndex, SurpriseRewardCompleted, BackpackEnabled, EoCTournamentLevel)
+            {
+                Complete = () => CallLevelComplete(true, false, false, false)
+            };
+        }
+
+        /// <summary>
+        /// After a bomb blast and any dialog over this one, takes the life (unless taken at the start) or refunds
+        /// a taken one, then shows the lose dialog; the level completes when it closes, with the replay choice.
+        /// </summary>
+        private IEnumerator<object> ShowLoseBar(bool bombExploded, bool loseLife)
+        {
+            if (bombExploded)
+            {
+                yield return 1.5f;
+            }
+            while (!IsTopDialog())
+            {
+                yield return null;
+            }
+            The.ApplicationData.GetLivesByTime();
+            if (loseLife)
+            {
+                if (!lifeTaken)
+                {
+                    The.Progress.AddLives(-1);
+                }
+            }
+            else if (lifeTaken && The.Progress.Lives < The.Progress.GetMaxLives())
+            {
+                The.Progress.AddLives(1);
+            }
+            AddLivesRefillStats?.Invoke(false, true);
+            if (Bot.Running)
+            {
+                RestoreEverestOrReefLevels();
+                CallLevelComplete(false, true, false, !loseLife);
+                yield break;
+            }
+            Root.Tasks.Add(HideGameScreenTask);
+            new LoseLevel(city, info, goalsPanelFiller, bombExploded, loseLife, soIndex, ExtraLivesWasActive, EoCTournamentLevel, LevelTitle, Tier).Closed = replay =>
+            {
+                RestoreEverestOrReefLevels();
+                CallLevelComplete(false, true, replay, !loseLife);
+            };
+        }
+
+        /// <summary>Puts back the streak city's level list and reef branch stashed after the first turn, once.</summary>
+        private void RestoreEverestOrReefLevels()
+        {
+            if (everestOrReefLevelsCopy != null)
+            {
+                var cityData = The.Progress.GetCityData(city);
+                cityData.Levels = everestOrReefLevelsCopy;
+                cityData.CurrentReefBranch = reefBranchCopy;
+                everestOrReefLevelsCopy = null;
+                The.ApplicationData.Save();
+            }
+        }
+
+        private void SlowDownEffect()
+        {
+            The.SoundManager.PlaySound("TimeWarp", null, 0, 50, 1.0f, 0.9f);
+            slowDownEffectFraction = 1.0f;
+            numItemsAtSloMoStart = Board.CalcNumberOfItems();
+        }
+
+        /// <summary>Records the nonzero goals as "Name: count, " pairs in the level play summary.</summary>
+        private void SummarizeGoals()
+        {
+            var parts = new List<string>();
+            void Add(string name, int count) { if (count > 0) parts.Add($"{name}: {count}, "); }
+            Add("Art", info.aestheticsGoal);
+            Add("Science", info.scienceGoal);
+            Add("Tech", info.engineeringGoal);
+            Add("Trash", info.destroyTrashGoal);
+            Add("Ice", info.iceBreakGoal);
+            Add("Lightning", info.lightningGoal);
+            Add("LineBomb", info.lineBombGoal);
+            Add("AreaBomb", info.areaBombGoal);
+            Add("CornerStones", deliverStoneGoal);
+            Add("Tiles", LevelPlaySummary.TilesGoal);
+            Add("HiddenObjects", Board.NumHiddenObjects());
+            Add("MatchArounds", Board.NumMatchArounds());
+            Add("BlockerBomb", info.blockerBombGoal);
+            var marbleGoals = info.marbleGoals.Goals;
+            for (int i = 0; i < marbleGoals.Length; i++)
+            {
+                Add("Marble" + i, marbleGoals[i]);
+            }
+            LevelPlaySummary.InitialGoals = string.Concat(parts);
+        }
+
+        private void RefreshLevelHelperDebugInfo()
+        {
+            var node = Root["LevelHelperGroup"];
+            node.Visible = DebugData.TryGetInstance(out var debugData) && debugData.LevelHelperDebugInfoEnabled;
+            if (node.Visible)
+            {
+                node["LHItemRatio"].Text = mainMarblesWeight >= 0 ? $"Item ratio: {mainMarblesWeight}/{otherMarblesWeight}" : "Item ratio: OFF";
+                node["LHTrashPeriod"].Text = trashPeriodFactor >= 0 ? $"Trash period factor: {trashPeriodFactor:F03}" : "Trash period factor: OFF";
+            }
+        }
+
+        private void GetManyPowerUpsCheat()
+        {
+            foreach (var powerUp in availablePowerUps)
+            {
+                PowerUps.SetCount(powerUp, 100);
+            }
+            UpdatePowerUpPage();
+        }
+
+        /// <summary>The cheat steps through config value, forced on and forced off.</summary>
+        private void ForceReduceFinalCascadeChanged(bool? value)
+        {
+            if (DebugData.TryGetInstance(out var debugData))
+            {
+                debugData.ForceReduceFinalCascade = value == null ? true : value.Value ? false : null;
+                debugData.Save();
+            }
+        }
+
+        /// <summary>
+        /// With moves on the board, an idle screen gets its mid-game tutorials; with none, the board is reshuffled
+        /// behind the no-moves animation while time stands still.
+        /// </summary>
+        private void OnAllMovesFound(bool noMoves)
+        {
+            if (Board.IsSqueezed || (Board.IsLongboard && GetAreAllLongboardLocalGoalsComplete()) || (Bot.MadeTestTurn && !Bot.SpawnModeOn))
+            {
+                return;
+            }
+            if (!noMoves)
+            {
+                if (state == State.Idle && idleUpdatesBeforeTutorialCheck == 0)
+                {
+                    inGameTutorial.ShowMidGameTutorialsIfRequired();
+                    if (!inGameTutorial.IsComplete)
+                    {
+                        state = State.Tutorial;
+                        Board.SuppressMatchTips = true;
+                    }
+                }
+                return;
+            }
+            if (state == State.Reshuffling || LevelTransitionInProcess)
+            {
+                return;
+            }
+            if (timeFrozen == TimeFrozenType.None)
+            {
+                timeFrozen = TimeFrozenType.Temporarily;
+            }
+            LevelPlaySummary.ShufflesCount++;
+            state = State.Reshuffling;
+            Board.PowerUpMode = null;
+            Board.Locked = true;
+            var reshuffleNode = Root["NoMovesAnimation"];
+            reshuffleNode.RunAnimation("Start");
+            reshuffleNode.AnimationStopped += () =>
+            {
+                Board.Locked = false;
+                numShuffles++;
+                if (!Board.Shuffle())
+                {
+                    isStuck = true;
+                }
+                if (timeFrozen == TimeFrozenType.Temporarily)
+                {
+                    timeFrozen = TimeFrozenType.None;
+                }
+                state = State.Idle;
+            };
+        }
+
+        private void OnChainReaction()
+        {
+            if (state == State.TurnProcessing)
+            {
+                SlowDownEffect();
+            }
+        }
+
+        private void OnBigExplosion() => targetShakeAmplitude = 5f;
+
+        private void OnFlashBomb() => targetShakeAmplitude = 3f;
+
+        /// <summary>
+        /// Gives the timed bomb in the cell `amount` more turns; the last bomb of one freeze effect unlocks the
+        /// board and returns the screen to Idle.
+        /// </summary>
+        private void FreezeCellDuration(Cell cell, int amount)
+        {
+            freezeTurns ??= new AddTurnsScope { screen = this, amount = amount,
+                count = Board.TimedBombPositions().Select(Board.GetCell).Count(c => c.Item?.turnLimit > 0 && !c.isLockedByLongboard) };
+            cell.Item.turnsLeft += amount;
+            cell.Item.turnLimit = Math.Max(cell.Item.turnLimit, cell.Item.turnsLeft);
+            if (--freezeTurns.count <= 0)
+            {
+                freezeTurns = null;
+                Board.Locked = false;
+                state = State.Idle;
+            }
+        }
+
+        /// <summary>A landed pre-level bonus frees its cell for later placements.</summary>
+        private void ResetPreLevelPowerUp(IntVector2 pos) => Board.GetCell(pos).Item.reservedBySpawnableBonus = false;
+
+        // A plasmaball goes on a free non-marble-based spot first, else on a marble cell by the bonus rules.
+        private bool CanPlaceInitialPlasmaballHereStrict(IntVector2 pos) => CanPlaceInitialBonusHereStrict_NotMarbleBased(pos);
+
+        private bool CanPlaceInitialPlasmaballOnMarbleStrict(IntVector2 pos) => CanPlaceInitialBonusHereStrict_MarbleBased(pos);
+
+        private bool CanPlaceInitialPlasmaballOnMarbleLoose(IntVector2 pos) => CanPlaceInitialBonusHereLoose_MarbleBased(pos);
+
+        private List<Cell> TryFindPossibleMatchInLine(Cell cell, int incX, int incY, int offsetX, int offsetY) =>
+            new MatchSearchScope { cell = cell, screen = this }.FindMatchingPair(incX, incY, offsetX, offsetY);
+
+        protected override IEnumerator<object> InitializeTask() => Init();
+
+        private IEnumerator<object> FlyHiddenObjectTask(HiddenObject ho, Widget w) => new FlyHiddenObjectIterator(0) { screen = this, w = w };
     }
 }

@@ -110,7 +110,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			}
 
 			// Unlike the other filters, this one applies even when EnableAllPowerUps is set.
-			if (Board.GetTurnsLeft(countOnlyOperable: true) <= 0)
+			if (Board.GetTurnsLeft(true) <= 0)
 			{
 				unlockedPowerUps.Remove(PowerUpType.BombFreeze);
 			}
@@ -118,7 +118,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			// Blocked-cell kinds -2 and -3 both count as clouds; only -3 counts as cloud borders.
 			var haveClouds = Board.NumBlockedCells(-2) > 0 || Board.NumBlockedCells(-3) > 0;
 			var haveCloudBorders = Board.NumBlockedCells(-3) > 0;
-			var haveIceCubes = Board.HaveIceCubes(countOperable: true);
+			var haveIceCubes = Board.HaveIceCubes(true);
 			var haveFreezeBomb = Board.HaveFreezeBomb();
 			if (!haveClouds && !EnableAllPowerUps) {
 				unlockedPowerUps.Remove(PowerUpType.Cloud);

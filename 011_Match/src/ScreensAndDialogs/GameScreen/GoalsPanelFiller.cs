@@ -152,7 +152,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 		{
 			if (this.clearTilesGoal) {
 				// Reached once no armored tiles remain.
-				yield return new GoalDesc ("[55]Clear All Tiles", board.NumArmoredTiles(false, reduceProductivity: true) == 0);
+				yield return new GoalDesc ("[55]Clear All Tiles", board.NumArmoredTiles(false, true) == 0);
 			}
 			if (this.deliverStoneGoal > 0) {
 	            string goalsTextHelper;
@@ -164,7 +164,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 	            else
 	                goalsTextHelper = "[57]Deliver Souvenir";
 
-	            yield return new GoalDesc(goalsTextHelper, board.NumCornerstones(alsoConsumeMoveOnlys: false, usePotential: false, consumeAndMark: true) == 0);
+	            yield return new GoalDesc(goalsTextHelper, board.NumCornerstones(false, false, true) == 0);
 			}
 			if (this.clearWallsGoal > 0) {
 				string txt;
@@ -183,7 +183,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			}
 	        if (this.walkerGoal > 0)
 	        {
-	            yield return new GoalDesc("[19104]Chibi character lose screen <IconWalker> </IconWalker> PLACEHOLDER: {0}".Localize(this.walkerGoal), board.NumWalkers(onlyReserved: false) == 0);
+	            yield return new GoalDesc("[19104]Chibi character lose screen <IconWalker> </IconWalker> PLACEHOLDER: {0}".Localize(this.walkerGoal), board.NumWalkers(false) == 0);
 	        }
 	        // Resource totals come from the handlers passed in; the false argument is what every
 	        // goal here passes.
@@ -257,7 +257,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			
 			if(levelInfo.GeneratorGoal > 0)
 	        {
-				yield return new GoalDesc("[20505]Hit <IconGenerator> </IconGenerator>: {0}".Localize(levelInfo.GeneratorGoal), !(board.HasGenerators(use_potential: false)));
+				yield return new GoalDesc("[20505]Hit <IconGenerator> </IconGenerator>: {0}".Localize(levelInfo.GeneratorGoal), !(board.HasGenerators(false)));
 	        }
 			
 			if (levelInfo.ObstacleGoal > 0)

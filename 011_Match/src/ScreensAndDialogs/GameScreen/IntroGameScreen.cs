@@ -61,7 +61,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			bool showManually = false)
 			: base(city, info, soIndex, tier, previousAttempts, hasntBeatenYet, levelTitle, showGoals, takeLifeOnExit,
 				  levelIdentity, showManually, 
-				  path: Path, legacyBoardUpdates: false)
+				  path: Path)
 		{
 		}
 
@@ -471,7 +471,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 
 			yield return null;
 
-			yield return new NodeAssetLoader<Widget>(@"Shell/Tutorial.Assets").LoadAsyncTask(out var fingerTutorial);
+			yield return new NodeAssetLoader<Widget>(@"Shell/Tutorial.Assets", out var fingerTutorial).LoadAsyncTask();
 
 			Root["Message"].AsTextWidget.OverflowMode = TextOverflowMode.Minify;
 
@@ -480,10 +480,10 @@ namespace Match.ScreensAndDialogs.GameScreen
 			using (fingerTutorial.Asset)
 			{
 				TexturePool.Instance.GetTexture("Atlases_Data/Bonuses.000");
-				Root["Match3UIGroup/BtnOptions"].Clicked = () => new Options();
+				Root["Match3UIGroup/BtnOptions"].Clicked = () => new Options(false);
 
-				fingerUpAni = fingerTutorial["FingerUp"];
-				fingerDownAni = fingerTutorial["FingerDown"];
+				fingerUpAni = fingerTutorial.Asset["FingerUp"];
+				fingerDownAni = fingerTutorial.Asset["FingerDown"];
 				
 				fingerUpAni.Unlink();
 				fingerDownAni.Unlink();
@@ -529,7 +529,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			// marker, which happens during the "Outro" started above.
 			Root.DefaultAnimation.Markers["ShowLoadingHere"].CustomAction = () =>
 				{
-					CallLevelComplete(true, false, false);
+					CallLevelComplete(true, false, false, false);
 				};
 
 			if(TutorialScene.Instance != null)

@@ -28,8 +28,8 @@ namespace Match.ScreensAndDialogs.Map
 		/// Entry order matters: a collectible's AppearsAfterKeyBuildingId below is a zero-based
 		/// index into this array, so reordering entries moves quests to other buildings.
 		/// </summary>
-		public static readonly TravelMatch.Types.Configs.KeyBuildingConfig[] KbConfigs = new TravelMatch.Types.Configs.KeyBuildingConfig[] {
-		new TravelMatch.Types.Configs.KeyBuildingConfig {
+		public static readonly KeyBuildingConfig[] KbConfigs = new KeyBuildingConfig[] {
+		new KeyBuildingConfig {
 			// The bracketed number in each text is part of the string itself; keep each number
 			// paired with its text when editing.
 			Name = "[16383]Austin: Austin Public Library",
@@ -37,67 +37,67 @@ namespace Match.ScreensAndDialogs.Map
 			HelperMessage = "[16385]Austin: You can't unlock new levels until you've built the Austin Public Library",
 			Image = "Game/Levels/Austin/Data/KeyBuildings/KB_01"
 		},
-		new TravelMatch.Types.Configs.KeyBuildingConfig {
+		new KeyBuildingConfig {
 			Name = "[16386]Austin: Austin City Hall",
 			Description = "[16387]Austin: Austin City Hall Description",
 			HelperMessage = "[16388]Austin: You can't unlock new levels until you've built the Austin City Hall",
 			Image = "Game/Levels/Austin/Data/KeyBuildings/KB_02"
 		},
-		new TravelMatch.Types.Configs.KeyBuildingConfig {
+		new KeyBuildingConfig {
 			Name = "[16389]Austin: The Driskill Hotel",
 			Description = "[16390]Austin: The Driskill Hotel Description",
 			HelperMessage = "[16391]Austin: You can't unlock new levels until you've built the The Driskill Hotel",
 			Image = "Game/Levels/Austin/Data/KeyBuildings/KB_03"
 		},
-		new TravelMatch.Types.Configs.KeyBuildingConfig {
+		new KeyBuildingConfig {
 			Name = "[16392]Austin: Texas State Capitol",
 			Description = "[16393]Austin: Texas State Capitol Description",
 			HelperMessage = "[16394]Austin: You can't unlock new levels until you've built the Texas State Capitol",
 			Image = "Game/Levels/Austin/Data/KeyBuildings/KB_04"
 		},
-		new TravelMatch.Types.Configs.KeyBuildingConfig {
+		new KeyBuildingConfig {
 			Name = "[16395]Austin: O. Henry House",
 			Description = "[16396]Austin: O. Henry House Description",
 			HelperMessage = "[16397]Austin: You can't unlock new levels until you've built the O. Henry House",
 			Image = "Game/Levels/Austin/Data/KeyBuildings/KB_05"
 		},
-		new TravelMatch.Types.Configs.KeyBuildingConfig {
+		new KeyBuildingConfig {
 			Name = "[16398]Austin: Frost Bank Tower",
 			Description = "[16399]Austin: Frost Bank Tower Description",
 			HelperMessage = "[16400]Austin: You can't unlock new levels until you've built the Frost Bank Tower",
 			Image = "Game/Levels/Austin/Data/KeyBuildings/KB_06"
 		},
-		new TravelMatch.Types.Configs.KeyBuildingConfig {
+		new KeyBuildingConfig {
 			Name = "[16401]Austin: Blanton Museum",
 			Description = "[16402]Austin: Blanton Museum Description",
 			HelperMessage = "[16403]Austin: You can't unlock new levels until you've built the Blanton Museum",
 			Image = "Game/Levels/Austin/Data/KeyBuildings/KB_07"
 		},
-		new TravelMatch.Types.Configs.KeyBuildingConfig {
+		new KeyBuildingConfig {
 			Name = "[16404]Austin: Mexican American Cultural Center",
 			Description = "[16405]Austin: Mexican American Cultural Center Description",
 			HelperMessage = "[16406]Austin: You can't unlock new levels until you've built the Mexican American Cultural Center",
 			Image = "Game/Levels/Austin/Data/KeyBuildings/KB_08"
 		},
-		new TravelMatch.Types.Configs.KeyBuildingConfig {
+		new KeyBuildingConfig {
 			Name = "[16407]Austin: Treaty Oak",
 			Description = "[16408]Austin: Treaty Oak Description",
 			HelperMessage = "[16409]Austin: You can't unlock new levels until you've built the Treaty Oak",
 			Image = "Game/Levels/Austin/Data/KeyBuildings/KB_09"
 		},
-		new TravelMatch.Types.Configs.KeyBuildingConfig {
+		new KeyBuildingConfig {
 			Name = "[16410]Austin: Bullock Texas State History Museum",
 			Description = "[16411]Austin: Bullock Texas State History Museum Description",
 			HelperMessage = "[16412]Austin: You can't unlock new levels until you've built the Bullock Texas State History Museum",
 			Image = "Game/Levels/Austin/Data/KeyBuildings/KB_10"
 		},
-		new TravelMatch.Types.Configs.KeyBuildingConfig {
+		new KeyBuildingConfig {
 			Name = "[16413]Austin: Lyndon Baines Johnson Library and Museum",
 			Description = "[16414]Austin: Lyndon Baines Johnson Library and Museum Description",
 			HelperMessage = "[16415]Austin: You can't unlock new levels until you've built the Lyndon Baines Johnson Library and Museum",
 			Image = "Game/Levels/Austin/Data/KeyBuildings/KB_11"
 		},
-		new TravelMatch.Types.Configs.KeyBuildingConfig {
+		new KeyBuildingConfig {
 			Name = "[16416]Austin: Moon Tower",
 			Description = "[16417]Austin: Moon Tower Description",
 			HelperMessage = "[16418]Austin: You can't unlock new levels until you've built the Moon Tower",

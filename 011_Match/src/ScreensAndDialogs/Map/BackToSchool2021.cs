@@ -254,10 +254,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 			yield return RewardCompletionTask(
 				"[22933]Thanks for helping the teachers get ready for the school year! Tap the gift to see your reward!",
-				GiftBoxType.Tier0,
-				note: null,
-				roundingAnimationEnabled: true,
-				rewardLeftOnSideAnimationEnabled: false
+				GiftBoxType.Tier0
 			);
 			// Clears any drag left from before the reward so the transition starts from a still
 			// camera.

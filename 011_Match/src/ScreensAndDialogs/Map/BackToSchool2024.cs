@@ -93,7 +93,7 @@ namespace Match.ScreensAndDialogs.Map
 				common.RunAnimation("Finale");
 				yield return common;
 			}
-			yield return RewardCompletionTask("[22933]Thanks for helping the teachers get ready for the school year! Tap the gift to see your reward!", Match.RewardDialogs.New.GiftBoxType.Tier0, allowMusicFading: true, enableCelebrations: false, allowPopup: true);
+			yield return RewardCompletionTask("[22933]Thanks for helping the teachers get ready for the school year! Tap the gift to see your reward!", Match.RewardDialogs.New.GiftBoxType.Tier0);
 			Camera.ResetDragging();
 			yield return StartNextTownTransition();
 			FireEventCityEnd();

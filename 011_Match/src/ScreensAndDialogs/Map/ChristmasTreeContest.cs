@@ -3,7 +3,6 @@ using System.Linq;
 using Lime;
 using TravelMatch.Types.Configs;
 using static Match.Camera;
-using static Match.Utils;
 
 namespace Match.ScreensAndDialogs.Map
 {

@@ -65,7 +65,7 @@ public class ChristmasTreeContest2022 : EventCityMap
     private IEnumerator<object> ParallaxUpdateTask(string name)
     {
         var widget = Root[name];
-        widget.ApplyAnimationImmediately(frame: true);
+        widget.ApplyAnimationImmediately(recursive: true);
         double minTime = widget.DefaultAnimation.Markers["Start"].Time;
         double maxTime = widget.DefaultAnimation.Markers["End"].Time;
         while (!IsClosed)

@@ -67,7 +67,7 @@ public class ChristmasTreeContest2024 : EventCityMap
     private IEnumerator<object> ParallaxUpdateTask(string name)
     {
         var widget = Root[name];
-        widget.ApplyAnimationImmediately(null);
+        widget.ApplyAnimationImmediately();
         double minTime = widget.DefaultAnimation.Markers["Start"].Time;
         double maxTime = widget.DefaultAnimation.Markers["End"].Time;
         while (!IsClosed)

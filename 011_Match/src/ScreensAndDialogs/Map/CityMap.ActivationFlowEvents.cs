@@ -59,7 +59,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// When the Done animation runs, the reward is recorded only after it stops.
 				// Otherwise it is recorded immediately.
-				if (characterRoot.TryRunBlendedAnimation("Done"))
+				if (characterRoot.TryRunAnimation("Done"))
 				{
 					characterRoot.AnimationStopped += () =>
 					{
@@ -571,7 +571,7 @@ namespace Match.ScreensAndDialogs.Map
 			public override IEnumerator<object> PlayEventTask(Map map)
 			{
 				City[] sourceCities = null;
-				map.ChildDialog = new ResCargoGet(map.City, srcCities => sourceCities = srcCities);
+				map.ChildDialog = new Shop.ResCargoGet(map.City, srcCities => sourceCities = srcCities);
 				The.SoundManager.PlayVoice("GirlCheering/YourShipIsComingIn");
 				yield return map.ChildDialog.WaitTillClosed();
 				// sourceCities is filled by the dialog callback. It stays null if the dialog
@@ -700,7 +700,7 @@ namespace Match.ScreensAndDialogs.Map
 					var decoration = map.BulletsController.GetDecorationOfType<TimeTrialBulletsDecoration>();
 					if (decoration != null)
 					{
-						map.Root.Tasks.Add(decoration.HideDecorationsTask());
+						map.Root.Tasks.Add(decoration.HideDecorationsTask(false));
 					}
 				}
 

@@ -44,7 +44,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			protected override Resources GetRewardResources()
 			{
-				return new Resources(1 * 35);
+				return new Resources(1 * 35, 0, 0, 0);
 			}
 
 			/// <summary>
@@ -101,7 +101,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override Resources GetRewardResources()
 			{
-				return new Resources(1 * 45);
+				return new Resources(1 * 45, 0, 0, 0);
 			}
 
 			public DubaiBook(Map owner) :
@@ -118,7 +118,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// The positional argument chooses the resource kind: here the third slot, in
 				// DubaiLetter the fourth, elsewhere the first.
-				return new Resources(0, 0, 1 * 1500000);
+				return new Resources(0, 0, 1 * 1500000, 0);
 			}
 
 			public DubaiBag(Map owner) :
@@ -148,7 +148,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override Resources GetRewardResources()
 			{
-				return new Resources(1 * 50);
+				return new Resources(1 * 50, 0, 0, 0);
 			}
 
 			public DubaiJournal(Map owner) :
@@ -178,7 +178,7 @@ namespace Match.ScreensAndDialogs.Map
 			
 			protected override Resources GetRewardResources()
 			{
-				return new Resources(1 * 47);
+				return new Resources(1 * 47, 0, 0, 0);
 			}
 			
 			public DubaiCricketBat(Map owner) :
@@ -208,7 +208,7 @@ namespace Match.ScreensAndDialogs.Map
 			
 			protected override Resources GetRewardResources()
 			{
-				return new Resources(1 * 50);
+				return new Resources(1 * 50, 0, 0, 0);
 			}
 			
 			public DubaiCricketBall(Map owner) :

@@ -231,11 +231,8 @@ namespace Match.ScreensAndDialogs.Map
 				{
 					ZoomAndFlyTo(
 						Camera.CameraTargetWidget.CalcCenterInSpaceOf(map["Map"]),
-						finalWidgetZoom: cityData.MapViewScale,
-						clampView: false, 
-						rootScreenBlocked: false, 
-						startRootAnimation: false,
-						saveFinalViewPos: true
+						cityData.MapViewScale,
+						clamp: false
 					);
 					StopAnimatedSequence();
 					SaveViewPosAndApplicationData();

@@ -13,7 +13,7 @@ namespace Match.ScreensAndDialogs.Map
             // TryGenerateBonus can yield null for a config it cannot produce; those are dropped so
             // SetupRewards only receives generated bonuses.
             var bonuses = configs.Select(i => i.TryGenerateBonus()).Where(i => i != null).ToList();
-            SetupRewards(Root, bonuses);
+            SetupRewards(Root, bonuses, BoxType.Large);
         }
 
         /// <summary>

@@ -177,18 +177,16 @@ namespace Match.ScreensAndDialogs.Map
 
             public HalloweenCandyFactory2023BagsOfSugar(Map owner)
                 : base(
-                        owner: owner,
-                        state: owner.cityData.Levels.Count > 0 || characterIntroduced ?
-                            States.Finished
-                            : States.Available,
-                        appearsAfterLevel: 0,
-                        characterName: null,
-                        messageKey: null,
-                        config: GetCollectibleMetadataConfigs(owner.City)[nameof(HalloweenCandyFactory2023BagsOfSugar)],
-                        appearTime: 10
+                        owner,
+                        owner.cityData.Levels.Count > 0 || characterIntroduced,
+                        0,
+                        null,
+                        null,
+                        GetCollectibleMetadataConfigs(owner.City)[nameof(HalloweenCandyFactory2023BagsOfSugar)],
+                        10
                         )
             {
-                if (status == States.Available)
+                if (status == Status.NotShownYet)
                 {
                     m.Root.Tasks.Add(IntroduceTask());
                 }

@@ -196,7 +196,7 @@ namespace Match.ScreensAndDialogs.Map
 				yield return common;
 			}
 			// The reward appears only after the locking frame is released.
-			yield return RewardCompletionTask(null, GiftBoxType.Tier0, showWideBackground: true, raiseDimOnSkip: false);
+			yield return RewardCompletionTask(null, GiftBoxType.Tier0);
 			Camera.ResetDragging();
 			yield return StartNextTownTransition();
 			FireEventCityEnd();

@@ -162,7 +162,7 @@ namespace Match.ScreensAndDialogs.Map
 				common.RunAnimation("Finale");
 				yield return common;
 			}
-			yield return RewardCompletionTask(null, Match.RewardDialogs.New.GiftBoxType.Tier0, allowMusicFading: true, enableCelebrations: false, allowPopup: true);
+			yield return RewardCompletionTask(null, Match.RewardDialogs.New.GiftBoxType.Tier0);
 			Camera.ResetDragging();
 			yield return StartNextTownTransition();
 			FireEventCityEnd();

@@ -99,11 +99,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 			// Animate KB upgrade appearance
 			ZoomAndFlyTo(
-				upgrade[0].CalcPositionInSpaceOf(map["Map"]),
-				selected: false,
-				viewCenter: false,
-				zoomContainer: true,
-				tooltip: false
+				upgrade[0].CalcPositionInSpaceOf(map["Map"])
 			);
 			// The "Show" animation starts only after the camera arrives, so the player sees it
 			// play.

@@ -349,6 +349,8 @@ namespace Match.ScreensAndDialogs.Map
 			}
 		}
 
+		public void Show() => root.Visible = true;
+
 		public void RemoveGoal(Goal goal)
 		{
 			// Removing the last goal snaps the panel shut and raises OnHidden, but only if it was

@@ -124,11 +124,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 			// Animate KB upgrade appearance
 			ZoomAndFlyTo(
-				upgrade.CalcPositionInSpaceOf(map["Map"]),
-				selected: false,
-				viewCenter: false,
-				zoomContainer: true,
-				tooltip: false
+				upgrade.CalcPositionInSpaceOf(map["Map"])
 			);
 			// "Show" runs only after the flight ends, so the reveal is on screen.
 			while (IsCameraFlyingToViewTarget)

@@ -336,15 +336,15 @@ namespace Match.ScreensAndDialogs.Map
 		        AddOffer(5 , "Level5-Offer", 250000 * Resources.TechUnit, 250 * Resources.GoldUnit);
 		        // An offer mixing currencies is written out field by field; fields left at zero
 		        // add nothing.
-		        AddOffer(27 , "Level27-Offer", new Resources { Red = 10, Gold = 300000, Tech = 0, Science = 0}, 400 * Resources.GoldUnit);
-		        AddOffer(57 , "Level57-Offer", new Resources { Red = 0, Gold = 900000, Tech = 1000000, Science = 0}, 500 * Resources.GoldUnit);
+		        AddOffer(27 , "Level27-Offer", new Resources { GreenGem = 10, Tech = 300000, Science = 0, Art = 0}, 400 * Resources.GoldUnit);
+		        AddOffer(57 , "Level57-Offer", new Resources { GreenGem = 0, Tech = 900000, Science = 1000000, Art = 0}, 500 * Resources.GoldUnit);
 
 		        // A spot takes a second path for its cut scene, under the spot node, and grants
 		        // its reward with no price.
 		        AddSpot(18 , "Level18-Spot", "Level18-Spot/CutScene", 10 * Resources.GreenGemUnit);
 		        // Only this spot also sets Bonus.
-		        AddSpot(92 , "Level92-Spot", "Level92-Spot/CutScene", new Resources { Red = 0, Gold = 0, Tech = 0, Science = 1000000, Bonus = 500 });
-		        AddSpot(115, "Level115-Spot", "Level115-Spot/CutScene", new Resources { Red = 0, Gold = 0, Tech = 0, Science = 1400000 });
+		        AddSpot(92 , "Level92-Spot", "Level92-Spot/CutScene", new Resources { GreenGem = 0, Tech = 0, Science = 0, Art = 1000000, Gold = 500 });
+		        AddSpot(115, "Level115-Spot", "Level115-Spot/CutScene", new Resources { GreenGem = 0, Tech = 0, Science = 0, Art = 1400000 });
 			}
 		}
 	}

@@ -93,7 +93,7 @@ namespace Match.ScreensAndDialogs.Map
 					List<global::Match.Bullets.Bullet> bulletsWithSymbols = BulletsController.Decorations.GetDecorationOfType<DailyEventBulletsDecoration>().GetBulletsWithSymbols();
 					if (bulletsWithSymbols.Any())
 					{
-						ZoomAndFlyToFromGoal(bulletsWithSymbols[NumericExtensions.Wrap(zoomLevelIndex, 0, bulletsWithSymbols.Count - 1)].Button, zoomDeeply: false, horizonalOnly: false, zoomAction: false, zoomToAsLastSection: true);
+						ZoomAndFlyToFromGoal(bulletsWithSymbols[NumericExtensions.Wrap(zoomLevelIndex, 0, bulletsWithSymbols.Count - 1)].Button);
 						zoomLevelIndex++;
 					}
 				}
@@ -460,7 +460,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			if (CheckInboxLimit.HasValue && CheckInboxLimit.Value)
 			{
-				int count = LORVOZAServices.Request.GetCount();
+				int count = BFGServices.Request.GetCount();
 				// The alert appears once five or fewer slots remain, and the check runs only once
 				// per request because the flag is cleared.
 				if (count >= The.Config.InboxLimit - 5)
@@ -569,7 +569,7 @@ namespace Match.ScreensAndDialogs.Map
 				// gives level 14.
 				int lastLevel = timeTrialEvent.Progress.StartLevel.Index + timeTrialEvent.Config.LevelsToComplete - 1;
 				Button lastLevelBullet = GetBullet(lastLevel, -1);
-				ZoomAndFlyTo(lastLevelBullet, -1f, horizonalOnly: true, zoomAction: false, zoomToAsLastSection: true);
+				ZoomAndFlyTo(lastLevelBullet, -1f);
 			}
 			dialog.Show(underCrossfade ? "ShowUnderCrossfade" : "Show");
 			dialog.afterClose += delegate
@@ -778,7 +778,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				yield return 0.5f;
 			}
-			BuildingRush.Notification dialog = new BuildingRush.Notification(text, showTimer: false, clickable: true, hard: false, state, multiplier);
+			BuildingRush.Notification dialog = new BuildingRush.Notification(text, false, true, false, state, multiplier);
 			while (!dialog.IsClosed)
 			{
 				yield return 0f;

@@ -598,7 +598,7 @@ namespace Match.ScreensAndDialogs.Map
 			OnUiHide();
 			yield return Root["UI"].RunAnimation("Hide");
 
-			var globalMap = preloadedGlobalMap ?? GlobalMap.Create(preload: false, createLoadingWidget: true);
+			var globalMap = preloadedGlobalMap ?? GlobalMap.Create(showManually: true);
 			globalMap.Animating = true;
 			// The preloaded map is used once and the field is cleared, so a later transition
 			// creates a new one.

@@ -194,7 +194,7 @@ namespace Match.ScreensAndDialogs.Map
 			return new GoldBar
 			{
 				Icon = collectFX,
-				AmountUpdater = amount => scoreGold.Set(amount, init: false),
+				AmountUpdater = amount => scoreGold.Set(amount, false),
 				ItemDeliveryHandler = () =>
 				{
 					// Skips restarting the collect animation while it is still playing, so quick
@@ -444,7 +444,7 @@ namespace Match.ScreensAndDialogs.Map
 				if (!(branches.TryGetValue(levelId, out var branch))) { branch = 0; }
 				// A source yields nothing until its level is completed, and nothing once the
 				// secondary level for this id is activated.
-				if (!(owner.cityData.IsLevelCompleted(id, level, branch)))
+				if (!(owner.cityData.IsLevelCompleted(level, branch)))
 				{
 					result = default(ResourceLocation);
 					return false;
@@ -741,7 +741,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			foreach (var i in resourceTutorials)
 			{
-				i.Close(animate: false);
+				i.Close(true);
 			}
 		}
 

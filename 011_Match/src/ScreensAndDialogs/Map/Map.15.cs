@@ -131,7 +131,7 @@ namespace Match.ScreensAndDialogs.Map
 				
 				if (decorationBullets?.Bullet != null)
 				{
-					map.ZoomAndFlyTo(decorationBullets.Bullet, map.MapScaleMin, useAdaptiveSpeed: true);
+					map.ZoomAndFlyTo(decorationBullets.Bullet, map.MapScaleMin);
 					// Waits for resource drops as well as the camera, so the decoration hide does
 					// not overlap falling resources.
 					yield return Task.WaitWhile(() => map.IsCameraFlyingToViewTarget || map.resDropping);
@@ -862,6 +862,28 @@ namespace Match.ScreensAndDialogs.Map
 			private int level;
 			private int subLevel;
 			private Rewards rewards;
+
+			public AnimateBulletOnWin(int level, int subLevel, Rewards rewards)
+			{
+				this.level = level;
+				this.subLevel = subLevel;
+				this.rewards = rewards;
+			}
+
+			public override bool ShouldShow(Map map) => rewards != null && map.GetBullet(level, subLevel) != null;
+
+			/// <summary>Shows the level's rewards from its bullet and waits until they are shown.</summary>
+			public override IEnumerator<object> PlayEventTask(Map map)
+			{
+				var shown = false;
+				Action onShown = () => shown = true;
+				map.RewardsShown += onShown;
+				map.ShowRewards(rewards);
+				while (!shown && !map.IsClosed) {
+					yield return null;
+				}
+				map.RewardsShown -= onShown;
+			}
 		}
 	}
 }

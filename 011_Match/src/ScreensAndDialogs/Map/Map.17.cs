@@ -516,8 +516,7 @@ namespace Match.ScreensAndDialogs.Map
 						m.ZoomAndFlyTo(flyItemRoot["Item"].CalcPositionInSpaceOf(map),
 							isGoalCompleted
 								? collectibleFlyingMapScale
-								: m.MapScaleMin, lockDragging: false, lockMapInput: false, setViewTargetLockedFlag: true, 
-							useCameraBounds: false, showWarningIfTargetOutsideCameraBounds: true, customMaxSpeed: currentSpeed);
+								: m.MapScaleMin, flySpeed: currentSpeed);
 					    
 						currentSpeed = Mathf.Clamp(currentSpeed + Task.Current.Delta * cameraAcceleration, currentSpeed, maxCameraSpeed);
 					}
@@ -532,16 +531,12 @@ namespace Match.ScreensAndDialogs.Map
 					                   	? bubbleCameraTarget.CalcPositionInSpaceOf(map)
 					                   	: flyItemRoot["Item"].Position;
 					                   	
-					m.ZoomAndFlyTo(cameraTarget, m.MapScaleMax, lockDragging: false, lockMapInput: false,
-						setViewTargetLockedFlag: true, useCameraBounds: false, 
-						showWarningIfTargetOutsideCameraBounds: true);
+					m.ZoomAndFlyTo(cameraTarget, m.MapScaleMax);
 				}
 				else
 				{
 					m.ZoomAndFlyTo(characterRoot["Bubble/BubbleXRedGroup"].CalcPositionInSpaceOf(map),
-						collectibleFlyingMapScale, lockDragging: false,
-						lockMapInput: false, setViewTargetLockedFlag: true, useCameraBounds: false, 
-						showWarningIfTargetOutsideCameraBounds: true);
+						collectibleFlyingMapScale);
 					
 					var bubbleGroup = characterRoot["Bubble/BubbleGroup"];
 					if (m.HTLSmallBubble)
@@ -606,9 +601,7 @@ namespace Match.ScreensAndDialogs.Map
 					yield return characterRoot;
 				}
 				m.ZoomAndFlyTo(m.Camera.ViewTarget,
-				targetScale, lockDragging: false,
-				lockMapInput: false, setViewTargetLockedFlag: true, useCameraBounds: false, 
-				showWarningIfTargetOutsideCameraBounds: true);
+				targetScale);
 				
 				characterRoot["Bubble/BubbleGroup"].RunAnimation("Def", "Size");
 			}
@@ -715,7 +708,7 @@ namespace Match.ScreensAndDialogs.Map
 			public Action ButtonClick;
 			public Func<int> GetCount;
 
-			public ResourceBinding(Action buttonClick, Func<int> getCount)
+			public ResourceBinding(Action buttonClick, Func<int> getCount = null)
 			{
 				ButtonClick = buttonClick;
 				GetCount = getCount;

@@ -577,7 +577,7 @@ namespace Match.ScreensAndDialogs.Map
 			if (exchangeResourceHintPending)
 			{
 				shop = shop.SetRequestedPage(ShopPages.Resources)
-				.RequestScrollToResources(ResourceType.Gems, forceExchangedForGem: true);
+				.RequestScrollToResources(ResourceType.Gems, false);
 			}
 
 			postProcessShop?.Invoke(shop);
@@ -757,6 +757,8 @@ namespace Match.ScreensAndDialogs.Map
 			}
 			MapCharacterClicked(id);
 		}
+
+		private IEnumerable<int> GetMapCharacterIds() => Enumerable.Range(0, cityData.SecondaryLevels.Count);
 
 		private void FlyToScientist(Lime.Widget widget)
 		{

@@ -27,7 +27,7 @@ namespace Match.ScreensAndDialogs.Map
 		/// null" into several frames so no single frame does all the setup. When showManually is
 		/// true the caller is responsible for Show and the city music.
 		/// </summary>
-		private IEnumerator<object> Run(bool showManually)
+		protected virtual IEnumerator<object> Run(bool showManually)
 		{
 			if (The.Application.ChinaBuildType == ChinaBuildTypeEnum.GOVTCHEAT)
 			{
@@ -322,7 +322,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		void ScientistClicked(Widget widget)
 		{
-			ZoomAndFlyToFromGoal(widget["Cardbtn"], zoomOut: false, moveHeadquarters: false, playParadeSound: false, shouldRearrangeCamera: true);
+			ZoomAndFlyToFromGoal(widget["Cardbtn"]);
 
 			Toolbox.DeleteAllParticles(widget);
 		}

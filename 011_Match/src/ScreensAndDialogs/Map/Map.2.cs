@@ -391,8 +391,8 @@ namespace Match.ScreensAndDialogs.Map
             // only be raised, and lowering it is ignored.
             if (cityData.IsLevelCompleted(level, sublevel))
             {
-                SurpriseReward.OnLevelCompleted(cityData);
-                The.EventManager.ActualBingo.OnLevelCompleted(0, tier);
+                SurpriseReward.OnLevelCompleted(cityData, false, false);
+                The.EventManager.ActualBingo.OnLevelCompleted(0, tier, true);
                 InLevelPowerUpAdvertisement.OnLevelCompleted(new LevelIdentity(city, level, sublevel));
             }
             else
@@ -412,12 +412,12 @@ namespace Match.ScreensAndDialogs.Map
                     // equality.
                     bool secondaryBranchLevel = sublevel >= 0 ? cityData.Levels.Count <= level : cityData.Levels.Count < level;
                     cityData.Levels.Add(new LevelStats { rating = secondaryBranchLevel ? 1 : 0 });
-                    SurpriseReward.OnLevelCompleted(cityData);
+                    SurpriseReward.OnLevelCompleted(cityData, false, false);
                     var levelRewards = new Rewards { goldBunch = 1 };
                     The.EventManager.TimeTrialEvent.OnLevelStarted(city, topLevelsCount, sublevel);
                     The.EventManager.TimeTrialEvent.OnLevelCompleted(true);
                     The.EventManager.Marathon.OnLevelCompleted(city, topLevelsCount, sublevel, levelRewards);
-                    The.EventManager.ActualBingo.OnLevelCompleted(0, tier);
+                    The.EventManager.ActualBingo.OnLevelCompleted(0, tier, true);
                     InLevelPowerUpAdvertisement.OnLevelCompleted(new LevelIdentity(city, topLevelsCount, sublevel));
                     ++topLevelsCount;
                 }

@@ -10,6 +10,12 @@ namespace Match.ScreensAndDialogs.Map
 {
 	public partial class Map : AsyncDialog, IMapInternals, ICameraSettings, Match.BuildYourIsland.TicketMania.IIslandBadgeHandler
 	{
+		private IEnumerator<object> LoadingAsync()
+		{
+			yield return LoadMapTask();
+			yield return InitMapTask();
+		}
+
 		private IEnumerator<object> LoadMapTask()
 		{
 			borderSprite = new SerializableSprite(CityExtensions.GetMapBorderSpritePath(city));
@@ -29,7 +35,7 @@ namespace Match.ScreensAndDialogs.Map
 				levelTrackerPayload.ClaimRewardsDialog = new Match.RewardDialogs.ClaimRewards(city, levelTrackerPayload.Rewards);
 				levelTrackerPayload.ClaimRewardsDialog.StartLoading();
 				yield return levelTrackerPayload.ClaimRewardsDialog.WaitTillLoaded();
-				levelTrackerPayload.ClaimRewardsDialog.Root.Tasks.Add(ClaimLevelRewardsTask);
+				levelTrackerPayload.ClaimRewardsDialog.Root.Tasks.Add(ShowClaimRewardsBadgesTask);
 			}
 			if (city.IsShowingGoalsList())
 			{
@@ -62,9 +68,9 @@ namespace Match.ScreensAndDialogs.Map
 			eventsTask.Advance(0f);
 			Root.Tasks.Add(eventsTask);
 			passportComponent = Root["UI/PassportGroup"].Components.GetOrAdd<PassportBehaviourComponent>();
-			livesComponent = new Lives(Root["Lives"], city, OnLivesClick, HandleDialog, "city_map", null);
+			livesComponent = new Lives(Root["Lives"], city, SaveAndRefreshGold, SetChildDialog, "city_map", null);
 			shopComponent = new ShopComponent(Root["StoreGroup"], city);
-			The.EventManager.LiveOpsLite.AddTrackingTasks(Root, livesComponent, TryClaimDailyDeal);
+			The.EventManager.LiveOpsLite.AddTrackingTasks(Root, livesComponent, MarkLiveOpsLiteBegan);
 			// Each yield spreads the heavy setup steps over separate frames.
 			yield return null;
 			LoadLevels();
@@ -75,7 +81,7 @@ namespace Match.ScreensAndDialogs.Map
 			msgGroup["BtnMessages"].Clicked = BtnMessagesClicked;
 			Toolbox.SetupSocialButton(msgGroup["SocialIco"]);
 			Root.Tasks.Add(RefreshMsgGroupTask());
-			Match.LORVOZAServices.Request.RequestsChanged += RefreshMsgGroup;
+			Match.BFGServices.Request.RequestsChanged += RefreshMsgGroup;
 		}
 
 		private IEnumerator<object> InitMapTask()
@@ -182,7 +188,7 @@ namespace Match.ScreensAndDialogs.Map
 			scoreGold = new ScoreUpdater(resBar["CoinsAmount"]);
 			RefreshMoneyAndResources();
 			map = Root["BG"];
-			Camera = new Camera(Root, map)
+			Camera = new Camera(Root, map, The.Config.MapScaleMin)
 			{
 				ScrollingMode = DefaultScrollingMode,
 				CameraSettings = this,

@@ -39,7 +39,7 @@ namespace Match.ScreensAndDialogs.Map
 
                     var message = new BuildingConstructionDialog(Owner.city, buildingId, building, hud)
                     {
-                        RefreshMoneyAndResources = x => HUD.RefreshMoneyAndResources(hud, x),
+                        RefreshMoneyAndResources = x => Owner.RefreshMoneyAndResources(x),
                         Closed = () => HUD.ShowResAddButtons(hud),
                         AnimationStartedCallback = () => HUD.SetResAddButtonsVisibility(hud, false)
                     };
@@ -90,7 +90,7 @@ namespace Match.ScreensAndDialogs.Map
 
                     var message = new BuildThisBuilding(Owner.city, buildingId, building, hud)
                     {
-                        RefreshMoneyAndResources = x => HUD.RefreshMoneyAndResources(hud, x),
+                        RefreshMoneyAndResources = x => Owner.RefreshMoneyAndResources(x),
                         Closed = () => HUD.ShowResAddButtons(hud)
                     };
                     message.GoldBarProvider = () => Owner.GetGoldBar();
@@ -130,7 +130,7 @@ namespace Match.ScreensAndDialogs.Map
                 {
                     Owner.shouldShowKBText = true;
                     WaitPredicate finishTask = TaskExtensions.CompletedPredicate;
-                    Owner.LockBullets(BulletLockKey.CityResourceOfferSequence, silent: false);
+                    Owner.LockBullets(BulletLockKey.CityResourceOfferSequence);
                     if (!settings.IsEnoughResources() && settings.NeedFindHelpers())
                     {
                         // Hint ids step by 10 per building. In cities without a key building 0 the
@@ -592,7 +592,7 @@ namespace Match.ScreensAndDialogs.Map
                     }
                 }
 
-                if (status == SecondaryLevelStatus.Locked)
+                if (status == SecondaryLevelStatus.Initial)
                 {
                     // The key building that gates this card is one per ten levels, shifted by one
                     // in new Sydney.
@@ -698,6 +698,8 @@ namespace Match.ScreensAndDialogs.Map
             DecorativeEventLiteItem,
             TicketManiaItem,
             TeamTournament,
+            OpenRoad,
+            PassportGoal,
         }
 
         [Flags]
@@ -726,7 +728,10 @@ namespace Match.ScreensAndDialogs.Map
             Box,
             Collectible,
             CitizenGift,
-            UniqueCitizen
+            UniqueCitizen,
+            Bonus,
+            Booster,
+            BoosterGiftTag
         }
 
         public enum ResourcesHintSourceType

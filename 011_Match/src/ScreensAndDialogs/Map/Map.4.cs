@@ -38,7 +38,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		public bool HasBadgeManager { get; private set; } = true;
 
-		int currentMsgCount = Request.GetCount();
+		int currentMsgCount = BFGServices.Request.GetCount();
 
 		List<ITexture> preloadedTexturesHandlers = new List<ITexture>();
 
@@ -74,7 +74,7 @@ namespace Match.ScreensAndDialogs.Map
 		/// The base dialog loads the "Shell/CityMapScreenNEW" scene, runs its "Show" animation on
 		/// the Screen layer as a modal, and tags purchases made here with the Map location.
 		/// </summary>
-		protected Map() : base("Shell/CityMapScreenNEW", "Show", Layer.Screen, modal: true, DataTracking.PurchaseLocation.Map) { }
+		protected Map() : base("Shell/CityMapScreenNEW", "Show", Layer.Screen, true, DataTracking.PurchaseLocation.Map) { }
 
 		public virtual bool HTLSmallBubble => true;
 
@@ -209,8 +209,8 @@ namespace Match.ScreensAndDialogs.Map
 			// hanging.
 			if (stopFx == null)
 			{
-				RefreshDecorativeEventItemsCount(showBadge: false);
-				RefreshDecorativeEventLiteItemsCount(showBadge: false);
+				RefreshDecorativeEventItemsCount(false);
+				RefreshDecorativeEventLiteItemsCount(false);
 				onFinish.SafeInvoke();
 				return;
 			}
@@ -298,9 +298,9 @@ namespace Match.ScreensAndDialogs.Map
 				// The clone is unlinked first, so the counters refreshed below never run while the
 				// finished flight is still on screen.
 				anim.Unlink();
-				RefreshMoneyAndResources(res: type, badge: false);
-				RefreshDecorativeEventItemsCount(showBadge: false);
-				RefreshDecorativeEventLiteItemsCount(showBadge: false);
+				RefreshMoneyAndResources(type, false);
+				RefreshDecorativeEventItemsCount(false);
+				RefreshDecorativeEventLiteItemsCount(false);
 				if (!type.ShouldAnimateBadgeOnStart() && !stopFx.DefaultAnimation.IsRunning)
 				{
 					stopFx.TryRunAnimation("Collected");

@@ -98,7 +98,7 @@ namespace Match.ScreensAndDialogs.Map
 			// here means Loaded never runs with the start level assets still missing.
 			yield return startLevelAssetPreload;
 
-			yield return Loaded(showManually);
+			yield return Run(showManually);
 
 			AfterLoad.SafeInvoke();
 
@@ -182,6 +182,16 @@ namespace Match.ScreensAndDialogs.Map
 				currentProgress = The.Progress;
 				Logger.Write("Refreshing map");
 				Reopen();
+			}
+		}
+
+		private IEnumerator<object> WaitForLevelToStart(bool manual)
+		{
+			while (!IsLoaded && !IsClosed) {
+				yield return null;
+			}
+			if (!IsClosed) {
+				ProgressUpdated(manual);
 			}
 		}
 
@@ -345,12 +355,12 @@ namespace Match.ScreensAndDialogs.Map
 			};
 			buildingRushBadge = new BuildingRush.Badge(
 				city, The.Progress, The.EventManager.BuildingRush,
-				!showCityFinishedBadge ? onBuildingRushBadgeClick : () => Root.Tasks.Add(ShowBuildingRushCityFinishedNotification(1f))
+				!showCityFinishedBadge ? onBuildingRushBadgeClick : () => Root.Tasks.Add(ShowBuildingRushCityFinishedNotification(1f)), null
 			);
 
 			var dailyEventBadge = new DailyEventBadge(city, dailyEventGoal?.Clicked);
 			travelJarBadge = new TravelJar.Badge(The.EventManager.TravelJar, () => The.EventManager.TravelJar.BadgeClicked(Root, CanShowPopups), city);
-			var marathonBadge = new MarathonBadge(The.Progress.MarathonType, city, The.EventManager.Marathon, MarathonIcoClicked);
+			var marathonBadge = new Marathon.MarathonBadge(The.Progress.MarathonType, city, The.EventManager.Marathon, MarathonIcoClicked, null);
 			var tradeCenterBadge = new TradeCenterBadge(city, () => OnBtnExchangeClick("city_map_button"));
 
 			var communityBadge = new CommunityGoal.Badge();
@@ -450,7 +460,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			var vipBadges = The.EventManager.VIPAccount.GetBadges(this);
 
-			var timeTrialEventBadge = new TimeTrialEventBadge(The.EventManager.TimeTrialEvent, this);
+			var timeTrialEventBadge = new TimeTrialEventBadge(The.EventManager.TimeTrialEvent, this, null);
 			var cityResourceOfferPackBadge = new CityResourceOfferPackBadge(The.EventManager.CityResourceOfferPack, city.Id());
 			var conversionOffersBadge = new ConversionOffersBadge(The.EventManager.ConversionOffers, city);
 			cityResourceOfferPackBadge.Clicked += () => {
@@ -642,7 +652,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		protected virtual void ReorientView()
 		{
-			if (Camera.ScrollingMode != CameraScrollingMode.Disabled) {
+			if (Camera.ScrollingMode != Camera.ScrollMode.Disabled) {
 				// Both the current and the target scale are clamped from the current scale, so any
 				// zoom in progress ends inside the new limits.
 				Camera.ViewScale = Mathf.Clamp(Camera.ViewScale, MapScaleMin, MapScaleMax);

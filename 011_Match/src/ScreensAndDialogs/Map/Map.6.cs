@@ -116,7 +116,7 @@ namespace Match.ScreensAndDialogs.Map
                 yield return 0.5f;
             }
 
-            yield return CommunityGoal.ShowPromoDialog(The.Progress.CommunityGoalProgress);
+            yield return CommunityGoal.ShowPromoDialog(The.Progress.CommunityGoalProgress, false, null);
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace Match.ScreensAndDialogs.Map
         /// but not yet dropping their reward, and the first-view key building animation. The travel
         /// jar check is skipped when there is no badge.
         /// </summary>
-        protected IEnumerator<object> WaitForMapActivitiesTask()
+        public IEnumerator<object> WaitForMapActivitiesTask()
         {
             yield return Task.WaitWhile(delegate()
             {

@@ -151,7 +151,7 @@ namespace Match.ScreensAndDialogs.Map
 
             OnClosing();
 
-            TransitionScreen.Transit("Shell/LoadingCrossfadeCloudsBack", inh(), null, null, false);
+            TransitionScreen.Transit("Shell/LoadingCrossfadeCloudsBack", ExitToGlobalMapTask(), null, null, false);
         }
 
         protected virtual void OnExitedByMenu()
@@ -326,7 +326,7 @@ namespace Match.ScreensAndDialogs.Map
                     {
                         // A locked extra level points at its scientist button and an unlocked one
                         // at its card button. Statuses other than these yield nothing.
-                        if (status == SecondaryLevelStatus.Locked)
+                        if (status == SecondaryLevelStatus.Initial)
                         {
                             yield return extraLevel["ScientistBtn"];
                         }

@@ -480,7 +480,8 @@ namespace Match.ScreensAndDialogs.Map
 					CalcTargetPoint = () => highlightButtons[highlightButtons.Count - 1].CalcPositionInSpaceOf(The.World),
 					CloseMode = TutorialCloseMode.TapAnywhere,
 					Accent = TutorialAccent.Circle,
-					UpdateHighlightEveryFrame = true
+					UpdateHighlightEveryFrame = true,
+					AccentAreaHitCallback = _ => onHintClick()
 				};
 				return () =>
 				{
@@ -491,7 +492,7 @@ namespace Match.ScreensAndDialogs.Map
 						HideTutorialScene();
 						return;
 					}
-					var tts = ShowTutorialScene(tt, onHintClick: onHintClick);
+					var tts = ShowTutorialScene(tt);
 					var bullets = tts.Scene["Bullets"];
 					if (currentLevelIndex != -1)
 					{
@@ -502,7 +503,7 @@ namespace Match.ScreensAndDialogs.Map
 					}
 					else
 					{
-						var bulletGroupsToAnimate = highlightButtons.Select(b => b["BulletGroup"]).ToList();
+						var bulletGroupsToAnimate = highlightButtons.Select(b => b["BulletGroup"]).ToList<Node>();
 						bullets.Tasks.Add(RunBulletRotateEffect(bulletGroupsToAnimate, tts));
 					}
 				};
@@ -604,7 +605,7 @@ namespace Match.ScreensAndDialogs.Map
 				};
 				this.Camera.ScaleSpeedMultiplier = 2;
 				var secretAreaCenterPos = secretArea["Camera"].CalcCenterInSpaceOf(map["Map"]);
-				ZoomAndFlyTo(secretAreaCenterPos, MapScaleMax, byScroll: true);
+				ZoomAndFlyTo(secretAreaCenterPos, MapScaleMax);
 				const float eps = 0.001f;
 				// The loop waits until the flight ends and the zoom is within 0.001 of the maximum
 				// before the show animation starts.
@@ -636,7 +637,7 @@ namespace Match.ScreensAndDialogs.Map
 				if (chest != null)
 				{
 					if (!Camera.IsWidgetInsideView(chest))
-						ZoomAndFlyTo(chest, byScroll: true);
+						ZoomAndFlyTo(chest);
 				}
 				
 				yield return null;

@@ -280,7 +280,7 @@ namespace Match.ScreensAndDialogs.Map
 
 				if (The.Config.NewAvatarsEnabled)
 				{
-					if (AssetBundle.Current.FileExists(CityAvatarElementModel.GetPath(city.ToString(), AvatarElementType.Portrait) + ".sprite"))
+					if (AssetBundle.Current.FileExists(Avatars.CityBased.CityAvatarElementModel.GetPath(city.ToString(), AvatarElementType.Portrait) + ".sprite"))
 					{
 						rewards.Add(new ChestBonus {
 							AvatarElementId = $"{city}.{AvatarElementType.Portrait}",
@@ -288,7 +288,7 @@ namespace Match.ScreensAndDialogs.Map
 							Amount = 1,
 						});
 					}
-					if (AssetBundle.Current.FileExists(CityAvatarElementModel.GetPath(city.ToString(), AvatarElementType.Frame) + ".sprite"))
+					if (AssetBundle.Current.FileExists(Avatars.CityBased.CityAvatarElementModel.GetPath(city.ToString(), AvatarElementType.Frame) + ".sprite"))
 					{
 						rewards.Add(new ChestBonus {
 							AvatarElementId = $"{city}.{AvatarElementType.Frame}",
@@ -296,7 +296,7 @@ namespace Match.ScreensAndDialogs.Map
 							Amount = 1,
 						});
 					}
-					if (AssetBundle.Current.FileExists(CityAvatarElementModel.GetPath(city.ToString(), AvatarElementType.Background) + ".sprite"))
+					if (AssetBundle.Current.FileExists(Avatars.CityBased.CityAvatarElementModel.GetPath(city.ToString(), AvatarElementType.Background) + ".sprite"))
 					{
 						rewards.Add(new ChestBonus {
 							AvatarElementId = $"{city}.{AvatarElementType.Background}",
@@ -384,7 +384,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			if (preloadedGlobalMap == null)
 			{
-				preloadedGlobalMap = GlobalMap.Create(setupGoals: false, prepareState: true);
+				preloadedGlobalMap = GlobalMap.Create(showManually: true);
 			}
 		}
 
@@ -576,7 +576,7 @@ namespace Match.ScreensAndDialogs.Map
 
 				var flightDone = ZoomAndFlyTo(viewPosition, -1f);
 
-				Root.Tasks.Add(inp(w)).Advance(0f);
+				Root.Tasks.Add(CloseGoalsIfCoveringTask(w)).Advance(0f);
 				return flightDone;
 			}
 			return false;
@@ -592,7 +592,7 @@ namespace Match.ScreensAndDialogs.Map
 			return Camera.ZoomAndFlyTo(position, scale, isScalingSlow, immediately, clamp, isFlyingSlow, useRealRootSize, flySpeed);
 		}
 
-		protected bool FlyTo(Vector2 position, float speed)
+		protected bool FlyTo(Vector2 position, float? speed = null)
 		{
 			return Camera.ZoomAndFlyTo(position, -1, false, false, true, false, true, speed);
 		}
@@ -712,7 +712,7 @@ namespace Match.ScreensAndDialogs.Map
 				{
 					if (IsSecretBranchUnlocked())
 					{
-						new CityRewardInfo(city, The.Config.SecretBranchRewardKeyWest.GenerateBonuses(false, true), isMainButton: true)
+						new CityRewardInfo(city, The.Config.SecretBranchRewardKeyWest.GenerateBonuses(false, true))
 						.Title = "[19228]Secret branch reward";
 					}
 				};

@@ -623,7 +623,7 @@ namespace Match.ScreensAndDialogs.Map
                 level.rating = 1;
             }
 
-            AddMissingTrunkLevels(topTier: 1);
+            AddMissingTrunkLevels(1);
 
             // On failure the daily event fields stay null and the conditional reopen is skipped.
             if (cityData.GenerateDailyEvent(levels))
@@ -643,7 +643,7 @@ namespace Match.ScreensAndDialogs.Map
             // since the list holds one entry per level already played.
             if (cityData.Levels.Count < levels.Count)
             {
-                AdjustTierCheat(cityData.Levels.Count + 1, 0, addUnique: true, updateKeyBuildings: true);
+                AdjustTierCheat(cityData.Levels.Count + 1, 0, true);
                 // Count is read after AdjustTierCheat, so the statistic records the level just
                 // added.
                 The.Progress.LevelAttemptsStatistics.OnLevelPlayed(true, cityData.Levels.Count, 0, city);
@@ -670,7 +670,7 @@ namespace Match.ScreensAndDialogs.Map
             {
                 var count = int.Parse(n);
                 CheatWinNLevels(count);
-                Reopen(reloadLevels: false);
+                Reopen();
             };
         }
 
@@ -702,7 +702,7 @@ namespace Match.ScreensAndDialogs.Map
                 // Key buildings are built at one for every ten played levels, using integer
                 // division. 47 levels builds 4.
                 CheatBuildKeyBuildings(cityData.Levels.Count / 10);
-                Reopen(reloadLevels: false);
+                Reopen();
             };
         }
 
@@ -710,7 +710,7 @@ namespace Match.ScreensAndDialogs.Map
         {
             CheatWinNLevels(count);
             CheatBuildKeyBuildings(cityData.Levels.Count / 10);
-            Reopen(reloadLevels: false);
+            Reopen();
         }
 
         private void CheatWinAllTiersTenLevels()
@@ -766,6 +766,155 @@ namespace Match.ScreensAndDialogs.Map
         {
             // The rating is capped at 3, so levels already at the top tier stay there.
             ChangeAllProgress(stats => { stats.rating = Math.Min(stats.rating + 1, 3); });
+        }
+
+        /// <summary>Items that add or take the amount of a resource, then refresh the counters.</summary>
+        private void FillHotKeyButtons(Section section, string name, Action<int> action)
+        {
+            foreach (var amount in new[] { 100, 1000, 10000, -100, -1000, -10000 })
+            {
+                section.Item($"{name} {amount:+#;-#}", () =>
+                {
+                    action(amount);
+                    RefreshMoneyAndResources();
+                });
+            }
+        }
+
+        private void CheatAdjustBricks(int amount) => cityData.TechResources = Math.Max(cityData.TechResources + amount, 0);
+
+        private void CheatAdjustHats(int amount) => cityData.ScienceResources = Math.Max(cityData.ScienceResources + amount, 0);
+
+        private void CheatAdjustArt(int amount) => cityData.ArtResources = Math.Max(cityData.ArtResources + amount, 0);
+
+        private void CheatSetAllResourcesToZero()
+        {
+            cityData.ArtResources = cityData.ScienceResources = cityData.TechResources = 0;
+            The.Progress.Gold = The.Progress.GemsResources = 0;
+            RefreshMoneyAndResources();
+        }
+
+        private void CheatGet500Gold()
+        {
+            The.Progress.Gold += 500;
+            RefreshMoneyAndResources();
+        }
+
+        private void RefillLives()
+        {
+            The.Progress.Lives = The.Progress.GetMaxLives();
+            livesComponent.LivesChanged();
+        }
+
+        private void CheatRemoveOneLife()
+        {
+            The.Progress.Lives = Math.Max(The.Progress.Lives - 1, 0);
+            livesComponent.LivesChanged();
+        }
+
+        private void CheatRemoveAllLives()
+        {
+            The.Progress.Lives = 0;
+            livesComponent.LivesChanged();
+        }
+
+        private void CheatRemoveGold() => CheatSet(() => The.Progress.Gold = 0);
+
+        private void CheatRemoveArt() => CheatSet(() => cityData.ArtResources = 0);
+
+        private void CheatRemoveScience() => CheatSet(() => cityData.ScienceResources = 0);
+
+        private void CheatRemoveTech() => CheatSet(() => cityData.TechResources = 0);
+
+        private void CheatRemoveGreenGems() => CheatSet(() => The.Progress.GemsResources = 0);
+
+        private void CheatSet(Action set)
+        {
+            set();
+            RefreshMoneyAndResources();
+        }
+
+        private void CheatRemovePowerups()
+        {
+            foreach (var powerUpType in Toolbox.GetEnumValues<PowerUpType>())
+            {
+                PowerUps.SetCount(powerUpType, 0);
+            }
+        }
+
+        private void ToggleUICheat() => Root["UI"].Visible = !Root["UI"].Visible;
+
+        private void EnablePlaneCheat() => InitPlane();
+
+        private void ShowFullMapCheat() => ZoomAndFlyTo(map.Size / 2, MapScaleMin);
+
+        private void ApplyCityZoomFactorCheat() => ZoomAndFlyTo(Camera.ViewPos, MapScaleMax);
+
+        private void StartLevelStreakSaver() => new RewardCalendar.StreakSaver(city);
+
+        private void ToggleStarterPackLifetimeCheat() =>
+            The.Application.StarterPackActiveForcedly = !The.Application.StarterPackActiveForcedly;
+
+        private void ShowFriendsWhoFinishedEverestReload()
+        {
+            The.Config.ShowFriendsWhoFinishedEverest = The.Config.ShowFriendsWhoFinishedEverest == 0 ? 1 : 0;
+            Reopen();
+        }
+
+        private void CheatResetCityProgress()
+        {
+            CityExtensions.ResetCurrentProgress(city, The.Progress);
+            Reopen();
+        }
+
+        private void CheatResetRB()
+        {
+            foreach (var building in cityData.ResourceBuildings)
+            {
+                building.Level = 0;
+            }
+            Reopen();
+        }
+
+        private void CheatResetRBProgress()
+        {
+            cityData.ResourceBuildings.Clear();
+            Reopen();
+        }
+
+        private void CheatResetHHCards()
+        {
+            foreach (var card in cityData.SecondaryLevels)
+            {
+                card.Status = SecondaryLevelStatus.Initial;
+            }
+            Reopen();
+        }
+
+        private void BuildKeyBuilding(int index)
+        {
+            cityData.KeyBuildings[index] = true;
+            Reopen();
+        }
+
+        private void ShowEverestPack(int pack)
+        {
+            The.Config.SetEverestLevelPack(city, pack);
+            Reopen();
+        }
+
+        private void ShowAlternativeLevelPack(int pack)
+        {
+            Toolbox.SetActiveLevelPack(city, pack);
+            Reopen();
+        }
+
+        private void ShowWelcomeBackCheat() => WelcomeBack.TryShowWelcomeBackDialog(city);
+
+        private void OpenSecondaryLevel(int index)
+        {
+            cityData.SecondaryLevels[index].Status = SecondaryLevelStatus.Unlocked;
+            Reopen();
         }
     }
 }

@@ -49,7 +49,7 @@ namespace Match.ScreensAndDialogs.Map
 				};
 
 				var tutorial = map.ShowTutorialScene(
-					tutorialConfig, samSkin: decorativeEvent.GetSamSkin(The.Progress.DecorativeEventData.CurrentProgress.EventName));
+					tutorialConfig, skin: decorativeEvent.GetSamSkin(The.Progress.DecorativeEventData.CurrentProgress.EventName));
 
 				// The tutorial closes when the badge hides or is clicked. Both handlers stay
 				// attached after the hint closes, so the closer may run again; the
@@ -127,7 +127,7 @@ namespace Match.ScreensAndDialogs.Map
 
 				// EndMessageShown keeps the popup to one showing per event, even though ShowOnce
 				// is false and the event is re-checked on each pass.
-				return progress != null && !progress.EndMessageShown && popup.ShouldShow(ignorePromoCooldown: false, TimeServer.GetTime(), checkAvailability: true);
+				return progress != null && !progress.EndMessageShown && popup.ShouldShow(false, TimeServer.GetTime(), true);
 			}
 			public override bool CanShow(T map)
 			{
@@ -199,7 +199,7 @@ namespace Match.ScreensAndDialogs.Map
 				};
 
 				var tutorial = map.ShowTutorialScene(
-					tutorialConfig, samSkin: decorativeEvent.GetSamSkin(The.Progress.DecorativeEventLiteData.CurrentProgress.EventName));
+					tutorialConfig, skin: decorativeEvent.GetSamSkin(The.Progress.DecorativeEventLiteData.CurrentProgress.EventName));
 
 				Action tutorialCloser = () => { tutorial?.Close(); };
 				badge.OnHide += tutorialCloser;
@@ -522,7 +522,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// A trial offer duration of zero disables the promo even when the popup would
 				// otherwise show.
-				return popup.ShouldShow(ignorePromoCooldown: false, TimeServer.GetTime(), checkAvailability: true) &&
+				return popup.ShouldShow(false, TimeServer.GetTime(), true) &&
 					@event.Config.TrialOfferDuration.TotalSeconds > 0;
 			}
 

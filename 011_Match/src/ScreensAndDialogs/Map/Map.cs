@@ -53,6 +53,9 @@ namespace Match.ScreensAndDialogs.Map
 		protected static long pendingBallonMapScore = 0;
 		protected City city;
 		public static City? LastCity;
+
+		/// <summary>The outback challenge runs in its city's promo window.</summary>
+		public static CityUnlockRange GetActiveOutbackChallengeRange() => City.OutbackChallenge.PromoUnlock();
 		private CityEvents cityEvents;
 		protected LevelsGroup levels;
 		protected Lime.Widget map;
@@ -152,7 +155,7 @@ namespace Match.ScreensAndDialogs.Map
 		protected int kbBuildAnims = 0;
 		private Lime.Widget allChars;
 		private TravelJar.Badge travelJarBadge;
-		private Badge buildingRushBadge;
+		private Match.BuildingRush.Badge buildingRushBadge;
 		protected BadgeManager badgeManager;
 		protected MapFlowManager<Map> cityFlowManager = null;
 		public bool IsBuildingInProgress = false;
@@ -441,6 +444,15 @@ namespace Match.ScreensAndDialogs.Map
 						DumpManager.ApplyLocalApplicationDataDump();
 					});
 			KeyBoundCheats.Add(cheat);
+		}
+
+		protected void HideTutorialScene() => TutorialScene.Instance?.Close();
+
+		/// <summary>Takes the ended Magic Hat's badge and the hat on the avatar bullet off the map.</summary>
+		public void OnMagicHatEnded()
+		{
+			BadgeManager?.RemoveFirstBadgeOfType<MagicHat.Badge>();
+			BulletsController.GetDecorationOfType<Bullets.FBAvatarBulletsDecoration>()?.ShowMagicHatIcon(false);
 		}
 	}
 }

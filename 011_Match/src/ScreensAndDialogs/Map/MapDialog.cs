@@ -1025,7 +1025,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		private void WatchVideoGoalClicked()
 		{
-			Root.Tasks.Add(WatchWheelAdvertisementTask());
+			Root.Tasks.Add(ShowQuestWheelAdvertisementTask());
 		}
 
 		/// <summary>

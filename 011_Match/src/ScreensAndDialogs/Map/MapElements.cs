@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Lime;
 using Yuzu;
-using R = Match.R.Scenes.Map.Map;
 using TravelMatch.Types;
 using TravelMatch.Types.Configs;
 
@@ -429,7 +428,7 @@ namespace Match.ScreensAndDialogs.Map
 			// Yielding the base enumerator runs the whole base setup inside this task before the
 			// next step.
 			yield return base.SetupControlsAsync();
-			Root["RibbonsOnSigns"].RunAnimation(R.RibbonsOnSigns.Start);
+			Root["RibbonsOnSigns"].RunAnimation("Start");
 		}
 
 		protected override void SetupArrivalSplinePoints(SplinePoint startPoint, SplinePoint endPoint)
@@ -552,7 +551,7 @@ namespace Match.ScreensAndDialogs.Map
 		protected override IEnumerator<object> SetupControlsAsync()
 		{
 			yield return base.SetupControlsAsync();
-			Root["RibbonsOnSigns"].RunAnimation(R.RibbonsOnSigns.Start);
+			Root["RibbonsOnSigns"].RunAnimation("Start");
 		}
 
 		/// <summary>

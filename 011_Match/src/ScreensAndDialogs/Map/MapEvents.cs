@@ -331,7 +331,7 @@ namespace Match.ScreensAndDialogs.Map
 				// activation. A message from an earlier rush does not block it.
 				bool cityFinishedMessageShown = progress.CityFinishedMessageShownTime > progress.ActivationTime;
 				var unlockTimeRangeForRequiredMessage = The.Config.BuildingRushUnlockRange.IsEffectiveInclusive(TimeServer.GetTime());
-				return progress.IsCompletedWithCityFinished() && !cityFinishedMessageShown && unlockTimeRangeForRequiredMessage && The.Config.BuildingRushEnableMove != BuildingRush.MoveType.Disabled;
+				return progress.IsCompletedWithCityFinished() && !cityFinishedMessageShown && unlockTimeRangeForRequiredMessage && The.Config.BuildingRushEnableMove != 0;
 			}
 		}
 

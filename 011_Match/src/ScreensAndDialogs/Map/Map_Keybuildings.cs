@@ -277,7 +277,7 @@ namespace Match.ScreensAndDialogs.Map
 				ChildDialog = new BuildingInfoNew(city, id, delegate ()
 				{
 					OnKeyBuildingInfoDialogClosed(id, false);
-				}, isReplay: false);
+				});
 			}
 		}
 
@@ -576,8 +576,7 @@ namespace Match.ScreensAndDialogs.Map
 		private IEnumerator<object> KBAnimZoomOutTask(Vector2 pos)
 		{
 			yield return 2f;
-			ZoomAndFlyTo(pos, MapScaleMax,
-				checkUAContextAllowed: true, forceOverMaxScale: true);
+			ZoomAndFlyTo(pos, MapScaleMax);
 		}
 
 		private void UniversalBuildingAnimationCompleted(int index)
@@ -663,7 +662,7 @@ namespace Match.ScreensAndDialogs.Map
 				locked.Visible = false;
 			}
 
-			ZoomAndFlyTo(pos, scale, overMin: true, useCameraSpeed: false);
+			ZoomAndFlyTo(pos, scale);
 			// Bouncing is turned off and infinite scroll turned on while the animation plays.
 			// UniversalBuildingAnimationCompleted restores them unless the building is near the
 			// border.

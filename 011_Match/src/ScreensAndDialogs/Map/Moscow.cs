@@ -253,13 +253,13 @@ namespace Match.ScreensAndDialogs.Map
 					moscow.Camera.ViewSpeed = Vector2.Zero;
 					
 					m.Camera.LockDragging();
-					m.ZoomAndFlyTo(map["MapBookAni"]["CameraTarget"], fixedScale: -1f, showBehindQp: false, showBeforeBullets: false, instantly: true);
+					m.ZoomAndFlyTo(map["MapBookAni"]["CameraTarget"], -1f);
 					m.Camera.FlyingToViewTargetSpeed = 30f;
 					yield return Toolbox.FadeOut(map["ArrivalAni"], duration: 0.5f);
 					map["MapBookAni"].RunAnimation("Show");
 					yield return WaitForMarker(map["MapBookAni"], "StartLoop");
 
-					m.ZoomAndFlyTo(characterRoot["BubbleCameraTarget"], m.MapScaleBubble, showBehindQp: false, showBeforeBullets: false, instantly: true);
+					m.ZoomAndFlyTo(characterRoot["BubbleCameraTarget"], m.MapScaleBubble);
 					moscow.Camera.IsScalingSlow = true;
 					m.Camera.FlyingToViewTargetSpeed = 30f;
 					yield return WaitForMarker(map["MapBookAni"], "SpawnKoschei");
@@ -305,7 +305,7 @@ namespace Match.ScreensAndDialogs.Map
 				characterRoot.RunAnimation("Hide");
 				yield return 0.2f;
 				(m as Moscow).HideTip();
-				m.ZoomAndFlyTo(map["MapBookAni"]["CameraTarget"], fixedScale: -1f, showBehindQp: false, showBeforeBullets: false, instantly: true);
+				m.ZoomAndFlyTo(map["MapBookAni"]["CameraTarget"], -1f);
 				m.Camera.FlyingToViewTargetSpeed = 50f;
 				characterRoot.MoveToForeground();
 				yield return characterRoot["BookSpline"];
@@ -365,7 +365,7 @@ namespace Match.ScreensAndDialogs.Map
 				yield return characterRoot;
 				yield return DelayBeforeFlyingToBook;
 				(m as Moscow).HideTip();
-				m.ZoomAndFlyTo(map["MapBookAni"]["CameraTarget"], fixedScale: -1f, showBehindQp: false, showBeforeBullets: false, instantly: true);
+				m.ZoomAndFlyTo(map["MapBookAni"]["CameraTarget"], -1f);
 				m.Camera.FlyingToViewTargetSpeed = 50f;
 				m.Camera.FlyingSpeedDampTime = 0.3f;
 				characterRoot.MoveToForeground();

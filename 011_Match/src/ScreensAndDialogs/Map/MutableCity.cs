@@ -13,6 +13,11 @@ namespace Match.ScreensAndDialogs.Map
     {
         public override BulletsController BulletsController { get; } = new MutableCityBulletsController();
 
+        /// <summary>The mutable city's current config, for code outside its map.</summary>
+        public static new global::Match.ReskinnableCity.ReskinnableCityConfig Config => global::Match.ReskinnableCity.ReskinnableCityConfig.GetConfig(City.MutableCity);
+
+        public static string GetScenesDirectory(string id) => global::Match.ReskinnableCity.ReskinnableCityConfig.GetScenesDirectory(id);
+
         /// <summary>
         /// Padding is 0 during the arrival cutscene so the camera can fly to the map edges;
         /// otherwise the config value is used, falling back to the base value.

@@ -183,7 +183,7 @@ namespace Match.ScreensAndDialogs.Map
 				var nutcrackerGroup = common["NutcrackerGroup"];
 				// Which marker drives the nutcracker group depends on whether the last secondary
 				// level is still active: Show when it is, Transform otherwise.
-				if (cityData.SecondaryLevels.Last().Status == SecondaryLevel.CollectableStatus.Active)
+				if (cityData.SecondaryLevels.Last().Status == SecondaryLevelStatus.Activated)
 				{
 					common.DefaultAnimation.Markers["ShowNutcracker"].CustomAction += () => nutcrackerGroup.RunAnimation("Show");
 				}
@@ -206,7 +206,7 @@ namespace Match.ScreensAndDialogs.Map
 		protected override IEnumerator<object> SetupControlsAsync()
 		{
 			yield return base.SetupControlsAsync();
-			if (cityData.SecondaryLevels.Last().Status != SecondaryLevel.CollectableStatus.Active)
+			if (cityData.SecondaryLevels.Last().Status != SecondaryLevelStatus.Activated)
 			{
 				if (cityData.KeyBuildings.All((b) => b))
 				{

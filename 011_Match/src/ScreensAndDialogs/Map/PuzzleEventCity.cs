@@ -41,7 +41,7 @@ namespace Match.ScreensAndDialogs.Map {
 
 		public override BulletsController BulletsController { get; } = new PuzzleCityBulletsController();
 
-		public PuzzleEventCity(City city) : base(city) {
+		public PuzzleEventCity(City city) {
 			puzzleStaticConfig = PuzzleEventStaticCityConfig.GetConfig(city.Id());
 			puzzleEventConfig = The.Config.GetPuzzleEventConfig(city);
 			
@@ -101,8 +101,8 @@ namespace Match.ScreensAndDialogs.Map {
 			}
 		}
 
-		protected override IEnumerator<object> Loaded(bool showManually) {
-			yield return base.Loaded(showManually);
+		protected override IEnumerator<object> Run(bool showManually) {
+			yield return base.Run(showManually);
 
 			if (ShouldAdvance()) {
 				if (levelTrackerPayload != null) {
@@ -224,8 +224,7 @@ namespace Match.ScreensAndDialogs.Map {
 		protected override bool ShouldOpenWithCutsceneAnimation => ShouldShowArrival();
 
 		protected override void ArrivalAnimationBegun() {
-			ZoomAndFlyTo(map["Map/Tiles/Tile_" + puzzleStaticConfig.PuzzlePath[0]].CalcPositionInSpaceOf(map), MapScaleMiddle,  
-				aheadOfMainTask: false, shiftFront: true, shiftBack: false, shiftView: true);
+			ZoomAndFlyTo(map["Map/Tiles/Tile_" + puzzleStaticConfig.PuzzlePath[0]].CalcPositionInSpaceOf(map), MapScaleMiddle);
 			base.ArrivalAnimationBegun();
 		}
 
@@ -255,7 +254,7 @@ namespace Match.ScreensAndDialogs.Map {
 					Config.ArrivalCameraFlySpeed,
 					MapScaleMiddle,
 					0.15f, 
-					onAnimationEnd: PlayBulletPlacementSound);
+					bulletShowing: PlayBulletPlacementSound);
 				
 				yield return ShowAvatarJumpTask();
 				if (ShouldShowAllRewards()) {
@@ -525,7 +524,7 @@ namespace Match.ScreensAndDialogs.Map {
 					Config.ArrivalCameraFlySpeed, 
 					MapScaleMiddle, 
 					0.15f,
-					onAnimationEnd: PlayBulletPlacementSound);
+					bulletShowing: PlayBulletPlacementSound);
 			}
 
 			Camera.UnlockDragging();
@@ -584,7 +583,7 @@ namespace Match.ScreensAndDialogs.Map {
 			yield return RewardCompletionTask(
 				message,
 				(Match.RewardDialogs.New.GiftBoxType)(boxIndex - 1),
-				bonuses, isCityCompletionReward: Config.CompletionLevelsCount == level);
+				bonuses);
 		}
 
 		protected override void OnAfterShowRewardDialog() {

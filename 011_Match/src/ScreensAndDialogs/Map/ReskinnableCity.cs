@@ -502,7 +502,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			// This indexes the first bullet, so the list must not be empty even when no bullet is
 			// shown.
-			var newCameraPos = Camera.ClampViewTarget(bulletsToShow[0].Button.CalcCenterInSpaceOf(map["Map"]));
+			var newCameraPos = Camera.ClampViewTarget(bulletsToShow[0].Button.CalcCenterInSpaceOf(map["Map"]), true);
             ZoomAndFlyTo(newCameraPos, MapScaleMax, false, false, clampViewTarget, false, true, 60f);
 
             yield return Task.WaitWhile(() => IsCameraFlyingToViewTarget);

@@ -635,11 +635,11 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// This offer's price is itself a bundle, 5 red plus 500000 gold, not a gold
 				// amount.
-				AddOffer(115, "Level115-Offer", new Resources { Red = 0, Gold = 0, Tech = 0, Science = 1400000, Bonus = 300 }, new Resources { Red = 5, Gold = 500000 });
-				AddOffer(92 , "Level92-Offer", new Resources { Red = 0, Gold = 1500000, Tech = 0, Science = 1000000 }, 400 * Resources.GoldUnit);
-				AddOffer(57 , "Level57-Offer", new Resources { Red = 0, Gold = 1000000, Tech = 1000000, Science = 1000000 }, 600 * Resources.GoldUnit);
-				AddOffer(27 , "Level27-Offer", new Resources { Red = 10, Gold = 1400000, Tech = 0, Science = 0 }, 300 * Resources.GoldUnit);
-				AddOffer(17 , "Level17-Offer", new Resources { Red = 10, Gold = 700000, Tech = 0, Science = 0 }, 600 * Resources.GoldUnit);
+				AddOffer(115, "Level115-Offer", new Resources { GreenGem = 0, Tech = 0, Science = 0, Art = 1400000, Gold = 300 }, new Resources { GreenGem = 5, Tech = 500000 });
+				AddOffer(92 , "Level92-Offer", new Resources { GreenGem = 0, Tech = 1500000, Science = 0, Art = 1000000 }, 400 * Resources.GoldUnit);
+				AddOffer(57 , "Level57-Offer", new Resources { GreenGem = 0, Tech = 1000000, Science = 1000000, Art = 1000000 }, 600 * Resources.GoldUnit);
+				AddOffer(27 , "Level27-Offer", new Resources { GreenGem = 10, Tech = 1400000, Science = 0, Art = 0 }, 300 * Resources.GoldUnit);
+				AddOffer(17 , "Level17-Offer", new Resources { GreenGem = 10, Tech = 700000, Science = 0, Art = 0 }, 600 * Resources.GoldUnit);
 
 				// Rome has a single spot, at level 5, granting 650000 tech.
 				AddSpot(5 , "Level5-Spot", "Level5-Spot/CutScene", 650000 * Resources.TechUnit);

@@ -417,7 +417,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			if (The.Config.NewAvatarsEnabled)
 			{
-				var selectAvatarDialog = new SelectAvatarDialog.SelectAvatarFTUEDialog();
+				var selectAvatarDialog = new Avatars.SelectAvatarDialog.SelectAvatarFTUEDialog();
 				yield return selectAvatarDialog.WaitTillClosed();
 
 				// Refreshes the avatar on the bullet before the select dialog disappears, so the

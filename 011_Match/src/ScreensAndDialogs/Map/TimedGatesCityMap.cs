@@ -481,7 +481,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				if (city == City.TwelveDaysOfChristmas2024)
 				{
-					ZoomAndFlyTo(camPos, MapScaleMax, true, multiplier: true, completeLevel: false, force: false, setUnderMask: false);
+					ZoomAndFlyTo(camPos, MapScaleMax, true);
 				}
 				else
 				{
@@ -712,7 +712,7 @@ namespace Match.ScreensAndDialogs.Map
 					return Mathf.Max(aabb.Width, aabb.Height);
 				},
 			};
-			ZoomAndFlyTo(animation, -1f, multiplier: true, completeLevel: true);
+			ZoomAndFlyTo(animation, -1f);
 			animation.Input.RestrictScope();
 			ShowTutorialScene(info, city);
 			return true;
@@ -770,7 +770,7 @@ namespace Match.ScreensAndDialogs.Map
 				},
 				SamAnimation = SamAnimation.OpenClose,
 			};
-			ZoomAndFlyToFromGoal(anim, completeLevel: false, multiplier: false);
+			ZoomAndFlyToFromGoal(anim);
 			yield return Task.WaitWhile(() => IsCameraFlyingToViewTarget);
 			TutorialScene tutorial = ShowTutorialScene(info, city);
 			yield return null;

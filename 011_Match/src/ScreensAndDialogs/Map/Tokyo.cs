@@ -178,7 +178,7 @@ public class Tokyo : Map
 			}
 			root.RunAnimation("Show");
 			yield return root;
-			ZoomAndFlyTo(root["BubbleCameraTarget"], -1, noDelay: false, immediately: false, waitForZoom: true);
+			ZoomAndFlyTo(root["BubbleCameraTarget"], -1, immediately: false);
 		} else {
 			root.RunAnimation("Shown");
 		}
@@ -260,7 +260,7 @@ public class Tokyo : Map
 						RefreshPassportGoals();
 						offerRoot["DealBubble"].RunAnimation("Hide");
 						bubbleVisible = false;
-						ZoomAndFlyTo(offerRoot["DropContainer"], MapScaleMin, noDelay: false, immediately: false, waitForZoom: true);
+						ZoomAndFlyTo(offerRoot["DropContainer"], MapScaleMin, immediately: false);
 						Root.Tasks.Add(Task.Delay(2, () => {
 							(offerRoot).RunAnimation("Hide");
 						}));
@@ -526,12 +526,12 @@ public class Tokyo : Map
 		if (level == 96 && !The.Progress.AcceptedMapOffers.Contains(TokyoBridgeOfferId)) {
 			var bridge = map.TryFind<Widget>("Level96-Unlock/BubbleCameraTarget");
 			if (bridge != null) {
-				ZoomAndFlyTo(bridge, -1, noDelay: false, immediately: false, waitForZoom: true);
+				ZoomAndFlyTo(bridge, -1, immediately: false);
 				var pos = bridge.CalcPositionInSpaceOf(map["Map"]);
 				// The highlight size comes from the bridge's on-screen height: the world-space
 				// height times the current view scale.
 				var width = (int)(bridge.CalcAABBInSpaceOf(The.World).Height * Camera.ViewScale);
-				ShowHighlight(pos, width, flippedHorizontally: false);
+				ShowHighlight(pos, width, false);
 			}
 		}
 	}

@@ -165,7 +165,7 @@ namespace Match.ScreensAndDialogs.Map
 			
 			// Reuses a preloaded global map when there is one and clears the field so it is not
 			// used twice.
-			var gm = preloadedGlobalMap ?? GlobalMap.Create(talkativeTutorialMarkers:false, playLoadingMusic:true);
+			var gm = preloadedGlobalMap ?? GlobalMap.Create();
 			gm.Animating = true;
 			preloadedGlobalMap = null;
 			var transition = city.CreateTransition(Root, gm.WaitTillLoaded());
@@ -185,7 +185,7 @@ namespace Match.ScreensAndDialogs.Map
 			transition.Start();
 			gm.Animating = true;
 			gm.DisableBackButtonHandling = true;
-			gm.SelectCity(gm.GetCurrentCityInfo(), true, false, true, onlyPrepareMapAndCondos: true);
+			gm.SelectCity(gm.GetCurrentCityInfo(), true, false, true, true);
 		}
 		
 		class TransilvaniaBones : ExtendedCollectible

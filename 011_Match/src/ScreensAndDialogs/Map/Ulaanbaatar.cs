@@ -115,7 +115,7 @@ namespace Match.ScreensAndDialogs.Map
 				// objective.
 				Title       = "[15316]Ulaanbaatar SO1 Title",
 				Description = "[15317]Ulaanbaatar SO1 Desc",
-				Character   = nameof(UlaanbaatarArcher),
+				Character   = "UlaanbaatarArcher",
 				CardName    = "[15318]Ulaanbaatar SO1 Card",
 				CardImage   = "4",
 			},
@@ -123,7 +123,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				Title       = "[15319]Ulaanbaatar SO2 Title",
 				Description = "[15320]Ulaanbaatar SO2 Desc",
-				Character   = nameof(UlaanbaatarShaman),
+				Character   = "UlaanbaatarShaman",
 				CardName    = "[15321]Ulaanbaatar SO2 Card",
 				CardImage   = "12",
 			},
@@ -131,7 +131,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				Title       = "[15322]Ulaanbaatar SO3 Title",
 				Description = "[15323]Ulaanbaatar SO3 Desc",
-				Character   = nameof(UlaanbaatarArcher),
+				Character   = "UlaanbaatarArcher",
 				CardName    = "[15324]Ulaanbaatar SO3 Card",
 				CardImage   = "27",
 			},
@@ -139,7 +139,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				Title       = "[15325]Ulaanbaatar SO4 Title",
 				Description = "[15326]Ulaanbaatar SO4 Desc",
-				Character   = nameof(UlaanbaatarMorinKhuurPlayer),
+				Character   = "UlaanbaatarMorinKhuurPlayer",
 				CardName    = "[15327]Ulaanbaatar SO4 Card",
 				CardImage   = "35",
 			},
@@ -147,7 +147,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				Title       = "[15328]Ulaanbaatar SO5 Title",
 				Description = "[15329]Ulaanbaatar SO5 Desc",
-				Character   = nameof(UlaanbaatarShaman),
+				Character   = "UlaanbaatarShaman",
 				CardName    = "[15330]Ulaanbaatar SO5 Card",
 				CardImage   = "46",
 			},
@@ -155,7 +155,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				Title       = "[15331]Ulaanbaatar SO6 Title",
 				Description = "[15332]Ulaanbaatar SO6 Desc",
-				Character   = nameof(UlaanbaatarMorinKhuurPlayer),
+				Character   = "UlaanbaatarMorinKhuurPlayer",
 				CardName    = "[15333]Ulaanbaatar SO6 Card",
 				CardImage   = "52",
 			},
@@ -163,7 +163,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				Title       = "[15334]Ulaanbaatar SO7 Title",
 				Description = "[15335]Ulaanbaatar SO7 Desc",
-				Character   = nameof(UlaanbaatarHerder),
+				Character   = "UlaanbaatarHerder",
 				CardName    = "[15336]Ulaanbaatar SO7 Card",
 				CardImage   = "67",
 			},
@@ -171,7 +171,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				Title       = "[15337]Ulaanbaatar SO8 Title",
 				Description = "[15338]Ulaanbaatar SO8 Desc",
-				Character   = nameof(UlaanbaatarArcheologist),
+				Character   = "UlaanbaatarArcheologist",
 				CardName    = "[15339]Ulaanbaatar SO8 Card",
 				CardImage   = "76",
 			},
@@ -179,7 +179,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				Title       = "[15340]Ulaanbaatar SO9 Title",
 				Description = "[15341]Ulaanbaatar SO9 Desc",
-				Character   = nameof(UlaanbaatarHerder),
+				Character   = "UlaanbaatarHerder",
 				CardName    = "[15342]Ulaanbaatar SO9 Card",
 				CardImage   = "84",
 			},
@@ -187,7 +187,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				Title       = "[15343]Ulaanbaatar SO10 Title",
 				Description = "[15344]Ulaanbaatar SO10 Desc",
-				Character   = nameof(UlaanbaatarArcheologist),
+				Character   = "UlaanbaatarArcheologist",
 				CardName    = "[15345]Ulaanbaatar SO10 Card",
 				CardImage   = "95",
 			},
@@ -195,7 +195,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				Title       = "[15346]Ulaanbaatar SO11 Title",
 				Description = "[15347]Ulaanbaatar SO11 Desc",
-				Character   = nameof(UlaanbaatarHerder),
+				Character   = "UlaanbaatarHerder",
 				CardName    = "[15348]Ulaanbaatar SO11 Card",
 				CardImage   = "102",
 			},
@@ -203,7 +203,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				Title       = "[15349]Ulaanbaatar SO12 Title",
 				Description = "[15350]Ulaanbaatar SO12 Desc",
-				Character   = nameof(UlaanbaatarMorinKhuurPlayer),
+				Character   = "UlaanbaatarMorinKhuurPlayer",
 				CardName    = "[15351]Ulaanbaatar SO12 Card",
 				CardImage   = "112",
 			}

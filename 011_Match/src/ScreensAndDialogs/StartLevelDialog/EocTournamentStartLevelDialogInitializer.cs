@@ -87,10 +87,10 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 				};
 
 				var scene = new TutorialScene(tutorialInfo, Layer.Default + 5,
-					samSkin: SamSkin.EoCStarsBonusCloseup);
+					samSkin: SamSkin.EoCTournament);
 				scene.ReloadFrame();
 				// Marked as shown right away, so closing the app mid-tutorial does not repeat it.
-				TutorialType.EoCTournamentStartLevelDialog.SetAsShown(async: true);
+				TutorialType.EoCTournamentStartLevelDialog.SetAsShown(save: true);
 				shown = true;
 			}
 
@@ -116,9 +116,9 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 				};
 
 				var scene = new TutorialScene(tutorialInfo, Layer.Default + 5,
-					samSkin: SamSkin.EoCStarsBonusCloseup);
+					samSkin: SamSkin.EoCTournament);
 				scene.ReloadFrame();
-				TutorialType.EoCTournamentStartLevelDialogLostStars.SetAsShown(async: true);
+				TutorialType.EoCTournamentStartLevelDialogLostStars.SetAsShown(save: true);
 			}
 		}
 

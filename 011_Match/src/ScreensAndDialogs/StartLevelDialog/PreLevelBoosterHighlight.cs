@@ -15,6 +15,8 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 		[YuzuMember, ProtoMember(1)]
 		public System.DateTime LastTimeShowed = System.DateTime.MinValue;
 
+		public PreLevelBoosterHighlight DeepClone() => (PreLevelBoosterHighlight)MemberwiseClone();
+
 		[YuzuBeforeSerialization]
 		public void BeforeYuzuSerialization()
 		{

@@ -8,6 +8,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 	using Map;
 	using ScreensAndDialogs.GameScreen;
 	using Match.Tutorial;
+	using Toolbox = Match.Toolbox;
 
 	public class StartLevelDialog : Dialog
 	{
@@ -130,7 +131,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 				Root[string.Format("{0}/Map", anim)].RunAnimation((levelIndex + 1).ToString());
 			} else
 				Root["Window"].RunAnimation("Def");
-			if (BuildingRush.IsActive(The.Progress, city)) {
+			if (The.EventManager.BuildingRush.IsActive(The.Progress, city)) {
 				float multiplier = The.Progress.BuildingRushState.GetMultiplier(levelIndex);
 				if (The.Progress.BuildingRushState.LastLevel == levelIndex) {
 					var icon = new BuildingRush.Icon(Root["BuildingRushInfo"]);
@@ -144,7 +145,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 				Root["Tier"]["HardLevelNum"].Visible = true;
 			}
 			Root["LVLRotation"].RunAnimation("Tier");
-			highscoresPanel = new HighscoresPanel(city, Root, tasks, levelIndex, subLevelIndex, this);
+			highscoresPanel = new HighscoresPanel(city, levelIndex, subLevelIndex, this);
 			// BalloonRace uses its own label widget for the level number.
 			var levelNumWidgetId = city == City.BalloonRace ? "LevelNumBalloonRace" : "LevelNum";
 			// Reef, Everest and negative tiers show only the bare level number, without the
@@ -265,7 +266,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 				if (specificIconTexturePath != null) {
 					Root["StoryIconType/Icon"].Texture = new SerializableTexture(specificIconTexturePath);
 				} else if (!Root["StoryIconType"].TryRunAnimation(storyIconAnimationId)) {
-					Logger.Write(LogLevel.Warning, "(StartLevelDialog) Couldn't find story icon " + storyIconAnimationId + " in scene");
+					Match.Logger.Write(LogLevel.Warning, "(StartLevelDialog) Couldn't find story icon " + storyIconAnimationId + " in scene");
 				}
 			} else {
 				// A key tier of -1 means the level has no story reward, so only the other cases
@@ -333,7 +334,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 				Root["Tier"].RunAnimation(tournamentReplay ? "BalloonRaceReplay" : "BalloonRace");
 			} else if (CityExtensions.IsMutableCity(city)
 			&& MutableCity.Config != null
-			&& MutableCity.Config.IsWeekendGetaway) {
+			&& city.IsWeekendGetawayCity()) {
 				SetupWeekendGetawayUI();
 			} else {
 				Root["Tier"].RunAnimation("Challenge");
@@ -380,7 +381,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 		protected override string GetCustomRotationAnimation()
 		{
 			if (The.Application.IsPortraitOrientation &&
-				Math.Abs(1f / The.Application.GetLandscapeAspectRatio() - 0.6666) < 0.0001) {
+				Math.Abs(1f / The.Application.LandscapeAspectRatio - 0.6666) < 0.0001) {
 				return "iPhone4SPortrait";
 			}
 			return base.GetCustomRotationAnimation();
@@ -436,7 +437,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 			Root["SONumber"].Text = (soLevelIndex + 1).ToString();
 			Root["Window"].RunAnimation("SO");
 			Root["LVLRotation"].RunAnimation(city.UsingNewLVLRotation() ? "SONew" : "SO");
-			new SecondaryLevelCardControl(Root["CardPic"], city, soLevelIndex, extraLevelDescription, secondaryLevelData, info, true);
+			new SecondaryLevelCardControl(Root["CardPic"], city, soLevelIndex, extraLevelDescription, secondaryLevelData, info);
 
 			if (city.UsingNewLVLRotation()) {
 				((IText)Root["SOLVLNew/SOTitle"]).TextProcessor += (ref string text, Widget widget) => {
@@ -647,7 +648,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 				Root["Limits"].Visible = false;
 			Root["GoalScore"].Text = scoreGoal.Localize();
 			// Pre-level boosters are disabled for bonus levels.
-			preLevelBoostersTracker = new PreLevelBoostersTracker(this, tasks, city, clearTilesGoal, deliverStoneGoal, sendKontagentBoosterPurchaseEvent, onGoldChanged, !bonusLevel, boosterToPresent);
+			preLevelBoostersTracker = new PreLevelBoostersTracker(new StartLevelDialogData { Dialog = this, Root = Root, City = city, LevelIndex = levelIndex, SubLevelIndex = subLevelIndex, ClearTilesGoal = clearTilesGoal, DeliverStoneGoal = deliverStoneGoal, SendDataTrackingBoosterPurchaseEvent = sendKontagentBoosterPurchaseEvent, OnGoldChanged = onGoldChanged, EocTournamentLevel = bonusLevel, BoosterToPresent = boosterToPresent });
 
 			Root["BtnBack"].Clicked = BackButton_Clicked;
 			Root["BtnPlay"].Clicked = () => {
@@ -789,7 +790,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 				s2.Item(tier == 2 ? "Tier 3 (current)" : "Tier 3", () => setTierCheatHandler(2));
 				s2.Item(tier == 3 ? "Tier 3 replay (current)" : "Tier 3 replay", () => setTierCheatHandler(3));
 			}
-			s.Item("Invite Friends - New", () => tasks.Add(The.SocialManager.InviteFriendsViaRequest()));
+			s.Item("Invite Friends - New", () => Root.Tasks.Add(The.SocialManager.InviteFriendsViaRequest()));
 			Toolbox.AddDebugInfoMenu(menu);
 			menu.Show();
 		}
@@ -799,7 +800,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 			foreach (var i in Toolbox.GetEnumValues<BoosterType>()) {
 				Boosters.SetCount(i, 100);
 			}
-			preLevelBoostersTracker.UpdateBoosters(clearTilesGoal, deliverStoneGoal);
+			preLevelBoostersTracker.UpdateBoosters();
 		}
 
 		protected override bool HandleAndroidBackButton()
@@ -822,7 +823,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 		protected override void AfterShow()
 		{
 			base.AfterShow();
-			tasks.Add(ShowTutorialsAndSurpriseReward());
+			Root.Tasks.Add(ShowTutorialsAndSurpriseReward());
 			// The locking frame created in CommonSetup is released only once the show has
 			// finished.
 			locker?.Dispose();
@@ -920,7 +921,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 			var surprise = Root["SurpriseReward"];
 			var info = new TutorialInfo {
 				Text = "[18104]Surprise reward tutorial",
-				SamAnimation = Sam.Animation.Idle,
+				SamAnimation = (TravelMatch.Types.Sam.SamAnimation)Sam.Animation.Idle,
 				Accent = highlight ? TutorialAccent.Target : TutorialAccent.None,
 				CloseMode = TutorialCloseMode.TapAnywhere,
 				CalcTargetPoint = () => surprise.CalcPositionInSpaceOf(The.World),
@@ -987,10 +988,10 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 			if (!Toolbox.IsNetworkAvailable()) {
 				// Without a network connection, a connection alert is shown instead of the "no
 				// video" message.
-				new NoInternetConnectionDialog(city == City.LasVegas);
+				new NoInternetConnectionDialog();
 				return;
 			}
-			new AlertDialog("[6486]No video available at the time.".Localize(), city == City.LasVegas);
+			new AlertDialog("[6486]No video available at the time.".Localize());
 		}
 
 		public override void Close()

@@ -135,7 +135,7 @@ public class StartLevelDialogData
 	public ExtendedLevelIdentity LevelIdentity => new ExtendedLevelIdentity
 	{
 		LevelIdentity = new LevelIdentity(City, LevelIndex, SubLevelIndex),
-		ReefBranch = (City.IsReef() ? The.EventManager.ActualBingo.Gift.CurrentReefBranch : ReefCityMap.ReefBranch.Blue),
+		ReefBranch = (City.IsReef() ? The.EventManager.ActualBingo.Gift.CurrentReefBranch : ReefCityMap.ReefBranch.None),
 		ReskinnableCityId = City.GetReskinnableCityId(),
 		Tier = NormalLevelTier,
 		SoIndex = (So ? SoLevelIndex : (-1))

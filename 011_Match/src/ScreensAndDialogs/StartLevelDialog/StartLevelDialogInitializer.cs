@@ -207,7 +207,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 				return;
 			}
 			if (data.PreLevelBoostersTracker.CiapPopup != null) {
-				data.PreLevelBoostersTracker.CloseCiapPopup();
+				data.PreLevelBoostersTracker.CloseCiapPopup(false);
 				return;
 			}
 			Action action = delegate {
@@ -313,7 +313,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 					{
 						data.Root.Tasks.Add(data.PreLevelBoostersTracker.DisableHighlightAndSelectIfNeccessary);
 					};
-					data.Dialog.ShowTutorialScene(info, data.City, data.EocTournamentLevel ? SamSkin.pp_lp_1_module_boosters_require_sam_placement_1 : ((SamSkin?)SamSkin.speak_booster_gift)).Dialog.RootLayer = 23;
+					data.Dialog.ShowTutorialScene(info, data.City, data.EocTournamentLevel ? SamSkin.EoCTournament : ((SamSkin?)SamSkin.Default)).Dialog.RootLayer = 23;
 					// Input on the dialog is blocked for 0.3 seconds after the suggestion appears.
 					LockingFrame frame = new LockingFrame(data.Root, "CreateBoosterSuggestion", 391);
 					data.Root.Tasks.Add(Task.Delay(0.3f, delegate
@@ -556,7 +556,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 						PositionMode = PositionMode.Bottom,
 						SamAnimation = SamAnimation.Left
 					};
-					yield return ShowAndWaitForTutorialDialog(info2, data.City, SamSkin.speak_booster_gift);
+					yield return ShowAndWaitForTutorialDialog(info2, data.City, SamSkin.Default);
 				}
 			}
 			if (!data.Closed && !TutorialType.RewardedVideo.IsShown() && data.CanPlayVideo && !data.EocTournamentLevel && data.City != City.GummyOlympics) {

@@ -201,7 +201,7 @@ public class CoinsPageController : PageController
         {
             RewardedVideoSlot slot7 = rewardVideoClicked.Value;
             TaskResult<AdvertisementPendingResult> result = new TaskResult<AdvertisementPendingResult>();
-            yield return The.AdvertisementManager.ShowAdvertisementTask(result, AdvertisementLocation.ShopAdCoinPayout, useCustomPendingScreen: true, new DataTracking.LocationStats(rootController.City));
+            yield return The.AdvertisementManager.ShowAdvertisementTask(result, AdvertisementLocation.ShopAdCoinPayout, locationStats: new DataTracking.LocationStats(rootController.City));
             if (result.Value.Rewarded)
             {
                 GameProgress progress = The.Progress;

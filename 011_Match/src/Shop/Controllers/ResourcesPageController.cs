@@ -406,7 +406,7 @@ namespace Match.Shop.Controllers
             data.ArtResources -= slot.ArtCost;
             The.Progress.GemsResources += 1;
             The.ApplicationData.Save();
-            The.Progress.PrepareGreenGemOffer(ThisPage.City);
+            The.Progress.PrepareGreenGemOffer(ThisPage.City, true);
             DataTracking.FireEventResourceTransaction(
                 tc_arti: slot.ArtCost,
                 tc_tech: slot.TechCost,

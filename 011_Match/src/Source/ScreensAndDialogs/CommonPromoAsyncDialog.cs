@@ -14,7 +14,7 @@ namespace Match.Source.ScreensAndDialogs
 		
 		public CommonPromoAsyncDialog(string path, string showAni = "Show",
 			DataTracking.PurchaseLocation purchaseLocation = DataTracking.PurchaseLocation.Promo)
-			: base(path, showAni, purchaseLocation: purchaseLocation, supportFading: true)
+			: base(path, showAni, purchaseLocation: purchaseLocation)
 		{
 			// Loading starts in the base constructor chain, so subclasses must supply
 			// PopupProgress before initialization needs it.

@@ -41,9 +41,12 @@ namespace Match.Testing.Flow
 		/// <summary> Log message </summary>
 		/// <param name="text"> Message </param>
 		/// <param name="write"> If enabled, the message will be written in lime debug output </param>
-		public static void Log(string text, bool write = true)
+		/// <param name="fail"> If enabled, a warning or error in the text marks the run </param>
+		public static void Log(string text, bool write = true, bool fail = true)
 		{
-			CheckTextForWarnings(text);
+			if (fail) {
+				CheckTextForWarnings(text);
+			}
 			if (write) {
 				Logger.Write(text);
 			}

@@ -88,7 +88,9 @@ namespace TravelMatch.Types.Sam
 		Dribbling,
 		ClickLeft,
 		AngryHard,
-		A
+		A,
+		Wrap,
+		Event1Share
 	}
 
 	/// <summary>
@@ -160,6 +162,49 @@ namespace TravelMatch.Types.Sam
 
 		Halloween,
 		IntroHalloween,
-		Easter_2022
+		Easter_2022,
+		GodMode,
+		VestWithPlans,
+		Jack,
+		Cells,
+		TicketMania,
+		TravelMatch_Pirat_HardNight,
+		Fall,
+		Mountainer,
+		MountainerHardMode,
+		SummerCamp,
+		PetMonth,
+		OrientExpress,
+		SweetheartIsland,
+		BackToSchool,
+		Sweetshop,
+		GummyOlympic,
+		GummyOlympics,
+		Aquaventure,
+		ShamrockBeach,
+		Safari,
+		Space,
+		Halloween2020,
+		NewYearsEve,
+		Birhdayz,
+		StorybookRetreat,
+		FestivalOfTHeAncestors,
+		Samsaurus,
+		Ringo,
+		Chibi,
+		MINIMUM,
+		MINIMUM_BALD,
+		MINIMUM_BALD_L,
+		MINIMUM_CAP,
+		MINIMUM_FULL_L,
+		MINIMUM_LUCK,
+		Angry,
+		YellowTow,
+		Map,
+		Event1,
+		Theater,
+		QuestionMark,
+		DEFAULT = Default,
+		Invalid = -1
 	}
 }

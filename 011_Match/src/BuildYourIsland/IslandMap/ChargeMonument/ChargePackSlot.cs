@@ -51,12 +51,12 @@ namespace Match.BuildYourIsland.IslandMap.ChargeMonument
             scoreUpdater.Set(pack.Cost, immediate: true);
             switch (activationType)
             {
-                case MonumentStatueActivationType.Usage:
+                case MonumentStatueActivationType.Active:
                     Root["Description"].AsIText.SetLocalizeArguments(Pack.ChargeUses.ToString());
                     break;
                 // Any activation type other than Usage is shown as a duration in whole or
                 // fractional days, e.g. 36 hours shows "1.5".
-                case MonumentStatueActivationType.Time:
+                case MonumentStatueActivationType.Passive:
                 default:
                     Root["Description"].AsIText.SetLocalizeArguments(Pack.ChargeDuration.TotalDays.ToString());
                     break;

@@ -46,7 +46,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface
 			return IsUnion ? unionPearlCounter : pearlCounter;
 		}
 
-		public WaitPredicate HideUnionCounters(bool showTickets, bool showPearls, bool instant = false)
+		public WaitPredicate HideUnionCounters(bool showTickets = true, bool? showPearls = null, bool instant = false)
 		{
 			// Already separate: the union pair is hidden again, and the separate counters are not
 			// reshown.
@@ -63,7 +63,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface
 			return unionShowHideAni.Hide(instant).ContinueWith(() =>
 				TaskExtensions.WaitAll(
 				showTickets ? ticketCounter.ShowHideAni.Show(instant) : null,
-				showPearls ? pearlCounter.ShowHideAni.Show(instant) : null
+				(showPearls ?? showTickets) ? pearlCounter.ShowHideAni.Show(instant) : null
 				));
 		}
 

@@ -39,7 +39,7 @@ namespace Match.Events.GummyOlympics.IMapInternalsFlow
 					null,
 					null,
 					default,
-					SamSkin.Normal,
+					SamSkin.Default,
 					SamAnimation.Normal);
 			yield return dialog.WaitTillClosed();
 			// Input stays locked while the message fades out, so nothing can be tapped

@@ -30,8 +30,8 @@ namespace Match.Events.VIPAccount.SpinTheWheel
 		private LockingFrame inputLock;
 
 		public EventDialog(Event @event, IMapInternals map) : base(
-			Path.Combine(@event.GetFolderPath(), "Dialog"), Layer: Layer.Dialog, ShowOnStart: false,
-			PurchaseLocation: DataTracking.PurchaseLocation.None, MakeGlobalScreenshot: true, LoadFonts: false) {
+			Path.Combine(@event.GetFolderPath(), "Dialog"), layer: Layer.Dialog,
+			purchaseLocation: DataTracking.PurchaseLocation.None) {
 			this.@event = @event;
 			this.map = map;
 			StartLoading();
@@ -135,7 +135,7 @@ namespace Match.Events.VIPAccount.SpinTheWheel
 				}
 			);
 			button.Clicked += () => {
-				tutorial.Close(animate: false);
+				tutorial.Close(true);
 				button.Layer = layer;
 				TutorialType.VIPAccountSpin.SetAsShown();
 			};
@@ -152,7 +152,7 @@ namespace Match.Events.VIPAccount.SpinTheWheel
 					// stopping; in any other stage a claim is under way and the dialog is left
 					// open. The monitor then stops itself, so this branch runs once.
 					if (SlotMachine.RollingStage is SlotMachineListView.Stage.Idle
-						or SlotMachineListView.Stage.Rolling or SlotMachineListView.Stage.Stopping) {
+						or SlotMachineListView.Stage.Scrolling or SlotMachineListView.Stage.Stopping) {
 						Close();
 					}
 					Root.Tasks.StopByTag(timeLeftMonitoringTaskTag);
@@ -229,7 +229,7 @@ namespace Match.Events.VIPAccount.SpinTheWheel
 
 			void ShowRepurchaseDialogAnimation(TutorialScene scene) {
 				rechargeBtn.RunAnimation("Press").Stopped += () => {
-					rechargeBtn.RunAnimation("Release").Stopped += () => scene.Close(animate: false);
+					rechargeBtn.RunAnimation("Release").Stopped += () => scene.Close(true);
 				};
 			}
 		}

@@ -35,6 +35,8 @@ namespace Match.BuildYourIsland.IslandMap.Interface.ReskinMenu
 		{
 			Tickets,
 			Pearls,
+			Coins,
+			Skies,
 		}
 	}
 }

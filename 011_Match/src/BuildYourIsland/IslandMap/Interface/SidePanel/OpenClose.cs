@@ -126,7 +126,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface.SidePanel
 				// directly.
 				if (duration >= 1.0 / 30.0)
 				{
-					animation.Owner.Owner.RunBlendedAnimation(currentMarker, duration, animation, true);
+					animation.OwnerNode.RunBlendedAnimation(currentMarker.Id, duration, animation.Id, true);
 				}
 				else
 				{

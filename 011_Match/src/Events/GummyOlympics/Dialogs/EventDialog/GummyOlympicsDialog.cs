@@ -600,13 +600,13 @@ namespace Match.Events.GummyOlympics.Dialogs.EventDialog
 
 			levels.tier[0].Add(levelInfo);
 
-			var tracker = new NormalLevelTracker(dialog.City.Value, levels, levelIndex, -1, 0, title: @event.GetLevelTitle(levelIndex), middlewareOnReturn: payload => TransitFromGameScreen(@event, payload));
+			var tracker = new NormalLevelTracker(dialog.City.Value, levels, levelIndex, -1, 0, false, null, forcedLevelTitle: @event.GetLevelTitle(levelIndex), returnCrossfadeTask: payload => TransitFromGameScreen(@event, payload));
 
 			Dialog startLevelDialog = null;
 
 			// The lambda reads startLevelDialog after the assignment has completed, so it receives
 			// the real dialog and not null.
-			startLevelDialog = tracker.ShowStartLevelDialog(() => The.World.Tasks.Add(TransitToGameScreenTask(dialog, tracker, startLevelDialog)));
+			startLevelDialog = tracker.ShowStartLevelDialog(() => The.World.Tasks.Add(TransitToGameScreenTask(dialog, tracker, startLevelDialog)), null, null, null);
 
 			startLevelDialog.OnAfterShow += () =>
 			{
@@ -821,7 +821,7 @@ namespace Match.Events.GummyOlympics.Dialogs.EventDialog
 				{
 					var isUnderTransition = TransitionScreen.IsTransitionRunning();
 
-					var dialog = new ClaimRewards(Match.City.GummyOlympics, payload.Rewards, addShade: false);
+					var dialog = new ClaimRewards(Match.City.GummyOlympics, payload.Rewards);
 
 					dialog.StartLoading();
 					yield return dialog.WaitTillLoaded();

@@ -257,7 +257,7 @@ public class GummyOlympicsDialogUserInterfaceController
 
 	private IEnumerator<object> ShowTrophyInfoDialog(string competition)
 	{
-		GummyOlympicsTrophyInfoDialog trophyInfoDialog = new GummyOlympicsTrophyInfoDialog(dialog.Event, competition, enableBuyTicketButton: true);
+		GummyOlympicsTrophyInfoDialog trophyInfoDialog = new GummyOlympicsTrophyInfoDialog(dialog.Event, competition);
 		trophyInfoDialog.OnAfterShow += delegate
 		{
 			dialog.UnderOtherDialog = true;

@@ -104,7 +104,7 @@ namespace Match.Events.GummyOlympics.Dialogs.TrophyUpgrade
 				DataTracking.FireEventCollectChestBonus(rewards, "obstacle_course_reward", City.GummyOlympics);
 			};
 			
-			var rewardDialog = new GummyOlympicsRewardDialog(rewardsObject, placeholder:"[30925]Gummy Olympics stage reward text placeholder", isSlow:true);
+			var rewardDialog = new GummyOlympicsRewardDialog(rewardsObject, "[30925]Gummy Olympics stage reward text placeholder");
 			rewardDialog.StartLoading();
 			yield return rewardDialog.WaitTillLoaded();
 			rewardDialog.Show("ShowNoUI");

@@ -39,7 +39,7 @@ public class GummyOlympicsCompleteEvent : MapFlowEvent<GummyOlympicsDialog>
             The.ApplicationData.Save();
             DataTracking.FireEventCollectChestBonus(rewards, "obstacle_course_reward", City.GummyOlympics, "", 0, fastenYourSeatbelts: false, 0, 0);
         };
-        GummyOlympicsRewardDialog rewardDialog = new GummyOlympicsRewardDialog(rewardObject, "[30919]Gummy Olympics main reward text placeholder", withTicket: true);
+        GummyOlympicsRewardDialog rewardDialog = new GummyOlympicsRewardDialog(rewardObject, "[30919]Gummy Olympics main reward text placeholder");
         gummyOlympicsDialog.UserInterface.LockButtons();
         rewardDialog.StartLoading();
         yield return rewardDialog.WaitTillLoaded();

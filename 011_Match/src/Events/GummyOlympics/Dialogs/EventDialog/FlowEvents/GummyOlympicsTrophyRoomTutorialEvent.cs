@@ -45,7 +45,7 @@ public class GummyOlympicsTrophyRoomTutorialEvent : MapFlowEvent<GummyOlympicsDi
             {
                 // Tapping the accent closes the tutorial and creates the trophy room dialog, which
                 // is then awaited below.
-                scene?.Close(takeScreenshot: false);
+                scene?.Close();
                 trophyRoomDialog = new GummyOlympicsTrophyRoomDialog(@event);
             }
         };

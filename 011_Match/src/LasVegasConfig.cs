@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+
+namespace Match
+{
+	/// <summary>
+	/// Casino settings of Las Vegas (bets, jackpot, build states of the casinos, casino-book missions),
+	/// read by the generic config loader.
+	/// </summary>
+	public class LasVegasConfig
+	{
+		public class MissionRewardSettings
+		{
+			public int Vouchers;
+			public int GoldEquivalent;
+			public float CoinPercentage;
+			public List<ChestBonusType> RewardTypes = new List<ChestBonusType>();
+		}
+
+		/// <summary>One per casino; LasVegasKBBuildState.Available (4) means open.</summary>
+		public List<int> KBBuildStates = new List<int>();
+		public int[] KB00Bets = new int[0];
+		public int KB00MaxBet;
+		public float KB00JackPotBaseSumPart;
+		/// <summary>Share of each won challenge's prize added to the jackpot, one per challenge.</summary>
+		public List<float> KB00JackPotPrizeRates = new List<float>();
+		public int InfinityLivesRewardDurationSeconds;
+		public int LVSlotMachineRewardJackPot;
+		/// <summary>Rewards of a watched cinema video, each with its weight in RewardedVideoCinemaWeights.</summary>
+		public List<ChestBonusConfig> RewardedVideoCinemaRewards = new List<ChestBonusConfig>();
+		public List<float> RewardedVideoCinemaWeights = new List<float>();
+		/// <summary>Per casino, per mission: the targets of the three stars.</summary>
+		public List<List<int[]>> MissionsTotals = new List<List<int[]>>();
+		/// <summary>Per mission, per star.</summary>
+		public List<List<MissionRewardSettings>> MissionRewards = new List<List<MissionRewardSettings>>();
+
+		/// <summary>Fair odds: a challenge won at rate r pays 1/r times the bet.</summary>
+		public float KBPrizeToBetRatio(float winRate)
+		{
+			return 1f / winRate;
+		}
+
+		public List<int[]> CasinoBookMissionsTotals(int kbIdx)
+		{
+			return MissionsTotals[kbIdx];
+		}
+
+		public MissionRewardSettings CasinoBookMissionSettings(int missionIdx, int starCount)
+		{
+			return MissionRewards[missionIdx][starCount];
+		}
+	}
+}
