@@ -473,6 +473,17 @@ namespace Match
 		private GlobalMap preloadedScreen;
 
 		bool gdprShown = false;
+
+		// The policy dialog's listener on Android: as on iOS, its closing releases the startup wait.
+		public class GDPRPolicyListener : Java.Lang.Object, Com.Dalrivel.Belvadex.LorvozaGdpr.ILorvozaPolicyListener
+		{
+			public void WillShowPolicies() => Logger.Write("Policy controls ready to show.");
+			public void OnPoliciesCompleted()
+			{
+				Logger.Write("Policy Controls Shown.");
+				Instance.gdprShown = true;
+			}
+		}
 		bool attShowing = false;
 		private NSObject attCloseNotificationObserver;
 
@@ -931,6 +942,20 @@ namespace Match
 
 		public void ReloadLocalizationDictionary(string baseName) =>
 			Lime.Localization.Dictionary = ReadLocalizationDictionaryAsync(CancellationToken.None, true, baseName).Result;
+
+		/// <summary>Merges the dictionary read from the stream into the current one; counts new or changed entries.</summary>
+		public void ApplyDictionary(Stream stream, out int changesCount)
+		{
+			var dict = new LocalizationDictionary();
+			LocalizationDictionaryTextSerializerAsync.ReadAsync(dict, stream, CancellationToken.None).Wait();
+			changesCount = 0;
+			foreach (var entry in dict) {
+				if (!Lime.Localization.Dictionary.TryGetValue(entry.Key, out var text) || text != entry.Value) {
+					changesCount++;
+					Lime.Localization.Dictionary[entry.Key] = entry.Value;
+				}
+			}
+		}
 
 		public IEnumerator<object> ReloadLocalizationDictionaryTask(string baseName = "Dictionary")
 		{

@@ -21,6 +21,10 @@ namespace Match
         private Dictionary<AvatarsConfig.AvatarElementCategory, Func<AvatarElementModel, bool>> categoryFilters;
         public static int UnseenAvatarElementsCount;
 
+        /// <summary>The passport picker's avatars: one per city that has a picture.</summary>
+        public static IEnumerable<Passport.Avatar> AllAvatars =>
+            Enum.GetValues<City>().Distinct().Where(c => c.GetAvatarPath() != null).Select(c => new Passport.Avatar(c));
+
         [UsedImplicitly]
         public AvatarLibrary(AvatarsConfig avatarsConfig)
         {

@@ -154,6 +154,8 @@ namespace Match
 		[ProtoMember(38)]
 		public bool BoatArrivalHandled = true;
 
+		public bool HighlightArrivedBoat;
+
 		[YuzuMember]
 		[ProtoMember(39)]
 		public DateTime UnlockedUntil = DateTime.MinValue;

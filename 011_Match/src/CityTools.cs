@@ -731,7 +731,7 @@ namespace Match
 		}
 	}
 
-	internal static class DelegateExtensions
+	public static class DelegateExtensions
 	{
 		public static void SafeInvoke(this Action handler)
 		{

@@ -99,7 +99,7 @@ namespace Match
 
 		private static string GetOrangeCommandLineFlagsFilePath()
 		{
-			var dataDir = System.IO.Path.Combine(Lime.Environment.GetDataDirectory("Hot Lava Games", "World Saga Orange Plugin", "0.1"), "config.xml");
+			var dataDir = System.IO.Path.Combine(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "Hot Lava Games", "World Saga Orange Plugin", "0.1"), "config.xml");
 			return dataDir;
 		}
 	}

@@ -130,6 +130,24 @@ namespace Match
 			FireEvent("economy", kind, subject ?? "", action, amount, new StandardStats(), new LocationStats(city, level, tier),
 				new UserStats(), new BalanceStats(city), new FlagStats());
 
+		/// <summary>A trade: the first eight amounts are spent (gold, gems, art, tech, science, vouchers, tickets, pearls), the next eight gained.</summary>
+		public static void FireEventResourceTransaction(int gold = 0, int gems = 0, int tc_arti = 0, int tc_tech = 0, int tc_scie = 0, int vouchers = 0,
+			int tickets = 0, int pearls = 0, int tc_money = 0, int tc_drill = 0, int art = 0, int tech = 0, int science = 0, int goldenTickets = 0,
+			int silverTickets = 0, int other = 0, string _purchase_reason = "", City? _purchase_location_city = null, string level = "", int tier = 0,
+			bool surprise = false, bool iap = false, int boardHash = 0, int attempt = 0, LocationStats locationStats = null)
+		{
+			var names = new[] { "gold", "gems", "art", "tech", "science", "vouchers", "tickets", "pearls", "golden_tickets", "silver_tickets", "other" };
+			var amounts = new[] { gold, gems, tc_arti, tc_tech, tc_scie, vouchers, tickets, pearls, tc_money, tc_drill, art, tech, science, goldenTickets,
+				silverTickets, other };
+			for (int i = 0; i < amounts.Length; i++) {
+				if (amounts[i] != 0) {
+					FireEvent("economy", names[i < 8 ? i : i < 13 ? i - 8 : i - 5], _purchase_reason ?? "", i < 8 ? "spend" : "collect", amounts[i],
+						new StandardStats(), locationStats ?? new LocationStats(_purchase_location_city, level, tier), new UserStats(),
+						new BalanceStats(_purchase_location_city), new FlagStats());
+				}
+			}
+		}
+
 		public static void FireEventSpendGold(int amount, string subject, City? city = null, string level = "", int tier = 0) =>
 			FireEconomyEvent("spend", "gold", amount, subject, city, level, tier);
 

@@ -36,6 +36,7 @@ namespace Match
         public Match.Events.ConversionOffersEvent ConversionOffers;
         public MagicHat MagicHat;
         public Match.Events.TravelPass.TravelPassEvent TravelPass;
+        public TutorialOld TutorialOld = new TutorialOld();
 
         /// <summary>
         /// Created on first access. Initialize must still be called before Events or any event

@@ -130,42 +130,20 @@ namespace Match
         {
             void Act()
             {
-                var shop = new Shop(new ShopBuildParams
-                {
-                    ShowStarterPackPage = shopComponent.OpenStarterPackPage,
-                    ShopPage = page,
-                    ActShowStarterPackPage = The.Application.StarterPackActive
-                });
-
-                // This is a one-shot request. It is cleared once consumed so the next shop opening
-                // does not jump to the starter pack page again.
-                shopComponent.OpenStarterPackPage = false;
-
-                shop.AfterHide = shopComponent.OnShopHide;
-                // The tutorial flag is lowered only while the shop is added and then restored, so
-                // progress still reports the tutorial afterwards. If Dialogs.Add throws, the flag
-                // stays false.
+                var shop = new ShopBuilder().SetRequestedPage(page);
+                // The tutorial flag is lowered only while the shop is built and then restored, so
+                // progress still reports the tutorial afterwards. If Build throws, the flag stays
+                // false.
                 if (The.Progress.IsTutorial)
                 {
                     The.Progress.IsTutorial = false;
-                    Dialogs.Add(shop);
+                    shop.Build();
                     The.Progress.IsTutorial = true;
                 }
                 else
                 {
-                    Dialogs.Add(shop);
+                    shop.Build();
                 }
-
-                shopComponent.OnShopShow();
-
-                ShopOfferCore.UpdateShowShopFlags();
-                ShopOfferCore.UpdateCanShowAdditionallyFlags();
-                ShopOfferCore.UpdateAdditionallyShowedFlags();
-                Logger.Write($"showAdditionallyFlags ShowStarterPack: {The.Progress.StarterPack.CanShowAdditionally}");
-                Logger.Write($"showAdditionallyFlags ShowSafetyNet: {The.Progress.SafetyNet.CanShowAdditionally}");
-                Logger.Write($"showAdditionallyFlags ShowVIP: {The.Progress.VIPProgram.CanShowAdditionally}");
-                Logger.Write($"showAdditionallyFlags ShowBeachGetaway: {The.Progress.IsEventfulDay() && The.Progress.BeachGetaway.CanShowAdditionally}");
-                Logger.Write($"showAdditionallyFlags ShowWeekendGetaway: {The.Progress.WeekendGetaway.CanShowAdditionally}");
             }
 
             ShopBuilder.CheckIfReadyAndContinue(Act);

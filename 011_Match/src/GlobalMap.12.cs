@@ -267,8 +267,8 @@ namespace Match
 
 		private void SetupTrialLifeLifterTasks()
 		{
-			Root.Tasks.Add(TrackTrialLifeDiscountEndingTask);
-			Root.Tasks.Add(TrialLifeLifterEndingEvent);
+			Root.Tasks.Add(LifeLifterTask);
+			Root.Tasks.Add(ActivateTrialLifeLifterHandler);
 			Root.Tasks.Add(TrackTrialLifeLifterLivesAnimationTask);
 		}
 		

@@ -9,9 +9,9 @@ namespace Match
 {
     public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
     {
-        public GlobalMap()
+        public GlobalMap() : this(false)
         {
-            TrialLifeLifter.Expiration.ExpiringEvent @event = The.Progress.TrialLifeLifterEvent;
+            TrialLifeLifter.TrialLifeLifter @event = The.EventManager.TrialLifeLifter;
             IEnumerator<object> ShowExpirationDialogTask()
             {
                 @event.Progress.LastTimeShown = TimeServer.GetTime(false);
@@ -29,9 +29,9 @@ namespace Match
         /// </summary>
         private void EnableBuyIslandCache(bool enabled, CityInfo cityInfo)
         {
-            DLCBundle bundle = The.Downloader.GetBundle(CityExtensions.GetString(cityInfo.City));
-            bool temporallyUnlocked = cityInfo.Unlock.TemporallyUnlocked;
-            Lime.Widget btnDownloadCache = GetIslandWidgetByCity(cityInfo.City, "BtnDownload");
+            DLCBundle bundle = cityInfo.GetBundle();
+            bool temporallyUnlocked = !AllCitiesAreUnlocked && !cityInfo.City.IsUnlockedInFlow(The.Progress) && !The.Progress.GetCityData(cityInfo.City).UnlockedUntil.Permanently();
+            Lime.Widget btnDownloadCache = FindCitySlot(cityInfo)["BtnDownload"];
             btnDownloadCache.RunAnimation(enabled
                 ? "Visible"
                 : "Hidden");
@@ -226,6 +226,8 @@ namespace Match
 
             boat.slot.Updating += UpdateArrival;
             boat.slot["BtnUnload"].Clicked += AcceleratingResourceBoat;
+            boat.slot["BtnSkip"].Clicked += ShowSkipBoatDialog;
+            boat.slot["BtnMovie"].Clicked += WatchAdForBoat;
         }
 
         private IEnumerator<object> RunMinigameTask()
@@ -318,7 +320,7 @@ namespace Match
                 };
 
                 const TravelMatch.Types.Sam.SamSkin samSkin = TravelMatch.Types.Sam.SamSkin.MiniGame;
-                Scene tutorial = ShowTutorialScene(minigameTutorialInfo, null, samSkin, null);
+                var tutorial = ShowTutorialScene(minigameTutorialInfo, null, samSkin, null);
                 // Input is locked for 0.4 seconds so the first tutorial bubble cannot be clicked
                 // away by accident.
                 using (new LockingFrame(The.World, "IslandMiniGameTask", 397))
@@ -399,6 +401,26 @@ namespace Match
                 // The flag is cleared again in case the tutorial closed without Play being
                 // pressed.
                 The.EventManager.BuildYourIsland.Progress.NeedSelectIslandOnGlobe = false;
+
+                // Keeps the finisher's pin elements over the island pin while the globe turns.
+                IEnumerator<object> PinElementsAnimationTask()
+                {
+                    while (true)
+                    {
+                        finisherScene["PinElements"].Position = GetModelNodeScreenPosition(islandPin, finisherScene);
+                        yield return null;
+                    }
+                }
+
+                void CinematicOffCustomAction() => miniGame.CinematicShowHideAni.Hide(false);
+
+                void ShowPinHighlight() => miniGame.PinHighlightShowHideAni.Show(false);
+
+                void ShowPinBuilding(Match.BuildYourIsland.BuildYourIsland island, Widget scene)
+                {
+                    islandPin.Visible = true;
+                    islandPin.Opaque = true;
+                }
             }
         }
     }

@@ -9,7 +9,6 @@ using static Match.Debug;
 using Match.PuzzleEvent;
 using TravelMatch.Types;
 using TravelMatch.Types.Sam;
-using PostLostHandler = Match.TrialLifeLifter.PostLostHandler;
 
 namespace Match
 {
@@ -138,7 +137,7 @@ namespace Match
 			((IText)cityPlayGroup["Tip"]["Tip"]).OverflowMode = TextOverflowMode.ShrinkToFit;
 			((IText)cityPlayGroup["Tip"]["TipCS"]).OverflowMode = TextOverflowMode.ShrinkToFit;
 			((IText)cityPlayGroup["CityName"]).OverflowMode = TextOverflowMode.ShrinkToFit;
-			((IText)cityPlayGroup["CityName"]).TextProcessor += text => Toolbox.UpperCaseTextProcessor(text, Match.Localization.LanguageExt.NoEfigsCountries);
+			((IText)cityPlayGroup["CityName"]).TextProcessor += (ref string text, Widget w) => text = Toolbox.UpperCaseTextProcessor(text, LanguageExt.NoEfigsCountries);
 			cityPlayGroup["Promo"].RunAnimation("None");
 
 			if (showPlaygroupImmediately)
@@ -221,22 +220,12 @@ namespace Match
 
 				// Play stays disabled while a download is being cancelled, so a second tap can't
 				// restart it mid-cancel.
-				cityPlayGroup["BtnPlay"].AsButton().Enabled = !(bundle != null && bundle.DownloadCancelling);
+				cityPlayGroup["BtnPlay"].AsButton.Enabled = !(bundle != null && bundle.DownloadCancelling);
 				cityPlayGroup["BtnPlay"][PlayIcoName].RunAnimation(isDownloading ? "Pause" : "Play");
 				// With no bundle or unknown progress the bar reads 100.
 				SetDownloadProgressInCityInfoPopup((bundle != null && bundle.ProgressKnown) ? bundle.Progress : 100);
 
-				cityPlayGroup["BtnPlay"].Clicked = () =>
-				{
-					// The map is dismissed only while it still has a running owner; the city opens
-					// through the panel's tasks either way.
-					if (Owner != null && Owner.IsRunning)
-					{
-						Toolbox.Disappear(this, -1, BlockingOptions.OptionsBlockingIfNoNextDialog);
-					}
-
-					cityInfoPopup.Tasks.AddTask(OpenCity(cityInfo));
-				};
+				cityPlayGroup["BtnPlay"].Clicked = () => PlayCity(cityInfo);
 			}
 			else
 			{
@@ -250,15 +239,7 @@ namespace Match
 					{
 						cityPlayGroup["CityPlay"].RunAnimation("Vacation");
 
-						cityPlayGroup["BtnGoTravel"].Clicked = () =>
-						{
-							if (Owner != null && Owner.IsRunning)
-							{
-								Toolbox.Disappear(this, -1, BlockingOptions.OptionsBlockingIfNoNextDialog);
-							}
-
-							cityInfoPopup.Tasks.AddTask(GoVacation(cityInfo));
-						};
+						cityPlayGroup["BtnGoTravel"].Clicked = () => GotoTravelClicked(cityInfo);
 					}
 					else
 					{
@@ -271,10 +252,7 @@ namespace Match
 
 						cityPlayGroup["CityPlay"].RunAnimation("Locked");
 
-						cityPlayGroup["BtnUseTravelVouchers"].Clicked = () =>
-						{
-							cityInfoPopup.Tasks.AddTask(UseTravelVouchers(cityInfo));
-						};
+						cityPlayGroup["BtnUseTravelVouchers"].Clicked = () => UseVouchersClicked(cityInfo);
 					}
 				}
 				else
@@ -354,21 +332,16 @@ namespace Match
 			{
 				var badge = badgeManager?.Badges
 					.OfType<PuzzleCityBadge>()
-					.FirstOrDefault(bdg => bdg.Placeholder.City == city);
+					.FirstOrDefault(bdg => bdg.City == city);
 				var puzzleDialog = new PuzzleOfferDialog(city, PuzzleOfferDialog.Type.Prolongation);
 				puzzleDialog.OnPurchase += time =>
 				{
-					// The decoration is placed only once, even if more than one purchase fires.
-					if (badge != null && !badge.Placed)
+					if (badge != null)
 					{
-						MovePuzzleDecorationToInventory();
-						badge.Place();
-						UpdateBadgeCounterOnSummaryButton(true);
+						badge.ProlongationTime = time;
+						badge.IncreaseTime();
 					}
-
-					_ = ShowMapHelperAsync(GlobalMapMessages.PuzzleProlongation);
 				};
-				puzzleDialog.Closed += () => Toolbox.DelayedAction(undefined: null, () => _ = ShowPuzzleMessageIfVisible(GlobalMapMessages.PuzzleShowAgain, PuzzleMessagePlacement.IslandCityUnlock));
 				dialog = puzzleDialog;
 			}
 			else
@@ -385,13 +358,13 @@ namespace Match
 		// workaround to use IEnumerator<object> instead of IEnumerator, see https://youtrack.jetbrains.com/issue/RIDER-22791
 		public IEnumerator<object> LifeLifterTask()
 		{
-			yield return Task.WaitWhile(() => Dialog != null);
+			yield return Task.WaitWhile(() => !IsTopDialog());
 
-			Match.TrialLifeLifter.TrialLifeLifter @event = The.EventManager.TrialLifeLifter;
+			TrialLifeLifter.TrialLifeLifter @event = The.EventManager.TrialLifeLifter;
 
 			while (true)
 			{
-				yield return Task.WaitWhile(() => Dialog != null);
+				yield return Task.WaitWhile(() => !IsTopDialog());
 
 				UnlockRange? range = @event.Progress.UnlockRange;
 				DateTime now = TimeServer.GetTime();
@@ -399,7 +372,7 @@ namespace Match
 				// if the mode isn't after-event, or if the sale duration is zero; keep polling.
 				if (range == null ||
 				    @event.Progress.AfterEventDiscountEndedHandled ||
-				    @event.Config.DiscountMode != Match.TrialLifeLifter.TrialLifeLifter.Discount.DiscountMode.AfterEvent ||
+				    @event.Config.DiscountMode != TrialLifeLifter.TrialLifeLifter.Discount.DiscountMode.AfterEvent ||
 				    @event.Config.ExpirationSaleDuration.TotalSeconds == 0.0)
 				{
 					yield return null;
@@ -437,7 +410,8 @@ namespace Match
 
 			IEnumerator<object> HandlePostLostDialog()
 			{
-				yield return new PostLostHandler(this, @event).GetHandler();
+				yield return new TrialLifeLifter.TrialLifeLifter.ExpirationDialog().WaitForDisappear();
+				@event.Progress.AfterEventDiscountEndedHandled = true;
 			}
 		}
 
@@ -448,13 +422,13 @@ namespace Match
 		/// </summary>
 		public IEnumerator<object> ActivateTrialLifeLifterHandler()
 		{
-			yield return Task.WaitWhile(() => Dialog != null || !TaskbarAvailable);
+			yield return Task.WaitWhile(() => !IsTopDialog() || !allowToShowDialogs);
 
-			Match.TrialLifeLifter.TrialLifeLifter @event = The.EventManager.TrialLifeLifter;
+			TrialLifeLifter.TrialLifeLifter @event = The.EventManager.TrialLifeLifter;
 
 			while (true)
 			{
-				yield return Task.WaitWhile(() => Dialog != null);
+				yield return Task.WaitWhile(() => !IsTopDialog());
 
 				UnlockRange? range = @event.Progress.UnlockRange;
 				DateTime now = TimeServer.GetTime();
@@ -473,7 +447,8 @@ namespace Match
 
 			IEnumerator<object> ShowTrialEndedDialog()
 			{
-				yield return new ActivateMessageDialog(this, @event).Handler();
+				yield return new TrialLifeLifter.TrialLifeLifter.ExpirationDialog().WaitForDisappear();
+				@event.Progress.TrialEndedHandled = true;
 			}
 		}
 	}

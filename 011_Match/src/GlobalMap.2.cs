@@ -503,7 +503,7 @@ namespace Match
 			boat.slot["From"].Text = "[909]<s>From:</s> {0}".Localize(boat.cityFrom.GetLocalizationName());
 			boat.slot["To"].Text = "[1277]<s>To:</s>".Localize() + " " + boat.cityTo.GetLocalizationName();
 
-			boat.slot["BtnUnload"].Clicked += () => UnloadBoat(boat);
+			SetupBoatSlot(boat, sidePanelWidget);
 			boat.slot.Find<Button>("BtnGotoCity").Clicked = () => {
 					boatListView.ScrollToItem(selectedCitySlot);
 					SelectCity(GetCitySlotData(selectedCitySlot).CityInfo, true);
@@ -525,25 +525,6 @@ namespace Match
 							HighlightResourcesTab();
 						}
 					};
-
-				boat.slot["BtnSkip"].Clicked += () => {
-						var allArrivedSpeedUps = The.Inventory[new ItemType("BoatArrival")];
-						// Uses an owned speed-up item when there is one; otherwise it opens a sale
-						// for one.
-						if (allArrivedSpeedUps.Length > 0) {
-							allArrivedSpeedUps.First().Use(BadgeManager);
-						} else {
-							var item = new PurchaseService(The.Balance.Purchases).CreateItemByName("BoatArrival");
-							var dialogPromo = new SpecialSaleShop(item);
-							dialogPromo.InThisDialog(dialog => {
-									boatListView.ScrollToItem(selectedCitySlot);
-								});
-						}
-					};
-
-				boat.slot["BtnMovie"].Clicked += () => {
-						Match.ScreensAndDialogs.BoatSendingMovieDialog.ShowOnMap(boat.cityFrom, this);
-					};
 			}
 			var cityData = The.Progress.GetCityData(boat.cityFrom);
 			if (cityData.BoatSentResourceType == ResourceBuildingType.Industrial) {
@@ -556,6 +537,34 @@ namespace Match
 			// The clone is unlinked from the template's parent before it goes into the list view.
 			boat.slot.Unlink();
 			boatListView.Add(boat.slot);
+		}
+
+		private void HighlightArrivedBoat()
+		{
+			if (!sidePanelFlashing) {
+				sidePanel["SidePanelButton"]["Highlight"].RunAnimation("Start");
+				sidePanelFlashing = true;
+			}
+		}
+
+		private void HighlightResourcesTab()
+		{
+			if (activeSidePanelPage != SidePanelPage.BoatList) {
+				sidePanel["BtnResCargoPage/Highlight"].RunAnimation("Start");
+			}
+		}
+
+		/// <summary>A first tap on a slot not selected or not yet centered selects its city; the next opens its info popup.</summary>
+		private void SetupCityInfoPopupForCitySlot(CityInfo cityInfo, bool unlockedByPromo, Widget slot)
+		{
+			if (closing) {
+				return;
+			}
+			if (selectedCitySlot != slot || !selectedCityCentered) {
+				SelectCity(cityInfo, false, false, true);
+			} else if (!cityInfoPopupShown) {
+				Root.Tasks.Add(ShowCityInfoPopup(cityInfo));
+			}
 		}
 
 		private bool UpdateBoatArrivalTime(Boat boat, bool immediateCompletionAnim)

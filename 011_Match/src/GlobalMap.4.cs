@@ -199,7 +199,7 @@ namespace Match
 
 		private void ProgressUpdated(bool manual)
 		{
-			Reopen(unloadUnityGame: true);
+			Reopen(true);
 		}
 
 		private IEnumerator<object> PinchZoomTask()

@@ -7,7 +7,7 @@ using Match.BuildYourIsland;
 using Match.Tutorial;
 using Match.Events;
 using Match.Social;
-using BingoEvent = Match.Bingo.Bingo;
+using BingoEvent = Match.Bingo;
 using static Match.Bingo;
 using static Match.BuildingRush;
 using Match.Tournament;
@@ -20,11 +20,8 @@ using static Match.LiveOpsLite.LiveOpsLite;
 using Match.Events.VIPAccount.IAP;
 using Match.Events.VIPAccount.SpinTheWheel;
 using Match.Components;
-using IPurchaseRestorer = TravelMatch.IPurchaseRestorer;
-using ConversionOffers = Match.BuildYourIsland.SpecialOffer.ConversionOffers;
 using Match.Events.GummyOlympics;
 using static Match.Backpack;
-using TrialLifeLifter = TrialLifeLifter.TrialLifeLifter;
 using TicketMania = Match.BuildYourIsland.TicketMania.TicketMania;
 using Match.BuildYourIsland.TicketMania;
 
@@ -35,22 +32,18 @@ using SeasonalSpecialOfferPopup = Match.BuildYourIsland.SeasonalSpecialOffer.Sea
 using DecorativeEventMultiplierPopup = Match.DecorativeEvents.DecorativeEvent.DecorativeEventMultiplierPopup;
 using DecorativeEventPopup = Match.DecorativeEvents.DecorativeEvent.DecorativeEventPopup;
 using DecorativeEventEndedPopup = Match.DecorativeEvents.DecorativeEvent.DecorativeEventEndedPopup;
-using DecorativeEventMessagePopup = Match.DecorativeEvents.DecorativeEvent.DecorativeEventMessagePopup;
 using DecorativeEventLiteMultiplierPopup = Match.DecorativeEventsLite.DecorativeEventLite.DecorativeEventLiteMultiplierPopup;
 using DecorativeEventLitePopup = Match.DecorativeEventsLite.DecorativeEventLite.DecorativeEventLitePopup;
 using DecorativeEventLiteEndedPopup = Match.DecorativeEventsLite.DecorativeEventLite.DecorativeEventLiteEndedPopup;
-using DecorativeEventLiteMessagePopup = Match.DecorativeEventsLite.DecorativeEventLite.DecorativeEventLiteMessagePopup;
-using LiveOpsLite = Match.LiveOpsLite.LiveOpsLite.LiveOpsLite;
 using LiveOpsLitePopup = Match.LiveOpsLite.LiveOpsLite.LiveOpsLitePopup;
-using Badge = Match.Flow.Badges.Badge;
+using Badge = Match.Badge;
 using EoCTournamentPromoPopup = Match.Tournament.EoCTournamentPromoPopup;
 using TimeTrialEventPopup = Match.Events.TimeTrialEventPopup;
 using TimeTrialEventBadge = Match.Events.TimeTrialEventBadge;
-using Bingo = Match.Bingo.Bingo;
+using Bingo = Match.Bingo;
 using EoCTournamentBadge = Match.Tournament.EoCTournamentBadge;
 using BingoBadge = Match.Bingo.BingoBadge;
 using Popup = Match.BuildYourIsland.StarterPack.Popup;
-using LiveOpsLiteMessagePopup = Match.LiveOpsLite.LiveOpsLite.MessagePopup;
 
 namespace Match
 {
@@ -64,7 +57,7 @@ namespace Match
 			PopupManager = new PopupManager(() => !closing && IsShown && !UpdateForcer.IsGameLocked);
 
 			City currentCity = The.Progress.GetCurrentCity();
-			PopupManager.AddPopup(new Popup(The.EventManager.BuildYourIsland.StarterPack));
+			PopupManager.AddPopup(new Match.BuildYourIsland.StarterPack.Popup(The.EventManager.BuildYourIsland.StarterPack));
 			PopupManager.AddPopup(new Match.BuildYourIsland.SpecialOffer.Popup(The.EventManager.BuildYourIsland.SpecialOffer));
 			foreach (Match.BuildYourIsland.MonumentStatueIAP.MonumentStatueIAP monumentStatueIAP in The.EventManager.BuildYourIsland.MonumentStatueIAPs)
 			{
@@ -81,7 +74,7 @@ namespace Match
 				}
 			});
 
-			BingoPopup bingo = new BingoPopup(Root, The.EventManager.ActualBingo);
+			BingoPopup bingo = new BingoPopup(Root, The.EventManager.ActualBingo, null);
 			PopupManager.AddPopup(bingo);
 			PopupManager.AddPopup(new GameroomDeprecationPopup());
 
@@ -181,10 +174,10 @@ namespace Match
 			var communityGoalPopup = new Match.CommunityGoal.CommunityGoalPopup();
 			PopupManager.AddPopup(communityGoalPopup);
 
-			var marbleEventPopup = new Match.MarbleEvents.MarbleEvent.MarbleEventPopup(null, The.EventManager.MarbleEvent);
+			var marbleEventPopup = new Match.MarbleEvent.MarbleEventPopup(null, The.EventManager.MarbleEvent);
 			PopupManager.AddPopup(marbleEventPopup);
 
-			var marbleEventEndedPopup = new Match.MarbleEvents.MarbleEvent.MarbleEventEndedPopup(The.EventManager.MarbleEvent);
+			var marbleEventEndedPopup = new Match.MarbleEvent.MarbleEventEndedPopup(The.EventManager.MarbleEvent);
 			PopupManager.AddPopup(marbleEventEndedPopup);
 
 			var decorativeEventPopup = new DecorativeEventPopup(this, The.EventManager.DecorativeEvent, () => 
@@ -223,7 +216,7 @@ namespace Match
 			var decorativeEventLiteMultiplierPopup = new DecorativeEventLiteMultiplierPopup(The.EventManager.DecorativeEventLite);
 			PopupManager.AddPopup(decorativeEventLiteMultiplierPopup);
 
-			var trialLifeLifter = new TrialLifeLifter.Popup(The.EventManager.TrialLifeLifter, () => 
+			var trialLifeLifter = new TrialLifeLifter.TrialLifeLifter.Popup(The.EventManager.TrialLifeLifter, () => 
 			{
 				// Lives are refreshed only when LimitLives reports a change, so the counter and
 				// event behaviour stay in sync with stored progress.
@@ -388,7 +381,7 @@ public IEnumerator<object> PassportTransitTask(Match.Passport.IPageSelectionStra
 				}
 			});
 
-			var starterPackBadge = new Popups.StarterPackBadge();
+			var starterPackBadge = new StarterPackBadge();
 
 			var cityBadges = InitEventCityBadges();
 
@@ -499,7 +492,7 @@ public IEnumerator<object> PassportTransitTask(Match.Passport.IPageSelectionStra
 			cityBadges.AddRange(puzzlesCityBadges);
 
 			var communityGoalBadge = new Match.CommunityGoal.Badge();
-			var marbleEventBadge = new Match.MarbleEvents.MarbleEvent.Badge(this, The.EventManager.MarbleEvent)
+			var marbleEventBadge = new Match.MarbleEvent.Badge(this, The.EventManager.MarbleEvent)
 			{
 				ForceShowImmediately = true
 			};
@@ -648,7 +641,7 @@ public IEnumerator<object> PassportTransitTask(Match.Passport.IPageSelectionStra
 			// Extra lives badges are added per configured event, so the count of feedback badges
 			// grows with the number of ExtraLives entries, for example three entries give seven
 			// badges.
-			var feedbackBadges = new List<Match.Flow.Badges.Badge>() {
+			var feedbackBadges = new List<Badge>() {
 				backpackBadge,
 				marathonBadge,
 				liveOpsLiteBadge
@@ -657,7 +650,7 @@ public IEnumerator<object> PassportTransitTask(Match.Passport.IPageSelectionStra
 			{
 				feedbackBadges.Add(new Match.ExtraLives.Badge(extraLives));
 			}
-			feedbackBadges.Add(new TrialLifeLifter.Badge(The.EventManager.TrialLifeLifter));
+			feedbackBadges.Add(new TrialLifeLifter.TrialLifeLifter.Badge(The.EventManager.TrialLifeLifter));
 			feedbackBadges.Add(ticketManiaBadge);
 
 			// The order of entries is the order badges are handed to the manager; inside each time

@@ -748,18 +748,18 @@ namespace Match
             {
                 Widget cityPlayGroup = cityPlayGroupImpl.DeepCloneFast().AsWidget;
                 ((IText)cityPlayGroup["CityName"]).OverflowMode = TextOverflowMode.Minify;
-                ((IText)cityPlayGroup["CityName"]).TextProcessor += delegate (int i, string s)
+                ((IText)cityPlayGroup["CityName"]).TextProcessor += delegate (ref string s, Widget w)
                 {
                     // Both placeholders get identical text, and "${index}" is left for later
                     // processing.
-                    string value = cityInfo.GetName() + ": part ${index}";
-                    string value2 = cityInfo.GetName() + ": part ${index}";
-                    return s.Replace("${count}", value).Replace("${allCount}", value2);
+                    string value = cityInfo.GetLocalizedName() + ": part ${index}";
+                    string value2 = cityInfo.GetLocalizedName() + ": part ${index}";
+                    s = s.Replace("${count}", value).Replace("${allCount}", value2);
                 };
                 cityPlayGroup["CityPlay"].RunAnimation("CityName");
                 cityPlayGroup["ArrowsGroup"].Visible = false;
                 cityPlayGroup.AddToNode(Root["Ui"] as Widget);
-                Task task = Root.Tasks.Add(PlayGroupControlTask(cityPlayGroup, cityInfo, isClone: true, offset));
+                Task task = Root.Tasks.Add(PlayGroupControlTask(cityPlayGroup, cityInfo, intro: true, offset));
                 // Sydney's intro task runs, but it is not returned, so callers waiting on the list
                 // do not wait for it.
                 if (cityInfo.SafeId != "Sydney")

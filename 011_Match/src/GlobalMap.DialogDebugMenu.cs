@@ -91,13 +91,7 @@ namespace Match
 				// one; the old map's parent and child index are captured first so the new root
 				// lands in the same slot.
 				var globalMap = GlobalMap.Create(
-					forceDisableLimitedCities: false,
-					forceDisableCityList: true,
-					forceDisablePlayLogic: false,
-					shouldCloseLoader: false,
-					needShowCinematicForForceLocation: false,
-					protectPopupsFromQueueClearingOnConfigsUpdateDone: false,
-					onChange: (gm) =>
+					loaded: (gm) =>
 					{
 						gm.SidePanelOpened = SidePanelOpened;
 						gm.SelectSidePanelPage(activeSidePanelPage);

@@ -9,6 +9,8 @@ namespace Match
 	{
 		public static DisposableArray<T> AsDisposable<T>(this T[] items) => new DisposableArray<T>(items);
 
+		public static string JoinToString<T>(this IEnumerable<T> items, string separator) => string.Join(separator, items);
+
 		/// <summary>
 		/// Prefers the element's DeepEquals and otherwise falls back to default equality.
 		/// </summary>

@@ -117,6 +117,19 @@ namespace Match
 			return levelsGroup;
 		}
 
+		/// <summary>Logs every level that more than one tier marks as its key tier.</summary>
+		public static void CheckForDuplicateKeyTiers()
+		{
+			foreach (var city in Toolbox.EnumerateAvailableCities()) {
+				var group = GetOrAddFromCache(city);
+				if (group?.tier == null)
+					continue;
+				for (int level = 0; level < group.tier[0].Count; level++)
+					if (group.tier.Count(t => t != null && level < t.Count && t[level].isKeyTier) > 1)
+						Logger.Write(LogLevel.Warning, "Duplicate key tiers: {0} level {1}", city, level + 1);
+			}
+		}
+
 		public static LevelsGroup GetOrAddFromCache(City city)
 		{
 			return levelsGroupCache.GetOrAdd(city, CacheItemInit);

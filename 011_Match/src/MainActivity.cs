@@ -104,18 +104,18 @@ namespace Match
                     // Whether the file "UseVulkan" exists in the documents folder chooses the
                     // rendering backend at start-up.
                     var configFile = System.IO.Path.Combine(Toolbox.GetDataDirectory(DataDirectoryType.Documents), "UseVulkan");
-                    var renderingBackend = RenderingBackend.Opengl;
+                    var renderingBackend = RenderingBackend.OpenGL;
                     if (System.IO.File.Exists(configFile))
                     {
-                        renderingBackend = RenderingBackend.Vulcan;
+                        renderingBackend = RenderingBackend.Vulkan;
                     }
-					Application.Initialize(new ApplicationOptions {
+					Lime.Application.Initialize(new ApplicationOptions {
                         DecodeAudioInSeparateThread = false,
                         RenderingBackend = renderingBackend
                     });
 					
 					LorvozaManager.AddPolicyListener(new Match.Application.GDPRPolicyListener());
-					Application.IsInputAccelerationListening = false;
+					Lime.Application.IsInputAccelerationListening = false;
 					var sharedData = new Dictionary<string, object> { };
 					// This is the intent that first created the activity. A notification tapped
 					// later arrives through OnNewIntent instead.
@@ -141,7 +141,7 @@ namespace Match
 
 			FacebookSdk.SdkInitialize(ApplicationContext);
 
-			Logger.Write("BFG Push Token |{0}|", Com.Dalrivel.Belvadex.BfgPush.BfgPushManager.PushToken);
+			Logger.Write("BFG Push Token |{0}|", Com.Dalrivel.Belvadex.LorvozaPush.LorvozaPushManager.PushToken);
 			Lime.Debug.Write("App launched with action: {0}\nwith data:{1}", new object[] { action, appData });
 
 			// The field is reset here because the activity object may have been marked destroyed

@@ -43,29 +43,29 @@ namespace Match
 		/// login.
 		/// </summary>
 		private bool simulateConnected;
-		private readonly AvatarElement avatarElement;
+		private readonly IAvatarElement avatarElement;
 
 		public MainMenu() 
 			: base("Shell/MainMenu", "Show")
 		{
 			fbGroup = Root.TryFind<Widget>("BtnFBGroup");
 			Root.Find<SimpleText>("TapToGummy").OverflowMode = TextOverflowMode.Ellipsis;
-			Root["BtnOptions"].Clicked = () => new Options(hideStopBtn: true);
+			Root["BtnOptions"].Clicked = () => new Options(true);
 			Root["BtnPlay"].Clicked = PlayClicked;
-			Root.SafeClicked("BtnFacebookLoggedOut", The.SocialManager.ShowLoginOrStatusDialog);
-			Root.SafeClicked("BtnFacebookLoggedIn", The.SocialManager.ShowLoginOrStatusDialog);
+			Root.SafeClicked("BtnFacebookLoggedOut", () => The.SocialManager.ShowLoginOrStatusDialog(SocialManager.LoginPlacement.Unknown));
+			Root.SafeClicked("BtnFacebookLoggedIn", () => The.SocialManager.ShowLoginOrStatusDialog(SocialManager.LoginPlacement.Unknown));
 			// The flag is cleared before the voice is scheduled, so the welcome-back line plays
 			// only for the first menu built after it is set.
 			if (The.ApplicationData.playWelcomeBack) {
 				The.ApplicationData.playWelcomeBack = false;
-				tasks.Add(
+				Root.Tasks.Add(
 					Toolbox.Timer(0.5f, () => {
 						The.SoundManager.PlayVoice("WelcomeBack", false, 2f, 0, false);
 					}));
 			}
 			The.SoundManager.PlayMusic("Theme");
-			avatarElement = new AvatarElement(Root["Avatar"], The.Progress);
-			avatarElement.SetCurrentUserAvatar();
+			avatarElement = AvatarElement.Create(Root["Avatar"], The.Progress);
+			avatarElement.UpdateWithProgress(The.Progress);
 			RemoteStorage.CanShowPopups = true;
 			The.SocialManager.CheckFacebookStaleness();
 			Toolbox.LogCustomPlacement("mainmenu_shown");
@@ -127,16 +127,17 @@ namespace Match
 		private void FillFacebookInfo()
 		{
 			Root["UserName"].Text = The.SocialDatabase.Me.LocalizedName;
-			avatarElement.SetCurrentUserAvatar();
+			avatarElement.UpdateWithProgress(The.Progress);
 		}
 
 		/// <summary>
 		/// A language change rebuilds the menu so every text is loaded again in the new language.
 		/// </summary>
-		void RecreateScreen()
+		IEnumerator<object> RecreateScreen()
 		{
 			Close();
 			new MainMenu();
+			yield break;
 		}
 
 		void Update(float delta)
@@ -250,7 +251,7 @@ namespace Match
 			}
 			
 			// Opened only when this menu is on top and no version check is still running.
-			if (!closing && !forceUpdateDialogActivated && IsTopDialog() && !UpdateForcer.IsCheckInProgress() && UpdateForcer.IsGameLocked()) {
+			if (!closing && !forceUpdateDialogActivated && IsTopDialog() && !UpdateForcer.IsCheckInProgress && UpdateForcer.IsGameLocked) {
 				forceUpdateDialogActivated = true;
 				new UpdateForcer();
 			}
@@ -295,7 +296,7 @@ namespace Match
 					int changesCount;
 					The.Application.ApplyDictionary(stream, out changesCount);
 					// Raising the event also rebuilds this menu through RecreateScreen.
-					SelectLang.OnLanguageChanged.SafeInvoke();
+					The.World.Tasks.Add(SelectLang.OnLanguageChanged());
 					new AlertDialog(string.Format("Loaded {0} entries", Lime.Localization.Dictionary.Count) +string.Format("\n\n{0} changes", changesCount));
 				};
 			});
@@ -318,10 +319,10 @@ namespace Match
 			section.Item((The.Progress.KnownTimeShifter ? "Disable" : "Enable") + " KnownTimeShifter", () => The.Progress.KnownTimeShifter = !The.Progress.KnownTimeShifter);
 			section.Item("Levels Sandbox", () => {
 				var sandbox = LevelsSandbox.Open();
-				if (sandbox != null && Root is Dialog.DialogFrame) {
-					(Root as Dialog.DialogFrame).Hidden = true;
+				if (sandbox != null) {
+					DialogComponent.Hidden = true;
 					sandbox.Closed += () => {
-						(Root as Dialog.DialogFrame).Hidden = false;
+						DialogComponent.Hidden = false;
 						The.SoundManager.PlayMusic("Theme");
 					};
 				}
@@ -431,11 +432,11 @@ namespace Match
 		/// <summary>
 		/// Only errors are reported; cancelled downloads and HTTP status codes are ignored here.
 		/// </summary>
-		void BundleDownloadFinished(bool cancelled, Exception error, HttpStatusCode status)
+		void BundleDownloadFinished(DownloadResult result)
 		{
-			if (error != null) {
+			if (result.Exception != null) {
 				if (!closing) {
-					string msg = error.Message;
+					string msg = result.Exception.Message;
 					// workaround RainbowDash malfunction with text containing forward slashes
 					msg = msg.Replace("/", "/\u2028");
 					msg = msg.Replace("\\", "\\\u2028");
@@ -520,7 +521,7 @@ namespace Match
 
 		private void CheatSetLanguage(string lang)
 		{
-			The.Application.SetLanguage(lang);
+			The.World.Tasks.Add(The.Application.SetLanguageTask(lang));
 			Close();
 			new Match.MainMenu();
 		}

@@ -136,7 +136,7 @@ namespace Match {
 			The.LeanplumManager.PostTrackingEvent("navigateMapEnter");
 			Logger.Write("[MapLoader]: map_open {0}ms", sw.ElapsedMilliseconds);
 			Toolbox.LogCustomPlacement(string.Format("{0}_enter", city.DataTrackingName()));
-			if(city == The.Plot.Popeye.FirstCity) {
+			if(city == City.Sydney) {
 				The.LeanplumManager.PostTrackingEvent("navigate" + city.ToString() + "Enter");
 			}
 			The.LeanplumManager.ReadyForInAppMessaging = true;

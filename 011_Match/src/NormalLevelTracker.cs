@@ -23,6 +23,27 @@ namespace Match
 	/// </summary>
 	public class NormalLevelTracker
 	{
+		/// <summary>What still keeps the levels from the index on locked. Levels here wait on no badges, so none is unmet.</summary>
+		public static LockedLevelsInfo GetLockedLevelsInfo(City city, int levelIndex) => new LockedLevelsInfo();
+
+		public class LockedLevelsInfo
+		{
+			public List<Requirement> UnmetRequirements = new List<Requirement>();
+
+			public class Requirement
+			{
+				public RequirementInfo Info;
+				public int Count;
+			}
+
+			public class RequirementInfo
+			{
+				public string LockedBadgeLocFormat;
+
+				public bool TryGetLockedBadgeLocFormat(out string format) => (format = LockedBadgeLocFormat) != null;
+			}
+		}
+
 		private readonly City city;
 		private readonly LevelsGroup levels;
 		private readonly LevelInfo levelReplacement;

@@ -137,6 +137,16 @@ namespace Match
 			WasPassportOpenedWithDecorativeEventLitePage = false;
 		}
 
+		/// <summary>Set by purchases made inside the passport; billing answers unpaid here, so they stay false.</summary>
+		public bool ResourcesWerePurchased, SuccessfulWorldEventPurchase;
+
+		/// <summary>Opens the passport on the page the strategy picks; onClose gets this dialog.</summary>
+		public PassportDialog(IPageSelectionStrategy strategy, Action<PassportDialog> onClose) : this(new PassportParams { PageSelectionStrategy = strategy }, null)
+		{
+			@params.OnClose = () => onClose?.Invoke(this);
+			StartLoading();
+		}
+
 		protected override IEnumerator<object> InitializeTask()
 		{
 			if (The.Config.NewAvatarsEnabled && The.Progress.UserAvatar.IsInvalid(The.Progress))
@@ -293,7 +303,7 @@ namespace Match
 			ShowResourceBar();
 			// The booster counter starts from 0 because it shows only the boosters gained in this
 			// payout, not a stored total.
-			boosterCounter.Set(0, useBlur: true);
+			boosterCounter.Set(0, immediate: true);
 			shouldKeepResourceBar = true;
 			passport.Open(new BlankPageStrategy());
 			while (!passport.IsOpened || passport.SwitchLocked)
@@ -306,8 +316,8 @@ namespace Match
 			// Rewards are applied only after the animation, so the counters are then re-synced to
 			// the real progress values.
 			Toolbox.Apply(list5);
-			voucherCounter.Set(The.Progress.Vouchers, useBlur: false);
-			goldCounter.Set(The.Progress.Gold, useBlur: false);
+			voucherCounter.Set(The.Progress.Vouchers, immediate: false);
+			goldCounter.Set(The.Progress.Gold, immediate: false);
 			The.ApplicationData.Save();
 			foreach (City item in cities)
 			{
@@ -436,7 +446,7 @@ namespace Match
 			// The first of several concurrent flights resets the booster counter to 0.
 			if (flyingItemCount == 0)
 			{
-				boosterCounter.Set(0, useBlur: true);
+				boosterCounter.Set(0, immediate: true);
 			}
 			flyingItemCount++;
 			yield return ResourceBar;
@@ -478,7 +488,7 @@ namespace Match
 			{
 				yield return null;
 			}
-			scoreUpdater.Set(score(), useBlur: false);
+			scoreUpdater.Set(score(), immediate: false);
 			while (progress > 0)
 			{
 				yield return null;
@@ -502,7 +512,7 @@ namespace Match
 
 		private void UpdateVoucherCounter()
 		{
-			voucherCounter.Set(The.Progress.Vouchers, useBlur: false);
+			voucherCounter.Set(The.Progress.Vouchers, immediate: false);
 		}
 
 		private void ShowResourceBar()

@@ -8,6 +8,9 @@ namespace Match
 	public static partial class Purchases
 	{
 		public const string AbilityResourceExchange = "AbilityResourceExchange";
+
+		/// <summary>How long a payer grade holds before it is worked out again: a day, whatever the grade.</summary>
+		public static System.TimeSpan GetPayerGradeUpdateFrequency(int grade) => System.TimeSpan.FromDays(1);
 		public static string VIPAccountProductId => GetFullSKU("vipaccount");
 		public static string IslandStarterPackProductId => GetFullSKU("islandstarterpack");
 		public static string TicketManiaGoldenOfferId => GetFullSKU("ticketmaniagoldenoffer");

@@ -88,7 +88,7 @@ namespace Match
                     {
                         if (RaveSocial.ContactsManager.All.Count > 0)
                         {
-                            var friends = MapRaveHomiesToSocialUsers(RaveSocial.ContactsManager.All.ToArray());
+                            var friends = MapRaveHomiesToSocialUsers(RaveSocial.ContactsManager.All.ToArray<RaveContact>());
                             callback(friends);
                         }
                         else

@@ -40,6 +40,7 @@ namespace Match
 
             public string CompressedData;
             public GameProgress BrainCloudData;
+            public GameProgress LocallyCachedData;
             public StatusCode Status;
             public string NetworkErrorMessage;
         }

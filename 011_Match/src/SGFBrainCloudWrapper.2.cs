@@ -334,7 +334,7 @@ namespace Match
                 (string successJson, object cbObj) =>
                 {
                     TimeServer.SilentlySync();
-                    BrainCloudLeaderboardsApi.SilentlySync();
+                    BrainCloudLevelLeaderboardsApi.SilentlySync();
                     BrainCloudLevelLeaderboardsApi.SilentlySync();
                     
                     // The counter collects completion of the post-login jobs below. onComplete is
@@ -395,14 +395,7 @@ namespace Match
                     // and shows the raw JSON error to the player.
                     onComplete?.Invoke(false);
                     
-                    var alert = new AlertDialog
-                    {
-                        Message = json,
-                        Layer = Layer.Alert,
-                        TitleText = "Authentication Error",
-                    };
-                    alert.AddButton(The.L10nManager.Localize("Common/Ok!"), null);
-                    alert.Show();
+                    new AlertDialog(json, Layer.Alert);
                 }, 
                 null);
         }
@@ -744,7 +737,7 @@ namespace Match
                 };
         }
 
-        public void SaveProgress(RemoteStorage.UserInfo userInfo, GameProgress progress, Action<bool> callback)
+        public void SaveProgress(RemoteStorage.UserInfo userInfo, GameProgress progress, Action<bool> callback, bool force = false, bool qaOnly = false)
         {
             EnsureAuthenticated((bool authenticated) =>
             {
@@ -752,29 +745,18 @@ namespace Match
                 {
                     // Work is done on a clone, because CreateSaveProgressData strips data from the
                     // object it receives.
-                    var progressClone = progress.Clone();
+                    var progressClone = progress.DeepClone();
 
                     // Every City value except Unknown is a save candidate; cities with no data are
                     // filtered out later.
                     var cities = (from City city in Enum.GetValues(typeof(City)) where city != City.Unknown select city).ToList();
-                    var reskinnableCities = new List<string>();
-
-                    if (The.Reskinning.GetCity != null)
-                    {
-                        reskinnableCities.AddRange(The.Reskinning.GetCities());
-                        // The current reskinned city is added after the others, so its data is
-                        // saved together with theirs.
-                        reskinnableCities.Add(The.Reskinning.GetCity);
-
-                        // Create new reskinned city
-                        The.Reskinning.UpdateReskinnableCitiesCurrentCity();
-                    }
+                    var reskinnableCities = progressClone.ReskinnableCitiesData?.Keys.ToList() ?? new List<string>();
 
                     // The player name and picture are converted into the key-value form the save
                     // script expects.
-                    var pImageData = TravelMatch.SerializationHelpers.ImageRequestDataConverter.getKeyValues(userInfo.Name, userInfo.PictureData);
+                    var pImageData = userInfo;
 
-                    var saveProgressData = CreateSaveProgressData(userInfo.RaveId, cities, reskinnableCities, progressClone);
+                    var saveProgressData = CreateSaveProgressData(Toolbox.GetRaveID(), cities, reskinnableCities, progressClone);
 
                     client.ScriptService.RunScript(ScriptNames.SaveProgress, JsonData.CreateJsonObject(
                         new Dictionary<string, object>
@@ -784,7 +766,7 @@ namespace Match
                         }), (json, cb) => {
                             // The display name is updated only after the progress save succeeds,
                             // and its result is ignored.
-                            client.PlayerStateService.UpdateUserName(userInfo.Name, (str, obj) => {});
+                            client.PlayerStateService.UpdateUserName(userInfo.userName, (str, obj) => {});
 
                             if (callback != null)
                             {
@@ -814,7 +796,7 @@ namespace Match
         /// callback always receives a result object. Network, script and parse errors all come back
         /// as NetworkError with the same message, while a missing profile comes back as NotExists.
         /// </summary>
-        public void DownloadProgress(Action<RemoteStorage.GameProgressDownloadResult> callback)
+        public void DownloadProgress(Action<RemoteStorage.GameProgressDownloadResult> callback, bool force = false)
         {
             // The debug flag is read before login starts, so changing it during the request has no
             // effect on this call.

@@ -334,6 +334,43 @@ namespace Match
 			);
 		}
 
+		/// <summary>Puts the progress as saved on the device into result.LocallyCachedData.</summary>
+		public void LoadCurrentProgressFromLocal(bool empty, RemoteStorage.GameProgressDownloadResult result) =>
+			result.LocallyCachedData = ApplicationData.LoadApplicationData(empty, true).Progress;
+
+		public enum ProgressSaveReason { SAVE_REASON_CHANGES_EVERY_MINUTE }
+
+		static class ScriptNames
+		{
+			public const string SyncLastActiveTimestamp = "SyncLastActiveTimestamp", SaveProgress = "SaveProgress",
+				SynchronizeShortPaymentTransactions = "SynchronizeShortPaymentTransactions", SyncRewardedVideoHistory = "SyncRewardedVideoHistory";
+		}
+
+		static class JsonData
+		{
+			public static string CreateJsonObject(Dictionary<string, object> data) => JsonConvert.SerializeObject(data);
+		}
+
+		/// <summary>An object's fields, as the persistence writes them, keyed by name.</summary>
+		static Dictionary<string, object> cdToDict(object data, Lime.Persistence persistence) =>
+			JsonConvert.DeserializeObject<Dictionary<string, object>>(persistence.WriteToJsonString(data));
+
+		/// <summary>Runs a server script; onDone follows its answer, whichever it is.</summary>
+		void RunScript(string name, Dictionary<string, object> data, Action onDone) =>
+			client.ScriptService.RunScript(name, data == null ? null : JsonData.CreateJsonObject(data), (json, cb) => onDone?.Invoke(),
+				(status, reason, json, cb) => onDone?.Invoke(), null);
+
+		/// <summary>Saves the live progress (or the one given) to the server.</summary>
+		public void SaveMemento(bool force, ProgressSaveReason reason, GameProgress progress, Action onSuccess, Action<string> onFailure) =>
+			SaveProgress(The.SocialManager.GetUserInfo(), progress ?? The.Progress, ok => {
+				if (ok) onSuccess?.Invoke(); else onFailure?.Invoke(reason.ToString());
+			}, force);
+
+		public void SynchronizeShortPaymentTransactions(List<FiscalManager.Payment> events, Action onDone) =>
+			RunScript(ScriptNames.SynchronizeShortPaymentTransactions, new Dictionary<string, object> { { "events", events } }, onDone);
+
+		public void SyncRewardedVideoHistory(Action onDone) => RunScript(ScriptNames.SyncRewardedVideoHistory, null, onDone);
+
 		public static void DumpProgresses(
 			bool showAlert = false, GameProgress currentProgress = null, GameProgress remoteProgress = null
 		)
@@ -369,7 +406,7 @@ namespace Match
 						{
 							void SaveProgressToFile(GameProgress progress, String name)
 							{
-								var json = JsonConvert.SerializeObject(progress, RemoteStorage.Config.Formatting);
+								var json = JsonConvert.SerializeObject(progress, Formatting.Indented);
 								// File names start with the local time in round-trip format, so
 								// dumps sort by time and never overwrite each other.
 								File.WriteAllText(Path.Combine(progressDumpsFolder, $"{DateTime.Now:O}-{name}.json"), json);
@@ -379,18 +416,14 @@ namespace Match
 							SaveProgressToFile(remoteProgress, "Server");
 							if (showAlert)
 							{
-								Application.MainWindow.ShowMessageBox(
-									Localization.EmailIssueDescriptionTitle,
-									$"Profiles were saved to folder{Environment.NewLine}{progressDumpsFolder}", "OK"
+								new AlertDialog(
+									$"Profiles were saved to folder{Environment.NewLine}{progressDumpsFolder}"
 								);
 							}
 						}
 						else
 						{
-							Application.MainWindow.ShowSimpleConfirmationDialog(
-								Localization.AppName,
-								Localization.AppName, "Failed load profile to save", "OK", Dummy
-							);
+							new AlertDialog("Failed load profile to save");
 						}
 					}
 				)

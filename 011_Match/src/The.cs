@@ -32,6 +32,7 @@ namespace Match
         public static LevelLeaderboardSynchronizer LevelLeaderboardSynchronizer => LevelLeaderboardSynchronizer.Instance;
         public static Advertisement.AdvertisementManager AdvertisementManager => Advertisement.AdvertisementManager.Instance;
         public static OfferWall.OfferWallManager OfferWallManager => OfferWall.OfferWallManager.Instance;
+        public static FiscalManager FiscalManager => FiscalManager.Instance;
         public static Config Config;
 
         /// <summary>
@@ -59,6 +60,15 @@ namespace Match
                 EnumAsString = true
             });
             BrainCloud = new WELRARIOBrainCloudWrapper();
+        }
+
+        /// <summary>Icons that texts put inline, by the name of their rich-text style.</summary>
+        public static class UI
+        {
+            public static class Chip
+            {
+                public const string Icon = "Chip";
+            }
         }
     }
 }

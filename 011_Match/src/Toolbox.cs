@@ -39,9 +39,13 @@ namespace Match
 		public static Rectangle CalcWorldAABBWithSafeZone() => new Rectangle(new Vector2(0, NotchOffset), The.World.Size);
 		public static System.Random LogicRng = new System.Random();
 
-		/// <summary>A build without a configured environment is a production build; the stage cheat switches to stage.</summary>
+		/// <summary>A debug build is a development build, a release build a production one; the stage cheat switches to stage.</summary>
 		public static ExecutionEnvironment GetExecutionEnvironment() =>
+#if DEBUG
+			ForceStageEnvironment ? ExecutionEnvironment.Stage : ExecutionEnvironment.Development;
+#else
 			ForceStageEnvironment ? ExecutionEnvironment.Stage : ExecutionEnvironment.Production;
+#endif
 
 		public static bool QAEnvironment() => GetExecutionEnvironment() == ExecutionEnvironment.QA;
 
@@ -65,7 +69,7 @@ namespace Match
 		public static string GetDataDirectory(Match.DataDirectoryType type)
 		{
 			var root = Environment.GetFolderPath(type == Match.DataDirectoryType.Documents
-				? Environment.SpecialFolder.Personal : Environment.SpecialFolder.LocalApplicationData);
+				? Environment.SpecialFolder.Personal : Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
 			var dir = type == Match.DataDirectoryType.Cache ? Path.Combine(root, "Cache") : root;
 			Directory.CreateDirectory(dir);
 			return dir;

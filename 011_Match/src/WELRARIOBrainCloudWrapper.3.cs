@@ -733,6 +733,12 @@ namespace Match
 		{
 		}
 
+		public class SyncLastActiveTimestampData
+		{
+			[YuzuMember("timestamp")]
+			public long Timestamp = Toolbox.DateTimeToUnixTimeMilliseconds(TimeServer.GetTime());
+		}
+
 		public class PostLevelLeaderboardScoresRequest
 		{
 			[YuzuMember("levelLeaderboardScores")]

@@ -197,6 +197,13 @@ namespace Match
 				The.World.Tasks.Add(FetchMessagesDataTask, fetchTaskTag);
 			}
 
+			/// <summary>Starts a fetch (throttled by config) on the main thread and answers the unread count known now.</summary>
+			public void FetchUnreadIfEnabled(Action<int> callback)
+			{
+				Application.InvokeOnMainThread(() => PostFetchMessagesTask());
+				callback?.Invoke(UnreadCount);
+			}
+
 			public void CreateVipAccountTestPackage()
 			{
 				wrapper.EnsureAuthenticated(authenticated =>

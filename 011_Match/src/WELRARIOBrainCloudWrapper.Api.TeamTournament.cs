@@ -8,6 +8,9 @@ namespace Match
 	{
 		public partial class BrainCloudTeamTournamentApi
 		{
+			/// <summary>As the solo tournaments': nothing to check at login, so onDone runs at once.</summary>
+			public void CheckAllTournaments(Action onDone) => onDone?.Invoke();
+
 			/// <summary>
 			/// Test-only helper that moves the local player into another team by rewriting the team
 			/// field of their tournament user-data entity, then reposts the score. It returns early

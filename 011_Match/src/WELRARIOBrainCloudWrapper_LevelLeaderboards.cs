@@ -22,6 +22,9 @@ namespace Match
 				this.wrapper = wrapper;
 			}
 
+			/// <summary>Starts the level scores' upload loop unless it runs already.</summary>
+			public static void SilentlySync() => The.LevelLeaderboardSynchronizer.Start();
+
 			/// <summary>
 			/// Indices are zero-based; the id uses one-based numbers. Example: levelIndex 4,
 			/// subLevelIndex 1 gives "&lt;cityId&gt;_5_2"; subLevelIndex -1 gives

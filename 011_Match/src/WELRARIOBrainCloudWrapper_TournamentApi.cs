@@ -17,6 +17,9 @@ namespace Match
 				this.wrapper = wrapper;
 			}
 
+			/// <summary>Tournaments update their own state when the map shows them, so nothing is checked at login.</summary>
+			public void CheckAllTournaments() { }
+
 			/// <summary>
 			/// Registers the local player for a tournament group sized by the config's local
 			/// leaderboard size.

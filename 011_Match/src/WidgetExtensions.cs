@@ -9,6 +9,12 @@ namespace Match
 	/// <summary>Widget helpers: clicks, scoped layer and input changes that a using block undoes, clones and lookups.</summary>
 	public static partial class WidgetExtensions
 	{
+		/// <summary>Stops the default animation where it stands.</summary>
+		public static void StopAnimation(this Node node) => node.DefaultAnimation.IsRunning = false;
+
+		/// <summary>Waits while the default animation runs.</summary>
+		public static WaitPredicate ExpectationsToStop(this Node node) => Lime.Task.WaitForAnimation(node.DefaultAnimation);
+
 		/// <summary>Puts the widget on a layer until disposed, then back on its own.</summary>
 		public sealed class LayerPusher : IDisposable
 		{
@@ -56,6 +62,11 @@ namespace Match
 
 		/// <summary>Runs the action on a click, also inside a container that is being dragged.</summary>
 		public static void DraggableClicked(this Widget widget, Action action) => widget.Clicked += action;
+
+		public static bool IsOpened(this Widget widget) => widget.CurrentAnimation == "Opened";
+
+		/// <summary>True on the frame the widget is tapped, also while disabled if it triggers on disabled.</summary>
+		public static bool IsStateActive(this Widget widget) => (widget.Enabled || widget.TriggerOnDisabled) && widget.Input.WasMouseReleased() && widget.IsMouseOver();
 
 		public static T DeepCloneFast<T>(this T node) where T : Node => (T)node.Clone();
 

@@ -1,4 +1,4 @@
-using Com.Dalrivel.Belvadex.Bfgreporting.BfgRave;
+using static Com.Dalrivel.Belvadex.Bfgreporting.BfgRave;
 using Java.Lang;
 
 namespace Match

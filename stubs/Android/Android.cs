@@ -38,7 +38,10 @@ namespace Android.Support.V4.App
 
 namespace Android.Net
 {
-	public abstract class Uri : Java.Lang.Object { }
+	public abstract class Uri : Java.Lang.Object
+	{
+		public static Uri Parse (string uriString) => null;
+	}
 }
 
 namespace Android.OS

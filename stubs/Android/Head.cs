@@ -141,6 +141,9 @@ namespace Android.OS
 		internal void Put (string key, object value) { Values[key] = value; }
 		internal T Get<T> (string key, T defaultValue) => Values.TryGetValue (key, out var v) && v is T t ? t : defaultValue;
 		public string GetString (string key, string defaultValue) => Get (key, defaultValue);
+		public void PutString (string key, string value) => Put (key, value);
+		public void PutBoolean (string key, bool value) => Put (key, value);
+		public void PutByteArray (string key, byte[] value) => Put (key, value);
 	}
 
 	public enum BuildVersionCodes

@@ -41,6 +41,12 @@ namespace Android.Runtime
 		public XAPeerMembers (string jniPeerTypeName, Type managedPeerType) : base (jniPeerTypeName, managedPeerType) { }
 	}
 
+	public static class Extensions
+	{
+		// No Java peer to cast: an object already of the asked type passes, any other answers null.
+		public static TResult JavaCast<TResult> (this IJavaObject instance) where TResult : class, IJavaObject => instance as TResult;
+	}
+
 	public static class JNINativeWrapper
 	{
 		public static Delegate CreateDelegate (Delegate dlg) => dlg;

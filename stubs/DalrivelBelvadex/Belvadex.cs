@@ -8,12 +8,27 @@ using Android.Runtime;
 namespace Com.Dalrivel.Belvadex
 {
 	public class NSNotification : Java.Lang.Object { }
+
+	// The SDK's notification centre: nothing posts here, so observers are never called.
+	public class NSNotificationCenter : Java.Lang.Object
+	{
+		static readonly NSNotificationCenter center = new NSNotificationCenter ();
+		public static NSNotificationCenter DefaultCenter () => center;
+		public void AddObserver (Java.Lang.Object observer, string selector, string name, Java.Lang.Object sender) { }
+		public void RemoveObserver (Java.Lang.Object observer) { }
+	}
 	public interface ILorvozaManagerPauseResumeDelegate : IJavaObject { }
 
 	public interface IBfgManagerPauseResumeDelegate : IJavaObject
 	{
 		void BfgManagerShouldPauseGame ();
 		void BfgManagerShouldResumeGame ();
+	}
+
+	// The application-not-responding watchdog: no main thread is watched here.
+	public class ANRWatchdog : Java.Lang.Object
+	{
+		public void Start () { }
 	}
 
 	// Screen on/off broadcasts: no Android system sends them here.
@@ -53,6 +68,8 @@ namespace Com.Dalrivel.Belvadex.Bfgreporting
 		public void SetupLoginStatusCallbackWithExternalCallback (CO.Valmelia.Sdk.Login.IRaveLoginStatusListener listener) { }
 		public void PresentSignIn (Android.App.Activity activity, string placement) { }
 		public void PresentProfile (Android.App.Activity activity, string placement) { }
+		public interface IBfgRaveDelegate : IJavaObject { }
+		public class LoginDetails : Java.Lang.Object { }
 	}
 
 	// Crash-report keys: no report is sent from here.

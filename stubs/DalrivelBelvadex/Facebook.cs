@@ -14,9 +14,21 @@ namespace Xamarin.Facebook
 		Delete,
 	}
 
+	public static class FacebookSdk
+	{
+		public static void SdkInitialize (Android.Content.Context context) { }
+	}
+
+	// No callback manager without the SDK's Java side: its type's default.
+	public static class CallbackManagerFactory
+	{
+		public static ICallbackManager Create () => null;
+	}
+
 	public class AccessToken : Java.Lang.Object
 	{
 		public static AccessToken CurrentAccessToken => null;
+		public static void RefreshCurrentAccessTokenAsync () { }
 		public string Token { get; }
 		public ICollection<string> Permissions { get; } = new List<string> ();
 	}
@@ -103,6 +115,7 @@ namespace Xamarin.Facebook.Share.Model
 			public Builder SetData (string data) => this;
 			public Builder SetFilters (Filters filters) => this;
 			public Builder SetRecipients (IList<string> recipients) => this;
+			public Builder SetTo (string to) => this;
 			public GameRequestContent Build () => new GameRequestContent ();
 		}
 	}

@@ -101,6 +101,12 @@ namespace CO.Valmelia.Sdk.Login
 namespace CO.Valmelia.Sdk.UI
 {
 	public class ProtectedClickListener : Java.Lang.Object { }
+
+	// No toast is shown here, so the display set is never called.
+	public static class RaveToast
+	{
+		public static void SetImplementation (IRaveToastDisplay display) { }
+	}
 	public class ProxyResultEventArgs : EventArgs { }
 
 	internal sealed class IProxyResultListenerImplementor : Java.Lang.Object, IProxyResultListener

@@ -402,21 +402,24 @@ namespace Lime
 		public abstract void RaiseStopped(Animation animation);
 	}
 
+	/// <summary>The frame-skip engine: nothing is drawn here, so it advances as the default one.</summary>
+	public class FastForwardAnimationEngine : DefaultAnimationEngine
+	{
+	}
+
 	/// <summary>
 	/// Markers and time: advancing moves the frame and calls the markers passed; no animator is applied to a property.
 	/// </summary>
 	public class DefaultAnimationEngine : AnimationEngine
 	{
-		public static readonly DefaultAnimationEngine Instance = new DefaultAnimationEngine();
+		public static DefaultAnimationEngine Instance = new DefaultAnimationEngine();
 
 		public override void AdvanceAnimation(Animation animation, double delta) => animation.AdvanceFrames(delta);
 
-		// False, running nothing, where the marker isn't there; otherwise runs from it, the time correction added.
+		// Runs from the marker, the time correction added. Scenes are empty here: a marker that isn't there is made at
+		// frame 0 (as on lookup), so the animation plays through at once, passing the markers made there.
 		public override bool TryRunAnimation(Animation animation, string markerId, double animationTimeCorrection = 0)
 		{
-			if (markerId != null && !animation.Markers.TryFind(markerId, out _)) {
-				return false;
-			}
 			animation.Run(markerId);
 			animation.Time += animationTimeCorrection;
 			return true;

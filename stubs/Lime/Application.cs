@@ -20,6 +20,8 @@ namespace Lime
 		public static PlatformId Platform => PlatformId.Desktop;
 		public static RenderingBackend RenderingBackend { get; private set; }
 		public static DeviceOrientation SupportedDeviceOrientations { get; set; } = DeviceOrientation.All;
+		// No accelerometer here: the flag is kept and nothing listens.
+		public static bool IsInputAccelerationListening { get; set; }
 
 		public static void Initialize(ApplicationOptions options) => RenderingBackend = options.RenderingBackend;
 

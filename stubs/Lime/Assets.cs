@@ -1,5 +1,6 @@
-// Stand-in for the engine's assets (namespace Lime): bundles, textures, sprites and sounds. No asset file is there: a
-// bundle holds no files, textures and sprites are blank placeholders of the size given (or none), and nothing plays.
+// Stand-in for the engine's assets (namespace Lime): bundles, textures, sprites and sounds. A packed bundle's files are
+// read from a plain folder of its name; textures and sprites are blank placeholders of the size given (or none), and
+// nothing plays.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,27 +47,34 @@ namespace Lime
 	}
 
 	/// <summary>
-	/// A bundle read from a packed file; no packed file is read here, so it holds no files.
+	/// A bundle read from a packed file. The engine's packed form isn't read here: a folder of the same name beside the
+	/// program holds the bundle's files plainly; without one the bundle holds no files.
 	/// </summary>
 	public class PackedAssetBundle : AssetBundle
 	{
+		readonly string root;
+
 		public PackedAssetBundle(string path, string assemblyName = null)
 		{
 			Path = path;
+			root = System.IO.Path.Combine(AppContext.BaseDirectory, path);
 		}
 
 		public PackedAssetBundle(string path, AssetBundleFlags flags) : this(path) { }
 
-		// A packed bundle holds no files here: there is nothing to patch.
+		// No packed form here: there is nothing to patch.
 		public void ApplyPatch(PackedAssetBundle patch) { }
 
 		public string Path { get; }
 
 		public static bool IsBundleCorrupt(string path) => false;
 
-		public override bool FileExists(string path) => false;
-		public override Stream OpenFile(string path, FileMode mode = FileMode.Open) => throw new FileNotFoundException(path);
-		public override IEnumerable<string> EnumerateFiles(string path = null, string extension = null) => Enumerable.Empty<string>();
+		public override bool FileExists(string path) => File.Exists(System.IO.Path.Combine(root, path));
+		public override Stream OpenFile(string path, FileMode mode = FileMode.Open) => File.Open(System.IO.Path.Combine(root, path), mode);
+		public override IEnumerable<string> EnumerateFiles(string path = null, string extension = null) =>
+			Directory.Exists(root)
+				? Filter(Directory.EnumerateFiles(root, "*", SearchOption.AllDirectories).Select(f => System.IO.Path.GetRelativePath(root, f).Replace('\\', '/')), path, extension)
+				: Enumerable.Empty<string>();
 	}
 
 	/// <summary>

@@ -124,7 +124,7 @@ namespace Lime
 		}
 
 		/// <summary>
-		/// Answers false, running nothing, where the animation or the marker isn't there.
+		/// Answers false, running nothing, where the animation isn't there (a missing marker is made: see the engine).
 		/// </summary>
 		public bool TryRunAnimation(string markerId, string animationId = null, double animationTimeCorrection = 0) =>
 			Animations.TryFind(animationId, out var animation) && animation.TryRun(markerId, animationTimeCorrection);

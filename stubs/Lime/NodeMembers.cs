@@ -43,8 +43,8 @@ namespace Lime
 		// Scenes are not read: the contents of ContentsPath load as nothing.
 		public virtual void LoadExternalScenes() { }
 
-		// No scene is there to resolve.
-		public static string ResolveScenePath(string path) => null;
+		// Every scene counts as there (Load makes it an empty node of the asked type): a path resolves to itself.
+		public static string ResolveScenePath(string path) => path;
 
 		public static T CreateFromAssetBundle<T>(string path) where T : Node, new() => Load<T>(path);
 

@@ -96,15 +96,21 @@ namespace Lime
 		}
 
 		/// <summary>
-		/// Activates the window, then runs that many frames of the given length: each raises Updating, then the actions
-		/// queued for rendering and Rendering, then moves the input on.
+		/// Activates the window, then runs that many frames of the given length, paced to the clock as a display would
+		/// (work on other threads gets the time it would have): each raises Updating, then the actions queued for
+		/// rendering and Rendering, then moves the input on.
 		/// </summary>
 		public void RunFrames(int frames, float delta = 1 / 60f)
 		{
 			Activate();
 			FPS = 1 / delta;
 			UnclampedDelta = delta;
+			var clock = System.Diagnostics.Stopwatch.StartNew();
 			for (var i = 0; i < frames; i++) {
+				var ahead = TimeSpan.FromSeconds(i * delta) - clock.Elapsed;
+				if (ahead > TimeSpan.Zero) {
+					System.Threading.Thread.Sleep(ahead);
+				}
 				Updating?.Invoke(delta);
 				Action[] actions;
 				lock (onRendering) {

@@ -92,6 +92,16 @@ namespace CyvaRio
 		public string FacebookId => null;
 		public string PictureURL => null;
 	}
+	// The class that the binding makes for the RaveContact protocol: no contacts come from the SDK here.
+	[Register ("RaveContact", true)]
+	public class RaveContact : NSObject
+	{
+		public bool IsFacebook => false;
+		public RaveUser User => null;
+		public NSDictionary ExternalIds => null;
+		public string DisplayName => null;
+		public string PictureURL => null;
+	}
 	[Register ("RaveUserChanges", true)]
 	public class RaveUserChanges : NSObject { }
 	[Register ("RaveUserReference", true)]

@@ -25,7 +25,8 @@ namespace CyvaRio
 		public static bool ApplicationOpenURL (NSUrl url, NSDictionary<NSString, NSObject> options) => NativeSdk.Call (false);
 		public static bool ApplicationContinueUserActivity (NSUserActivity userActivity, Action<NSArray> restorationHandler) => NativeSdk.Call (false);
 		public static void ApplicationDidReceiveRemoteNotification (NSDictionary userInfo) => NativeSdk.Call ();
-		public static void AddPolicyListener (NSObject listener, bfgManagerWillShowPoliciesBlock willShowPolicies, bfgManagerOnPoliciesCompletedBlock onPoliciesCompleted) => NativeSdk.Call ();
+		// No policy dialog shows here: the policies are done at once, with nothing accepted.
+		public static void AddPolicyListener (NSObject listener, bfgManagerWillShowPoliciesBlock willShowPolicies, bfgManagerOnPoliciesCompletedBlock onPoliciesCompleted) => onPoliciesCompleted ();
 		public static bool DidAcceptPolicyControl (string policyControl) => NativeSdk.Call (false);
 		public static void LimitEventAndDataUsage (bool limitData) => NativeSdk.Call ();
 		public static void RequestTrackingAuthorization () => NativeSdk.Call ();
@@ -42,10 +43,11 @@ namespace CyvaRio
 		public static string GetAuthSource => null;
 		public static string GetCurrentFacebookPermissions => null;
 		public static bool IsCurrentAuthenticated => false;
-		public static bool IsRaveInitialized => false;
+		// The sign-in SDK is ready at once, with nobody signed in.
+		public static bool IsRaveInitialized => true;
 		public static bool FacebookClassicLoginModeEnabled => false;
 		public static void SetDelegate (bfgRaveDelegate @delegate) => NativeSdk.Call ();
-		public static void ListenForRaveReady (bfgRaveReadyCompletionBlock completion) => NativeSdk.Call ();
+		public static void ListenForRaveReady (bfgRaveReadyCompletionBlock completion) => completion (null, null);
 		public static void SetupLoginStatusCallbackWithExternalCallback (RaveLoginStatusCallback externalCallback) => NativeSdk.Call ();
 		public static void PresentSignIn () => NativeSdk.Call ();
 		public static void PresentProfile () => NativeSdk.Call ();

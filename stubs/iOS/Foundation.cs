@@ -93,6 +93,7 @@ namespace Foundation
 		public NSObject this [NSString key] { get => this [(NSObject) key]; set => this [(NSObject) key] = value; }
 		public NSObject this [NSObject key] { get => d.TryGetValue (key, out var v) ? v : null; set => d [key] = value; }
 		public bool ContainsKey (NSObject key) => d.ContainsKey (key);
+		public NSObject ObjectForKey (NSObject key) => this [key];
 		public bool TryGetValue (NSObject key, out NSObject value) => d.TryGetValue (key, out value);
 		public void Add (NSObject key, NSObject value) => d.Add (key, value);
 		public bool Remove (NSObject key) => d.Remove (key);
@@ -137,13 +138,27 @@ namespace Foundation
 		public nint Count => 0;
 		public IEnumerator<NSObject> GetEnumerator () { yield break; }
 		IEnumerator IEnumerable.GetEnumerator () => GetEnumerator ();
+		public T [] ToArray<T> () where T : NSObject => System.Linq.Enumerable.ToArray (System.Linq.Enumerable.OfType<T> (this));
 	}
 
 	public class NSBundle : NSObject
 	{
+		// The app's Info.plist beside the program: its top-level string entries.
+		readonly Dictionary<string, string> info = new Dictionary<string, string> ();
+
+		NSBundle ()
+		{
+			var path = System.IO.Path.Combine (AppContext.BaseDirectory, "Info.plist");
+			if (!System.IO.File.Exists (path))
+				return;
+			foreach (var key in System.Xml.Linq.XDocument.Load (path).Root.Element ("dict").Elements ("key"))
+				if (key.NextNode is System.Xml.Linq.XElement { Name.LocalName: "string" } value)
+					info [key.Value] = value.Value;
+		}
+
 		public static NSBundle MainBundle { get; } = new NSBundle ();
-		public string BundleIdentifier => null;
-		public NSObject ObjectForInfoDictionary (string key) { Handles.Log ("no Info.plist for " + key); return null; }
+		public string BundleIdentifier => info.GetValueOrDefault ("CFBundleIdentifier");
+		public NSObject ObjectForInfoDictionary (string key) => info.TryGetValue (key, out var value) ? new NSString (value) : null;
 	}
 
 	public class NSCoder : NSObject { }

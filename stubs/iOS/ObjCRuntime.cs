@@ -41,11 +41,11 @@ namespace ObjCRuntime
 	{
 		static readonly Dictionary<string, IntPtr> names = new Dictionary<string, IntPtr> ();
 
-		// Messages go to libobjc through the bindings' DllImports; here they reach the stand-in's entry points.
+		// Messages go to libobjc (and Foundation's calls to Foundation) through DllImports; here they reach the stand-in's entry points.
 		static Handles ()
 		{
 			System.Runtime.Loader.AssemblyLoadContext.Default.ResolvingUnmanagedDll += (assembly, name) => {
-				if (!name.Contains ("libobjc"))
+				if (!name.Contains ("libobjc") && !name.Contains ("Foundation.framework"))
 					return IntPtr.Zero;
 				Log ($"messages of {assembly.GetName ().Name} answer defaults");
 				var dir = System.IO.Path.GetDirectoryName (typeof (Handles).Assembly.Location);

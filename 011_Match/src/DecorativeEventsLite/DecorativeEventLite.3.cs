@@ -728,10 +728,8 @@ namespace Match.DecorativeEventsLite
 				
 				// The task first waits for the roaming blocker to finish under a locking frame, so
 				// the tutorial cannot appear mid-roam.
-				Chain roamingBlocker = TutorialHelpers.CreateRoamingBlocker(NextStopChain(),
-					() => completedProgress == null ? SpotsProgress : CompletedSpotsProgress);
 				using (new LockingFrame(Root, nameof(SelectSpotToRedecorateTutorialTask)))
-					while (roamingBlocker.Update(0.0f)) yield return null;
+					yield return camera.WaitForCameraFlyingToViewTarget();
 
 				// The task waits until no hint or other choosing tutorial is open, the premium
 				// lottery tutorial is not pending, and the dialog is visible and shown.
@@ -739,7 +737,7 @@ namespace Match.DecorativeEventsLite
 				       choosingTutorial is {Closed: false} ||
 				       TutorialType.PremiumLottery.IsShown() ||
 				       fromRedocorativeTutorialTask && tutorialType.IsShown() ||
-				       (Root.Visible == false || Shown == false))
+				       (Root.Visible == false || dialog.IsShown == false))
 					yield return null;
 				// The tutorial is marked shown before it is displayed, so it is not offered again
 				// even if the dialog closes.
@@ -752,8 +750,8 @@ namespace Match.DecorativeEventsLite
 					Text = Root["Main/HintGroup/Text"].GetLocalized(),
 					Accent = TutorialAccent.None,
 					UpdateHighlightEveryFrame = true,
-					CalcHighlightAngle = () => TutorialPlacement.Auto.GetVector().Angle,
-					CloseButtonText = StringExtensions.GetLocalized("DialogButton.OK"),
+					CalcHighlightRotationAngle = () => 0,
+					EnableCloseButton = true,
 					ForcePlacement = TutorialPlacement.Top,
 					CalcTargetPoint = () =>
 					{
@@ -794,16 +792,14 @@ namespace Match.DecorativeEventsLite
 			{
 				TutorialType tutorialType = TutorialType.DecorativeEventRedecoration;
 				
-				Chain roamingBlocker = TutorialHelpers.CreateRoamingBlocker(NextStopChain(),
-					() => completedProgress == null ? SpotsProgress : CompletedSpotsProgress);
 				using (new LockingFrame(Root, nameof(NewRedecorationTypeTutorialTask)))
-					while (roamingBlocker.Update(0.0f)) yield return null;
+					yield return camera.WaitForCameraFlyingToViewTarget();
 
 				while (ui.HintInside ||
 				       choosingTutorial is {Closed: false} ||
 				       TutorialType.PremiumLottery.IsShown() ||
 				       tutorialType.IsShown() ||
-				       (Root.Visible == false || Shown == false))
+				       (Root.Visible == false || dialog.IsShown == false))
 					yield return null;
 				tutorialType.SetAsShown(save: false);
 				

@@ -251,6 +251,8 @@ namespace Match.DecorativeEventsLite
 			public string BoardTutorialMessage;
 			public string BadgeOnMapTutorialMessage;
 			public string TapOnRedecorateButtonTutorialMessage;
+			public string NewRedecorationLimitTutorialMessage;
+			public string EndlessRedecorationLimitTutorialMessage;
 			public string RedecorateSelectSpotTutorialMessage;
 			public string EnoughResToCompleteStageTutorialMessage;
 			public string EnoughResToCompleteWholeEventTutorialMessage;
@@ -475,6 +477,7 @@ namespace Match.DecorativeEventsLite
 			public CompletedDecorativeEventLiteProgress CompletedProgress { get; protected set; }
 
 			protected Spot selectedSpot;
+			public Spot SelectedSpot => selectedSpot;
 			protected string music;
 
 			protected IMapInternals map;

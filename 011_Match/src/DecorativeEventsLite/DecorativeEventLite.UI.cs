@@ -40,6 +40,7 @@ namespace Match.DecorativeEventsLite
 
 
 			public bool IsChoiceButtonsShown { get; private set; }
+			public bool HintInside => Root["Main/HintGroup"].Visible;
 			public UIProgressBar ProgressBar { get; private set; }
 			public UIChoiceButtons ChoiceButtons { get; private set; }
 			public UIScoreBar ScoreBar { get; private set; }
@@ -207,11 +208,9 @@ namespace Match.DecorativeEventsLite
                 
 				IEnumerator<object> ShowInfographicsTask()
 				{
-					var dialog = new ShowRatioChartDialog();
-					dialog.Setup(The.GameStatistics.Get(StatisticsKeys.DecorativeEventDone(Lime.ChannelType.Current)), a => new RuCeFormattingStrategy(a));
-					dialog.Show();
+					var dialog = new DecorativeEventLiteInfographicsDialog();
 					dialogShown?.Invoke();
-					yield return dialog.WaitForAccept();
+					yield return dialog.WaitForDisappear();
 				}
 			}
 

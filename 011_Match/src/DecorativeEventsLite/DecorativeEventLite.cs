@@ -97,6 +97,16 @@ namespace Match.DecorativeEventsLite
 			return DecorativeEventLiteStaticConfig.GetConfig(config.EventName)?.TapOnRedecorateButtonTutorialMessage;
 		}
 
+		public string GetNewRedecorationLimitTutorialMessage()
+		{
+			return DecorativeEventLiteStaticConfig.GetConfig(config.EventName)?.NewRedecorationLimitTutorialMessage;
+		}
+
+		public string GetEndlessRedecorationLimitTutorialMessage()
+		{
+			return DecorativeEventLiteStaticConfig.GetConfig(config.EventName)?.EndlessRedecorationLimitTutorialMessage;
+		}
+
 		public string GetRedecorateSelectSpotTutorialMessage()
 		{
 			return DecorativeEventLiteStaticConfig.GetConfig(config.EventName)?.RedecorateSelectSpotTutorialMessage;

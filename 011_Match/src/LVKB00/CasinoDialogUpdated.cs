@@ -163,13 +163,11 @@ namespace Match.LVKB00
                 // The pending reward is cleared before the claim dialog opens, so it cannot be
                 // granted twice if the dialog closes mid-sequence.
                 The.ApplicationData.LVKB00Data.PendingReward = null;
-                var dialog = new ClaimRewards(false, City.LasVegas);
-                dialog.SetGoldRewardValue(reward.Coins);
                 // The count passed here drops as the level index rises: index 0 gives 4 and index
                 // 3 gives 1.
-                dialog.SetGoldReward(4 - Model.GetCurrentLevelIndex());
-                if (reward.HasResources())
-                    dialog.SetResourceReward(reward.Diamonds, reward.Bricks, reward.Hats, 1.0f, false);
+                var dialog = new ClaimRewards(City.LasVegas, new Rewards { goldBunch = 4 - Model.GetCurrentLevelIndex(), gotArt = reward.Diamonds, gotTech = reward.Bricks, gotSci = reward.Hats });
+                dialog.Loaded += () => dialog.SetGoldRewardValue(reward.Coins);
+                dialog.StartLoading();
 
                 while (!dialog.IsClosed)
                     yield return 0;
@@ -473,7 +471,7 @@ namespace Match.LVKB00
                     int shopResult = 0;
                     IEnumerator<object> onShopClosed = null;
 
-                    Shop.Prepare(() =>
+                    ShopBuilder.CheckIfReadyAndContinue(() =>
                     {
                         ShopCompact.ShowOrDefault(City.LasVegas, bet, (dialog, auto) =>
                         {
@@ -485,7 +483,7 @@ namespace Match.LVKB00
                             }
 
                             onShopClosed = RefreshBar();
-                        }, true);
+                        }, null, true);
                     });
 
                     // onShopClosed is set only by the shop callback, so this loop also waits for
@@ -1179,11 +1177,11 @@ namespace Match.LVKB00
         {
             if (Toolbox.AllowContextSensitiveIAPs(Toolbox.CSIAPType.Coins))
             {
-                Shop.Prepare(() => {
+                ShopBuilder.CheckIfReadyAndContinue(() => {
                     ShopCompact.ShowOrDefault(City.LasVegas, 10, (dialog, auto) =>
                     {
                         RefreshCoins();
-                    }, true);
+                    }, null, true);
                 });
             }
             else
@@ -1880,14 +1878,14 @@ namespace Match.LVKB00
 
         void OpenShop()
         {
-            if (Shop.Prepare())
+            if (ShopBuilder.CanBeOpened())
             {
                 The.ApplicationData.StorePage = 0;
 
-                new Shop(city: City.LasVegas, autoExitCallback: (dialog, autoExit) =>
+                new ShopBuilder().SetCity(City.LasVegas).SetOnExitAction((dialog, autoExit) =>
                 {
                     RefreshCoins();
-                });
+                }).Build();
             }
         }
 
@@ -1899,15 +1897,15 @@ namespace Match.LVKB00
         {
             var levelInfo = The.Progress.LVKB00Data.Levels[Model.GetCurrentLevelIndex()];
             var pb = Model.GetBoard(Model.GetCurrentLevelIndex());
-            preLevelBoostersTracker = new PreLevelBoostersTracker(
-                this, tasks, City.LasVegas,
-                pb.NumArmoredTiles() > 0, pb.NumCornerstones(false, false, true),
-                (kontagentName, numItems, price) =>
+            preLevelBoostersTracker = new PreLevelBoostersTracker(new ScreensAndDialogs.StartLevelDialog.StartLevelDialogData {
+                Dialog = this, Root = Root, City = City.LasVegas,
+                ClearTilesGoal = pb.NumArmoredTiles() > 0, DeliverStoneGoal = pb.NumCornerstones(false, false, true),
+                SendDataTrackingBoosterPurchaseEvent = (kontagentName, numItems, price) =>
             {
                 var custom = new { a = levelInfo.GUID, b = levelInfo.SHA1, c = levelInfo.ID, d = levelInfo.WinRate, e = Model.GetCurrentLevelIndex() + 1, f = "LVKB00" };
                 Kontagent.FireEvent(kontagentName, numItems, 0, "economy", "prelevel", "purchase", custom);
                 Kontagent.FireEvent(kontagentName, price, 0, "economy", "premium_currency_spend", "item_purchase", custom);
-            });
+            } });
         }
     }
 }

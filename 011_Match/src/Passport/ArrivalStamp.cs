@@ -19,6 +19,8 @@ namespace Match.Passport
 		/// </summary>
 		public bool IsAnimating => Root.DefaultAnimation.IsRunning;
 
+		public ArrivalStamp(Widget root, City city) : this(root, null, city) { }
+
 		public ArrivalStamp(Widget root, Widget stampBG, City city) 
 		{
 			City = city;
@@ -31,12 +33,12 @@ namespace Match.Passport
 			if (City.IsInFlow()) {
 				// immediate picks the settled "Got" state instead of playing the "Get" animation.
 				Root.RunAnimation(immediate ? "Got" : "Get");
-				StampBG.RunAnimation(immediate ? "Got" : "Get");
+				StampBG?.RunAnimation(immediate ? "Got" : "Get");
 				Root["Stamp"].ReplaceContent(Node.Load(City.GetDirectoryPath() + "/Stamp"));
 				Root["Label"].RunAnimation("Arrival");
 			} else {
 				Root.RunAnimation("None");
-				StampBG.RunAnimation("None");
+				StampBG?.RunAnimation("None");
 			}
 		}
 	}

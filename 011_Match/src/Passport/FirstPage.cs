@@ -20,7 +20,7 @@ namespace Match.Passport
 		private FBStatus fbStatus;
 		private AvatarSelector avatarSelector;
 
-		private AvatarElement avatar; 
+		private IAvatarElement avatar; 
 
 
 		public FirstPage(PassportController passport) 
@@ -46,8 +46,8 @@ namespace Match.Passport
 			SetupRaveID();
 			SetupButtons();
 
-			avatar = new AvatarElement(Root["Avatar"], The.Progress);
-			avatar.Root.Tasks.Add(UpdateBorder(avatar.Root));
+			avatar = AvatarElement.Create(Root["Avatar"], The.Progress);
+			Root["Avatar"].Tasks.Add(UpdateBorder(Root["Avatar"]));
 			Root.Tasks.Add(UpdateTask);
 
 			Root["JetSetter"].Visible = The.Progress.HonoraryCitizen;
@@ -78,7 +78,7 @@ namespace Match.Passport
 
 		void SetupButtons()
 		{
-			Root["BtnFacebook"].Clicked = The.SocialManager.ShowLoginOrStatusDialog;
+			Root["BtnFacebook"].Clicked = () => The.SocialManager.ShowLoginOrStatusDialog(SocialManager.LoginPlacement.PassportFirstPage);
             Root["BtnNameLogin"].Clicked = BtnNameLogin_Clicked;
 
             Root["BtnAvatar"].Clicked = BtnAvatar_Clicked;
@@ -98,7 +98,7 @@ namespace Match.Passport
 
 		private void UpdateAvatar()
 		{
-            avatar.SetCurrentUserAvatar();
+            avatar.UpdateWithProgress(The.Progress);
 		}
 
 		private void BtnAvatar_Clicked()
@@ -130,7 +130,7 @@ namespace Match.Passport
 			if (The.SocialManager.IsConnected) {
 				// Name and ID are written only on the transition into Connected, not every frame.
 				if (TryChangeFBStatus(FBStatus.Connected)) {
-					Root["RaveID"].Text = The.SocialDatabase.Me.Id;
+					Root["RaveID"].Text = The.SocialDatabase.Me.RaveId;
 					Root["UserName"].Text = The.SocialDatabase.Me.LocalizedName;
 				}
 			} else {
@@ -159,7 +159,7 @@ namespace Match.Passport
         {
             if (!The.SocialManager.IsConnected)
             {
-                The.SocialManager.ShowLoginOrStatusDialog();
+                The.SocialManager.ShowLoginOrStatusDialog(SocialManager.LoginPlacement.PassportFirstPage);
             }
         }
 

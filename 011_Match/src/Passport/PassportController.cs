@@ -780,6 +780,16 @@ namespace Match.Passport
 			return result;
 		}
 
+		public void ShowPassportTip() => Root["PassportTip"].RunAnimation("Show");
+
+		/// <summary>Reopens the current page so it is rebuilt in its new state.</summary>
+		public void Refresh()
+		{
+			if(SwitchLocked || ButtonsLocked())
+				return;
+			SetPageImmediate(currentPageNode);
+		}
+
 		public void HideTips()
 		{
 			if(BuildingTipVisible)

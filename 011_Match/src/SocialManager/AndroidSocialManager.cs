@@ -51,12 +51,12 @@ namespace Match.SocialManager {
 			base.Dispose();
 		}
 
-		public override void ShowLoginOrStatusDialog()
+		public override void ShowLoginOrStatusDialog(LoginPlacement placement)
 		{
 			if(!Toolbox.IsNetworkAvailable())
 			{
 				Logger.Write("show login/status - no network");
-				WorkFlow.Add(The.ApplicationData.ShowNetworkErrorMessage());
+				The.World.Tasks.Add(The.ApplicationData.ShowNetworkErrorMessage(true));
 				return;
 			}
 			// A running sync has to stop before the sign-in dialog opens. If it cannot be stopped,
@@ -96,7 +96,7 @@ namespace Match.SocialManager {
 			lock(The.SocialDatabase){
 				// Me is replaced with a user that keeps only the Rave id, then the rest of the
 				// data is cleared, all under the same lock.
-				The.SocialDatabase.Me = new SocialUser { Id = GetUserInfo().RaveId };
+				The.SocialDatabase.Me = new SocialUser { RaveId = GetUserInfo().RaveId };
 				The.SocialDatabase.Clear();
 			}
 		}
@@ -127,7 +127,7 @@ namespace Match.SocialManager {
 			return IsLoggedIn && !string.IsNullOrEmpty(The.SocialDatabase.Me.RaveId);
 		}
 
-		protected override UserInfoEx GetUserInfo() {
+		public override UserInfoEx GetUserInfo() {
 			Logger.Write("[SocialManager]: GetUserInfo");
 			// RaveUsers.Current is only read after Rave is initialised. Before that, only the
 			// current Rave id is returned.
@@ -155,7 +155,7 @@ namespace Match.SocialManager {
 				// When not logged in, only the id of the current Rave user is recorded; the other
 				// profile fields are left alone.
 				lock(The.SocialDatabase)
-					The.SocialDatabase.Me.Id = RaveUsers.Current.RaveId;
+					The.SocialDatabase.Me.RaveId = RaveUsers.Current.RaveId;
 			}
 			// Staleness is worked out once here, and CheckFacebookStaleness reads it later.
 			facebookTokenStale = IsFacebookTokenStale();
@@ -170,7 +170,7 @@ namespace Match.SocialManager {
 				UpdateUserInfo();
 			else{
 				lock(The.SocialDatabase)
-					The.SocialDatabase.Me.Id = RaveUsers.Current.RaveId;
+					The.SocialDatabase.Me.RaveId = RaveUsers.Current.RaveId;
 			}
 			facebookTokenStale = IsFacebookTokenStale();
 		}
@@ -225,16 +225,16 @@ namespace Match.SocialManager {
 			}
 		}
 
-		protected override void ShowRaveLogin() {
+		protected void ShowRaveLogin() {
 		}
 
-		protected override void ShowRaveAccountInfo(){
+		protected void ShowRaveAccountInfo(){
 		}
 
-		protected override void ConnectToFacebook() {
+		protected override void ConnectToFacebook(LoginPlacement placement) {
 			if(Toolbox.IsNetworkAvailable() == false){
 				Logger.Write("connect to facebook - no network");
-				WorkFlow.Add(The.ApplicationData.ShowNetworkErrorMessage());
+				The.World.Tasks.Add(The.ApplicationData.ShowNetworkErrorMessage(true));
 				return;
 			}
 
@@ -321,7 +321,20 @@ namespace Match.SocialManager {
 			}
 		}
 
-		protected override string GetFacebookAccessToken() {
+		public override void SyncFacebookFriends() {
+			// Written after iOSSocialManager's: one Facebook friend sync, then the user info is refreshed.
+			if(ValmeLia.IsInitialized && BfgRave.SharedInstance().IsCurrentAuthenticated && !string.IsNullOrEmpty(RaveUsers.Current.FacebookId)) {
+				Logger.Write("Facebook Friend Sync");
+				RaveContacts.UpdateFacebook(new CompletionListener(ex => {
+					if(ex == null)
+						UpdateUserInfo();
+					else
+						Logger.Write("Rave error while friend sync. {0}", ex);
+				}));
+			}
+		}
+
+		public override string GetFacebookAccessToken() {
 			string token = null;
 			try {
 				token = AccessToken.CurrentAccessToken.Token;
@@ -329,18 +342,18 @@ namespace Match.SocialManager {
 			return token;
 		}
 
-		protected override IEnumerator<object> LoginRaveUser(string providerName, Action<bool> successCallback) {
+		protected IEnumerator<object> LoginRaveUser(string providerName, Action<bool> successCallback) {
 			yield return null;
 		}
 
-		protected override IEnumerator<object> UpdateRaveUser(Action successCallback) {
+		protected IEnumerator<object> UpdateRaveUser(Action successCallback) {
 			yield return null;
 		}
 
-		public override IEnumerator<object> InviteFriends(TaskResult<bool> invited = null)
+		public IEnumerator<object> InviteFriends(TaskResult<bool> invited = null)
 		{
 			if(!Toolbox.IsNetworkAvailable()){
-        		new NoInternetConnectionDialog(false);
+        		new NoInternetConnectionDialog();
 				yield break;
 			}
 			var done = false;
@@ -388,7 +401,7 @@ namespace Match.SocialManager {
 					{
 						users.Add(x.id);
 					}
-					WorkFlow.Add(SendGroupRequest(SocialRequestType.Invite, users.ToArray(), successHandler));
+					The.World.Tasks.Add(SendGroupRequest(SocialRequestType.Invite, users.ToArray(), successHandler));
 				}else{
 					Logger.Write("Error Getting Invitable Friends : {0}", r.Error.ErrorMessage);
 				}
@@ -399,7 +412,7 @@ namespace Match.SocialManager {
 			while(!task.IsCompleted){ yield return null; }
 		}
 
-		public override IEnumerator<object> SendGroupRequest(SocialRequestType requestType, string[] userIds = null, Action successHandler = null) {
+		public new IEnumerator<object> SendGroupRequest(SocialRequestType requestType, string[] userIds = null, Action successHandler = null) {
 			// Requests need a stored Facebook token; without one the user is asked to log in and
 			// nothing is sent.
 			if(The.SocialDatabase.AccessToken == null){
@@ -460,7 +473,7 @@ namespace Match.SocialManager {
 				// A DNS failure is reported as no internet. Any other error gets the generic
 				// unavailable alert.
 				if(e.ToString().Contains("net::ERR_NAME_NOT_RESOLVED")){
-	        		var dialog1 = new NoInternetConnectionDialog(false);
+	        		var dialog1 = new NoInternetConnectionDialog();
 	        		dialog1.Closed += () => { done = true; };
 				}else{
 					var dialog2 = new AlertDialog("[2]Facebook connection unavailable. Please try again later.");
@@ -479,7 +492,7 @@ namespace Match.SocialManager {
 			while (!done) yield return null;
 		}
 
-		public override IEnumerator<object> SendRequest(SocialRequestType requestType, int maxRecipients = 0, string userId = null, Action successHandler = null, bool isInvite = false) {
+		public new IEnumerator<object> SendRequest(SocialRequestType requestType, int maxRecipients = 0, string userId = null, Action successHandler = null, bool isInvite = false) {
 			if(The.SocialDatabase.AccessToken == null){
 				new AlertDialog("[28]Please login to Facebook first.");
 				yield break;
@@ -527,7 +540,7 @@ namespace Match.SocialManager {
 			};
 			requestCallback.HandleError += e => {
 				if(e.ToString().Contains("net::ERR_NAME_NOT_RESOLVED")){
-	        		var dialog1 = new NoInternetConnectionDialog(false);
+	        		var dialog1 = new NoInternetConnectionDialog();
 	        		dialog1.Closed += () => { done = true; };
 				}else{
 					var dialog2 = new AlertDialog("[2]Facebook connection unavailable. Please try again later.");
@@ -546,7 +559,7 @@ namespace Match.SocialManager {
 
 		public override IEnumerator<object> PostUserWall(string caption, string description, string userId, string icon, Action successHandler) {
 			if(!Toolbox.IsNetworkAvailable()){
-        		new NoInternetConnectionDialog(false);
+        		new NoInternetConnectionDialog();
 				yield break;
 			}
 			Logger.Write ("Facebook: Posting to user wall");
@@ -556,7 +569,7 @@ namespace Match.SocialManager {
 			"[505]Gummy Drop!".Localize();
 			var meta = FacebookImagesConfig.GetImageMeta(icon);
 			var imageUrl = meta.GetUrl();
-			var url = new ShareLinkBuilder("https://www.games-studio.example/game/gummy-drop/share/links.php").AddParameter("title", caption).AddParameter("image", imageUrl).AddParameter("image:width", meta.Width.ToString()).AddParameter("image:height", meta.Height.ToString()).AddParameter("description", description).Build();
+			var url = new ShareLinkBuilder().AddParameter("title", caption).AddParameter("image", imageUrl).AddParameter("image:width", meta.Width.ToString()).AddParameter("image:height", meta.Height.ToString()).AddParameter("description", description).Build();
 			var contentBuilder = new ShareLinkContent.Builder();
 			contentBuilder.SetContentUrl(Android.Net.Uri.Parse(url.ToString ()));
 			// A target user is tagged only when an id is given.
@@ -578,7 +591,7 @@ namespace Match.SocialManager {
 			};
 			shareCallback.HandleError += e => {
 				if(e.ToString().Contains("net::ERR_NAME_NOT_RESOLVED")){
-	        		var dialog1 = new NoInternetConnectionDialog(false);
+	        		var dialog1 = new NoInternetConnectionDialog();
 	        		dialog1.Closed += () => { done = true; };
 				}else{
 					var dialog2 = new AlertDialog("[2]Facebook connection unavailable. Please try again later.");
@@ -596,7 +609,7 @@ namespace Match.SocialManager {
 
 		public override IEnumerator<object> PostVideo(string title, string name, string description, string video, List<string> userIds = null) {
 			if(!Toolbox.IsNetworkAvailable()){
-        		new NoInternetConnectionDialog(false);
+        		new NoInternetConnectionDialog();
 				yield break;
 			}
 			// Publish permission is asked for first. The upload then runs as a separate world
@@ -681,7 +694,7 @@ namespace Match.SocialManager {
 			} 
 		}
 
-		public override IEnumerator<object> DeleteObject(string objectId, TaskResult<bool> result = null) {
+		public IEnumerator<object> DeleteObject(string objectId, TaskResult<bool> result = null) {
 			if(result == null)
 				result = new TaskResult<bool>();
 			// The result stays false unless the delete succeeds. When the caller passes no result
@@ -704,7 +717,7 @@ namespace Match.SocialManager {
 			while (!task.IsCompleted) yield return null;
 		}
 
-		public override IEnumerator<object> LoadRequests() {
+		public IEnumerator<object> LoadRequests() {
 			if(!Toolbox.IsNetworkAvailable()){
 				yield break;
 			}

@@ -1330,7 +1330,7 @@ namespace Match.Testing
 				return null;
 			}
 			var attempt = CurrentLevelWin + CurrentLevelLose;
-			var model = new BoardModel(new BoardConfig(), board);
+			var model = new BoardModel(new BoardConfig(), board, null, null);
 			var boardModel = model.ToString();
 			var serializedBoard = board.SaveToString();
 			var frame = new BoardLogger.LogFrame()
@@ -2313,7 +2313,7 @@ namespace Match.Testing
 			}
 			// Cornerstone targets are shown again only on the last longboard area when it scrolls
 			// left.
-			if (board.IsLongboard && board.HaveCornerstonesOnBoard(false) && board.LongboardPositionFactor == (board.LongboardActiveAreas.Count - 1) && Toolbox.Last(board.LongboardActiveAreas).Direction == Direction.Left)
+			if (board.IsLongboard && board.HaveCornerstonesOnBoard(false) && board.LongboardPositionFactor == (board.LongboardActiveAreas.Count - 1) && Toolbox.Last(board.LongboardActiveAreas).Direction == LongboardDirection.Horizontal)
 			{
 				board.MarkCornerstoneTargets();
 				board.ShowCornerstoneTargets();

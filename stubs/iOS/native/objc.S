@@ -1,10 +1,15 @@
-// Stand-in for the Objective-C runtime's message entry points (libobjc): no runtime runs here, so every
-// message answers its type's default: zero in the integer and floating-point return registers.
+// Stand-in for the Objective-C runtime's message entry points (libobjc) and Foundation's uncaught-exception
+// handler calls: no runtime runs here, so every call answers its type's default: zero in the integer and
+// floating-point return registers.
 	.text
 	.globl objc_msgSend
 	.globl objc_msgSendSuper
+	.globl NSGetUncaughtExceptionHandler
+	.globl NSSetUncaughtExceptionHandler
 objc_msgSend:
 objc_msgSendSuper:
+NSGetUncaughtExceptionHandler:
+NSSetUncaughtExceptionHandler:
 #if defined(__aarch64__)
 	mov x0, xzr
 	mov x1, xzr

@@ -357,24 +357,24 @@ namespace Match.BuildYourIsland.SpecialOffer
 				case NewSpecialOfferConfig.PurchaseCurrency.Vouchers:
 					data = "voucher_island_special_offer";
 					DataTracking.FireEventResourceTransaction(
-						vouchersFromSupply: 0,
-						vouchersFromOtherSource: 0,
-						vouchersFromBoosters: 0,
-						vouchersFromReward: 0,
-						vouchersFromChests: 0,
-						vouchersFromExchange: 0,
-						vouchersSpentUpgradesCoin1: Progress.Price,
-						vouchersSpentUpgradesCoin2: 0,
-						vouchersSpentUpgradesMultipliers1: 0,
-						vouchersSpentUpgradesMultipliers2: 0,
-						vouchersSpentUpgradesTiles: 0,
-						vouchersSpentUpgradesEnergy: 0,
-						vouchersSpentBoosters: 0,
-						vouchersSpentPainting: 0,
-						vouchersSpentRestorationIsland: 0,
-						vouchersSpentOther: 0,
-						restriction1: data,
-						city: city);
+						0,
+						0,
+						0,
+						0,
+						0,
+						0,
+						Progress.Price,
+						0,
+						0,
+						0,
+						0,
+						0,
+						0,
+						0,
+						0,
+						0,
+						data,
+						city);
 					break;
 				case NewSpecialOfferConfig.PurchaseCurrency.Coins:
 					data = "coin_island_special_offer";

@@ -616,15 +616,15 @@ namespace Match.ScreensAndDialogs.Map
 			// replaced after the transition. Goals are refreshed on whichever map or island screen
 			// is on top.
 			TransitionScreen.Transit(() =>
-				new Passport(strategy, (Passport passport) => {
-					var lastScene = The.Game.GetLastDialog();
+				new PassportDialog(strategy, (PassportDialog passport) => {
+					var lastScene = Dialog.Top;
 					var map = lastScene as Map;
 					if (map != null) {
 						map.RefreshPassportGoals();
 						if (passport.ResourcesWerePurchased || passport.SuccessfulWorldEventPurchase) {
 							map.RefreshMoneyAndResources(false);
 						} else {
-							map.livesComponent.RefreshLives(map.livesComponent.LivesToUpdate);
+							map.livesComponent.LivesChanged();
 						}
 					} else {
 						var b = lastScene as IBuildYourIslandScreen;

@@ -416,7 +416,7 @@ namespace Match.ScreensAndDialogs.Map
 				for (var i = 0; i < map.cityData.ResourceBuildings.Count; i++)
 				{
 					var building = map.cityData.ResourceBuildings[i];
-					if (building.AlreadyBuilt && building.Type == ResourceType.M)
+					if (building.AlreadyBuilt && building.Type == ResourceBuildingType.None)
 					{
 						buildingIndex = i;
 						break;

@@ -21,7 +21,7 @@ namespace Match.ScreensAndDialogs.Map
 {
 	public partial class Map : AsyncDialog, IMapInternals, ICameraSettings, Match.BuildYourIsland.TicketMania.IIslandBadgeHandler
 	{
-		protected override void AddCheats(RainbowDash.Section sResources)
+		protected virtual void AddCheats(RainbowDash.Section sResources)
 		{
 			// When the streak saver reports progress in an event, challenge or reskinnable city,
 			// resources go to the player's current city rather than this one. The gift alert tells
@@ -686,7 +686,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			// The message takes a one-based range of ten levels. For level 4, the arguments are 5
 			// and 14.
-			ChildDialog = new MapHelperMessage(message.Localize(level + 1, level + 10), null, null, null, null, Sam.SamSkin.Scientist, Sam.SamAnimation.Talk, LoginPlacement.Unknown, "");
+			ChildDialog = new MapHelperMessage(message.Localize(level + 1, level + 10), null, null, null, null, TravelMatch.Types.Sam.SamSkin.Scientist, TravelMatch.Types.Sam.SamAnimation.Talk, LoginPlacement.Unknown, "");
 		}
 		#endregion
 

@@ -59,7 +59,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		private Dictionary<string, ResourceBinding> ResourceBindings = new Dictionary<string, ResourceBinding>();
 
-		protected virtual Tuple<string, int>[] KBUpgrades => null;
+		protected virtual Tuple<string, int>[] KBUpgrades { get; set; }
 
 		protected internal CityData cityData => The.Progress.GetCityData(city);
 

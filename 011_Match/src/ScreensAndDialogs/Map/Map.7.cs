@@ -217,13 +217,15 @@ namespace Match.ScreensAndDialogs.Map
             // returns null even though a store will open.
             ShopBuilder.CheckIfReadyAndContinue(() =>
             {
-                shop = ShopBuilder.Instance.BuildShopPageForWorldSagaMode(page, city, () => SkuDefinitions.Instance.CityToIslandName(The.Progress.SkipTutorialWS ? he() : GetSelectedCity()), delegate
+                var builder = new ShopBuilder().SetCity(city).SetRequestedPage(page).SetOnExitAction(delegate
                 {
                     if (!this.IsClosed)
                     {
                         isStoreOpened = false;
                     }
-                }, postProcessShop);
+                });
+                postProcessShop?.Invoke(builder);
+                shop = builder.Build(ShopType.City);
             });
             return shop;
         }
@@ -673,10 +675,10 @@ namespace Match.ScreensAndDialogs.Map
                     {
                         if (city == Match.City.MexicoCity
                             && cfg.SpecificType == ResourceBuildingType.ResourceExchange
-                            && The.Progress.IsAbilityPurchased(Abilities.PurchasableResourceExchange))
+                            && The.Progress.IsPurchased("AbilityResourceExchange"))
                         {
-                            Dialog dlg = ShowCorporationDialog(ResourceType.Gold);
-                            dlg.Layer = 9999;
+                            Dialog dlg = ShowCorporationDialog(ResourceType.Coins);
+                            dlg.Root.Layer = 9999;
                         }
                         else
                         {
@@ -697,7 +699,7 @@ namespace Match.ScreensAndDialogs.Map
                                 ""), Universal.LevelIndexToString(cityData.Levels.Count),
                                 Universal.LevelIndexToString(cityData.Levels.Count + 9));
                             string messageWithDetails = string.Format("{0}\n{1}", message, allBadges);
-                            new ContextMessage(Frame.Root, messageWithDetails);
+                            new MapHelperMessage(messageWithDetails);
                         }
                     });
                 }
@@ -782,10 +784,10 @@ namespace Match.ScreensAndDialogs.Map
                 // ability, both open the corporation dialog instead of building.
                 goal.Clicked = delegate
                 {
-                    if (The.Progress.IsAbilityPurchased(Abilities.PurchasableResourceExchange))
+                    if (The.Progress.IsPurchased("AbilityResourceExchange"))
                     {
-                        Dialog dlg = ShowCorporationDialog(ResourceType.Gold);
-                        dlg.Layer = 9999;
+                        Dialog dlg = ShowCorporationDialog(ResourceType.Coins);
+                        dlg.Root.Layer = 9999;
                     }
                     else
                     {
@@ -796,10 +798,10 @@ namespace Match.ScreensAndDialogs.Map
 
                 newPlate["BtnResourse"].DraggableClicked(delegate
                 {
-                    if (The.Progress.IsAbilityPurchased(Abilities.PurchasableResourceExchange))
+                    if (The.Progress.IsPurchased("AbilityResourceExchange"))
                     {
-                        Dialog dlg = ShowCorporationDialog(ResourceType.Gold);
-                        dlg.Layer = 9999;
+                        Dialog dlg = ShowCorporationDialog(ResourceType.Coins);
+                        dlg.Root.Layer = 9999;
                     }
                     else
                     {

@@ -202,7 +202,7 @@ namespace Match.ScreensAndDialogs.Map
                 var reefSection = menu.Section("Reef");
                 // The cast works only because this branch runs for reef cities. In any other city
                 // it would throw InvalidCastException.
-                Func<ReefCityMap.ReefBranch> getBranch = () => ((ReefCityMap)this).GetBranch();
+                Func<ReefCityMap.ReefBranch> getBranch = () => ReefCityMap.GetSelectedBranch(city);
 
                 reefSection.Item("Complete all levels before last",
                     () => CheatCompleteAllReefLevelsExceptLastInBranch(getBranch()),
@@ -401,22 +401,21 @@ namespace Match.ScreensAndDialogs.Map
 
             resetSection.Item("Reset collectible rewards", () =>
             {
-                The.Progress.Seasons.GetKeyTierCollectionStatus(city, cityData.KeyTier).HasCollectedReward = false;
+                cityData.RewardedCollectibles.Clear();
                 The.ApplicationData.Save();
             });
             resetSection.Item("Reset shared KBs", () =>
             {
-                The.Progress.SharedKeyBuildings.Clear();
+                cityData.SharedBuildingInfo.Clear();
                 The.ApplicationData.Save();
             });
             resetSection.Item("Reset all built KB's", () =>
             {
-                foreach (var b in cityData.KeyBuildings)
+                for (int i = 0; i < cityData.KeyBuildings.Count; i++)
                 {
-                    b.Built = false;
+                    cityData.KeyBuildings[i] = false;
                 }
-                this.RefreshKeyBuildings(false);
-                this.SetupCamera();
+                Reopen();
 
                 The.ApplicationData.Save();
             });
@@ -509,7 +508,7 @@ namespace Match.ScreensAndDialogs.Map
             }
 
             var checkConfigSection = menu.Section("Check configs");
-            checkConfigSection.Item("Check duplicate key tiers", () => LevelsGroup.CheckForDuplicateKeyTiers());
+            checkConfigSection.Item("Check duplicate key tiers", LevelsGroup.CheckForDuplicateKeyTiers);
 
             var levelPassTracker = menu.Section("Level pass tracker");
             levelPassTracker.Item(LevelPassTracker.Enabled ? "Stop tracking" : "Start tracking", LevelPassTracker.Toggle);
@@ -551,7 +550,7 @@ namespace Match.ScreensAndDialogs.Map
             mainSection.CheckBox("Enable Speed Up for prelevels", () => The.Config.IsPrelevelSpeedUpEnabled, () => The.Config.IsPrelevelSpeedUpEnabled = !The.Config.IsPrelevelSpeedUpEnabled);
             if (city.IsPrelevelSpeedUpProvidedInCity())
             {
-                mainSection.CheckBox("Enable Speed Up for prelevels in events of current type", () => EventPrelevelSpeedUpIconPresenter.DebugEventTypeOverride == eventType, () => EventPrelevelSpeedUpIconPresenter.DebugEventTypeOverride = EventPrelevelSpeedUpIconPresenter.DebugEventTypeOverride == eventType ? EventType.NoEvent : eventType);
+                mainSection.CheckBox("Enable Speed Up for prelevels in events of current type", () => city.IsPrelevelSpeedUpEnabledInCity(), () => city.TogglePrelevelSpeedUp());
             }
         }
 
@@ -916,5 +915,80 @@ namespace Match.ScreensAndDialogs.Map
             cityData.SecondaryLevels[index].Status = SecondaryLevelStatus.Unlocked;
             Reopen();
         }
+    
+
+        private int ReefBranchLevelsCount(ReefCityMap.ReefBranch branch) => levels.GetLevelsCount((int)branch - 1);
+
+        private void CheatCompleteReefLevels(ReefCityMap.ReefBranch branch, int count)
+        {
+            cityData.CurrentReefBranch = (int)branch;
+            while (cityData.Levels.Count < count)
+            {
+                cityData.Levels.Add(new LevelStats { rating = 1 });
+            }
+        }
+
+        private void CheatCompleteAllReefLevelsExceptLastInBranch(ReefCityMap.ReefBranch branch) =>
+            CheatCompleteReefLevels(branch, ReefBranchLevelsCount(branch) - 1);
+
+        private void CheatCompleteReefAvailableBranch(ReefCityMap.ReefBranch branch)
+        {
+            CheatCompleteReefLevels(branch, ReefBranchLevelsCount(branch));
+            if (!cityData.CompletedReefBranches.Contains((int)branch))
+            {
+                cityData.CompletedReefBranches.Add((int)branch);
+            }
+        }
+
+        private bool CanCompleteAllReefLevelsExceptLastInBranch()
+        {
+            var branch = ReefCityMap.GetSelectedBranch(city);
+            return branch != ReefCityMap.ReefBranch.None && cityData.Levels.Count < ReefBranchLevelsCount(branch) - 1;
+        }
+
+        private bool CanCompleteReefAvailableBranch()
+        {
+            var branch = ReefCityMap.GetSelectedBranch(city);
+            return branch != ReefCityMap.ReefBranch.None && !ReefCityMap.IsBranchCompleted(branch, city);
+        }
+
+        /// <summary>Opens the last unlocked level whose key tier is not cleared yet.</summary>
+        private void ShowKeyTierLevel()
+        {
+            var level = FlowTestingGetLastAvailableLevelWithKeyTier();
+            if (level > 0)
+            {
+                BulletClicked(level - 1);
+            }
+        }
+
+        private void ShowLevelCompletedDialog(int level) => new RewardDialogs.ClaimRewards(city, new Rewards { level = level }).StartLoading();
+
+        /// <summary>Wins Sydney up to the level that unlocks the passport.</summary>
+        private void CheatUnlockPassport()
+        {
+            var sydney = The.Progress.GetCityData(City.Sydney);
+            while (sydney.Levels.Count < GameProgress.PassportUnlockLevelsCompleted)
+            {
+                sydney.Levels.Add(new LevelStats { rating = 1 });
+            }
+        }
+
+        private void ShowInitialLocalsSpeechCheat()
+        {
+            foreach (var basicCollectible in basicCollectibles)
+            {
+                basicCollectible.ShowCharacterInitialTextCheat();
+            }
+        }
+
+        /// <summary>Every level gets stats; each rating moves by the given amount within 1..3.</summary>
+        private void CheatAdjustTiers(int rating) => ChangeAllProgress(stats => stats.rating = Math.Clamp(stats.rating + rating, 1, 3));
+
+        private void OpenCurrentLevelCheat() => BulletClicked(Math.Min(cityData.Levels.Count, levels.Count - 1));
+
+        private void CheatRemoveLifeLifter() => CheatSet(() => The.Progress.PermanentPurchases.ExceptWith(Purchases.GetTrialLifeLifterDiscountIds().Append(Purchases.GetLifeLifterId())));
+
+        private void ShowCityCompletionRewardCheat() => Root.Tasks.Add(RewardCompletionTask(applyReward: false));
     }
 }

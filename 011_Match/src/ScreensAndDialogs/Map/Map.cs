@@ -173,6 +173,31 @@ namespace Match.ScreensAndDialogs.Map
 		protected bool cityCompletionActive = false;
 		private bool nextTownTransitionInProgress;
 		private int ticketManiaRewardItemsCount;
+		/// <summary>An update handler that runs the action once, on the next update of the node it is attached to.</summary>
+		/// <summary>The cheats that open cheat menus registered under the section, by path.</summary>
+		private static IEnumerable<KeyValuePair<string, Action>> GetSectionCheats(string section) =>
+			RainbowDash.Menu.GetCheatList().Where(p => p.StartsWith("./" + section + "/", StringComparison.OrdinalIgnoreCase))
+				.Select(p => new KeyValuePair<string, Action>(p, () => RainbowDash.Menu.Cheat(p)));
+		/// <summary>Opens the shop's resource exchange, scrolled to the resource.</summary>
+		private Dialog ShowCorporationDialog(ResourceType type) => OpenStore(ShopPages.Resources, b => b.RequestScrollToResources(type, true));
+		public static bool MapIsOpened;
+		protected Lime.Widget templates;
+		protected int loadingProcessTotal, loadingProgress;
+		/// <summary>What the map config's set-up drives on the scene; the config here holds no animations, so none.</summary>
+		private object mapConfigAnimationController;
+		/// <summary>The map scene's file name, under which its UI data lies.</summary>
+		protected string MapUiFile => System.IO.Path.GetFileName(city.MapScenePath());
+		/// <summary>Hides the medium resource bar where the scene has one; the map shows the full or small bar.</summary>
+		private void ApplyHideResBarMediumLevel()
+		{
+			var bar = Root.TryFind<Lime.Widget>("ResBarMedium");
+			if (bar != null) bar.Visible = false;
+		}
+		private static Lime.UpdateHandler DoAfterAnimationIsDone(Action action)
+		{
+			var done = false;
+			return _ => { if (!done) { done = true; action(); } };
+		}
 		private static Dictionary<City, List<SoConfig>> CachedSoConfigs = new Dictionary<City, List<SoConfig>>();
 		private static Dictionary<City, List<KeyBuildingConfig>> CachedKbConfigs = new Dictionary<City, List<KeyBuildingConfig>>();
 		private static Dictionary<City, OrderedDictionary<string, CollectibleMetadata>> CachedCollectibleConfigs;

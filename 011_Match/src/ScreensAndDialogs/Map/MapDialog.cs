@@ -488,8 +488,8 @@ namespace Match.ScreensAndDialogs.Map
 				// below is passed 0.
 				ticketManiaRewardItemsCount = 0;
 
-				var newWidget = badge.Root["ChestContainer"].Values.First(wgt =>
-					wgt.GetCurrentAnimationName() == "Item");
+				var newWidget = badge.Root["ChestContainer"].Nodes.First(wgt =>
+					wgt.CurrentAnimation == "Item");
 				badge.SetupAnimation(newWidget, "Show");
 				badge.RefreshMessage();
 				badge.Root.Tasks.Add(badge._FX.AnimateItemPack(ticketManiaRewardItemsCount));
@@ -830,11 +830,11 @@ namespace Match.ScreensAndDialogs.Map
 
 			// The map scene must be fully loaded before templates, external scenes and sorting can
 			// be set up.
-			var loadDataTask = Root.LoadAsset<Widget>(uiData);
-			yield return LoaderExtension.DoTask(loadDataTask);
+			var loadDataTask = new NodeAssetLoader<Widget>(uiData);
+			yield return loadDataTask.WaitLoadedTask();
 			Match.ScreensAndDialogs.MapHelperMessageAppearancePositioner.ApplyMessageAppearancePosition(city);
 			ApplyHideResBarMediumLevel();
-			map = loadDataTask.Result.Asset;
+			map = loadDataTask.Asset;
 			map.LoadExternalScenes();
 			MapBubblePositionCalculator.GetInstance().Clear();
 			templates = map.TryFind<Widget>(MapUIStructure.WidgetPathToTemplates);
@@ -848,10 +848,10 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// Minsk key buildings 95 to 103 map to secondary-level index i+1, so
 				// "KeyBuilding95" pairs with 96.
-				KBUpgrades = new List<Tuple<string, int>>();
+				KBUpgrades = new Tuple<string, int>[9];
 				for (var i = 95; i < 104; ++i)
 				{
-					KBUpgrades.Add(Tuple.Create("KeyBuilding" + i, i + 1));
+					KBUpgrades[i - 95] = Tuple.Create("KeyBuilding" + i, i + 1);
 				}
 			}
 
@@ -872,9 +872,9 @@ namespace Match.ScreensAndDialogs.Map
 			loadingProgress = 1;
 
 			OnAfterInnerMapLoaded();
-			if (this == Manager.CurrentDialog)
+			if (this == Dialog.Top)
 			{
-				Manager.Invalidate();
+				AdjustInterfaceSize();
 			}
 		}
 

@@ -48,7 +48,7 @@ public class CoinsPageController : PageController
             // The dialog is chosen from the spin-the-wheel state read before it opens, and the
             // same flag later decides whether the shop closes, so both steps agree even if the
             // event state changes while the dialog is up.
-            Dialog dialog = ((!isSpinTheWheel) ? ((Dialog)new Match.Events.VIPAccount.IAP.EventDialog(iapEvent)) : ((Dialog)new Match.Events.VIPAccount.SpinTheWheelEvent.RepurchaseDialog(vIPAccount.SpinTheWheelEvent)));
+            Dialog dialog = ((!isSpinTheWheel) ? ((Dialog)new Match.Events.VIPAccount.IAP.EventDialog(iapEvent, Dialog.VisibleDialogs.OfType<IMapInternals>().Last())) : ((Dialog)new Match.Events.VIPAccount.SpinTheWheelEvent.RepurchaseDialog(vIPAccount.SpinTheWheelEvent)));
             shopDialog?.ShopOffersDataTracker.OnSomeOfferClicked();
             yield return dialog.WaitTillClosed();
             if (!VIPAccountShopSlot.ShouldShow())

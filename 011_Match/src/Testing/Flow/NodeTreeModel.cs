@@ -14,7 +14,7 @@ namespace Match.Testing.Flow
 		public Node Root { get; set; }
 		public Node CurrentNode { get; private set; }
 		public Action<Node> OnCurrent { get; set; }
-		public string Path { get { return Toolbox.CalcNodePath (Root, true, true); } }
+		public string Path { get { return Toolbox.CalcNodePath (Root); } }
 
 		public void Data (int index, out TreeInspector.ItemData data)
 		{
@@ -23,7 +23,7 @@ namespace Match.Testing.Flow
 			if (string.IsNullOrEmpty (data.Text)) {
 				data.Text = Root.Nodes [index].ToString ();
 			}
-			data.MoreText = Toolbox.CalcNodePath (Root.Nodes [index], true, true);
+			data.MoreText = Toolbox.CalcNodePath (Root.Nodes [index]);
 		}
 
 		public void OnMakeCurrent (int index)
@@ -91,7 +91,7 @@ namespace Match.Testing.Flow
 			if (string.IsNullOrEmpty (data.Text)) {
 				data.Text = Nodes [index].ToString ();
 			}
-			data.MoreText = Toolbox.CalcNodePath (Nodes [index], true, true);
+			data.MoreText = Toolbox.CalcNodePath (Nodes [index]);
 		}
 
 		public void OnMakeCurrent (int index)

@@ -1,7 +1,7 @@
 using Android.App.Job;
 using Android.App;
 using Lime;
-using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 
 namespace TravelMatch.Android
 {

@@ -204,6 +204,14 @@ namespace TravelMatch.Types.Sam
 		Event1,
 		Theater,
 		QuestionMark,
+		Regular,
+		Confused,
+		MiniGame,
+		Business,
+		Available,
+		BabySundrop,
+		Party,
+		Scientist,
 		DEFAULT = Default,
 		Invalid = -1
 	}
