@@ -84,7 +84,7 @@ namespace Match
             
             LorvozaManager.ActivityCreated(this);
             BfgRave.SharedInstance().SetDelegate(new RaveDelegate());
-			BfgDeepLinkTracker.Instance.SetDeepLinkListener(this);
+			BfgDeepLinkTracker.Instance?.SetDeepLinkListener(this);
 			BFGAndroidNotificationCenter.Instance.Initialize();
 
 			InitializeRenratec();

@@ -81,13 +81,13 @@ namespace Lime
 		}
 
 		/// <summary>
-		/// Searches the descendants by Id; a name that isn't there makes a node of the asked type on first lookup (a Frame
-		/// for Widget, so that casts to Frame hold).
+		/// Searches the descendants by Id; a name that isn't there makes a node of the asked type on first lookup (for
+		/// Widget a SimpleText where the id names a text, else a Frame, so that those casts hold).
 		/// </summary>
 		public T Find<T>(string id) where T : Node, new()
 		{
 			if (!TryFind(id, out T node)) {
-				node = typeof(T) == typeof(Widget) ? (T)(Node)new Frame() : new T();
+				node = typeof(T) == typeof(Widget) ? (T)(Node)(id.EndsWith("Text") ? new SimpleText() : new Frame()) : new T();
 				node.Id = id;
 				AddNode(node);
 			}

@@ -26,7 +26,7 @@ namespace Match
 		// Marble1..3 are the resources (tech, art, science); the others are plain marbles.
 		const string ItemChars = "12345678àáâ";
 
-		public int turnLimit, timeLimit, scoreGoal, displayScoreGoal, scoreMultiplier, randomSeed, difficulty, hiddenUI, failCount;
+		public int turnLimit, timeLimit, scoreGoal, displayScoreGoal, scoreMultiplier = 1, randomSeed, difficulty, hiddenUI, failCount;
 		public int scienceGoal, engineeringGoal, aestheticsGoal, scienceLevel, engineeringLevel, aestheticsLevel, scienceReward, techReward, artReward;
 		public int destroyTrashGoal, lineBombGoal, areaBombGoal, iceBreakGoal, lightningGoal, blockerBombGoal, blockerBombCapacity;
 		public int BakingMoldGoal, StickerGoal, ObstacleGoal, GeneratorGoal;

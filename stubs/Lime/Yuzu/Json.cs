@@ -163,12 +163,19 @@ namespace Yuzu.Json
 
 		/// <summary>
 		/// Fills the object's members from the JSON object; a field the type doesn't have throws unless AllowUnknownFields.
+		/// A JSON array fills a list with its items.
 		/// </summary>
 		public object FromBytes(object obj, byte[] bytes)
 		{
 			var text = Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
 			using var doc = JsonDocument.Parse(text, new JsonDocumentOptions { AllowTrailingCommas = true });
 			var options = YuzuMembers.Options(JsonOptions);
+			if (doc.RootElement.ValueKind == JsonValueKind.Array && obj is System.Collections.IList list) {
+				foreach (var item in (System.Collections.IList)doc.RootElement.Deserialize(obj.GetType(), options)) {
+					list.Add(item);
+				}
+				return obj;
+			}
 			var members = YuzuMembers.Of(obj.GetType()).ToDictionary(m => m.Name);
 			YuzuMembers.Call<YuzuBeforeDeserializationAttribute>(obj);
 			foreach (var field in doc.RootElement.EnumerateObject()) {

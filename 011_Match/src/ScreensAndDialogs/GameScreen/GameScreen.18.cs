@@ -286,7 +286,7 @@ namespace Match.ScreensAndDialogs.GameScreen
             Board.OnPowerUpApplied += OnPowerUpApplied;
             Board.OnWindPowerUpFirstCellSelected += HighlightNextPowerUpSet;
             Board.OnWindPowerUpFirstCellDeselected += OnLastAppliedPowerUpPositionChanged;
-            Board.OnAllMovesFound = OnAllMovesFound;
+            Board.OnAllMovesFound = CheckNoMoves;
             Board.PreventMatchedColumns = true;
             Board.OnChainReaction = OnChainReaction;
             Board.OnBigExplosion = OnBigExplosion;

@@ -748,59 +748,6 @@ namespace Match.ScreensAndDialogs.GameScreen
             }
         }
 
-        /// <summary>
-        /// With moves on the board, an idle screen gets its mid-game tutorials; with none, the board is reshuffled
-        /// behind the no-moves animation while time stands still.
-        /// </summary>
-        private void OnAllMovesFound(bool noMoves)
-        {
-            if (Board.IsSqueezed || (Board.IsLongboard && GetAreAllLongboardLocalGoalsComplete()) || (Bot.MadeTestTurn && !Bot.SpawnModeOn))
-            {
-                return;
-            }
-            if (!noMoves)
-            {
-                if (state == State.Idle && idleUpdatesBeforeTutorialCheck == 0)
-                {
-                    inGameTutorial.ShowMidGameTutorialsIfRequired();
-                    if (!inGameTutorial.IsComplete)
-                    {
-                        state = State.Tutorial;
-                        Board.SuppressMatchTips = true;
-                    }
-                }
-                return;
-            }
-            if (state == State.Reshuffling || LevelTransitionInProcess)
-            {
-                return;
-            }
-            if (timeFrozen == TimeFrozenType.None)
-            {
-                timeFrozen = TimeFrozenType.Temporarily;
-            }
-            LevelPlaySummary.ShufflesCount++;
-            state = State.Reshuffling;
-            Board.PowerUpMode = null;
-            Board.Locked = true;
-            var reshuffleNode = Root["NoMovesAnimation"];
-            reshuffleNode.RunAnimation("Start");
-            reshuffleNode.AnimationStopped += () =>
-            {
-                Board.Locked = false;
-                numShuffles++;
-                if (!Board.Shuffle())
-                {
-                    isStuck = true;
-                }
-                if (timeFrozen == TimeFrozenType.Temporarily)
-                {
-                    timeFrozen = TimeFrozenType.None;
-                }
-                state = State.Idle;
-            };
-        }
-
         private void OnChainReaction()
         {
             if (state == State.TurnProcessing)
