@@ -66,11 +66,11 @@ namespace Match
 
 		public static bool IsIPhoneX() => false;
 
+		/// <summary>The app's own folder (its sandbox on a phone) in the user's local data, with its Documents and Cache inside.</summary>
 		public static string GetDataDirectory(Match.DataDirectoryType type)
 		{
-			var root = Environment.GetFolderPath(type == Match.DataDirectoryType.Documents
-				? Environment.SpecialFolder.Personal : Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
-			var dir = type == Match.DataDirectoryType.Cache ? Path.Combine(root, "Cache") : root;
+			var root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Match");
+			var dir = type == Match.DataDirectoryType.Documents ? Path.Combine(root, "Documents") : type == Match.DataDirectoryType.Cache ? Path.Combine(root, "Cache") : root;
 			Directory.CreateDirectory(dir);
 			return dir;
 		}

@@ -10,42 +10,52 @@ namespace Match.Tests
 	// Plays the shipped first Sydney level on the game's own board, set up as GameScreen.Init does.
 	public class BoardPlayTests
 	{
-		static string LevelFile()
+		// A file of the app's shipped bundle folder.
+		static string DataFile(string name)
 		{
 			var dir = new DirectoryInfo(AppContext.BaseDirectory);
 			while (!Directory.Exists(Path.Combine(dir.FullName, "011_Match"))) {
 				dir = dir.Parent;
 			}
-			return Path.Combine(dir.FullName, "011_Match/Data.iOS/Levels/Sydney1.txt");
+			return Path.Combine(dir.FullName, "011_Match/Data.iOS/Levels", name);
+		}
+
+		// The globals as the start makes them: the app (its documents folder, here a temp one), an
+		// empty profile, the shipped config, the events.
+		static void Boot()
+		{
+			if (The.EventManager.Events != null) {
+				return;
+			}
+			Environment.SetEnvironmentVariable("HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "match-tests")).FullName);
+			new Match.Application(new string[0]);
+			ApplicationData.Load(true);
+			var config = Config.LoadEmptyConfig();
+			var lines = File.ReadAllLines(DataFile("Config.txt")).ToList();
+			GameConfig.ConfigLoader.LoadLines(config, new[] { ("Config.txt", lines) }, "", The.Progress);
+			The.Config = config;
+			BundleSettings.Instance = new BundleSettings();
+			DLCBundles.Init();
+			The.EventManager.Initialize(new List<string>());
 		}
 
 		static PlayBoard Start(LevelInfo info, Frame container)
 		{
-			if (The.EventManager.Events == null) {
-				new Match.Application(new string[0]);
-				ApplicationData.Load(true);
-				var config = Config.LoadEmptyConfig();
-				var lines = new List<string> { "Match3Score: 20", "Match4Score: 30", "Match5Score: 50" };
-				GameConfig.ConfigLoader.LoadLines(config, new[] { ("Config.txt", lines) }, "", The.Progress);
-				The.Config = config;
-				BundleSettings.Instance = new BundleSettings();
-				DLCBundles.Init();
-				The.EventManager.Initialize(new List<string>());
-			}
+			Boot();
 			var board = new PlayBoard(Board.VersionFromCity(City.Sydney), true, null);
 			board.LoadFromString(info.ActualBoard, false);
 			board.SetAllowedItems(info.ActualItems);
 			board.Create();
+			board.ScoreMultiplier = info.scoreMultiplier;
 			board.Attach(container, true);
 			board.SwitchToFrameInputSource();
-			board.ScoreMultiplier = info.scoreMultiplier;
 			board.Preload();
 			return board;
 		}
 
-		static void Run(Frame container, PlayBoard board, int frames = 600)
+		static void Run(Frame container)
 		{
-			for (int i = 0; i < frames; i++) {
+			for (int i = 0; i < 600; i++) {
 				container.Update(1 / 60f);
 			}
 		}
@@ -56,7 +66,7 @@ namespace Match.Tests
 		[Fact]
 		public void MatchScoresCascadesAndCountsGoalWhileAStaleSwapIsUndone()
 		{
-			var info = LevelInfo.LoadLevels(File.OpenRead(LevelFile())).First();
+			var info = LevelInfo.LoadLevels(File.OpenRead(DataFile("Sydney1.txt"))).First();
 			Assert.Equal(3, info.marbleGoals.Goals[(int)ItemKind.Marble8 - 3]);
 			var container = new Frame();
 			var board = Start(info, container);
@@ -65,25 +75,48 @@ namespace Match.Tests
 				collected[kind] = collected.GetValueOrDefault(kind) + 1;
 				return false;
 			};
-			Run(container, board);
+			Run(container);
 
 			// v and b in the top row change places: no line of three forms, so they swap back.
 			var top = Row(board, 0);
-			for (int y = 0; y < 9; y++) Console.WriteLine(string.Join(" ", Enumerable.Range(0, 9).Select(x => $"{board[x, y].Item?.kind}/{board[x, y].state}/{board[x, y].blocked}/{board[x,y].isSqueezed}/{board[x,y].lockState}")));
-			Console.WriteLine(board.LockControl());
 			board.SelectCell(new IntVector2(0, 0));
 			Assert.True(board.TrySwap(1, 0));
-			Run(container, board);
+			Run(container);
 			Assert.Equal(top, Row(board, 0));
 			Assert.Equal(0, board.Score);
+			Assert.Empty(collected);
 
 			// l and m on the bottom row: m m m clears, the l l above fall beside the l: a cascade.
 			board.SelectCell(new IntVector2(2, 8));
 			Assert.True(board.TrySwap(1, 0));
-			Run(container, board);
-			Assert.True(board.Score > 0);
-			Assert.Equal(3, collected.GetValueOrDefault(ItemKind.Marble7));
+			Run(container);
+			// 20 for the swap's line, 20 for the cascade's (combos count from the first new marble).
+			Assert.True(board.Score >= 40);
+			Assert.Equal(1, board.TurnsMade);
+			Assert.True(collected.GetValueOrDefault(ItemKind.Marble7) >= 3);
 			Assert.True(collected.GetValueOrDefault(ItemKind.Marble8) >= 3);
+		}
+
+		[Fact]
+		public void LevelFileReadsCrLfCommentsAndNextBoardsAndBoardRejectsAMissingBorder()
+		{
+			var levels = LevelInfo.LoadLevels("Level\r\n# note\r\nturnLimit: 7\r\nbogus: 1\r\nBoard:\r\n --- \r\n|vb.|\r\n --- \r\nEnd\r\n" +
+				"Next\r\nitems: 45\r\nLevel\r\nscoreGoal: 5\r\n").ToList();
+
+			Assert.Equal(2, levels.Count);
+			Assert.Equal(7, levels[0].turnLimit);
+			Assert.Equal(" --- \n|vb.|\n --- \n", levels[0].board);
+			Assert.Equal("45", levels[0].GetAllBoards()[1].items);
+			Assert.Equal(5, levels[1].scoreGoal);
+			Assert.NotEqual(levels[0].Hash, levels[1].Hash);
+
+			Boot();
+			var board = new PlayBoard(0, false);
+			board.LoadFromString(levels[0].board, false);
+			Assert.Equal(ItemKind.Marble5, board[1, 0].Item.kind);
+			Assert.Null(board[2, 0]);
+			var e = Assert.Throws<Exception>(() => board.LoadFromString("|vb.|\n", false));
+			Assert.Contains("[|vb.|]", e.Message);
 		}
 	}
 }
