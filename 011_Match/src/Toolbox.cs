@@ -41,10 +41,12 @@ namespace Match
 
 		/// <summary>A debug build is a development build, a release build a production one; the stage cheat switches to stage.</summary>
 		public static ExecutionEnvironment GetExecutionEnvironment() =>
+			ForceStageEnvironment ? ExecutionEnvironment.Stage : BuildEnvironment;
+
 #if DEBUG
-			ForceStageEnvironment ? ExecutionEnvironment.Stage : ExecutionEnvironment.Development;
+		const ExecutionEnvironment BuildEnvironment = ExecutionEnvironment.Development;
 #else
-			ForceStageEnvironment ? ExecutionEnvironment.Stage : ExecutionEnvironment.Production;
+		const ExecutionEnvironment BuildEnvironment = ExecutionEnvironment.Production;
 #endif
 
 		public static bool QAEnvironment() => GetExecutionEnvironment() == ExecutionEnvironment.QA;

@@ -250,8 +250,7 @@ namespace Android.App
 		/// </summary>
 		public static void Launch (System.Reflection.Assembly assembly, string [] args)
 		{
-			var i = Array.IndexOf (args, "--frames");
-			var frames = i >= 0 ? int.Parse (args [i + 1]) : 600;
+			var frames = Lime.Application.FramesAsked (args);
 			var type = Array.Find (assembly.GetTypes (), t => (Attribute.GetCustomAttribute (t, typeof (ActivityAttribute)) as ActivityAttribute)?.MainLauncher == true);
 			var activity = (Activity) Activator.CreateInstance (type);
 			activity.Intent = new Intent { Action = "android.intent.action.MAIN" };

@@ -28,6 +28,13 @@ namespace Lime
 		// The start's loop: that many frames of the main window.
 		public static void RunFrames(int frames, float delta = 1 / 60f) => ((Window)MainWindow).RunFrames(frames, delta);
 
+		// The frames that a start's arguments ask for with "--frames N"; 600 (ten seconds) by default.
+		public static int FramesAsked(string[] args)
+		{
+			var i = Array.IndexOf(args, "--frames");
+			return i >= 0 ? int.Parse(args[i + 1]) : 600;
+		}
+
 		// The main thread is the one that first used the application.
 		public static bool IsMain(Thread thread) => thread == mainThread;
 

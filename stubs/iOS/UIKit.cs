@@ -76,8 +76,7 @@ namespace UIKit
 	{
 		public static void Main (string [] args, string principalClassName, string delegateClassName)
 		{
-			var i = Array.IndexOf (args, "--frames");
-			var frames = i >= 0 ? int.Parse (args [i + 1]) : 600;
+			var frames = Lime.Application.FramesAsked (args);
 			var type = AppDomain.CurrentDomain.GetAssemblies ().Where (a => !a.IsDynamic).SelectMany (a => a.GetExportedTypes ())
 				.First (t => (Attribute.GetCustomAttribute (t, typeof (RegisterAttribute), false) as RegisterAttribute)?.Name == delegateClassName);
 			var app = SharedApplication;
