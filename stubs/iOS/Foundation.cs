@@ -197,7 +197,8 @@ namespace Foundation
 	public class NSFileManager : NSObject
 	{
 		public static NSFileManager DefaultManager { get; } = new NSFileManager ();
-		public NSFileSystemAttributes GetFileSystemAttributes (string path) => new NSFileSystemAttributes { FreeSize = (ulong) new System.IO.DriveInfo (System.IO.Path.GetFullPath (path)).AvailableFreeSpace };
+		// On a phone the app's documents folder always exists; where .NET answers an empty path for it, the working folder's drive stands in.
+		public NSFileSystemAttributes GetFileSystemAttributes (string path) => new NSFileSystemAttributes { FreeSize = (ulong) new System.IO.DriveInfo (System.IO.Path.GetFullPath (string.IsNullOrEmpty (path) ? "." : path)).AvailableFreeSpace };
 	}
 
 	public class NSFileSystemAttributes

@@ -138,7 +138,7 @@ namespace Match.Leanplum
 
 		HTTP.IRequest CreateAPIRequest(string action, JToken postData, Dictionary<string, string> header = null, string method = "POST")
 		{
-			string url = $"https://api.leanplum.com/api?action={action}";
+			string url = $"{Foundation.NSBundle.MainBundle.ObjectForInfoDictionary("LeanplumURL")?.ToString() ?? "https://api.leanplum.com/"}api?action={action}";
 			var settings = new HTTP.RequestSettings() { URI = new Uri(url), Headers = header };
 			if (postData != null)
 			{
