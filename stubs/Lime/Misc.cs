@@ -56,7 +56,8 @@ namespace Lime
 		public static LocalizationDictionary Dictionary { get; set; } = new LocalizationDictionary();
 		public static bool UseNumericKeys { get; set; }
 
-		public static string GetCurrentLanguage() => Application.CurrentLanguage;
+		// The device's language: the machine's (LANG), as a two-letter code.
+		public static string GetCurrentLanguage() => CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
 		public static CultureInfo GetCurrentCultureInfo() => Application.CurrentCultureInfo;
 	}
 

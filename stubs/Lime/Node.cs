@@ -223,9 +223,20 @@ namespace Lime
 		public static Node CreateFromAssetBundle(string path, Node instance = null, object context = null, bool ignoreExternals = false) =>
 			instance ?? new Node();
 
-		// The instance given, or a new one (a Frame for Widget).
-		public static T Load<T>(string path, T instance = null, bool async = false, bool silent = false) where T : Node =>
-			instance ?? (T)Activator.CreateInstance(typeof(T) == typeof(Widget) ? typeof(Frame) : typeof(T));
+		// What a named scene holds where no general rule makes it: texts whose ids don't say so.
+		static readonly Dictionary<string, string[]> sceneTexts = new Dictionary<string, string[]> {
+			{ "Shell/NeedDownloadLanguagePackAtStartUp", new[] { "Size" } },
+		};
+
+		// The instance given, or a new one (a Frame for Widget), holding the texts that the scene's list names.
+		public static T Load<T>(string path, T instance = null, bool async = false, bool silent = false) where T : Node
+		{
+			var node = instance ?? (T)Activator.CreateInstance(typeof(T) == typeof(Widget) ? typeof(Frame) : typeof(T));
+			foreach (var id in sceneTexts.GetValueOrDefault(path, Array.Empty<string>())) {
+				node.AddNode(new SimpleText { Id = id });
+			}
+			return node;
+		}
 
 		// A Frame, so that casts to Widget hold.
 		public static Node Load(string path, bool ignoreSerializedState = false) => new Frame();

@@ -1,0 +1,138 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+namespace Match.Tests
+{
+	// The asset server takes the fixed port of Info.plist's AssetServerURL: no other start runs while it serves.
+	[CollectionDefinition("Asset server", DisableParallelization = true)]
+	public class AssetServerCollection { }
+
+	/// <summary>
+	/// The built iOS start as a new user (an empty data folder) with the main bundle missing beside the program, against
+	/// the README's asset server (python3's http.server on stubs/AssetServer): once as served, on a device in Japanese
+	/// (the start asks for the Japanese pack and waits on the player's answer before the hub); once with a newer game
+	/// version and no main bundle on the server.
+	/// </summary>
+	public class DownloadRuns : IDisposable
+	{
+		static readonly string root = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Parent.Parent.Parent.Parent.FullName;
+		readonly string temp = Directory.CreateTempSubdirectory("downloads").FullName;
+
+		public string Served, Newer, DownloadedContent;
+
+		public DownloadRuns()
+		{
+			Served = Run(Path.Combine(root, "stubs", "AssetServer"), "ja_JP.UTF-8", "served");
+			DownloadedContent = Path.Combine(temp, "served", "home", ".local", "share", "Match", "downloaded_content");
+			var newer = Path.Combine(temp, "newer-server");
+			CopyFolder(Path.Combine(root, "stubs", "AssetServer"), newer);
+			File.WriteAllText(Path.Combine(newer, "force_updating", "iOS", "version.txt"), "9.0\n");
+			File.WriteAllText(Path.Combine(newer, "force_updating", "iOS", "message.txt"), "A newer version is out\nhttps://store.example/update/\n");
+			File.Delete(Path.Combine(newer, "DLC4", "Main_v0.iOS"));
+			Newer = Run(newer, "C.UTF-8", "newer");
+		}
+
+		string Run(string served, string language, string name)
+		{
+			var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+			var program = Path.Combine(temp, name, "program");
+			CopyFolder(Path.Combine(root, "011_Match", "bin", bin.Parent.Name, "net8.0"), program);
+			File.Delete(Path.Combine(program, "Main.iOS"));
+			var home = Directory.CreateDirectory(Path.Combine(temp, name, "home")).FullName;
+			var url = Regex.Match(File.ReadAllText(Path.Combine(program, "Info.plist")), @"<key>AssetServerURL</key>\s*<string>([^<]*)").Groups[1].Value;
+			var port = new Uri(url).Port;
+			using var server = Process.Start(new ProcessStartInfo("python3", $"-m http.server {port} --bind 127.0.0.1 --directory \"{served}\"") { RedirectStandardError = true, RedirectStandardOutput = true });
+			try {
+				WaitForPort(port);
+				var info = new ProcessStartInfo("dotnet", "Match.dll --frames 900") { WorkingDirectory = program, RedirectStandardOutput = true, RedirectStandardError = true };
+				info.Environment["HOME"] = home;
+				info.Environment["LANG"] = language;
+				info.Environment.Remove("XDG_DATA_HOME");
+				info.Environment.Remove("LC_ALL");
+				using var start = Process.Start(info);
+				var error = start.StandardError.ReadToEndAsync();
+				var output = start.StandardOutput.ReadToEnd();
+				Assert.True(start.WaitForExit(120000), "the start did not end");
+				Assert.True(start.ExitCode == 0, output + error.Result);
+				return output;
+			} finally {
+				server.Kill();
+			}
+		}
+
+		static void WaitForPort(int port)
+		{
+			for (var i = 0; i < 100; i++) {
+				try {
+					using var client = new TcpClient("127.0.0.1", port);
+					return;
+				} catch (SocketException) {
+					Thread.Sleep(50);
+				}
+			}
+			throw new TimeoutException($"the asset server did not listen on port {port}");
+		}
+
+		static void CopyFolder(string from, string to)
+		{
+			foreach (var file in Directory.EnumerateFiles(from, "*", SearchOption.AllDirectories)) {
+				var target = Path.Combine(to, Path.GetRelativePath(from, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(target));
+				File.Copy(file, target);
+			}
+		}
+
+		public void Dispose() => Directory.Delete(temp, true);
+	}
+
+	[Collection("Asset server")]
+	public class DownloadTests : IClassFixture<DownloadRuns>
+	{
+		readonly DownloadRuns runs;
+
+		public DownloadTests(DownloadRuns runs) => this.runs = runs;
+
+		// Attached: the start goes on past the checks that attach the main bundle or throw, to the language prompt.
+		[Fact]
+		public void MissingMainBundleIsDownloadedInstalledAndAttached()
+		{
+			var downloaded = runs.Served.IndexOf("Finished downloading bundle (Main_v0.iOS) with status: OK");
+			Assert.True(downloaded >= 0, runs.Served);
+			Assert.True(File.Exists(Path.Combine(runs.DownloadedContent, "Main_v0.iOS")));
+			Assert.True(runs.Served.IndexOf("Loading scene Shell/NeedDownloadLanguagePackAtStartUp") > downloaded, runs.Served);
+		}
+
+		[Fact]
+		public void ConfigIsUpdatedFromTheServerAndLoaded()
+		{
+			Assert.Contains("Config files updated to version 2", runs.Served);
+			Assert.Matches(@"\[Config\]: \S+ +v2 - loaded", runs.Served);
+		}
+
+		[Fact]
+		public void TextsAreUpdatedFromTheServerAndLoaded()
+		{
+			Assert.Contains("[Dictionary update] Dictionary files updated to version Dictionary.zip", runs.Served);
+			Assert.DoesNotContain("Dictionary.txt", runs.Served);
+		}
+
+		[Fact]
+		public void SameGameVersionOnTheServerNeedsNoUpdate() => Assert.Contains("Game is up to date.", runs.Served);
+
+		[Fact]
+		public void NewerGameVersionOnTheServerLocksTheGame() =>
+			Assert.Contains("Game must be updated to 9.0 (current version is 1.0)", runs.Newer);
+
+		[Fact]
+		public void BundleTheServerDoesNotHoldEndsInTheDownloadError()
+		{
+			Assert.Contains("Finished downloading bundle (Main_v0.iOS) with status: NotFound", runs.Newer);
+			Assert.Contains("Loading scene Shell/BundleDownloadAlert from file", runs.Newer);
+		}
+	}
+}
