@@ -47,6 +47,9 @@ namespace Match.Tests
 			var url = Regex.Match(File.ReadAllText(Path.Combine(program, "Info.plist")), @"<key>AssetServerURL</key>\s*<string>([^<]*)").Groups[1].Value;
 			var port = new Uri(url).Port;
 			using var server = Process.Start(new ProcessStartInfo("python3", $"-m http.server {port} --bind 127.0.0.1 --directory \"{served}\"") { RedirectStandardError = true, RedirectStandardOutput = true });
+			// Its request log is read and dropped, so that a full pipe never stalls it.
+			server.BeginErrorReadLine();
+			server.BeginOutputReadLine();
 			try {
 				WaitForPort(port);
 				var info = new ProcessStartInfo("dotnet", "Match.dll --frames 900") { WorkingDirectory = program, RedirectStandardOutput = true, RedirectStandardError = true };
