@@ -577,6 +577,8 @@ namespace Match
 			CommandLineFlags = CommandLineFlags.Instance;
 			Window.Activated += OnActivated;
 			Window.Deactivated += OnDectivated;
+			// The Android Back button reaches the game's handler through the engine's activity delegate.
+			ActivityDelegate.BackButtonPressed += TryHandleAndroidBackButton;
 			bundleVersion = NSBundle.MainBundle.ObjectForInfoDictionary("CFBundleShortVersionString").ToString();
 			Logger.Write("High precision timer: {0}", System.Diagnostics.Stopwatch.IsHighResolution ? "Yes" : "No");
 

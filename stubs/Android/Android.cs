@@ -38,9 +38,15 @@ namespace Android.Support.V4.App
 
 namespace Android.Net
 {
+	// A parsed link keeps its text.
 	public abstract class Uri : Java.Lang.Object
 	{
-		public static Uri Parse (string uriString) => null;
+		public static Uri Parse (string uriString) => new StringUri { text = uriString };
+		sealed class StringUri : Uri
+		{
+			internal string text;
+			public override string ToString () => text;
+		}
 	}
 }
 

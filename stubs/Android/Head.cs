@@ -1,6 +1,7 @@
 // Stand-in for the Mono.Android host classes that the Android head (activities, services, notifications) names:
-// lifecycle methods are plain virtuals that the start calls; intents and bundles keep their extras; the system
-// services, alarms and notifications answer their type's default, as no Android system runs here.
+// lifecycle methods are plain virtuals that the start calls; intents and bundles keep their extras and data; the
+// system services are kept once each: the job scheduler and the alarm manager keep what is scheduled, which the
+// launcher runs while the app is in the background, and a notification posted is logged.
 using System;
 using System.Collections.Generic;
 using Android.App;
@@ -32,7 +33,8 @@ namespace Java.Lang
 	public sealed partial class Class
 	{
 		public string Name { get; private set; }
-		public static Class FromType (Type type) => new Class { Name = type.FullName };
+		internal Type Type { get; private set; }
+		public static Class FromType (Type type) => new Class { Name = type.FullName, Type = type };
 	}
 
 	public sealed partial class String
@@ -70,7 +72,12 @@ namespace Android.Content
 		public Context ApplicationContext => this;
 		public string PackageName => null;
 		public Android.Content.Res.Resources Resources { get; } = new Android.Content.Res.Resources ();
-		public Java.Lang.Object GetSystemService (string name) => null;
+		public Java.Lang.Object GetSystemService (string name) => name switch {
+			ActivityService => new ActivityManager (),
+			AlarmService => AlarmManager.Instance,
+			JobSchedulerService => Android.App.Job.JobScheduler.Instance,
+			_ => null,
+		};
 		public virtual void StartActivity (Intent intent) { }
 		public ComponentName StartService (Intent service) => null;
 		public Intent RegisterReceiver (BroadcastReceiver receiver, IntentFilter filter) => null;
@@ -80,7 +87,8 @@ namespace Android.Content
 
 	public sealed class ComponentName : Java.Lang.Object
 	{
-		public ComponentName (Context context, Java.Lang.Class cls) { }
+		public ComponentName (Context context, Java.Lang.Class cls) { Class = cls; }
+		internal Java.Lang.Class Class { get; }
 	}
 
 	public partial class Intent
@@ -88,7 +96,7 @@ namespace Android.Content
 		public Intent () { }
 		public Intent (Context packageContext, Type type) { Class = Java.Lang.Class.FromType (type); }
 		public string Action { get; set; }
-		public Android.Net.Uri Data { get; }
+		public Android.Net.Uri Data { get; set; }
 		public Java.Lang.Class Class { get; }
 		public Bundle Extras { get; private set; }
 
@@ -244,24 +252,48 @@ namespace Android.App
 		public virtual bool OnPrepareOptionsMenu (IMenu menu) => false;
 
 		/// <summary>
-		/// The host's launcher: makes the assembly's [Activity (MainLauncher = true)] class with a MAIN intent, calls
+		/// The host's launcher, on a device of API level 28: makes the assembly's [Activity (MainLauncher = true)] class
+		/// with a MAIN intent ("--notification ID": the intent of a tapped local notification, with the extras that the
+		/// game's NotificationScheduler gives it; "--link URL": a VIEW intent with the link as its data), calls
 		/// OnCreate, OnStart and OnResume, runs the engine's window for half of the frames that "--frames N" asks
-		/// (600 by default), then OnPause, OnResume and the other half, and pauses it again.
+		/// (600 by default), presses Back, warns of low memory, then OnPause, runs the jobs and the alarms that are due
+		/// ("--notifications-now": every alarm), OnResume and the other half, and pauses it again.
 		/// </summary>
 		public static void Launch (System.Reflection.Assembly assembly, string [] args)
 		{
 			var frames = Lime.Application.FramesAsked (args);
+			Build.VERSION.SdkInt = (BuildVersionCodes) 28;
 			var type = Array.Find (assembly.GetTypes (), t => (Attribute.GetCustomAttribute (t, typeof (ActivityAttribute)) as ActivityAttribute)?.MainLauncher == true);
 			var activity = (Activity) Activator.CreateInstance (type);
 			activity.Intent = new Intent { Action = "android.intent.action.MAIN" };
+			if (Array.IndexOf (args, "--notification") is var n && n >= 0)
+				activity.Intent.PutExtra ("message", "local note").PutExtra ("notification_id", int.Parse (args [n + 1]));
+			if (Array.IndexOf (args, "--link") is var l && l >= 0) {
+				activity.Intent.Action = "android.intent.action.VIEW";
+				activity.Intent.Data = Android.Net.Uri.Parse (args [l + 1]);
+			}
 			activity.OnCreate (null);
 			activity.OnStart ();
 			activity.OnResume ();
 			Lime.Application.RunFrames (frames / 2);
+			activity.OnBackPressed ();
+			activity.OnLowMemory ();
 			activity.OnPause ();
+			RunBackgroundWork (activity, Array.IndexOf (args, "--notifications-now") >= 0);
 			activity.OnResume ();
 			Lime.Application.RunFrames (frames - frames / 2);
 			activity.OnPause ();
+			RunBackgroundWork (activity, Array.IndexOf (args, "--notifications-now") >= 0);
+		}
+
+		// The system's part while the app is away: each scheduled job starts in its service, and the alarms that are
+		// due (or all) reach their receivers.
+		static void RunBackgroundWork (Context context, bool allAlarms)
+		{
+			foreach (var job in Android.App.Job.JobScheduler.Instance.TakeAll ())
+				((Android.App.Job.JobService) Activator.CreateInstance (job.Service.Class.Type)).OnStartJob (new Android.App.Job.JobParameters ());
+			foreach (var alarm in AlarmManager.Instance.TakeDue (allAlarms))
+				((BroadcastReceiver) Activator.CreateInstance (alarm.Intent.Class.Type)).OnReceive (alarm.Context, alarm.Intent);
 		}
 	}
 
@@ -281,7 +313,10 @@ namespace Android.App
 		public int MemoryClass => 0;
 	}
 
-	public sealed class Notification : Java.Lang.Object { }
+	public sealed class Notification : Java.Lang.Object
+	{
+		internal string Title, Text;
+	}
 
 	[Flags]
 	public enum PendingIntentFlags
@@ -293,8 +328,10 @@ namespace Android.App
 
 	public sealed class PendingIntent : Java.Lang.Object
 	{
-		public static PendingIntent GetActivity (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => null;
-		public static PendingIntent GetBroadcast (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => null;
+		internal Context Context;
+		internal Intent Intent;
+		public static PendingIntent GetActivity (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent { Context = context, Intent = intent };
+		public static PendingIntent GetBroadcast (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent { Context = context, Intent = intent };
 	}
 
 	public enum AlarmType
@@ -302,9 +339,26 @@ namespace Android.App
 		ElapsedRealtime = 3,
 	}
 
+	/// <summary>Keeps each alarm (on the elapsed-realtime clock) until the launcher takes it.</summary>
 	public sealed class AlarmManager : Java.Lang.Object
 	{
-		public void Set (AlarmType type, long triggerAtMillis, PendingIntent operation) { }
+		internal static readonly AlarmManager Instance = new AlarmManager ();
+		readonly List<(long At, PendingIntent Operation)> alarms = new List<(long, PendingIntent)> ();
+
+		public void Set (AlarmType type, long triggerAtMillis, PendingIntent operation)
+		{
+			lock (alarms)
+				alarms.Add ((triggerAtMillis, operation));
+		}
+
+		internal PendingIntent [] TakeDue (bool all)
+		{
+			lock (alarms) {
+				var due = alarms.FindAll (a => all || a.At <= SystemClock.ElapsedRealtime ());
+				alarms.RemoveAll (due.Contains);
+				return due.ConvertAll (a => a.Operation).ToArray ();
+			}
+		}
 	}
 }
 
@@ -329,22 +383,50 @@ namespace Android.App.Job
 		public void JobFinished (JobParameters @params, bool wantsReschedule) { }
 	}
 
+	/// <summary>Keeps each job by its id until the launcher takes it; scheduling answers success (1).</summary>
 	public sealed partial class JobScheduler
 	{
-		public int Schedule (JobInfo job) => 0;
-		public void Cancel (int jobId) { }
+		internal static readonly JobScheduler Instance = new JobScheduler ();
+		readonly Dictionary<int, JobInfo> jobs = new Dictionary<int, JobInfo> ();
+
+		public int Schedule (JobInfo job)
+		{
+			lock (jobs)
+				jobs [job.Id] = job;
+			return 1;
+		}
+
+		public void Cancel (int jobId)
+		{
+			lock (jobs)
+				jobs.Remove (jobId);
+		}
+
+		internal JobInfo [] TakeAll ()
+		{
+			lock (jobs) {
+				var all = new JobInfo [jobs.Count];
+				jobs.Values.CopyTo (all, 0);
+				jobs.Clear ();
+				return all;
+			}
+		}
 	}
 
 	public sealed partial class JobInfo
 	{
+		internal int Id;
+		internal ComponentName Service;
+
 		public sealed class Builder : Java.Lang.Object
 		{
-			public Builder (int jobId, ComponentName jobService) { }
+			readonly JobInfo job = new JobInfo ();
+			public Builder (int jobId, ComponentName jobService) { job.Id = jobId; job.Service = jobService; }
 			public Builder SetBackoffCriteria (long initialBackoffMillis, BackoffPolicy backoffPolicy) => this;
 			public Builder SetRequiredNetworkType (NetworkType networkType) => this;
 			public Builder SetRequiresCharging (bool requiresCharging) => this;
 			public Builder SetRequiresDeviceIdle (bool requiresDeviceIdle) => this;
-			public JobInfo Build () => new JobInfo ();
+			public JobInfo Build () => job;
 		}
 	}
 }
@@ -378,24 +460,25 @@ namespace Android.Support.V4.App
 
 		public class Builder : Java.Lang.Object
 		{
+			readonly Notification notification = new Notification ();
 			public Builder (Context context, string channelId) { }
 			public Builder SetAutoCancel (bool autoCancel) => this;
 			public Builder SetContentIntent (PendingIntent intent) => this;
-			public Builder SetContentText (string text) => this;
-			public Builder SetContentTitle (string title) => this;
+			public Builder SetContentText (string text) { notification.Text = text; return this; }
+			public Builder SetContentTitle (string title) { notification.Title = title; return this; }
 			public Builder SetCustomContentView (Android.Widget.RemoteViews contentView) => this;
 			public Builder SetLargeIcon (Android.Graphics.Bitmap icon) => this;
 			public Builder SetSmallIcon (int icon) => this;
 			public Builder SetStyle (Style style) => this;
 			public Builder SetWhen (long when) => this;
-			public Notification Build () => new Notification ();
+			public Notification Build () => notification;
 		}
 	}
 
 	public sealed class NotificationManagerCompat : Java.Lang.Object
 	{
 		public static NotificationManagerCompat From (Context context) => new NotificationManagerCompat ();
-		public void Notify (int id, Notification notification) { }
+		public void Notify (int id, Notification notification) => Console.WriteLine ($"[Android stand-in] notification posted: {id} {notification.Title}: {notification.Text}");
 		public void CancelAll () { }
 	}
 }
@@ -434,7 +517,9 @@ namespace Lime
 		public void OnPause () => (Application.MainWindow as Window)?.Deactivate ();
 		public void OnStop () { }
 		public void OnDestroy () { }
-		public void OnBackPressed () { }
+		// The game's handler of the Back button (Application.TryHandleAndroidBackButton).
+		public static event Func<bool> BackButtonPressed;
+		public void OnBackPressed () => BackButtonPressed?.Invoke ();
 		public void OnLowMemory () { }
 		public void OnActivityResult (int requestCode, Result resultCode, Intent data) { }
 		public void OnConfigurationChanged (Android.Content.Res.Configuration newConfig) { }

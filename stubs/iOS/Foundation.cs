@@ -162,7 +162,14 @@ namespace Foundation
 	}
 
 	public class NSCoder : NSObject { }
-	public class NSData : NSObject { }
+	// Bytes as given, described as the system does: hex in angle brackets.
+	public class NSData : NSObject
+	{
+		readonly byte [] bytes = new byte [0];
+		public NSData () { }
+		internal NSData (byte [] bytes) { this.bytes = bytes; }
+		public override string ToString () => "<" + Convert.ToHexString (bytes).ToLowerInvariant () + ">";
+	}
 
 	public class NSDate : NSObject
 	{

@@ -111,7 +111,10 @@ namespace UserNotifications
 
 namespace Lime
 {
-	/// <summary>The engine's iOS app delegate: the game's window, and the memory warning handed on to the game.</summary>
+	/// <summary>
+	/// The engine's iOS app delegate: the game's window, activated and deactivated with the app, and the memory
+	/// warning handed on to the game.
+	/// </summary>
 	public class AppDelegate : UIApplicationDelegate
 	{
 		public AppDelegate () { Instance = this; }
@@ -119,5 +122,7 @@ namespace Lime
 		public UIWindow Window { get; set; } = new UIWindow ();
 		public event Action LowMemory;
 		public override void ReceiveMemoryWarning (UIApplication application) => LowMemory?.Invoke ();
+		public override void OnActivated (UIApplication application) => (Application.MainWindow as Window)?.Activate ();
+		public override void OnResignActivation (UIApplication application) => (Application.MainWindow as Window)?.Deactivate ();
 	}
 }

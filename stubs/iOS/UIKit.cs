@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.iOS's UIKit: views and controllers are plain objects; nothing is drawn.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using CoreGraphics;
 using Foundation;
@@ -70,25 +71,81 @@ namespace UIKit
 
 	public delegate void UIApplicationRestorationHandler (NSObject [] uiObjects);
 
-	// The app object. Main plays UIKit's part: it makes the delegate registered under the given name, launches and
-	// activates it, runs the engine's window for the frames that "--frames N" asks (600 by default), then resigns.
+	// The app object. Main plays UIKit's part: it makes the delegate registered under the given name and launches it
+	// ("--notification ID": from a tapped local notification, whose id comes in the launch options and a response to
+	// the notification centre's delegate), activates it and runs the engine's window for half the frames that
+	// "--frames N" asks (600 by default). Then a memory warning comes, the app goes to the background, where a remote
+	// push comes ("--push JSON", its payload), and back to the foreground, opened with a link ("--link URL") from
+	// itself; it runs the other half and goes to the background again. Registering for remote notifications answers
+	// with a device token; the local notifications that the app schedules are kept and shown (logged) once the run
+	// passes their time, or as soon as the app is in the background with "--notifications-now".
 	public class UIApplication : NSObject
 	{
+		UIApplicationDelegate appDelegate;
+		readonly List<UILocalNotification> scheduled = new List<UILocalNotification> ();
+
 		public static void Main (string [] args, string principalClassName, string delegateClassName)
 		{
 			var frames = Lime.Application.FramesAsked (args);
 			var type = AppDomain.CurrentDomain.GetAssemblies ().Where (a => !a.IsDynamic).SelectMany (a => a.GetExportedTypes ())
 				.First (t => (Attribute.GetCustomAttribute (t, typeof (RegisterAttribute), false) as RegisterAttribute)?.Name == delegateClassName);
 			var app = SharedApplication;
-			var appDelegate = (UIApplicationDelegate) Activator.CreateInstance (type);
-			appDelegate.FinishedLaunching (app, null);
-			app.ApplicationState = UIApplicationState.Active;
-			appDelegate.OnActivated (app);
-			Lime.Application.RunFrames (frames);
+			var appDelegate = app.appDelegate = (UIApplicationDelegate) Activator.CreateInstance (type);
+			var notification = Option (args, "--notification");
+			// The user info that the game writes into its notifications (LocalNotifications.PostNotification).
+			var tapped = notification == null ? null : new UILocalNotification { UserInfo = new NSDictionary (new [] { new NSString ("notificaion_id") }, new [] { new NSString (notification) }) };
+			appDelegate.FinishedLaunching (app, tapped == null ? null : new NSDictionary (new [] { LaunchOptionsLocalNotificationKey }, new [] { tapped }));
+			if (tapped != null)
+				(UserNotifications.UNUserNotificationCenter.Current.Delegate as UserNotifications.UNUserNotificationCenterDelegate)?.DidReceiveNotificationResponse (UserNotifications.UNUserNotificationCenter.Current, new UserNotifications.UNNotificationResponse (), () => { });
+			app.Activate (appDelegate);
+			Lime.Application.RunFrames (frames / 2);
+			appDelegate.ReceiveMemoryWarning (app);
+			app.EnterBackground (appDelegate, args);
+			if (Option (args, "--push") is string push)
+				appDelegate.ReceivedRemoteNotification (app, (NSDictionary) FromJson (System.Text.Json.JsonDocument.Parse (push).RootElement));
 			app.ApplicationState = UIApplicationState.Inactive;
-			appDelegate.OnResignActivation (app);
-			app.ApplicationState = UIApplicationState.Background;
-			appDelegate.DidEnterBackground (app);
+			appDelegate.WillEnterForeground (app);
+			if (Option (args, "--link") is string link)
+				appDelegate.OpenUrl (app, new NSUrl (link), new NSDictionary (new [] { new NSString ("UIApplicationOpenURLOptionsSourceApplicationKey"), new NSString ("UIApplicationOpenURLOptionsAnnotationKey") }, new NSObject [] { new NSString (NSBundle.MainBundle.BundleIdentifier), new NSObject () }));
+			app.Activate (appDelegate);
+			Lime.Application.RunFrames (frames - frames / 2);
+			app.EnterBackground (appDelegate, args);
+		}
+
+		static string Option (string [] args, string name) => Array.IndexOf (args, name) is var i && i >= 0 ? args [i + 1] : null;
+
+		static NSObject FromJson (System.Text.Json.JsonElement e) => e.ValueKind switch {
+			System.Text.Json.JsonValueKind.Object => new NSDictionary (e.EnumerateObject ().Select (p => (NSObject) new NSString (p.Name)).ToArray (), e.EnumerateObject ().Select (p => FromJson (p.Value)).ToArray ()),
+			System.Text.Json.JsonValueKind.Number => new NSNumber (e.GetDouble ()),
+			_ => new NSString (e.ToString ()),
+		};
+
+		void Activate (UIApplicationDelegate appDelegate)
+		{
+			ApplicationState = UIApplicationState.Active;
+			appDelegate.OnActivated (this);
+			ShowDue (false);
+		}
+
+		void EnterBackground (UIApplicationDelegate appDelegate, string [] args)
+		{
+			ApplicationState = UIApplicationState.Inactive;
+			appDelegate.OnResignActivation (this);
+			ApplicationState = UIApplicationState.Background;
+			appDelegate.DidEnterBackground (this);
+			ShowDue (args.Contains ("--notifications-now"));
+		}
+
+		// A notification due while the app is active goes to its delegate instead of the screen.
+		void ShowDue (bool all)
+		{
+			foreach (var n in scheduled.Where (n => all || (DateTime) n.FireDate <= DateTime.UtcNow).ToArray ()) {
+				scheduled.Remove (n);
+				if (ApplicationState == UIApplicationState.Active)
+					appDelegate.ReceivedLocalNotification (this, n);
+				else
+					Console.WriteLine ("[iOS stand-in] notification shown: " + n.AlertBody);
+			}
 		}
 
 		public static UIApplication SharedApplication { get; } = new UIApplication ();
@@ -100,10 +157,11 @@ namespace UIKit
 		public bool IdleTimerDisabled { get; set; }
 		public UIUserNotificationSettings CurrentUserNotificationSettings { get; private set; } = new UIUserNotificationSettings ();
 		public void RegisterUserNotificationSettings (UIUserNotificationSettings settings) { }
-		public void RegisterForRemoteNotifications () { }
+		// Not launched by Main (the Android start), no delegate answers.
+		public void RegisterForRemoteNotifications () => appDelegate?.RegisteredForRemoteNotifications (this, new NSData (System.Security.Cryptography.RandomNumberGenerator.GetBytes (32)));
 		public void SetMinimumBackgroundFetchInterval (double minimumBackgroundFetchInterval) { }
-		public void CancelAllLocalNotifications () { }
-		public void ScheduleLocalNotification (UILocalNotification notification) { }
+		public void CancelAllLocalNotifications () => scheduled.Clear ();
+		public void ScheduleLocalNotification (UILocalNotification notification) => scheduled.Add (notification);
 	}
 
 	public class UIApplicationOpenUrlOptions

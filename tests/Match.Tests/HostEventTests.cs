@@ -1,0 +1,86 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace Match.Tests
+{
+	/// <summary>
+	/// One run of each start, as the README's commands with the host options, each in a fresh home folder: launched from
+	/// a tapped notification and with a link and a push payload; the hosts play their events mid-run.
+	/// </summary>
+	public class HostEventRuns
+	{
+		static readonly string[] Options = { "--frames", "240", "--notification", "351", "--link", "gummydrop://store/gold" };
+		public readonly string Ios, Android;
+
+		public HostEventRuns()
+		{
+			Ios = Run("011_Match", "Match.dll", [.. Options, "--push", "{\"aps\":{\"alert\":\"Hi\"}}"]);
+			Android = Run("015_TravelMatch", "TravelMatch.Android.dll", Options);
+		}
+
+		static string Run(string project, string assembly, string[] options)
+		{
+			var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+			var path = Path.Combine(bin.Parent.Parent.Parent.Parent.Parent.FullName, project, "bin", bin.Parent.Name, "net8.0", assembly);
+			var home = Directory.CreateTempSubdirectory().FullName;
+			var info = new ProcessStartInfo("dotnet", [path, .. options]) { RedirectStandardOutput = true, RedirectStandardError = true };
+			info.Environment["HOME"] = home;
+			info.Environment.Remove("XDG_DATA_HOME");
+			using var process = Process.Start(info);
+			var error = process.StandardError.ReadToEndAsync();
+			var output = process.StandardOutput.ReadToEnd();
+			Assert.True(process.WaitForExit(120000), "the start did not end");
+			Assert.True(process.ExitCode == 0, output + error.Result);
+			Directory.Delete(home, true);
+			return output;
+		}
+	}
+
+	public class HostEventTests : IClassFixture<HostEventRuns>
+	{
+		readonly HostEventRuns runs;
+
+		public HostEventTests(HostEventRuns runs) => this.runs = runs;
+
+		[Fact]
+		public void IosBackgroundDeactivatesTheGame()
+		{
+			var background = runs.Ios.Substring(runs.Ios.IndexOf("[Stub]:OnResignActivation"));
+			Assert.Contains("[Diagnostic]: disabling audio system", background);
+			Assert.Contains("[Diagnostic]: Deactivating top dialog", background);
+		}
+
+		[Fact]
+		public void MemoryWarningReachesTheGame()
+		{
+			Assert.Contains("[Stub]:ReceiveMemoryWarning", runs.Ios);
+			Assert.Contains("[MainActivity]: OnLowMemory called", runs.Android);
+		}
+
+		[Fact]
+		public void AndroidSchedulesTheNotificationJob()
+		{
+			Assert.Contains("[NotificationService] Scheduling : 1", runs.Android);
+			Assert.Contains("[NotificationService] CheckForNotifications", runs.Android);
+		}
+
+		[Fact]
+		public void TappedNotificationOpensTheGame()
+		{
+			Assert.Contains("UNUserNotificationCenterDelegate DidReceiveNotificationResponse", runs.Ios);
+			Assert.Contains("Opened with notification local note", runs.Android);
+		}
+
+		[Fact]
+		public void IosRegistersForPush() => Assert.Matches(@"Push Device Token:<[0-9a-f]{64}>", runs.Ios);
+
+		[Fact]
+		public void LinkReachesTheDeepLinkManager()
+		{
+			Assert.Contains("Deeplink - received gummydrop://store/gold", runs.Ios);
+			Assert.Contains("Deeplink - received gummydrop://store/gold", runs.Android);
+		}
+	}
+}
