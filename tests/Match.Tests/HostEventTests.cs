@@ -11,7 +11,7 @@ namespace Match.Tests
 	/// </summary>
 	public class HostEventRuns
 	{
-		static readonly string[] Options = { "--frames", "240", "--notification", "351", "--link", "gummydrop://store/gold" };
+		static readonly string[] Options = { "--frames", "240", "--notification", "351", "--link", "https://deeplink.example/store/gold" };
 		public readonly string Ios, Android;
 
 		public HostEventRuns()
@@ -79,8 +79,8 @@ namespace Match.Tests
 		[Fact]
 		public void LinkReachesTheDeepLinkManager()
 		{
-			Assert.Contains("Deeplink - received gummydrop://store/gold", runs.Ios);
-			Assert.Contains("Deeplink - received gummydrop://store/gold", runs.Android);
+			Assert.Contains("Deeplink - received https://deeplink.example/store/gold", runs.Ios);
+			Assert.Contains("Deeplink - received https://deeplink.example/store/gold", runs.Android);
 		}
 	}
 }
