@@ -127,7 +127,8 @@ namespace Android.Content.Res
 {
 	public sealed partial class Resources
 	{
-		public string GetString (int id) => null;
+		// No string resources are shipped: each is a blank placeholder.
+		public string GetString (int id) => "";
 	}
 }
 

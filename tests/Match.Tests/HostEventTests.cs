@@ -3,6 +3,10 @@ using System.Diagnostics;
 using System.IO;
 using Xunit;
 
+// The starts are paced to the clock, so runs of them at once slow each other's background work past their frames:
+// test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Match.Tests
 {
 	/// <summary>
