@@ -64,7 +64,8 @@ namespace Match
 		{
 			if (city.IsReskinnableCity())
 				return city.IsResourcesAvailable();
-			if (city == City.PowerUps || city == City.LasVegas || city == City.OutbackChallenge || city == City.BalloonRace
+			// The names after Thanksgiving2024 were appended to City for the callers that name them: no table knows them.
+			if (city > City.Thanksgiving2024 || city == City.PowerUps || city == City.LasVegas || city == City.OutbackChallenge || city == City.BalloonRace
 				|| city == City.Shanghai && Toolbox.TokyoReplacedWithShanghai())
 				return false;
 			if (city.IsEventCity())

@@ -126,7 +126,8 @@ namespace Match
 			}
 			The.SoundManager.StopMusic(1f);
 			yield return 1f;
-			IntroGameScreen gs = new IntroGameScreen(City.Sydney, introLevels, -1, -1, 0, true, null, true, false, null);
+			IntroGameScreen gs = new IntroGameScreen(City.Sydney, introLevels, soIndex: -1, tier: -1, previousAttempts: 0, hasntBeatenYet: true,
+				levelTitle: string.Empty, showGoals: true, takeLifeOnExit: false, levelIdentity: null, showManually: true);
 			gs.StartLoading();
 			yield return gs.WaitTillLoaded();
 			if (The.Application.CommandLineFlags[CommandLineFlag.DisableIntroAndTutorials])
@@ -162,7 +163,8 @@ namespace Match
 			((Node)frame).Layer = 31;
 			((Node)frame).PushToNode((Node)(object)The.World);
 			frame.CenterOnParent();
-			IntroGameScreen gs = new IntroGameScreen(City.Sydney, introLevels, -1, -1, 0, true, null, true, false, null);
+			IntroGameScreen gs = new IntroGameScreen(City.Sydney, introLevels, soIndex: -1, tier: -1, previousAttempts: 0, hasntBeatenYet: true,
+				levelTitle: string.Empty, showGoals: true, takeLifeOnExit: false, levelIdentity: null, showManually: true);
 			gs.StartLoading();
 			((Node)((Widget)Root)["CloudsIntroA"]).UnlinkAndDispose();
 			((Lime.Widget)Root).Tasks.Add(ZoomInTask).Advance(0.016f);

@@ -251,6 +251,8 @@ namespace Android.App
 		public static void Launch (System.Reflection.Assembly assembly, string [] args)
 		{
 			var frames = Lime.Application.FramesAsked (args);
+			// A phone runs the app in its own folder.
+			System.Environment.CurrentDirectory = AppContext.BaseDirectory;
 			var type = Array.Find (assembly.GetTypes (), t => (Attribute.GetCustomAttribute (t, typeof (ActivityAttribute)) as ActivityAttribute)?.MainLauncher == true);
 			var activity = (Activity) Activator.CreateInstance (type);
 			activity.Intent = new Intent { Action = "android.intent.action.MAIN" };

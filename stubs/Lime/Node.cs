@@ -80,15 +80,24 @@ namespace Lime
 			return false;
 		}
 
+		// A made widget fills its parent, so that a tap can hit it.
+		static void FillParent(Node node, Node parent)
+		{
+			if (node is Widget widget && parent is Widget parentWidget) {
+				widget.Size = parentWidget.Size;
+			}
+		}
+
 		/// <summary>
 		/// Searches the descendants by Id; a name that isn't there makes a node of the asked type on first lookup (for
-		/// Widget a SimpleText where the id names a text, else a Frame, so that those casts hold).
+		/// Widget a SimpleText where the id names a text, else a Frame that takes a text too, so that those casts hold).
 		/// </summary>
 		public T Find<T>(string id) where T : Node, new()
 		{
 			if (!TryFind(id, out T node)) {
-				node = typeof(T) == typeof(Widget) ? (T)(Node)(id.EndsWith("Text") ? new SimpleText() : new Frame()) : new T();
+				node = typeof(T) == typeof(Widget) ? (T)(Node)(id.EndsWith("Text") ? new SimpleText() : new MadeFrame()) : new T();
 				node.Id = id;
+				FillParent(node, this);
 				AddNode(node);
 			}
 			return node;
@@ -224,8 +233,39 @@ namespace Lime
 			instance ?? new Node();
 
 		// The instance given, or a new one (a Frame for Widget).
-		public static T Load<T>(string path, T instance = null, bool async = false, bool silent = false) where T : Node =>
-			instance ?? (T)Activator.CreateInstance(typeof(T) == typeof(Widget) ? typeof(Frame) : typeof(T));
+		public static T Load<T>(string path, T instance = null, bool async = false, bool silent = false) where T : Node
+		{
+			var node = instance ?? (T)Activator.CreateInstance(typeof(T) == typeof(Widget) ? typeof(Frame) : typeof(T));
+			if (SceneHolds.TryGetValue(path, out var holds)) {
+				foreach (var (nodePath, typeName) in holds) {
+					var type = Type.GetType(typeName, true);
+					if (typeof(NodeComponent).IsAssignableFrom(type)) {
+						node.FindNode(nodePath).Components.Add((NodeComponent)Activator.CreateInstance(type));
+					} else {
+						node.Make(nodePath, type);
+					}
+				}
+			}
+			return node;
+		}
+
+		/// <summary>
+		/// What a named scene holds where no rule of lookup makes it (a node searched for by type or cast to another type
+		/// than asked, a component, a parent above a node): paths of Ids with the type of node or component, parents first.
+		/// </summary>
+		static readonly Dictionary<string, (string, string)[]> SceneHolds = new Dictionary<string, (string, string)[]> {
+			["Shell/GlobalMapNewCamera"] = new[] {
+				("BtnFBGroup", "Lime.Frame"), ("Globe", "Lime.Viewport3D"),
+				("Globe/Globe", "Lime.Mesh3D"), ("Globe/Globe/PinSydneyCity002", "Lime.Mesh3D"),
+				("Globe/Globe/PathSydneyCity002", "Lime.Mesh3D"), ("ControlPanelGroup/ControlPanelWrapper/ControlPanel", "Lime.Frame"),
+				("BuildYourIslandBadge", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch")
+			},
+			["Game/Levels/SydneyNew/SydneyIntro/SydneyIntro"] = new[] {
+				("GoalsLevel01/TextGoalGroup01/GoalsText", "Lime.RichText"),
+				("Match3UIGroup/UILeftTopGroupRotation/BtnOptions", "Lime.Button")
+			},
+			["Shell/LevelGoals.Sam"] = new[] { ("TextGoalGroup01/GoalsText", "Lime.RichText") },
+		};
 
 		// A Frame, so that casts to Widget hold.
 		public static Node Load(string path, bool ignoreSerializedState = false) => new Frame();

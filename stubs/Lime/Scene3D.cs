@@ -77,7 +77,8 @@ namespace Lime
 
 	public class Mesh3D : Node3D
 	{
-		public List<Submesh3D> Submeshes { get; } = new List<Submesh3D>();
+		// A mesh has a submesh.
+		public List<Submesh3D> Submeshes { get; } = new List<Submesh3D> { new Submesh3D() };
 	}
 
 	public class Camera3D : Node3D
@@ -116,7 +117,8 @@ namespace Lime
 
 	public class Viewport3D : Widget
 	{
-		public Camera3D Camera { get; set; }
+		// A viewport has a camera.
+		public Camera3D Camera { get; set; } = new Camera3D();
 
 		// Nothing is projected: the default ray.
 		public Ray ScreenPointToRay(Vector2 position) => default;

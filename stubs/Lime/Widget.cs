@@ -32,7 +32,8 @@ namespace Lime
 		public Blending GlobalBlending =>
 			Blending == Blending.Inherited && ParentWidget != null ? ParentWidget.GlobalBlending : Blending;
 
-		public Widget this[string id] => Find<Widget>(id);
+		// A path of Ids is looked up one Id after another.
+		public Widget this[string id] => id.Contains('/') ? this[id.Substring(0, id.LastIndexOf('/'))][id.Substring(id.LastIndexOf('/') + 1)] : Find<Widget>(id);
 		public Widget this[string format, params object[] args] => this[string.Format(format, args)];
 
 		/// <summary>
@@ -105,6 +106,14 @@ namespace Lime
 	}
 
 	public class Button : Widget { }
+
+	// A widget made for a lookup of what a scene would hold: a frame that takes a text too, as a caller may cast it to one.
+	class MadeFrame : Frame, IText
+	{
+		public event TextProcessorDelegate TextProcessor;
+		public void Invalidate() { }
+		public Rectangle MeasureText() => new Rectangle();
+	}
 
 	public enum ImageCombinerOperation
 	{

@@ -77,6 +77,8 @@ namespace UIKit
 		public static void Main (string [] args, string principalClassName, string delegateClassName)
 		{
 			var frames = Lime.Application.FramesAsked (args);
+			// A phone runs the app in its own folder.
+			Environment.CurrentDirectory = AppContext.BaseDirectory;
 			var type = AppDomain.CurrentDomain.GetAssemblies ().Where (a => !a.IsDynamic).SelectMany (a => a.GetExportedTypes ())
 				.First (t => (Attribute.GetCustomAttribute (t, typeof (RegisterAttribute), false) as RegisterAttribute)?.Name == delegateClassName);
 			var app = SharedApplication;

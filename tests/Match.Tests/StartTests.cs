@@ -13,7 +13,7 @@ namespace Match.Tests
 		{
 			var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
 			var path = Path.Combine(bin.Parent.Parent.Parent.Parent.Parent.FullName, project, "bin", bin.Parent.Name, "net8.0", assembly);
-			var info = new ProcessStartInfo("dotnet", $"\"{path}\" --frames 120") { RedirectStandardOutput = true, RedirectStandardError = true };
+			var info = new ProcessStartInfo("dotnet", $"\"{path}\" --frames 240") { RedirectStandardOutput = true, RedirectStandardError = true };
 			using var process = Process.Start(info);
 			var error = process.StandardError.ReadToEndAsync();
 			var output = process.StandardOutput.ReadToEnd();
@@ -23,9 +23,9 @@ namespace Match.Tests
 		}
 
 		[Fact]
-		public void IosMainShowsTheFirstScreen() => Assert.Contains("Finish loading dialog Splash", Run("011_Match", "Match.dll"));
+		public void IosMainShowsTheGlobe() => Assert.Contains("Finish loading dialog GlobalMap", Run("011_Match", "Match.dll"));
 
 		[Fact]
-		public void AndroidLauncherShowsTheFirstScreen() => Assert.Contains("Finish loading dialog Splash", Run("015_TravelMatch", "TravelMatch.Android.dll"));
+		public void AndroidLauncherShowsTheGlobe() => Assert.Contains("Finish loading dialog GlobalMap", Run("015_TravelMatch", "TravelMatch.Android.dll"));
 	}
 }

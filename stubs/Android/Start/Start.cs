@@ -8,6 +8,8 @@ static class Start
 		// The game's shared code (Match.dll) is the iOS build's: its crash reporter calls Foundation, which reaches the
 		// iOS stand-in's native entry points once that stand-in has made its first object.
 		System.GC.KeepAlive (new Foundation.NSObject ());
+		// That code also hooks the engine's iOS app delegate (AppDelegate.Instance), as on the iOS start.
+		System.GC.KeepAlive (new Lime.AppDelegate ());
 		Android.App.Activity.Launch (typeof (Start).Assembly, args);
 	}
 }
