@@ -724,7 +724,8 @@ namespace Match
 
 		private static Tuple<TutorialPlacement, TutorialSize> CalcDialogOptions(Vector2 windowSize, TutorialInfo info, Rectangle[] rects)
 		{
-			var placement = info.ForcePlacement;
+			// 011's callers ask for the automatic placement by Auto, which this older scene takes as none forced.
+			var placement = info.ForcePlacement == TutorialPlacement.Auto ? null : info.ForcePlacement;
 			var size = info.ForceSize;
 
 			if (!placement.HasValue)

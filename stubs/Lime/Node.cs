@@ -80,22 +80,27 @@ namespace Lime
 			return false;
 		}
 
-		// A made widget fills its parent, so that a tap can hit it.
+		// A made widget fills its parent, anchored to its sides, so that a tap can hit it.
 		static void FillParent(Node node, Node parent)
 		{
 			if (node is Widget widget && parent is Widget parentWidget) {
 				widget.Size = parentWidget.Size;
+				widget.Anchors = Anchors.LeftRightTopBottom;
 			}
 		}
 
+		// A widget made for an Id: a RichText (a SimpleText too) where the Id names a text, a Button where it names one,
+		// else a Frame that takes a text too, so that the callers' casts hold.
+		static Widget MadeWidget(string id) => id.EndsWith("Text") ? new RichText() : id.StartsWith("Btn") ? new Button() : new MadeFrame();
+
 		/// <summary>
 		/// Searches the descendants by Id; a name that isn't there makes a node of the asked type on first lookup (for
-		/// Widget a SimpleText where the id names a text, else a Frame that takes a text too, so that those casts hold).
+		/// Widget as MadeWidget does).
 		/// </summary>
 		public T Find<T>(string id) where T : Node, new()
 		{
 			if (!TryFind(id, out T node)) {
-				node = typeof(T) == typeof(Widget) ? (T)(Node)(id.EndsWith("Text") ? new SimpleText() : new MadeFrame()) : new T();
+				node = typeof(T) == typeof(Widget) ? (T)(Node)MadeWidget(id) : new T();
 				node.Id = id;
 				FillParent(node, this);
 				AddNode(node);
@@ -260,11 +265,12 @@ namespace Lime
 				("Globe/Globe/PathSydneyCity002", "Lime.Mesh3D"), ("ControlPanelGroup/ControlPanelWrapper/ControlPanel", "Lime.Frame"),
 				("BuildYourIslandBadge", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch")
 			},
-			["Game/Levels/SydneyNew/SydneyIntro/SydneyIntro"] = new[] {
-				("GoalsLevel01/TextGoalGroup01/GoalsText", "Lime.RichText"),
-				("Match3UIGroup/UILeftTopGroupRotation/BtnOptions", "Lime.Button")
-			},
-			["Shell/LevelGoals.Sam"] = new[] { ("TextGoalGroup01/GoalsText", "Lime.RichText") },
+			["Shell/Tutorial.Top.scene"] = new[] { ("BtnBack", "Lime.Button") },
+			["Shell/Tutorial.Center.scene"] = new[] { ("BtnBack", "Lime.Button") },
+			["Shell/Tutorial.Bottom.scene"] = new[] { ("BtnBack", "Lime.Button") },
+			["Shell/Tutorial.Assets.scene"] = new[] { "Fade", "Arrow", "DoubleArrow", "RotationArrow", "PinchOutArrow", "PinchInArrow",
+				"DownArrow", "FingerDown", "FingerUp", "FingerLeft", "FingerRight", "FingerLongTap", "FingerTap", "Circle", "SmallGlow"
+			}.Select(id => (id, "Lime.Frame")).ToArray(),
 		};
 
 		// A Frame, so that casts to Widget hold.

@@ -67,8 +67,8 @@ namespace Lime
 		public Node FindNode(string path) => TryFindNode(path) ?? Make(path, typeof(Frame));
 
 		/// <summary>
-		/// The node at the path, as T; where it isn't there, a node of type T (a Frame that takes a text for Widget, a
-		/// SimpleText for text interfaces, else a Frame) is made.
+		/// The node at the path, as T; where it isn't there, a node of type T (for Widget as Find makes one, a SimpleText
+		/// for text interfaces, else a Frame) is made.
 		/// </summary>
 		public T Get<T>(string path) where T : class => TryFindNode(path) as T ?? (T)(object)Make(path, typeof(T));
 
@@ -76,10 +76,11 @@ namespace Lime
 		{
 			var i = path.LastIndexOf('/');
 			var parent = i < 0 ? this : FindNode(path.Substring(0, i));
-			var node = (Node)Activator.CreateInstance(
-				type == typeof(Widget) ? typeof(MadeFrame) : typeof(Node).IsAssignableFrom(type) && !type.IsAbstract ? type :
+			var id = path.Substring(i + 1);
+			var node = type == typeof(Widget) ? MadeWidget(id) : (Node)Activator.CreateInstance(
+				typeof(Node).IsAssignableFrom(type) && !type.IsAbstract ? type :
 				type.IsAssignableFrom(typeof(SimpleText)) ? typeof(SimpleText) : typeof(Frame));
-			node.Id = path.Substring(i + 1);
+			node.Id = id;
 			FillParent(node, parent);
 			parent.AddNode(node);
 			return node;

@@ -8,7 +8,21 @@ namespace Lime
 {
 	public partial class Widget : Node
 	{
-		public Vector2 Size { get; set; }
+		Vector2 size;
+
+		// A child anchored to both sides of its parent grows and shrinks with it.
+		public Vector2 Size
+		{
+			get => size;
+			set {
+				var change = value - size;
+				size = value;
+				foreach (var child in Nodes.OfType<Widget>()) {
+					child.Size += new Vector2((child.Anchors & Anchors.LeftRight) == Anchors.LeftRight ? change.X : 0,
+						(child.Anchors & Anchors.TopBottom) == Anchors.TopBottom ? change.Y : 0);
+				}
+			}
+		}
 		public float Width { get => Size.X; set => Size = new Vector2(value, Size.Y); }
 		public float Height { get => Size.Y; set => Size = new Vector2(Size.X, value); }
 		public Vector2 Position { get; set; }
@@ -96,8 +110,8 @@ namespace Lime
 	public class Frame : Widget
 	{
 		public Frame() { }
-		// The scene's file isn't here: an empty frame.
-		public Frame(string path) { }
+		// The scene's file isn't here: a frame holding what Node.Load makes for the scene.
+		public Frame(string path) => Load(path, this);
 		public ClipMethod ClipChildren { get; set; }
 		public RenderTarget RenderTarget { get; set; }
 		public Widget ClipByWidget { get; set; }
@@ -218,15 +232,10 @@ namespace Lime
 		public Rectangle MeasureText() => new Rectangle();
 	}
 
-	public class RichText : Widget, IText
+	// Here a simple text that its styles would lay out, so that a text made for a lookup fits a cast to either.
+	public class RichText : SimpleText
 	{
-		public static event TextProcessorDelegate GlobalTextProcessor;
-
-		public event TextProcessorDelegate TextProcessor;
-
-		public void Invalidate() { }
-
-		public Rectangle MeasureText() => new Rectangle();
+		public static new event TextProcessorDelegate GlobalTextProcessor;
 	}
 
 	public class CaretPosition : ICaretPosition
