@@ -264,6 +264,8 @@ namespace Android.App
 		{
 			var frames = Lime.Application.FramesAsked (args);
 			Build.VERSION.SdkInt = (BuildVersionCodes) 28;
+			// A phone runs the app in its own folder.
+			System.Environment.CurrentDirectory = AppContext.BaseDirectory;
 			var type = Array.Find (assembly.GetTypes (), t => (Attribute.GetCustomAttribute (t, typeof (ActivityAttribute)) as ActivityAttribute)?.MainLauncher == true);
 			var activity = (Activity) Activator.CreateInstance (type);
 			activity.Intent = new Intent { Action = "android.intent.action.MAIN" };

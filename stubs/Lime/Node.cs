@@ -80,15 +80,29 @@ namespace Lime
 			return false;
 		}
 
+		// A made widget fills its parent, anchored to its sides, so that a tap can hit it.
+		static void FillParent(Node node, Node parent)
+		{
+			if (node is Widget widget && parent is Widget parentWidget) {
+				widget.Size = parentWidget.Size;
+				widget.Anchors = Anchors.LeftRightTopBottom;
+			}
+		}
+
+		// A widget made for an Id: a RichText (a SimpleText too) where the Id names a text, a Button where it names one,
+		// else a Frame that takes a text too, so that the callers' casts hold.
+		static Widget MadeWidget(string id) => id.EndsWith("Text") ? new RichText() : id.StartsWith("Btn") ? new Button() : new MadeFrame();
+
 		/// <summary>
 		/// Searches the descendants by Id; a name that isn't there makes a node of the asked type on first lookup (for
-		/// Widget a SimpleText where the id names a text, else a Frame, so that those casts hold).
+		/// Widget as MadeWidget does).
 		/// </summary>
 		public T Find<T>(string id) where T : Node, new()
 		{
 			if (!TryFind(id, out T node)) {
-				node = typeof(T) == typeof(Widget) ? (T)(Node)(id.EndsWith("Text") ? new SimpleText() : new Frame()) : new T();
+				node = typeof(T) == typeof(Widget) ? (T)(Node)MadeWidget(id) : new T();
 				node.Id = id;
+				FillParent(node, this);
 				AddNode(node);
 			}
 			return node;
@@ -223,20 +237,42 @@ namespace Lime
 		public static Node CreateFromAssetBundle(string path, Node instance = null, object context = null, bool ignoreExternals = false) =>
 			instance ?? new Node();
 
-		// What a named scene holds where no general rule makes it: texts whose ids don't say so.
-		static readonly Dictionary<string, string[]> sceneTexts = new Dictionary<string, string[]> {
-			{ "Shell/NeedDownloadLanguagePackAtStartUp", new[] { "Size" } },
-		};
-
-		// The instance given, or a new one (a Frame for Widget), holding the texts that the scene's list names.
+		// The instance given, or a new one (a Frame for Widget).
 		public static T Load<T>(string path, T instance = null, bool async = false, bool silent = false) where T : Node
 		{
 			var node = instance ?? (T)Activator.CreateInstance(typeof(T) == typeof(Widget) ? typeof(Frame) : typeof(T));
-			foreach (var id in sceneTexts.GetValueOrDefault(path, Array.Empty<string>())) {
-				node.AddNode(new SimpleText { Id = id });
+			if (SceneHolds.TryGetValue(path, out var holds)) {
+				foreach (var (nodePath, typeName) in holds) {
+					var type = Type.GetType(typeName, true);
+					if (typeof(NodeComponent).IsAssignableFrom(type)) {
+						node.FindNode(nodePath).Components.Add((NodeComponent)Activator.CreateInstance(type));
+					} else {
+						node.Make(nodePath, type);
+					}
+				}
 			}
 			return node;
 		}
+
+		/// <summary>
+		/// What a named scene holds where no rule of lookup makes it (a node searched for by type or cast to another type
+		/// than asked, a component, a parent above a node): paths of Ids with the type of node or component, parents first.
+		/// </summary>
+		static readonly Dictionary<string, (string, string)[]> SceneHolds = new Dictionary<string, (string, string)[]> {
+			["Shell/GlobalMapNewCamera"] = new[] {
+				("BtnFBGroup", "Lime.Frame"), ("Globe", "Lime.Viewport3D"),
+				("Globe/Globe", "Lime.Mesh3D"), ("Globe/Globe/PinSydneyCity002", "Lime.Mesh3D"),
+				("Globe/Globe/PathSydneyCity002", "Lime.Mesh3D"), ("ControlPanelGroup/ControlPanelWrapper/ControlPanel", "Lime.Frame"),
+				("BuildYourIslandBadge", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch")
+			},
+			["Shell/NeedDownloadLanguagePackAtStartUp"] = new[] { ("Size", "Lime.SimpleText") },
+			["Shell/Tutorial.Top.scene"] = new[] { ("BtnBack", "Lime.Button") },
+			["Shell/Tutorial.Center.scene"] = new[] { ("BtnBack", "Lime.Button") },
+			["Shell/Tutorial.Bottom.scene"] = new[] { ("BtnBack", "Lime.Button") },
+			["Shell/Tutorial.Assets.scene"] = new[] { "Fade", "Arrow", "DoubleArrow", "RotationArrow", "PinchOutArrow", "PinchInArrow",
+				"DownArrow", "FingerDown", "FingerUp", "FingerLeft", "FingerRight", "FingerLongTap", "FingerTap", "Circle", "SmallGlow"
+			}.Select(id => (id, "Lime.Frame")).ToArray(),
+		};
 
 		// A Frame, so that casts to Widget hold.
 		public static Node Load(string path, bool ignoreSerializedState = false) => new Frame();
