@@ -2046,6 +2046,7 @@ namespace Match
 			{
 				if (CommandLineFlags.TestScript != null && CommandLineFlags.TestScript != null)
 				{
+					Testing.Flow.Driver.Init();
 					if (CommandLineFlags[CommandLineFlag.TestLocal])
 					{
 						Testing.Flow.Driver.LoadAndRunTestFromBundle(CommandLineFlags.TestScript, CommandLineFlags[CommandLineFlag.TestFast]);
@@ -2055,6 +2056,20 @@ namespace Match
 						Testing.Flow.Driver.LoadAndRunTestFromServer(CommandLineFlags.TestScript, CommandLineFlags[CommandLineFlag.TestFast]);
 					}
 				}
+			}
+
+			if (CommandLineFlags.BotTargetCity != null)
+			{
+				// The bot plays each level of the city's first tier once, a level a game screen.
+				var city = CommandLineFlags.BotTargetCity.Value;
+				var levels = LevelsGroup.GetOrAddFromCache(city).tier[0].Select((info, i) => new Testing.LevelInfoRecordPair {
+					LevelRecord = new Testing.LevelRecord { Level = i + 1, BranchIndex = -1 }, LevelInfo = info }).ToList();
+				Bot.Init();
+				Bot.TestLevelsWithBot(levels, (info, tier, attempts, title) => {
+					var screen = new ScreensAndDialogs.GameScreen.GameScreenImplementation(city, info.GetAllBoards(), -1, tier, attempts, true, title, false, false, new LevelIdentity(city, levels.FindIndex(l => l.LevelInfo == info)));
+					screen.StartLoading();
+					return screen;
+				}, new Bot.BotRunOptions { PlayMode = Bot.BatchPlayGoal.Wins, AttemptsResetMode = Bot.AttemptsResetMode.NeverReset, WinsPerLevel = 1, LoseInARow = 1, TriesPerLevel = 1 });
 			}
 
 			GameBoxManager.Instance.DownloadAllMessages();
@@ -2574,6 +2589,7 @@ namespace Match
 			AccumulatedApplicationDelta += delta;
 			Cheats.ProcessCheatKeys(delta);
 			Match.Testing.Flow.Driver.Update(delta);
+			Bot.Update(delta);
 
 			World.Update(delta);
 			if (requiredInputSimulation && !requiredToWaitForWindowRendering)

@@ -39,11 +39,14 @@ namespace Match
 		public static Rectangle CalcWorldAABBWithSafeZone() => new Rectangle(new Vector2(0, NotchOffset), The.World.Size);
 		public static System.Random LogicRng = new System.Random();
 
-		/// <summary>A debug build is a development build, a release build a production one; the stage cheat switches to stage.</summary>
+		/// <summary>A QA build (configuration QA) is a QA build, a debug build a development one, a release build a production
+		/// one; the stage cheat switches to stage.</summary>
 		public static ExecutionEnvironment GetExecutionEnvironment() =>
 			ForceStageEnvironment ? ExecutionEnvironment.Stage : BuildEnvironment;
 
-#if DEBUG
+#if QA
+		const ExecutionEnvironment BuildEnvironment = ExecutionEnvironment.QA;
+#elif DEBUG
 		const ExecutionEnvironment BuildEnvironment = ExecutionEnvironment.Development;
 #else
 		const ExecutionEnvironment BuildEnvironment = ExecutionEnvironment.Production;

@@ -1,5 +1,5 @@
 // Stand-in for the engine's input (namespace Lime): keys, mouse and touches as states that a caller sets through the
-// simulator; "was pressed" compares this frame with the one before. Widgets read input through scopes and filters.
+// simulator (taking effect as the next frame begins); "was pressed" compares this frame with the one before. Widgets read input through scopes and filters.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,6 +57,12 @@ namespace Lime
 		public bool Equals(Key other) => Code == other.Code;
 		public override bool Equals(object obj) => obj is Key k && k.Code == Code;
 		public override int GetHashCode() => Code;
+		// The key's name, as the engine's key names read (a script's "F1").
+		public override string ToString()
+		{
+			var key = this;
+			return typeof(Key).GetFields().FirstOrDefault(f => f.FieldType == typeof(Key) && f.GetValue(null).Equals(key))?.Name ?? Code.ToString();
+		}
 	}
 
 	[Flags]
@@ -89,6 +95,7 @@ namespace Lime
 		bool[] now = new bool[512];
 		bool[] before = new bool[512];
 		readonly HashSet<Key> consumed = new HashSet<Key>();
+		readonly List<(Key Key, bool Pressed)> pending = new List<(Key, bool)>();
 		readonly Vector2[] touches = new Vector2[4];
 
 		public WindowInput()
@@ -129,7 +136,9 @@ namespace Lime
 		public Vector2 GetTouchPosition(int index) => touches[index] * MousePositionTransform;
 		public Vector2 MouseLocalToDesktop(Vector2 position) => position * MousePositionTransform.CalcInversed();
 
-		internal void SetKeyState(Key key, bool pressed) => now[key] = pressed;
+		// A simulated key changes as the next frame begins, as the engine's queued key events do, so that one frame
+		// sees it pressed.
+		internal void SetKeyState(Key key, bool pressed) => pending.Add((key, pressed));
 		internal void SetTouchPosition(int index, Vector2 position) => touches[index] = position;
 
 		// The frame's states become the ones before.
@@ -138,6 +147,10 @@ namespace Lime
 			before = (bool[])now.Clone();
 			consumed.Clear();
 			now[Key.MouseWheelUp] = now[Key.MouseWheelDown] = false;
+			foreach (var (key, pressed) in pending) {
+				now[key] = pressed;
+			}
+			pending.Clear();
 		}
 	}
 

@@ -82,17 +82,21 @@ namespace Lime
 
 		/// <summary>
 		/// Searches the descendants by Id; a name that isn't there makes a node of the asked type on first lookup (for
-		/// Widget a SimpleText where the id names a text, else a Frame, so that those casts hold).
+		/// Widget a SimpleText where the id names a text, a Button where it names a button, else a Frame, so that those
+		/// casts hold).
 		/// </summary>
 		public T Find<T>(string id) where T : Node, new()
 		{
 			if (!TryFind(id, out T node)) {
-				node = typeof(T) == typeof(Widget) ? (T)(Node)(id.EndsWith("Text") ? new SimpleText() : new Frame()) : new T();
+				node = typeof(T) == typeof(Widget) ? (T)(Node)(id.EndsWith("Text") ? new SimpleText() : IsButtonId(id) ? new Button() : new Frame()) : new T();
 				node.Id = id;
 				AddNode(node);
 			}
 			return node;
 		}
+
+		// An id that names a button or a check box ("BtnClose", "PlayButton", "CheckBox").
+		static bool IsButtonId(string id) => id.StartsWith("Btn") || id.EndsWith("Button") || id == "CheckBox";
 
 		// The node, or null where it isn't there.
 		public T TryFind<T>(string id) where T : Node => TryFind(id, out T node) ? node : null;

@@ -112,7 +112,12 @@ namespace Lime
 				waitFor = null;
 				while (stack.Count > 0) {
 					var top = stack.Peek();
-					if (!top.MoveNext()) {
+					var moved = top.MoveNext();
+					// A step may complete its own task: nothing of it is left to run.
+					if (Completed) {
+						return;
+					}
+					if (!moved) {
 						stack.Pop().Dispose();
 						continue;
 					}

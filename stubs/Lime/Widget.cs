@@ -104,7 +104,11 @@ namespace Lime
 		public Rectangle BoundingRect { get; set; }
 	}
 
-	public class Button : Widget { }
+	public class Button : Widget
+	{
+		// A button shows its text on its "TextPresenter" node.
+		public override string Text { get => this["TextPresenter"].Text; set => this["TextPresenter"].Text = value; }
+	}
 
 	public enum ImageCombinerOperation
 	{
