@@ -47,5 +47,15 @@ namespace Match.Tests
 			Assert.Contains("Call_Clicked", log);
 			Assert.Contains("script done", log);
 		}
+
+		// The bot opens the level's game screen, whose initialisation reads a node that the game screen's scene would
+		// hold ("Back" of the event icons, EventIconGroup.Initialize): the engine stand-in answers none yet.
+		[Fact(Skip = "the game screen throws in EventIconGroup.Initialize (no \"Back\" node) before the bot plays")]
+		public void BotPlaysSydneysLevelsToAResult()
+		{
+			var log = Run("--frames 600 --StartBotInCity:Sydney");
+			Assert.Contains("[bot] Name: Sydney-1", log);
+			Assert.Matches(@"\[bot\] (won|lost)", log);
+		}
 	}
 }
