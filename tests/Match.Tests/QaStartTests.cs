@@ -48,8 +48,9 @@ namespace Match.Tests
 			Assert.Contains("script done", log);
 		}
 
-		// The bot opens the level's game screen, whose initialisation reads a node that the game screen's scene would
-		// hold ("Back" of the event icons, EventIconGroup.Initialize): the engine stand-in answers none yet.
+		// Past the globe, the bot opens the level's game screen, whose initialisation reads nodes that its scene would hold
+		// (the event icons' "Back", EventIconGroup.Initialize; then the bonus tip's "Description" as a text,
+		// GameScreen.18.cs): the engine stand-in doesn't make them yet.
 		[Fact(Skip = "the game screen throws in EventIconGroup.Initialize (no \"Back\" node) before the bot plays")]
 		public void BotPlaysSydneysLevelsToAResult()
 		{
