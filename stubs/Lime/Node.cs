@@ -89,9 +89,9 @@ namespace Lime
 			}
 		}
 
-		// A widget made for an Id: a RichText (a SimpleText too) where the Id names a text, a Button where it names one,
-		// else a Frame that takes a text too, so that the callers' casts hold.
-		static Widget MadeWidget(string id) => id.EndsWith("Text") ? new RichText() : id.StartsWith("Btn") ? new Button() : new MadeFrame();
+		// A widget made for an Id: a RichText (a SimpleText too) where the Id names a text, a Button where it names a button
+		// or a check box, else a Frame that takes a text too, so that the callers' casts hold.
+		static Widget MadeWidget(string id) => id.EndsWith("Text") ? new RichText() : IsButtonId(id) ? new Button() : new MadeFrame();
 
 		/// <summary>
 		/// Searches the descendants by Id; a name that isn't there makes a node of the asked type on first lookup (for
@@ -107,6 +107,9 @@ namespace Lime
 			}
 			return node;
 		}
+
+		// An id that names a button or a check box ("BtnClose", "PlayButton", "CheckBox").
+		static bool IsButtonId(string id) => id.StartsWith("Btn") || id.EndsWith("Button") || id == "CheckBox";
 
 		// The node, or null where it isn't there.
 		public T TryFind<T>(string id) where T : Node => TryFind(id, out T node) ? node : null;
@@ -266,6 +269,7 @@ namespace Lime
 				("BuildYourIslandBadge", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch")
 			},
 			["Shell/NeedDownloadLanguagePackAtStartUp"] = new[] { ("Size", "Lime.SimpleText") },
+			["Testing/flow_tests"] = new[] { ("Text", "Lime.RichText") },
 			["Shell/Tutorial.Top.scene"] = new[] { ("BtnBack", "Lime.Button") },
 			["Shell/Tutorial.Center.scene"] = new[] { ("BtnBack", "Lime.Button") },
 			["Shell/Tutorial.Bottom.scene"] = new[] { ("BtnBack", "Lime.Button") },

@@ -119,7 +119,11 @@ namespace Lime
 		public Rectangle BoundingRect { get; set; }
 	}
 
-	public class Button : Widget { }
+	public class Button : Widget
+	{
+		// A button shows its text on its "TextPresenter" node.
+		public override string Text { get => this["TextPresenter"].Text; set => this["TextPresenter"].Text = value; }
+	}
 
 	// A widget made for a lookup of what a scene would hold: a frame that takes a text too, as a caller may cast it to one.
 	class MadeFrame : Frame, IText
