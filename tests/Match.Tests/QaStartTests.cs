@@ -37,7 +37,7 @@ namespace Match.Tests
 
 		// The start runs the script once the placeholder bundles are attached, and goes on to the globe, whose loading
 		// the engine stand-in doesn't yet serve (a viewport's camera): the start throws there before the script ends.
-		[Fact(Skip = "the start throws in GlobalMap.Loading (a viewport without a camera) before the script ends")]
+		[Fact]
 		public void ScriptAwaitsTheCheatMenuListsClicksAndCallsACheat()
 		{
 			var log = Run("--frames 600 --testscript:qa_start.txt --TestLocal");
@@ -51,7 +51,7 @@ namespace Match.Tests
 		// Past the globe, the bot opens the level's game screen, whose initialisation reads nodes that its scene would hold
 		// (the event icons' "Back", EventIconGroup.Initialize; then the bonus tip's "Description" as a text,
 		// GameScreen.18.cs): the engine stand-in doesn't make them yet.
-		[Fact(Skip = "the game screen throws in EventIconGroup.Initialize (no \"Back\" node) before the bot plays")]
+		[Fact]
 		public void BotPlaysSydneysLevelsToAResult()
 		{
 			var log = Run("--frames 600 --StartBotInCity:Sydney");
