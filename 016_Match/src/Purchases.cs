@@ -179,6 +179,7 @@ namespace Match
 			}
 			ids.AddRange(VoucherPacksProductIds);
 			ids.Add(TravelJarProductId);
+			ids.AddRange(Product.Products.Keys);
 			var abilitiesIds = new List<string> {
 				AbilityLifeProductId,
 				AbilityResourceExchangeProductId,
@@ -392,6 +393,10 @@ namespace Match
 		static void ProductPriceUpdated(string productId, string priceString, string currency, double value)
 		{
 			productPrices[productId] = new ProductPriceInfo { priceString = priceString, currency = currency, value = value };
+			if (Product.Products.TryGetValue(productId, out var product)) {
+				product.PriceInfo = productPrices[productId];
+				product.HasActualPriceInfo = true;
+			}
 		}
 
 		static readonly Dictionary<string, Func<int>> infiniteLivesDurationAccessors = new Dictionary<string, Func<int>>();
