@@ -1,19 +1,20 @@
 using System;
 using System.IO;
 using ProtoBuf;
+using Yuzu;
 
 namespace Match
 {
 	/// <summary>Casino (LVKB01) mission data, profile switching and the last-synced copy kept by the server synchronization.</summary>
 	public partial class ApplicationData
 	{
-		[ProtoMember(75)]
+		[YuzuMember, ProtoMember(75)]
 		public Match.LVKB01.Model.AppData LVKB01Data = new Match.LVKB01.Model.AppData();
 
-		[ProtoMember(76)]
+		[YuzuMember, ProtoMember(76)]
 		public Match.LVKB00.Model.AppData LVKB00Data = new Match.LVKB00.Model.AppData();
 
-		[ProtoMember(77)]
+		[YuzuMember, ProtoMember(77)]
 		public Match.ScreensAndDialogs.Map.LasVegas.LasVegasData LasVegasData = new Match.ScreensAndDialogs.Map.LasVegas.LasVegasData();
 
 		/// <summary>Like SwitchProgress, but the new owner's progress is given (local replacement, server copy or fresh).</summary>

@@ -42,10 +42,10 @@ namespace Match
 		/// <summary>Cheat switch of the global map; nothing else reads it.</summary>
 		public bool IsTutorial;
 
-		[ProtoMember(399)]
+		[YuzuMember, ProtoMember(399)]
 		public Match.LVKB01.Model.ProgressData LVKB01Data = new Match.LVKB01.Model.ProgressData();
 
-		[ProtoMember(401)]
+		[YuzuMember, ProtoMember(401)]
 		public Match.LVKB00.Model.ProgressData LVKB00Data = new Match.LVKB00.Model.ProgressData();
 
 		/// <summary>When the player last ticked "hide" on the casino bet reminder.</summary>

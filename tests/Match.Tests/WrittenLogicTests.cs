@@ -1,10 +1,12 @@
 using System;
+using System.IO;
 using System.Reflection;
+using Match.ScreensAndDialogs.Map;
 using Xunit;
 
 namespace Match.Tests
 {
-	// Shop prices on the game's globals as the start makes them. The board tests boot the same
+	// Shop prices and the casino save on the game's globals as the start makes them. The board tests boot the same
 	// globals, so these run in their collection, never beside them.
 	[Collection("Test collection for Match.Tests.BoardPlayTests")]
 	public class WrittenLogicTests
@@ -29,6 +31,35 @@ namespace Match.Tests
 			The.Progress.RealMoneySpent["RUB"] = 20;
 			The.Progress.LastPurchaseTime = DateTime.Now;
 			Assert.Equal(2, The.Progress.GetPayerTier());
+		}
+
+		[Fact]
+		public void CasinoProgressSurvivesTheSave()
+		{
+			Boot();
+			var data = The.ApplicationData;
+			data.LVKB00Data.LastJackPot = 700;
+			data.LVKB00Data.PendingReward = new LasVegas.LVReward { Hats = 2 };
+			data.LVKB00Data.SeenScreen1Tutorial = true;
+			data.LVKB01Data.HasSeenTutorial = true;
+			data.LasVegasData.LastVisitedKBIdx = 1;
+			The.Progress.LVKB01Data.CurrentJackpotValue = 500;
+			The.Progress.LVKB00Data.JackpotClaimed = true;
+
+			// Written and read back as the save does once the config has turned the Yuzu save on (the default); in
+			// memory, as the starts that tests run share the save folder.
+			var stream = new MemoryStream();
+			The.Persistence.WriteToStream(stream, data, Lime.Persistence.Format.Yuzu);
+			stream.Position = 0;
+			var loaded = The.Persistence.ReadFromStream<ApplicationData>(stream);
+			Assert.Equal(700, loaded.LVKB00Data.LastJackPot);
+			Assert.Equal(2, loaded.LVKB00Data.PendingReward.Hats);
+			Assert.True(loaded.LVKB00Data.SeenScreen1Tutorial);
+			Assert.True(loaded.LVKB01Data.HasSeenTutorial);
+			Assert.Equal(new[] { 0, 0, 0 }, loaded.LVKB01Data.MissionsProgress);
+			Assert.Equal(1, loaded.LasVegasData.LastVisitedKBIdx);
+			Assert.Equal(500, loaded.Progress.LVKB01Data.CurrentJackpotValue);
+			Assert.True(loaded.Progress.LVKB00Data.JackpotClaimed);
 		}
 	}
 }

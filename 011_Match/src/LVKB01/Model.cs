@@ -3,11 +3,12 @@ using System.Collections.Generic;
 namespace Match.LVKB01
 {
     using ProtoBuf;
+    using Yuzu;
     using System;
 
     public class Model
     {
-        [ProtoContract]
+        [ProtoContract, YuzuAll]
         public class ProgressData
         {
             /// <summary>
@@ -29,7 +30,7 @@ namespace Match.LVKB01
             [ProtoMember(7)]
             public DateTime JackPotExpirationDate;
 
-            [ProtoBeforeSerialization]
+            [ProtoBeforeSerialization, YuzuBeforeSerialization]
             public void OnSerialization()
             {
                 // An empty list is written as three zeros, so saved data always holds at least
@@ -39,7 +40,7 @@ namespace Match.LVKB01
             }
         }
 
-        [ProtoContract]
+        [ProtoContract, YuzuAll]
         public class AppData
         {
             [ProtoMember(1)]
@@ -47,7 +48,7 @@ namespace Match.LVKB01
             [ProtoMember(2)]
             public bool HasSeenTutorial;
 
-            [ProtoBeforeSerialization]
+            [ProtoBeforeSerialization, YuzuBeforeSerialization]
             public void OnSerialization()
             {
                 // As with star counts, empty progress is saved as three zeros.

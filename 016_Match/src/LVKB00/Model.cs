@@ -5,6 +5,7 @@ using System.IO;
 using Lime;
 using System.Text;
 using ProtoBuf;
+using Yuzu;
 using Match;
 using static Match.ScreensAndDialogs.Map.LasVegas;
 using Match.ScreensAndDialogs;
@@ -37,7 +38,7 @@ namespace Match.LVKB00
 			The.ApplicationData.LVKB00Data.LastLevelPlayed = levelIndex;
 		}
 
-		[ProtoContract]
+		[ProtoContract, YuzuAll]
 		public class AppData
 		{
 			[ProtoMember(1)]
@@ -55,7 +56,7 @@ namespace Match.LVKB00
 			[ProtoMember(7)]
 			public bool SeenScreen1Tutorial = false;
 
-			[ProtoBeforeSerialization]
+			[ProtoBeforeSerialization, YuzuBeforeSerialization]
 			public void OnSerialization()
 			{
 				// Serialization fills in three zeroed mission entries when the list is empty, so
@@ -65,7 +66,7 @@ namespace Match.LVKB00
 			}
 		}
 
-		[ProtoContract]
+		[ProtoContract, YuzuAll]
 		public class ProgressData
 		{
 			[ProtoMember(1)]
@@ -93,7 +94,7 @@ namespace Match.LVKB00
 			[ProtoMember(12)]
 			public int TotalPrizeCoins = 0;
 
-			[ProtoBeforeSerialization]
+			[ProtoBeforeSerialization, YuzuBeforeSerialization]
 			public void OnSerialization()
 			{
 				// Bets and Completed are indexed 0..LevelCount-1 by ClearState and the accessors,
@@ -108,7 +109,7 @@ namespace Match.LVKB00
 			
 		}
 
-		[ProtoContract]
+		[ProtoContract, YuzuAll]
 		public class RatedLevelDescription
 		{
 			[ProtoMember(1)]

@@ -4,6 +4,7 @@ using Lime;
 using Match.RewardDialogs;
 using Match.RewardDialogs.New;
 using ProtoBuf;
+using Yuzu;
 
 namespace Match.ScreensAndDialogs.Map
 {
@@ -34,7 +35,7 @@ namespace Match.ScreensAndDialogs.Map
 			new RandomRewardDialogLV(rewards, RewardDialog.BoxType.Small, () => rewards.Apply());
 		}
 
-		[ProtoContract]
+		[ProtoContract, YuzuAll]
 		public class LasVegasData
 		{
 			/// <summary>-1 while no casino has been visited.</summary>
@@ -42,7 +43,7 @@ namespace Match.ScreensAndDialogs.Map
 			public int LastVisitedKBIdx = -1;
 		}
 
-		[ProtoContract]
+		[ProtoContract, YuzuAll]
 		public class LVReward
 		{
 			[ProtoMember(1)]
