@@ -24,7 +24,7 @@ namespace Match
 
 		public static long GetAvailableMemory() => GC.GetGCMemoryInfo().TotalAvailableMemoryBytes - GC.GetTotalMemory(false);
 
-		public static string GetAppVersion() => typeof(Toolbox).Assembly.GetName().Version?.ToString(3) ?? "0.0.0";
+		public static string GetAppVersion() => Foundation.NSBundle.MainBundle.ObjectForInfoDictionary("CFBundleShortVersionString").ToString();
 
 		public static PlatformID GetCurrentPlatform() => Environment.OSVersion.Platform;
 
