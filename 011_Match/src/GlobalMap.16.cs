@@ -445,10 +445,26 @@ namespace Match
 			}
 
 
+			// As the city map's TrialLifeLifterEndingEvent: the purchase dialog offers the after-event sale while it
+			// lasts; the trial ends unless the dialog sold the booster, whose purchase the lives then handle.
 			IEnumerator<object> ShowTrialEndedDialog()
 			{
-				yield return new TrialLifeLifter.TrialLifeLifter.ExpirationDialog().WaitForDisappear();
-				@event.Progress.TrialEndedHandled = true;
+				@event.RefreshBehavior();
+				var dialog = @event.Config.DiscountMode != TrialLifeLifter.TrialLifeLifter.Discount.DiscountMode.AfterEvent ||
+					@event.Config.ExpirationSaleDuration.TotalSeconds == 0 ?
+					new TrialLifeLifter.TrialLifeLifter.ExpirationDialog() :
+					new TrialLifeLifter.TrialLifeLifter.PurchaseDialog(null);
+				yield return dialog.WaitForDisappear();
+				if (!The.Progress.IsLifeLifterPurchased())
+				{
+					@event.Progress.TrialEndedHandled = true;
+					@event.RefreshBehavior();
+					The.ApplicationData.Save();
+				}
+				else
+				{
+					@event.Progress.PurchaseHandleRequested = true;
+				}
 			}
 		}
 	}
