@@ -51,12 +51,37 @@ namespace Match
 			if (id != null && byId.TryGetValue(id, out var current) && !current.IsStopped) {
 				return current;
 			}
-			var sound = Play("Audio/Sounds/" + name, AudioChannelGroup.Effects, loop || repeatCount > 0, priority / 100f,
-				fadeIn, volume: volume, pitch: Mathf.Lerp(Mathf.RandomFloat(), minPitch, maxPitch));
-			if (id != null) {
-				byId[id] = sound;
+			Sound PlayOnce()
+			{
+				var played = Play("Audio/Sounds/" + name, AudioChannelGroup.Effects, loop, priority / 100f,
+					fadeIn, volume: volume, pitch: Mathf.Lerp(Mathf.RandomFloat(), minPitch, maxPitch));
+				if (id != null) {
+					byId[id] = played;
+				}
+				return played;
+			}
+			var sound = PlayOnce();
+			if (repeatCount > 0 && !loop) {
+				The.World.Tasks.Add(RepeatTask(sound, repeatCount, PlayOnce));
 			}
 			return sound;
+		}
+
+		/// <summary>Plays the sound again each time the last play ends, repeatCount times.</summary>
+		static IEnumerator<object> RepeatTask(Sound sound, int repeatCount, System.Func<Sound> playOnce)
+		{
+			for (var i = 0; i < repeatCount; i++) {
+				while (!sound.IsStopped) {
+					yield return null;
+				}
+				sound = playOnce();
+			}
+		}
+
+		static IEnumerator<object> ResumeTask(Sound sound, float delay, float fadeIn)
+		{
+			yield return delay;
+			sound.Resume(fadeIn);
 		}
 
 		public Sound PlayJingle(string name) => Play("Audio/Jingles/" + name, AudioChannelGroup.Music);
@@ -65,7 +90,7 @@ namespace Match
 			float volume = 1, float pan = 0, float pitch = 1) =>
 			Play(GetVoiceLocation() + name, AudioChannelGroup.Voice, looping, priority, fadeinTime, paused, volume, pan, pitch);
 
-		/// <summary>Replaces the music; a null name plays the current music again. No delayed start is kept: the music starts at once.</summary>
+		/// <summary>Replaces the music; a null name plays the current music again. With a delay the new music starts paused and plays when the delay has passed.</summary>
 		public Sound PlayMusic(string name, bool loop = true, float fadeIn = 0, float delay = 0)
 		{
 			name ??= Music;
@@ -74,7 +99,11 @@ namespace Match
 			}
 			StopMusic(fadeIn);
 			Music = name;
-			return music = Play("Audio/Music/" + name, AudioChannelGroup.Music, loop, fadeinTime: fadeIn);
+			music = Play("Audio/Music/" + name, AudioChannelGroup.Music, loop, fadeinTime: fadeIn, paused: delay > 0);
+			if (delay > 0) {
+				The.World.Tasks.Add(ResumeTask(music, delay, fadeIn));
+			}
+			return music;
 		}
 
 		/// <summary>Returns the name of the music it stopped, or null when none was playing.</summary>

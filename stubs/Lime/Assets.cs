@@ -381,6 +381,7 @@ namespace Lime
 		public IAudioChannel Channel => null;
 
 		public void Stop(float fadeoutTime = 0) { }
+		public void Resume(float fadeinTime = 0) { }
 	}
 
 	// No sound device: no stream is ever decoded.
