@@ -11,7 +11,8 @@ namespace Match.Tests
 	/// </summary>
 	public class QaStartTests
 	{
-		static string Run(string args)
+		// Shared by the QA tests of each area: the start with these arguments, its log.
+		internal static string Run(string args)
 		{
 			var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
 			var root = bin.Parent.Parent.Parent.Parent.Parent.FullName;
