@@ -61,14 +61,14 @@ namespace Match.ScreensAndDialogs.Map
 		private List<Goal> goalsCompleteNextTenLevels = new List<Goal>();
 		private bool casinoBookIcoHighlightd = false;
 
-		protected override ScrollMode ScrollingMode
+		protected override Camera.ScrollMode DefaultScrollingMode
 		{
-			get { return ScrollMode.Horizontal; }
+			get { return Camera.ScrollMode.Horizontal; }
 		}
 
-		protected override float MaxScrollOffset { get { return 100f; } }
+		public override float MaxScrollOffset { get { return 100f; } }
 
-		protected override void CalcScrollMinMax(Vector2 viewSize, out Vector2 min, out Vector2 max, bool addScrollArea = true)
+		public override void CalcScrollMinMax(Vector2 viewSize, out Vector2 min, out Vector2 max, bool addScrollArea = true)
 		{
 			base.CalcScrollMinMax(viewSize, out min, out max, addScrollArea);
 			min.X += MaxScrollOffset;
@@ -181,9 +181,9 @@ namespace Match.ScreensAndDialogs.Map
 			return kbHandlers[kbIdx];
 		}
 
-		protected override void Loaded(bool suppressCarnival)
+		protected override void OnAfterInnerMapLoaded()
 		{
-			base.Loaded(suppressCarnival);
+			base.OnAfterInnerMapLoaded();
 
 			if (Match.LVKB00.Model.NeedReloadLevelsFromServer()) {
 				Root.Tasks.Add(Match.LVKB00.Model.LoadRandomLevelsFromServer());
@@ -431,7 +431,7 @@ namespace Match.ScreensAndDialogs.Map
 			return Toolbox.PlayRandomVOFromFolder("LasVegas/Welcome");
 		}
 
-		protected override void PlayCityMusic()
+		public override void PlayCityMusic()
 		{
 			PlayMusicSafe("LasVegas/Map");
 		}
@@ -459,15 +459,10 @@ namespace Match.ScreensAndDialogs.Map
 			}
 		}
 
-		protected override void SetupControls()
-		{
-			base.SetupControls();
-			ReorientView();
-		}
-
 		protected override IEnumerator<object> SetupControlsAsync()
 		{
 			yield return base.SetupControlsAsync();
+			ReorientView();
 			ReorientView();
 		}
 
@@ -662,18 +657,17 @@ namespace Match.ScreensAndDialogs.Map
 			}
 		}
 
-		protected override void InitPreviousBullet(Widget button, int index)
+		protected void InitPreviousBullet(Widget button, int index)
 		{
 			button["BulletGroup"].RunAnimation("Major");
 		}
 
-		protected override void InitCurrentBullet(Widget button, int index, bool isNewLevelUnlocked)
+		protected void InitCurrentBullet(Widget button, int index, bool isNewLevelUnlocked)
 		{
-			base.InitCurrentBullet(button, index, isNewLevelUnlocked);
 			button["Gold"].RunAnimation("0only");
 		}
 
-		protected override IEnumerator<object> ShowOnEnterMapLVTutorials()
+		protected IEnumerator<object> ShowOnEnterMapLVTutorials()
 		{
 			if (closing) {
 				yield break;

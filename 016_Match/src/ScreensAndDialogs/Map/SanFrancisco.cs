@@ -54,9 +54,9 @@ namespace Match.ScreensAndDialogs.Map
 				((SanFrancisco)m).CreateSanFranciscoGemOffer91();
 			}
 
-			public override List<Info> EnumerateEvents(GameProgress progress)
+			public List<Info> EnumerateEvents(GameProgress progress)
 			{
-				var eventsInfo = base.EnumerateEvents(progress);
+				var eventsInfo = new List<Info>();
 				eventsInfo.AddRange(new[] {
 					new Info {
 						LevelIndex = 87,
@@ -82,7 +82,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 		}
 
-		protected override string ArrivalAnimationName {
+		public override string ArrivalAnimationName {
 			get { return "ShuttleAni"; }
 		}
 
