@@ -1,7 +1,6 @@
 using System;
 using ProtoBuf;
 using Lime;
-using Match.Features;
 
 namespace Match
 {
@@ -11,13 +10,13 @@ namespace Match
 		[ProtoMember(1)]
 		public BoosterType Type;
 
-		public override string GetMarkerId()
+		public string GetMarkerId()
 		{
 			// Marker id is the enum name, so renaming an enum member changes the id.
 			return Type.ToString();
 		}
 
-		public override void Apply(CityData cityData, GameProgress progress)
+		public void Apply(CityData cityData, GameProgress progress)
 		{
 			// Types without a case are ignored silently and grant nothing; add a case when adding
 			// a booster type.

@@ -12,14 +12,14 @@ namespace Match
         [ProtoMember(1)]
         public BoosterType Type;
 
-        public override string GetMarkerId()
+        public string GetMarkerId()
         {
             // The marker id is the enum member's name, so renaming a BoosterType member changes
             // the id.
             return Type.ToString();
         }
 
-        public override void AddToProgress(GameProgress progress)
+        public void AddToProgress(GameProgress progress)
         {
             // A Type value with no case here leaves progress unchanged.
             switch (Type)

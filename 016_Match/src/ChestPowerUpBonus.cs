@@ -11,7 +11,7 @@ namespace Match
         /// </summary>
         [ProtoMember(1)] public PowerUpType Type;
 
-        public override string GetMarkerId()
+        public string GetMarkerId()
         {
             // The id is the PowerUpType member's name, so renaming a member changes it.
             return Type.ToString();
@@ -20,7 +20,7 @@ namespace Match
         /// <summary>
         /// progress is dereferenced for every listed type, so it must be non-null for those.
         /// </summary>
-        public override void AddToProgress(GameProgress progress)
+        public void AddToProgress(GameProgress progress)
         {
             // Each case adds exactly one to one counter. Counter names need not match the enum, as
             // with BombFreeze and PowerUpFreezerCount. Values not listed do nothing.

@@ -1,7 +1,6 @@
 using System;
 using ProtoBuf;
 using Lime;
-using Match.Features;
 
 namespace Match
 {
@@ -11,12 +10,12 @@ namespace Match
 		[ProtoMember(1)]
 		public PowerUpType Type;
 
-		public override string GetMarkerId()
+		public string GetMarkerId()
 		{
 			return Type.ToString();
 		}
 
-		public override void Apply(CityData cityData, GameProgress progress)
+		public void Apply(CityData cityData, GameProgress progress)
 		{
 			// Each power-up type maps to its own stock counter; an unlisted type grants nothing.
 			// Note BombFreeze feeds PowerUpFreezerCount, the one case whose counter name differs

@@ -1,6 +1,5 @@
 using ProtoBuf;
 using Lime;
-using Match.Features;
 
 namespace Match
 {
@@ -18,13 +17,13 @@ namespace Match
 		[ProtoMember(5)]
 		public int Tech;
 
-		public override string GetMarkerId()
+		public string GetMarkerId()
 		{
 			// All resource packs share one fixed marker id regardless of their contents.
 			return "ResPack";
 		}
 
-		public override void Apply(CityData cityData, GameProgress progress)
+		public void Apply(CityData cityData, GameProgress progress)
 		{
 			// Coins and gems go to player progress, while art, science and tech go to the city
 			// data.
