@@ -1,7 +1,5 @@
 using System;
 using Lime;
-using Color = Lime.Color;
-using Match.Features;
 
 namespace Match
 {
@@ -15,7 +13,7 @@ namespace Match
 	{
 		public Action Succeeded;
 
-		public WaitingPricesDialog() : base("Shell/Wait", "Show", false)
+		public WaitingPricesDialog() : base("Shell/Wait", "Show")
 		{
 			Root["Dialog"].RunAnimation("WaitCancel");
 			Root["CloseBtn"].Clicked = () => { if (!IsClosed) { Close(); } };
@@ -27,7 +25,7 @@ namespace Match
 					{
 						return;
 					}
-					if (Shop.AreAllRequiredPricesReceived())
+					if (ShopBuilder.AreAllRequiredPricesReceived())
 					{
 						Close();
 						// Invoked after Close, so the handler is already detached when Succeeded
@@ -49,7 +47,7 @@ namespace Match
 		void FinishedReceivingPrices()
 		{
 			// Only the failure case is handled here; success is detected by the per-frame check.
-			if(!Shop.AreAllRequiredPricesReceived())
+			if(!ShopBuilder.AreAllRequiredPricesReceived())
 			{
 				Close();
 				new AlertDialog("[760]The store is currently unavailable. Please try again later.");
