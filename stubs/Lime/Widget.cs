@@ -277,6 +277,26 @@ namespace Lime
 			}
 			return points;
 		}
+
+		public float CalcLengthRough()
+		{
+			var points = CalcPoints(0).ToList();
+			return points.Zip(points.Skip(1), (p, q) => (q - p).Length).Sum();
+		}
+
+		// The point at a distance along the segments; past the end, the last point.
+		public Vector2 CalcPoint(float distance)
+		{
+			var points = CalcPoints(0).ToList();
+			for (int i = 1; i < points.Count; i++) {
+				var segment = points[i] - points[i - 1];
+				if (distance <= segment.Length) {
+					return points[i - 1] + segment * (segment.Length > 0 ? distance / segment.Length : 0);
+				}
+				distance -= segment.Length;
+			}
+			return points.Count > 0 ? points[points.Count - 1] : Vector2.Zero;
+		}
 	}
 
 	// Carries a widget along the spline it names; nothing moves here.

@@ -54,9 +54,9 @@ namespace Match.ScreensAndDialogs.Map
 				((SanFrancisco)m).CreateSanFranciscoGemOffer91();
 			}
 
-			public List<Info> EnumerateEvents(GameProgress progress)
+			public override List<Info> EnumerateEvents(GameProgress progress)
 			{
-				var eventsInfo = new List<Info>();
+				var eventsInfo = base.EnumerateEvents(progress);
 				eventsInfo.AddRange(new[] {
 					new Info {
 						LevelIndex = 87,
@@ -82,7 +82,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 		}
 
-		public override string ArrivalAnimationName {
+		protected override string ArrivalAnimationName {
 			get { return "ShuttleAni"; }
 		}
 
