@@ -109,7 +109,7 @@ namespace Lime
 		}
 
 		// An id that names a button or a check box ("BtnClose", "PlayButton", "CheckBox").
-		static bool IsButtonId(string id) => id.StartsWith("Btn") || id.EndsWith("Button") || id == "CheckBox";
+		static bool IsButtonId(string id) => id.StartsWith("Btn") || id.EndsWith("Btn") || id.EndsWith("Button") || id == "CheckBox";
 
 		// The node, or null where it isn't there.
 		public T TryFind<T>(string id) where T : Node => TryFind(id, out T node) ? node : null;
@@ -261,6 +261,8 @@ namespace Lime
 		/// What a named scene holds where no rule of lookup makes it (a node searched for by type or cast to another type
 		/// than asked, a component, a parent above a node): paths of Ids with the type of node or component, parents first.
 		/// </summary>
+		static readonly (string, string)[] ShopSlot = { ("Slot", "TravelMatch.Types.Components.OrientationComponent, TravelMatch") };
+
 		static readonly Dictionary<string, (string, string)[]> SceneHolds = new Dictionary<string, (string, string)[]> {
 			["Shell/GlobalMapNewCamera"] = new[] {
 				("BtnFBGroup", "Lime.Frame"), ("Globe", "Lime.Viewport3D"),
@@ -276,10 +278,13 @@ namespace Lime
 			["Shell/Tutorial.Assets.scene"] = new[] { "Fade", "Arrow", "DoubleArrow", "RotationArrow", "PinchOutArrow", "PinchInArrow",
 				"DownArrow", "FingerDown", "FingerUp", "FingerLeft", "FingerRight", "FingerLongTap", "FingerTap", "Circle", "SmallGlow"
 			}.Select(id => (id, "Lime.Frame")).ToArray(),
+			["Shell/UiScenes/Shop/CoinsFrame/SlotLifeLifter"] = ShopSlot,
+			["Shell/UiScenes/Shop/CoinsFrame/SlotCoins"] = ShopSlot,
+			["Shell/UiScenes/Shop/VouchersFrame/SlotVouchers"] = ShopSlot,
 		};
 
-		// A Frame, so that casts to Widget hold.
-		public static Node Load(string path, bool ignoreSerializedState = false) => new Frame();
+		// A Frame, so that casts to Widget hold, with what the scene list gives.
+		public static Node Load(string path, bool ignoreSerializedState = false) => Load<Frame>(path);
 
 		public static Node Load(Stream stream, string path, object context = null) => new Node();
 

@@ -2052,14 +2052,7 @@ namespace Match.Testing.Flow
 
 		static IEnumerable<object> SetConfigFieldImpl(List<Lisp.Node> l)
 		{
-			using (var memoryStream = new MemoryStream())
-			using (var writer = new StreamWriter(memoryStream))
-			{
-				writer.WriteLine($"{l[0].AsSymbol.token}: {l[1].AsSymbol.token}");
-				writer.Flush();
-				memoryStream.Seek(0, SeekOrigin.Begin);
-				typeof(Match.Config).GetMethod("Load", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(The.Config, new object[] { memoryStream });
-			}
+			GameConfig.ConfigLoader.LoadLines(The.Config, new[] { ("set_config_field", new List<string> { $"{l[0].AsSymbol.token}: {l[1].AsSymbol.token}" }) }, string.Empty, The.Progress);
 			yield return trueNode;
 		}
 
