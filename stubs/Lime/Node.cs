@@ -248,7 +248,15 @@ namespace Lime
 				foreach (var (nodePath, typeName) in holds) {
 					var type = Type.GetType(typeName, true);
 					if (typeof(NodeComponent).IsAssignableFrom(type)) {
-						node.FindNode(nodePath).Components.Add((NodeComponent)Activator.CreateInstance(type));
+						var owner = node.FindNode(nodePath);
+						var component = (NodeComponent)Activator.CreateInstance(type);
+						// Each node that the component refers to is one that the scene holds under its owner, named as the reference.
+						foreach (var p in type.GetProperties().Where(p => p.PropertyType.IsGenericType &&
+							p.PropertyType.GetGenericTypeDefinition() == typeof(NodeReference<>))) {
+							owner.Make(p.Name, p.PropertyType.GetGenericArguments()[0]);
+							p.SetValue(component, Activator.CreateInstance(p.PropertyType, p.Name));
+						}
+						owner.Components.Add(component);
 					} else {
 						node.Make(nodePath, type);
 					}
@@ -268,6 +276,8 @@ namespace Lime
 				("Globe/Globe/PathSydneyCity002", "Lime.Mesh3D"), ("ControlPanelGroup/ControlPanelWrapper/ControlPanel", "Lime.Frame"),
 				("BuildYourIslandBadge", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch")
 			},
+			["Shell/FBMessagesNEW"] = new[] { "BtnNewsPage", "BtnRequestsPage", "BtnGiftsPage" }
+				.Select(id => (id + "/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
 			["Shell/NeedDownloadLanguagePackAtStartUp"] = new[] { ("Size", "Lime.SimpleText") },
 			["Testing/flow_tests"] = new[] { ("Text", "Lime.RichText") },
 			["Shell/Tutorial.Top.scene"] = new[] { ("BtnBack", "Lime.Button") },

@@ -1,0 +1,28 @@
+using Xunit;
+
+namespace Match.Tests
+{
+	/// <summary>
+	/// One run of the QA start (a new player, intro and tutorials skipped by the game's own flag) whose script opens the
+	/// inbox from the globe.
+	/// </summary>
+	public class SocialRun
+	{
+		public readonly string Log = QaStartTests.Run("--frames 600 --testscript:social_inbox.txt --TestLocal --DisableIntroAndTutorials");
+	}
+
+	public class SocialTests : IClassFixture<SocialRun>
+	{
+		readonly SocialRun run;
+
+		public SocialTests(SocialRun run) => this.run = run;
+
+		// The globe's messages button opens the inbox (its scene), the top dialog.
+		[Fact]
+		public void GlobeMessagesButtonOpensTheInbox()
+		{
+			Assert.Contains("Loading scene Shell/FBMessagesNEW", run.Log);
+			Assert.Contains("top dialog: FBMessagesNEW", run.Log);
+		}
+	}
+}
