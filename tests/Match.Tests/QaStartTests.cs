@@ -11,8 +11,9 @@ namespace Match.Tests
 	/// </summary>
 	public class QaStartTests
 	{
-		// Shared by the QA tests of each area: the start with these arguments, its log.
-		internal static string Run(string args)
+		// Shared by the QA tests of each area: the start with these arguments, its log; with home, the start runs there
+		// (HOME and working folder), so a later run finds what an earlier one saved.
+		internal static string Run(string args, string home = null)
 		{
 			var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
 			var root = bin.Parent.Parent.Parent.Parent.Parent.FullName;
@@ -21,7 +22,7 @@ namespace Match.Tests
 			foreach (var script in Directory.GetFiles(Path.Combine(root, "tests", "Match.Tests", "Scripts"))) {
 				File.Copy(script, Path.Combine(tests, Path.GetFileName(script)), true);
 			}
-			var work = Directory.CreateTempSubdirectory("match-qa").FullName;
+			var work = home ?? Directory.CreateTempSubdirectory("match-qa").FullName;
 			File.WriteAllText(Path.Combine(work, "Main.iOS"), "");
 			File.WriteAllText(Path.Combine(work, "Sydney.iOS"), "");
 			var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(start, "Match.dll")}\" {args}") {

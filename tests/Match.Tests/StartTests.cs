@@ -15,6 +15,8 @@ namespace Match.Tests
 			var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
 			var path = Path.Combine(bin.Parent.Parent.Parent.Parent.Parent.FullName, project, "bin", bin.Parent.Name, "net8.0", assembly);
 			var info = new ProcessStartInfo("dotnet", $"\"{path}\" --frames {frames}") { RedirectStandardOutput = true, RedirectStandardError = true };
+			// A new player each run: a save left by an earlier run (the intro's tutorial shown) would skip what is checked.
+			info.Environment["HOME"] = Directory.CreateTempSubdirectory("match-start").FullName;
 			if (tap) {
 				info.Environment["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location;
 			}

@@ -163,7 +163,7 @@ namespace Yuzu.Json
 
 		/// <summary>
 		/// Fills the object's members from the JSON object; a field the type doesn't have throws unless AllowUnknownFields.
-		/// A JSON array fills a list with its items.
+		/// A JSON array fills a list with its items, a JSON object a dictionary with its entries.
 		/// </summary>
 		public object FromBytes(object obj, byte[] bytes)
 		{
@@ -173,6 +173,12 @@ namespace Yuzu.Json
 			if (doc.RootElement.ValueKind == JsonValueKind.Array && obj is System.Collections.IList list) {
 				foreach (var item in (System.Collections.IList)doc.RootElement.Deserialize(obj.GetType(), options)) {
 					list.Add(item);
+				}
+				return obj;
+			}
+			if (doc.RootElement.ValueKind == JsonValueKind.Object && obj is IDictionary dictionary) {
+				foreach (DictionaryEntry e in (IDictionary)doc.RootElement.Deserialize(obj.GetType(), options)) {
+					dictionary[e.Key] = e.Value;
 				}
 				return obj;
 			}
