@@ -27,7 +27,7 @@ namespace Match.Tests
 			if (The.EventManager.Events != null) {
 				return;
 			}
-			Environment.SetEnvironmentVariable("HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "match-tests")).FullName);
+			Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory("match-tests").FullName);
 			new Match.Application(new string[0]);
 			ApplicationData.Load(true);
 			var config = Config.LoadEmptyConfig();
