@@ -137,7 +137,7 @@ namespace Lime
 		public Vector2 MouseLocalToDesktop(Vector2 position) => position * MousePositionTransform.CalcInversed();
 
 		// A simulated key changes as the next frame begins, as the engine's queued key events do, so that one frame
-		// sees it pressed.
+		// sees it pressed; its further changes follow one a frame.
 		internal void SetKeyState(Key key, bool pressed) => pending.Add((key, pressed));
 		internal void SetTouchPosition(int index, Vector2 position) => touches[index] = position;
 
@@ -147,10 +147,14 @@ namespace Lime
 			before = (bool[])now.Clone();
 			consumed.Clear();
 			now[Key.MouseWheelUp] = now[Key.MouseWheelDown] = false;
-			foreach (var (key, pressed) in pending) {
-				now[key] = pressed;
+			// One change a key a frame: a press and a release given in one frame are seen as a tap over two frames.
+			var changed = new HashSet<Key>();
+			foreach (var (key, pressed) in pending.ToList()) {
+				if (changed.Add(key)) {
+					now[key] = pressed;
+					pending.Remove((key, pressed));
+				}
 			}
-			pending.Clear();
 		}
 	}
 
@@ -187,7 +191,8 @@ namespace Lime
 
 	/// <summary>
 	/// A widget's view of the window input: nothing while a scope is restricted to a widget that isn't this one or an
-	/// ancestor of it, or while a filter refuses the key.
+	/// ancestor of it (a scope whose widget is not in a window, unlinked or never shown, restricts nothing), or while a
+	/// filter refuses the key.
 	/// </summary>
 	public partial class WidgetInput
 	{
@@ -205,7 +210,7 @@ namespace Lime
 
 		WindowInput WindowInput => Application.Input;
 
-		public Widget CurrentScope => scopes.LastOrDefault();
+		public Widget CurrentScope => scopes.LastOrDefault(w => w.GetRoot() is WindowWidget);
 		public bool AcceptMouseBeyondWidget { get; set; } = true;
 		public bool AcceptMouseThroughDescendants { get; set; }
 		public Vector2 MousePosition => WindowInput.MousePosition;

@@ -270,6 +270,7 @@ namespace Lime
 			},
 			["Shell/NeedDownloadLanguagePackAtStartUp"] = new[] { ("Size", "Lime.SimpleText") },
 			["Testing/flow_tests"] = new[] { ("Text", "Lime.RichText") },
+			["Shell/Cheats/RainbowDash"] = new[] { ("Switch", "Lime.Button") },
 			["Shell/Tutorial.Top.scene"] = new[] { ("BtnBack", "Lime.Button") },
 			["Shell/Tutorial.Center.scene"] = new[] { ("BtnBack", "Lime.Button") },
 			["Shell/Tutorial.Bottom.scene"] = new[] { ("BtnBack", "Lime.Button") },

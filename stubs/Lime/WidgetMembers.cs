@@ -60,8 +60,13 @@ namespace Lime
 		public Widget FindWidget(string path) => Get<Widget>(path);
 		public WaitPredicate WaitUntilMarker(string markerId) => DefaultAnimation.WaitUntilMarker(markerId);
 
-		// The pivot point on the parent's center.
-		public void CenterOnParent() => Position = ParentWidget.Size / 2 - Size * (Vector2.Half - Pivot);
+		// The pivot point on the parent's center; a widget without a parent widget stays where it is.
+		public void CenterOnParent()
+		{
+			if (ParentWidget != null) {
+				Position = ParentWidget.Size / 2 - Size * (Vector2.Half - Pivot);
+			}
+		}
 
 		// Local to the container's space (the world's for null).
 		public Matrix32 CalcTransitionToSpaceOf(Widget container) =>

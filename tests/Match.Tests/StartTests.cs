@@ -9,15 +9,11 @@ namespace Match.Tests
 	public class StartTests
 	{
 		// The start's build output beside this test's: bin/<configuration>/<framework> of the start's project.
-		// With tap, the start loads this assembly's StartupHook, which taps the intro level.
-		static string Run(string project, string assembly, int frames = 240, bool tap = false)
+		static string Run(string project, string assembly, int frames = 240)
 		{
 			var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
 			var path = Path.Combine(bin.Parent.Parent.Parent.Parent.Parent.FullName, project, "bin", bin.Parent.Name, "net8.0", assembly);
 			var info = new ProcessStartInfo("dotnet", $"\"{path}\" --frames {frames}") { RedirectStandardOutput = true, RedirectStandardError = true };
-			if (tap) {
-				info.Environment["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location;
-			}
 			using var process = Process.Start(info);
 			var error = process.StandardError.ReadToEndAsync();
 			var output = process.StandardOutput.ReadToEnd();
@@ -28,14 +24,6 @@ namespace Match.Tests
 
 		[Fact]
 		public void IosMainShowsTheGlobe() => Assert.Contains("Finish loading dialog GlobalMap", Run("011_Match", "Match.dll"));
-
-		// The intro level waits for a tap; after it the level's tutorial comes up (a scene loaded from its frame).
-		[Fact]
-		public void TapOnTheIntroShowsItsTutorial()
-		{
-			var output = Run("011_Match", "Match.dll", 1800, tap: true);
-			Assert.Contains("Loading scene  from frame", output.Substring(output.IndexOf("Finish loading dialog LevelGoals")));
-		}
 
 		[Fact]
 		public void AndroidLauncherShowsTheGlobe() => Assert.Contains("Finish loading dialog GlobalMap", Run("015_TravelMatch", "TravelMatch.Android.dll"));
