@@ -282,6 +282,7 @@ namespace Lime
 				.Select(id => (id + "/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
 			["Shell/NeedDownloadLanguagePackAtStartUp"] = new[] { ("Size", "Lime.SimpleText") },
 			["Testing/flow_tests"] = new[] { ("Text", "Lime.RichText") },
+			["Shell/Cheats/RainbowDash"] = new[] { ("Switch", "Lime.Button") },
 			["Shell/Tutorial.Top.scene"] = new[] { ("BtnBack", "Lime.Button") },
 			["Shell/Tutorial.Center.scene"] = new[] { ("BtnBack", "Lime.Button") },
 			["Shell/Tutorial.Bottom.scene"] = new[] { ("BtnBack", "Lime.Button") },
