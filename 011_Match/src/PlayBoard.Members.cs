@@ -57,7 +57,7 @@ namespace Match
 			var destroyTrash = Match.Item.GetTrashLevel(destroyKind) > 0;
 			var boltStartPos = CellsCenter(boltStartMin, boltStartMax);
 			var currentJumps = 1;
-			var currentDelta = CoolWorkflow.Current.Delta;
+			var currentDelta = Lime.Task.Current.Delta;
 			while (Toolbox.ForRandomIn(SpecificCellPositions(pos => {
 				var cell = GetCell(pos);
 				return cell.state == CellState.Idle && cell.Item != null &&
@@ -77,7 +77,7 @@ namespace Match
 				var passedTime = IsTesting ? DefaultBobEffectTime + 0.001f : currentDelta;
 				while (passedTime < DefaultBobEffectTime) {
 					yield return 0;
-					passedTime += CoolWorkflow.Current.Delta;
+					passedTime += Lime.Task.Current.Delta;
 				}
 				currentDelta = passedTime - DefaultBobEffectTime;
 				currentJumps++;

@@ -318,15 +318,35 @@ namespace Lime
 	public class AnimatorCollection : List<IAnimator>
 	{
 		public bool TryFind(string propertyPath, out IAnimator animator, string animationId = null) =>
-			(animator = this[propertyPath, animationId]) != null;
+			(animator = Find(propertyPath, animationId)) != null;
 
 		public bool TryFind<T>(string propertyPath, out Animator<T> animator, string animationId = null) =>
-			(animator = this[propertyPath, animationId] as Animator<T>) != null;
+			(animator = Find(propertyPath, animationId) as Animator<T>) != null;
 
 		public IAnimator this[string propertyPath] => this[propertyPath, null];
 
-		// The animator of that property in that animation, or null.
-		public IAnimator this[string propertyPath, string animationId] =>
+		/// <summary>
+		/// The animator of that property in that animation; where it isn't there, an owner's list makes one of the
+		/// property's type on first lookup (TryFind answers false).
+		/// </summary>
+		public IAnimator this[string propertyPath, string animationId] {
+			get {
+				var animator = Find(propertyPath, animationId);
+				var owner = (this as AnimatorList)?.Owner;
+				var property = owner?.GetType().GetProperty(propertyPath);
+				if (animator == null && property != null) {
+					animator = (IAnimator)Activator.CreateInstance(typeof(Animator<>).MakeGenericType(property.PropertyType));
+					dynamic made = animator;
+					made.Owner = owner;
+					made.TargetPropertyPath = propertyPath;
+					made.AnimationId = animationId;
+					Add(animator);
+				}
+				return animator;
+			}
+		}
+
+		IAnimator Find(string propertyPath, string animationId) =>
 			this.FirstOrDefault(a => a.TargetPropertyPath == propertyPath && a.AnimationId == animationId);
 	}
 

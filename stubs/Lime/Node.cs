@@ -32,7 +32,7 @@ namespace Lime
 		public NodeList Nodes => nodes ??= new NodeList(this);
 		public NodeComponentCollection Components => components ??= new NodeComponentCollection(this);
 		public AnimationCollection Animations => animations ??= new AnimationCollection(this);
-		public AnimatorCollection Animators => animators ??= new AnimatorCollection();
+		public AnimatorCollection Animators => animators ??= new AnimatorList(this);
 		public TaskList Tasks => tasks ??= new TaskList();
 		public CompoundPresenter CompoundPresenter => compoundPresenter ??= new CompoundPresenter();
 		public CompoundPresenter CompoundPostPresenter => compoundPostPresenter ??= new CompoundPresenter();
@@ -268,6 +268,7 @@ namespace Lime
 				("Globe/Globe/PathSydneyCity002", "Lime.Mesh3D"), ("ControlPanelGroup/ControlPanelWrapper/ControlPanel", "Lime.Frame"),
 				("BuildYourIslandBadge", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch")
 			},
+			["Shell/GameScreenNew"] = new[] { ("UILeftTopGroupRotation/BonusGroup/Back", "Lime.Frame"), ("UILeftTopGroupRotation/BonusGroup_New/Back", "Lime.Frame") },
 			["Shell/NeedDownloadLanguagePackAtStartUp"] = new[] { ("Size", "Lime.SimpleText") },
 			["Testing/flow_tests"] = new[] { ("Text", "Lime.RichText") },
 			["Shell/Tutorial.Top.scene"] = new[] { ("BtnBack", "Lime.Button") },
