@@ -1706,6 +1706,14 @@ namespace Match
 		public TravelJarRewardConfig TravelJarRewards;
 		public int TravelJarSaveBalance;
 		public UnlockRange TravelJarUnlockRange;
+		public UnlockRange PiggyBankUnlockRange;
+		public int PiggyBankSaveBalanceAfterEventEnd;
+		public int PiggyBankInfinityLivesRewardDuration;
+		public int PiggyBankMinimumCollectAmount;
+		public int PiggyBankMaximumBalance;
+		public int PiggyBankCoinsReward;
+		public ShopDeal PiggyBankDeal;
+		public int PiggyBankEventsEnabled;
 		public Events.TravelPass.Config TravelPassConfig = new();
 		public List<TravelPromoObj> TravelPromo;
 		public int TravelPromotionsEnabled;
@@ -1839,5 +1847,8 @@ namespace Match
 
 		public const int LevelsPerBuilding = 10;
 		public bool IsTravelJarAvailable() => The.EventManager.TravelJar.IsActive();
+		public bool IsPiggyBankActive() => PiggyBankUnlockRange.IsEffective(TimeServer.GetTime());
+		/// <summary>016's piggy bank: with whileActive, only inside its unlock range.</summary>
+		public bool IsPiggyBankAvailable(bool whileActive) => !whileActive || IsPiggyBankActive();
 	}
 }

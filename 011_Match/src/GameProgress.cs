@@ -982,6 +982,13 @@ namespace Match
 
 		public void InvalidateUserAvatar() => userAvatar = null;
 
+		/// <summary>016's piggy bank: a deposit (or a withdrawal, below zero), kept under the maximum balance.</summary>
+		public void AddPiggyBankCoins(int amount)
+		{
+			PiggyBankBalance = Math.Min(PiggyBankBalance + amount, The.Config.PiggyBankMaximumBalance);
+			PiggyBankLastDespoit = TimeServer.GetTime();
+		}
+
 		public void AddAvatarElementToProgress(AvatarElementData avatarElementData)
 		{
 			if (avatarElementData.Name == null)
@@ -1813,6 +1820,9 @@ namespace Match
 
 		[YuzuMember, ProtoMember(421)]
 		public OutbackChallengeStatus OutbackChallenge;
+
+		[YuzuMember, ProtoMember(422)]
+		public bool SeenLasVegasPromo;
 
 		[YuzuMember, ProtoMember(374)]
 		public DateTime RewardedVideoResetDateTime = DateTime.MinValue;

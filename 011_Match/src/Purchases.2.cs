@@ -13,6 +13,7 @@ namespace Match
 		public static System.TimeSpan GetPayerGradeUpdateFrequency(int grade) => System.TimeSpan.FromDays(1);
 		public static string VIPAccountProductId => GetFullSKU("vipaccount");
 		public static string IslandStarterPackProductId => GetFullSKU("islandstarterpack");
+		public static string PiggyBankProductId => TravelJarProductId;
 		public static string TicketManiaGoldenOfferId => GetFullSKU("ticketmaniagoldenoffer");
 		public static readonly string[] CoinsBoostPacksExperimentalProductIds = SKUs("coinboostpackexp", 6);
 		public static readonly Product[] IslandPearlIds = NewProducts("islandpearls", 5);

@@ -53,6 +53,28 @@ namespace Match
 			return template;
 		}
 
+		/// <summary>
+		/// Flies count clones of prefab inside container from one widget to another, one after another: launched and
+		/// turned run on each as it leaves, arrived and landed as it lands, done after the last.
+		/// </summary>
+		public static System.Collections.Generic.IEnumerator<object> FlyRewardHelper(Widget container, Widget prefab, int count, Widget from, Widget to,
+			Action<Widget> arrived, Action landed, Action<Widget> launched, Action<Widget> turned, Action done)
+		{
+			for (var i = 0; i < count; i++) {
+				var w = prefab.Clone<Widget>();
+				container.PushNode(w);
+				w.Position = from.CalcPositionInSpaceOf(container);
+				launched(w);
+				turned(w);
+				yield return 0.1f;
+				w.Position = to.CalcPositionInSpaceOf(container);
+				arrived(w);
+				landed();
+				w.UnlinkAndDispose();
+			}
+			done();
+		}
+
 		/// <summary>The bundle path of a sprite or texture, or null for one made in code.</summary>
 		public static string GetPath(ISprite sprite) => (sprite as SerializableSprite)?.AssetPath;
 

@@ -8,7 +8,7 @@ namespace Match
 	{
 		static Func<string, string> dec;
 
-		public KeyBuildDescription(City city, int id) : base("Shell/BuildingInfo", "Show", false)
+		public KeyBuildDescription(City city, int id) : base("Shell/BuildingInfo", "Show")
 		{
 			(Root["Name"] as SimpleText).LocalizationHandler = Toolbox.LocalizeAndStripBracketsWithText;
 			(Root["Info"] as IText).OverflowMode = TextOverflowMode.Wrap;
@@ -55,7 +55,7 @@ namespace Match
 			{
 				// A city with no marker is treated as a content error, not silently shown on frame
 				// 0.
-				throw new Lime.Exception("Marker not found for city {0}", city.Id());
+				throw new System.Exception(string.Format("Marker not found for city {0}", city.Id()));
 			}
 		}
 	}

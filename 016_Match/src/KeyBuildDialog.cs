@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Lime;
-using Match.Common;
 
 namespace Match
 {
@@ -16,7 +15,7 @@ namespace Match
 		private static Func<string, string> ded;
 		private List<Widget> flashWhenNotEnough = new List<Widget>();
 
-		public KeyBuildDialog(City city, int id, KeyBuildingDesc desc) : base("Shell/BuildThisBuilding", "Show", false)
+		public KeyBuildDialog(City city, int id, KeyBuildingDesc desc) : base("Shell/BuildThisBuilding", "Show")
 		{
 			this.city = city;
 			this.description = desc;
@@ -172,37 +171,37 @@ namespace Match
 		{
 			// Without a Facebook token, the click only starts a connection, and the user must
 			// press again afterwards.
-			if (The.FacebookDB.AccessToken != null)
+			if (The.SocialDatabase.AccessToken != null)
 			{
-				Tasks.Add(AskFriendsForResourceTask());
+				Root.Tasks.Add(AskFriendsForResourceTask());
 			}
 			else
 			{
-				The.SocialManager.RequestFacebookConnection();
+				The.SocialManager.RequestFacebookConnection(SocialManager.LoginPlacement.KBBuild);
 			}
 		}
 
 		private IEnumerator<object> AskFriendsForResourceTask()
 		{
-			Match.Facebook.FacebookRequestType request = Match.Facebook.FacebookRequestType.AskForCoins;
+			Social.SocialRequestType request = Social.SocialRequestType.AskForCoins;
 
 			// The checks run in order, so when several resources are short the last one wins, with
 			// Art ahead of Science and Science ahead of Tech; if none is short, coins are asked
 			// for.
 			if (The.Progress.GetCityData(city).TechResources < description.CostTech)
 			{
-				request = Match.Facebook.FacebookRequestType.AskForTech;
+				request = Social.SocialRequestType.AskForTech;
 			}
 			if (The.Progress.GetCityData(city).ScienceResources < description.CostScience)
 			{
-				request = Match.Facebook.FacebookRequestType.AskForScience;
+				request = Social.SocialRequestType.AskForScience;
 			}
 			if (The.Progress.GetCityData(city).ArtResources < description.CostArt)
 			{
-				request = Match.Facebook.FacebookRequestType.AskForArt;
+				request = Social.SocialRequestType.AskForArt;
 			}
 
-			yield return Match.Facebook.OpenGraph.SendRequest(request, 10, null, () =>
+			yield return The.SocialManager.SendRequest(request, 10, null, () =>
 			{
 				// The timestamp updates only in the success callback, so a failed send does not
 				// start the 24-hour wait.

@@ -184,7 +184,7 @@ namespace Match
 				}
 				if (The.Config.PiggyBankDeal.IsEffective (TimeServer.GetTime ()) && The.Progress.PiggyBankBalance == The.Config.PiggyBankMaximumBalance) {
 					win.RunAnimation ("Deal");
-					win ["DealTag"] ["Discount"].Text = Shop.GetDealString (The.Config.PiggyBankDeal);
+					win ["DealTag"] ["Discount"].Text = The.Config.PiggyBankDeal.GetLocalizedString ();
 				} else {
 					win.RunAnimation ("Def");
 				}
@@ -227,7 +227,7 @@ namespace Match
 				The.Progress.PiggyBankLastCollect = TimeServer.GetTime ();
 				The.Progress.EnableInfiniteLives (The.Config.PiggyBankInfinityLivesRewardDuration);
 				The.ApplicationData.Save ();
-				Stat.Event (map.City, "piggy_bank", "withdraw", null, amound, 
+				Stat.Event (The.Config.PiggyBankEventsEnabled, map.City, "piggy_bank", "withdraw", null, amound, 
 					new { 
 						fullness = The.Config.PiggyBankUnlockRange.GetProgress (TimeServer.GetTime ()),
 						Progress = (float)amound / (float)The.Config.PiggyBankMinimumCollectAmount

@@ -28,6 +28,7 @@ namespace Lime
 		public bool IsRunning => DefaultAnimation.IsRunning;
 		public bool IsStopped => !IsRunning;
 		public MarkerList Markers => DefaultAnimation.Markers;
+		public int AnimationFrame { get => DefaultAnimation.Frame; set => DefaultAnimation.Frame = value; }
 
 		// Raised when the default animation stops.
 		public event Action AnimationStopped;

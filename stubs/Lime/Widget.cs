@@ -197,6 +197,7 @@ namespace Lime
 		Overflow,
 		Ignore,
 		Ellipsis,
+		Wrap,
 		WrapEllipsis,
 		Minify,
 		MinifyAndCut,
@@ -225,6 +226,7 @@ namespace Lime
 		public CaretPosition Caret { get; } = new CaretPosition();
 
 		public event TextProcessorDelegate TextProcessor;
+		public Func<string, string> LocalizationHandler { get; set; }
 		public SerializableFont Font { get; set; }
 		public float Spacing { get; set; }
 		public Color4 TextColor { get; set; } = Color4.White;

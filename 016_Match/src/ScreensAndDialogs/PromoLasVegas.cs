@@ -4,7 +4,7 @@ namespace Match.ScreensAndDialogs
 {
 	public class PromoLasVegas : Dialog
 	{
-		public PromoLasVegas(System.Action onOk) : base("Shell/PromoLasVegas", "Show", Layer.Dialog, applyLastScreenshotBackground: true, useBackgroundOf: City.Sydney, forceSkinImmediately: false)
+		public PromoLasVegas(System.Action onOk) : base("Shell/PromoLasVegas", "Show", Layer.Dialog)
 		{
 			Sam.ApplySkin(Root, Sam.Skin.Vegas, Sam.Animation.IdleSmiling);
 			// The promo is marked as seen when it is built, before the player closes it or
