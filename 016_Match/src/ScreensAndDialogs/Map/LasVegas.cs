@@ -5,6 +5,8 @@ using Lime;
 using ProtoBuf;
 using Match.Tutorial;
 using Match.RewardDialogs;
+using TravelMatch.Types.Sam;
+using Yuzu;
 
 namespace Match.ScreensAndDialogs.Map
 {
@@ -113,33 +115,33 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			Widget arr = Root["ArrivalAni"];
 			arr.RunAnimation("0to1");
-			yield return Task.WaitForAnimation(arr);
+			yield return Task.WaitForAnimation(arr.DefaultAnimation);
 			arr.RunAnimation("Stop0");
 		}
 
 		public IEnumerator<object> LimuzineTaskB()
 		{
 			Widget arr = Root["ArrivalAni"];
-			camera = Root["ArrivalAni"]["Camera"];
+			Camera.CameraTargetWidget = Root["ArrivalAni"]["Camera"];
 			for (int i = 0; i < 18; i++) {
 				arr.RunAnimation("{0}to{1}".Format(i, i + 1));
-				yield return Task.WaitForAnimation(arr);
+				yield return Task.WaitForAnimation(arr.DefaultAnimation);
 			}
-			yield return Task.WaitForAnimation(arr);
-			camera = null;
+			yield return Task.WaitForAnimation(arr.DefaultAnimation);
+			Camera.CameraTargetWidget = null;
 			arr.RunAnimation("Stop17");
 		}
 
 		public IEnumerator<object> LimuzineTask(int from, int to)
 		{
 			Widget arr = Root["ArrivalAni"];
-			camera = Root["ArrivalAni"]["Camera"];
+			Camera.CameraTargetWidget = Root["ArrivalAni"]["Camera"];
 			for (int i = from; i < to; i++) {
 				arr.RunAnimation("{0}to{1}".Format(i, i + 1));
-				yield return Task.WaitForAnimation(arr);
+				yield return Task.WaitForAnimation(arr.DefaultAnimation);
 			}
-			yield return Task.WaitForAnimation(arr);
-			camera = null;
+			yield return Task.WaitForAnimation(arr.DefaultAnimation);
+			Camera.CameraTargetWidget = null;
 			arr.RunAnimation("Stop{0}".Format(to - 1));
 		}
 
@@ -156,14 +158,14 @@ namespace Match.ScreensAndDialogs.Map
 				// created, so a casino that becomes built later opens without rebuilding the
 				// handler.
 				if (CityConfigs.GetLVConfig().KBBuildStates[kbIdx] != BuildingBuiltState) {
-					childDialog = new MapHelperMessage(
+					ChildDialog = new MapHelperMessage(
 					                                   "[8198]{0} is under construction! Check back again!".Localize(CasinoNames[kbIdx].Localize()),
-					                                   Sam.Animation.IdleSmiling);
+					                                   samAnimation: SamAnimation.IdleSmiling);
 					return;
 				}
 				The.ApplicationData.LasVegasData.LastVisitedKBIdx = kbIdx;
 				LasVegasLevelTracker tracker = new LasVegasLevelTracker(iClone);
-				childDialog = tracker.ShowKBDialog(kbIdx, delegate {
+				ChildDialog = tracker.ShowKBDialog(kbIdx, delegate {
 					OnClosing();
 					inGameMenuControl.DisableClicks = true;
 					// Clicks are disabled before the crossfade so that a second tap cannot start
@@ -186,7 +188,7 @@ namespace Match.ScreensAndDialogs.Map
 			base.OnAfterInnerMapLoaded();
 
 			if (Match.LVKB00.Model.NeedReloadLevelsFromServer()) {
-				Root.Tasks.Add(Match.LVKB00.Model.LoadRandomLevelsFromServer());
+				Root.Tasks.Add(Match.LVKB00.Model.LoadRandomLevelsFromServer(delegate { }));
 			}
 
 			Widget casinoBook = Root["CasinoBook"];
@@ -196,9 +198,9 @@ namespace Match.ScreensAndDialogs.Map
 			LasVegasConfig lvConfig = CityConfigs.GetLVConfig();
 
 			Root["BtnLives"].Clicked = delegate {
-				childDialog = new MapHelperMessage(
+				ChildDialog = new MapHelperMessage(
 				                                   "[8199]Las Vegas doesn't take your lives! Enjoy infinite game!".Localize(),
-				                                   Sam.Animation.IdleSmiling);
+				                                   samAnimation: SamAnimation.IdleSmiling);
 			};
 
 			if (lvConfig.IsBookletEnabled) {
@@ -213,7 +215,7 @@ namespace Match.ScreensAndDialogs.Map
 				casinoBook["CasinoBookRewards"].Visible = false;
 
 				Root["BtnCasinoBook"].Clicked = delegate {
-					childDialog = new MapHelperMessage("Coming soon!".Localize(), Sam.Animation.IdleSmiling);
+					ChildDialog = new MapHelperMessage("Coming soon!".Localize(), samAnimation: SamAnimation.IdleSmiling);
 				};
 			}
 			SetupKBBullets();
@@ -230,9 +232,9 @@ namespace Match.ScreensAndDialogs.Map
 				Root.Tasks.Add(ArrivalTutorialTask);
 				The.ApplicationData.Save();
 			} else if (!The.ApplicationData.LasVegasData.HasSeenResourceTutorial &&
-					   (The.Progress.LasVegasData.TechResources > 0 ||
-					    The.Progress.LasVegasData.ArtResources > 0 ||
-					    The.Progress.LasVegasData.ScienceResources > 0)) {
+					   (cityData.TechResources > 0 ||
+					    cityData.ArtResources > 0 ||
+					    cityData.ScienceResources > 0)) {
 				The.ApplicationData.LasVegasData.HasSeenResourceTutorial = true;
 				The.ApplicationData.Save();
 				Root.Tasks.Add(ResourceTutorialTask);
@@ -276,7 +278,7 @@ namespace Match.ScreensAndDialogs.Map
 			if (goalKB00Jackpot == null) {
 				goalKB00Jackpot = goals.CreateGoal(0, "ClaimJackpot");
 				goalKB00Jackpot.Text = "[8200]Claim jack pot at {0}".Localize(CasinoNames[0].Localize());
-				goalKB00Jackpot.Clicked = () => ZoomAndFlyToFromGoal(kbBullets[0], singleStep: false, unsetIfDragged: false);
+				goalKB00Jackpot.Clicked = () => ZoomAndFlyToFromGoal(kbBullets[0]);
 			}
 		}
 
@@ -343,7 +345,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			// The tutorial waits until any open child dialog has closed, so the two do not
 			// overlap.
-			while (childDialog != null) {
+			while (ChildDialog != null) {
 				yield return 0f; // wait for tutorial timer dialog
 			}
 			yield return 0.5f;
@@ -358,7 +360,7 @@ namespace Match.ScreensAndDialogs.Map
 				Accent = TutorialAccent.None,
 				FadeOutSpeed = 3f,
 				DimMode = TutorialBackgroundDim.Dark,
-				SamAnimation = Sam.Animation.IdleSmiling,
+				SamAnimation = SamAnimation.IdleSmiling,
 				UpdateHighlightEveryFrame = true
 			};
 			var tutorialWelcome = new TutorialScene(info, Layer.DialogTutorial, City.LasVegas);
@@ -395,7 +397,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		private IEnumerator<object> ResourceTutorialTask()
 		{
-			while (childDialog != null) {
+			while (ChildDialog != null) {
 				yield return 0f; // wait for tutorial timer dialog
 			}
 			yield return 0.5f;
@@ -410,7 +412,7 @@ namespace Match.ScreensAndDialogs.Map
 				Accent = TutorialAccent.Circle,
 				FadeOutSpeed = 3f,
 				DimMode = TutorialBackgroundDim.Dark,
-				SamAnimation = Sam.Animation.IdleSmiling,
+				SamAnimation = SamAnimation.IdleSmiling,
 				UpdateHighlightEveryFrame = false
 			};
 			var tutorialResources = new TutorialScene(info, Layer.DialogTutorial, City.LasVegas);
@@ -507,11 +509,11 @@ namespace Match.ScreensAndDialogs.Map
 				Toolbox.Apply(selectedRewards);
 				RefreshMoneyAndResources();
 			});
-			childDialog = dialog;
+			ChildDialog = dialog;
 
 			if (!connectCTATaskCreated) {
 				connectCTATaskCreated = true;
-				tasks.Add(ShowConnectCTATask());
+				Root.Tasks.Add(ShowConnectCTATask());
 			}
 		}
 
@@ -522,7 +524,7 @@ namespace Match.ScreensAndDialogs.Map
 			}
 		}
 
-		[ProtoContract]
+		[ProtoContract, YuzuAll]
 		public class LasVegasData
 		{
 			[ProtoMember(1)]
@@ -544,15 +546,19 @@ namespace Match.ScreensAndDialogs.Map
 			public bool HasSeenResourceTutorial;
 		}
 
-		[ProtoContract]
+		[ProtoContract, YuzuAll]
 		public class LVReward
 		{
+			[ProtoMember(1)]
 			public int Bricks;
 
+			[ProtoMember(2)]
 			public int Hats;
 
+			[ProtoMember(3)]
 			public int Diamonds;
 
+			[ProtoMember(4)]
 			public int Coins;
 
 			public bool HasResources()
@@ -683,9 +689,9 @@ namespace Match.ScreensAndDialogs.Map
 			string text = "[8201]Here is your VIP Golden Membership card which stores every detail about your Las Vegas expirience.";
 			// The book tutorial appears only when no dialog is on top, no camera animation is
 			// running and the map is not closing. It is marked as shown before it is displayed.
-			if (!TutorialType.LasVegasCasinoBook.IsShown() && IsTopDialog() && camera == null && !closing) {
+			if (!TutorialType.LasVegasCasinoBook.IsShown() && IsTopDialog() && Camera.CameraTargetWidget == null && !closing) {
 				TutorialType.LasVegasCasinoBook.SetAsShown(null);
-				lockDragging = true;
+				Camera.LockDragging();
 				// Input is captured on the book button and dragging is locked until the tutorial's
 				// unlock handler releases both.
 				Root["BtnCasinoBook"].Input.CaptureAll();
@@ -696,7 +702,7 @@ namespace Match.ScreensAndDialogs.Map
 						return Root["BtnCasinoBook"].CalcPositionInSpaceOf(Root);
 					},
 					UnlockHandler = delegate {
-						lockDragging = false;
+						Camera.UnlockDragging();
 						Root["BtnCasinoBook"].Input.ReleaseAll();
 					},
 				};
@@ -765,11 +771,11 @@ namespace Match.ScreensAndDialogs.Map
 
 			if (cinemaTimer > 0) { // show cinema dialog
 				var cinemaDialog = new CinemaDialog(this);
-				childDialog = cinemaDialog;
+				ChildDialog = cinemaDialog;
 			} else { // show cinema timer dialog
-				Dialog dialog = childDialog = new Confirmation(
+				Dialog dialog = ChildDialog = new Confirmation(
 				"[8202]Next video will be available in:\n" + Toolbox.GetFormattedTime(TimeSpan.FromSeconds(cinemaTimer), true),
-				null, false, null, city);
+				null, false, null);
 				var root = dialog.Root;
 				UpdateHandler updateTime = null;
 				updateTime = delegate (float dt) {
@@ -781,7 +787,7 @@ namespace Match.ScreensAndDialogs.Map
 					if (dif <= 0) {
 						root.Updated -= updateTime;
 						dialog.Close();
-						tasks.Add(WaitForChildDialogToDisappearAndShowCinema(dialog));
+						Root.Tasks.Add(WaitForChildDialogToDisappearAndShowCinema(dialog));
 					}
 				};
 				root.Updated += updateTime;

@@ -82,14 +82,14 @@ namespace Match.ScreensAndDialogs.Map
 		{
 		}
 
-		protected override string ArrivalAnimationName {
+		public override string ArrivalAnimationName {
 			get { return "ShuttleAni"; }
 		}
 
 		protected override void ArrivalAnimationFinished()
 		{
 			paintBuilderJustIntrodiced = true;
-			tasks.Add(ShowPaintBuildingGuyTask(true));
+			Root.Tasks.Add(ShowPaintBuildingGuyTask(true));
 		}
 
 		protected override void SetupArrivalSplinePoints(SplinePoint startPoint, SplinePoint endPoint)
@@ -210,7 +210,7 @@ namespace Match.ScreensAndDialogs.Map
 			diverStatus = DiverStatus.Collecting;
 			diverRoot.Visible = true;
 			diverRoot.GetCollectibleBubbleGroup().RunAnimation("Def");
-			tasks.Add(ShowDiverTask());
+			Root.Tasks.Add(ShowDiverTask());
 			CreateDiverGoal();
 			AnimateBullets(50, true);
 			return true;
@@ -227,14 +227,14 @@ namespace Match.ScreensAndDialogs.Map
 					break;
 				yield return null;
 			}
-			dragging = false;
-			lockDragging = true;
+			Camera.ResetDragging();
+			Camera.LockDragging();
 			ZoomAndFlyTo(diverRoot["BubbleCameraTarget"], MapScaleBubble, false, false);
-			while (flyingToViewTarget)
+			while (Camera.IsFlyingToViewTarget)
 				yield return null;
 			diverRoot.RunAnimation("Show");
 			yield return diverRoot;
-			lockDragging = false;
+			Camera.UnlockDragging();
 			if (!diverBubbleVisible)
 				OnDiverClick();
 		}
@@ -262,7 +262,7 @@ namespace Match.ScreensAndDialogs.Map
 			// The flight starts after the gold reward so the tank visibly leaves the completed
 			// level's bullet.
 			OnAfterGoldReward += () => RunFlyingOxygenTanks(level, () => {
-					tasks.Add(DiverAfterFlyingOxygenTanks());
+					Root.Tasks.Add(DiverAfterFlyingOxygenTanks());
 			});
 		}
 
@@ -327,7 +327,7 @@ namespace Match.ScreensAndDialogs.Map
 				goal.Text = "[870]Get all oxygen tanks";
 				goal.Progress = (float)i / 10f;
 				goal.Clicked = delegate {
-					if (!lockDragging) {
+					if (!Camera.IsDraggingLocked) {
 						int k = -1;
 						for (int j = 50; j < 60; j++) {			
 							// The index is checked against bullets.Count before indexing, so a
@@ -385,7 +385,7 @@ namespace Match.ScreensAndDialogs.Map
 					hippieRoot["LightHouseBeam"].RunAnimation("On");
 					// In the Reward state the reward is claimed by tapping the treasure button,
 					// not by flight completion.
-					hippieRoot["BtnDropTreasure"].DraggableClicked(() => tasks.Add(OnHippieCollectReward()));
+					hippieRoot["BtnDropTreasure"].DraggableClicked(() => Root.Tasks.Add(OnHippieCollectReward()));
 
 				} else {
 					if (cityData.KeyBuildings.Count > 1 && cityData.KeyBuildings[1]) {
@@ -435,7 +435,7 @@ namespace Match.ScreensAndDialogs.Map
 			hippieStatus = HippieStatus.Collecting;
 			hippieRoot.Visible = true;
 			hippieRoot.GetCollectibleBubbleGroup().RunAnimation("Def");
-			tasks.Add(ShowHippieTask());
+			Root.Tasks.Add(ShowHippieTask());
 			CreateHippieGoal();
 			AnimateBullets(20, true);
 			return true;
@@ -448,14 +448,14 @@ namespace Match.ScreensAndDialogs.Map
 					break;
 				yield return null;
 			}
-			dragging = false;
-			lockDragging = true;
+			Camera.ResetDragging();
+			Camera.LockDragging();
 			ZoomAndFlyTo(hippieRoot["BubbleCameraTarget"], MapScaleBubble, false, false);
-			while (flyingToViewTarget)
+			while (Camera.IsFlyingToViewTarget)
 				yield return null;
 			hippieRoot.RunAnimation("Show");
 			yield return 1.5f;
-			lockDragging = false;
+			Camera.UnlockDragging();
 			if (!hippieBubbleVisible)
 				OnHippieClick();
 		}
@@ -479,7 +479,7 @@ namespace Match.ScreensAndDialogs.Map
 				hippieRoot["LightHouseBeam"].RunAnimation("Off");
 			}
 			OnAfterGoldReward += () => RunFlyingGasTank(level, () => {
-					tasks.Add(HippieAfterFlyingShard());
+					Root.Tasks.Add(HippieAfterFlyingShard());
 			});
 		}
 
@@ -556,7 +556,7 @@ namespace Match.ScreensAndDialogs.Map
 				goal.Text = "[871]Get all gas tanks";
 				goal.Progress = (float)collectedShards / 10f;
 				goal.Clicked = delegate {
-					if (!lockDragging) {
+					if (!Camera.IsDraggingLocked) {
 						int indexOfBullet = -1;
 						for (int i = 20; i < 30; i++) {			
 							if (GetTier (i) <= levels.GetKeyTier (i) && i < bullets.Count && bullets [i].GloballyVisible) {
@@ -656,7 +656,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		void CollectPaintBuildingReward(bool paintBuilding = true)
 		{
-			tasks.Add(CollectPaintBuildingRewardTask(paintBuilding));
+			Root.Tasks.Add(CollectPaintBuildingRewardTask(paintBuilding));
 		}
 		
 		void CollectPaintLadyReward()
@@ -675,7 +675,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			if (paintBuilding) {
 				ZoomAndFlyTo(map["Building_1Ani_Paint"], -1f, false, false);
-				while (flyingToViewTarget)
+				while (Camera.IsFlyingToViewTarget)
 					yield return null;
 			}
 			The.Progress.SanFranciscoPaintBuildingRewardCollected = true;
@@ -760,7 +760,7 @@ namespace Match.ScreensAndDialogs.Map
 			paintBuilder.RunAnimation("Shown");
 			paintBuilder.GetCollectibleBubbleGroup().RunAnimation(paintBuildingStatus == PaintBuildingStatus.Done ? "Progress" : "BeforeGet");
 			OnAfterGoldReward += () => RunFlyingPaintCan(level, () => {
-					tasks.Add(PaintBuildingAfterFlyingCan());
+					Root.Tasks.Add(PaintBuildingAfterFlyingCan());
 			});
 		}
 
@@ -771,22 +771,22 @@ namespace Match.ScreensAndDialogs.Map
 					break;
 				yield return null;
 			}
-			dragging = false;
-			lockDragging = true;
+			Camera.ResetDragging();
+			Camera.LockDragging();
 			if (showing) {
 				ZoomAndFlyTo(paintBuilder["Character"], -1f, false, false);
-				while (flyingToViewTarget)
+				while (Camera.IsFlyingToViewTarget)
 					yield return null;
 				paintBuilder.RunAnimation("Show");
 				yield return paintBuilder;
 				CreatePaintBuildingGoal();
 			}
 			ZoomAndFlyTo(paintBuilder["BubbleCameraTarget"], MapScaleBubble, false, false);
-			while (flyingToViewTarget)
+			while (Camera.IsFlyingToViewTarget)
 				yield return null;
 			if (!paintBuildingBubbleVisible)
 				TogglePaintBuildingBubble(true);
-			lockDragging = false;
+			Camera.UnlockDragging();
 			AnimateBullets(0, true);
 		}
 
@@ -850,7 +850,7 @@ namespace Match.ScreensAndDialogs.Map
 				goal.Text = "[872]Collect all paint cans";
 				goal.Progress = (float)collectedPaintCans / 10f;
 				goal.Clicked = delegate {
-					if (!lockDragging) {
+					if (!Camera.IsDraggingLocked) {
 						int indexOfBullet = -1;
 						for (int i = 0; i < 10; i++) {			
 							if (GetTier (i) <= levels.GetKeyTier (i) && i < bullets.Count && bullets [i].GloballyVisible) {
@@ -933,14 +933,14 @@ namespace Match.ScreensAndDialogs.Map
 
 		void CollectPipeBuildingReward(bool paintBuilding = true, bool hideBuilder = true)
 		{
-			tasks.Add(CollectPipeBuildingRewardTask(paintBuilding, hideBuilder));
+			Root.Tasks.Add(CollectPipeBuildingRewardTask(paintBuilding, hideBuilder));
 		}
 		
 		private IEnumerator<object> CollectPipeBuildingRewardTask(bool applyPipes, bool hidePipeBuilder = true)
 		{
 			if (applyPipes) {
 				ZoomAndFlyTo(map["Building_11Ani_FillWater"], -1f, false, false);
-				while (flyingToViewTarget)
+				while (Camera.IsFlyingToViewTarget)
 					yield return null;
 			}
 			The.Progress.SanFranciscoPipesRewardCollected = true;
@@ -1021,7 +1021,7 @@ namespace Match.ScreensAndDialogs.Map
 			pipeBuilder.RunAnimation("Shown");
 			pipeBuilder.GetCollectibleBubbleGroup().RunAnimation(pipeBuildingStatus == PipeBuildingStatus.Done ? "Progress" : "BeforeGet");
 			OnAfterGoldReward += () => RunFlyingPipe(level, () => {
-					tasks.Add(PipeBuildingAfterFlyingPipe());
+					Root.Tasks.Add(PipeBuildingAfterFlyingPipe());
 			});
 		}
 
@@ -1032,12 +1032,12 @@ namespace Match.ScreensAndDialogs.Map
 					break;
 				yield return null;
 			}
-			dragging = false;
-			lockDragging = true;
+			Camera.ResetDragging();
+			Camera.LockDragging();
 			ZoomAndFlyTo(pipeBuilder["BubbleCameraTarget"], MapScaleBubble, false, false);
-			while (flyingToViewTarget)
+			while (Camera.IsFlyingToViewTarget)
 				yield return null;
-			lockDragging = false;
+			Camera.UnlockDragging();
 			if (!pipeBuildingBubbleVisible)
 				TogglePipeBuildingBubble(true);
 			AnimateBullets(100, true);
@@ -1106,7 +1106,7 @@ namespace Match.ScreensAndDialogs.Map
 				goal.Text = "[890]Collect all pipes";
 				goal.Progress = (float)collectedPipes / 10f;
 				goal.Clicked = delegate {
-					if (!lockDragging) {
+					if (!Camera.IsDraggingLocked) {
 						int indexOfBullet = -1;
 						for (int i = 100; i < 110; i++) {			
 							if (GetTier (i) <= levels.GetKeyTier (i) && i < bullets.Count && bullets [i].GloballyVisible) {
@@ -1204,7 +1204,7 @@ namespace Match.ScreensAndDialogs.Map
 			touristStatus = TouristStatus.Collecting;
 			touristRoot.Visible = true;
 			touristRoot.GetCollectibleBubbleGroup().RunAnimation("Def");
-			tasks.Add(ShowTouristTask());
+			Root.Tasks.Add(ShowTouristTask());
 			CreateTouristGoal();
 			AnimateBullets(70, true);
 			return true;
@@ -1217,14 +1217,14 @@ namespace Match.ScreensAndDialogs.Map
 					break;
 				yield return null;
 			}
-			dragging = false;
-			lockDragging = true;
+			Camera.ResetDragging();
+			Camera.LockDragging();
 			ZoomAndFlyTo(touristRoot["BubbleCameraTarget"], MapScaleBubble, false, false);
-			while (flyingToViewTarget)
+			while (Camera.IsFlyingToViewTarget)
 				yield return null;
 			touristRoot.RunAnimation("Show");
 			yield return touristRoot;
-			lockDragging = false;
+			Camera.UnlockDragging();
 			if (!touristBubbleVisible)
 				OnTouristClick();
 		}
@@ -1244,7 +1244,7 @@ namespace Match.ScreensAndDialogs.Map
 			touristRoot.RunAnimation("Shown");
 			touristRoot.GetCollectibleBubbleGroup().RunAnimation(touristStatus == TouristStatus.Reward ? "Progress" : "BeforeGet");
 			OnAfterGoldReward += () => RunFlyingKeys(level, () => {
-					tasks.Add(TouristAfterFlyingKeys());
+					Root.Tasks.Add(TouristAfterFlyingKeys());
 			});
 		}
 
@@ -1293,7 +1293,7 @@ namespace Match.ScreensAndDialogs.Map
 				goal.Text = "[891]Get all keys";
 				goal.Progress = (float)collectedKeys / 10f;
 				goal.Clicked = delegate {
-					if (!lockDragging) {
+					if (!Camera.IsDraggingLocked) {
 						int indexOfBullet = -1;
 						for (int i = 70; i < 80; i++) {			
 							if (GetTier (i) <= levels.GetKeyTier (i) && i < bullets.Count && bullets [i].GloballyVisible) {
@@ -1339,7 +1339,7 @@ namespace Match.ScreensAndDialogs.Map
 							The.Progress.AcceptedMapOffers.Add(id);
 							DropResources(ani["DropContainer"], gift, true);
 							RefreshPassportGoals();
-							tasks.Add(Toolbox.Timer(3f, delegate {
+							Root.Tasks.Add(Toolbox.Timer(3f, delegate {
 									spot.RunAnimation("Check");
 									AttachViewCuller(spot, 150f);
 							}));
@@ -1409,7 +1409,7 @@ namespace Match.ScreensAndDialogs.Map
 								offerRoot["DealBubble"].RunAnimation("Hide");
 								bubbleVisible = false;
 								ZoomAndFlyTo(offerRoot["DropContainer"], MapScaleMin, false, false);
-								tasks.Add(Toolbox.Timer(2f, () => offerRoot.RunAnimation("Hide")));
+								Root.Tasks.Add(Toolbox.Timer(2f, () => offerRoot.RunAnimation("Hide")));
 								// Clearing Btn's handler stops the bubble toggling after the offer
 								// is taken.
 								offerRoot["Btn"].Clicked = null;
@@ -1487,7 +1487,7 @@ namespace Match.ScreensAndDialogs.Map
 								offerRoot["DealBubble"].RunAnimation("Hide");
 								bubbleVisible = false;
 								ZoomAndFlyTo(offerRoot["DropContainer"], MapScaleMin, false, false);
-								tasks.Add(Toolbox.Timer(2f, () => offerRoot.RunAnimation("Hide")));
+								Root.Tasks.Add(Toolbox.Timer(2f, () => offerRoot.RunAnimation("Hide")));
 								offerRoot["Btn"].Clicked = null;
 								Kontagent.FireEvent("91", 1, 1, "story", city.KontagentName(), "offer_collected", new Tuple<int, int, int, int>(cityData.ArtResources, cityData.TechResources, cityData.ScienceResources, cityData.Resources.GreenGem));
 								DataTracking.FireEventResourceTransaction(0, 0, cost.Art, 0, 0, 0, 0, 2, 0, 0, 0, 0, "spot", city);
