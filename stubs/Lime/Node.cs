@@ -265,12 +265,12 @@ namespace Lime
 			return node;
 		}
 
+		static readonly (string, string)[] ShopSlot = { ("Slot", "TravelMatch.Types.Components.OrientationComponent, TravelMatch") };
+
 		/// <summary>
 		/// What a named scene holds where no rule of lookup makes it (a node searched for by type or cast to another type
 		/// than asked, a component, a parent above a node): paths of Ids with the type of node or component, parents first.
 		/// </summary>
-		static readonly (string, string)[] ShopSlot = { ("Slot", "TravelMatch.Types.Components.OrientationComponent, TravelMatch") };
-
 		static readonly Dictionary<string, (string, string)[]> SceneHolds = new Dictionary<string, (string, string)[]> {
 			["Shell/GlobalMapNewCamera"] = new[] {
 				("BtnFBGroup", "Lime.Frame"), ("Globe", "Lime.Viewport3D"),

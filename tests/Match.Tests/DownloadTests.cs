@@ -57,12 +57,7 @@ namespace Match.Tests
 				info.Environment["LANG"] = language;
 				info.Environment.Remove("XDG_DATA_HOME");
 				info.Environment.Remove("LC_ALL");
-				using var start = Process.Start(info);
-				var error = start.StandardError.ReadToEndAsync();
-				var output = start.StandardOutput.ReadToEnd();
-				Assert.True(start.WaitForExit(120000), "the start did not end");
-				Assert.True(start.ExitCode == 0, output + error.Result);
-				return output;
+				return StartTests.Output(info);
 			} finally {
 				server.Kill();
 			}

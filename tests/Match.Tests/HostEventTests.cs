@@ -32,11 +32,7 @@ namespace Match.Tests
 			var info = new ProcessStartInfo("dotnet", [path, .. options]) { RedirectStandardOutput = true, RedirectStandardError = true };
 			info.Environment["HOME"] = home;
 			info.Environment.Remove("XDG_DATA_HOME");
-			using var process = Process.Start(info);
-			var error = process.StandardError.ReadToEndAsync();
-			var output = process.StandardOutput.ReadToEnd();
-			Assert.True(process.WaitForExit(120000), "the start did not end");
-			Assert.True(process.ExitCode == 0, output + error.Result);
+			var output = StartTests.Output(info);
 			Directory.Delete(home, true);
 			return output;
 		}

@@ -33,16 +33,10 @@ namespace Match.Tests
 				WorkingDirectory = work, RedirectStandardOutput = true, RedirectStandardError = true
 			};
 			info.Environment["HOME"] = work;
-			using var process = Process.Start(info);
-			var error = process.StandardError.ReadToEndAsync();
-			var output = process.StandardOutput.ReadToEnd();
-			Assert.True(process.WaitForExit(120000), "the start did not end");
-			Assert.True(process.ExitCode == 0, output + error.Result);
-			return output;
+			return StartTests.Output(info);
 		}
 
-		// The start runs the script once the placeholder bundles are attached, and goes on to the globe, whose loading
-		// the engine stand-in doesn't yet serve (a viewport's camera): the start throws there before the script ends.
+		// The start runs the script once the placeholder bundles are attached.
 		[Fact]
 		public void ScriptAwaitsTheCheatMenuListsClicksAndCallsACheat()
 		{

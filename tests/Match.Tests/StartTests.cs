@@ -16,6 +16,12 @@ namespace Match.Tests
 			var info = new ProcessStartInfo("dotnet", $"\"{path}\" --frames {frames}") { RedirectStandardOutput = true, RedirectStandardError = true };
 			// A new player each run: a save left by an earlier run would skip what is checked.
 			info.Environment["HOME"] = Directory.CreateTempSubdirectory("match-start").FullName;
+			return Output(info);
+		}
+
+		// Shared by every test that runs a start: its output, once it has ended by itself with exit code 0.
+		internal static string Output(ProcessStartInfo info)
+		{
 			using var process = Process.Start(info);
 			var error = process.StandardError.ReadToEndAsync();
 			var output = process.StandardOutput.ReadToEnd();
