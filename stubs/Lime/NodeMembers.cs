@@ -117,9 +117,20 @@ namespace Lime
 		public void PushNode(Node node) => Nodes.Insert(0, node);
 		public void PushToNode(Node parent) => parent.Nodes.Insert(0, this);
 
-		// Puts this node next to the sibling, in the sibling's parent.
-		public void InsertBefore(Node sibling) => sibling.Parent.Nodes.Insert(sibling.Parent.Nodes.IndexOf(sibling), this);
-		public void InsertAfter(Node sibling) => sibling.Parent.Nodes.Insert(sibling.Parent.Nodes.IndexOf(sibling) + 1, this);
+		// Moves this node next to the sibling, in the sibling's parent.
+		public void InsertBefore(Node sibling)
+		{
+			var parent = sibling.Parent;
+			Unlink();
+			parent.Nodes.Insert(parent.Nodes.IndexOf(sibling), this);
+		}
+
+		public void InsertAfter(Node sibling)
+		{
+			var parent = sibling.Parent;
+			Unlink();
+			parent.Nodes.Insert(parent.Nodes.IndexOf(sibling) + 1, this);
+		}
 
 		// The children give way to the content's children.
 		public void ReplaceContent(Node content)

@@ -14,6 +14,8 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			yield return LoadMapTask();
 			yield return InitMapTask();
+			// The controls' setup updates the map once, which reads the camera that InitMapTask makes.
+			yield return SetupControlsAsync();
 		}
 
 		private IEnumerator<object> LoadMapTask()
@@ -76,7 +78,6 @@ namespace Match.ScreensAndDialogs.Map
 			LoadLevels();
 			yield return null;
 			Root.Tasks.Add(TryCompleteCity);
-			yield return SetupControlsAsync();
 			msgGroup = Root["MessagesGroup"];
 			msgGroup["BtnMessages"].Clicked = BtnMessagesClicked;
 			Toolbox.SetupSocialButton(msgGroup["SocialIco"]);
