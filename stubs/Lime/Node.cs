@@ -244,6 +244,10 @@ namespace Lime
 		public static T Load<T>(string path, T instance = null, bool async = false, bool silent = false) where T : Node
 		{
 			var node = instance ?? (T)Activator.CreateInstance(typeof(T) == typeof(Widget) ? typeof(Frame) : typeof(T));
+			// A scene is made at the window's size.
+			if (node is Widget scene && scene.Size == Vector2.Zero && Window.Current != null) {
+				scene.Size = Window.Current.ClientSize;
+			}
 			if (SceneHolds.TryGetValue(path, out var holds)) {
 				foreach (var (nodePath, typeName) in holds) {
 					var type = Type.GetType(typeName, true);
@@ -293,6 +297,14 @@ namespace Lime
 			["Shell/UiScenes/Shop/CoinsFrame/SlotLifeLifter"] = ShopSlot,
 			["Shell/UiScenes/Shop/CoinsFrame/SlotCoins"] = ShopSlot,
 			["Shell/UiScenes/Shop/VouchersFrame/SlotVouchers"] = ShopSlot,
+			// The city map's screen: the goal list's templates, each goal's slot by its name.
+			["Shell/CityMapScreenNEW"] = new[] { "TextGoalTemplate", "Backpack", "BuildKB", "BuildPort", "BuildRes", "BuildingRush", "Collect",
+				"DailyEvent", "FBConnect", "Marathon", "PassportMissions", "PetDog", "ReapRes", "SO", "ShopVideo", "WatchVideo"
+			}.Select(id => ("GlobalGoalsGroup/GoalTemplates/" + id, "Lime.Frame")).Prepend(("GlobalGoalsGroup/GoalTemplates", "Lime.Frame")).ToArray(),
+			// A city map: its grids of map cells (the first cell gives the cells' size) and a level's bullet placeholder for
+			// each of its 120 levels.
+			["Game/Levels/SydneyNew/SydneyScene"] = new[] { ("Map/MapGroup/11", "Lime.Image"), ("Map/MapGroupLocked/11", "Lime.Image") }
+				.Concat(Enumerable.Range(1, 120).Select(i => ("Map/Bullet_" + i, "Lime.Frame"))).ToArray(),
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.
@@ -342,7 +354,8 @@ namespace Lime
 	{
 		// The child of that Id, or null.
 		public Node TryFind(string id) => this.FirstOrDefault(n => n.Id == id);
-		public Node this[string id] => TryFind(id);
+		// The child of that Id; under a widget, one that isn't there is made as the widget's path lookup makes it.
+		public Node this[string id] => TryFind(id) ?? (owner as Widget)?[id];
 		public void PushFront(Node node) => Insert(0, node);
 
 		readonly Node owner;

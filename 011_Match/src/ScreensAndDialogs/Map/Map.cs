@@ -200,7 +200,7 @@ namespace Match.ScreensAndDialogs.Map
 		}
 		private static Dictionary<City, List<SoConfig>> CachedSoConfigs = new Dictionary<City, List<SoConfig>>();
 		private static Dictionary<City, List<KeyBuildingConfig>> CachedKbConfigs = new Dictionary<City, List<KeyBuildingConfig>>();
-		private static Dictionary<City, OrderedDictionary<string, CollectibleMetadata>> CachedCollectibleConfigs;
+		private static Dictionary<City, OrderedDictionary<string, CollectibleMetadata>> CachedCollectibleConfigs = new Dictionary<City, OrderedDictionary<string, CollectibleMetadata>>();
 		private static Dictionary<City, MapConfig> CachedMapConfigConfigs = new Dictionary<City, MapConfig>();
 		private NodeAssetLoader<Lime.Frame> cityStuffLoader;
 		private NodeAssetLoader<Lime.Frame> innerMapLoader;
