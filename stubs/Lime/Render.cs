@@ -131,8 +131,13 @@ namespace Lime
 			public IPresenter Presenter;
 		}
 
-		public void Add(Node node, IPresenter presenter) =>
-			(Layers[CurrentLayer] ??= new List<Item>()).Add(new Item { Node = node, Presenter = presenter });
+		// A node without a presenter draws nothing.
+		public void Add(Node node, IPresenter presenter)
+		{
+			if (presenter != null) {
+				(Layers[CurrentLayer] ??= new List<Item>()).Add(new Item { Node = node, Presenter = presenter });
+			}
+		}
 
 		public void Clear() => Array.Clear(Layers);
 

@@ -14,8 +14,6 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			yield return LoadMapTask();
 			yield return InitMapTask();
-			// The controls' setup updates the map once, which reads the camera that InitMapTask makes.
-			yield return SetupControlsAsync();
 		}
 
 		private IEnumerator<object> LoadMapTask()

@@ -100,6 +100,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			yield return Run(showManually);
 
+			// The controls' setup updates the map once, which reads the camera that InitMapTask makes and the badges that
+			// Run makes.
+			yield return SetupControlsAsync();
+
 			AfterLoad.SafeInvoke();
 
 			var btnOptions = Root["BtnOptions"];
