@@ -831,6 +831,7 @@ namespace Match.ScreensAndDialogs.Map
 			// The map scene must be fully loaded before templates, external scenes and sorting can
 			// be set up.
 			var loadDataTask = new NodeAssetLoader<Widget>(uiData);
+			loadDataTask.LoadAsync();
 			yield return loadDataTask.WaitLoadedTask();
 			Match.ScreensAndDialogs.MapHelperMessageAppearancePositioner.ApplyMessageAppearancePosition(city);
 			ApplyHideResBarMediumLevel();
