@@ -770,6 +770,9 @@ namespace Match
 		[YuzuMember]
 		[ProtoBuf.ProtoMember(3)] public int SubIndex;
 
+		// LV specific variables. lasVegasKBIndex == -1 means that this level isn't LV
+		public int lasVegasKBIndex = -1;
+
 		public LevelIdentity()
 		{
 		}

@@ -55,5 +55,9 @@ namespace Match
 		/// <summary>When the last Las Vegas cinema video was watched to the end.</summary>
 		[YuzuMember, ProtoMember(403)]
 		public System.DateTime LasVegasCinemaLastTime;
+
+		/// <summary>One a casino: 1 once the map has announced it (the limousine drove to it).</summary>
+		[YuzuMember, ProtoMember(423, OverwriteList = true)]
+		public List<int> LVKBAnnouncementState = Enumerable.Repeat(0, 18).ToList();
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Match
 {
@@ -28,6 +29,13 @@ namespace Match
 		/// <summary>Rewards of a watched cinema video, each with its weight in RewardedVideoCinemaWeights.</summary>
 		public List<ChestBonusConfig> RewardedVideoCinemaRewards = new List<ChestBonusConfig>();
 		public List<float> RewardedVideoCinemaWeights = new List<float>();
+		/// <summary>Seconds between two cinema videos.</summary>
+		public int CinemaInterval;
+		/// <summary>How many map loads a day or a night lasts: drawn from this range each time it turns.</summary>
+		public int DayNightPeriodMin;
+		public int DayNightPeriodMax;
+		/// <summary>Whether the casino book opens from the map (else it is shown locked).</summary>
+		public bool IsBookletEnabled;
 		/// <summary>Per casino, per mission: the targets of the three stars.</summary>
 		public List<List<int[]>> MissionsTotals = new List<List<int[]>>();
 		/// <summary>Per mission, per star.</summary>
@@ -38,6 +46,13 @@ namespace Match
 		{
 			return 1f / winRate;
 		}
+
+		/// <summary>Each cinema reward with its weight.</summary>
+		public IEnumerable<(ChestBonusConfig Reward, float Weight)> RewardedVideoCinemaRewardsAndWeights =>
+			RewardedVideoCinemaRewards.Zip(RewardedVideoCinemaWeights, (reward, weight) => (reward, weight));
+
+		/// <summary>The last casino that is open (Available), -1 while none is.</summary>
+		public int GetLastAvaiableKBIndex() => KBBuildStates.FindLastIndex(state => state == LasVegasKBBuildState.Available);
 
 		public List<int[]> CasinoBookMissionsTotals(int kbIdx)
 		{

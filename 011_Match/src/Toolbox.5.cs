@@ -53,6 +53,9 @@ namespace Match
 			return template;
 		}
 
+		/// <summary>Fits a counter badge to its text: runs the badge's marker named after the text's length (1, 2…), where it has one.</summary>
+		public static void AdjustForLength(Widget counterGroup, string text) => counterGroup.TryRunAnimation(text.Length.ToString());
+
 		/// <summary>
 		/// Flies count clones of prefab inside container from one widget to another, one after another: launched and
 		/// turned run on each as it leaves, arrived and landed as it lands, done after the last.

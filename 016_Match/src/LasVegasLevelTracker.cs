@@ -46,9 +46,9 @@ namespace Match
                 case 0:
                     return (Dialog)new LVKB00.CasinoDialogUpdated(onPlay, onCancel, out this.getLevelInfo, replay, City.LasVegas);
                 case 1:
-                    return (Dialog)new LasVegasSlotMachineNew(onCancel);
+                    return (Dialog)new SlotMachine(City.LasVegas, onCancel);
                 default:
-                    return (Dialog)new Confirmation(StringExtensions.Localize("{0} is not implemented yet.", Match.ScreensAndDialogs.Map.LasVegas.CasinoNames[kbIndex]), null, true, null, City.LasVegas);
+                    return (Dialog)new Confirmation("{0} is not implemented yet.".Localize(Match.ScreensAndDialogs.Map.LasVegas.CasinoNames[kbIndex]), null, true, null);
             }
         }
 
@@ -72,7 +72,7 @@ namespace Match
             // The level index is read three times here and again at LevelComplete. The model must
             // not move to another level between start and finish, or the title, board and
             // analytics disagree.
-            this.gameScreen = new Match.ScreensAndDialogs.GameScreen.GameScreen(City.LasVegas, this.getLevelInfo(), -1, 0, 0, true, LVKB00.Model.GetLevelTitle(LVKB00.Model.GetCurrentLevelIndex()), !replay, false, levelIdentity, null, true, LVKB00.Model.GetBoard(LVKB00.Model.GetCurrentLevelIndex()), false, null, true, null, false, null, -1, -1);
+            this.gameScreen = new GameScreenImplementation(City.LasVegas, this.getLevelInfo().GetAllBoards(), -1, 0, 0, true, LVKB00.Model.GetLevelTitle(LVKB00.Model.GetCurrentLevelIndex()), !replay, false, levelIdentity);
             this.gameScreen.LevelComplete = new Match.ScreensAndDialogs.GameScreen.GameScreen.LevelCompleteHandler(this.LevelComplete);
             Dictionary<string, string> dictionary1 = new Dictionary<string, string>();
             // The first source starts empty. Union compares whole key-value pairs, so the same key
@@ -114,7 +114,7 @@ namespace Match
                     if (won)
                     {
                         Kontagent.FireEvent("end", 1, 1, "vegas", "casino", "won", null, dictionary2, false);
-                        The.Progress.IncreaseLevelsCompletedInLastDay();
+                        The.Progress.LevelAttemptsStatistics.IncreaseLevelsAttemptsToday(true);
                         break;
                     }
                     // A finish that is neither won nor lost fires no end event and still falls
@@ -155,14 +155,15 @@ namespace Match
 
         /// <summary>
         /// Closes the game screen before the map loads, then hands the reward to the Las Vegas map.
-        /// The cast needs CreateAsync to yield a Las Vegas map for this city, or the call throws.
+        /// The cast needs Create to make a Las Vegas map for this city, or the call throws.
         /// </summary>
         private IEnumerator<object> CrossfadeToMapTask(Match.ScreensAndDialogs.Map.LasVegas.LVReward reward)
         {
             this.CloseGameScreenSafe();
-            TaskResult<Match.ScreensAndDialogs.Map.Map> task = new TaskResult<Match.ScreensAndDialogs.Map.Map>();
-            yield return (object)Match.ScreensAndDialogs.Map.Map.CreateAsync(task, City.LasVegas, -2, -1, -1, false, true);
-            (task.Value as Match.ScreensAndDialogs.Map.LasVegas).ShowAfterKB(reward, this.kbIdx);
+            var map = Match.ScreensAndDialogs.Map.Map.Create(City.LasVegas, null, -2, -1, -1, false);
+            map.StartLoading();
+            yield return map.WaitTillLoaded();
+            (map as Match.ScreensAndDialogs.Map.LasVegas).ShowAfterKB(reward, this.kbIdx);
         }
 
         /// <summary>
@@ -184,8 +185,9 @@ namespace Match
         private IEnumerator<object> CrossfadeToMapOnCancelReplayTask()
         {
             this.gameScreen.Close();
-            TaskResult<Match.ScreensAndDialogs.Map.Map> task = new TaskResult<Match.ScreensAndDialogs.Map.Map>();
-            yield return (object)Match.ScreensAndDialogs.Map.Map.CreateAsync(task, City.LasVegas, -2, -1, -1, false, true);
+            var map = Match.ScreensAndDialogs.Map.Map.Create(City.LasVegas, null, -2, -1, -1, false);
+            map.StartLoading();
+            yield return map.WaitTillLoaded();
         }
 
         /// <summary>

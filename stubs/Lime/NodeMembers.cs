@@ -44,6 +44,9 @@ namespace Lime
 		// Scenes are not read: the contents of ContentsPath load as nothing.
 		public virtual void LoadExternalScenes() { }
 
+		// The scene of ContentsPath loads into the node as a Frame made from a path does.
+		public void LoadContent() => Load(ContentsPath, this);
+
 		// Every scene counts as there (Load makes it an empty node of the asked type): a path resolves to itself.
 		public static string ResolveScenePath(string path) => path;
 

@@ -27,5 +27,6 @@ namespace Lime
 	{
 		public void CaptureMouse() { }
 		public void ReleaseMouse() { }
+		public void CaptureAll() { }
 	}
 }

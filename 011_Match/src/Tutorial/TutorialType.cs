@@ -244,6 +244,7 @@ namespace Match.Tutorial
 		MagicHatTutorial,
 		TravelPassWelcomeTutorial,
 		TravelPassPromoTutorial,
-		PremiumLottery
+		PremiumLottery,
+		LasVegasCasinoBook
 	}
 }

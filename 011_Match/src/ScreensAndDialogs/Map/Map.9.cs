@@ -646,6 +646,25 @@ namespace Match.ScreensAndDialogs.Map
 			}
 		}
 
+		/// <summary>Hides the uncompleted bullets as HideUncompleteBulletsIfNecessary does, whether or not they should be.</summary>
+		protected void HideUncompleteBulletsByForce()
+		{
+			hideGroupBulletsHidden = true;
+			if (currentLevelGoal != null)
+			{
+				goals.RemoveGoal(currentLevelGoal);
+			}
+
+			foreach (var bullet in hideGroup)
+			{
+				var bulletGroup = bullet["BulletGroup"];
+				bulletGroup.Visible = false;
+				bulletGroup.Color = new Color4(bullet.Color.R, bullet.Color.G, bullet.Color.B, 0);
+				bullet.Enabled = false;
+				bullet.HitTestMethod = HitTestMethod.Skip;
+			}
+		}
+
 		private void SetupSecretArea()
 		{
 			if (!city.IsContainsSecretBranch())

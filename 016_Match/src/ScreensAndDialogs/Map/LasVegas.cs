@@ -167,9 +167,6 @@ namespace Match.ScreensAndDialogs.Map
 				LasVegasLevelTracker tracker = new LasVegasLevelTracker(iClone);
 				ChildDialog = tracker.ShowKBDialog(kbIdx, delegate {
 					OnClosing();
-					inGameMenuControl.DisableClicks = true;
-					// Clicks are disabled before the crossfade so that a second tap cannot start
-					// another level while this screen is closing.
 					new ScreenCrossfadeScene(CityExtensions.CrossfadeToGameScenePath(City.LasVegas), delegate {
 						Close();
 						tracker.Play();
@@ -468,14 +465,6 @@ namespace Match.ScreensAndDialogs.Map
 			ReorientView();
 		}
 
-		private void SetupClaimRewardsDialog(RewardDialogs.ClaimRewards dialog, LVReward reward)
-		{
-			dialog.SetGoldRewardValue(reward.Coins);
-			dialog.SetGoldReward();
-			if (reward.HasResources())
-				dialog.SetResourceReward(diamonds: reward.Diamonds, bricks: reward.Bricks, hats: reward.Hats);
-		}
-
 		public void ShowLVCinemaRewards()
 		{
 			List<ChestBonus> selectedRewards = null;
@@ -570,13 +559,6 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				return !HasResources() && Coins == 0;
 			}
-		}
-
-		private void HandleLVResourceReward(RewardDialogs.ClaimRewards dialog, Widget bullet, LVReward reward)
-		{
-			Action action;
-			HandleResourceReward(out action, bullet, reward.Diamonds, reward.Bricks, reward.Hats);
-			dialog.afterClose += action;
 		}
 
 		private void HandleLVCoinsReward(RewardDialogs.ClaimRewards dialog, Widget flySource, LVReward reward)
