@@ -123,6 +123,8 @@ namespace Lime
 	{
 		// A button shows its text on its "TextPresenter" node.
 		public override string Text { get => this["TextPresenter"].Text; set => this["TextPresenter"].Text = value; }
+		// Whether a drag that starts on the button still clicks it; no drag is told from a tap here.
+		public bool Draggable { get; set; }
 	}
 
 	// A widget made for a lookup of what a scene would hold: a frame that takes a text too, as a caller may cast it to one.

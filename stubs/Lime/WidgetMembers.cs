@@ -39,6 +39,7 @@ namespace Lime
 		public Button AsButton => this as Button;
 		public IText AsIText => this as IText;
 		public IText AsTextWidget => this as IText;
+		public IText AsText() => AsTextWidget;
 		// Clicks count while disabled too.
 		public bool TriggerOnDisabled { get; set; }
 		public static bool EnableViewCulling { get; set; }

@@ -80,6 +80,8 @@ namespace Match.ScreensAndDialogs.Map
 
 		protected internal List<Button> hideGroup => BulletsController.HiddenGroup.Select(b => b.Button).ToList();
 
+		protected internal List<Button> bullets => BulletsController.Bullets.Select(b => b.Button).ToList();
+
 		protected internal Dictionary<int, List<Button>> allBranchBullets => BulletsController.BranchBullets.ToDictionary(x => x.Key, x => x.Value.Select(v => v.Button).ToList());
 
 		protected internal List<Button> currentFadingPartBullets => BulletsController.CurrentFadingPartBullets.Select(b => b.Button).ToList();
@@ -321,6 +323,36 @@ namespace Match.ScreensAndDialogs.Map
 			// A random speed between 0.8x and 1.2x staggers items launched together, so they do
 			// not arrive as one block.
 			anim.AnimationSpeed = Mathf.RandomFloat(0.8f, 1.2f);
+		}
+
+		/// <summary>The layer of a character's bubble group, above the character.</summary>
+		protected enum LayersOrder
+		{
+			CharacterBubbles = 10,
+		}
+
+		public virtual bool UseLayersForCharacterBubbles()
+		{
+			return true;
+		}
+
+		/// <summary>The character's bubble: its "Info" group where it has one, else the whole BubbleGroup.</summary>
+		protected static Widget GetCollectibleBubbleGroup(Widget characterRoot)
+		{
+			var group = characterRoot["BubbleGroup"];
+			return group.TryFind<Widget>("Info") ?? group;
+		}
+
+		/// <summary>Shows the collectible's icon and text on an "Info" bubble; any other bubble is left as it is.</summary>
+		protected void SetupCollectibleBubbleGroup(Widget bubbleGroup, int index, string initialString)
+		{
+			if (bubbleGroup != null && bubbleGroup.Id == "Info")
+			{
+				var icon = new SerializableSprite(city.CollectibleItemIconPath(index));
+				bubbleGroup["Icon"].Sprite = icon;
+				bubbleGroup["IconAdd"].Sprite = icon;
+				bubbleGroup["Text"].Text = initialString;
+			}
 		}
 
 		/// <summary>

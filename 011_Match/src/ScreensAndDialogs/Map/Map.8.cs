@@ -376,6 +376,14 @@ namespace Match.ScreensAndDialogs.Map
 			return offerConfig.OfferedResources;
 		}
 
+		protected Resources CollectibleResourcesOrDefault(int level, Resources defResources)
+		{
+			var cfg = cityConfig.CollectibleByLevel(level);
+			if (cfg == null || cfg.Reward.Total <= 0)
+				return defResources;
+			return cfg.Reward;
+		}
+
 		void ApplyResources(Resources resources, bool save = true)
 		{
 			The.Progress.Gold += resources.Gold;

@@ -53,29 +53,6 @@ namespace Match.ScreensAndDialogs.Map
 				((SanFrancisco)m).CreateSanFranciscoGemOffer8();
 				((SanFrancisco)m).CreateSanFranciscoGemOffer91();
 			}
-
-			public override List<Info> EnumerateEvents(GameProgress progress)
-			{
-				var eventsInfo = base.EnumerateEvents(progress);
-				eventsInfo.AddRange(new[] {
-					new Info {
-						LevelIndex = 87,
-						Completed = progress.AcceptedMapOffers.Contains("SanFranciscoLevel88Present"),
-						HintArea = map.FindSafe("Level88-Spot", "BtnOpenBox")
-					},
-					new Info {
-						LevelIndex = 7,
-						Completed = progress.AcceptedMapOffers.Contains("SanFranciscoGemOffer84"),
-						HintArea = map.FindSafe("Level8-4GemOffer", "Btn")
-					},
-					new Info {
-						LevelIndex = 90,
-						Completed = progress.AcceptedMapOffers.Contains("SanFranciscoGemOffer91"),
-						HintArea = map.FindSafe("Level91-2GemOffer", "Btn")
-					},
-				});
-				return eventsInfo;
-			}
 		}
 
 		public SanFrancisco()
@@ -116,7 +93,7 @@ namespace Match.ScreensAndDialogs.Map
 			diverRoot = map["Level51-Diver"];
 			diverRoot["CharacterBtn"].DraggableClicked(OnDiverClick);
 			diverRoot["BubbleXRed"].DraggableClicked(OnDiverClick);
-			var bubbleGroup = diverRoot.GetCollectibleBubbleGroup();
+			var bubbleGroup = GetCollectibleBubbleGroup(diverRoot);
 			bubbleGroup["Text"].AsText().OverflowMode = TextOverflowMode.Overflow;
 			if (UseLayersForCharacterBubbles())
 				bubbleGroup.Parent.Layer = (int)LayersOrder.CharacterBubbles;
@@ -126,14 +103,14 @@ namespace Match.ScreensAndDialogs.Map
 			var reward = GetDiverReward();
 			// The location only counts while key building 4 is built and the reward is still
 			// unclaimed; the Count check keeps the index in range for cities with fewer buildings.
-			AddCollectibleResourceLocation(diverRoot, reward, () => cityData.KeyBuildings.Count > 4 && cityData.KeyBuildings[4] && !The.Progress.SanFranciscoDiverRewardCollected, ResourceLocationTag.Collectible);
+			AddCollectibleResourceLocation(diverRoot, reward, () => cityData.KeyBuildings.Count > 4 && cityData.KeyBuildings[4] && !The.Progress.SanFranciscoDiverRewardCollected, 51, ResourceLocationTag.Collectible);
 			if (The.Progress.SanFranciscoDiverRewardCollected) {
 				diverStatus = DiverStatus.Done;
 				diverRoot.RunAnimation("Done");
 			} else {
 				SetupCollectibleBubbleGroup(bubbleGroup, 2, "[875]Find some oxygen tanks and I bring the treasure from sea!");
-				diverRoot.SetupCollectibleBubbleRewardGroup(reward, 50);
-				diverRoot.GetCollectibleBubbleGroup().RunAnimation("Progress");
+				SetupCollectibleBubbleRewardGroup(diverRoot, reward, 50);
+				GetCollectibleBubbleGroup(diverRoot).RunAnimation("Progress");
 				diverRoot["Counter"].Text = string.Format("{0} / 10", collectedOxygenTanks);
 				// CounterPrev shows the count before the latest pickup so the bubble can animate
 				// from it; Max(0) keeps it at "0 / 10" when nothing is collected.
@@ -168,7 +145,7 @@ namespace Match.ScreensAndDialogs.Map
 					// Bullet animation waits for AfterLoad, since the bullets are not ready while
 					// collectibles are being created.
 					AfterLoad +=delegate {
-						AnimateBullets(50, true);
+						BulletsController.GetDecorationOfType<Bullets.StoryItemBulletsDecoration>().AnimateBullets(50, true);
 					};
 				}
 			}
@@ -209,10 +186,10 @@ namespace Match.ScreensAndDialogs.Map
 				return false;
 			diverStatus = DiverStatus.Collecting;
 			diverRoot.Visible = true;
-			diverRoot.GetCollectibleBubbleGroup().RunAnimation("Def");
+			GetCollectibleBubbleGroup(diverRoot).RunAnimation("Def");
 			Root.Tasks.Add(ShowDiverTask());
 			CreateDiverGoal();
-			AnimateBullets(50, true);
+			BulletsController.GetDecorationOfType<Bullets.StoryItemBulletsDecoration>().AnimateBullets(50, true);
 			return true;
 		}
 
@@ -258,7 +235,7 @@ namespace Match.ScreensAndDialogs.Map
 				return;
 			diverRoot.Visible = true;
 			diverRoot.RunAnimation("Shown");
-			diverRoot.GetCollectibleBubbleGroup().RunAnimation(diverStatus == DiverStatus.Reward ? "Progress" : "BeforeGet");
+			GetCollectibleBubbleGroup(diverRoot).RunAnimation(diverStatus == DiverStatus.Reward ? "Progress" : "BeforeGet");
 			// The flight starts after the gold reward so the tank visibly leaves the completed
 			// level's bullet.
 			OnAfterGoldReward += () => RunFlyingOxygenTanks(level, () => {
@@ -300,7 +277,7 @@ namespace Match.ScreensAndDialogs.Map
 					OnDiverClick();
 					yield return diverRoot["Bubble"];
 				}
-				diverRoot.GetCollectibleBubbleGroup().RunAnimation(diverStatus == DiverStatus.Reward ? "Done" : "Get");
+				GetCollectibleBubbleGroup(diverRoot).RunAnimation(diverStatus == DiverStatus.Reward ? "Done" : "Get");
 			} else {
 				diverRoot.RunAnimation("TakeGems");
 				// The flag is set before resources are added, so the diver's reward is granted
@@ -363,7 +340,7 @@ namespace Match.ScreensAndDialogs.Map
 			if (btnDummy != null)
 				btnDummy.Draggable = true;
 			var reward = GetHippieReward();
-			AddCollectibleResourceLocation(hippieRoot, reward, () => cityData.KeyBuildings.Count > 1 && cityData.KeyBuildings[1] && !The.Progress.SanFranciscoHippieRewardCollected, ResourceLocationTag.Collectible);
+			AddCollectibleResourceLocation(hippieRoot, reward, () => cityData.KeyBuildings.Count > 1 && cityData.KeyBuildings[1] && !The.Progress.SanFranciscoHippieRewardCollected, 21, ResourceLocationTag.Collectible);
 			if (The.Progress.SanFranciscoHippieRewardCollected) {
 				hippieStatus = HippieStatus.Done;
 				// After unlinking, hippieRoot is null; every later handler is guarded by
@@ -371,9 +348,9 @@ namespace Match.ScreensAndDialogs.Map
 				hippieRoot.Unlink();
 				hippieRoot = null;
 			} else {
-				var btg = hippieRoot.GetCollectibleBubbleGroup();
+				var btg = GetCollectibleBubbleGroup(hippieRoot);
 				SetupCollectibleBubbleGroup(btg, 1, "[877]I can help you find some Green Gems, help me with baloon first.");
-				hippieRoot.SetupCollectibleBubbleRewardGroup(reward, 20);
+				SetupCollectibleBubbleRewardGroup(hippieRoot, reward, 20);
 				btg.RunAnimation("Progress");
 				hippieRoot["Counter"].Text = string.Format("{0} / 10", collectedShards);
 				hippieRoot["CounterPrev"].Text = string.Format("{0} / 10", (collectedShards - 1).Max(0));
@@ -395,7 +372,7 @@ namespace Match.ScreensAndDialogs.Map
 						CreateHippieGoal();
 
 						AfterLoad +=delegate {
-							AnimateBullets(20, true);
+							BulletsController.GetDecorationOfType<Bullets.StoryItemBulletsDecoration>().AnimateBullets(20, true);
 						};
 					} else {
 						hippieStatus = HippieStatus.NotShownYet;
@@ -434,10 +411,10 @@ namespace Match.ScreensAndDialogs.Map
 				return false;
 			hippieStatus = HippieStatus.Collecting;
 			hippieRoot.Visible = true;
-			hippieRoot.GetCollectibleBubbleGroup().RunAnimation("Def");
+			GetCollectibleBubbleGroup(hippieRoot).RunAnimation("Def");
 			Root.Tasks.Add(ShowHippieTask());
 			CreateHippieGoal();
-			AnimateBullets(20, true);
+			BulletsController.GetDecorationOfType<Bullets.StoryItemBulletsDecoration>().AnimateBullets(20, true);
 			return true;
 		}
 
@@ -473,7 +450,7 @@ namespace Match.ScreensAndDialogs.Map
 				return;
 			hippieRoot.Visible = true;
 			hippieRoot.RunAnimation("Shown");
-			hippieRoot.GetCollectibleBubbleGroup().RunAnimation(hippieStatus == HippieStatus.Reward ? "Progress" : "BeforeGet");
+			GetCollectibleBubbleGroup(hippieRoot).RunAnimation(hippieStatus == HippieStatus.Reward ? "Progress" : "BeforeGet");
 			if (hippieStatus == HippieStatus.Reward) {
 				hippieRoot["AirBalloon"].RunAnimation("Def");
 				hippieRoot["LightHouseBeam"].RunAnimation("Off");
@@ -514,9 +491,9 @@ namespace Match.ScreensAndDialogs.Map
 				OnHippieClick();
 				yield return hippieRoot["Bubble"];
 			}
-			hippieRoot.GetCollectibleBubbleGroup().RunAnimation(hippieStatus == HippieStatus.Reward ? "Done" : "Get");
+			GetCollectibleBubbleGroup(hippieRoot).RunAnimation(hippieStatus == HippieStatus.Reward ? "Done" : "Get");
 			if (hippieStatus == HippieStatus.Reward) {
-				yield return hippieRoot.GetCollectibleBubbleGroup();
+				yield return GetCollectibleBubbleGroup(hippieRoot);
 				yield return 0.6f;
 				hippieRoot.RunAnimation("Hide");
 				if (hippieBubbleVisible)
@@ -599,7 +576,7 @@ namespace Match.ScreensAndDialogs.Map
 			OnBeforeGoldReward += PaintBuilding_OnKeyTierCompleted;
 			OnAfterKeyBuildingContructed += PaintBuilding_OnKeyBuildingConstructed;
 			CustomKeyBuildingClick += PaintBuilding_CustomKBClick;
-			paintBuilder.SetupCollectibleBubbleRewardGroup(GetPaintBuildingReward(), 0);
+			SetupCollectibleBubbleRewardGroup(paintBuilder, GetPaintBuildingReward(), 0);
 			// The painted building graphic is visible only once key building 0 is built.
 			buildingGraphic.Visible = cityData.KeyBuildings.Count > 0 && cityData.KeyBuildings[0];
 			paintBuilder["CharacterBtn"].DraggableClicked(PaintBuildingCharacterClick);
@@ -615,7 +592,7 @@ namespace Match.ScreensAndDialogs.Map
 					paintBuilderJustIntrodiced = false;
 				}
 			});
-			var bubbleGroup = paintBuilder.GetCollectibleBubbleGroup();
+			var bubbleGroup = GetCollectibleBubbleGroup(paintBuilder);
 			bubbleGroup["Text"].AsText().OverflowMode = TextOverflowMode.Overflow;
 			SetupCollectibleBubbleGroup(bubbleGroup, 0, "[874]We definetly would need cans of paint for next building.");
 			if (UseLayersForCharacterBubbles())
@@ -633,7 +610,7 @@ namespace Match.ScreensAndDialogs.Map
 				paintBuilder.RunAnimation("Shown");
 				CreatePaintBuildingGoal();
 				AfterLoad +=delegate{
-					AnimateBullets(0, true);
+					BulletsController.GetDecorationOfType<Bullets.StoryItemBulletsDecoration>().AnimateBullets(0, true);
 				};
 			}
 		}
@@ -716,7 +693,7 @@ namespace Match.ScreensAndDialogs.Map
 				// The non-short-circuit | evaluates both operands; the result is the same as ||.
 				if (collectedPaintCans == 0 | afterKeyBuilding)
 					animationName = "Def";
-				paintBuilder.GetCollectibleBubbleGroup().RunAnimation(animationName);
+				GetCollectibleBubbleGroup(paintBuilder).RunAnimation(animationName);
 				paintBuilder["Bubble"].RunAnimation("Show");
 			} else
 				paintBuilder["Bubble"].RunAnimation("Hide");
@@ -750,7 +727,7 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			// Paint cans count only for key tiers of levels 0..9; level is not checked against a
 			// lower bound, so negative values also pass.
-			if (paintBuildingStatus == PaintBuildingStatus.NotShownYet)
+			if (paintBuildingStatus == PaintBuildingStatus.NonExistent)
 				return;
 			if (!completedKeyTier)
 				return;
@@ -758,7 +735,7 @@ namespace Match.ScreensAndDialogs.Map
 				return;
 			dialog.SetTierReward("PaintBank");
 			paintBuilder.RunAnimation("Shown");
-			paintBuilder.GetCollectibleBubbleGroup().RunAnimation(paintBuildingStatus == PaintBuildingStatus.Done ? "Progress" : "BeforeGet");
+			GetCollectibleBubbleGroup(paintBuilder).RunAnimation(paintBuildingStatus == PaintBuildingStatus.Done ? "Progress" : "BeforeGet");
 			OnAfterGoldReward += () => RunFlyingPaintCan(level, () => {
 					Root.Tasks.Add(PaintBuildingAfterFlyingCan());
 			});
@@ -787,7 +764,7 @@ namespace Match.ScreensAndDialogs.Map
 			if (!paintBuildingBubbleVisible)
 				TogglePaintBuildingBubble(true);
 			Camera.UnlockDragging();
-			AnimateBullets(0, true);
+			BulletsController.GetDecorationOfType<Bullets.StoryItemBulletsDecoration>().AnimateBullets(0, true);
 		}
 
 		private void RunFlyingPaintCan(int level, Action stopHandler)
@@ -818,7 +795,7 @@ namespace Match.ScreensAndDialogs.Map
 					TogglePaintBuildingBubble();
 					yield return paintBuilder["Bubble"];
 				}
-				paintBuilder.GetCollectibleBubbleGroup().RunAnimation("Get");
+				GetCollectibleBubbleGroup(paintBuilder).RunAnimation("Get");
 			} else {
 				bool paintBuilding = cityData.KeyBuildings.Count > 0 && cityData.KeyBuildings[0];
 				if (paintBuilding)
@@ -880,9 +857,9 @@ namespace Match.ScreensAndDialogs.Map
 			pipeBuilder = map["Level101-Pipes"];
 			pipeBuilder["CharacterBtn"].DraggableClicked(PipesCharacterClick);
 			pipeBuilder["BubbleXRed"].DraggableClicked(TogglePipeBuildingBubble);
-			var bubbleGroup = pipeBuilder.GetCollectibleBubbleGroup();
+			var bubbleGroup = GetCollectibleBubbleGroup(pipeBuilder);
 			bubbleGroup["Text"].AsText().OverflowMode = TextOverflowMode.Overflow;
-			pipeBuilder.SetupCollectibleBubbleRewardGroup(GetPipesReward(), 100);
+			SetupCollectibleBubbleRewardGroup(pipeBuilder, GetPipesReward(), 100);
 			SetupCollectibleBubbleGroup(bubbleGroup, 4, "[873]We can't build next building without pipes. Lets find some!");
 			var btnDummy = pipeBuilder.TryFind<Button>("BtnDummy");
 			if (btnDummy != null)
@@ -910,7 +887,7 @@ namespace Match.ScreensAndDialogs.Map
 					pipeBuilder.RunAnimation("Shown");
 					CreatePipeBuildingGoal();
 					AfterLoad +=delegate {
-						AnimateBullets(100, true);
+						BulletsController.GetDecorationOfType<Bullets.StoryItemBulletsDecoration>().AnimateBullets(100, true);
 					};
 				}
 			}
@@ -966,7 +943,7 @@ namespace Match.ScreensAndDialogs.Map
 				string animationName = "Progress" ;
 				if (collectedPipes == 0 | afterKeyBuilding)
 					animationName = "Def";
-				pipeBuilder.GetCollectibleBubbleGroup().RunAnimation(animationName);
+				GetCollectibleBubbleGroup(pipeBuilder).RunAnimation(animationName);
 				pipeBuilder["Bubble"].RunAnimation("Show");
 			} else
 				pipeBuilder["Bubble"].RunAnimation("Hide");
@@ -1011,7 +988,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		private void PipeBuilding_OnKeyTierCompleted(int level, int subLevel, int goldBunch, bool completedKeyTier, ClaimRewards dialog)
 		{
-			if (pipeBuildingStatus == PipeBuildingStatus.NotShownYet)
+			if (pipeBuildingStatus == PipeBuildingStatus.NonExistent)
 				return;
 			if (!completedKeyTier)
 				return;
@@ -1019,7 +996,7 @@ namespace Match.ScreensAndDialogs.Map
 				return;
 			dialog.SetTierReward("Pipe");
 			pipeBuilder.RunAnimation("Shown");
-			pipeBuilder.GetCollectibleBubbleGroup().RunAnimation(pipeBuildingStatus == PipeBuildingStatus.Done ? "Progress" : "BeforeGet");
+			GetCollectibleBubbleGroup(pipeBuilder).RunAnimation(pipeBuildingStatus == PipeBuildingStatus.Done ? "Progress" : "BeforeGet");
 			OnAfterGoldReward += () => RunFlyingPipe(level, () => {
 					Root.Tasks.Add(PipeBuildingAfterFlyingPipe());
 			});
@@ -1040,7 +1017,7 @@ namespace Match.ScreensAndDialogs.Map
 			Camera.UnlockDragging();
 			if (!pipeBuildingBubbleVisible)
 				TogglePipeBuildingBubble(true);
-			AnimateBullets(100, true);
+			BulletsController.GetDecorationOfType<Bullets.StoryItemBulletsDecoration>().AnimateBullets(100, true);
 		}
 
 		private void RunFlyingPipe(int level, Action stopHandler)
@@ -1071,7 +1048,7 @@ namespace Match.ScreensAndDialogs.Map
 					TogglePipeBuildingBubble();
 					yield return pipeBuilder["Bubble"];
 				}
-				pipeBuilder.GetCollectibleBubbleGroup().RunAnimation("Get");
+				GetCollectibleBubbleGroup(pipeBuilder).RunAnimation("Get");
 			} else {
 				bool paintBuilding = cityData.KeyBuildings.Count > 10 && cityData.KeyBuildings[10];
 				if (paintBuilding) {
@@ -1145,9 +1122,9 @@ namespace Match.ScreensAndDialogs.Map
 				touristRoot.RunAnimation("Done");
 			} else {
 				var reward = GetTouristReward();
-				var bubbleGroup = touristRoot.GetCollectibleBubbleGroup();
+				var bubbleGroup = GetCollectibleBubbleGroup(touristRoot);
 				SetupCollectibleBubbleGroup(bubbleGroup, 3, "[876]Help me, I'm tourist and I'm stuck in the cell");
-				touristRoot.SetupCollectibleBubbleRewardGroup(reward, 70);
+				SetupCollectibleBubbleRewardGroup(touristRoot, reward, 70);
 				bubbleGroup.RunAnimation("Progress");
 				touristRoot["Counter"].Text = string.Format("{0} / 10", collectedKeys);
 				touristRoot["CounterPrev"].Text = string.Format("{0} / 10", (collectedKeys - 1).Max(0));
@@ -1166,7 +1143,7 @@ namespace Match.ScreensAndDialogs.Map
 						CreateTouristGoal();
 
 						AfterLoad +=delegate {
-							AnimateBullets(70, true);
+							BulletsController.GetDecorationOfType<Bullets.StoryItemBulletsDecoration>().AnimateBullets(70, true);
 						};
 					} else {
 						touristStatus = TouristStatus.NotShownYet;
@@ -1203,10 +1180,10 @@ namespace Match.ScreensAndDialogs.Map
 				return false;
 			touristStatus = TouristStatus.Collecting;
 			touristRoot.Visible = true;
-			touristRoot.GetCollectibleBubbleGroup().RunAnimation("Def");
+			GetCollectibleBubbleGroup(touristRoot).RunAnimation("Def");
 			Root.Tasks.Add(ShowTouristTask());
 			CreateTouristGoal();
-			AnimateBullets(70, true);
+			BulletsController.GetDecorationOfType<Bullets.StoryItemBulletsDecoration>().AnimateBullets(70, true);
 			return true;
 		}
 
@@ -1242,7 +1219,7 @@ namespace Match.ScreensAndDialogs.Map
 				return;
 			touristRoot.Visible = true;
 			touristRoot.RunAnimation("Shown");
-			touristRoot.GetCollectibleBubbleGroup().RunAnimation(touristStatus == TouristStatus.Reward ? "Progress" : "BeforeGet");
+			GetCollectibleBubbleGroup(touristRoot).RunAnimation(touristStatus == TouristStatus.Reward ? "Progress" : "BeforeGet");
 			OnAfterGoldReward += () => RunFlyingKeys(level, () => {
 					Root.Tasks.Add(TouristAfterFlyingKeys());
 			});
@@ -1278,7 +1255,7 @@ namespace Match.ScreensAndDialogs.Map
 					OnTouristClick();
 					yield return touristRoot["Bubble"];
 				}
-				touristRoot.GetCollectibleBubbleGroup().RunAnimation(touristStatus == TouristStatus.Reward ? "Done" : "Get");
+				GetCollectibleBubbleGroup(touristRoot).RunAnimation(touristStatus == TouristStatus.Reward ? "Done" : "Get");
 			} else {
 				touristRoot.RunAnimation("Open");
 				The.Progress.SanFranciscoTouristRewardCollected = true;
@@ -1324,7 +1301,7 @@ namespace Match.ScreensAndDialogs.Map
 			AddBoxResourceLocation(88, "SanFranciscoLevel88Present", spot, gift);
 			if (The.Progress.AcceptedMapOffers.Contains(id)) {
 				spot.RunAnimation("Done");
-				AttachViewCuller(spot, 150f);
+				MapViewCullerHelper.AttachViewCuller(spot, 150f);
 				ani.Unlink();
 			} else if (cityData.IsLevelCompleted(87, 2)) {
 				ani["BtnOpenBox"].Clicked = delegate {
@@ -1341,7 +1318,7 @@ namespace Match.ScreensAndDialogs.Map
 							RefreshPassportGoals();
 							Root.Tasks.Add(Toolbox.Timer(3f, delegate {
 									spot.RunAnimation("Check");
-									AttachViewCuller(spot, 150f);
+									MapViewCullerHelper.AttachViewCuller(spot, 150f);
 							}));
 						}
 					};
@@ -1360,7 +1337,7 @@ namespace Match.ScreensAndDialogs.Map
 				}
 			} else {
 				spot.RunAnimation("Unwatched");
-				AttachViewCuller(spot, 150f);
+				MapViewCullerHelper.AttachViewCuller(spot, 150f);
 				ani.Unlink();
 			}
 		}
@@ -1375,7 +1352,7 @@ namespace Match.ScreensAndDialogs.Map
 			string offerId = "SanFranciscoGemOffer84";
 			var techPrice = RequiresResources(8, Resources.TechUnit * The.Config.SFGemGuy8WantsTech);
 			offerRoot["Price"].Text = techPrice.Tech.Localize();
-			AttachViewCuller(offerRoot, 800f);
+			MapViewCullerHelper.AttachViewCuller(offerRoot, 800f);
 			if (The.Progress.AcceptedMapOffers.Contains(offerId)) {
 				offerRoot.RunAnimation("Done");
 			} else {
@@ -1414,7 +1391,7 @@ namespace Match.ScreensAndDialogs.Map
 								// is taken.
 								offerRoot["Btn"].Clicked = null;
 								Kontagent.FireEvent("8", 1, 1, "story", city.KontagentName(), "offer_collected", new Tuple<int, int, int, int>(cityData.ArtResources, cityData.TechResources, cityData.ScienceResources, cityData.Resources.GreenGem));
-								DataTracking.FireEventResourceTransaction(0, 0, cost.Tech, 0, 0, 0, 0, 1, 0, 0, 0, 0, "spot", city);
+								DataTracking.FireEventResourceTransaction(0, 0, cost.Tech, 0, 0, 0, 0, 1, 0, 0, 0, 0, _purchase_reason: "spot", _purchase_location_city: city);
 							} else {
 								Resources deficit = new Resources(0, cost.Tech - The.Progress.SanFranciscoData.TechResources, 0, 0);
 								HandleLackOfResources(deficit, "map_offer");
@@ -1455,7 +1432,7 @@ namespace Match.ScreensAndDialogs.Map
 			string offerId = "SanFranciscoGemOffer91";
 			var artPrice = RequiresResources(91, Resources.ArtUnit * The.Config.SFGemsHippie91WantsArt);
 			offerRoot["Price"].Text = artPrice.Art.Localize();
-			AttachViewCuller(offerRoot, 800f);
+			MapViewCullerHelper.AttachViewCuller(offerRoot, 800f);
 			if (The.Progress.AcceptedMapOffers.Contains(offerId)) {
 				offerRoot.RunAnimation("Done");
 			} else {
@@ -1490,7 +1467,7 @@ namespace Match.ScreensAndDialogs.Map
 								Root.Tasks.Add(Toolbox.Timer(2f, () => offerRoot.RunAnimation("Hide")));
 								offerRoot["Btn"].Clicked = null;
 								Kontagent.FireEvent("91", 1, 1, "story", city.KontagentName(), "offer_collected", new Tuple<int, int, int, int>(cityData.ArtResources, cityData.TechResources, cityData.ScienceResources, cityData.Resources.GreenGem));
-								DataTracking.FireEventResourceTransaction(0, 0, cost.Art, 0, 0, 0, 0, 2, 0, 0, 0, 0, "spot", city);
+								DataTracking.FireEventResourceTransaction(0, 0, cost.Art, 0, 0, 0, 0, 2, 0, 0, 0, 0, _purchase_reason: "spot", _purchase_location_city: city);
 							} else {
 								// Art goes in the fourth constructor slot here, while tech went in
 								// the second for the level 8 offer.
