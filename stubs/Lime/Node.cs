@@ -89,9 +89,12 @@ namespace Lime
 			}
 		}
 
-		// A widget made for an Id: a RichText (a SimpleText too) where the Id names a text, a Button where it names a button
-		// or a check box, else a Frame that takes a text too, so that the callers' casts hold.
-		static Widget MadeWidget(string id) => id.EndsWith("Text") ? new RichText() : IsButtonId(id) ? new Button() : new MadeFrame();
+		// A widget made for an Id: a RichText (a SimpleText too) where the Id names a text ("Text", "Text1"), a Button where it
+		// names a button or a check box, a Slider where it names one, else a Frame that takes a text too, so that the callers'
+		// casts hold. A made text is empty, as a scene's text is (never null).
+		static Widget MadeWidget(string id) => id.TrimEnd("0123456789".ToCharArray()).EndsWith("Text") ? new RichText { Text = "" } :
+			IsButtonId(id) ? new Button() :
+			id.EndsWith("Slider") ? new Slider() : new MadeFrame { Text = "" };
 
 		/// <summary>
 		/// Searches the descendants by Id; a name that isn't there makes a node of the asked type on first lookup (for
@@ -284,6 +287,8 @@ namespace Lime
 			["Shell/NeedDownloadLanguagePackAtStartUp"] = new[] { ("Size", "Lime.SimpleText") },
 			["Testing/flow_tests"] = new[] { ("Text", "Lime.RichText") },
 			["Shell/Cheats/RainbowDash"] = new[] { ("Switch", "Lime.Button") },
+			["Shell/OptionsNEW"] = new[] { ("BtnFBGroup", "Lime.Frame") },
+			["Shell/Credits"] = new[] { ("CreditsSGF", "Lime.RichText"), ("CreditsBFG", "Lime.RichText") },
 			["Shell/Tutorial.Top.scene"] = new[] { ("BtnBack", "Lime.Button") },
 			["Shell/Tutorial.Center.scene"] = new[] { ("BtnBack", "Lime.Button") },
 			["Shell/Tutorial.Bottom.scene"] = new[] { ("BtnBack", "Lime.Button") },

@@ -335,9 +335,25 @@ namespace Lime
 		}
 	}
 
+	// A drag that starts over the slider sets its value from the mouse's place along it; the release ends the drag.
 	public class Slider : Widget
 	{
+		bool dragging;
+
 		public event Action DragEnded;
+
+		public override void Update(float delta)
+		{
+			dragging |= Input.WasMousePressed() && IsMouseOver();
+			if (dragging) {
+				Value = Mathf.Clamp(RangeMin + LocalMousePosition().X / Width * (RangeMax - RangeMin), RangeMin, RangeMax);
+				if (!Input.IsMousePressed()) {
+					dragging = false;
+					DragEnded?.Invoke();
+				}
+			}
+			base.Update(delta);
+		}
 
 		public float Value { get; set; }
 		public float RangeMin { get; set; }
