@@ -46,10 +46,20 @@ namespace CyvaRio
 		// The sign-in SDK is ready at once, with nobody signed in.
 		public static bool IsRaveInitialized => true;
 		public static bool FacebookClassicLoginModeEnabled => false;
-		public static void SetDelegate (bfgRaveDelegate @delegate) => NativeSdk.Call ();
+		static bfgRaveDelegate raveDelegate;
+		public static void SetDelegate (bfgRaveDelegate @delegate)
+		{
+			NativeSdk.Call ();
+			raveDelegate = @delegate;
+		}
 		public static void ListenForRaveReady (bfgRaveReadyCompletionBlock completion) => completion (null, null);
 		public static void SetupLoginStatusCallbackWithExternalCallback (RaveLoginStatusCallback externalCallback) => NativeSdk.Call ();
-		public static void PresentSignIn () => NativeSdk.Call ();
+		// Nobody signs in here: the sign-in is cancelled at once.
+		public static void PresentSignIn ()
+		{
+			NativeSdk.Call ();
+			raveDelegate?.BfgRaveSignInCancelled ();
+		}
 		public static void PresentProfile () => NativeSdk.Call ();
 		public static void SetFacebookReadPermissions (string permissions) => NativeSdk.Call ();
 		public static void EnableFBClassicLoginMode (bool isEnabled) => NativeSdk.Call ();

@@ -40,5 +40,13 @@ namespace Match.Tests
 			Assert.Equal(1, runs.Reloaded.MusicVolume, 3);
 			Assert.True(runs.Reloaded.DisableVoiceovers);
 		}
+
+		// Options' sign-in button asks the sign-in SDK, which cancels: Options still shows the social group signed out.
+		[Fact]
+		public void SignInFromOptionsIsCancelledAndTheGameStaysSignedOut()
+		{
+			Assert.Matches(@"\[Options\]: Click BtnFacebookLogin\n.*\n\[Trace\] \[SocialManager.LoginPlacement\]: Options \(\)", runs.Log);
+			Assert.Contains("after login: OptionsNEW, Disconnected", runs.Log);
+		}
 	}
 }
