@@ -63,7 +63,12 @@ namespace CyvaRio
 		public static void PresentProfile () => NativeSdk.Call ();
 		public static void SetFacebookReadPermissions (string permissions) => NativeSdk.Call ();
 		public static void EnableFBClassicLoginMode (bool isEnabled) => NativeSdk.Call ();
-		public static void RequestAccountDeletion () => NativeSdk.Call ();
+		// Nobody is signed in, so no account waits on the SDK's side: the request succeeds at once.
+		public static void RequestAccountDeletion ()
+		{
+			NativeSdk.Call ();
+			NSNotificationCenter.DefaultCenter.PostNotificationName ("BFG_RAVE_ACCOUNT_DELETION_REQUEST_SUCCEEDED", null);
+		}
 	}
 
 	public class bfgPurchaseObject : NSObject

@@ -193,11 +193,27 @@ namespace Foundation
 		public NSDictionary UserInfo { get; }
 	}
 
-	// Nothing posts notifications here: observers are kept but never called.
+	// Observers are kept; only a stand-in posts here (the system posts nothing), calling the observers of the name.
 	public class NSNotificationCenter : NSObject
 	{
+		readonly List<(string, Action<NSNotification>)> observers = new List<(string, Action<NSNotification>)> ();
 		public static NSNotificationCenter DefaultCenter { get; } = new NSNotificationCenter ();
-		public NSObject AddObserver (NSString aName, Action<NSNotification> notify) => new NSObject ();
+
+		public NSObject AddObserver (NSString aName, Action<NSNotification> notify)
+		{
+			observers.Add ((aName, notify));
+			return new NSObject ();
+		}
+
+		public void PostNotificationName (string aName, NSObject anObject)
+		{
+			foreach (var (name, notify) in observers.ToList ()) {
+				if (name == aName) {
+					notify (new NSNotification ());
+				}
+			}
+		}
+
 		public void RemoveObserver (NSObject observer) { }
 	}
 

@@ -5,22 +5,26 @@ using Xunit;
 namespace Match.Tests
 {
 	/// <summary>
-	/// QA starts on one HOME: the first runs options_globe.txt (Options from the globe), the second starts with its save,
-	/// which is read after it as the game wrote it (its own serializer).
+	/// Four QA starts on one HOME: the first runs options_globe.txt (Options from the globe); the second starts with its
+	/// save; the third deletes the account (options_delete.txt); the fourth starts after it. The save is read after the
+	/// second and the third as the game wrote it (its own serializer).
 	/// </summary>
 	public class OptionsGlobeRuns
 	{
-		public readonly string Log;
-		public readonly ApplicationData Reloaded;
+		public readonly string Log, Deletion, AfterDeletion;
+		public readonly ApplicationData Reloaded, Wiped;
 
 		public OptionsGlobeRuns()
 		{
 			var home = Directory.CreateTempSubdirectory("match-options").FullName;
 			var save = Path.Combine(home, ".local", "share", "Match", "Documents", "AppData");
+			LegacySerialization.Serializer = new Serializer();
 			Log = QaStartTests.Run("--frames 900 --testscript:options_globe.txt --TestLocal --DisableIntroAndTutorials", home);
 			QaStartTests.Run("--frames 400 --DisableIntroAndTutorials", home);
-			LegacySerialization.Serializer = new Serializer();
 			Reloaded = LegacySerialization.ReadObjectFromFile<ApplicationData>(save);
+			Deletion = QaStartTests.Run("--frames 900 --testscript:options_delete.txt --TestLocal --DisableIntroAndTutorials", home);
+			Wiped = LegacySerialization.ReadObjectFromFile<ApplicationData>(save);
+			AfterDeletion = QaStartTests.Run("--frames 400 --DisableIntroAndTutorials", home);
 		}
 	}
 
@@ -47,6 +51,19 @@ namespace Match.Tests
 		{
 			Assert.Matches(@"\[Options\]: Click BtnFacebookLogin\n.*\n\[Trace\] \[SocialManager.LoginPlacement\]: Options \(\)", runs.Log);
 			Assert.Contains("after login: OptionsNEW, Disconnected", runs.Log);
+		}
+
+		// Options' delete my account button, confirmed twice: the SDK's deletion succeeds, the game server's (a webhook)
+		// is unreachable and kept; the local save is wiped (the options set before are gone) and the next start retries it.
+		[Fact]
+		public void DeleteAccountWipesTheSaveAndRetriesTheServerDeletionAtTheNextStart()
+		{
+			Assert.Contains("confirm: AccountDeletionConfirmationSecond", runs.Deletion);
+			Assert.Contains("OnRaveAccountDeletionRequestSucceeded Logging Out", runs.Deletion);
+			Assert.Contains("[DeleteAccount] Account deletion raveId:, status: False", runs.Deletion);
+			Assert.Contains("deleted: DeletionProcessed", runs.Deletion);
+			Assert.False(runs.Wiped.DisableVoiceovers);
+			Assert.Contains("[DeleteAccount] Account deletion raveId:, status: False", runs.AfterDeletion);
 		}
 	}
 }
