@@ -53,6 +53,17 @@ namespace Match.Tests
 			Assert.Contains("after login: OptionsNEW, Disconnected", runs.Log);
 		}
 
+		// Options' support, terms, privacy and help buttons call the publisher SDK's pages while Options stays up; Credits
+		// shows and its OK brings Options back; the HQ button shows the game's help.
+		[Fact]
+		public void SupportLegalHelpAndCreditsAreReachedFromOptions()
+		{
+			Assert.Contains("sdk buttons: OptionsNEW", runs.Log);
+			Assert.Contains("credits: Credits", runs.Log);
+			Assert.Contains("after credits: OptionsNEW", runs.Log);
+			Assert.Contains("hq: Help", runs.Log);
+		}
+
 		// Options' delete my account button, confirmed twice: the SDK's deletion succeeds, the game server's (a webhook)
 		// is unreachable and kept; the local save is wiped (the options set before are gone) and the next start retries it.
 		[Fact]
