@@ -293,6 +293,12 @@ namespace Lime
 			["Shell/UiScenes/Shop/CoinsFrame/SlotLifeLifter"] = ShopSlot,
 			["Shell/UiScenes/Shop/CoinsFrame/SlotCoins"] = ShopSlot,
 			["Shell/UiScenes/Shop/VouchersFrame/SlotVouchers"] = ShopSlot,
+			["Shell/UiScenes/Shop/UpgradesFrame/Booster"] = ShopSlot
+				.Append(("Slot/Ico/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
+			["Shell/UiScenes/Shop/UpgradesFrame/BoosterPack"] = ShopSlot,
+			["Shell/UiScenes/Shop/UpgradesFrame/SlotExtraLives"] = ShopSlot,
+			["Shell/UiScenes/Shop/CoinsFrame/SlotWatchVideo"] = ShopSlot,
+			["Shell/Shop"] = new[] { ("RewardFlying/Reward/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.

@@ -7,7 +7,7 @@ namespace Match.Tests
 	/// </summary>
 	public class ShopRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 900 --testscript:shop_globe.txt --TestLocal --DisableIntroAndTutorials");
+		public readonly string Log = QaStartTests.Run("--frames 1200 --testscript:shop_globe.txt --TestLocal --DisableIntroAndTutorials");
 	}
 
 	public class ShopTests : IClassFixture<ShopRun>
@@ -17,6 +17,19 @@ namespace Match.Tests
 		public ShopTests(ShopRun run)
 		{
 			log = run.Log;
+		}
+
+		// The globe's store button opens the shop with its coins and upgrades pages' products; a booster bought there
+		// with gold is granted (the game's analytics log) and its price taken from the profile's gold.
+		[Fact]
+		public void StoreFromTheGlobeSellsABoosterForGold()
+		{
+			Assert.Contains("Shell/UiScenes/Shop/CoinsFrame/SlotCoins", log);
+			Assert.Contains("Dequeue event 'PageChangeRequest : Match.Shop.UpgradesPage'", log);
+			Assert.Contains("booster: BoosterDescriptionPlus", log);
+			Assert.Contains("Analytics event collect 3 0 economy/lightning/buy_powerups", log);
+			Assert.Contains("gold before: 500", log);
+			Assert.Contains("gold after: 400", log);
 		}
 
 		// The globe's travel vouchers button opens the shop on its vouchers page; a voucher pack bought with real money

@@ -13,6 +13,5 @@ namespace Match.Components
 		Art,
 		Tickets,
 		Pearls,
-		Booster,
 	}
 }

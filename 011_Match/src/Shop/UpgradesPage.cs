@@ -16,7 +16,7 @@ namespace Match.Shop
 	{
 		public override ShopPages PageType => ShopPages.Upgrades;
 		
-		public override IEnumerable<Components.ResourceType> ResourceTypes => new[] { Components.ResourceType.Booster };
+		public override IEnumerable<Components.ResourceType> ResourceTypes => new[] { Components.ResourceType.Coins };
 
 		public UpgradesPage(ShopDialog shop, EventQueue eventQueue) : base(shop, eventQueue) { }
 
