@@ -295,9 +295,7 @@ namespace Lime
 			["Shell/UiScenes/Shop/VouchersFrame/SlotVouchers"] = ShopSlot,
 			["Shell/UiScenes/Shop/UpgradesFrame/Booster"] = ShopSlot
 				.Append(("Slot/Ico/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
-			["Shell/UiScenes/Shop/UpgradesFrame/BoosterPack"] = ShopSlot,
-			["Shell/UiScenes/Shop/UpgradesFrame/SlotExtraLives"] = ShopSlot,
-			["Shell/UiScenes/Shop/CoinsFrame/SlotWatchVideo"] = ShopSlot,
+			["Shell/UiScenes/Shop/CoinsFrame/SlotCoinsCompact"] = ShopSlot,
 			["Shell/Shop"] = new[] { ("RewardFlying/Reward/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 		};
 

@@ -7,7 +7,7 @@ namespace Match.Tests
 	/// </summary>
 	public class ShopRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 1200 --testscript:shop_globe.txt --TestLocal --DisableIntroAndTutorials");
+		public readonly string Log = QaStartTests.Run("--frames 1800 --testscript:shop_globe.txt --TestLocal --DisableIntroAndTutorials");
 	}
 
 	public class ShopTests : IClassFixture<ShopRun>
@@ -30,6 +30,17 @@ namespace Match.Tests
 			Assert.Contains("Analytics event collect 3 0 economy/lightning/buy_powerups", log);
 			Assert.Contains("gold before: 500", log);
 			Assert.Contains("gold after: 400", log);
+		}
+
+		// A booster that costs more gold than the profile holds brings up the compact coins shop; a coin pack bought
+		// there with real money ends in the game's no-network dialog, as the store gives no price: no gold is added.
+		[Fact]
+		public void NotEnoughGoldOpensTheCompactShopWhosePurchaseEndsUnpaid()
+		{
+			Assert.Contains("not enough gold: CompactShop", log);
+			Assert.Contains("Dequeue event 'SlotClicked`1 : Match.Shop.Coins.CompactCoinsPackSlot'", log);
+			Assert.Contains("after coins purchase: NoNetwork", log);
+			Assert.Contains("gold after coins purchase: 400", log);
 		}
 
 		// The globe's travel vouchers button opens the shop on its vouchers page; a voucher pack bought with real money
