@@ -89,9 +89,9 @@ namespace Lime
 			}
 		}
 
-		// A widget made for an Id: a RichText (a SimpleText too) where the Id names a text, a Button where it names a button
-		// or a check box, else a Frame that takes a text too, so that the callers' casts hold.
-		static Widget MadeWidget(string id) => id.EndsWith("Text") ? new RichText() : IsButtonId(id) ? new Button() : new MadeFrame();
+		// A widget made for an Id: a RichText (a SimpleText too) where the Id names a text (a number may follow), a Button where
+		// it names a button or a check box, else a Frame that takes a text too, so that the callers' casts hold.
+		static Widget MadeWidget(string id) => id.TrimEnd("0123456789".ToCharArray()).EndsWith("Text") ? new RichText() : IsButtonId(id) ? new Button() : new MadeFrame();
 
 		/// <summary>
 		/// Searches the descendants by Id; a name that isn't there makes a node of the asked type on first lookup (for
@@ -296,6 +296,8 @@ namespace Lime
 			["Shell/UiScenes/Shop/UpgradesFrame/Booster"] = ShopSlot
 				.Append(("Slot/Ico/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
 			["Shell/UiScenes/Shop/CoinsFrame/SlotCoinsCompact"] = ShopSlot,
+			["Shell/OptionsNEW"] = new[] { ("Version", "Lime.SimpleText"), ("@Music_Slider", "Lime.Slider"), ("@Sound_Slider", "Lime.Slider"),
+				("@Voice_Slider", "Lime.Slider") },
 			["Shell/Shop"] = new[] { ("RewardFlying/Reward/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 		};
 

@@ -236,6 +236,9 @@ namespace Lime
 		public void Invalidate() { }
 
 		public Rectangle MeasureText() => new Rectangle();
+
+		// A text starts empty, as the engine's does.
+		public SimpleText() { Text = ""; }
 	}
 
 	// Here a simple text that its styles would lay out, so that a text made for a lookup fits a cast to either.

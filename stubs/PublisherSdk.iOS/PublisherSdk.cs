@@ -116,7 +116,12 @@ namespace CyvaRio
 		public static NSDictionary ProductInformation (string productId) => NativeSdk.Call<NSDictionary> (null);
 		public static bool CanStartPurchase (string productId) => NativeSdk.Call (false);
 		public static void StartPurchase (string productId) => NativeSdk.Call ();
-		public static void RestorePurchases () => NativeSdk.Call ();
+		// Nothing was bought: the store's restore finishes with nothing restored.
+		public static void RestorePurchases ()
+		{
+			NativeSdk.Call ();
+			NSNotificationCenter.DefaultCenter.PostNotificationName ("NOTIFICATION_RESTORE_SUCCEEDED", null);
+		}
 	}
 }
 

@@ -193,12 +193,24 @@ namespace Foundation
 		public NSDictionary UserInfo { get; }
 	}
 
-	// Nothing posts notifications here: observers are kept but never called.
+	// Observers are kept by name; a notification that an SDK stand-in posts as its answer calls them at once.
 	public class NSNotificationCenter : NSObject
 	{
 		public static NSNotificationCenter DefaultCenter { get; } = new NSNotificationCenter ();
-		public NSObject AddObserver (NSString aName, Action<NSNotification> notify) => new NSObject ();
-		public void RemoveObserver (NSObject observer) { }
+		readonly System.Collections.Generic.List<(string Name, NSObject Observer, Action<NSNotification> Notify)> observers = new ();
+		public NSObject AddObserver (NSString aName, Action<NSNotification> notify)
+		{
+			var observer = new NSObject ();
+			observers.Add ((aName.ToString (), observer, notify));
+			return observer;
+		}
+		public void RemoveObserver (NSObject observer) => observers.RemoveAll (o => o.Observer == observer);
+		public void PostNotificationName (string aName, NSObject anObject)
+		{
+			foreach (var o in observers.ToArray ())
+				if (o.Name == aName)
+					o.Notify (new NSNotification ());
+		}
 	}
 
 	public class NSFileManager : NSObject

@@ -7,7 +7,7 @@ namespace Match.Tests
 	/// </summary>
 	public class ShopRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 1800 --testscript:shop_globe.txt --TestLocal --DisableIntroAndTutorials");
+		public readonly string Log = QaStartTests.Run("--frames 2200 --testscript:shop_globe.txt --TestLocal --DisableIntroAndTutorials");
 	}
 
 	public class ShopTests : IClassFixture<ShopRun>
@@ -52,6 +52,16 @@ namespace Match.Tests
 			Assert.Contains("shop: Shop", log);
 			Assert.Contains("Dequeue event 'SlotClicked`1 : Match.Shop.Vouchers.VouchersSlot'", log);
 			Assert.Contains("after purchase: NoNetwork", log);
+		}
+
+		// Restore purchases from the globe's options: the store finds nothing to restore, so the game's wait box closes
+		// with no "not restored" alert and the options stay on top.
+		[Fact]
+		public void RestoreFromOptionsFindsNothingToRestore()
+		{
+			Assert.Contains("options: OptionsNEW", log);
+			Assert.Contains("Closed dialog: Wait", log);
+			Assert.Contains("after restore: OptionsNEW", log);
 		}
 	}
 }
