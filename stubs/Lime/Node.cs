@@ -302,6 +302,10 @@ namespace Lime
 			["Shell/UiScenes/Shop/CoinsFrame/SlotLifeLifter"] = ShopSlot,
 			["Shell/UiScenes/Shop/CoinsFrame/SlotCoins"] = ShopSlot,
 			["Shell/UiScenes/Shop/VouchersFrame/SlotVouchers"] = ShopSlot,
+			["Shell/UiScenes/Shop/UpgradesFrame/Booster"] = ShopSlot
+				.Append(("Slot/Ico/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
+			["Shell/UiScenes/Shop/CoinsFrame/SlotCoinsCompact"] = ShopSlot,
+			["Shell/Shop"] = new[] { ("RewardFlying/Reward/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 			// The city map's screen: the goal list's templates, each goal's slot by its name.
 			["Shell/CityMapScreenNEW"] = new[] { "TextGoalTemplate", "Backpack", "BuildKB", "BuildPort", "BuildRes", "BuildingRush", "Collect",
 				"DailyEvent", "FBConnect", "Marathon", "PassportMissions", "PetDog", "ReapRes", "SO", "ShopVideo", "WatchVideo"

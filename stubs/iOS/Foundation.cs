@@ -193,28 +193,24 @@ namespace Foundation
 		public NSDictionary UserInfo { get; }
 	}
 
-	// Observers are kept; only a stand-in posts here (the system posts nothing), calling the observers of the name.
+	// Observers are kept by name; a notification that an SDK stand-in posts as its answer calls them at once.
 	public class NSNotificationCenter : NSObject
 	{
-		readonly List<(string, Action<NSNotification>)> observers = new List<(string, Action<NSNotification>)> ();
 		public static NSNotificationCenter DefaultCenter { get; } = new NSNotificationCenter ();
-
+		readonly System.Collections.Generic.List<(string Name, NSObject Observer, Action<NSNotification> Notify)> observers = new ();
 		public NSObject AddObserver (NSString aName, Action<NSNotification> notify)
 		{
-			observers.Add ((aName, notify));
-			return new NSObject ();
+			var observer = new NSObject ();
+			observers.Add ((aName.ToString (), observer, notify));
+			return observer;
 		}
-
+		public void RemoveObserver (NSObject observer) => observers.RemoveAll (o => o.Observer == observer);
 		public void PostNotificationName (string aName, NSObject anObject)
 		{
-			foreach (var (name, notify) in observers.ToList ()) {
-				if (name == aName) {
-					notify (new NSNotification ());
-				}
-			}
+			foreach (var o in observers.ToArray ())
+				if (o.Name == aName)
+					o.Notify (new NSNotification ());
 		}
-
-		public void RemoveObserver (NSObject observer) { }
 	}
 
 	public class NSFileManager : NSObject
