@@ -16,6 +16,7 @@ namespace Lime
 		double frame;
 		bool fromMarker;
 		int runs;
+		AnimationEngine engine;
 
 		public Animation()
 		{
@@ -26,8 +27,8 @@ namespace Lime
 		public MarkerList Markers { get; private set; }
 		public Node OwnerNode { get; internal set; }
 		public string ContentsPath { get; set; }
-		// Advancing and running go through the engine.
-		public AnimationEngine AnimationEngine { get; set; } = DefaultAnimationEngine.Instance;
+		// Advancing and running go through the engine: the one set, else the current default one.
+		public AnimationEngine AnimationEngine { get => engine ?? DefaultAnimationEngine.Instance; set => engine = value; }
 		public bool IsRunning { get; set; }
 		public string RunningMarkerId { get; set; }
 		public int Frame { get => (int)frame; set => frame = value; }
@@ -422,9 +423,13 @@ namespace Lime
 		public abstract void RaiseStopped(Animation animation);
 	}
 
-	/// <summary>The frame-skip engine: nothing is drawn here, so it advances as the default one.</summary>
+	/// <summary>
+	/// The frame-skip engine: each advance takes a running animation straight to where its run ends (a Stop marker or its
+	/// last marker), calling the markers passed; a Jump goes on from its target on the next advance.
+	/// </summary>
 	public class FastForwardAnimationEngine : DefaultAnimationEngine
 	{
+		public override void AdvanceAnimation(Animation animation, double delta) => animation.AdvanceFrames(double.MaxValue);
 	}
 
 	/// <summary>

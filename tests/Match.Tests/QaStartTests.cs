@@ -49,10 +49,10 @@ namespace Match.Tests
 		}
 
 		// The bot asks for the last available city's bundle (Asuncion) first; then it opens Sydney's first level's game
-		// screen and plays turns (bonuses fire) to the win ("Level play summary collected", the state WonConvertTurnsOrTime),
-		// but on this machine the bot's turns and the win's final cascade take minutes of real time: the start is stopped
-		// before the level completes and the bot logs its result.
-		[Fact(Skip = "Sydney-1 is won, but its final cascade is still running when the start stops: the bot logs no result yet")]
+		// screen and, in frame-skip mode, plays it to the win within a few frames. The win's result waits until that screen
+		// is the top dialog (GameScreen.ShowWinBar), but the start's intro shows its own level's game screen on the same
+		// layer above it, so the bot logs no result.
+		[Fact(Skip = "Sydney-1 is won, but the intro level's game screen stays above the bot's: the bot logs no result yet")]
 		public void BotPlaysSydneysLevelsToAResult()
 		{
 			var log = Run("--frames 1800 --StartBotInCity:Sydney", null, "Asuncion_v0.iOS");
