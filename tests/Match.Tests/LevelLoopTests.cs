@@ -1,0 +1,32 @@
+using Xunit;
+
+namespace Match.Tests
+{
+	/// <summary>
+	/// One QA start (the intro skipped to Sydney's city map) with the script level_loop.txt, shared by the level loop's
+	/// tests.
+	/// </summary>
+	public class LevelLoopRun
+	{
+		public readonly string Log = QaStartTests.Run("--frames 1400 --testscript:level_loop.txt --TestLocal --DisableIntroAndTutorials");
+	}
+
+	public class LevelLoopTests : IClassFixture<LevelLoopRun>
+	{
+		readonly string log;
+
+		public LevelLoopTests(LevelLoopRun run)
+		{
+			log = run.Log;
+		}
+
+		// The first level's bullet on the city map (Map.BulletClicked) opens the level's start dialog.
+		[Fact]
+		public void ALevelsBulletOpensItsStartDialog()
+		{
+			var click = log.IndexOf("bullet click");
+			Assert.True(click >= 0, log);
+			Assert.Contains("Finish loading dialog CityMapStartLevelPreloadedAsyncAssetDialog", log.Substring(click));
+		}
+	}
+}
