@@ -924,7 +924,7 @@ namespace Match
 			else
 			{
 				Logger.Info("Launching common globe");
-				preloadedScreen = GlobalMap.Create(intro: true, showManually: true);
+				preloadedScreen = GlobalMap.Create(showManually: true);
 			}
 
 			yield return preloadedScreen.WaitTillLoaded();
