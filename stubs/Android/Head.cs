@@ -258,7 +258,8 @@ namespace Android.App
 		/// game's NotificationScheduler gives it; "--link URL": a VIEW intent with the link as its data), calls
 		/// OnCreate, OnStart and OnResume, runs the engine's window for half of the frames that "--frames N" asks
 		/// (600 by default), presses Back, warns of low memory, then OnPause, runs the jobs and the alarms that are due
-		/// ("--notifications-now": every alarm), OnResume and the other half, and pauses it again.
+		/// ("--notifications-now": every alarm), brings it back by the notification tapped again ("--notification ID":
+		/// OnNewIntent), OnResume and the other half, and pauses it again.
 		/// </summary>
 		public static void Launch (System.Reflection.Assembly assembly, string [] args)
 		{
@@ -283,6 +284,8 @@ namespace Android.App
 			activity.OnLowMemory ();
 			activity.OnPause ();
 			RunBackgroundWork (activity, Array.IndexOf (args, "--notifications-now") >= 0);
+			if (n >= 0)
+				activity.OnNewIntent (new Intent { Action = "android.intent.action.MAIN" }.PutExtra ("message", "local note").PutExtra ("notification_id", int.Parse (args [n + 1])));
 			activity.OnResume ();
 			Lime.Application.RunFrames (frames - frames / 2);
 			activity.OnPause ();

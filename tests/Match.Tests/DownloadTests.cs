@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Match.Tests
 {
-	// The asset server takes the fixed port of Info.plist's AssetServerURL: no other start runs while it serves.
+	// Each run's asset server takes a free port, set in the copied program's Info.plist (AssetServerURL).
 	[CollectionDefinition("Asset server", DisableParallelization = true)]
 	public class AssetServerCollection { }
 
@@ -16,7 +16,7 @@ namespace Match.Tests
 	/// The built iOS start as a new user (an empty data folder) with the main bundle missing beside the program, against
 	/// the README's asset server (python3's http.server on stubs/AssetServer): once as served, on a device in Japanese
 	/// (the start asks for the Japanese pack and waits on the player's answer before the hub); once with a newer game
-	/// version and no main bundle on the server.
+	/// version on the server, in English (the globe shows).
 	/// </summary>
 	public class DownloadRuns : IDisposable
 	{
@@ -33,7 +33,6 @@ namespace Match.Tests
 			CopyFolder(Path.Combine(root, "stubs", "AssetServer"), newer);
 			File.WriteAllText(Path.Combine(newer, "force_updating", "iOS", "version.txt"), "9.0\n");
 			File.WriteAllText(Path.Combine(newer, "force_updating", "iOS", "message.txt"), "A newer version is out\nhttps://store.example/update/\n");
-			File.Delete(Path.Combine(newer, "DLC4", "Main_v0.iOS"));
 			Newer = Run(newer, "C.UTF-8", "newer");
 		}
 
@@ -44,8 +43,9 @@ namespace Match.Tests
 			CopyFolder(Path.Combine(root, "011_Match", "bin", bin.Parent.Name, "net8.0"), program);
 			File.Delete(Path.Combine(program, "Main.iOS"));
 			var home = Directory.CreateDirectory(Path.Combine(temp, name, "home")).FullName;
-			var url = Regex.Match(File.ReadAllText(Path.Combine(program, "Info.plist")), @"<key>AssetServerURL</key>\s*<string>([^<]*)").Groups[1].Value;
-			var port = new Uri(url).Port;
+			var plist = Path.Combine(program, "Info.plist");
+			var port = FreePort();
+			File.WriteAllText(plist, Regex.Replace(File.ReadAllText(plist), @"(<key>AssetServerURL</key>\s*<string>http://localhost):\d+", "${1}:" + port));
 			using var server = Process.Start(new ProcessStartInfo("python3", $"-m http.server {port} --bind 127.0.0.1 --directory \"{served}\"") { RedirectStandardError = true, RedirectStandardOutput = true });
 			// Its request log is read and dropped, so that a full pipe never stalls it.
 			server.BeginErrorReadLine();
@@ -61,6 +61,15 @@ namespace Match.Tests
 			} finally {
 				server.Kill();
 			}
+		}
+
+		static int FreePort()
+		{
+			var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
+			listener.Start();
+			var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
 		}
 
 		static void WaitForPort(int port)
@@ -122,15 +131,22 @@ namespace Match.Tests
 		[Fact]
 		public void SameGameVersionOnTheServerNeedsNoUpdate() => Assert.Contains("Game is up to date.", runs.Served);
 
+		// The locked game's update dialog (UpdateForcer, an alert) comes up as the globe shows.
 		[Fact]
-		public void NewerGameVersionOnTheServerLocksTheGame() =>
-			Assert.Contains("Game must be updated to 9.0 (current version is 1.0)", runs.Newer);
+		public void NewerGameVersionOnTheServerOpensTheUpdateDialog()
+		{
+			var locked = runs.Newer.IndexOf("Game must be updated to 9.0 (current version is 1.0)");
+			var globe = runs.Newer.IndexOf("Finish loading dialog GlobalMap");
+			Assert.True(locked >= 0 && globe > locked, runs.Newer);
+			Assert.Contains("Loading scene Shell/Alert from file", runs.Newer.Substring(globe));
+		}
 
+		// The voiceover bundle, which the globe asks for.
 		[Fact]
 		public void BundleTheServerDoesNotHoldEndsInTheDownloadError()
 		{
-			Assert.Contains("Finished downloading bundle (Main_v0.iOS) with status: NotFound", runs.Newer);
-			Assert.Contains("Loading scene Shell/BundleDownloadAlert from file", runs.Newer);
+			Assert.Contains("Finished downloading bundle (VO_v0.iOS) with status: NotFound", runs.Newer);
+			Assert.Contains("Stopping trying to download bundle VO because its not found on server", runs.Newer);
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace Match.Tests
 	/// </summary>
 	public class HostEventRuns
 	{
-		static readonly string[] Options = { "--frames", "240", "--notification", "351", "--link", "https://deeplink.example/store/gold" };
+		static readonly string[] Options = { "--frames", "1200", "--notification", "351", "--link", "https://deeplink.example/store/gold" };
 		public readonly string Ios, Android;
 
 		public HostEventRuns()
@@ -71,6 +71,23 @@ namespace Match.Tests
 		{
 			Assert.Contains("UNUserNotificationCenterDelegate DidReceiveNotificationResponse", runs.Ios);
 			Assert.Contains("Opened with notification local note", runs.Android);
+		}
+
+		// Followed at launch (both) and, on Android, once more as the tap brings the paused app back (OnNewIntent).
+		[Fact]
+		public void TappedNotificationIsFollowed()
+		{
+			Assert.Contains("[Notifications]: FollowNotification end", runs.Ios);
+			var resumed = runs.Android.Substring(runs.Android.IndexOf("[MainActivity]: base.OnPause()"));
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(resumed, @"\[Notifications\]: FollowNotification end"));
+		}
+
+		// Back on the globe: its exit confirmation comes up.
+		[Fact]
+		public void AndroidBackButtonIsHandledByTheGlobe()
+		{
+			var back = runs.Android.Substring(0, runs.Android.IndexOf("[MainActivity]: OnLowMemory called"));
+			Assert.Contains("Loading scene Shell/Confirmation from file", back.Substring(back.LastIndexOf("Finish loading dialog GlobalMap")));
 		}
 
 		[Fact]
