@@ -17,14 +17,19 @@ namespace Match.Tests
 	{
 		static readonly string[] Options = { "--frames", "1200", "--notification", "351", "--link", "https://deeplink.example/store/gold" };
 		public readonly string Ios, Android;
+		// The iOS run's save, as the game wrote it.
+		public ApplicationData IosSave;
 
 		public HostEventRuns()
 		{
-			Ios = Run("011_Match", "Match.dll", [.. Options, "--push", "{\"aps\":{\"alert\":\"Hi\"}}"]);
+			Ios = Run("011_Match", "Match.dll", [.. Options, "--push", "{\"aps\":{\"alert\":\"Hi\"}}"], home => {
+				Lime.LegacySerialization.Serializer = new Serializer();
+				IosSave = Lime.LegacySerialization.ReadObjectFromFile<ApplicationData>(Path.Combine(home, ".local", "share", "Match", "Documents", "AppData"));
+			});
 			Android = Run("015_TravelMatch", "TravelMatch.Android.dll", Options);
 		}
 
-		static string Run(string project, string assembly, string[] options)
+		static string Run(string project, string assembly, string[] options, Action<string> read = null)
 		{
 			var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
 			var path = Path.Combine(bin.Parent.Parent.Parent.Parent.Parent.FullName, project, "bin", bin.Parent.Name, "net8.0", assembly);
@@ -33,6 +38,7 @@ namespace Match.Tests
 			info.Environment["HOME"] = home;
 			info.Environment.Remove("XDG_DATA_HOME");
 			var output = StartTests.Output(info);
+			read?.Invoke(home);
 			Directory.Delete(home, true);
 			return output;
 		}
@@ -71,6 +77,14 @@ namespace Match.Tests
 		{
 			Assert.Contains("UNUserNotificationCenterDelegate DidReceiveNotificationResponse", runs.Ios);
 			Assert.Contains("Opened with notification local note", runs.Android);
+		}
+
+		// Scheduled as the app went to the background (a new player's welcome messages of days 3 and 5), kept in the save.
+		[Fact]
+		public void IosScheduledNotificationsAreKeptInTheSave()
+		{
+			Assert.Contains(15005, runs.IosSave.NotificationsInfo.PersistentSentNotifications.Keys);
+			Assert.Contains(15006, runs.IosSave.NotificationsInfo.PersistentSentNotifications.Keys);
 		}
 
 		// Followed at launch (both) and, on Android, once more as the tap brings the paused app back (OnNewIntent).
