@@ -311,6 +311,9 @@ namespace Lime
 				"DailyEvent", "FBConnect", "Marathon", "PassportMissions", "PetDog", "ReapRes", "SO", "ShopVideo", "WatchVideo"
 			}.Select(id => ("GlobalGoalsGroup/GoalTemplates/" + id, "Lime.Frame")).Prepend(("GlobalGoalsGroup/GoalTemplates", "Lime.Frame"))
 				.Append(("ControlPanelGroup/ControlPanelWrapper/ControlPanel", "Lime.Frame")).ToArray(),
+			// The passport: each bookmark's button.
+			["Shell/PassportDialog_NEW"] = new[] { "BtnFirstPageGroup", "BtnCityGroup", "BtnEventsGroup", "BtnDecoration", "BtnDecorationLite",
+				"BtnPuzzleGroup" }.Select(id => ("Book/Passport/" + id + "/BtnBookmark", "Lime.Button")).ToArray(),
 			// A city map: its grids of map cells (the first cell gives the cells' size) and a level's bullet placeholder for
 			// each of its 120 levels.
 			["Game/Levels/SydneyNew/SydneyScene"] = new[] { ("Map/MapGroup/11", "Lime.Image"), ("Map/MapGroupLocked/11", "Lime.Image") }

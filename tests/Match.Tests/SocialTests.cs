@@ -4,7 +4,7 @@ namespace Match.Tests
 {
 	/// <summary>
 	/// One run of the QA start (a new player, intro and tutorials skipped by the game's own flag) whose script opens the
-	/// inbox from the globe.
+	/// inbox from the globe, then the passport.
 	/// </summary>
 	public class SocialRun
 	{
@@ -23,6 +23,14 @@ namespace Match.Tests
 		{
 			Assert.Contains("Loading scene Shell/FBMessagesNEW", run.Log);
 			Assert.Contains("top dialog: FBMessagesNEW", run.Log);
+		}
+
+		// The globe's passport button opens the passport (the network is there), whose first-time flow shows its tutorial.
+		[Fact]
+		public void GlobePassportButtonOpensThePassport()
+		{
+			Assert.Contains("Finish loading dialog PassportDialog", run.Log);
+			Assert.Contains("passport: TutorialScene", run.Log);
 		}
 	}
 }
