@@ -4,11 +4,11 @@ namespace Match.Tests
 {
 	/// <summary>
 	/// One run of the QA start (a new player, intro and tutorials skipped by the game's own flag) whose script opens the
-	/// inbox from the globe, then the passport.
+	/// inbox from the globe, then the passport; first it sets a tournament due and reopens the globe.
 	/// </summary>
 	public class SocialRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 600 --testscript:social_inbox.txt --TestLocal --DisableIntroAndTutorials");
+		public readonly string Log = QaStartTests.Run("--frames 900 --testscript:social_inbox.txt --TestLocal --DisableIntroAndTutorials");
 	}
 
 	public class SocialTests : IClassFixture<SocialRun>
@@ -16,6 +16,13 @@ namespace Match.Tests
 		readonly SocialRun run;
 
 		public SocialTests(SocialRun run) => this.run = run;
+
+		// A tournament that the config makes due is started by the reopened globe's own task, which no server is asked for.
+		[Fact]
+		public void GlobeStartsATournamentThatTheConfigMakesDue()
+		{
+			Assert.Contains("[Tournament] Changed tournament state to ActiveNotRegistered", run.Log);
+		}
 
 		// The globe's messages button opens the inbox (its scene), the top dialog.
 		[Fact]
