@@ -96,7 +96,7 @@ namespace Match {
 			// Each invalid map costs one retry; if the bundle was detached meanwhile, it is
 			// reattached with the same budget.
 			do {
-				Map = ScreensAndDialogs.Map.Map.Create(city, payload, progressAdvancedBranch, unlockedNewCard, cheatShowCutscene, backgroundLoading);
+				Map = ScreensAndDialogs.Map.Map.Create(city, payload, progressAdvancedBranch, unlockedNewCard, cheatShowCutscene, backgroundLoading, showManually: true);
 				Map.StartLoading();
 				yield return Map.WaitTillLoaded();
 				if(Map.IsInvalid) {

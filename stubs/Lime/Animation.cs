@@ -35,6 +35,8 @@ namespace Lime
 
 		public Action Stopped;
 		public event Action AssuredStopped;
+		// Markers that a scene gives (Animation.SceneMarkers): a run from a marker that isn't there answers false.
+		internal bool MarkersGiven;
 
 		public WaitPredicate WaitForAnimation() => Task.WaitForAnimation(this);
 
@@ -133,6 +135,30 @@ namespace Lime
 			var from = Markers[markerId].Frame;
 			var after = Markers.Where(m => m.Frame >= from).OrderBy(m => m.Frame).ToList();
 			return after.FirstOrDefault(m => m.Action == MarkerAction.Stop) ?? after.Last();
+		}
+
+		/// <summary>
+		/// The markers of a named scene's root (its default animation), where the path the game takes needs the scene's
+		/// segments (a Stop marker ends one); the animation holds these only. The intro level's root plays Intro as it
+		/// loads and has no Show, which would cut the Intro and the skip cheat's Outro, run before the screen is shown;
+		/// the Outro reaches ShowLoadingHere, where the level completes.
+		/// </summary>
+		static readonly Dictionary<string, (string, int, MarkerAction)[]> SceneMarkers = new Dictionary<string, (string, int, MarkerAction)[]> {
+			["Game/Levels/SydneyNew/SydneyIntro/SydneyIntro"] = new[] {
+				("Intro", 0, MarkerAction.Play), (null, 30, MarkerAction.Stop),
+				("Outro", 60, MarkerAction.Play), ("ShowLoadingHere", 90, MarkerAction.Play), (null, 120, MarkerAction.Stop)
+			},
+		};
+
+		internal static void GiveSceneMarkers(string path, Node node)
+		{
+			if (SceneMarkers.TryGetValue(path, out var markers)) {
+				var animation = node.DefaultAnimation;
+				animation.MarkersGiven = true;
+				foreach (var (id, frame, action) in markers) {
+					animation.Markers.Add(new Marker { Id = id, Frame = frame, Action = action });
+				}
+			}
 		}
 
 		// The path of an animation's data file, less its extension, with forward slashes.
@@ -437,9 +463,13 @@ namespace Lime
 		public override void AdvanceAnimation(Animation animation, double delta) => animation.AdvanceFrames(delta);
 
 		// Runs from the marker, the time correction added. Scenes are empty here: a marker that isn't there is made at
-		// frame 0 (as on lookup), so the animation plays through at once, passing the markers made there.
+		// frame 0 (as on lookup), so the animation plays through at once, passing the markers made there; where a scene
+		// gives the markers, one that isn't there answers false.
 		public override bool TryRunAnimation(Animation animation, string markerId, double animationTimeCorrection = 0)
 		{
+			if (animation.MarkersGiven && markerId != null && animation.Markers.TryFind(markerId) == null) {
+				return false;
+			}
 			animation.Run(markerId);
 			animation.Time += animationTimeCorrection;
 			return true;

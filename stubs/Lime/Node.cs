@@ -269,6 +269,7 @@ namespace Lime
 					}
 				}
 			}
+			Animation.GiveSceneMarkers(path, node);
 			return node;
 		}
 
