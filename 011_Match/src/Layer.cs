@@ -50,7 +50,8 @@ namespace Match
 		/// </summary>
 		Default = 0,
 		CityBuilding = CityMapInner,
-		Minigames = Dialog,
+		// A layer of its own, above Debug: dialogs there leave the input scope alone (Dialog.Show), those of Dialog don't.
+		Minigames = 35,
 		Tutorial1 = DialogTutorial,
 		Tutorial2 = OverInterface,
 		BingoTutorial = Tutorial1,
