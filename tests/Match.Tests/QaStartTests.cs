@@ -49,10 +49,10 @@ namespace Match.Tests
 		}
 
 		// The bot asks for the last available city's bundle (Asuncion) first; then it opens Sydney's first level's game
-		// screen and, in frame-skip mode, plays it to the win within a few frames. The win's result waits until that screen
-		// is the top dialog (GameScreen.ShowWinBar), but the start's intro shows its own level's game screen on the same
-		// layer above it, so the bot logs no result.
-		[Fact(Skip = "Sydney-1 is won, but the intro level's game screen stays above the bot's: the bot logs no result yet")]
+		// screen and, in frame-skip mode, plays it to the win. The win's result waits until that screen is the top dialog
+		// (GameScreen.ShowWinBar), but a new player's start shows the intro level's game screen on the same layer above it,
+		// so the bot logs no result; a returning player's start logs it, after minutes of frame-skip frames.
+		[Fact(Skip = "a new player's intro level stays above the bot's screen; a returning player's bot run takes minutes")]
 		public void BotPlaysSydneysLevelsToAResult()
 		{
 			var log = Run("--frames 1800 --StartBotInCity:Sydney", null, "Asuncion_v0.iOS");
