@@ -8,7 +8,7 @@ namespace Match.Tests
 	/// </summary>
 	public class LevelLoopRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 1400 --testscript:level_loop.txt --TestLocal --DisableIntroAndTutorials");
+		public readonly string Log = QaStartTests.Run("--frames 1800 --testscript:level_loop.txt --TestLocal --DisableIntroAndTutorials");
 	}
 
 	public class LevelLoopTests : IClassFixture<LevelLoopRun>
@@ -27,6 +27,16 @@ namespace Match.Tests
 			var click = log.IndexOf("bullet click");
 			Assert.True(click >= 0, log);
 			Assert.Contains("Finish loading dialog CityMapStartLevelPreloadedAsyncAssetDialog", log.Substring(click));
+		}
+
+		// The start dialog's Play (NormalLevelTracker.PlayAsync) opens the level's game screen and closes the map.
+		[Fact]
+		public void PlayOpensTheLevelsGameScreen()
+		{
+			var play = log.IndexOf("play click");
+			Assert.True(play >= 0, log);
+			Assert.Contains("Finish loading dialog GameScreenImplementation", log.Substring(play));
+			Assert.Contains("Closed dialog: CityMapScreenNEW", log.Substring(play));
 		}
 	}
 }
