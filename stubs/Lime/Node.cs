@@ -92,7 +92,7 @@ namespace Lime
 		// A widget made for an Id: a RichText (a SimpleText too) where the Id names a text ("Text", "Text1"), a Button where it
 		// names a button or a check box, a Slider where it names one, else a Frame that takes a text too, so that the callers'
 		// casts hold. A made text is empty, as a scene's text is (never null).
-		static Widget MadeWidget(string id) => id.TrimEnd("0123456789".ToCharArray()).EndsWith("Text") ? new RichText { Text = "" } :
+		static Widget MadeWidget(string id) => id.TrimEnd("0123456789".ToCharArray()).EndsWith("Text") ? new RichText() :
 			IsButtonId(id) ? new Button() :
 			id.EndsWith("Slider") ? new Slider() : new MadeFrame { Text = "" };
 

@@ -628,7 +628,13 @@ namespace Match.ScreensAndDialogs.Map
 				return;
 			}
 
-			hideGroupBulletsHidden = shouldBeHidden;
+			HideUncompleteBulletsByForce();
+		}
+
+		/// <summary>Hides the uncompleted bullets as HideUncompleteBulletsIfNecessary does, whether or not they should be.</summary>
+		protected void HideUncompleteBulletsByForce()
+		{
+			hideGroupBulletsHidden = true;
 			if (currentLevelGoal != null)
 			{
 				goals.RemoveGoal(currentLevelGoal);
@@ -640,25 +646,6 @@ namespace Match.ScreensAndDialogs.Map
 				bulletGroup.Visible = false;
 				// Alpha is set to 0 so UnhideHideGroupTask can fade it back in from zero;
 				// disabling and skipping hit tests keeps hidden bullets from taking taps.
-				bulletGroup.Color = new Color4(bullet.Color.R, bullet.Color.G, bullet.Color.B, 0);
-				bullet.Enabled = false;
-				bullet.HitTestMethod = HitTestMethod.Skip;
-			}
-		}
-
-		/// <summary>Hides the uncompleted bullets as HideUncompleteBulletsIfNecessary does, whether or not they should be.</summary>
-		protected void HideUncompleteBulletsByForce()
-		{
-			hideGroupBulletsHidden = true;
-			if (currentLevelGoal != null)
-			{
-				goals.RemoveGoal(currentLevelGoal);
-			}
-
-			foreach (var bullet in hideGroup)
-			{
-				var bulletGroup = bullet["BulletGroup"];
-				bulletGroup.Visible = false;
 				bulletGroup.Color = new Color4(bullet.Color.R, bullet.Color.G, bullet.Color.B, 0);
 				bullet.Enabled = false;
 				bullet.HitTestMethod = HitTestMethod.Skip;
