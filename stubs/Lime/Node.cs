@@ -306,6 +306,7 @@ namespace Lime
 			["Shell/UiScenes/Shop/UpgradesFrame/Booster"] = ShopSlot
 				.Append(("Slot/Ico/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
 			["Shell/UiScenes/Shop/CoinsFrame/SlotCoinsCompact"] = ShopSlot,
+			["Shell/UiScenes/Shop/CoinsFrame/SlotExtra"] = ShopSlot,
 			["Shell/Shop"] = new[] { ("RewardFlying/Reward/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 			// The city map's screen: the goal list's templates, each goal's slot by its name.
 			["Shell/CityMapScreenNEW"] = new[] { "TextGoalTemplate", "Backpack", "BuildKB", "BuildPort", "BuildRes", "BuildingRush", "Collect",
