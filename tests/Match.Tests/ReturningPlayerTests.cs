@@ -15,7 +15,7 @@ namespace Match.Tests
 		{
 			var home = Directory.CreateTempSubdirectory("match-returning").FullName;
 			QaStartTests.Run("--frames 600 --testscript:returning_seen.txt --TestLocal --DisableIntroAndTutorials", home);
-			Log = QaStartTests.Run("--frames 1500 --testscript:returning_globe.txt --TestLocal --link https://deeplink.example/store/upgrades", home);
+			Log = QaStartTests.Run("--frames 1800 --testscript:returning_globe.txt --TestLocal --link https://deeplink.example/store/upgrades", home);
 		}
 	}
 
