@@ -11,8 +11,8 @@ namespace Match
 		bool writingFile;
 		double previewTime;
 		long nextPreviewFrameTime;
-		string path;
-		ITexture preview;
+		protected string path;
+		protected ITexture preview;
 		double duration;
 
 		public string Path { get { return path; } }
@@ -33,14 +33,14 @@ namespace Match
 		}
 
 		/// <summary>A texture of the video's size, on which UpdatePreview plays the frames from the start.</summary>
-		public void GeneratePreview()
+		public virtual void GeneratePreview()
 		{
 			preview = new RenderTexture(size.X, size.Y);
 			RewindPreview();
 		}
 
 		/// <summary>Plays the frames due by the preview's time (in milliseconds), and starts over after the last.</summary>
-		public void UpdatePreview(float delta)
+		public virtual void UpdatePreview(float delta)
 		{
 			previewTime += delta * 1000;
 			while (nextPreviewFrameTime >= 0 && nextPreviewFrameTime <= previewTime) {

@@ -56,6 +56,16 @@ namespace Match
 		/// <summary>Fits a counter badge to its text: runs the badge's marker named after the text's length (1, 2…), where it has one.</summary>
 		public static void AdjustForLength(Widget counterGroup, string text) => counterGroup.TryRunAnimation(text.Length.ToString());
 
+		/// <summary>Scales width and height down alike, so that the longer is at most max.</summary>
+		public static void CapDimensions(int max, ref int width, ref int height)
+		{
+			var longer = Math.Max(width, height);
+			if (longer > max) {
+				width = width * max / longer;
+				height = height * max / longer;
+			}
+		}
+
 		/// <summary>
 		/// Flies count clones of prefab inside container from one widget to another, one after another: launched and
 		/// turned run on each as it leaves, arrived and landed as it lands, done after the last.

@@ -18,7 +18,7 @@ namespace Match
 		double previewTime;
 		long nextPreviewFrameTime;
 
-		public AndroidRecordedVideo(double duration, FrameRecorder frames, System.IO.Stream audio, IntVector2 size) : base(null, duration, null)
+		public AndroidRecordedVideo(double duration, FrameRecorder frames, System.IO.Stream audio, IntVector2 size) : base(duration, frames, null, size)
 		{
 			this.frames = frames;
 			this.audio = audio;
@@ -29,7 +29,7 @@ namespace Match
 		/// Repeated calls while writing are ignored; writing runs as a task spread over world
 		/// updates.
 		/// </summary>
-		public override void WriteFile(Action<float, bool> progressCallback, Frame description)
+		public void WriteFile(Action<float, bool> progressCallback, Frame description)
 		{
 			if (!writingFile)
 			{
@@ -73,7 +73,7 @@ namespace Match
 				frames.PlayFrame();
 
 				// The gameplay is drawn above the bottom 150-pixel strip.
-				Renderer.Viewport = new WindowRect(0, 150, videoWidth, videoHeight);
+				Renderer.Viewport = new Viewport(0, 150, videoWidth, videoHeight);
 
 				if (description != null)
 				{
@@ -128,7 +128,7 @@ namespace Match
 		{
 			if (writingFile)
 			{
-				throw new Lime.Exception("Can't call GeneratePreview while WriteFile is working!");
+				throw new System.Exception("Can't call GeneratePreview while WriteFile is working!");
 			}
 
 			int renderWidth = size.X, renderHeight = size.Y;

@@ -63,7 +63,7 @@ namespace Match
 			display = EGL14.EglGetDisplay(EGL14.EglDefaultDisplay);
 			if (display == null || display == EGL14.EglNoDisplay)
 			{
-				throw new Lime.Exception("EglGetDisplay failed with error {0}", EGL14.EglGetError());
+				throw new System.Exception(string.Format("EglGetDisplay failed with error {0}", EGL14.EglGetError()));
 			}
 
 			EGLConfig[] configs = new EGLConfig[1];
@@ -82,19 +82,19 @@ namespace Match
 
 			if (!EGL14.EglChooseConfig(display, attributeList, 0, configs, 0, configs.Length, numConfigs, 0))
 			{
-				throw new Lime.Exception("EglChooseConfig failed with error {0}", EGL14.EglGetError());
+				throw new System.Exception(string.Format("EglChooseConfig failed with error {0}", EGL14.EglGetError()));
 			}
 
 			windowSurface = EGL14.EglCreateWindowSurface(display, configs[0], inputSurface, new int[] { EGL14.EglNone }, 0);
 			if (windowSurface == null || windowSurface == EGL14.EglNoSurface)
 			{
-				throw new Lime.Exception("EglCreateWindowSurface failed with error {0}", EGL14.EglGetError());
+				throw new System.Exception(string.Format("EglCreateWindowSurface failed with error {0}", EGL14.EglGetError()));
 			}
 
 			EGLContext current = EGL14.EglGetCurrentContext();
 			if (current == null || current == EGL14.EglNoContext)
 			{
-				throw new Lime.Exception("EglGetCurrentContext failed with error {0}", EGL14.EglGetError());
+				throw new System.Exception(string.Format("EglGetCurrentContext failed with error {0}", EGL14.EglGetError()));
 			}
 			int[] ctxAttrib = {
 				0x3098, 2, // EGL_CONTEXT_CLIENT_VERSION
@@ -106,7 +106,7 @@ namespace Match
 			context = EGL14.EglCreateContext(display, configs[0], current, ctxAttrib, 0);
 			if (context == null || context == EGL14.EglNoContext)
 			{
-				throw new Lime.Exception("EglCreateContext failed with error {0}", EGL14.EglGetError());
+				throw new System.Exception(string.Format("EglCreateContext failed with error {0}", EGL14.EglGetError()));
 			}
 
 			encoder.Start();
@@ -206,7 +206,7 @@ namespace Match
 		{
 			if (!EGL14.EglMakeCurrent(display, windowSurface, windowSurface, context))
 			{
-				throw new Lime.Exception("EglMakeCurrent failed with error {0}", EGL14.EglGetError());
+				throw new System.Exception(string.Format("EglMakeCurrent failed with error {0}", EGL14.EglGetError()));
 			}
 		}
 
@@ -222,7 +222,7 @@ namespace Match
 			}
 			if (!EGL14.EglSwapBuffers(display, windowSurface))
 			{
-				throw new Lime.Exception("EglSwapBuffers failed with error {0}", EGL14.EglGetError());
+				throw new System.Exception(string.Format("EglSwapBuffers failed with error {0}", EGL14.EglGetError()));
 			}
 
 			// restore Lime's OpenGL context

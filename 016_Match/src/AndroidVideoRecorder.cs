@@ -41,8 +41,8 @@ namespace Match
 
 			recording = true;
 			// Size in physical pixels.
-			width = (int)(The.World.Window.ClientSize.Width * The.World.Window.PixelScale);
-			height = (int)(The.World.Window.ClientSize.Height * The.World.Window.PixelScale);
+			width = (int)(The.World.Window.ClientSize.X * The.World.Window.PixelScale);
+			height = (int)(The.World.Window.ClientSize.Y * The.World.Window.PixelScale);
 
 			The.Application.StartRecordingFrames();
 			stopwatch = Stopwatch.StartNew();

@@ -13,13 +13,13 @@ namespace Match
 		double previewTime;
 		long nextPreviewFrameTime;
 
-		public DummyRecordedVideo(double duration, FrameRecorder frames, IntVector2 size) : base(null, duration, null)
+		public DummyRecordedVideo(double duration, FrameRecorder frames, IntVector2 size) : base(duration, frames, null, size)
 		{
 			this.frames = frames;
 			this.size = size;
 		}
 
-		public override void WriteFile(Action<float, bool> progressCallback, Frame description)
+		public void WriteFile(Action<float, bool> progressCallback, Frame description)
 		{
 		}
 
@@ -125,8 +125,8 @@ namespace Match
 			}
 
 			recording = true;
-			width = (int)(The.World.Window.ClientSize.Width * The.World.Window.PixelScale);
-			height = (int)(The.World.Window.ClientSize.Height * The.World.Window.PixelScale);
+			width = (int)(The.World.Window.ClientSize.X * The.World.Window.PixelScale);
+			height = (int)(The.World.Window.ClientSize.Y * The.World.Window.PixelScale);
 
 			The.Application.StartRecordingFrames();
 			stopwatch = Stopwatch.StartNew();

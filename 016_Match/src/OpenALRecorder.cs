@@ -42,7 +42,7 @@ namespace Match
 			processing = true;
 
 			// Polls the queue every millisecond until stop is requested and the queue has emptied.
-			Task.Run(() => {
+			System.Threading.Tasks.Task.Run(() => {
 				while (true)
 				{
 					if (queue.Count == 0 && stopRequested)

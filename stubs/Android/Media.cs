@@ -28,6 +28,13 @@ namespace Android.Media
 		Aacobjectlc = 2,
 	}
 
+	public enum MediaCodecInfoState
+	{
+		OutputBuffersChanged = -3,
+		OutputFormatChanged = -2,
+		TryAgainLater = -1,
+	}
+
 	public enum MuxerOutputType
 	{
 		Mpeg4,
@@ -36,6 +43,7 @@ namespace Android.Media
 	public sealed class MediaFormat : Java.Lang.Object
 	{
 		public const string MimetypeVideoAvc = "video/avc";
+		public const string MimetypeAudioAac = "audio/mp4a-latm";
 		public const string KeyAacProfile = "aac-profile";
 		public const string KeyBitRate = "bitrate";
 		public const string KeyColorFormat = "color-format";

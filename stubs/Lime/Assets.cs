@@ -215,6 +215,7 @@ namespace Lime
 		// No image is decoded: the texture stays blank and empty.
 		public void LoadImage(byte[] bytes) { }
 		public void LoadImage(Stream stream) { }
+		public void LoadImage(Stream stream, bool createReadOnlyTexture) { }
 		public void LoadImage(Color4[] pixels, int width, int height) => ImageSize = new Size(width, height);
 		public void LoadSubImage(Color4[] pixels, int x, int y, int width, int height) { }
 
@@ -329,6 +330,8 @@ namespace Lime
 	public class Bitmap : IDisposable
 	{
 		public Bitmap(Stream stream) { }
+		public Bitmap() { }
+		public void LoadFromStream(Stream stream) { }
 
 		Bitmap(IntVector2 size)
 		{
@@ -393,6 +396,14 @@ namespace Lime
 	/// <summary>
 	/// No sound device: Play gives a stopped sound; the group volumes are kept.
 	/// </summary>
+	/// <summary>
+	/// The OpenAL side of the audio system: no channel fills a buffer here, so OnFillBuffer is never raised.
+	/// </summary>
+	public static class PlatformAudioSystem
+	{
+		public static event Action<int, int, OpenTK.Audio.OpenAL.ALFormat, IntPtr, int, int, int, int, float, float, float> OnFillBuffer;
+	}
+
 	public static class AudioSystem
 	{
 		static readonly Dictionary<AudioChannelGroup, float> volumes = new Dictionary<AudioChannelGroup, float>();

@@ -140,6 +140,8 @@ namespace Lime
 		}
 
 		public void Clear() => Array.Clear(Layers);
+		// Nothing is drawn: the chain is only cleared.
+		public void RenderAndClear() => Clear();
 
 		// From the top layer down, the first presenter that takes the hit.
 		public bool HitTest(ref HitTestArgs args)
@@ -320,6 +322,9 @@ namespace Lime
 		public static void DrawCircle(Vector2 center, float radius, int segments, Color4 color) { }
 		public static void DrawTriangleFan(ITexture texture1, ITexture texture2, Vertex[] vertices, int count) { }
 		public static void DrawTriangleFan(ITexture texture1, ITexture texture2, IMaterial material, Vertex[] vertices, int count) { }
+		public static void BeginFrame() { }
+		public static void EndFrame() { }
+		public static void ClearRenderTarget(float r, float g, float b, float a) { }
 	}
 
 	// The engine's recorder of the frames drawn: nothing is drawn here, so it holds no frame.
@@ -331,5 +336,8 @@ namespace Lime
 		public long ReadPresentationTime() => -1;
 
 		public void PlayFrame() { }
+
+		public WindowRect OverrideDefaultViewport { get; set; }
+		public int FramesWritten => 0;
 	}
 }

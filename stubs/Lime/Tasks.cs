@@ -56,6 +56,16 @@ namespace Lime
 		// The next update.
 		public static WaitPredicate WaitForInput() => WaitWhile(() => false);
 
+		// Runs the action on a worker thread and waits for it; its throw comes through.
+		public static IEnumerator<object> ExecuteAsync(Action action)
+		{
+			var work = System.Threading.Tasks.Task.Run(action);
+			while (!work.IsCompleted) {
+				yield return null;
+			}
+			work.GetAwaiter().GetResult();
+		}
+
 		public static IEnumerator<object> Delay(float seconds, Action action)
 		{
 			yield return seconds;

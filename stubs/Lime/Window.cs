@@ -202,6 +202,14 @@ namespace Lime
 		public int Width;
 		public int Height;
 
+		public WindowRect(int x, int y, int width, int height)
+		{
+			X = x;
+			Y = y;
+			Width = width;
+			Height = height;
+		}
+
 		public IntVector2 Origin => new IntVector2(X, Y);
 		public IntVector2 Size => new IntVector2(Width, Height);
 	}
