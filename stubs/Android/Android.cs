@@ -15,6 +15,26 @@ namespace Android.Content
 		public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
 		public const string ActionScreenOff = "android.intent.action.SCREEN_OFF";
 		public const string ActionScreenOn = "android.intent.action.SCREEN_ON";
+		public const string ActionView = "android.intent.action.VIEW";
+
+		public Intent (string action, Android.Net.Uri uri)
+		{
+			Action = action;
+			Data = uri;
+		}
+
+		public ActivityFlags Flags { get; private set; }
+		public Intent AddFlags (ActivityFlags flags)
+		{
+			Flags |= flags;
+			return this;
+		}
+	}
+
+	[Flags]
+	public enum ActivityFlags
+	{
+		SingleTop = 0x20000000,
 	}
 	public class IntentSender : Java.Lang.Object { }
 	public interface ISharedPreferences : IJavaObject { }

@@ -32,6 +32,12 @@ namespace Com.Dalrivel.Belvadex
 	}
 
 	// Screen on/off broadcasts: no Android system sends them here.
+	// The SDK's rating prompt: nothing is shown.
+	public class BfgRating : Java.Lang.Object
+	{
+		public static void MainMenuRateApp () { }
+	}
+
 	public class BfgScreenReceiver : Android.Content.BroadcastReceiver
 	{
 		public override void OnReceive (Android.Content.Context context, Android.Content.Intent intent) { }

@@ -56,5 +56,13 @@ namespace Match.BFGServices
 
             return macAddress;
         }
+
+        /// <summary>
+        /// A request to the game's services that carries this identity.
+        /// </summary>
+        public static Json.JsonRequest MakeRequest()
+        {
+            return new Json.JsonRequest { { "version", Version }, { "user", User }, { "device", Device }, { "language", Language }, { "platform", Platform } };
+        }
     }
 }

@@ -15,6 +15,7 @@ namespace Match.RatingService
 
 	using Json;
 	using Com.Dalrivel.Belvadex;
+	using Match.BFGServices;
 
 	/// <summary>
 	/// Coroutine flow for the rating prompt; instances are created only by RunTask, so each run
@@ -60,7 +61,7 @@ namespace Match.RatingService
 		
 		private static void ShowHelp()
 		{
-			Environment.OpenBrowser("https://guides.example/walkthrough/strategy-guide/");
+			Match.Toolbox.OpenBrowser("https://guides.example/walkthrough/strategy-guide/");
 		}
 
 		private static void ShowAppStore()
