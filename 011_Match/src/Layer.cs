@@ -52,6 +52,7 @@ namespace Match
 		CityBuilding = CityMapInner,
 		// A layer of its own, above Debug: dialogs there leave the input scope alone (Dialog.Show), those of Dialog don't.
 		Minigames = 35,
+		MoscowBook = Dialog,
 		Tutorial1 = DialogTutorial,
 		Tutorial2 = OverInterface,
 		BingoTutorial = Tutorial1,

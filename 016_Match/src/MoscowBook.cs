@@ -184,7 +184,7 @@ namespace Match
                 var renderTexture = new RenderTexture((int)w, (int)h);
                 // Zero-time update applies pending layout and animation state before rendering.
                 Root.Update(0);
-                Root.RenderToTexture(renderTexture, new RenderChain(), true);
+                RendererWrapper.Current.RenderToTexture(Root, renderTexture, new RenderChain(), true);
                 if (holder != null)
                     holder.AddNode(Root);
                 return renderTexture;
@@ -487,7 +487,7 @@ namespace Match
                     int pageDelta = targetPage - pageIndex;
                     // Example: from 2 to 20 with autoCalcSteps gives a delta of 18, 5 steps, and a
                     // step of 18/5 = 3 (integer division).
-                    int step = Mathf.Sign(pageDelta);
+                    int step = (int)Mathf.Sign(pageDelta);
                     float stepCount = Mathf.Abs(pageDelta);
                     if (autoCalcSteps && stepCount > 5)
                     {

@@ -31,6 +31,8 @@ namespace Lime
 			F4 = New(), F5 = New(), F6 = New(), F7 = New(), F8 = New(), F9 = New(), F10 = New(), F11 = New(), F12 = New(),
 			GamepadA = New(), GamepadB = New(), GamepadStart = New(), GamepadUp = New(), GamepadDown = New(), GamepadDPadUp = New(),
 			GamepadDPadDown = New(), Delete = New();
+		// The Android Back button as a key; no host here presses it as one.
+		public static readonly Key AndroidBack = New();
 
 		// Shortcuts get keys of their own, after the plain ones.
 		public static readonly Dictionary<Shortcut, Key> ShortcutMap = new Dictionary<Shortcut, Key>();

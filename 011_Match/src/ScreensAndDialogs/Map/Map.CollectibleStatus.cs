@@ -4,6 +4,10 @@ namespace Match.ScreensAndDialogs.Map
 	{
 		public abstract partial class BasicCollectible
 		{
+			// The Moscow book's pages (016's MoscowBook.cs) show a collectible's first text and its character's widget.
+			public string InitialString => GetInitialString();
+			public string CharacterRootWidgetName => GetCharacterRootWidgetName();
+
 			/// <summary>
 			/// The names some cities give to the state before their character is introduced.
 			/// </summary>
