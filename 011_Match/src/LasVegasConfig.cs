@@ -26,6 +26,8 @@ namespace Match
 		public List<float> KB00JackPotPrizeRates = new List<float>();
 		public int InfinityLivesRewardDurationSeconds;
 		public int LVSlotMachineRewardJackPot;
+		/// <summary>The first casino's jackpot prize: 0 coins, 1 travel vouchers.</summary>
+		public int KB00JackPotRewardType;
 		/// <summary>Rewards of a watched cinema video, each with its weight in RewardedVideoCinemaWeights.</summary>
 		public List<ChestBonusConfig> RewardedVideoCinemaRewards = new List<ChestBonusConfig>();
 		public List<float> RewardedVideoCinemaWeights = new List<float>();

@@ -332,4 +332,11 @@ namespace Lime
 
 		public void PlayFrame() { }
 	}
+
+	public partial class Widget
+	{
+		// A snapshot of the widget: an image of that size on a blank render texture, as nothing is drawn.
+		public Image GetSnapshot(int width, int height) =>
+			new Image(new RenderTexture(width, height)) { Size = new Vector2(width, height) };
+	}
 }

@@ -62,6 +62,14 @@ namespace Match.ScreensAndDialogs {
             dialog.Root.Clicked += RootClickHandler;
         }
 
+        // 016's LVKB00 SelectLevel updates the boosters for the level it selects, by that level's goals.
+        public void UpdateBoosters(bool clearTilesGoal, int deliverStoneGoal)
+        {
+            data.ClearTilesGoal = clearTilesGoal;
+            data.DeliverStoneGoal = deliverStoneGoal;
+            UpdateBoosters();
+        }
+
         public void UpdateBoosters()
         {
             var boosters = dialog.Root["Bonuses"];

@@ -7,6 +7,7 @@ namespace Match.LVKB00
 	using Match;
 	using Match.ScreensAndDialogs;
 	using Node = Lime.Node;
+	using Toolbox = Match.Toolbox;
 
 	internal class SelectLevel : Dialog
 	{
@@ -42,7 +43,7 @@ namespace Match.LVKB00
 			scoreJackPot.Reset(The.ApplicationData.LVKB00Data.LastJackPot);
 
 			getLevelInfo = () => Model.GetLevelInfoForLevel(Model.GetCurrentLevelIndex());
-			tasks.Add(LoadAndProcess(replay, () => tasks.Add(CheckForTimeExpired())));
+			Root.Tasks.Add(LoadAndProcess(replay, () => Root.Tasks.Add(CheckForTimeExpired())));
 			InitBetSlider();
 			Root["BtnSlotMachine"].Clicked = () => onBtnSlotMachineClicked();
 			Root["BtnPlay"].Clicked = () =>
@@ -50,11 +51,11 @@ namespace Match.LVKB00
 				if (closed) return;
 				if (The.Progress.Gold == 0) return;
 				((Button)Root["BtnPlay"]).Enabled = false;
-				tasks.Add(PlaceBetTask());
+				Root.Tasks.Add(PlaceBetTask());
 			};
 			Root["BtnClose0"].Clicked = () => BackButton_Clicked();
 			Root["BtnClose1"].Clicked = () => SetScreenState(0);
-			Root["BtnBuyCoins"].Clicked = () => Shop.Prepare(() =>
+			Root["BtnBuyCoins"].Clicked = () => ShopBuilder.CheckIfReadyAndContinue(() =>
 			{
 				ShopCompact.ShowOrDefault(City.LasVegas, 0, (sender, auto) => scoreGold.RollTo(The.Progress.Gold));
 			});
@@ -62,13 +63,13 @@ namespace Match.LVKB00
 			Root["BtnZoomPV"].Clicked = () => Root["PVGroup"].RunAnimation("ZoomIn");
 			Root["BtnClosePV"].Clicked = () => Root["PVGroup"].RunAnimation("ZoomOut");
 
-			if (Model.GetJackPot() != The.ApplicationData.LVKB00Data.LastJackPot)
+			if (Model.GetJackpotValue() != The.ApplicationData.LVKB00Data.LastJackPot)
 			{
-				scoreJackPot.RollTo(Model.GetJackPot());
+				scoreJackPot.RollTo(Model.GetJackpotValue());
 				Model.UpdateLastJackpot();
 			}
 
-			preLevelBoostersTracker = new PreLevelBoostersTracker(this, tasks, City.LasVegas, true, 0);
+			preLevelBoostersTracker = new PreLevelBoostersTracker(new ScreensAndDialogs.StartLevelDialog.StartLevelDialogData { Dialog = this, Root = Root, City = City.LasVegas, ClearTilesGoal = true, DeliverStoneGoal = 0 });
 		}
 
 		private IEnumerator<object> PlaceBetTask()
@@ -80,7 +81,7 @@ namespace Match.LVKB00
 			if (bet > 10) // Ask for confirmation to spend a lot of gold.
 			{
 				new Confirmation("You're gonna bet {0} gold. There's no way back. Are you sure to continue?".Format(bet),
-					() => done = true, cancellable: true, onCancel: () =>
+					() => done = true, cancelButtonVisible: true, onCancel: () =>
 					{
 						fallBack = true;
 						done = true;
@@ -170,7 +171,7 @@ namespace Match.LVKB00
 					// confirming is cleared only after the new levels finish loading, which
 					// re-arms the expiry check.
 					new Confirmation("Time expired. Next four levels will be loaded.",
-						() => tasks.Add(LoadAndProcess(false, () => { confirming = false; })));
+						() => Root.Tasks.Add(LoadAndProcess(false, () => { confirming = false; })));
 				}
 
 				yield return 0;
@@ -299,7 +300,7 @@ namespace Match.LVKB00
 
 
 			PlayBoard board = Model.GetBoard(i);
-			board.Attach(debugWindow);
+			board.Attach(debugWindow, true);
 			board.Preload();
 
 			// A single 16 ms update lets the attached board lay itself out before the snapshot is
@@ -416,7 +417,7 @@ namespace Match.LVKB00
 		/// </summary>
 		int SliderValueToBet(float value)
 		{
-			float min = Model.MinBet();
+			float min = Model.MinBet(Model.GetCurrentLevelIndex());
 			float max = Model.MaxBet(Model.GetCurrentLevelIndex());
 
 			return Mathf.Clamp(min + value * (max - min), min, max).Truncate();
@@ -426,7 +427,7 @@ namespace Match.LVKB00
 		{
 			if (!Toolbox.AllowContextSensitiveIAPs(Toolbox.CSIAPType.Coins)) return;
 
-			Shop.Prepare(() =>
+			ShopBuilder.CheckIfReadyAndContinue(() =>
 			{
 				ShopCompact.ShowOrDefault(City.LasVegas, 10, (sender, auto) => scoreGold.RollTo(The.Progress.Gold));
 			});
@@ -566,7 +567,7 @@ namespace Match.LVKB00
 					var menu = new RainbowDash.Menu(The.World, 13);
 					var section = menu.Section();
 
-					section.Item("Expire", () => TimeServer.AdvanceTimeCheat(TimeSpan.FromSeconds(Model.GetTimeout())));
+					section.Item("Expire", () => TimeServer.AdvanceTimeCheat(TimeSpan.FromSeconds(Model.GetSecondsLeft())));
 
 					section.Item("Win First Three Challenges", () =>
 					{
