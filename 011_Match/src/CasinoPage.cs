@@ -17,6 +17,9 @@ namespace Match
 			MarkAsDraggable ();
 		}
 
+		// The casino book's pages (016's CasinoBookDialogs.cs) tell which side of a spread they sit on.
+		public CasinoBookPage (Widget root, bool isLeftPage) : this (root) {}
+
 		void MarkAsDraggable() {
 			foreach (var buttonWidget in Root.Descendants.OfType<Button>()) {
 			}
@@ -25,6 +28,13 @@ namespace Match
 
 		public virtual void Activate () {}
 		public virtual void Deactivate () {}
+		public virtual void OnSpreaded () {}
+
+		public RenderTexture GetScreenShot () {
+			var texture = new RenderTexture ((int)Root.Width, (int)Root.Height);
+			RendererWrapper.Current.RenderToTexture (Root, texture, new RenderChain (), true);
+			return texture;
+		}
 	}
 
 	public class CasinoBookPageCasino : CasinoBookPage

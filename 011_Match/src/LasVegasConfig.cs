@@ -28,6 +28,8 @@ namespace Match
 		public int LVSlotMachineRewardJackPot;
 		/// <summary>The first casino's jackpot prize: 0 coins, 1 travel vouchers.</summary>
 		public int KB00JackPotRewardType;
+		/// <summary>Per casino, the days until it opens, shown while it is built.</summary>
+		public List<int> DaysTillKBReady = new List<int>();
 		/// <summary>Rewards of a watched cinema video, each with its weight in RewardedVideoCinemaWeights.</summary>
 		public List<ChestBonusConfig> RewardedVideoCinemaRewards = new List<ChestBonusConfig>();
 		public List<float> RewardedVideoCinemaWeights = new List<float>();

@@ -50,7 +50,7 @@ namespace Match
 				tutorialData.Text = "Enter your Las Vegas Name!";
 				tutorialData.Highlight = Match.Tutorial.Highlight.Arrow;
 				tutorialData.HighlightPositionFunc = (() => Root["UserName"].CalcPositionInSpaceOf(The.World));
-				tutorialDialog = new TutorialDialog(tutorialData, Layer.DialogTutorial, true, true);
+				tutorialDialog = new TutorialDialog(tutorialData, Layer.DialogTutorial, true);
 				tutorialDialog.Root.Input.CaptureAll();
 				Root.Tasks.Add(AfterNameTutorialTask(tutorialDialog));
 			}
@@ -65,8 +65,8 @@ namespace Match
 		IEnumerator<object> AfterNameTutorialTask(Dialog dialog)
 		{
 			yield return dialog.WaitForDisappear();
-			editor = Toolbox.MakeEditor(Root["UserName"] as SimpleText);
-			editor.Focus();
+			editor = EditorHelper.Create(Root["UserName"] as SimpleText);
+			editor.FocusableWidget.SetFocus();
 			Root.Tasks.Add(OnEnterUsernameTask);
 			Root.Tasks.Add(LiftDialogAboveOnscreenKeyboardTask);
 		}
@@ -77,13 +77,13 @@ namespace Match
 			while (true) {
 				// Refocuses the editor whenever focus is lost, so the keyboard cannot be dismissed
 				// without entering a name.
-				if (WidgetContext.Current.ActiveTextWidget == null) {
-					editor.Focus();
+				if (!editor.FocusableWidget.IsFocused()) {
+					editor.FocusableWidget.SetFocus();
 				}
 				if (userNameWidget.Input.WasKeyPressed(Key.Enter)) {
 					DragLocked = false;
-					The.Progress.LVCasinoBookUserName = WidgetContext.Current.ActiveTextWidget.Text;
-					WidgetContext.Current.ActiveTextWidget = null;
+					The.Progress.LVCasinoBookUserName = editor.Text.Text;
+					editor.FocusableWidget.RevokeFocus();
 					userNameWidget.Input.ReleaseAll();
 					onEnterName();
 					break;
@@ -93,7 +93,7 @@ namespace Match
 			// After the name is saved, the task keeps clearing the active text widget every frame
 			// so the field cannot be edited again.
 			while(true) {
-				WidgetContext.Current.ActiveTextWidget = null;
+				editor.FocusableWidget.RevokeFocus();
 				yield return null;
 			}
 		}
@@ -102,7 +102,7 @@ namespace Match
 		{
 			float initialY = bookRoot.Y;
 			while(true) {
-				if (WidgetContext.Current.ActiveTextWidget != null) {
+				if (Widget.Focused != null) {
 					// Reset before each lift so the offset is recomputed from the original
 					// position instead of accumulating every frame.
 					bookRoot.Y = initialY;
@@ -130,7 +130,7 @@ namespace Match
 		}
 
 		protected virtual Widget GetActiveWidget() {
-			return WidgetContext.Current.ActiveTextWidget as Widget;
+			return Widget.Focused;
 		}
 	}
 
@@ -170,7 +170,7 @@ namespace Match
 		public CasinoBookLeftPageCasino(int kb, Widget root, Action<int> onPagePlay)
 			: base(root, true)
 		{
-			bool locked = CityConfigs.GetLVConfig().KBBuildStates[kb] != LasVegasConfig.KBReady;
+			bool locked = CityConfigs.GetLVConfig().KBBuildStates[kb] != LasVegasKBBuildState.Available;
 			var casinoAnim = "Casino" + kb.ToString("D2");
 			casinoAnim = locked ? casinoAnim + "Locked" : casinoAnim;
 			Root["Casino"].RunAnimation(casinoAnim);
@@ -226,7 +226,7 @@ namespace Match
 			}
 
 
-			var totals = CityConfigs.GetLVConfig().KB00MissionsTotals();
+			var totals = CityConfigs.GetLVConfig().CasinoBookMissionsTotals(0);
 			for (int i = 0; i < MissionCount; ++i) {
 				missionButtons.Add(Root["Mission" + (i+1).ToString("D2")] as Button);
 				var m = missionButtons[i];
@@ -314,7 +314,7 @@ namespace Match
 		{
 			int i = missionIdx;
 			var cfg = CityConfigs.GetLVConfig();
-			var totals = cfg.KB00MissionsTotals();
+			var totals = cfg.CasinoBookMissionsTotals(0);
 			var m = missionButtons[i];
 			var description = descTexts[i];
 
@@ -345,7 +345,7 @@ namespace Match
 			if(actualCount == total && starCount != MissionCount) {
 				m.RunAnimation("Claim");
 				m.Clicked = () => {
-					var rewards = cfg.KB00MissionSettings(missionIdx, starCount);
+					var rewards = cfg.CasinoBookMissionSettings(missionIdx, starCount);
 						var chestBonuses = GenerateRewards(rewards);
 						var rewardBox = new RandomReward(chestBonuses, RewardDialog.BoxType.Large, null, 
 							() => {
@@ -393,17 +393,17 @@ namespace Match
 			int starCount = (int)The.Progress.LVKB00Data.MissionStarCounts[i];
 			if (starCount == MissionCount) {
 				m.RunAnimation("TotalComplete");
-				yield return Task.WaitForAnimation(m);
+				yield return Task.WaitForAnimation(m.DefaultAnimation);
 				m.RunAnimation("AddFinalStarHere");
 				m["Stars"].RunAnimation("Get" + starCount);
-				yield return Task.WaitForAnimation(m);
+				yield return Task.WaitForAnimation(m.DefaultAnimation);
 			} else {
 				m.RunAnimation("Complete");
-				yield return Task.WaitForAnimation(m);
+				yield return Task.WaitForAnimation(m.DefaultAnimation);
 				m.RunAnimation("AddStarChangeBox");
 				m["Stars"].RunAnimation("Get" + starCount);
 				m["BoxGroup"].RunAnimation("Box" + (starCount + 1).ToString("D2"));
-				yield return Task.WaitForAnimation(m);
+				yield return Task.WaitForAnimation(m.DefaultAnimation);
 			}
 			// Re-runs the progress pass with the star count just raised by the claim, so the bar
 			// refills for the next tier or stays put once all tiers are done.
@@ -414,7 +414,7 @@ namespace Match
 		{
 			int ret = 0;
 			var cfg = CityConfigs.GetLVConfig();
-			var totals = cfg.KB00MissionsTotals();
+			var totals = cfg.CasinoBookMissionsTotals(0);
 			for (int i = 0; i < MissionCount; ++i) {
 				var actualCount = GetActualCountForMission(i);
 				// Counts every tier whose cumulative total the raw counter reaches, then subtracts
@@ -562,7 +562,7 @@ namespace Match
 			// indexed by i must hold at least 18 entries.
 			for(int i = 0; i < 18; i++) {
 				CasinoBookPage rightPage;
-				if (CityConfigs.GetLVConfig().KBBuildStates[i] != LasVegasConfig.KBReady) {
+				if (CityConfigs.GetLVConfig().KBBuildStates[i] != LasVegasKBBuildState.Available) {
 					rightPage = new CasinoBookRightPageUnderConstruction(
 						root["RightPageTemplates/UnderConstruction"].DeepCloneFast<Widget>(), i);
 				} else {

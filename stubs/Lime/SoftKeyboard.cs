@@ -1,4 +1,4 @@
-// Stand-in for the engine's soft keyboard, layout constraints as a component, bundle lookup and animator copying that dialogs call (namespace Lime).
+// Stand-in for the engine's soft keyboard (and whether the game view may raise it), layout constraints as a component, bundle lookup and animator copying that dialogs call (namespace Lime).
 using System;
 using System.Collections.Generic;
 
@@ -13,6 +13,12 @@ namespace Lime
 	public static partial class Application
 	{
 		public static SoftKeyboard SoftKeyboard { get; } = new SoftKeyboard();
+	}
+
+	// Whether a focused text field may raise the on-screen keyboard, which never rises here.
+	public static class GameView
+	{
+		public static bool AllowOnscreenKeyboard { get; set; }
 	}
 
 	public partial class LayoutConstraints : NodeComponent { }
