@@ -26,6 +26,20 @@ namespace Match
 		public List<float> KB00JackPotPrizeRates = new List<float>();
 		public int InfinityLivesRewardDurationSeconds;
 		public int LVSlotMachineRewardJackPot;
+		/// <summary>The Las Vegas slot machine (016's LasVegasSlotMachine): per spin button (three), the chance in percent of each prize.</summary>
+		public float[] LVSlotMachineChanceJackPot = new float[0], LVSlotMachineChanceMoney1 = new float[0],
+			LVSlotMachineChanceMoney2 = new float[0], LVSlotMachineChanceMoney3 = new float[0],
+			LVSlotMachineChanceMoney4 = new float[0], LVSlotMachineChanceMoney5 = new float[0],
+			LVSlotMachineChanceHat = new float[0], LVSlotMachineChanceDiamond = new float[0], LVSlotMachineChanceBrick = new float[0];
+		/// <summary>Coins of each money prize; the resource prizes, per spin button.</summary>
+		public int LVSlotMachineRewardMoney1, LVSlotMachineRewardMoney2, LVSlotMachineRewardMoney3, LVSlotMachineRewardMoney4,
+			LVSlotMachineRewardMoney5;
+		public int[] LVSlotMachineRewardHat = new int[0], LVSlotMachineRewardDiamond = new int[0], LVSlotMachineRewardBrick = new int[0];
+		/// <summary>The bet of each spin button.</summary>
+		public int[] LVSlotMachineSpinButtonBets = new int[0];
+		/// <summary>Once this much is won within a day, every chance is multiplied by the factor.</summary>
+		public int LVSlotMachineDropChancesAfterWinningAmountPerDay;
+		public float LVSlotMachineDropChancesFactor;
 		/// <summary>The first casino's jackpot prize: 0 coins, 1 travel vouchers.</summary>
 		public int KB00JackPotRewardType;
 		/// <summary>Per casino, the days until it opens, shown while it is built.</summary>

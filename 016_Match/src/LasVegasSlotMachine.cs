@@ -26,13 +26,13 @@ namespace Match
 			private int stopSlowTurnItem;
 			private int currentItem;
 
-			private readonly AnimatorCollection rootSelfAnimators;
+			private readonly AnimatorList rootSelfAnimators;
 
 			public Roller(Widget root_)
 			{
                 root = root_;
 				root.AnimationSpeed = AnimationSpeed;
-				rootSelfAnimators = new AnimatorCollection(root);
+				rootSelfAnimators = new AnimatorList(root);
 				root.Updating += delta => rootSelfAnimators.Apply(root.AnimationTime);
 
 				currentItem = -1;
@@ -102,10 +102,10 @@ namespace Match
 					var animator = rootSelfAnimators["AnimationSpeed"] as Animator<float>;
 					// These keys slow the reel to 0.3 right after "Roll" and restore full speed
 					// just after "Stop", so the last symbol creeps into view.
-					animator.Keys.Add(rollMarkerFrame, AnimationSpeed, KeyFunction.Linear);
-					animator.Keys.Add(rollMarkerFrame + 3, 0.3f, KeyFunction.Steep);
-					animator.Keys.Add(stopMarkerFrame, 0.3f, KeyFunction.Linear);
-					animator.Keys.Add(stopMarkerFrame + 2, AnimationSpeed, KeyFunction.Steep);
+					animator.Keys.Add(rollMarkerFrame, AnimationSpeed, SimpleKeyFunction.Linear);
+					animator.Keys.Add(rollMarkerFrame + 3, 0.3f, SimpleKeyFunction.Steep);
+					animator.Keys.Add(stopMarkerFrame, 0.3f, SimpleKeyFunction.Linear);
+					animator.Keys.Add(stopMarkerFrame + 2, AnimationSpeed, SimpleKeyFunction.Steep);
 
 					Stop(stopRequestItem);
 				} else {
@@ -169,7 +169,7 @@ namespace Match
 
 			hud = new HUD(Root["hud"]);
 			hud.Root.RunAnimation("Hidden");
-			hud.RefreshMoneyAndResources(suppressAnimations: true);
+			hud.RefreshMoneyAndResources(immediate: true);
 			hud.Show();
 
 			// The chance and bet arrays are indexed by spin button, so each must hold exactly
@@ -183,11 +183,11 @@ namespace Match
 				|| config.LVSlotMachineChanceHat.Length != 3
 				|| config.LVSlotMachineChanceDiamond.Length != 3 
 				|| config.LVSlotMachineChanceBrick.Length != 3) {
-				throw new Lime.Exception("All casino chances must contain three values (one for each spin button)");
+				throw new Exception("All casino chances must contain three values (one for each spin button)");
 			}
 
 			if (config.LVSlotMachineSpinButtonBets.Length != 3) {
-				throw new Lime.Exception("CasinoSpinButtonBets must contain three values (one for each spin button)");
+				throw new Exception("CasinoSpinButtonBets must contain three values (one for each spin button)");
 			}
 
 			JackpotScore = new ScoreUpdater(Root["Value00"]);
@@ -214,12 +214,12 @@ namespace Match
 				Root[string.Format("BtnSpin0{0}Group", ii + 1)]["BtnSpin"].Clicked = delegate {
 					// Only one spin can run at a time. Clicks during a spin are ignored, so bets
 					// cannot stack.
-					if (tasks.HasTasks()) {
+					if (Root.Tasks.AnyTagged(this)) {
 						return;
 					}
 
 					LastBetIndex = ii;
-					tasks.Add(RollTask(ii));
+					Root.Tasks.Add(RollTask(ii), this);
 				};
 			}
 
@@ -228,11 +228,11 @@ namespace Match
 			LastBetIndex = 0;
 
 			Root["BtnLever"].Clicked = delegate {
-				if (tasks.HasTasks()) {
+				if (Root.Tasks.AnyTagged(this)) {
 					return;
 				}
 
-				tasks.Add(RollTask(LastBetIndex));
+				Root.Tasks.Add(RollTask(LastBetIndex), this);
 			};
 
 			The.Application.OrientationChanged += OrientationChanged;
@@ -260,7 +260,7 @@ namespace Match
 		{
 			// The dialog cannot close mid-spin, which keeps the rollers and rewards from being
 			// left half done.
-			if (tasks.HasTasks()) {
+			if (Root.Tasks.AnyTagged(this)) {
 				return;
 			}
 
@@ -345,7 +345,7 @@ namespace Match
 				// The purchase completes through a callback. shopResult stays 0 while the shop is
 				// open, becomes 1 when it closes without paying the bet, and becomes 2 once the
 				// bet was taken from the new gold.
-				Shop.Prepare(() => {
+				ShopBuilder.CheckIfReadyAndContinue(() => {
 					ShopCompact.ShowOrDefault(city, bet, (sender, auto) => {
 						shopResult = 1;
 						if (auto && The.Progress.Gold >= bet) {
@@ -355,7 +355,7 @@ namespace Match
 							shopResult = 2;
 						}
 						onGoldChanged = OnGoldChanged();
-					}, true);
+					}, null, true);
 				});
 
 				// onGoldChanged is set only inside the shop callback, so this waits for the shop
@@ -577,7 +577,7 @@ namespace Match
 
 		void OrientationChanged()
 		{
-			Toolbox.AdjustOrientation(Root);
+			AdjustInterfaceSize();
 		}
 
 		void AnimWinState(string animName)

@@ -205,6 +205,13 @@ namespace Match.ScreensAndDialogs
 			Toolbox.LogCustomPlacement("Purchase_inability");
 		}
 
+		// 016's Las Vegas slot machine shows a bet taken from the coins.
+		public void SubtractCoins(int amount)
+		{
+			Root["CoinSubstract"]["Amount"].Text = amount.Localize();
+			Root["CoinSubstract"].RunAnimation("Start");
+		}
+
 		[Flags]
 		public enum RefreshFlags
 		{
