@@ -46,7 +46,7 @@ namespace Match
                 case 0:
                     return (Dialog)new LVKB00.CasinoDialogUpdated(onPlay, onCancel, out this.getLevelInfo, replay, City.LasVegas);
                 case 1:
-                    return (Dialog)new SlotMachine(City.LasVegas, onCancel);
+                    return (Dialog)new LasVegasSlotMachine(onCancel);
                 default:
                     return (Dialog)new Confirmation("{0} is not implemented yet.".Localize(Match.ScreensAndDialogs.Map.LasVegas.CasinoNames[kbIndex]), null, true, null);
             }
