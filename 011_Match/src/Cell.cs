@@ -63,6 +63,7 @@ namespace Match
 		public bool cornerstoneTarget;
 		public bool cornerstoneSpawner;
 		public float lockedFromFallingTimer;
+		public int lockedFromFallingCounter;
 		public float autoBreakTimer;
 		public BreakType autoBreakAttribute;
 

@@ -802,13 +802,13 @@ namespace Match
 			return cell != null && !cell.isSqueezed && cell.blocked == 0 && !cell.BlockedByLock &&
 				(cell.state == CellState.Idle || cell.state == CellState.Landed) &&
 				cell.Item != null && (cell.Item.kind != ItemKind.BlockerBomb || cell.Item.blockerBombCollectedItems != BlockerBombCapacity) &&
-				cell.lockedFromFallingTimer == 0.0f;
+				cell.lockedFromFallingTimer == 0.0f && cell.lockedFromFallingCounter == 0;
 		}
 
 		private bool CanFallTo(Cell cell)
 		{
 			if (cell != null && !cell.isSqueezed && cell.blocked == 0 && !cell.BlockedByLock && cell.Item == null &&
-				cell.lockedFromFallingTimer == 0.0f && cell.blockedByTornado == 0 && !cell.IsMatchAround && !cell.isLockedByLongboard &&
+				cell.lockedFromFallingTimer == 0.0f && cell.lockedFromFallingCounter == 0 && cell.blockedByTornado == 0 && !cell.IsMatchAround && !cell.isLockedByLongboard &&
 				(!cell.IsWater || CanTraverseWater(cell)))
 				return !IsPathTarget(cell.Position);
 			return false;
