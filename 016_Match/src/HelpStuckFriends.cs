@@ -35,8 +35,8 @@ namespace Match
 					slot.Position = Vector2.Zero;
 
 					SocialUser user = friends[i];
-					AvatarElement avatar = new AvatarElement(slot["Avatar"], user.GameProgress);
-					avatar.Texture = user.AvatarTexture;
+					IAvatarElement avatar = AvatarElement.Create(slot["Avatar"], user.GameProgress,
+						user.AvatarSprite);
 
 					slot["Name"].Text = user.Name;
 					((IText)slot["Name"]).OverflowMode = TextOverflowMode.Ellipsis;
@@ -154,10 +154,10 @@ namespace Match
 				if (friends.Count > 0) {
 					// OK is disabled before the request so a second tap cannot send a duplicate.
 					Root.SafeEnabled("BtnOk", false);
-					BFGServiceManager.SendLocalRequest(SocialRequestType.SendExtraMoves, friends.ToArray(), null, tasks, null, this, (Button)Root["BtnOk"]);
+					BFGServiceManager.SendLocalRequest(SocialRequestType.SendExtraMoves, friends.ToArray(), null, null, null, this, (Button)Root["BtnOk"]);
 				}
 			} else {
-				tasks.Add(SendMovesTask());
+				Root.Tasks.Add(SendMovesTask());
 			}
 		}
 
@@ -165,7 +165,7 @@ namespace Match
 		{
 			foreach (var i in stuckFriends) {
 				if (i.IsChecked)
-					yield return The.SocialManager.SendRequest(SocialRequestType.SendExtraMoves, 0, i.SocialUser.Id, null, false);
+					yield return The.SocialManager.SendRequest(SocialRequestType.SendExtraMoves, 0, i.SocialUser.FacebookId, null, false);
 			}
 			// The dialog closes only after every request has been yielded in turn.
 			Close();
