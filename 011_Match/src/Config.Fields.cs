@@ -1706,6 +1706,15 @@ namespace Match
 		public TravelJarRewardConfig TravelJarRewards;
 		public int TravelJarSaveBalance;
 		public UnlockRange TravelJarUnlockRange;
+		public int[] BalloonRaceThresholds = new int[0];
+		public List<ChestBonusConfig> BalloonRaceTier0Reward;
+		public List<ChestBonusConfig> BalloonRaceTier1Reward;
+		public List<ChestBonusConfig> BalloonRaceTier2Reward;
+		public List<ChestBonusConfig> BalloonRaceTier3Reward;
+		public List<ChestBonusConfig> BalloonRaceTier4Reward;
+		public int BalloonRaceKillSwitch;
+		public UnlockRange BalloonRaceUnlockRange;
+		public int BalloonRaceMinLevelsCompleted;
 		public UnlockRange PiggyBankUnlockRange;
 		public int PiggyBankSaveBalanceAfterEventEnd;
 		public int PiggyBankInfinityLivesRewardDuration;

@@ -59,5 +59,10 @@ namespace Match
 		/// <summary>One a casino: 1 once the map has announced it (the limousine drove to it).</summary>
 		[YuzuMember, ProtoMember(423, OverwriteList = true)]
 		public List<int> LVKBAnnouncementState = Enumerable.Repeat(0, 18).ToList();
+
+		/// <summary>016's balloon race: the race's own scores, and its client of the publisher's score table (not saved).</summary>
+		[YuzuMember, ProtoMember(424)]
+		public TournamentState TournamentState;
+		public BFG.TournamentInfo TournamentInfo;
 	}
 }

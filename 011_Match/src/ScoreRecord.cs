@@ -13,5 +13,10 @@ namespace Match
 
 		[ProtoMember(2)]
 		public bool LocalPlayer;
+
+		/// <summary>The SDK's record also names the player and its place in the standings.</summary>
+		public string UserName;
+		public string UserId;
+		public int Rank;
 	}
 }

@@ -56,6 +56,10 @@ namespace Match
 		/// <summary>Fits a counter badge to its text: runs the badge's marker named after the text's length (1, 2…), where it has one.</summary>
 		public static void AdjustForLength(Widget counterGroup, string text) => counterGroup.TryRunAnimation(text.Length.ToString());
 
+		/// <summary>Two reward lists as one: the first's configs, then the second's.</summary>
+		public static System.Collections.Generic.List<ChestBonusConfig> Merge(System.Collections.Generic.List<ChestBonusConfig> first,
+			System.Collections.Generic.List<ChestBonusConfig> second) => System.Linq.Enumerable.ToList(System.Linq.Enumerable.Concat(first, second));
+
 		/// <summary>
 		/// Flies count clones of prefab inside container from one widget to another, one after another: launched and
 		/// turned run on each as it leaves, arrived and landed as it lands, done after the last.

@@ -7,31 +7,6 @@ using ProtoBuf;
 
 namespace Match
 {
-	public class RewardsJson
-	{
-		public List<RewardJson> rewards { get; set; }
-	}
-
-	public class RewardJson
-	{
-		public String type { get; set; }
-		public Int32 amount { get; set; }
-	}
-
-	public class GameBoxMessage
-	{
-		public String id { get; set; }
-
-		public bool impressed;
-
-		public bool IsTest;
-
-		public List<MessageAction> messageActions { get; set; }
-		public List<MessageContent> messageContents { get; set; }
-		public List<Asset> assets { get; set; }
-		public long endTimestamp { get; set; }
-	}
-
 	public class MessageAction
 	{
 		public bool preventAction { get; set; }
@@ -261,7 +236,7 @@ namespace Match
 		/// Tiers 0 and 1 both use the Tier0 list, and tier n otherwise uses Tier(n-1). Any tier
 		/// outside 0..5 logs a warning and returns an empty list.
 		/// </summary>
-		public List<ChestBonusConfig> GetRewardsConfig(int tier, bool merge)
+		public List<ChestBonusConfig> GetRewardsConfig(int tier, bool merge = false)
 		{
 			var config = GetConfig();
 			List<ChestBonusConfig> result = null;

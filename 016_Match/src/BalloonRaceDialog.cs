@@ -116,7 +116,7 @@ namespace Match
 			float tier0 = Root[medals[tier] + @"Group"].CalcPositionInSpaceOf(scoremeter).Y;
 			float tier1 = Root[medals[nextTier] + @"Group"].CalcPositionInSpaceOf(scoremeter).Y;
 			float pos = Mathf.Lerp(fractionInCurrentTier, tier0, tier1);
-			new AvatarElement(caret["Avatar"], The.Progress).SetCurrentUserAvatar(); ;
+			AvatarElement.Create(caret["Avatar"], The.Progress); ;
 			// When a new tier was just reached, the meter starts at the score before pendingScore
 			// was added and animates up after the show animation stops.
 			if (newTier > -1 && pendingScore > 0)
