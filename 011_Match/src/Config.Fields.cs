@@ -1715,6 +1715,8 @@ namespace Match
 		public int BalloonRaceKillSwitch;
 		public UnlockRange BalloonRaceUnlockRange;
 		public int BalloonRaceMinLevelsCompleted;
+		/// <summary>The score a balloon race tier needs (tier 1 is the first threshold); 0 below tier 1, the last past the end.</summary>
+		public int GetTournamentThresholdScore(int tier) => tier <= 0 ? 0 : BalloonRaceThresholds[Math.Min(tier, BalloonRaceThresholds.Length) - 1];
 		public UnlockRange PiggyBankUnlockRange;
 		public int PiggyBankSaveBalanceAfterEventEnd;
 		public int PiggyBankInfinityLivesRewardDuration;

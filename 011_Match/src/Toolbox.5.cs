@@ -56,6 +56,9 @@ namespace Match
 		/// <summary>Fits a counter badge to its text: runs the badge's marker named after the text's length (1, 2…), where it has one.</summary>
 		public static void AdjustForLength(Widget counterGroup, string text) => counterGroup.TryRunAnimation(text.Length.ToString());
 
+		/// <summary>A cheat of the balloon race map: raises the race's stored score by delta.</summary>
+		public static void AddTournamentScore(long delta) => BalloonRace.Instance.GetTournamentState().Store(BalloonRace.Instance.MyScore + delta);
+
 		/// <summary>Two reward lists as one: the first's configs, then the second's.</summary>
 		public static System.Collections.Generic.List<ChestBonusConfig> Merge(System.Collections.Generic.List<ChestBonusConfig> first,
 			System.Collections.Generic.List<ChestBonusConfig> second) => System.Linq.Enumerable.ToList(System.Linq.Enumerable.Concat(first, second));

@@ -13,6 +13,7 @@ namespace Match.ScreensAndDialogs.Map
 		MoscowBookPresentation,
 		MarathonRewardSequence,
 		TournamentSequence,
-		CityResourceOfferSequence
+		CityResourceOfferSequence,
+		BalloonRaceTutorial
 	}
 }

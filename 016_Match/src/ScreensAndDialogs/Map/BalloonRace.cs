@@ -40,7 +40,7 @@ namespace Match.ScreensAndDialogs.Map
 			public string UserId;
 			public long Score;
 			public bool Local;
-			public Social.AvatarTexture Avatar; // can be null
+			public ISprite Avatar; // can be null
 			public int BallVariant;
 			public bool IsFar;
 		}
@@ -88,7 +88,7 @@ namespace Match.ScreensAndDialogs.Map
 
 			public Widget Widget { get; private set; }
 
-			public ScreensAndDialogs.SceneElements.AvatarElement Avatar { get; set; }
+			public ScreensAndDialogs.SceneElements.IAvatarElement Avatar { get; set; }
 
 			/// <summary>
 			/// Visibility means full opacity, so a balloon that is mid-fade counts as not visible.
@@ -119,17 +119,14 @@ namespace Match.ScreensAndDialogs.Map
 
 				if (player.Local)
 				{
-					Avatar = new ScreensAndDialogs.SceneElements.AvatarElement(widget["Avatar"], The.Progress);
-					Avatar.SetCurrentUserAvatar();
+					Avatar = ScreensAndDialogs.SceneElements.AvatarElement.Create(widget["Avatar"],
+						The.Progress);
 				}
 				else
 				{
-					Avatar = new ScreensAndDialogs.SceneElements.AvatarElement(widget["Avatar"]);
-					
-					if (player.Avatar != null)
-					{
-						Avatar.Texture = player.Avatar;
-					}
+					// Today's avatar element takes the picture when it is made.
+					Avatar = ScreensAndDialogs.SceneElements.AvatarElement.Create(widget["Avatar"], null,
+						player.Avatar);
 				}
 
 				if (player.IsFar)
@@ -208,9 +205,9 @@ namespace Match.ScreensAndDialogs.Map
 				}
 			}
 
-			public void SetAvatar(Social.AvatarTexture texture)
+			public void SetAvatar(ISprite texture)
 			{
-				Avatar.Texture = texture;
+				Avatar = ScreensAndDialogs.SceneElements.AvatarElement.Create(Widget["Avatar"], null, texture);
 			}
 
 			public void HideAndUnlink()
@@ -353,8 +350,9 @@ namespace Match.ScreensAndDialogs.Map
 		private Scope scope;
 		private List<Balloon> enemies;
 		private static List<string> AvatarsList;
-		private MutableCityRewardInfo rewardInfo;
+		private RewardDialogs.New.CityRewardInfo rewardInfo;
 		private bool arrival;
+		private bool balloonRaceAnimationSequence;
 
 		public void InitBalloonMap(int initialScore)
 		{
@@ -364,7 +362,7 @@ namespace Match.ScreensAndDialogs.Map
 			tournamentReturnButton = Root["ToBalloonGroup"];
 			if (The.SocialDatabase.Me.AvatarTextureLoaded)
 			{
-				new SceneElements.AvatarElement(tournamentReturnButton["Avatar"], The.Progress).SetCurrentUserAvatar();
+				SceneElements.AvatarElement.Create(tournamentReturnButton["Avatar"], The.Progress);
 			}
 			tournamentReturnButton["BtnToBalloon"].Clicked += () =>
 			{
@@ -871,7 +869,7 @@ namespace Match.ScreensAndDialogs.Map
 				OnBtnExitToMenuClick();
 			});
 
-			childDialog = dialog;
+			ChildDialog = dialog;
 
 			yield return dialog.WaitForDisappear();
 		}
@@ -896,7 +894,7 @@ namespace Match.ScreensAndDialogs.Map
 					// The camera goes to the bullet center; flight time grows with distance, 16
 					// per 400 units, so 800 units take 32.
 					var moveTo = bullet.CalcTransitionToSpaceOf(map["Map"]) * (bullet.Size / 2);
-					var distance = (moveTo - viewPos).Length;
+					var distance = (moveTo - Camera.ViewPos).Length;
 					FlyTo(moveTo, 16f * (distance / 400));
 					// Ends once the horizontal tween ends, whatever the camera is doing.
 					while (playersBalloon.IsMovingHorizontally)
@@ -1181,7 +1179,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		bool CanAdvanceTournamentAnimationSequence()
 		{
-			return loaded && !closing && IsTopDialog() && TutorialDialog.Instance == null && childDialog == null && camera == null && !lockDragging && !handlingRunningWorker;
+			return IsLoaded && !closing && IsTopDialog() && TutorialDialog.Instance == null && ChildDialog == null && Camera.CameraTargetWidget == null && !Camera.IsDraggingLocked;
 		}
 
 		void Run(IEnumerator<object> task, bool update = false)
@@ -1203,7 +1201,7 @@ namespace Match.ScreensAndDialogs.Map
 		}
 
 		#region Finish tournament
-		protected override Button GetLastBullet()
+		protected Button GetLastBullet()
 		{
 			// Before the reward the last bullet is the first not-yet-passed level; this throws if
 			// all levels are passed and no reward was given.
@@ -1228,7 +1226,7 @@ namespace Match.ScreensAndDialogs.Map
 				var cameraFollowEnabledForThisOne = i == 0 && progressAdvancedBranch != -1;
 
 				// Icons leave 0.02 s apart after the shared damp delay.
-				Root.Tasks.Add(Toolbox.RunWithDelayTask(0.02f * i + FlyingSpeedDampTime, () =>
+				Root.Tasks.Add(Toolbox.RunWithDelayTask(0.02f * i + Camera.FlyingSpeedDampTimeConst, () =>
 				{
 					Root.Tasks.Add(FlyScore(emitter, Root["BalloonGroup/Balloon"], transform * Vector2.One, cameraFollowEnabledForThisOne, () =>
 					{
@@ -1285,7 +1283,7 @@ namespace Match.ScreensAndDialogs.Map
 				onFinish.SafeInvoke();
 			};
 			
-			anim.AnimationSpeed = Mathf.RandomFloat(FlyingSpeedDampTime, 0.5f);
+			anim.AnimationSpeed = Mathf.RandomFloat(Camera.FlyingSpeedDampTimeConst, 0.5f);
 			
 			while (!finished)
 			{
@@ -1301,12 +1299,7 @@ namespace Match.ScreensAndDialogs.Map
 		}
 		#endregion
 
-		protected override ScrollMode ScrollingMode => ScrollMode.Horizontal;
-
-		protected override bool EnableMasks()
-		{
-			return false;
-		}
+		protected override Camera.ScrollMode DefaultScrollingMode => Camera.ScrollMode.Horizontal;
 
 		protected override bool SetupArrival()
 		{
@@ -1356,26 +1349,14 @@ namespace Match.ScreensAndDialogs.Map
 			return The.Progress.GetCityData(City.BalloonRace).Levels.Count >= LevelsCount;
 		}
 
-		public override void LevelCompleted(int level, int subLevel, bool won, int loseCount, Rewards rewards)
+		public override void OnLevelCompleted(LevelTrackerPayload payload)
 		{
-			// Every level except the 20th level (index 19) after completion may show the calendar
-			// popup; that level shows it only after the finish sequence.
-			if (!IsCompleted() || level != 19)
-			{
-				if (won || loseCount > 0)
-				{
-					Root.Tasks.Add(ShowRewardCalendarPopupIfNeedTask());
-				}
-			}
-
+			var level = payload.Level;
+			// Today's map queues the reward calendar after a level itself (its flow's
+			// DailyRewardOnLevelCompletedEvent), so only the finish runs here.
 			if (IsCompleted() && level == 19)
 			{
 				var task = FinishTask();
-
-				if (won || loseCount > 0)
-				{
-					task = task.ContinueWith(ShowRewardCalendarPopupIfNeedTask());
-				}
 
 				Root.Tasks.Add(task).Advance(0);
 			}
@@ -1385,18 +1366,18 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			// The finish sequence waits until no dialog, drag, camera move or balloon sequence is
 			// active.
-			while (!IsTopDialog() || lockDragging || camera != null || balloonRaceAnimationSequence)
+			while (!IsTopDialog() || Camera.IsDraggingLocked || Camera.CameraTargetWidget != null || balloonRaceAnimationSequence)
 			{
 				yield return null;
 			}
             The.ApplicationData.Save();
-            lockDragging = true;
+            Camera.LockDragging();
 			yield return CityCompletionTask();
 		}
 
 		void ShowRewardInfo()
 		{
-			rewardInfo = new MutableCityRewardInfo(city);
+			rewardInfo = new RewardDialogs.New.CityRewardInfo(city);
 		}
 
 		protected override IEnumerator<object> CityCompletionTask()
@@ -1437,10 +1418,10 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				reward.AsWidget.DraggableClicked(null);
 			}
-			yield return RewardCompletionTask("[15879]Balloon Race Reward Message", reward: rewards);
+			yield return RewardCompletionTask("[15879]Balloon Race Reward Message", customReward: rewards, applyReward: false);
 			}
 
-			lockDragging = false;
+			Camera.UnlockDragging();
 			// The replay hint shows only while the score is below the last threshold.
 			if (The.Config.BalloonRaceThresholds[The.Config.BalloonRaceThresholds.Length - 1] > Match.BalloonRace.Instance.MyScore)
 			{
@@ -1452,7 +1433,7 @@ namespace Match.ScreensAndDialogs.Map
 						// The remaining time is computed each time the text is read, so the
 						// countdown stays current.
 						var timeRemaining = Match.BalloonRace.Instance.GetCityUnlockRange().TimeRemaining(TimeServer.GetTime());
-						var formattedTime = Toolbox.GetFormattedTime(timeRemaining, showHoursInsteadOfDaysForDaysRemaining: true);
+						var formattedTime = Toolbox.GetFormattedTime(timeRemaining, useDays: false);
 						return string.Format(baseText, formattedTime);
 					}
 				};
@@ -1495,12 +1476,6 @@ namespace Match.ScreensAndDialogs.Map
 			}
 		}
 
-		protected override void SetupControls()
-		{
-			base.SetupControls();
-			SetupControlsCommon();
-		}
-
 		protected override IEnumerator<object> SetupControlsAsync()
 		{
 			yield return base.SetupControlsAsync();
@@ -1512,7 +1487,7 @@ namespace Match.ScreensAndDialogs.Map
 			UnlockBullets(BulletLockKey.AnimationSequence);
 			var protoPath = $"Game/Levels/{city.ToString()}/BulletTemplate";
 			Button proto = null;
-			if (AssetsBundle.Instance.FileExists(protoPath + ".scene"))
+			if (AssetBundle.Current.FileExists(protoPath + ".scene"))
 			{
 				var frame = new Frame(protoPath);
 				proto = frame.Find<Button>("BulletButton");
@@ -1611,7 +1586,7 @@ namespace Match.ScreensAndDialogs.Map
 			bullets.Add(bullet);
 		}
 
-		protected override void LockBullets(BulletLockKey lockKey, Button exclusiveButton = null)
+		protected override void LockBullets(BulletLockKey lockKey, Button exclusiveButton = null, bool lockingKB = false)
 		{
 			int lockBit;
 			// Each lock key takes one bit from the queue; locking again with the same key reuses
@@ -1629,14 +1604,14 @@ namespace Match.ScreensAndDialogs.Map
 					var secondGoalWidget = map.TryFind<Widget>("SecondGoal_" + cityConfig.ExtraLevels[i].Level);
 					if (secondGoalWidget != null)
 					{
-						secondGoalWidget.SafeEnabled<Button>("ScientistBtn", false, lockBit);
-						secondGoalWidget.SafeEnabled<Button>("Cardbtn", false, lockBit);
+						secondGoalWidget.SafeEnabled("ScientistBtn", false, lockBit);
+						secondGoalWidget.SafeEnabled("Cardbtn", false, lockBit);
 					}
 				}
 			}
 			if (exclusiveButton != null)
 			{
-				LockButtons(lockBit, map, exclusiveButton);
+				LockButtons(lockBit, map, new[] { exclusiveButton });
 			}
 		}
 
