@@ -1706,6 +1706,17 @@ namespace Match
 		public TravelJarRewardConfig TravelJarRewards;
 		public int TravelJarSaveBalance;
 		public UnlockRange TravelJarUnlockRange;
+		public int[] BalloonRaceThresholds = new int[0];
+		public List<ChestBonusConfig> BalloonRaceTier0Reward;
+		public List<ChestBonusConfig> BalloonRaceTier1Reward;
+		public List<ChestBonusConfig> BalloonRaceTier2Reward;
+		public List<ChestBonusConfig> BalloonRaceTier3Reward;
+		public List<ChestBonusConfig> BalloonRaceTier4Reward;
+		public int BalloonRaceKillSwitch;
+		public UnlockRange BalloonRaceUnlockRange;
+		public int BalloonRaceMinLevelsCompleted;
+		/// <summary>The score a balloon race tier needs (tier 1 is the first threshold); 0 below tier 1, the last past the end.</summary>
+		public int GetTournamentThresholdScore(int tier) => tier <= 0 ? 0 : BalloonRaceThresholds[Math.Min(tier, BalloonRaceThresholds.Length) - 1];
 		public UnlockRange PiggyBankUnlockRange;
 		public int PiggyBankSaveBalanceAfterEventEnd;
 		public int PiggyBankInfinityLivesRewardDuration;

@@ -65,6 +65,12 @@ namespace Match
 				height = height * max / longer;
 			}
 		}
+		/// <summary>A cheat of the balloon race map: raises the race's stored score by delta.</summary>
+		public static void AddTournamentScore(long delta) => BalloonRace.Instance.GetTournamentState().Store(BalloonRace.Instance.MyScore + delta);
+
+		/// <summary>Two reward lists as one: the first's configs, then the second's.</summary>
+		public static System.Collections.Generic.List<ChestBonusConfig> Merge(System.Collections.Generic.List<ChestBonusConfig> first,
+			System.Collections.Generic.List<ChestBonusConfig> second) => System.Linq.Enumerable.ToList(System.Linq.Enumerable.Concat(first, second));
 
 		/// <summary>
 		/// Flies count clones of prefab inside container from one widget to another, one after another: launched and

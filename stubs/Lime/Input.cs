@@ -33,6 +33,7 @@ namespace Lime
 			GamepadDPadDown = New(), Delete = New();
 		// The Android Back button as a key; no host here presses it as one.
 		public static readonly Key AndroidBack = New();
+			GamepadDPadDown = New(), Delete = New(), BracketLeft = New(), BracketRight = New();
 
 		// Shortcuts get keys of their own, after the plain ones.
 		public static readonly Dictionary<Shortcut, Key> ShortcutMap = new Dictionary<Shortcut, Key>();
