@@ -143,9 +143,9 @@ namespace Match
 				for (int i = 0; i < numKeyBuildings; i++) {
 					// Masks are requested with one-based indices, while names and helper messages
 					// use zero-based ones; with 3 buildings the masks are 1, 2 and 3.
-					SerializableTexture mask = city.CreateMapMask(i + 1);
+					var mask = (SerializableSprite)city.CreateMapMask(i + 1);
 					// A stub texture is logged per building without stopping the loop.
-					if (mask.IsStubTexture)
+					if (mask.AtlasTexture.IsStubTexture)
 						Write("Can't load city mask texture: " + mask.SerializationPath);
 				}
 			} catch (NotImplementedForCityException) {
