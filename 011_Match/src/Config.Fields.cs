@@ -145,6 +145,7 @@ namespace Match
 		public List<ChestBonusConfig> MarathonReward4;
 		public bool MarathonEnabled;
 		public int FreeLotteryTicketLevel;
+		public int StripesUnlockRewardCount;
 		public int SkinsWhenPassportAvailable;
 		public float Tier1MovesMultiplier;
 		public float Tier2MovesMultiplier;

@@ -79,6 +79,14 @@ namespace Com.Dalrivel.Belvadex.Bfgreporting
 		public static BfgCrashlytics SharedInstance () => shared;
 		public void SetString (string key, string value) { }
 	}
+
+	// Attribution tracking: no event is sent from here.
+	public class BfgHasOffers : Java.Lang.Object
+	{
+		static readonly BfgHasOffers shared = new BfgHasOffers ();
+		public static BfgHasOffers SharedInstance () => shared;
+		public void LogMobileAppTrackingCustomEvent (string name) { }
+	}
 }
 
 namespace Com.Dalrivel.Belvadex.Bfgpurchase

@@ -16,6 +16,7 @@ namespace Match.ScreensAndDialogs.Map
 		public int RewardedVideoPercentageBonus;
 		public int RewardedVideoFixedGoldBonus;
 		public int goldBunch;
+		public int attempts;
 		public int gotArt;
 		public int gotTech;
 		public int gotSci;

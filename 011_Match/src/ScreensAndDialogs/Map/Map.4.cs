@@ -556,6 +556,15 @@ namespace Match.ScreensAndDialogs.Map
 			return map;
 		}
 
+		// 016's older Map made its map this way; today a made map loads by StartLoading.
+		public static IEnumerator<object> CreateAsync(TaskResult<Map> taskResult, City city, int progressAdvancedBranch = -2)
+		{
+			var map = Create(city, null, progressAdvancedBranch);
+			map.StartLoading();
+			yield return map.WaitTillLoaded();
+			taskResult.Value = map;
+		}
+
 		/// <summary>
 		/// Any newly attached DLC bundle drops the preloaded map assets, so assets loaded from an
 		/// older bundle are not reused.

@@ -6,10 +6,6 @@ using Match.ScreensAndDialogs;
 using Match.ScreensAndDialogs.GameScreen;
 using Match.ScreensAndDialogs.Map;
 using Match.ScreensAndDialogs.StartLevelDialog;
-using Match.ScreensAndDialogs.MapDataAdapter;
-using Match.ScreensAndDialogs.Dialog;
-using Match.ScreensAndDialogs.Popup;
-using Match.ScreensAndDialogs.Map.RewardCalendar;
 
 namespace Match.Source.Game
 {
@@ -89,7 +85,7 @@ namespace Match.Source.Game
         private BonusLevelTracker(City city = City.Sydney, int subLevel = -1)
         {
             this.subLevel = subLevel;
-            levels = new LevelsGroup(city, hideTopProgress: true);
+            levels = new LevelsGroup(city, loadImmediately: true);
             currentCity = city;
         }
 
@@ -170,8 +166,8 @@ namespace Match.Source.Game
         {
             // Always loads the Sydney group, and unlock state is read from Sydney's data through
             // cityData, whatever currentCity is. The local shadows the levels field.
-            var levels = new LevelsGroup(City.Sydney, hideTopProgress: false);
-            levels.Load(onlyPowerUps: true, interactive: false, onComplete: null);
+            var levels = new LevelsGroup(City.Sydney);
+            levels.Load();
             var result = new List<PowerUpType>();
             
             for (int i = 0; i < levels.tier[0].Count; i++)
@@ -180,7 +176,7 @@ namespace Match.Source.Game
                 
                 // Only tier-0 entries with a bonusForPowerUp and an unlocked level are counted.
                 // Entries whose power-up cannot be resolved are skipped.
-                if (!string.IsNullOrEmpty(li.bonusForPowerUp) &&
+                if (!string.IsNullOrEmpty(li.powerUp) &&
                     cityData.IsLevelUnlocked(i, subLevel: -1))
                 {
                     var powerUpOpt = li.GetPowerUp();
@@ -345,7 +341,7 @@ namespace Match.Source.Game
                 rewardedVideoBonus = false;
             // Locked levels fail hard here rather than starting a game.
             if (!cityData.IsLevelUnlocked(bonusLevelIdx, -1))
-                throw new Lime.Exception("Can't play locked level");
+                throw new System.Exception("Can't play locked level");
             // The current level counts attempts in the city-wide top-level counter, and completed
             // levels keep their own count.
             var attempsCount = cityData.IsLevelCurrent(bonusLevelIdx, -1) ? cityData.TopLevelAttempts : cityData.Levels[bonusLevelIdx].attempts;
@@ -353,7 +349,7 @@ namespace Match.Source.Game
 
             // Lives are consumed only outside infinite-lives mode, Las Vegas and shop runs.
             // Power-ups are disabled in Rio de Janeiro.
-            gameScreen = new GameScreen(currentCity, GetInfo(), -1, GetTier(), attempsCount, cityData.IsLevelCurrent(levelInCurrentCity, subLevel), lvlTitle, !replay, !The.Progress.InfiniteLives() && currentCity != City.LasVegas && !isShopLevel, levelIdentity, GameKontagentEvent, usePowerUps: currentCity != City.RioDeJaneiro, rewardedVideoBonus: rewardedVideoBonus, powerUp: GetBonusForLevelRunning(), bonusLevel: !isShopLevel);
+            gameScreen = new GameScreenImplementation(currentCity, GetInfo().GetAllBoards(), -1, GetTier(), attempsCount, cityData.IsLevelCurrent(levelInCurrentCity, subLevel), lvlTitle, !replay, !The.Progress.InfiniteLives() && currentCity != City.LasVegas && !isShopLevel, levelIdentity) { RewardVideoWatched = rewardedVideoBonus, freePowerUp = GetBonusForLevelRunning(), BonusLevel = !isShopLevel };
             if (isShopLevel)
             {
                 gameScreen.LevelComplete = LevelCompleteShop;
@@ -366,7 +362,6 @@ namespace Match.Source.Game
             // Shop runs send no start analytics and no lives-refill or wheel events.
             if (!isShopLevel)
             {
-                gameScreen.WoFKontagentEvent = WoFKontagentEvent;
                 gameScreen.AddLivesRefillStats = AddLivesRefillStats;
 
                 if (currentCity.IsEverest())
@@ -651,7 +646,7 @@ namespace Match.Source.Game
                     SendKontagentRangeMessage(bonusLevelIdx / 10 == 0 ? "all_lenses_collected" : "all_workers_collected");
                 }
                 
-                lvlAttemptsStat.OnLevelPlayed(true);
+                lvlAttemptsStat.OnLevelPlayed(true, bonusLevelIdx, GetTier(), currentCity);
                 DataTracking.FireEvent("saga", "level", "complete", "end", 1,
                     new DataTracking.StatGroup[]
                     {
@@ -663,7 +658,7 @@ namespace Match.Source.Game
                         new DataTracking.FlagStats(),
                         new DataTracking.EventStats(),
                         new DataTracking.SpendStats(gameScreen.GetUsedPowerUpStatistics()),
-                        new DataTracking.CollectStats(goldSource: gotGold, artSource: argsWrapper.gotArt, techSource: argsWrapper.gotTech, scienceSource: argsWrapper.gotSci),
+                        new DataTracking.CollectStats(new DataTracking.CollectData { Coins = gotGold, Art = argsWrapper.gotArt, Tech = argsWrapper.gotTech, Science = argsWrapper.gotSci }),
                         new DataTracking.NetCoinsStats(gameScreen.GetUsedPowerUpStatistics(), gotGold),
                         new DataTracking.ClosenessStat(gameScreen.GetLevelGoalDetails()),
                         new DataTracking.BonusStats(gameScreen.LevelPlaySummary),
@@ -674,7 +669,7 @@ namespace Match.Source.Game
             }
             else if (lose)
             {
-                lvlAttemptsStat.OnLevelPlayed(false);
+                lvlAttemptsStat.OnLevelPlayed(false, bonusLevelIdx, GetTier(), currentCity);
                 if (topLevel)
                 {
                     if (subLevel < 0)
@@ -692,7 +687,7 @@ namespace Match.Source.Game
                 DataTracking.FireEvent("saga", "level", "fail", "end", 1,
                                        new DataTracking.StatGroup[] {
                                            new DataTracking.StandardStats(),
-                                           new DataTracking.LocationStats(citycode: currentCity, location: lvlTitle, attempts: 0, difficulty: info.difficulty, puzzletype: "bonus", completiontype: !info.isOptional ? "objective" : "grinding", tier: 1),
+                                           new DataTracking.LocationStats(city: currentCity, lvl_title: lvlTitle, attempt: 0, difficulty: info.difficulty, mp_myStageType: "bonus", reason: !info.isOptional ? "objective" : "grinding", tier: 1),
                                            new DataTracking.UserStats(),
                                            new DataTracking.ABTestStats(),
                                            new DataTracking.BalanceStats(currentCity),
@@ -750,7 +745,7 @@ namespace Match.Source.Game
                         CloseGameScreenSafe();
                         // The flag is set only after the ticket dialog closes, so closing the app
                         // first offers it again.
-                        new LotteryTicket(false, null, prizes => Map.FindPrizeSafe(prizes, "Shovel", 0), false, currentCity).Closed = () =>
+                        new LotteryTicket(false, null, prizes => Map.FindPrize(prizes, "Shovel", 0), false, currentCity).Closed = () =>
                         {
                             The.Progress.GotFreeLotteryTicket = true;
                             The.ApplicationData.Save();
@@ -765,7 +760,7 @@ namespace Match.Source.Game
                     new LotteryTicketGet(LotteryTicketGet.Message.WonLocal, () =>
                     {
                         CloseGameScreenSafe();
-                        new LotteryTicket(false, null, prizes => Map.FindPrizeSafe(prizes, "Coins", 100), true, currentCity).Closed = () =>
+                        new LotteryTicket(false, null, prizes => Map.FindPrize(prizes, "Coins", 100), true, currentCity).Closed = () =>
                         {
                             The.ApplicationData.Save();
                             CrossfadeToInvokeSource();
@@ -790,20 +785,14 @@ namespace Match.Source.Game
                     (invokedFrom.Value & InvokedFrom.GlobalMap) > 0)
                 {
                     var gmModel = new GlobalMap();
-                    gmModel.OpenStore(
-                        executeInPvP: false,
-                        openStoreDelaySeconds: 1,
-                        powerUp: forcedPowerUpFromShop,
-                        showDedicatedDialog: (invokedFrom & InvokedFrom.DedicatedDialog) > 0);
+                    gmModel.OpenStore();
                 }
                 else
                 {
                     var mapTask = new TaskResult<Map>();
                     yield return Map.CreateAsync(mapTask, currentCity);
                     var map = mapTask.Value;
-                    map.OpenStore(openStoreDelaySeconds: 1,
-                        powerUp: forcedPowerUpFromShop,
-                        showDedicatedDialog: (invokedFrom & InvokedFrom.DedicatedDialog) > 0);
+                    map.OpenStore(ShopPages.None);
                 }
             }
             else
@@ -824,7 +813,7 @@ namespace Match.Source.Game
                 var mapTask = new TaskResult<Map>();
                 yield return Map.CreateAsync(mapTask, currentCity, levelNum);
                 var map = mapTask.Value;
-                map.LevelCompleted(levelInCurrentCity, subLevel, won, loseCount, rewards);
+                map.OnLevelCompleted(new LevelTrackerPayload { Level = levelInCurrentCity, SubLevel = subLevel, Won = won, LoseCount = loseCount, Rewards = rewards });
                 Toolbox.LogCustomPlacement("map_open");
                 // Fires when the last main level of the group has just been cleared.
                 if (levelNum == -1 && cityData.Levels.Count == levels.Count)
