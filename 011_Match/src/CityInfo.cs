@@ -34,6 +34,13 @@ namespace Match
 		public abstract bool IsUsingPin { get; }
 		public abstract DLCBundle GetBundle();
 
+		public bool IsBundleInstalled()
+		{
+			var bundle = GetBundle();
+			// A destination with no bundle needs no download, so it counts as installed.
+			return bundle == null || bundle.Installed;
+		}
+
 		public abstract bool IsEventCity();
 		public abstract bool IsReskinnable();
 		public abstract bool CanPinBeViewed();

@@ -274,6 +274,8 @@ namespace Lime
 		IKeyframeCollection Keys { get; }
 		IEnumerable<IKeyframe> ReadonlyKeys { get; }
 		void ExecuteTriggersInRange(double minTime, double maxTime);
+		// No keys are read here: applying a time sets nothing.
+		void Apply(double time) { }
 	}
 
 	public class Animator<T> : IAnimator, ICloneable

@@ -49,6 +49,34 @@ namespace Lime
 		public static Quaternion Concatenate(Quaternion a, Quaternion b) => new Quaternion(
 			b.W * a.X + b.X * a.W + b.Y * a.Z - b.Z * a.Y, b.W * a.Y - b.X * a.Z + b.Y * a.W + b.Z * a.X,
 			b.W * a.Z + b.X * a.Y - b.Y * a.X + b.Z * a.W, b.W * a.W - b.X * a.X - b.Y * a.Y - b.Z * a.Z);
+
+		// Radians about a unit axis.
+		public static Quaternion CreateFromAxisAngle(Vector3 axis, float angle)
+		{
+			var s = (float)Math.Sin(angle / 2);
+			return new Quaternion(axis.X * s, axis.Y * s, axis.Z * s, (float)Math.Cos(angle / 2));
+		}
+
+		public static Quaternion Inverse(Quaternion q)
+		{
+			var n = q.X * q.X + q.Y * q.Y + q.Z * q.Z + q.W * q.W;
+			return new Quaternion(-q.X / n, -q.Y / n, -q.Z / n, q.W / n);
+		}
+
+		public static Quaternion Normalize(Quaternion q)
+		{
+			var l = (float)Math.Sqrt(q.X * q.X + q.Y * q.Y + q.Z * q.Z + q.W * q.W);
+			return new Quaternion(q.X / l, q.Y / l, q.Z / l, q.W / l);
+		}
+
+		// The rotation's angle in radians, 0 to 2 pi.
+		public float Angle => 2 * (float)Math.Acos(Math.Clamp(W, -1f, 1f));
+
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+		{
+			var q = System.Numerics.Quaternion.Slerp(new System.Numerics.Quaternion(a.X, a.Y, a.Z, a.W), new System.Numerics.Quaternion(b.X, b.Y, b.Z, b.W), t);
+			return new Quaternion(q.X, q.Y, q.Z, q.W);
+		}
 	}
 
 	public class Node3D : Node
@@ -61,6 +89,14 @@ namespace Lime
 		public bool SkipRender { get; set; }
 		public bool HitTestTarget { get; set; }
 		public Matrix44 GlobalTransform => Matrix44.Identity;
+
+		// Nothing is projected, so no mesh is hit.
+		public MeshHitTestResult HitTest(Vector2 point) => default;
+	}
+
+	public struct MeshHitTestResult
+	{
+		public Mesh3D Mesh;
 	}
 
 	public class CommonMaterial : IMaterial
@@ -122,5 +158,11 @@ namespace Lime
 
 		// Nothing is projected: the default ray.
 		public Ray ScreenPointToRay(Vector2 position) => default;
+	}
+
+	public partial class Widget
+	{
+		// The layers that a hit test of the widget takes (none is tested here).
+		public int HitTestMask { get; set; }
 	}
 }

@@ -42,9 +42,9 @@ namespace Match.ScreensAndDialogs.News
 		readonly SerializableTexture PinDefaultCheckMarkTexture = new SerializableTexture("Shell/GlobalMap/Check");
 		readonly SerializableTexture PinGoldCheckMarkTexture = new SerializableTexture("Shell/GlobalMap/CheckGold");
 
-		ModelViewport globeViewport;
-		ModelCamera camera;
-		ModelMesh globeRoot;
+		Viewport3D globeViewport;
+		Camera3D camera;
+		Mesh3D globeRoot;
 
 		Widget selectedCitySlot;
 		InGameMenuControl inGameMenuControl;
@@ -75,7 +75,7 @@ namespace Match.ScreensAndDialogs.News
 
 		List<Boat> boats = new List<Boat>();
 
-		List<ModelNode> pins = new List<ModelNode>();
+		List<Node3D> pins = new List<Node3D>();
 
 		float scale = 1;
 
@@ -103,16 +103,16 @@ namespace Match.ScreensAndDialogs.News
 			foreach (var city in Toolbox.EnumerateAvailableCities()) {
 				cityInfoChain.Add(new ActualCityInfo(city));
 			}
-			comingSoonCityInfo = new DummyCityInfo("Tahiti", "[3606]Tahiti", City.Budapest);
+			comingSoonCityInfo = new DummyCityInfo("Tahiti", "[3606]Tahiti", City.Budapest, cityInfoChain.Count);
 			cityInfoChain.Add(comingSoonCityInfo);
 		}
 
 		/// <param name="useDefaultScale">Set <c>false</c> to use globe scale saved to progress data</param>
 		public GlobalMap(bool useDefaultScale = true) : base("Shell/GlobalMap_NEW_", "Show", Layer.Screen) {
 			this.useDefaultScale = useDefaultScale;
-			globeViewport = Root.Find<ModelViewport>("Globe");
-			globeViewport.Camera = globeViewport.Descendants.OfType<ModelCamera>().FirstOrDefault ();
-			globeRoot = globeViewport.Find<ModelMesh>("Globe");
+			globeViewport = Root.Find<Viewport3D>("Globe");
+			globeViewport.Camera = globeViewport.Descendants.OfType<Camera3D>().FirstOrDefault ();
+			globeRoot = globeViewport.Find<Mesh3D>("Globe");
 
 			globeArea = Root["GlobeArea"];
 			globeArea.HitTestMask = 1;
@@ -126,7 +126,7 @@ namespace Match.ScreensAndDialogs.News
 			Root["CloudsBack"].RunAnimation("Start");
 			Root["CloudsFront"].RunAnimation("Start");
 
-			if (PassportDialog.IsAllowed()) {
+			if (Toolbox.IsPassportAvailable()) {
 				Root["PassportGroup"].RunAnimation("Shown");
 				Root["BtnPassport"].Clicked = () => {
 					if (!closing) {
@@ -134,11 +134,11 @@ namespace Match.ScreensAndDialogs.News
 						new ScreenCrossfade(() => {
 							Close();
 							OpenPassport();
-						}, fadeOut: true, fadeIn: true);
+						}, doFadeOut: true, doFadeIn: true);
 					}
 				};
 				Widget counter = Root["PassportRewards"];
-				int counterValue = Match.Passport.PassportController.UnclaimedRewardsCount;
+				int counterValue = Toolbox.EnumerateAvailableCities().Sum(city => city.GetUnclaimedRewardsCount());
 				counter.Visible = counterValue > 0;
 				if (counter.Visible) {
 					string strVersion = counterValue.Localize();
@@ -155,13 +155,13 @@ namespace Match.ScreensAndDialogs.News
 
 		void OpenPassport()
 		{
-			PassportDialog.Open(
-				GetCityForPassport(),
+			The.World.Tasks.Add(PassportDialog.Open(
+				new OpenCityStrategy(GetCityForPassport(), false),
 				()=>new ScreenCrossfade(()=>
 				        {
 				            var m = new GlobalMap();
 				            m.SelectCity(GetSelectedCity(), immediate:true);
-				        }, true, true));
+				        }, true, true), null));
 		}
 
 		static City GetCityForPassport()
@@ -190,12 +190,12 @@ namespace Match.ScreensAndDialogs.News
 					yield return null;
 				}
 
-				var vector = Lime.Input.GetTouchPosition(0) - Lime.Input.GetTouchPosition(1);
+				var vector = The.Window.Input.GetTouchPosition(0) - The.Window.Input.GetTouchPosition(1);
 				var initialDistance = vector.Length;
 				var initialScale = globeRoot.Scale.X;
 
 				while (globeInput.GetNumTouches() == 2 && !pinchZoomLocked) {
-					vector = Lime.Input.GetTouchPosition(0) - Lime.Input.GetTouchPosition(1);
+					vector = The.Window.Input.GetTouchPosition(0) - The.Window.Input.GetTouchPosition(1);
 					var distance = vector.Length;
 					var newScale = Mathf.Clamp(initialScale * distance / initialDistance, MinScale, MaxScale);
 					var scaleDelta = newScale - initialScale;
@@ -229,7 +229,7 @@ namespace Match.ScreensAndDialogs.News
 				float scaleIncrease = 0.1f;
 				// Lime.Input is read here, not globeInput, to choose the direction; each wheel
 				// step changes the scale by 0.1 inside [0.85, 2].
-				if (Lime.Input.WasKeyPressed(Key.MouseWheelDown)) {
+				if (The.Window.Input.WasKeyPressed(Key.MouseWheelDown)) {
 					scaleIncrease = -scaleIncrease;
 				}
 				float newScale = Mathf.Clamp(globeRoot.Scale.X + scaleIncrease, MinScale, MaxScale);
@@ -256,7 +256,7 @@ namespace Match.ScreensAndDialogs.News
 		IEnumerator<object> HandleEscTask() 
 		{
 			while (true) {
-				if (Lime.Input.WasKeyPressed(Key.Escape)) {
+				if (The.Window.Input.WasKeyPressed(Key.Escape)) {
 					OnBtnExitClick();
 				}
 				yield return null;
@@ -345,12 +345,12 @@ namespace Match.ScreensAndDialogs.News
 		}
 
 		bool IsMouseOverUI() {
-			if (cityInfoPopup.HitTest(Lime.Input.MousePosition)) {
+			if (cityInfoPopup.HitTest(The.Window.Input.MousePosition)) {
 				return true;
 			}
 			return
 				Root.Descendants.OfType<Button>()
-					.Where(w => w.GloballyVisible && w.HitTest(Lime.Input.MousePosition))
+					.Where(w => w.GloballyVisible && w.HitTest(The.Window.Input.MousePosition))
 					.Any();
 		}
 
@@ -368,8 +368,8 @@ namespace Match.ScreensAndDialogs.News
 					return cityInfo;
 				}
 				// Watch up. Either node at mesh or its parent(mesh is a submesh of node) may be tapped.
-				var node = globeRoot.Find<ModelNode>("Pin" + cityInfo.Id);
-				for (ModelNode n = meshHitTestResult.Mesh; n != null; n = n.Parent.AsModelNode) {
+				var node = globeRoot.Find<Node3D>("Pin" + cityInfo.Id);
+				for (Node3D n = meshHitTestResult.Mesh; n != null; n = n.Parent.AsNode3D) {
 					if (n == node) {
 						return cityInfo;
 					}
@@ -453,10 +453,10 @@ namespace Match.ScreensAndDialogs.News
 
 		void SetupPins()
 		{
-			foreach (var n in globeRoot.Descendants.OfType<ModelNode>().Where(n => n.Id.StartsWith("Pin"))) {
+			foreach (var n in globeRoot.Descendants.OfType<Node3D>().Where(n => n.Id.StartsWith("Pin"))) {
 				n.Visible = false;
 			}
-			foreach (var n in globeRoot.Descendants.OfType<ModelMesh>().Where(n => n.Id.StartsWith("BoundBox"))) {
+			foreach (var n in globeRoot.Descendants.OfType<Mesh3D>().Where(n => n.Id.StartsWith("BoundBox"))) {
 				n.SkipRender = true;
 			}
 			foreach (var city in Toolbox.EnumerateAvailableCities()) {
@@ -468,22 +468,22 @@ namespace Match.ScreensAndDialogs.News
 		void SetupPin(CityInfo cityInfo)
 		{
 			var isAvailable = cityInfo.IsAvailable();
-			var pin = globeRoot.Find<ModelMesh>("Pin" + cityInfo.Id);
+			var pin = globeRoot.Find<Mesh3D>("Pin" + cityInfo.Id);
 			pin.Visible = true;
 			if (isAvailable) {
 				pin.UserData = cityInfo.City;
 			}
 
-			var checkMark = pin.Find<ModelMesh>("Check" + cityInfo.Id);
+			var checkMark = pin.Find<Mesh3D>("Check" + cityInfo.Id);
 			checkMark.Visible = isAvailable && IsCityFullyCompleted(cityInfo);
 			if (checkMark.Visible) {
 				checkMark.Scale = Vector3.One*1.5f;
-				checkMark.Submeshes[0].Material.DiffuseTexture = PinGoldCheckMarkTexture;
+				((CommonMaterial)checkMark.Submeshes[0].Material).DiffuseTexture = PinGoldCheckMarkTexture;
 			} else {
-				pin.Submeshes[0].Material.DiffuseTexture = IsCityUnlocked(cityInfo) ? PinPlayTexture : PinLockedBG;
+				((CommonMaterial)pin.Submeshes[0].Material).DiffuseTexture = IsCityUnlocked(cityInfo) ? PinPlayTexture : PinLockedBG;
 			}
 
-			var selectMark = pin.Find<ModelNode>("Select" + cityInfo.Id);
+			var selectMark = pin.Find<Node3D>("Select" + cityInfo.Id);
 			selectMark.Visible = false;
 
 			pins.Add(pin);
@@ -590,11 +590,11 @@ namespace Match.ScreensAndDialogs.News
 			}
 		}
 
-		void BundleDownloadingCompleted(bool cancelled, Exception error)
+		void BundleDownloadingCompleted(DownloadResult result)
 		{
-			if (error != null && !cancelled) {
-				Logger.Write("Error downloading city: " + error.Message);
-				AlertDialog.ShowDownloadError(error);
+			if (result.Exception != null && !result.Canceled) {
+				Logger.Write("Error downloading city: " + result.Exception.Message);
+				AlertDialog.ShowDownloadError(result.Exception);
 			}
 		}
 
@@ -791,7 +791,7 @@ namespace Match.ScreensAndDialogs.News
 				if (slotChanged) {
 					if (selectedCitySlot != null) {
 						selectedCitySlot["SelectionGroup"].RunAnimation("Def");
-						globeRoot.Find<ModelNode>("Select{0}", GetCitySlotData(selectedCitySlot).CityInfo.Id).Visible = false;
+						globeRoot.Find<Node3D>("Select{0}", GetCitySlotData(selectedCitySlot).CityInfo.Id).Visible = false;
 						// An animation of "None" marks a completed city whose gold check was
 						// hidden when it was selected; the check is shown again when the city is
 						// deselected.
@@ -801,7 +801,7 @@ namespace Match.ScreensAndDialogs.News
 						}
 					}
 
-					globeRoot.Find<ModelNode>("Select{0}", cityInfo.Id).Visible = true;
+					globeRoot.Find<Node3D>("Select{0}", cityInfo.Id).Visible = true;
 					selectedCitySlot = slot;
 					if (selectedCitySlot["Check"]["Stuff"].CurrentAnimation == "Gold") {
 						selectedCitySlot["Check"]["Stuff"].RunAnimation("None");
@@ -850,7 +850,7 @@ namespace Match.ScreensAndDialogs.News
 		{
 			// First throws if no slot holds the city, so every CityInfo in cityInfoChain must have
 			// a slot in cityListView.
-			return cityListView.Where(slot => GetCitySlotData(slot).CityInfo == cityInfo).First();
+			return cityListView.OfType<Widget>().Where(slot => GetCitySlotData(slot).CityInfo == cityInfo).First();
 		}
 
 		IEnumerator<object> CheatMenuTask()
@@ -931,7 +931,7 @@ namespace Match.ScreensAndDialogs.News
 				// the angle passes PI the complement is used, which keeps the timing tied to the
 				// short way round (for example 3/2 PI becomes PI/2).
 				if (delta.W < 0 && angle > Mathf.Pi) {
-					angle = Mathf.PiTwice - angle;
+					angle = Mathf.TwoPi - angle;
 				}
 				// Below this angle the globe already faces the city, so no frames run and
 				// lookAtInitialScale is left as it was.
@@ -940,7 +940,7 @@ namespace Match.ScreensAndDialogs.News
 					const float zoomInCoeff = 0.33f;
 					// One quarter turn (PI/2) lasts 1/0.8 = 1.25 seconds; a half turn lasts 2.5
 					// seconds.
-					var rotationPeriod = angle * (1 / (Mathf.PiDiv2 * RotationSpeed));
+					var rotationPeriod = angle * (1 / (Mathf.HalfPi * RotationSpeed));
 					// A long zoom back to the stored scale can take longer than the rotation, 0.65
 					// seconds per unit of scale; for example from 0.85 back to 2 gives about 0.75
 					// seconds.
@@ -950,11 +950,11 @@ namespace Match.ScreensAndDialogs.News
 					var zoomInPeriod = scalePeriod;
 					// Turns of more than 45 degrees zoom out first and then in again; shorter
 					// turns only zoom back in toward the stored scale.
-					if (angle > Mathf.PiDiv4) {
+					if (angle > (Mathf.Pi / 4)) {
 						// The dip grows with the angle, 0.25 per quarter turn, then is clamped
 						// between 0.7 and the current scale; a half turn gives 1 - 0.5 = 0.5,
 						// which becomes 0.7.
-						minScale = 1 - angle * 0.25f / Mathf.PiDiv2;
+						minScale = 1 - angle * 0.25f / Mathf.HalfPi;
 						if (minScale > initialScale) {
 							minScale = initialScale;
 						} else if (minScale < 0.7f) {
@@ -972,14 +972,14 @@ namespace Match.ScreensAndDialogs.News
 								Quaternion.Slerp(
 									initialRotation,
 									targetRotation,
-									Mathf.Sin(t / rotationPeriod * Mathf.PiDiv2));
+									Mathf.Sin(t / rotationPeriod * Mathf.HalfPi));
 						}
 						if (t < zoomOutPeriod) {
-							SetScale(Mathf.Lerp(Mathf.Sin(t/zoomOutPeriod*Mathf.PiDiv2), initialScale, minScale));
+							SetScale(Mathf.Lerp(Mathf.Sin(t/zoomOutPeriod*Mathf.HalfPi), initialScale, minScale));
 						} else if (t > (scalePeriod - zoomInPeriod)) {
 							// This passes applyToProgress false, so the zoom of the animation is
 							// never saved as the player's globe scale.
-							SetScale(Mathf.Lerp(Mathf.Sin((t-scalePeriod+zoomInPeriod)/zoomInPeriod*Mathf.PiDiv2), minScale, lookAtInitialScale.Value), applyToProgress: false);
+							SetScale(Mathf.Lerp(Mathf.Sin((t-scalePeriod+zoomInPeriod)/zoomInPeriod*Mathf.HalfPi), minScale, lookAtInitialScale.Value), applyToProgress: false);
 						}
 						yield return null;
 					}
@@ -1117,7 +1117,7 @@ namespace Match.ScreensAndDialogs.News
 
 		public void Transit(City fromCity)
 		{
-			Tasks.Add(TransitionTask(fromCity));
+			Root.Tasks.Add(TransitionTask(fromCity));
 		}
 
 		IEnumerator<object> TransitionTask(City fromCity) {
@@ -1151,12 +1151,12 @@ namespace Match.ScreensAndDialogs.News
 				new ScreenCrossfade(() => {
 					Close();
 					new MainMenu();
-				}, fadeOut: true, fadeIn: true);
+				}, doFadeOut: true, doFadeIn: true);
 			}
 		}
 
 		protected override bool HandleAndroidBackButton() {
-			if (inGameMenuControl.Opened) {
+			if (inGameMenuControl.IsOpened) {
 				inGameMenuControl.Hide();
 			} else if (!disableBackButtonHandling) {
 				OnBtnExitClick();
@@ -1173,7 +1173,7 @@ namespace Match.ScreensAndDialogs.News
 				if (cityData.BoatSentTimeStamp != null) {
 					boats.Add(new Boat {
 						cityFrom = city,
-						cityTo = cityData.BoatSentDestination
+						cityTo = (City)cityData.BoatSentDestination
 					});
 				}
 			}
@@ -1212,11 +1212,11 @@ namespace Match.ScreensAndDialogs.News
 				};
 				// Skipping moves the send time back to 10 seconds past the travel time, so the
 				// next update sees the boat as arrived.
-				boat.slot["BtnSkip"].Clicked += () => new SkipBoat(boat.cityFrom, () => {
+				boat.slot["BtnSkip"].Clicked += () => new SkipBoat(boat.cityFrom, The.Progress.GetCurrentCity(), () => {
 					if (!boat.Arrived) {
 						var cd = The.Progress.GetCityData(boat.cityFrom);
 						cd.BoatSentTimeStamp = TimeServer.GetTime() - TimeSpan.FromSeconds(
-							boat.cityFrom.GetBoatTravelTimeTo(cd.BoatSentDestination) + 10);
+							boat.cityFrom.GetBoatTravelTimeTo((City)cd.BoatSentDestination) + 10);
 						The.ApplicationData.Save();
 					}
 				});
@@ -1243,7 +1243,7 @@ namespace Match.ScreensAndDialogs.News
 			// This requires BoatSentTimeStamp to be set. Only boats with a timestamp are added to
 			// boats.
 			var passed = (int) (TimeServer.GetTime() - data.BoatSentTimeStamp.Value).TotalSeconds;
-			var fullTime = boat.cityFrom.GetBoatTravelTimeTo(data.BoatSentDestination);
+			var fullTime = boat.cityFrom.GetBoatTravelTimeTo((City)data.BoatSentDestination);
 			if (passed >= fullTime) {
 				boat.slot.RunAnimation(immediateCompletionAnim ? "Completed" : "Complete");
 				boat.slot["Timer"].Text = "[910]<s>Arrival time:</s> {0}".Localize("[920]Arrived".Localize());
@@ -1336,7 +1336,7 @@ namespace Match.ScreensAndDialogs.News
 		/// </summary>
 		IEnumerator<object> PlayGroupControlTask(Widget playGroup, CityInfo cityInfo)
 		{
-			var pin = globeRoot.Find<ModelNode>("Pin" + cityInfo.Id);
+			var pin = globeRoot.Find<Node3D>("Pin" + cityInfo.Id);
 			while (true) {
 				if (globeInput.WasMousePressed() && globeArea.HitTest(globeInput.MousePosition)) {
 					Root.Tasks.Add(CloseCityInfoPopup());
@@ -1347,8 +1347,8 @@ namespace Match.ScreensAndDialogs.News
 			}
 		}
 
-		ModelMesh GetPin(CityInfo cityInfo) {
-			return globeRoot.Find<ModelMesh>("Pin" + cityInfo.Id);
+		Mesh3D GetPin(CityInfo cityInfo) {
+			return globeRoot.Find<Mesh3D>("Pin" + cityInfo.Id);
 		}
 
 		Vector2 GetPinScreenPosition(CityInfo cityInfo, Widget space) {
@@ -1362,9 +1362,9 @@ namespace Match.ScreensAndDialogs.News
 		/// space points up, and half the viewport size is used because clip coordinates run from -1
 		/// to 1.
 		/// </summary>
-		Vector2 GetModelNodeScreenPosition(ModelNode n, Widget space)
+		Vector2 GetModelNodeScreenPosition(Node3D n, Widget space)
 		{
-			var matrix = n.Parent.AsModelNode.GlobalTransform * camera.ViewProjection;
+			var matrix = n.Parent.AsNode3D.GlobalTransform * camera.ViewProjection;
 			var screenCoords = (Vector2) matrix.ProjectVector(n.Position);
 			screenCoords *= globeViewport.Size * globeViewport.Scale * new Vector2(0.5f, -0.5f);
 			screenCoords += globeViewport.CalcPositionInSpaceOf(space);
@@ -1417,7 +1417,7 @@ namespace Match.ScreensAndDialogs.News
 				Root["CityPlayGroup"].Clicked = null;
 				Root["CityPlayGroup"].RunAnimation("Hide");
 				yield return Root["CityPlayGroup"];
-				((List<Task>)Root["CityPlayGroup"].Tasks).Clear();
+				Root["CityPlayGroup"].Tasks.Clear();
 			}
 		}
 
@@ -1468,25 +1468,26 @@ namespace Match.ScreensAndDialogs.News
 		void ShowCheatsMenu() {
 			const int CheatsZ = 99;
 
-			var menu = new PopupMenu.Menu(CheatsZ, 430, 768);
-			menu.Add(new PopupMenu.StringItem("Reset tutorials") {
-				Activated = () => The.Progress.ShownTutorials.Clear()
-			});
-			menu.Add(new PopupMenu.StringItem("Unlock all towns (temporarily)") {
-				Activated = UnlockAllCities
-			});
-			menu.Add(new PopupMenu.StringItem("Get new Daily Event") {
-				Activated = () => {
+			var menu = new RainbowDash.Menu(The.World, CheatsZ);
+			var section = menu.Section("Main");
+			section.Item("Reset tutorials",
+				() => The.Progress.ShownTutorials.Clear()
+			);
+			section.Item("Unlock all towns (temporarily)",
+				UnlockAllCities
+			);
+			section.Item("Get new Daily Event",
+				() => {
 					foreach (City city in Toolbox.EnumerateAvailableCities()) {
 						The.Progress.GetCityData(city).DailyEvent = null;
 					}
 					The.Progress.RefreshDailyEvents();
 				}
-			});
-			menu.Add(new PopupMenu.StringItem(
-				DLCBundle.UseLocalServer ? "Use default bundle server" : "Use local bundle server (192.168.0.64)") {
-					Activated = () => DLCBundle.UseLocalServer = !DLCBundle.UseLocalServer
-				});
+			);
+			section.Item(
+				DLCBundle.UseLocalServer ? "Use default bundle server" : "Use local bundle server (192.168.0.64)",
+					() => DLCBundle.UseLocalServer = !DLCBundle.UseLocalServer
+				);
 			Toolbox.AddDebugInfoMenu(menu);
 			menu.Show();
 		}
@@ -1817,7 +1818,7 @@ namespace Match.ScreensAndDialogs.News
 		/// </summary>
 		Widget GetCitySlotForTutorial(out bool hidden) {
 			hidden = false;
-				foreach (var slot in cityListView) {
+				foreach (var slot in cityListView.OfType<Widget>()) {
 				var cityInfo = GetCitySlotData(slot).CityInfo;
 				if (slot != selectedCitySlot && cityInfo.IsAvailable() &&
 					IsItemShownInListView(slot, cityListView) &&
@@ -1892,7 +1893,7 @@ namespace Match.ScreensAndDialogs.News
 				}
 				tip.RunAnimation("Show");
 				yield return tip;
-				while (!Lime.Input.WasMousePressed() || scoreGroup.WasClicked()) {
+				while (!The.Window.Input.WasMousePressed() || scoreGroup.WasClicked()) {
 					yield return 0;
 				}
 				tip.RunAnimation("Hide");
