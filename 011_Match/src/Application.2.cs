@@ -1576,10 +1576,10 @@ namespace Match
 					break;
 			}
 			Logger.Write("SetFacebookPolicy advertiserTrackingEnabled: {0}", advertiserTrackingEnabled);
-			Facebook.AudienceNetwork.FBAdSettings.SetAdvertiserTrackingEnabled(advertiserTrackingEnabled);
+			global::Facebook.AudienceNetwork.FBAdSettings.SetAdvertiserTrackingEnabled(advertiserTrackingEnabled);
 
 			// Sets Limited Data Usage - For data sharing for California residents (CCPA)
-			Facebook.AudienceNetwork.FBAdSettings.SetDataProcessingOptions(new string[] { "LDU" }, 0, 0);
+			global::Facebook.AudienceNetwork.FBAdSettings.SetDataProcessingOptions(new string[] { "LDU" }, 0, 0);
 		}
 
 		private void SetFacebookLoginMode(int trackingAuthStatus, bool forceTokenRefresh = false)

@@ -138,6 +138,30 @@ namespace Lime
 		public void AddToArrangeQueue(ILayout layout) { }
 	}
 
+	// The older per-widget layout base: a cell layout puts each child at its cell and gives it the cell's size; nothing
+	// is measured.
+	public abstract class CommonLayout
+	{
+		public List<Rectangle> DebugRectangles { get; set; }
+		public bool ArrangementValid { get; protected set; }
+		public bool ConstraintsValid { get; protected set; }
+
+		public void InvalidateConstraintsAndArrangement() => ArrangementValid = ConstraintsValid = false;
+		public void InvalidateArrangement(Widget widget) => ArrangementValid = false;
+		public void MeasureSizeConstraints() { }
+		public void ArrangeChildren() { }
+		public abstract void ArrangeChildren(Widget widget);
+		public abstract void MeasureSizeConstraints(Widget widget);
+
+		protected List<Widget> GetChildren(Widget widget) => widget.Nodes.OfType<Widget>().Where(w => w.Visible).ToList();
+
+		public static void LayoutWidgetWithinCell(Widget widget, Vector2 position, Vector2 size, List<Rectangle> debugRectangles = null)
+		{
+			widget.Position = position;
+			widget.Size = size;
+		}
+	}
+
 	public enum DragDirection
 	{
 		Any,

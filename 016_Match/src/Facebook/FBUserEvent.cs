@@ -1,7 +1,6 @@
 using System;
 using Lime;
 using ProtoBuf;
-using Match.Tasks;
 
 namespace Match.Facebook
 {
