@@ -31,7 +31,7 @@ namespace Match
 			Instance = this;
 			// When the game is locked, the handlers below are never attached and Start does
 			// nothing, so only the update prompt is shown.
-			locked = UpdateForcer.IsGameLocked ();
+			locked = UpdateForcer.IsGameLocked;
 			if (locked) {
 				new UpdateForcer (locked);
 				return;
@@ -144,7 +144,7 @@ namespace Match
 			timer += (long)(delta * 1000);
 			// Locking is re-checked each frame, but only after the update check finishes, so a
 			// pending check never blocks the game.
-			locked = !UpdateForcer.IsCheckInProgress () && UpdateForcer.IsGameLocked ();
+			locked = !UpdateForcer.IsCheckInProgress && UpdateForcer.IsGameLocked;
 			if (locked) {
 				Stop ();
 				new UpdateForcer (locked);
@@ -156,14 +156,13 @@ namespace Match
 
 		private void ShowCheatsMenu ()
 		{
-			var menu = new PopupMenu.Menu (The.World, 99, 430, 768) {
-				new PopupMenu.StringItem (
-					DLCBundle.UseLocalServer ? "Use default bundle server" : "Use local bundle server (192.168.0.64)", null) {
-					Activated = delegate {
+			var menu = new RainbowDash.Menu (The.World, 99);
+			menu.Section ().Item (
+					DLCBundle.UseLocalServer ? "Use default bundle server" : "Use local bundle server (192.168.0.64)",
+					delegate {
 						DLCBundle.UseLocalServer = !DLCBundle.UseLocalServer;
 					}
-				}
-			};
+				);
 			Toolbox.AddDebugInfoMenu (menu);
 			menu.Show ();
 		}

@@ -527,7 +527,9 @@ namespace Lime
 		public static event Func<bool> BackButtonPressed;
 		public void OnBackPressed () => BackButtonPressed?.Invoke ();
 		public void OnLowMemory () { }
-		public void OnActivityResult (int requestCode, Result resultCode, Intent data) { }
+		// Handed on to the game's handlers.
+		public event Action<int, Result, Intent> ActivityResult;
+		public void OnActivityResult (int requestCode, Result resultCode, Intent data) => ActivityResult?.Invoke (requestCode, resultCode, data);
 		public void OnConfigurationChanged (Android.Content.Res.Configuration newConfig) { }
 		// No system bars here to hide or show.
 		public static void HideSystemUI () { }

@@ -1,6 +1,8 @@
 // Stand-in for the social-network SDK classes (namespaces Xamarin.Facebook, .Login, .Share, .Share.Model, .Share.Widget)
 // that 011's Android social manager calls and 001 does not hold. No network is reached and nobody is signed in: there is
 // no access token, a graph request answers with an error, and a login or a dialog answers cancelled at once.
+// The SDK's older session API (Session, Settings), which 016's FacebookSession calls, has no active session, and none
+// opens.
 using System.Collections.Generic;
 using Android.App;
 using Android.OS;
@@ -48,6 +50,48 @@ namespace Xamarin.Facebook
 		public FacebookRequestError Error { get; } = new FacebookRequestError ();
 		public string RawResponse { get; }
 		public Org.Json.JSONObject JSONObject { get; }
+	}
+
+	public static class Settings
+	{
+		public static string SdkVersion => "";
+		public static string ApplicationId { get; set; }
+	}
+
+	public enum SessionState
+	{
+		CreatedTokenLoaded,
+		Opened,
+		OpenedTokenUpdated,
+		ClosedLoginFailed,
+	}
+
+	public enum SessionDefaultAudience
+	{
+		Friends,
+	}
+
+	public class Session : Java.Lang.Object
+	{
+		public interface IStatusCallback
+		{
+			void Call (Session session, SessionState state, Java.Lang.Exception exception);
+		}
+
+		public class NewPermissionsRequest : Java.Lang.Object
+		{
+			public NewPermissionsRequest (Activity activity, IList<string> permissions) { }
+			public NewPermissionsRequest SetDefaultAudience (SessionDefaultAudience defaultAudience) => this;
+			public NewPermissionsRequest SetCallback (IStatusCallback statusCallback) => this;
+		}
+
+		public static Session ActiveSession => null;
+		public static Session OpenActiveSession (Activity activity, bool allowLoginUI, IList<string> permissions, IStatusCallback callback) => null;
+		public string AccessToken { get; }
+		public IList<string> Permissions { get; } = new List<string> ();
+		public bool OnActivityResult (Activity currentActivity, int requestCode, int resultCode, Android.Content.Intent data) => false;
+		public void CloseAndClearTokenInformation () { }
+		public void RequestNewPublishPermissions (NewPermissionsRequest newPermissionsRequest) { }
 	}
 
 	public class GraphRequest : Java.Lang.Object

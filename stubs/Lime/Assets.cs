@@ -428,4 +428,10 @@ namespace Lime
 	{
 		public MemoryBlockStream(int blockSize) : base(blockSize) { }
 	}
+
+	// The engine's older name for the current bundle.
+	public static class AssetsBundle
+	{
+		public static AssetBundle Instance => AssetBundle.Current;
+	}
 }

@@ -14,7 +14,7 @@ namespace Lime
 
 	public partial interface IText
 	{
-		string DisplayText => Text;
+		string DisplayText { get => Text; set { } }
 	}
 
 	public partial struct Vector2

@@ -90,7 +90,7 @@ namespace Lime
 		public CaretDisplay(Widget widget, ICaretPosition position, CaretParams caretParams) { }
 	}
 
-	public interface ICaretPosition
+	public partial interface ICaretPosition
 	{
 		bool IsVisible { get; set; }
 	}
@@ -412,7 +412,7 @@ namespace Lime
 		public ICaretPosition CaretPos { get; } = new CaretPosition();
 	}
 
-	public class EditorParams : NodeComponent
+	public partial class EditorParams : NodeComponent
 	{
 		public int MaxLength { get; set; }
 		public int MaxLines { get; set; }

@@ -150,7 +150,7 @@ namespace Lime
 		public IMaterial CustomMaterial { get; set; }
 	}
 
-	public class WidgetContext
+	public partial class WidgetContext
 	{
 		public static WidgetContext Current { get; } = new WidgetContext();
 
@@ -249,7 +249,7 @@ namespace Lime
 		public static new event TextProcessorDelegate GlobalTextProcessor;
 	}
 
-	public class CaretPosition : ICaretPosition
+	public partial class CaretPosition : ICaretPosition
 	{
 		public bool IsVisible { get; set; }
 	}

@@ -31,6 +31,9 @@ namespace Match.Passport
 		private const int DecorativeEventsPageCapacity = 6;
 		private const int PuzzleEventsPageCapacity = 6;
 		private const int DecorativeEventsLitePageCapacity = 6;
+
+		public static int UnclaimedRewardsCount =>
+			Toolbox.EnumerateAvailableCities().Where(city => city != City.LasVegas).Sum(city => CityTools.GetUnclaimedRewardsCount(city));
 		
 		private LinkedList<PageSpread> pages = new LinkedList<PageSpread>();
 		private Dictionary<PassportPagedBookmarkType, Bookmark> bookmarks = new Dictionary<PassportPagedBookmarkType, Bookmark>();

@@ -1,6 +1,7 @@
 using System;
 using Lime;
 using Lime.PopupMenu;
+using Match.Social;
 using System.Linq;
 
 namespace Match.Facebook
@@ -23,7 +24,7 @@ namespace Match.Facebook
             bool prevAdded = false;
             bool nextAdded = false;
             // Only friends with GameProgress count toward i, so pages skip users without progress.
-            foreach (FacebookUser friend in The.FacebookDB.Users)
+            foreach (SocialUser friend in The.SocialDatabase.Users)
             {
                 if (friend.GameProgress != null)
                 {
@@ -63,11 +64,11 @@ namespace Match.Facebook
             menu.Show();
         }
 
-        private static void ShowFriend(FacebookUser friend)
+        private static void ShowFriend(SocialUser friend)
         {
             Menu menu = new Menu(The.World, 15, 600, 768);
             menu.Add(new StringItem(friend.Name, () => { }));
-            menu.Add(new StringItem("ID: " + friend.Id, () => { }));
+            menu.Add(new StringItem("ID: " + friend.FacebookId, () => { }));
             menu.Add(new Separator());
             // GameProgress is assumed non-null here; only friends that passed the check in
             // ShowFriendsHelper reach this.

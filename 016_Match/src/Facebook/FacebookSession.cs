@@ -128,7 +128,7 @@ namespace Match.Facebook
 			else
 			{
 				// Falls back to the token kept in the game's local store, which may be null.
-				accessToken = The.FacebookDB.AccessToken;
+				accessToken = The.SocialDatabase.AccessToken;
 			}
 
 			openCallback(new TokenInfo { AccessToken = accessToken });

@@ -40,7 +40,7 @@ namespace Match.Passport
 
 		public int Progress { get; private set; }
 
-		DLCBundle Bundle { get { return PassportDialog.Bundle; } }
+		DLCBundle Bundle { get { return DLCBundles.Passport; } }
 
 		public void StartDownload()
 		{
@@ -96,12 +96,12 @@ namespace Match.Passport
 			}
 		}
 
-		private void DownloadCompleted(bool cancelled, Exception error)
+		private void DownloadCompleted(DownloadResult result)
 		{
 			// Errors arriving while paused or unavailable are ignored, so deliberate stops raise
 			// no alert.
-			if (status == PassportStatus.Downloading && error != null && DownloadError != null) {
-				DownloadError(error);
+			if (status == PassportStatus.Downloading && result.Exception != null && DownloadError != null) {
+				DownloadError(result.Exception);
 			}
 		}
 	}
