@@ -65,6 +65,7 @@ namespace Match
 				height = height * max / longer;
 			}
 		}
+
 		/// <summary>A cheat of the balloon race map: raises the race's stored score by delta.</summary>
 		public static void AddTournamentScore(long delta) => BalloonRace.Instance.GetTournamentState().Store(BalloonRace.Instance.MyScore + delta);
 

@@ -30,10 +30,9 @@ namespace Lime
 			Number5 = New(), Number6 = New(), Number7 = New(), Number8 = New(), Number9 = New(), F1 = New(), F2 = New(), F3 = New(),
 			F4 = New(), F5 = New(), F6 = New(), F7 = New(), F8 = New(), F9 = New(), F10 = New(), F11 = New(), F12 = New(),
 			GamepadA = New(), GamepadB = New(), GamepadStart = New(), GamepadUp = New(), GamepadDown = New(), GamepadDPadUp = New(),
-			GamepadDPadDown = New(), Delete = New();
+			GamepadDPadDown = New(), Delete = New(), BracketLeft = New(), BracketRight = New();
 		// The Android Back button as a key; no host here presses it as one.
 		public static readonly Key AndroidBack = New();
-			GamepadDPadDown = New(), Delete = New(), BracketLeft = New(), BracketRight = New();
 
 		// Shortcuts get keys of their own, after the plain ones.
 		public static readonly Dictionary<Shortcut, Key> ShortcutMap = new Dictionary<Shortcut, Key>();
