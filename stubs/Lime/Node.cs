@@ -319,6 +319,8 @@ namespace Lime
 			// each of its 120 levels.
 			["Game/Levels/SydneyNew/SydneyScene"] = new[] { ("Map/MapGroup/11", "Lime.Image"), ("Map/MapGroupLocked/11", "Lime.Image") }
 				.Concat(Enumerable.Range(1, 120).Select(i => ("Map/Bullet_" + i, "Lime.Frame"))).ToArray(),
+			// A level's bullet: the avatar's frame, loaded on demand (the avatar decoration's scene replaces its content).
+			["Game/Bullets/Bullet"] = new[] { ("FbAvatar", "TravelMatch.Types.CustomWidgets.LazyFrame, TravelMatch") },
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.

@@ -135,7 +135,7 @@ namespace Lime
 			parent.Nodes.Insert(parent.Nodes.IndexOf(sibling) + 1, this);
 		}
 
-		// The children give way to the content's children.
+		// The children give way to the content's children, and its animations to the content's.
 		public void ReplaceContent(Node content)
 		{
 			Nodes.Clear();
@@ -143,6 +143,12 @@ namespace Lime
 				n.Unlink();
 				Nodes.Add(n);
 			}
+			// The content's animations (their markers with them) take the place of the node's own of the same Id.
+			foreach (var a in content.Animations.ToList()) {
+				Animations.RemoveAll(own => own.Id == a.Id);
+				Animations.Add(a);
+			}
+			content.Animations.Clear();
 		}
 
 		// Nothing is blended: the animation runs from the marker at once.

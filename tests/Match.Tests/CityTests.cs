@@ -5,11 +5,11 @@ namespace Match.Tests
 {
 	/// <summary>
 	/// One run of the QA start (city_map.txt, intro and tutorials skipped) shared by the city map tests: the intro level is
-	/// won by its skip cheat and Sydney's map is shown.
+	/// won by its skip cheat and Sydney's map is shown; two taps close the tutorial and Sam's first-run dialog.
 	/// </summary>
 	public class CityMapRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 2400 --testscript:city_map.txt --TestLocal --DisableIntroAndTutorials");
+		public readonly string Log = QaStartTests.Run("--frames 3600 --testscript:city_map.txt --TestLocal --DisableIntroAndTutorials");
 	}
 
 	/// <summary>The hub and the cities from the QA start, a new player each run, driven by the scripts city_*.txt.</summary>
@@ -39,6 +39,17 @@ namespace Match.Tests
 			Assert.Contains("Finish loading dialog SydneyNew", mapLog);
 			Assert.Contains("[MapLoader]: map_open", mapLog);
 			Assert.Contains("city: Sydney", mapLog);
+		}
+
+		// Once Sam's first-run dialog is closed, Sydney's arrival (the avatar's jump from the boat) ends by opening the first
+		// level's start dialog, as if its bullet were tapped.
+		[Fact]
+		public void SydneysArrivalOpensTheFirstLevel()
+		{
+			var ftue = mapLog.IndexOf("Closed dialog: FTUESam");
+			Assert.True(ftue >= 0, mapLog);
+			Assert.Contains("Finish loading dialog CityMapStartLevelPreloadedAsyncAssetDialog", mapLog.Substring(ftue));
+			Assert.Contains("on the map: CityMapScreenNEW", mapLog);
 		}
 	}
 }
