@@ -264,6 +264,10 @@ namespace Lime
 							p.SetValue(component, Activator.CreateInstance(p.PropertyType, p.Name));
 						}
 						owner.Components.Add(component);
+						// A layout that the scene gives is its widget's layout.
+						if (component is ILayout layout) {
+							((Widget)owner).Layout = layout;
+						}
 					} else {
 						node.Make(nodePath, type);
 					}
@@ -321,6 +325,9 @@ namespace Lime
 				.Concat(Enumerable.Range(1, 120).Select(i => ("Map/Bullet_" + i, "Lime.Frame"))).ToArray(),
 			// A level's bullet: the avatar's frame, loaded on demand (the avatar decoration's scene replaces its content).
 			["Game/Bullets/Bullet"] = new[] { ("FbAvatar", "TravelMatch.Types.CustomWidgets.LazyFrame, TravelMatch") },
+			// The memory game: its cards' targets laid out as a table, and a face for each of its 8 pairs' kinds.
+			["Shell/MemoryGameDialog"] = Enumerable.Range(1, 8).Select(i => ("Cards/Card" + i, "Lime.Frame"))
+				.Prepend(("Targets", "Lime.TableLayout")).ToArray(),
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.

@@ -5,7 +5,8 @@ namespace Match.Tests
 {
 	/// <summary>
 	/// One run of the QA start (city_map.txt, intro and tutorials skipped) shared by the city map tests: the intro level is
-	/// won by its skip cheat and Sydney's map is shown; two taps close the tutorial and Sam's first-run dialog.
+	/// won by its skip cheat and Sydney's map is shown; two taps close the tutorial and Sam's first-run dialog,
+	/// the arrival opens the first level, and the map's cheat menu opens a mini-game.
 	/// </summary>
 	public class CityMapRun
 	{
@@ -50,6 +51,14 @@ namespace Match.Tests
 			Assert.True(ftue >= 0, mapLog);
 			Assert.Contains("Finish loading dialog CityMapStartLevelPreloadedAsyncAssetDialog", mapLog.Substring(ftue));
 			Assert.Contains("on the map: CityMapScreenNEW", mapLog);
+		}
+
+		// The map's cheat Main/MemoryGame (Map.OpenMemoryGameDialog) shows the memory game.
+		[Fact]
+		public void TheMapsCheatOpensTheMemoryGame()
+		{
+			Assert.Contains("[CHEAT]: Main/MemoryGame", mapLog);
+			Assert.Contains("memory game: MemoryGameDialog", mapLog);
 		}
 	}
 }
