@@ -18,7 +18,7 @@ namespace Match.Tests
 		{
 			var home = Directory.CreateTempSubdirectory("match-save").FullName;
 			var save = Path.Combine(home, ".local", "share", "Match", "Documents", "AppData");
-			Cheats = QaStartTests.Run("--frames 700 --testscript:options_cheats.txt --TestLocal --DisableIntroAndTutorials", home);
+			Cheats = QaStartTests.Run("--frames 1000 --testscript:options_cheats.txt --TestLocal --DisableIntroAndTutorials", home, "Asuncion_v0.iOS");
 			QaStartTests.Run("--frames 600 --DisableIntroAndTutorials", home);
 			Reloaded = Read(save);
 			File.WriteAllText(save, "corrupt");
@@ -48,6 +48,16 @@ namespace Match.Tests
 			Assert.Contains("globe: true", runs.Cheats);
 			Assert.Contains("Await for RainbowDash returned true", runs.Cheats);
 			Assert.Matches(@"\[CHEAT\]: Main/Get5000vouchers\n.*\n\[Trace\] ApplicationData.Save Call", runs.Cheats);
+		}
+
+		// The cheat "Reopen dialog" on the globe closes it and builds it again through its own Reopen; the globe's "Levels
+		// Sandbox" opens the sandbox (the last city's bundle is there), whose download of the levels finds no server.
+		[Fact]
+		public void GlobeReopensAndOpensTheLevelsSandbox()
+		{
+			Assert.Matches(@"Reopendialog[\s\S]*Closed dialog: GlobalMapNewCamera[\s\S]*Finish loading dialog GlobalMap[\s\S]*reopened: GlobalMapNewCamera", runs.Cheats);
+			Assert.Contains("[CHEAT]: Main/LevelsSandbox", runs.Cheats);
+			Assert.Contains("Can't download http://git.levels.example:8111/WorldSaga/sandbox/sandbox.zip", runs.Cheats);
 		}
 
 		// The vouchers taken in the first start are in the profile that the second start loaded and saved again.

@@ -13,11 +13,15 @@ namespace Match.Source.Utility
 
 		public static void SetLanguage(string lang) => The.World.Tasks.Add(The.Application.SetLanguageTask(lang));
 
-		/// <summary>Closes the top dialog and opens a new one of its type, which shows what a cheat changed; a dialog whose
-		/// constructor takes arguments stays as it is.</summary>
+		/// <summary>Closes the top dialog and opens a new one of its type, which shows what a cheat changed; the globe reopens
+		/// through its own Reopen (it is made by GlobalMap.Create); a dialog whose constructor takes arguments stays as it is.</summary>
 		public static void TryReopenDialog()
 		{
 			var top = Dialog.Top;
+			if (top is GlobalMap globe) {
+				globe.Reopen();
+				return;
+			}
 			if (top?.GetType().GetConstructor(Type.EmptyTypes) == null) {
 				return;
 			}
