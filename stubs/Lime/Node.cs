@@ -255,7 +255,8 @@ namespace Lime
 				foreach (var (nodePath, typeName) in holds) {
 					var type = Type.GetType(typeName, true);
 					if (typeof(NodeComponent).IsAssignableFrom(type)) {
-						var owner = node.FindNode(nodePath);
+						// An empty path: the scene's root holds it.
+						var owner = nodePath == "" ? node : node.FindNode(nodePath);
 						var component = (NodeComponent)Activator.CreateInstance(type);
 						// Each node that the component refers to is one that the scene holds under its owner, named as the reference.
 						foreach (var p in type.GetProperties().Where(p => p.PropertyType.IsGenericType &&
@@ -320,6 +321,7 @@ namespace Lime
 			// each of its 120 levels.
 			["Game/Levels/SydneyNew/SydneyScene"] = new[] { ("Map/MapGroup/11", "Lime.Image"), ("Map/MapGroupLocked/11", "Lime.Image") }
 				.Concat(Enumerable.Range(1, 120).Select(i => ("Map/Bullet_" + i, "Lime.Frame"))).ToArray(),
+			["Shell/Events/Marathon/Badge"] = new[] { ("", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch") },
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.

@@ -4,11 +4,17 @@ namespace Match.Tests
 {
 	/// <summary>
 	/// One run of the QA start (a new player, intro and tutorials skipped by the game's own flag) whose script opens the
-	/// inbox from the globe, then the passport; first it sets a tournament due and reopens the globe.
+	/// inbox from the globe, then the passport; first it sets a tournament due and reopens the globe, then the marathon.
 	/// </summary>
 	public class SocialRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 900 --testscript:social_inbox.txt --TestLocal --DisableIntroAndTutorials");
+		// The bundles that the start's download task attaches in its order, up to the marathon's (the last it asks for).
+		static readonly string[] Bundles = { "VO", "Skins", "Tournament", "Bingo", "TrialLifeLifter", "VipAccount", "CityList",
+			"PuzzleEventCommon", "Passport", "CityResourceOffer", "BuildYourIsland", "TeamTournament", "TimeTrial", "LiveOpsLite",
+			"MarbleEvents", "Backpack", "TravelJar", "Marathon" };
+
+		public readonly string Log = QaStartTests.Run("--frames 1100 --testscript:social_inbox.txt --TestLocal --DisableIntroAndTutorials", null,
+			System.Array.ConvertAll(Bundles, b => b + "_v0.iOS"));
 	}
 
 	public class SocialTests : IClassFixture<SocialRun>
@@ -22,6 +28,13 @@ namespace Match.Tests
 		public void GlobeStartsATournamentThatTheConfigMakesDue()
 		{
 			Assert.Contains("[Tournament] Changed tournament state to ActiveNotRegistered", run.Log);
+		}
+
+		// The globe's cheat "Enable marathon…" makes the marathon due; the reopened globe starts it and shows its badge.
+		[Fact]
+		public void GlobeStartsTheMarathonAndShowsItsBadge()
+		{
+			Assert.Matches(@"EnablemarathonanddisableBRandTimeTrial[\s\S]*\[BadgeManager\]: Showing badge 'Match.Marathon\+MarathonBadge'", run.Log);
 		}
 
 		// The globe's messages button opens the inbox (its scene), the top dialog.
