@@ -255,7 +255,8 @@ namespace Lime
 				foreach (var (nodePath, typeName) in holds) {
 					var type = Type.GetType(typeName, true);
 					if (typeof(NodeComponent).IsAssignableFrom(type)) {
-						var owner = node.FindNode(nodePath);
+						// An empty path: the scene's root holds it.
+						var owner = nodePath == "" ? node : node.FindNode(nodePath);
 						var component = (NodeComponent)Activator.CreateInstance(type);
 						// Each node that the component refers to is one that the scene holds under its owner, named as the reference.
 						foreach (var p in type.GetProperties().Where(p => p.PropertyType.IsGenericType &&
@@ -329,6 +330,7 @@ namespace Lime
 			// The memory game: its cards' targets laid out as a table, and a face for each of its 8 pairs' kinds.
 			["Shell/MemoryGameDialog"] = Enumerable.Range(1, 8).Select(i => ("Cards/Card" + i, "Lime.Frame"))
 				.Prepend(("Targets", "Lime.TableLayout")).ToArray(),
+			["Shell/Events/Marathon/Badge"] = new[] { ("", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch") },
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.
