@@ -140,7 +140,7 @@ namespace Match
 				static string GetServerUrl()
 				{
 						if (UseLocalServer)
-								return "http://" + "192.168.0.64" + "/WorldSaga/DLC";
+								return "http://" + Foundation.NSBundle.MainBundle.ObjectForInfoDictionary("LocalServerAddress") + "/WorldSaga/DLC";
 						return RemoteStorage.AssetServerUrl;
 				}
 

@@ -39,7 +39,7 @@ namespace Match
 				return new[]
 				{
 					"http://git.levels.example:8111/WorldSaga/sandbox/sandbox.zip",
-					"http://192.168.0.64/WorldSaga/sandbox/sandbox.zip"
+					"http://" + Foundation.NSBundle.MainBundle.ObjectForInfoDictionary("LocalServerAddress") + "/WorldSaga/sandbox/sandbox.zip"
 				};
 			} else {
 				return new[]
