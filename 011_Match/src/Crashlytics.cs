@@ -152,6 +152,28 @@ namespace Match
 		}
 
 
+		private class ParsedProxyThrowable : Exception
+		{
+			public ParsedProxyThrowable(string message, string stackTrace)
+				:base(message)
+			{
+				this.stackTrace = stackTrace;
+			}
+
+			/// <summary>
+			/// Overridden so the parsed Java trace is reported instead of the empty managed one.
+			/// </summary>
+			public override string StackTrace
+			{
+				get
+				{
+					return stackTrace;
+				}
+			}
+
+			private readonly string stackTrace;
+		}
+
 		private static readonly Regex StackTraceRegex = new Regex(@"\s*at\s*(.*)\.(.*\(.*\))(.*?)\n");
 		private static readonly Regex FileRegex = new Regex(@"in (\S+):(\d+)");
 
@@ -362,6 +384,13 @@ namespace Match
 			// do not throw. Example: level Warning with "x={0}" and 5 gives "[Warning] x=5".
 			var message = $"[{level}] {(args.Length == 0 ? format : string.Format(format, args))}";
 			Log(message);
+		}
+	}
+
+	class DummyUncaughtExceptionHandler : Java.Lang.Object, Java.Lang.Thread.IUncaughtExceptionHandler
+	{
+		public void UncaughtException(Java.Lang.Thread t, Java.Lang.Throwable e)
+		{
 		}
 	}
 }

@@ -39,6 +39,13 @@ namespace Match
 		private List<SocialUser> friends;
 		private Type type;
 		private string location;
+		private enum StuckValuesMode
+		{
+			None,
+			Times,
+			Ticks
+		}
+
 		private bool showStuckValues;
 		public static bool ForceHelpStuckFriendsDialog;
 

@@ -17,6 +17,8 @@ namespace Match
 	{
 		public static IWheelOfFortuneConfig Config { get; private set; } = new DefaultWheelOfFortuneConfig();
 
+		public delegate void KontagentHandler(int value, string details1, string details2, string details3, string optionalReward);
+
 		/// <summary>
 		/// Locking covers the short gap between the wheel stopping and the lock animations
 		/// finishing. Spin, the back button and the cancel button treat it as busy.

@@ -183,13 +183,6 @@ namespace Match
 			public string Method;
 		}
 
-		private class DummyUncaughtExceptionHandler : Java.Lang.Object, Java.Lang.Thread.IUncaughtExceptionHandler
-		{
-			public void UncaughtException(Java.Lang.Thread t, Java.Lang.Throwable e)
-			{
-			}
-		}
-
 		public static void CustomEvent(string name, Dictionary<string, object> attributes = null)
 		{
 			var e = new global::Com.Crashlytics.Android.Answers.Shim.KitEvent(name);
@@ -378,28 +371,6 @@ namespace Match
 			var message = stackTrace.Substring(0, stackTrace.IndexOf("\n"));
 			stackTrace = stackTrace.Substring(stackTrace.IndexOf("\n"));
 			return new ParsedProxyThrowable(message, stackTrace);
-		}
-
-		private class ParsedProxyThrowable : Exception
-		{
-			public ParsedProxyThrowable(string message, string stackTrace)
-				:base(message)
-			{
-				this.stackTrace = stackTrace;
-			}
-
-			/// <summary>
-			/// Overridden so the parsed Java trace is reported instead of the empty managed one.
-			/// </summary>
-			public override string StackTrace
-			{
-				get
-				{
-					return stackTrace;
-				}
-			}
-
-			private readonly string stackTrace;
 		}
 
 		/// <summary>

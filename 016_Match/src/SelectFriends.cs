@@ -16,13 +16,6 @@ namespace Match
 	/// </summary>
 	public class SelectFriends : Dialog
 	{
-		private enum StuckValuesMode
-		{
-			None,
-			Times,
-			Ticks
-		}
-
 		private class FriendData
 		{
 			public SocialUser SocialUser;

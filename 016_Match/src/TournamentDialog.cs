@@ -7,13 +7,6 @@ using Match.ScreensAndDialogs.SceneElements;
 
 namespace Match
 {
-	public enum TournamentDialogOrigin
-	{
-		ThresholdLeap,
-		MapIcon,
-		GlobalMapReward,
-	}
-
 	/// <summary>
 	/// Plays the opening "Show" animation, counts down to the event end and turns on claiming once
 	/// the end is reached. Score, medals and rewards are drawn once here. Newly reached tiers are

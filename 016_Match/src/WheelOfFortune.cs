@@ -10,8 +10,6 @@ namespace Match
 {
 	public class WheelOfFortune : Dialog
 	{
-		public delegate void KontagentHandler(int value, string details1, string details2, string details3, string optionalReward);
-
 		public enum Result
 		{
 			Nothing,

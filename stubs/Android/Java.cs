@@ -29,6 +29,14 @@ namespace Java.Lang
 
 	public class Exception : Throwable { }
 
+	public class Thread : Object
+	{
+		public interface IUncaughtExceptionHandler : IJavaObject
+		{
+			void UncaughtException (Thread t, Throwable e);
+		}
+	}
+
 	public interface ICharSequence : IJavaObject { }
 	public interface IRunnable : IJavaObject { }
 

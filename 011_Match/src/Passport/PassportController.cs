@@ -17,6 +17,8 @@ namespace Match.Passport
 {
 	public class PassportController : IDisposable
 	{
+		delegate IEnumerator<object> PageSwitchTaskDelegate(Page newLeftPage, Page newRightPage);
+		delegate IEnumerator<object> OpenPageTaskDelegate(PageSwitchTaskDelegate switchTaskDelegate);
 		public enum PassportPagedBookmarkType
 		{
 			FirstPage,

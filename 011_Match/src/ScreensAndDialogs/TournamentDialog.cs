@@ -9,6 +9,13 @@ using Yuzu;
 
 namespace Match.ScreensAndDialogs
 {
+	public enum TournamentDialogOrigin
+	{
+		ThresholdLeap,
+		MapIcon,
+		GlobalMapReward,
+	}
+
 	/// <summary>
 	/// Leaderboard dialog for the current tournament. Slots are cloned from a template, sorted by
 	/// score, with promotion and demotion separators inserted between them when the league UI is

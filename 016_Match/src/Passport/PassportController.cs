@@ -726,8 +726,6 @@ namespace Match.Passport
 			return 0;
 		}
 
-		delegate IEnumerator<object> PageSwitchTaskDelegate(Page newLeftPage, Page newRightPage);
-		delegate IEnumerator<object> OpenPageTaskDelegate(PageSwitchTaskDelegate switchTaskDelegate);
 
 		IEnumerator<object> OpenFirstPageTask(PageSwitchTaskDelegate pageSwitchTaskDelegate)
 		{

@@ -11,6 +11,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 {
 	public abstract partial class GameScreen : AsyncDialog
 	{
+		public delegate void KontagentHandler(string name, int value, string details1, string details2, string details3);
 		private IEnumerator<object> SetupSurpriseReward()
 		{
 			if (!SurpriseReward)

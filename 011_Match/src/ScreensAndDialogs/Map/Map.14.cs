@@ -10,6 +10,16 @@ using Yuzu;
 namespace Match.ScreensAndDialogs.Map
 {
  public partial class Map : AsyncDialog, IMapInternals, ICameraSettings, Match.BuildYourIsland.TicketMania.IIslandBadgeHandler {
+  public class ChestTipDialog : Dialog
+  {
+   public ChestTipDialog(string message) :
+   base("Shell/ChestTip", "Show", Layer.Dialog, true, City.Sydney, false)
+   {
+    Root["BtnOk"].Clicked = Close;
+    Root["Title"].Text = message;
+   }
+  }
+
   protected abstract class AfterBuildingCollectible : ExtendedCollectible {
    public AfterBuildingCollectible(Map owner, int kbId, string rootName = null, string iconTexturePath = null, CollectibleMetadata metadata = null, int itemsCount = 10, bool initialTextWithIcon = false, Func<bool> shouldShow = null)
     : this(owner, kbId, (kbId + 1) * 10, rootName, iconTexturePath, metadata, itemsCount, initialTextWithIcon, shouldShow) {

@@ -265,6 +265,13 @@ namespace Match.ScreensAndDialogs.Map
 			}
 		}
 
+		public enum SydneyArrivalType
+		{
+			Current,
+			ImprovedKB0,
+			WithoutKB0
+		}
+
 		public enum SydneyHHBehavior
 		{
 			Default,

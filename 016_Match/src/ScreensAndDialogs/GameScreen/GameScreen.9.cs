@@ -81,7 +81,6 @@ namespace Match.ScreensAndDialogs.GameScreen
 			Permanent,
 		}
 
-		public delegate void KontagentHandler(string name, int value, string details1, string details2, string details3);
 		public delegate void LevelCompleteHandler(bool won, bool lose, bool replay, bool loseWithoutLosingLife);
 		public delegate void AddLivesRefillStatsDelegate(bool won, bool lose);
 

@@ -14,16 +14,6 @@ namespace Match.ScreensAndDialogs.Map
 {
 	public partial class Map : Dialog, IMapInternalsForTournament
 	{
-		public class ChestTipDialog : Dialog
-		{
-			public ChestTipDialog(string message) :
-			base("Shell/ChestTip", "Show", Layer.Dialog, true, City.Sydney, false)
-			{
-				Root["BtnOk"].Clicked = Close;
-				Root["Title"].Text = message;
-			}
-		}
-
 		public abstract partial class BasicCollectible
 		{
 			public class CollectibleMetadata

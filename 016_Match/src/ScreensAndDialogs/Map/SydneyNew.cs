@@ -23,13 +23,6 @@ namespace Match.ScreensAndDialogs.Map
 			}
 		}
 
-		public enum SydneyArrivalType
-		{
-			Current,
-			ImprovedKB0,
-			WithoutKB0
-		}
-
 		private bool bulletClicked = false;
 
 		private class SydneyNewLenses : AfterBuildingCollectible
