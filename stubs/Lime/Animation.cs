@@ -227,7 +227,7 @@ namespace Lime
 	}
 
 	/// <summary>
-	/// The indexer makes the marker, at frame 0, on first lookup; TryFind answers false where it isn't there.
+	/// The indexer makes the marker, at frame 0, on first lookup (a Stop where the scene gives no markers); TryFind answers false where it isn't there.
 	/// </summary>
 	public class MarkerList : List<Marker>
 	{
@@ -259,7 +259,8 @@ namespace Lime
 			get
 			{
 				if (!TryFind(id, out var marker)) {
-					Add(marker = new Marker { Id = id });
+					// Where the scene gives no markers, the run from a made marker ends at it: a Stop.
+					Add(marker = new Marker { Id = id, Action = owner.MarkersGiven ? MarkerAction.Play : MarkerAction.Stop });
 				}
 				return marker;
 			}

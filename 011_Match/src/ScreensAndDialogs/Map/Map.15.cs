@@ -872,17 +872,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public override bool ShouldShow(Map map) => rewards != null && map.GetBullet(level, subLevel) != null;
 
-			/// <summary>Shows the level's rewards from its bullet and waits until they are shown.</summary>
+			/// <summary>The level's rewards are shown once, by the level's completion (OnLevelCompleted).</summary>
 			public override IEnumerator<object> PlayEventTask(Map map)
 			{
-				var shown = false;
-				Action onShown = () => shown = true;
-				map.RewardsShown += onShown;
-				map.ShowRewards(rewards);
-				while (!shown && !map.IsClosed) {
-					yield return null;
-				}
-				map.RewardsShown -= onShown;
+				yield break;
 			}
 		}
 	}
