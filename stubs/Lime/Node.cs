@@ -321,6 +321,8 @@ namespace Lime
 				.Concat(Enumerable.Range(1, 120).Select(i => ("Map/Bullet_" + i, "Lime.Frame"))).ToArray(),
 			// The rewards claimed on a level's win: the gold's texts.
 			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") },
+			// Out of moves: the buy button and its power-up counter.
+			["Shell/EndOfLimits.Sam"] = new[] { ("BtnOk", "Lime.Button"), ("BtnOk/PowerUp/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.

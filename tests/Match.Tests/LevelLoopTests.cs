@@ -8,7 +8,7 @@ namespace Match.Tests
 	/// </summary>
 	public class LevelLoopRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 9000 --testscript:level_loop.txt --TestLocal --DisableIntroAndTutorials");
+		public readonly string Log = QaStartTests.Run("--frames 11000 --testscript:level_loop.txt --TestLocal --DisableIntroAndTutorials");
 	}
 
 	public class LevelLoopTests : IClassFixture<LevelLoopRun>
@@ -75,6 +75,18 @@ namespace Match.Tests
 		public void AtZeroLivesABulletAsksForLives()
 		{
 			Assert.Contains("top at zero lives: NeedLives", log);
+		}
+
+		// Out of moves (the moves used up by the cheat): EndOfLimits, whose OK buys extra moves with the profile's gold.
+		[Fact]
+		public void OutOfMovesBuysMovesWithGold()
+		{
+			var outOfMoves = log.IndexOf("out of moves");
+			Assert.True(outOfMoves >= 0, log);
+			Assert.Contains("top out of moves: EndOfLimits.Sam", log);
+			Assert.Contains("economy/gold/end_of_limit", log.Substring(outOfMoves));
+			Assert.Contains("gold before moves: 1010", log);
+			Assert.Contains("gold after moves: 860", log);
 		}
 	}
 }
