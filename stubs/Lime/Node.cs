@@ -331,6 +331,10 @@ namespace Lime
 			["Shell/MemoryGameDialog"] = Enumerable.Range(1, 8).Select(i => ("Cards/Card" + i, "Lime.Frame"))
 				.Prepend(("Targets", "Lime.TableLayout")).ToArray(),
 			["Shell/Events/Marathon/Badge"] = new[] { ("", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch") },
+			// The rewards claimed on a level's win: the gold's texts.
+			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") },
+			// Out of moves: the buy button and its power-up counter.
+			["Shell/EndOfLimits.Sam"] = new[] { ("BtnOk", "Lime.Button"), ("BtnOk/PowerUp/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.
