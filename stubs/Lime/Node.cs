@@ -284,7 +284,10 @@ namespace Lime
 				("BtnFBGroup", "Lime.Frame"), ("Globe", "Lime.Viewport3D"),
 				("Globe/Globe", "Lime.Mesh3D"), ("Globe/Globe/PinSydneyCity002", "Lime.Mesh3D"),
 				("Globe/Globe/PathSydneyCity002", "Lime.Mesh3D"), ("ControlPanelGroup/ControlPanelWrapper/ControlPanel", "Lime.Frame"),
-				("BuildYourIslandBadge", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch")
+				("BuildYourIslandBadge", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch"),
+				("Ui/CityPlayGroup/CityPlay/ArrowLeft", "Lime.Button"), ("Ui/CityPlayGroup/CityPlay/ArrowRight", "Lime.Button"),
+				("Ui/PassportGroup/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch"),
+				("Ui/CityPlayGroup/Timer", "Lime.SimpleText")
 			},
 			["Shell/FBMessagesNEW"] = new[] { "BtnNewsPage", "BtnRequestsPage", "BtnGiftsPage" }
 				.Select(id => (id + "/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
