@@ -41,20 +41,42 @@ namespace Lime
 	}
 
 	/// <summary>
-	/// Registered as soon as it joins an owner; updated every frame of the owner.
+	/// Registered once it joins an owner that is in a node manager's tree (else at its first update there); updated every
+	/// frame of the owner.
 	/// </summary>
 	public class NodeBehavior : NodeComponent
 	{
+		bool registered;
+
 		protected virtual void OnRegister() { }
+
+		void Register()
+		{
+			if (!registered && Owner?.Manager != null) {
+				registered = true;
+				OnRegister();
+			}
+		}
 
 		public virtual void Update(float delta) { }
 
 		// Animated trigger properties call this; animations here run markers and time only.
 		public virtual void OnTrigger(string property, object value, double animationTimeCorrection = 0) { }
 
-		internal override void OnAttached() => OnRegister();
+		internal override void OnAttached() => Register();
 
-		internal override void Tick(float delta) => Update(delta);
+		internal override void Tick(float delta)
+		{
+			Register();
+			Update(delta);
+		}
+
+		internal override NodeComponent Clone()
+		{
+			var clone = (NodeBehavior)base.Clone();
+			clone.registered = false;
+			return clone;
+		}
 	}
 
 	/// <summary>

@@ -316,13 +316,18 @@ namespace Lime
 			["Shell/CityMapScreenNEW"] = new[] { "TextGoalTemplate", "Backpack", "BuildKB", "BuildPort", "BuildRes", "BuildingRush", "Collect",
 				"DailyEvent", "FBConnect", "Marathon", "PassportMissions", "PetDog", "ReapRes", "SO", "ShopVideo", "WatchVideo"
 			}.Select(id => ("GlobalGoalsGroup/GoalTemplates/" + id, "Lime.Frame")).Prepend(("GlobalGoalsGroup/GoalTemplates", "Lime.Frame"))
-				.Append(("ControlPanelGroup/ControlPanelWrapper/ControlPanel", "Lime.Frame")).ToArray(),
+				.Append(("ControlPanelGroup/ControlPanelWrapper/ControlPanel", "Lime.Frame"))
+				// The passport stamp's cut scene: a passport, each bookmark's button.
+				.Concat(new[] { "BtnFirstPageGroup", "BtnCityGroup", "BtnEventsGroup", "BtnDecoration", "BtnDecorationLite", "BtnPuzzleGroup" }
+					.Select(id => ("PassportStampAnimGroup/PassportStampAnim/Passport/" + id + "/BtnBookmark", "Lime.Button"))).ToArray(),
 			// The passport: each bookmark's button.
 			["Shell/PassportDialog_NEW"] = new[] { "BtnFirstPageGroup", "BtnCityGroup", "BtnEventsGroup", "BtnDecoration", "BtnDecorationLite",
 				"BtnPuzzleGroup" }.Select(id => ("Book/Passport/" + id + "/BtnBookmark", "Lime.Button")).ToArray(),
 			// A city map: its grids of map cells (the first cell gives the cells' size) and a level's bullet placeholder for
 			// each of its 120 levels.
 			["Game/Levels/SydneyNew/SydneyScene"] = new[] { ("Map/MapGroup/11", "Lime.Image"), ("Map/MapGroupLocked/11", "Lime.Image") }
+				.Concat(Enumerable.Range(1, 120).Select(i => ("Map/Bullet_" + i, "Lime.Frame"))).ToArray(),
+			["Game/Levels/TokyoNew/TokyoNewScene"] = new[] { ("Map/MapGroup/11", "Lime.Image"), ("Map/MapGroupLocked/11", "Lime.Image") }
 				.Concat(Enumerable.Range(1, 120).Select(i => ("Map/Bullet_" + i, "Lime.Frame"))).ToArray(),
 			// A level's bullet: the avatar's frame, loaded on demand (the avatar decoration's scene replaces its content).
 			["Game/Bullets/Bullet"] = new[] { ("FbAvatar", "TravelMatch.Types.CustomWidgets.LazyFrame, TravelMatch") },

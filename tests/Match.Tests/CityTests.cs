@@ -62,3 +62,36 @@ namespace Match.Tests
 		}
 	}
 }
+
+namespace Match.Tests
+{
+	/// <summary>
+	/// One run of the QA start (city_casino.txt, intro and tutorials skipped, Tokyo's bundle given): the globe's cheat
+	/// opens Tokyo's map, the only map that opens the casino.
+	/// </summary>
+	public class CasinoRun
+	{
+		public readonly string Log = QaStartTests.Run("--frames 2400 --testscript:city_casino.txt --TestLocal --DisableIntroAndTutorials",
+			null, "TokyoNew_v0.iOS");
+	}
+
+	/// <summary>Tokyo's map and its casino from the QA start.</summary>
+	public class CasinoTests : IClassFixture<CasinoRun>
+	{
+		readonly string log;
+
+		public CasinoTests(CasinoRun run)
+		{
+			log = run.Log;
+		}
+
+		// The globe's cheat Opencity/TokyoNew loads Tokyo's map from its shipped data and shows it, a tutorial on top.
+		[Fact]
+		public void TheGlobesCheatOpensTokyosMap()
+		{
+			Assert.Contains("[CHEAT]: Opencity/TokyoNew", log);
+			Assert.Contains("Finish loading dialog Tokyo", log);
+			Assert.Contains("city: Tokyo, top dialog: TutorialScene", log);
+		}
+	}
+}
