@@ -23,13 +23,17 @@ namespace Match.Tests
 			mapLog = run.Log;
 		}
 
-		// The intro level, tapped through its own button, ends its wait and shows the level's first tutorial.
+		// The intro level, tapped through its own button, shows its first tutorial; its tap-anywhere button closes it, and
+		// the intro's skip cheat wins the level, which goes on to Sydney's map.
 		[Fact]
-		public void TapOnTheIntroShowsItsTutorial()
+		public void TheIntrosTutorialPassedLeadsToSydneysMap()
 		{
-			var log = QaStartTests.Run("--frames 1800 --testscript:city_intro.txt --TestLocal");
-			Assert.Contains("Clicking `BtnTapAnywhere`", log);
+			var log = QaStartTests.Run("--frames 2600 --testscript:city_intro.txt --TestLocal");
 			Assert.Contains("top dialog: TutorialScene", log);
+			Assert.Matches(new Regex("Closed dialog: TutorialScene[\\s\\S]*after the tutorial: *\r?$", RegexOptions.Multiline), log);
+			Assert.Contains("[CHEAT]: Intro/Skip", log);
+			Assert.Contains("Finish loading dialog SydneyNew", log);
+			Assert.Contains("city: Sydney", log);
 		}
 
 		// The intro level won by its skip cheat completes once: the map loader shows Sydney's map, the city the script sees.
