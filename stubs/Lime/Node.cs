@@ -280,6 +280,15 @@ namespace Lime
 
 		static readonly (string, string)[] ShopSlot = { ("Slot", "TravelMatch.Types.Components.OrientationComponent, TravelMatch") };
 
+		// The passport's bookmarks, each with its button (in the passport and in the city map's stamp cut scene).
+		static readonly string[] PassportBookmarks = { "BtnFirstPageGroup", "BtnCityGroup", "BtnEventsGroup", "BtnDecoration",
+			"BtnDecorationLite", "BtnPuzzleGroup" };
+
+		// A city map: its grids of map cells (the first cell gives the cells' size) and a level's bullet placeholder for
+		// each of its 120 levels.
+		static readonly (string, string)[] CityMapScene = new[] { ("Map/MapGroup/11", "Lime.Image"), ("Map/MapGroupLocked/11", "Lime.Image") }
+			.Concat(Enumerable.Range(1, 120).Select(i => ("Map/Bullet_" + i, "Lime.Frame"))).ToArray();
+
 		/// <summary>
 		/// What a named scene holds where no rule of lookup makes it (a node searched for by type or cast to another type
 		/// than asked, a component, a parent above a node): paths of Ids with the type of node or component, parents first.
@@ -322,17 +331,12 @@ namespace Lime
 			}.Select(id => ("GlobalGoalsGroup/GoalTemplates/" + id, "Lime.Frame")).Prepend(("GlobalGoalsGroup/GoalTemplates", "Lime.Frame"))
 				.Append(("ControlPanelGroup/ControlPanelWrapper/ControlPanel", "Lime.Frame"))
 				// The passport stamp's cut scene: a passport, each bookmark's button.
-				.Concat(new[] { "BtnFirstPageGroup", "BtnCityGroup", "BtnEventsGroup", "BtnDecoration", "BtnDecorationLite", "BtnPuzzleGroup" }
-					.Select(id => ("PassportStampAnimGroup/PassportStampAnim/Passport/" + id + "/BtnBookmark", "Lime.Button"))).ToArray(),
+				.Concat(PassportBookmarks.Select(id => ("PassportStampAnimGroup/PassportStampAnim/Passport/" + id + "/BtnBookmark", "Lime.Button")))
+				.ToArray(),
 			// The passport: each bookmark's button.
-			["Shell/PassportDialog_NEW"] = new[] { "BtnFirstPageGroup", "BtnCityGroup", "BtnEventsGroup", "BtnDecoration", "BtnDecorationLite",
-				"BtnPuzzleGroup" }.Select(id => ("Book/Passport/" + id + "/BtnBookmark", "Lime.Button")).ToArray(),
-			// A city map: its grids of map cells (the first cell gives the cells' size) and a level's bullet placeholder for
-			// each of its 120 levels.
-			["Game/Levels/SydneyNew/SydneyScene"] = new[] { ("Map/MapGroup/11", "Lime.Image"), ("Map/MapGroupLocked/11", "Lime.Image") }
-				.Concat(Enumerable.Range(1, 120).Select(i => ("Map/Bullet_" + i, "Lime.Frame"))).ToArray(),
-			["Game/Levels/TokyoNew/TokyoNewScene"] = new[] { ("Map/MapGroup/11", "Lime.Image"), ("Map/MapGroupLocked/11", "Lime.Image") }
-				.Concat(Enumerable.Range(1, 120).Select(i => ("Map/Bullet_" + i, "Lime.Frame"))).ToArray(),
+			["Shell/PassportDialog_NEW"] = PassportBookmarks.Select(id => ("Book/Passport/" + id + "/BtnBookmark", "Lime.Button")).ToArray(),
+			["Game/Levels/SydneyNew/SydneyScene"] = CityMapScene,
+			["Game/Levels/TokyoNew/TokyoNewScene"] = CityMapScene,
 			// A level's bullet: the avatar's frame, loaded on demand (the avatar decoration's scene replaces its content).
 			["Game/Bullets/Bullet"] = new[] { ("FbAvatar", "TravelMatch.Types.CustomWidgets.LazyFrame, TravelMatch") },
 			// The memory game: its cards' targets laid out as a table, and a face for each of its 8 pairs' kinds.
