@@ -149,9 +149,6 @@ namespace Lime
 				("Intro", 0, MarkerAction.Play), (null, 30, MarkerAction.Stop),
 				("Outro", 60, MarkerAction.Play), ("ShowLoadingHere", 90, MarkerAction.Play), (null, 120, MarkerAction.Stop)
 			},
-			// The avatar on a city map's current bullet (its content replaced by this scene): a segment for each of its runs.
-			["Game/Bullets/Decorations/FbAvatar"] = new[] { "StayFar", "JumpFromBoat", "JumpFromBoatSydney", "JumpFromPlane", "BeforeJump", "Jump" }
-				.SelectMany((id, i) => new[] { (id, i * 90, MarkerAction.Play), ((string)null, i * 90 + 60, MarkerAction.Stop) }).ToArray(),
 		};
 
 		internal static void GiveSceneMarkers(string path, Node node)
