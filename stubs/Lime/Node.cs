@@ -347,6 +347,9 @@ namespace Lime
 			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") },
 			// Out of moves: the buy button and its power-up counter.
 			["Shell/EndOfLimits.Sam"] = new[] { ("BtnOk", "Lime.Button"), ("BtnOk/PowerUp/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
+			// The casino: the two pictures of each of its three reels.
+			["Shell/SlotMachine"] = Enumerable.Range(1, 3).SelectMany(i => new[] { "Pic01", "Pic02" }.Select(id => ($"Roller0{i}/{id}", "Lime.Image")))
+				.ToArray(),
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.

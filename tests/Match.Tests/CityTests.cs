@@ -71,11 +71,11 @@ namespace Match.Tests
 {
 	/// <summary>
 	/// One run of the QA start (city_casino.txt, intro and tutorials skipped, Tokyo's bundle given): the globe's cheat
-	/// opens Tokyo's map, the only map that opens the casino.
+	/// opens Tokyo's map, the only map that opens the casino; its tutorial passed, the map's cheat opens the casino.
 	/// </summary>
 	public class CasinoRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 2400 --testscript:city_casino.txt --TestLocal --DisableIntroAndTutorials",
+		public readonly string Log = QaStartTests.Run("--frames 3000 --testscript:city_casino.txt --TestLocal --DisableIntroAndTutorials",
 			null, "TokyoNew_v0.iOS");
 	}
 
@@ -96,6 +96,27 @@ namespace Match.Tests
 			Assert.Contains("[CHEAT]: Opencity/TokyoNew", log);
 			Assert.Contains("Finish loading dialog Tokyo", log);
 			Assert.Contains("city: Tokyo, top dialog: TutorialScene", log);
+		}
+
+		// With the game's flag ShowTutorials off only the necessary tutorial shows, the passport's; a tap on its button
+		// closes it and leaves the map on top.
+		[Fact]
+		public void TokyosTutorialPassedLeavesTheMapOnTop()
+		{
+			Assert.Contains("Closed dialog: TutorialScene", log);
+			Assert.Contains("after the passport's tutorial: CityMapScreenNEW", log);
+		}
+
+		// The map's cheat Main/OpenCasino (Map.ShowCasinoDialog) shows the slot machine; a spin of its first button, sure
+		// to win blue by the config, takes its bet (1 gold) and pays its reward (3 gold) into the profile.
+		[Fact]
+		public void TheCasinosSpinPaysItsRewardIntoTheProfile()
+		{
+			Assert.Contains("casino: SlotMachine", log);
+			Assert.Contains("gold before the spin: 500", log);
+			Assert.Contains("Analytics event spend 1 0 economy/gold/slot_machine", log);
+			Assert.Contains("Analytics event collect 3 0 economy/gold/slot_machine", log);
+			Assert.Contains("gold after the spin: 502", log);
 		}
 	}
 }
