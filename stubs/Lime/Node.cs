@@ -339,9 +339,9 @@ namespace Lime
 			["Game/Levels/TokyoNew/TokyoNewScene"] = CityMapScene,
 			// A level's bullet: the avatar's frame, loaded on demand (the avatar decoration's scene replaces its content).
 			["Game/Bullets/Bullet"] = new[] { ("FbAvatar", "TravelMatch.Types.CustomWidgets.LazyFrame, TravelMatch") },
-			// The memory game: its cards' targets laid out as a table, and a face for each of its 8 pairs' kinds.
+			// The memory game: its cards' targets laid out as a table, a face for each of its 8 pairs' kinds, its play button.
 			["Shell/MemoryGameDialog"] = Enumerable.Range(1, 8).Select(i => ("Cards/Card" + i, "Lime.Frame"))
-				.Prepend(("Targets", "Lime.TableLayout")).ToArray(),
+				.Prepend(("Targets", "Lime.TableLayout")).Append(("ButtonPlay", "Lime.Button")).ToArray(),
 			["Shell/Events/Marathon/Badge"] = new[] { ("", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch") },
 			// The rewards claimed on a level's win: the gold's texts.
 			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") },

@@ -6,11 +6,11 @@ namespace Match.Tests
 	/// <summary>
 	/// One run of the QA start (city_map.txt, intro and tutorials skipped) shared by the city map tests: the intro level is
 	/// won by its skip cheat and Sydney's map is shown; two taps close the tutorial and Sam's first-run dialog,
-	/// the arrival opens the first level, and the map's cheat menu opens a mini-game.
+	/// the arrival opens the first level, and the map's cheat menu opens a mini-game, whose play button starts a round.
 	/// </summary>
 	public class CityMapRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 3600 --testscript:city_map.txt --TestLocal --DisableIntroAndTutorials");
+		public readonly string Log = QaStartTests.Run("--frames 3800 --testscript:city_map.txt --TestLocal --DisableIntroAndTutorials");
 	}
 
 	/// <summary>The hub and the cities from the QA start, a new player each run, driven by the scripts city_*.txt.</summary>
@@ -63,6 +63,14 @@ namespace Match.Tests
 		{
 			Assert.Contains("[CHEAT]: Main/MemoryGame", mapLog);
 			Assert.Contains("memory game: MemoryGameDialog", mapLog);
+		}
+
+		// The memory game's play button starts a round: the game logs the round's start.
+		[Fact]
+		public void TheMemoryGamesPlayButtonStartsARound()
+		{
+			Assert.Contains("Analytics event start 0 0 meta/memory_game/", mapLog);
+			Assert.Contains("memory game round: MemoryGameDialog", mapLog);
 		}
 	}
 }
