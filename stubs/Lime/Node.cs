@@ -339,14 +339,17 @@ namespace Lime
 			["Game/Levels/TokyoNew/TokyoNewScene"] = CityMapScene,
 			// A level's bullet: the avatar's frame, loaded on demand (the avatar decoration's scene replaces its content).
 			["Game/Bullets/Bullet"] = new[] { ("FbAvatar", "TravelMatch.Types.CustomWidgets.LazyFrame, TravelMatch") },
-			// The memory game: its cards' targets laid out as a table, and a face for each of its 8 pairs' kinds.
+			// The memory game: its cards' targets laid out as a table, a face for each of its 8 pairs' kinds, its play button.
 			["Shell/MemoryGameDialog"] = Enumerable.Range(1, 8).Select(i => ("Cards/Card" + i, "Lime.Frame"))
-				.Prepend(("Targets", "Lime.TableLayout")).ToArray(),
+				.Prepend(("Targets", "Lime.TableLayout")).Append(("ButtonPlay", "Lime.Button")).ToArray(),
 			["Shell/Events/Marathon/Badge"] = new[] { ("", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch") },
 			// The rewards claimed on a level's win: the gold's texts.
 			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") },
 			// Out of moves: the buy button and its power-up counter.
 			["Shell/EndOfLimits.Sam"] = new[] { ("BtnOk", "Lime.Button"), ("BtnOk/PowerUp/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
+			// The casino: the two pictures of each of its three reels.
+			["Shell/SlotMachine"] = Enumerable.Range(1, 3).SelectMany(i => new[] { "Pic01", "Pic02" }.Select(id => ($"Roller0{i}/{id}", "Lime.Image")))
+				.ToArray(),
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.
