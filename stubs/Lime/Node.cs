@@ -98,10 +98,13 @@ namespace Lime
 
 		/// <summary>
 		/// Searches the descendants by Id; a name that isn't there makes a node of the asked type on first lookup (for
-		/// Widget as MadeWidget does).
+		/// Widget as MadeWidget does); a path of Ids is followed as FindNode does.
 		/// </summary>
 		public T Find<T>(string id) where T : Node, new()
 		{
+			if (id.Contains('/')) {
+				return Get<T>(id);
+			}
 			if (!TryFind(id, out T node)) {
 				node = typeof(T) == typeof(Widget) ? (T)(Node)MadeWidget(id) : new T();
 				node.Id = id;
@@ -324,6 +327,10 @@ namespace Lime
 				.Append(("Slot/Ico/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
 			["Shell/UiScenes/Shop/CoinsFrame/SlotCoinsCompact"] = ShopSlot,
 			["Shell/UiScenes/Shop/CoinsFrame/SlotExtra"] = ShopSlot,
+			["Shell/UiScenes/Shop/ResourcesFrame/SlotTradeCenter"] = ShopSlot,
+			["Shell/UiScenes/Shop/ResourcesFrame/SlotRes"] = ShopSlot,
+			// The VIP pass offer: its slot machine's reward template, with its counter.
+			["Shell/Events/VIPAccount/IAP/Dialog"] = new[] { ("SlotMachine/ListView", "Lime.Frame"), ("SlotMachine/ListView/SlotTemplate/Item/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 			["Shell/Shop"] = new[] { ("RewardFlying/Reward/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 			// The city map's screen: the goal list's templates, each goal's slot by its name.
 			["Shell/CityMapScreenNEW"] = new[] { "TextGoalTemplate", "Backpack", "BuildKB", "BuildPort", "BuildRes", "BuildingRush", "Collect",
