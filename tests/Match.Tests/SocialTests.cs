@@ -9,7 +9,7 @@ namespace Match.Tests
 	public class SocialRun
 	{
 		// The bundles that the start's download task attaches in its order, up to the marathon's (the last it asks for).
-		static readonly string[] Bundles = { "VO", "Skins", "Tournament", "Bingo", "TrialLifeLifter", "VipAccount", "CityList",
+		internal static readonly string[] Bundles = { "VO", "Skins", "Tournament", "Bingo", "TrialLifeLifter", "VipAccount", "CityList",
 			"PuzzleEventCommon", "Passport", "CityResourceOffer", "BuildYourIsland", "TeamTournament", "TimeTrial", "LiveOpsLite",
 			"MarbleEvents", "Backpack", "TravelJar", "Marathon" };
 

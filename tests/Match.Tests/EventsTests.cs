@@ -1,0 +1,33 @@
+using Xunit;
+
+namespace Match.Tests
+{
+	/// <summary>
+	/// One run of the QA start (a new player, intro and tutorials skipped) whose script makes the marathon due and wins
+	/// Sydney's first level for it (events_level.txt), with the marathon's bundles (SocialRun's); the marathon, the
+	/// achievements and the analytics of that win are read from its log.
+	/// </summary>
+	public class EventsRun
+	{
+		public readonly string Log = QaStartTests.Run("--frames 5000 --testscript:events_level.txt --TestLocal --DisableIntroAndTutorials", null,
+			System.Array.ConvertAll(SocialRun.Bundles, b => b + "_v0.iOS"));
+	}
+
+	public class EventsTests : IClassFixture<EventsRun>
+	{
+		readonly string log;
+
+		public EventsTests(EventsRun run) => log = run.Log;
+
+		// Sydney's map starts the marathon that the config makes due; the level won for it reaches its first target, whose
+		// prize (100 coins) the map grants (Map.ClaimMarathonRewardsTask) beside the level's own 10.
+		[Fact]
+		public void ALevelWonForTheMarathonReachesItsTargetAndGrantsItsPrize()
+		{
+			Assert.Contains("[BadgeManager]: Showing badge 'Match.Marathon+MarathonBadge'", log);
+			Assert.Matches(@"win cheat[\s\S]*Analytics event collect 100 0 economy/Coins/marathon", log);
+			Assert.Contains("gold before win: 0", log);
+			Assert.Contains("gold after win: 110", log);
+		}
+	}
+}
