@@ -46,8 +46,10 @@ namespace GameKit
 	{
 		public static GKLocalPlayer LocalPlayer { get; } = new GKLocalPlayer ();
 		public bool Authenticated => false;
-		public Action<UIViewController, NSError> AuthenticateHandler { get; set; }
-		public void Authenticate (Action<NSError> handler) { }
+		// Set, it is called at once as GameKit does: no sign-in view to show and nobody signed in.
+		Action<UIViewController, NSError> authenticateHandler;
+		public Action<UIViewController, NSError> AuthenticateHandler { get => authenticateHandler; set { authenticateHandler = value; value?.Invoke (null, null); } }
+		public void Authenticate (Action<NSError> handler) => handler?.Invoke (null);
 	}
 
 	public partial class GKAchievement

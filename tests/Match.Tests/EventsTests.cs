@@ -29,5 +29,12 @@ namespace Match.Tests
 			Assert.Contains("gold before win: 0", log);
 			Assert.Contains("gold after win: 110", log);
 		}
+
+		// Game Center answers signed out, so the achievements never load and the game reports none (Achievements.Connect).
+		[Fact]
+		public void GameCenterAnswersSignedOut()
+		{
+			Assert.Contains("Game Center authentication failed", log);
+		}
 	}
 }
