@@ -24,7 +24,7 @@ namespace Match
 					fields[field.Key] = field.Value;
 				}
 			}
-			Kontagent.FireEvent(action, value, 0, state, region, subject, fields);
+			Kontagent.FireEvent(action, value, 0, state, region, subject, null, fields.ToDictionary(f => f.Key, f => f.Value?.ToString()));
 		}
 
 		/// <summary>A set of fields that an event carries.</summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Match
 {
@@ -9,7 +10,8 @@ namespace Match
 	{
 		public static void FireEvent(string name, int value, int level, string st1, string st2, string st3 = "", object transactionId = null, Dictionary<string, string> parameters = null, bool globalScope = true)
 		{
-			Logger.Write("Analytics event {0} {1} {2} {3}/{4}/{5} {6}", name, value, level, st1, st2, st3, transactionId);
+			Logger.Write("Analytics event {0} {1} {2} {3}/{4}/{5} {6} {7}", name, value, level, st1, st2, st3, transactionId,
+				parameters == null ? "" : string.Join(" ", parameters.Select(p => p.Key + "=" + p.Value)));
 		}
 
 		public static void FireFacebookEvent(string name, object details)

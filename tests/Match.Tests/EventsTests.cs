@@ -36,5 +36,13 @@ namespace Match.Tests
 		{
 			Assert.Contains("Game Center authentication failed", log);
 		}
+
+		// The level's win is logged with its values (DataTracking) and its coins set as Firebase's user property.
+		[Fact]
+		public void TheLevelsWinIsTrackedWithItsValues()
+		{
+			Assert.Matches(@"Analytics event end 1 0 saga/level/complete .* city=Sydney level=1 tier=1 .* collect_coins=10 ", log);
+			Assert.Matches(@"win cheat[\s\S]*\[FirebaseAnalytics\] Set user property coins to 10", log);
+		}
 	}
 }
