@@ -332,6 +332,8 @@ namespace Lime
 				.Append(("ControlPanelGroup/ControlPanelWrapper/ControlPanel", "Lime.Frame"))
 				// The passport stamp's cut scene: a passport, each bookmark's button.
 				.Concat(PassportBookmarks.Select(id => ("PassportStampAnimGroup/PassportStampAnim/Passport/" + id + "/BtnBookmark", "Lime.Button")))
+				// Sydney's Lou (the lenses' character) on the map, with the button of its bubble's cross.
+				.Append(("BG/Lou", "Lime.Frame")).Append(("BG/Lou/BubbleXRed", "Lime.Button"))
 				.ToArray(),
 			// The passport: each bookmark's button.
 			["Shell/PassportDialog_NEW"] = PassportBookmarks.Select(id => ("Book/Passport/" + id + "/BtnBookmark", "Lime.Button")).ToArray(),

@@ -4,12 +4,12 @@ namespace Match.Tests
 {
 	/// <summary>
 	/// One run of the QA start (a new player, intro and tutorials skipped) whose script makes the marathon due and wins
-	/// Sydney's first level for it (events_level.txt), with the marathon's bundles (SocialRun's); the marathon, the
-	/// achievements and the analytics of that win are read from its log.
+	/// Sydney's first three levels for it (events_level.txt), with the marathon's bundles (SocialRun's); the marathon, the
+	/// achievements and the analytics of the first win are read from its log.
 	/// </summary>
 	public class EventsRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 5000 --testscript:events_level.txt --TestLocal --DisableIntroAndTutorials", null,
+		public readonly string Log = QaStartTests.Run("--frames 13000 --testscript:events_level.txt --TestLocal --DisableIntroAndTutorials", null,
 			System.Array.ConvertAll(SocialRun.Bundles, b => b + "_v0.iOS"));
 	}
 
@@ -19,15 +19,14 @@ namespace Match.Tests
 
 		public EventsTests(EventsRun run) => log = run.Log;
 
-		// Sydney's map starts the marathon that the config makes due; the level won for it reaches its first target, whose
-		// prize (100 coins) the map grants (Map.ClaimMarathonRewardsTask) beside the level's own 10.
+		// Sydney's map starts the marathon that the config makes due; each level won for it reaches its next target, whose
+		// prize (100, 200, then 300 coins, the last its end) the map grants in its dialog (Map.ClaimMarathonRewardsTask).
 		[Fact]
-		public void ALevelWonForTheMarathonReachesItsTargetAndGrantsItsPrize()
+		public void LevelsWonForTheMarathonReachItsTargetsAndGrantTheirPrizes()
 		{
 			Assert.Contains("[BadgeManager]: Showing badge 'Match.Marathon+MarathonBadge'", log);
-			Assert.Matches(@"win cheat[\s\S]*Analytics event collect 100 0 economy/Coins/marathon", log);
-			Assert.Contains("gold before win: 0", log);
-			Assert.Contains("gold after win: 110", log);
+			Assert.Matches(@"win cheat[\s\S]*collect 100 0 economy/Coins/marathon[\s\S]*MarathonRewardDialog[\s\S]*gold: 110\s"
+				+ @"[\s\S]*collect 200 0 economy/Coins/marathon[\s\S]*gold: 320\s[\s\S]*collect 300 0 economy/Coins/marathon[\s\S]*gold: 630\s", log);
 		}
 
 		// Game Center answers signed out, so the achievements never load and the game reports none (Achievements.Connect).
