@@ -89,6 +89,9 @@ namespace Lime
 			frame = Math.Min(end, frame + delta * AnimationUtils.FramesPerSecond);
 			var passed = Markers.Where(m => m.Frame > from && m.Frame <= frame || fromMarker && m.Frame == from)
 				.OrderBy(m => m.Frame).ToList();
+			// The markers at a Stop's own frame are reached too (a marker made at frame 0 after the run's start).
+			var stop = passed.FirstOrDefault(m => m.Action == MarkerAction.Stop);
+			passed = passed.OrderBy(m => m.Frame).ThenBy(m => m == stop).ToList();
 			fromMarker = false;
 			var run = runs;
 			foreach (var m in passed) {
@@ -101,7 +104,7 @@ namespace Lime
 					fromMarker = true;
 					return;
 				}
-				if (m.Action == MarkerAction.Stop) {
+				if (m == stop) {
 					frame = end = m.Frame;
 					break;
 				}

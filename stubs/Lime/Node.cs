@@ -347,6 +347,8 @@ namespace Lime
 			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") },
 			// Out of moves: the buy button and its power-up counter.
 			["Shell/EndOfLimits.Sam"] = new[] { ("BtnOk", "Lime.Button"), ("BtnOk/PowerUp/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
+			// The daily calendar: its chest's prize counter.
+			["Shell/RewardCalendar.Sam"] = new[] { ("Dialog/Chest/PrizeGroup/Prize/RewardTemplate/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.
