@@ -35,6 +35,20 @@ namespace Match.Tests
 			Assert.Contains("top on second entry: CityMapScreenNEW", second);
 		}
 
+		// The welcome-back gift (on in the config, with a gift for each kind of lapse): its cheat sets the last time seen
+		// four days back and saves, but the lapse is counted only at a start (Application.DaysSinceLastPlayed), so the
+		// map's "Get welcome back gift" finds none yet. The lottery cheat ends at once: nothing turns lottery tickets on
+		// (Map.LotteryTicketsEnabled), so the map stays on top.
+		[Fact]
+		public void WelcomeBackGiftWaitsForALapseAtStartAndTheLotteryIsOff()
+		{
+			Assert.Contains("[CHEAT]: WelcomeBack/SetLastTimeSeen4daysWelcomeBackGiftRewards1LapsedStartDay", log);
+			Assert.Contains("Welcome back gift enabled, but not enough days has been passed (0 passed, 4 required)", log);
+			Assert.Contains("after welcome back: CityMapScreenNEW", log);
+			Assert.Contains("[CHEAT]: Generate/Generatelotteryticket", log);
+			Assert.Contains("after lottery: CityMapScreenNEW", log);
+		}
+
 		// The after-level ad (enabled in the config, interstitial) is asked for as the win closes; no ad is ready, so it
 		// is skipped: the map's level rewards follow at once, with no ad watched and no "no video" alert.
 		[Fact]
