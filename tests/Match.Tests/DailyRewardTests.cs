@@ -1,21 +1,33 @@
+using System.IO;
 using Xunit;
 
 namespace Match.Tests
 {
 	/// <summary>
-	/// One QA start (the intro skipped to Sydney's city map) with the script map_daily.txt, shared by the daily rewards'
-	/// and ads' tests.
+	/// Two QA starts on one HOME, shared by the daily rewards' and ads' tests: map_daily.txt (the intro skipped to Sydney's
+	/// city map), which leaves a returning player last seen 4 days ago, then map_welcome_back.txt.
 	/// </summary>
 	public class DailyRewardRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 12000 --testscript:map_daily.txt --TestLocal --DisableIntroAndTutorials");
+		public readonly string Log, BackLog;
+
+		public DailyRewardRun()
+		{
+			var home = Directory.CreateTempSubdirectory("match-daily").FullName;
+			Log = QaStartTests.Run("--frames 12000 --testscript:map_daily.txt --TestLocal --DisableIntroAndTutorials", home);
+			BackLog = QaStartTests.Run("--frames 3000 --testscript:map_welcome_back.txt --TestLocal", home);
+		}
 	}
 
 	public class DailyRewardTests : IClassFixture<DailyRewardRun>
 	{
-		readonly string log;
+		readonly string log, backLog;
 
-		public DailyRewardTests(DailyRewardRun run) => log = run.Log;
+		public DailyRewardTests(DailyRewardRun run)
+		{
+			log = run.Log;
+			backLog = run.BackLog;
+		}
 
 		// Back on the map after the first win (the calendar needs one level completed, set in the config), the map's flow
 		// (DailyRewardOnMapEnteredEvent) opens the reward calendar, which claims the day's first chest (a shovel) into the
@@ -35,18 +47,19 @@ namespace Match.Tests
 			Assert.Contains("top on second entry: CityMapScreenNEW", second);
 		}
 
-		// The welcome-back gift (on in the config, with a gift for each kind of lapse): its cheat sets the last time seen
-		// four days back and saves, but the lapse is counted only at a start (Application.DaysSinceLastPlayed), so the
-		// map's "Get welcome back gift" finds none yet. The lottery cheat ends at once: nothing turns lottery tickets on
-		// (Map.LotteryTicketsEnabled), so the map stays on top.
+		// The welcome-back gift (on in the config, 100 coins for a lapse of 4 days): its cheat sets the last time seen four
+		// days back and saves, but the game counts a lapse at a start (Application.DaysSinceLastPlayed), so in the same run
+		// the map's gift cheat finds 0 days. The next start's map entry (WelcomeBackGiftEvent) gives it: the gold is added
+		// and its dialog shown. The lottery cheat ends at once, as nothing turns lottery tickets on (Map.LotteryTicketsEnabled).
 		[Fact]
-		public void WelcomeBackGiftWaitsForALapseAtStartAndTheLotteryIsOff()
+		public void WelcomeBackGiftAfterALapseAndTheLotteryIsOff()
 		{
-			Assert.Contains("[CHEAT]: WelcomeBack/SetLastTimeSeen4daysWelcomeBackGiftRewards1LapsedStartDay", log);
 			Assert.Contains("Welcome back gift enabled, but not enough days has been passed (0 passed, 4 required)", log);
-			Assert.Contains("after welcome back: CityMapScreenNEW", log);
-			Assert.Contains("[CHEAT]: Generate/Generatelotteryticket", log);
 			Assert.Contains("after lottery: CityMapScreenNEW", log);
+			Assert.Contains("Analytics event collect 100 0 economy/Coins/welcomeback", backLog);
+			Assert.Contains("Finish loading dialog DeeplinkPromoReward", backLog);
+			Assert.Contains("gold before gift: 10", backLog);
+			Assert.Contains("gold after gift: 110", backLog);
 		}
 
 		// The after-level ad (enabled in the config, interstitial) is asked for as the win closes; no ad is ready, so it
