@@ -359,6 +359,8 @@ namespace Lime
 			// The casino: the two pictures of each of its three reels.
 			["Shell/SlotMachine"] = Enumerable.Range(1, 3).SelectMany(i => new[] { "Pic01", "Pic02" }.Select(id => ($"Roller0{i}/{id}", "Lime.Image")))
 				.ToArray(),
+			// The daily calendar: its chest's prize counter.
+			["Shell/RewardCalendar.Sam"] = new[] { ("Dialog/Chest/PrizeGroup/Prize/RewardTemplate/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.
