@@ -151,14 +151,30 @@ namespace Lime
 			},
 		};
 
+		// Markers that a node of a scene gives, by the scene's path and the node's path in it: a key building's info gives
+		// Sydney's marker on its groups (each building two frames on).
+		static readonly Dictionary<(string, string), (string, int, MarkerAction)[]> NodeMarkers = new[] {
+			"BuildInfoWindow/InfoGroup", "BuildInfoWindow/Photo", "BuildInfoWindow/TitleGroup"
+		}.ToDictionary(n => ("Shell/BuildingInfoNEW.Sam", n), n => new[] { ("SydneyNew", 0, MarkerAction.Stop) });
+
 		internal static void GiveSceneMarkers(string path, Node node)
 		{
 			if (SceneMarkers.TryGetValue(path, out var markers)) {
-				var animation = node.DefaultAnimation;
-				animation.MarkersGiven = true;
-				foreach (var (id, frame, action) in markers) {
-					animation.Markers.Add(new Marker { Id = id, Frame = frame, Action = action });
+				GiveMarkers(node, markers);
+			}
+			foreach (var ((scene, nodePath), nodeMarkers) in NodeMarkers) {
+				if (scene == path) {
+					GiveMarkers(node.FindNode(nodePath), nodeMarkers);
 				}
+			}
+		}
+
+		static void GiveMarkers(Node node, (string, int, MarkerAction)[] markers)
+		{
+			var animation = node.DefaultAnimation;
+			animation.MarkersGiven = true;
+			foreach (var (id, frame, action) in markers) {
+				animation.Markers.Add(new Marker { Id = id, Frame = frame, Action = action });
 			}
 		}
 

@@ -335,7 +335,9 @@ namespace Lime
 				.ToArray(),
 			// The passport: each bookmark's button.
 			["Shell/PassportDialog_NEW"] = PassportBookmarks.Select(id => ("Book/Passport/" + id + "/BtnBookmark", "Lime.Button")).ToArray(),
-			["Game/Levels/SydneyNew/SydneyScene"] = CityMapScene,
+			// Sydney's map also holds its two key buildings: each one's description button and its building's animation.
+			["Game/Levels/SydneyNew/SydneyScene"] = CityMapScene.Concat(new[] { 1, 2 }.SelectMany(i => new[] {
+				("Map/BuildBtn" + i, "Lime.Frame"), ("Map/Building_" + i + "Ani", "Lime.Frame") })).ToArray(),
 			["Game/Levels/TokyoNew/TokyoNewScene"] = CityMapScene,
 			// A level's bullet: the avatar's frame, loaded on demand (the avatar decoration's scene replaces its content).
 			["Game/Bullets/Bullet"] = new[] { ("FbAvatar", "TravelMatch.Types.CustomWidgets.LazyFrame, TravelMatch") },
@@ -346,6 +348,8 @@ namespace Lime
 			// The rewards claimed on a level's win: the gold's texts.
 			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") },
 			// Out of moves: the buy button and its power-up counter.
+			// A key building's build dialog: its blueprint's picture.
+			["Shell/BuildThisBuildingNEW"] = new[] { ("BluePrint/Pic", "Lime.Image") },
 			["Shell/EndOfLimits.Sam"] = new[] { ("BtnOk", "Lime.Button"), ("BtnOk/PowerUp/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 		};
 
