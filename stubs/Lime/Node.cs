@@ -324,12 +324,20 @@ namespace Lime
 				.Append(("Slot/Ico/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
 			["Shell/UiScenes/Shop/CoinsFrame/SlotCoinsCompact"] = ShopSlot,
 			["Shell/UiScenes/Shop/CoinsFrame/SlotExtra"] = ShopSlot,
+			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferCoins"] = ShopSlot,
+			["Shell/UiScenes/Shop/ResourcesFrame/SlotRes"] = ShopSlot,
+			["Shell/UiScenes/Shop/ResourcesFrame/ResGreenGem"] = ShopSlot,
+			["Shell/UiScenes/Shop/ResourcesFrame/SlotTradeCenter"] = ShopSlot,
+			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferUpgrade"] = ShopSlot,
+			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferCoinsInfo"] = ShopSlot,
 			["Shell/Shop"] = new[] { ("RewardFlying/Reward/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 			// The city map's screen: the goal list's templates, each goal's slot by its name.
 			["Shell/CityMapScreenNEW"] = new[] { "TextGoalTemplate", "Backpack", "BuildKB", "BuildPort", "BuildRes", "BuildingRush", "Collect",
 				"DailyEvent", "FBConnect", "Marathon", "PassportMissions", "PetDog", "ReapRes", "SO", "ShopVideo", "WatchVideo"
 			}.Select(id => ("GlobalGoalsGroup/GoalTemplates/" + id, "Lime.Frame")).Prepend(("GlobalGoalsGroup/GoalTemplates", "Lime.Frame"))
 				.Append(("ControlPanelGroup/ControlPanelWrapper/ControlPanel", "Lime.Frame"))
+				// The resource bar's bricks button (it opens the shop's resources page).
+				.Append(("ResBar/BtnTech", "Lime.Button"))
 				// The passport stamp's cut scene: a passport, each bookmark's button.
 				.Concat(PassportBookmarks.Select(id => ("PassportStampAnimGroup/PassportStampAnim/Passport/" + id + "/BtnBookmark", "Lime.Button")))
 				.ToArray(),

@@ -8,7 +8,7 @@ namespace Match.Tests
 	/// </summary>
 	public class CityBuildRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 9000 --testscript:city_build.txt --TestLocal --DisableIntroAndTutorials");
+		public readonly string Log = QaStartTests.Run("--frames 10000 --testscript:city_build.txt --TestLocal --DisableIntroAndTutorials");
 	}
 
 	/// <summary>Sydney's map and its building from the QA start.</summary>
@@ -32,6 +32,26 @@ namespace Match.Tests
 			Assert.Contains("[CustomPlacement]: sydney_kb1_built", log);
 			Assert.Contains("bricks after build: 50", log);
 			Assert.Contains("after build: BuildingInfoNEW.Sam", log);
+		}
+
+		// The map's cheat (Map.RewardCompletionTask, the reward not applied) shows the city's completion reward dialog.
+		[Fact]
+		public void TheCompletionCheatShowsTheCitysReward()
+		{
+			Assert.Contains("[CHEAT]: Main/Showcitycompletionrewarddialog", log);
+			Assert.Contains("Finish loading dialog CityCompletionRewardDialog", log);
+			Assert.Contains("completion: RewardDialogNEW.Sam", log);
+		}
+
+		// The resource bar's bricks button opens the shop on its resources page, the trade center's slot.
+		[Fact]
+		public void TheBricksButtonOpensTheShopsResourcesPage()
+		{
+			var exchange = log.IndexOf("gold before the exchange");
+			Assert.True(exchange >= 0, log);
+			Assert.Contains("Enqueue event 'ScrollToResourceRequest'", log.Substring(exchange));
+			Assert.Contains("Shell/UiScenes/Shop/ResourcesFrame/SlotTradeCenter", log.Substring(exchange));
+			Assert.Contains("Finish loading dialog ShopDialog", log.Substring(exchange));
 		}
 	}
 }
