@@ -331,12 +331,18 @@ namespace Lime
 			["Shell/UiScenes/Shop/ResourcesFrame/SlotRes"] = ShopSlot,
 			// The VIP pass offer: its slot machine's reward template, with its counter.
 			["Shell/Events/VIPAccount/IAP/Dialog"] = new[] { ("SlotMachine/ListView", "Lime.Frame"), ("SlotMachine/ListView/SlotTemplate/Item/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
+			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferCoins"] = ShopSlot,
+			["Shell/UiScenes/Shop/ResourcesFrame/ResGreenGem"] = ShopSlot,
+			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferUpgrade"] = ShopSlot,
+			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferCoinsInfo"] = ShopSlot,
 			["Shell/Shop"] = new[] { ("RewardFlying/Reward/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 			// The city map's screen: the goal list's templates, each goal's slot by its name.
 			["Shell/CityMapScreenNEW"] = new[] { "TextGoalTemplate", "Backpack", "BuildKB", "BuildPort", "BuildRes", "BuildingRush", "Collect",
 				"DailyEvent", "FBConnect", "Marathon", "PassportMissions", "PetDog", "ReapRes", "SO", "ShopVideo", "WatchVideo"
 			}.Select(id => ("GlobalGoalsGroup/GoalTemplates/" + id, "Lime.Frame")).Prepend(("GlobalGoalsGroup/GoalTemplates", "Lime.Frame"))
 				.Append(("ControlPanelGroup/ControlPanelWrapper/ControlPanel", "Lime.Frame"))
+				// The resource bar's bricks button (it opens the shop's resources page).
+				.Append(("ResBar/BtnTech", "Lime.Button"))
 				// The passport stamp's cut scene: a passport, each bookmark's button.
 				.Concat(PassportBookmarks.Select(id => ("PassportStampAnimGroup/PassportStampAnim/Passport/" + id + "/BtnBookmark", "Lime.Button")))
 				// Sydney's Lou (the lenses' character) on the map, with the button of its bubble's cross.
@@ -344,7 +350,9 @@ namespace Lime
 				.ToArray(),
 			// The passport: each bookmark's button.
 			["Shell/PassportDialog_NEW"] = PassportBookmarks.Select(id => ("Book/Passport/" + id + "/BtnBookmark", "Lime.Button")).ToArray(),
-			["Game/Levels/SydneyNew/SydneyScene"] = CityMapScene,
+			// Sydney's map also holds its two key buildings: each one's description button and its building's animation.
+			["Game/Levels/SydneyNew/SydneyScene"] = CityMapScene.Concat(new[] { 1, 2 }.SelectMany(i => new[] {
+				("Map/BuildBtn" + i, "Lime.Frame"), ("Map/Building_" + i + "Ani", "Lime.Frame") })).ToArray(),
 			["Game/Levels/TokyoNew/TokyoNewScene"] = CityMapScene,
 			// A level's bullet: the avatar's frame, loaded on demand (the avatar decoration's scene replaces its content).
 			["Game/Bullets/Bullet"] = new[] { ("FbAvatar", "TravelMatch.Types.CustomWidgets.LazyFrame, TravelMatch") },
@@ -354,6 +362,8 @@ namespace Lime
 			["Shell/Events/Marathon/Badge"] = new[] { ("", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch") },
 			// The rewards claimed on a level's win: the gold's texts.
 			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") },
+			// A key building's build dialog: its blueprint's picture.
+			["Shell/BuildThisBuildingNEW"] = new[] { ("BluePrint/Pic", "Lime.Image") },
 			// Out of moves: the buy button and its power-up counter.
 			["Shell/EndOfLimits.Sam"] = new[] { ("BtnOk", "Lime.Button"), ("BtnOk/PowerUp/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 			// The casino: the two pictures of each of its three reels.
