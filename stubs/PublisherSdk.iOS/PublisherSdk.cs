@@ -24,7 +24,7 @@ namespace CyvaRio
 		public static bool StartWithParentViewController (UIViewController parentViewController) => NativeSdk.Call (false);
 		public static bool ApplicationOpenURL (NSUrl url, NSDictionary<NSString, NSObject> options) => NativeSdk.Call (false);
 		public static bool ApplicationContinueUserActivity (NSUserActivity userActivity, Action<NSArray> restorationHandler) => NativeSdk.Call (false);
-		public static void ApplicationDidReceiveRemoteNotification (NSDictionary userInfo) => NativeSdk.Call ();
+		public static void ApplicationDidReceiveRemoteNotification (NSDictionary userInfo) => NativeSdk.Call ("ApplicationDidReceiveRemoteNotification " + userInfo);
 		// No policy dialog shows here: the policies are done at once, with nothing accepted.
 		public static void AddPolicyListener (NSObject listener, bfgManagerWillShowPoliciesBlock willShowPolicies, bfgManagerOnPoliciesCompletedBlock onPoliciesCompleted) => onPoliciesCompleted ();
 		public static bool DidAcceptPolicyControl (string policyControl) => NativeSdk.Call (false);

@@ -60,6 +60,7 @@ namespace Foundation
 		public NSNumber (double value) { DoubleValue = value; }
 		public int Int32Value => (int) DoubleValue;
 		public double DoubleValue { get; }
+		public override string ToString () => DoubleValue.ToString (System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public class NSDecimalNumber : NSNumber
@@ -108,6 +109,7 @@ namespace Foundation
 		bool ICollection<KeyValuePair<NSObject, NSObject>>.Remove (KeyValuePair<NSObject, NSObject> item) => ((ICollection<KeyValuePair<NSObject, NSObject>>) d).Remove (item);
 		public IEnumerator<KeyValuePair<NSObject, NSObject>> GetEnumerator () => d.GetEnumerator ();
 		IEnumerator IEnumerable.GetEnumerator () => d.GetEnumerator ();
+		public override string ToString () => "{" + string.Join (", ", d.Select (p => p.Key + " = " + p.Value)) + "}";
 	}
 
 	public class NSDictionary<TKey, TValue> : NSDictionary where TKey : class, INativeObject where TValue : class, INativeObject

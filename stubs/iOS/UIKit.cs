@@ -155,7 +155,9 @@ namespace UIKit
 		public const double BackgroundFetchIntervalMinimum = 0;
 		public UIWindow KeyWindow => null;
 		public UIApplicationState ApplicationState { get; private set; } = UIApplicationState.Background;
-		public nint ApplicationIconBadgeNumber { get; set; }
+		// The icon's badge, shown (logged) as the app changes it.
+		public nint ApplicationIconBadgeNumber { get => badge; set { if (value != badge) Console.WriteLine ("[iOS stand-in] icon badge: " + value); badge = value; } }
+		nint badge;
 		public bool IdleTimerDisabled { get; set; }
 		public UIUserNotificationSettings CurrentUserNotificationSettings { get; private set; } = new UIUserNotificationSettings ();
 		public void RegisterUserNotificationSettings (UIUserNotificationSettings settings) { }

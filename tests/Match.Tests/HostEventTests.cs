@@ -104,6 +104,14 @@ namespace Match.Tests
 			Assert.Contains("Loading scene Shell/Confirmation from file", back.Substring(back.LastIndexOf("Finish loading dialog GlobalMap")));
 		}
 
+		// Received in the background: the game counts it on the icon's badge.
+		[Fact]
+		public void IosPushIsCountedOnTheBadge()
+		{
+			var pushed = runs.Ios.Substring(runs.Ios.IndexOf("ApplicationDidReceiveRemoteNotification {aps = {alert = Hi}}"));
+			Assert.StartsWith("[iOS stand-in] icon badge: 1", pushed.Substring(pushed.IndexOf('\n') + 1));
+		}
+
 		[Fact]
 		public void IosRegistersForPush() => Assert.Matches(@"Push Device Token:<[0-9a-f]{64}>", runs.Ios);
 
