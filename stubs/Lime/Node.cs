@@ -55,7 +55,22 @@ namespace Lime
 			}
 		}
 
-		public IEnumerable<Node> Descendants => Nodes.SelectMany(n => n.SelfAndDescendants);
+		// Each node before its children, in their order; walked with one stack, not an enumerator nested per level (a
+		// lookup by id walks the tree each time, a thousand times a frame in the bot's frame-skip mode).
+		public IEnumerable<Node> Descendants
+		{
+			get
+			{
+				var stack = new Stack<Node>(Nodes.Reverse());
+				while (stack.Count > 0) {
+					var node = stack.Pop();
+					yield return node;
+					for (var i = node.Nodes.Count - 1; i >= 0; i--) {
+						stack.Push(node.Nodes[i]);
+					}
+				}
+			}
+		}
 		public IEnumerable<Node> SelfAndDescendants => Descendants.Prepend(this);
 
 		/// <summary>
@@ -169,7 +184,7 @@ namespace Lime
 			var frozen = Frozen;
 			if (!frozen) {
 				Updating?.Invoke(delta);
-				foreach (var a in Animations.ToList()) {
+				foreach (var a in Animations.Count == 0 ? [] : Animations.ToList()) {
 					var running = a.IsRunning;
 					a.Advance(delta * AnimationSpeed);
 					if (running && !a.IsRunning) {
@@ -179,13 +194,13 @@ namespace Lime
 				Tasks.Update(delta);
 				Updated?.Invoke(delta);
 			}
-			foreach (var c in Components.ToList()) {
+			foreach (var c in Components.Count == 0 ? [] : Components.ToList()) {
 				if (!frozen || c.GetType().IsDefined(typeof(UpdateFrozenAttribute), true)) {
 					c.Tick(delta);
 				}
 			}
 			if (!frozen) {
-				foreach (var n in Nodes.ToList()) {
+				foreach (var n in Nodes.Count == 0 ? [] : Nodes.ToList()) {
 					n.Update(delta);
 				}
 				LateTasks.Update(delta);
