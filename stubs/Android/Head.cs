@@ -523,8 +523,9 @@ namespace Lime
 		public void OnPause () => (Application.MainWindow as Window)?.Deactivate ();
 		public void OnStop () { }
 		public void OnDestroy () { }
-		// The game's handler of the Back button (Application.TryHandleAndroidBackButton).
+		// The game's handler of the Back button (Application.TryHandleAndroidBackButton); the engine's back key presses it too.
 		public static event Func<bool> BackButtonPressed;
+		static ActivityDelegate () => Application.BackKeyPressed += () => BackButtonPressed?.Invoke ();
 		public void OnBackPressed () => BackButtonPressed?.Invoke ();
 		public void OnLowMemory () { }
 		// Handed on to the game's handlers.

@@ -22,6 +22,9 @@ namespace Lime
 		public static DeviceOrientation SupportedDeviceOrientations { get; set; } = DeviceOrientation.All;
 		// No accelerometer here: the flag is kept and nothing listens.
 		public static bool IsInputAccelerationListening { get; set; }
+		// The back key (Key.AndroidBack, as a script's key_down presses it) as a frame begins: the engine's Android side
+		// (ActivityDelegate) takes it as the activity's Back.
+		public static Action BackKeyPressed;
 
 		public static void Initialize(ApplicationOptions options) => RenderingBackend = options.RenderingBackend;
 

@@ -31,7 +31,7 @@ namespace Lime
 			F4 = New(), F5 = New(), F6 = New(), F7 = New(), F8 = New(), F9 = New(), F10 = New(), F11 = New(), F12 = New(),
 			GamepadA = New(), GamepadB = New(), GamepadStart = New(), GamepadUp = New(), GamepadDown = New(), GamepadDPadUp = New(),
 			GamepadDPadDown = New(), Delete = New(), BracketLeft = New(), BracketRight = New();
-		// The Android Back button as a key; no host here presses it as one.
+		// The Android Back button as a key; a script presses it (key_down), as Back (Application.BackKeyPressed).
 		public static readonly Key AndroidBack = New();
 
 		// Shortcuts get keys of their own, after the plain ones.

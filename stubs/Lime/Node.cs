@@ -284,9 +284,9 @@ namespace Lime
 		static readonly string[] PassportBookmarks = { "BtnFirstPageGroup", "BtnCityGroup", "BtnEventsGroup", "BtnDecoration",
 			"BtnDecorationLite", "BtnPuzzleGroup" };
 
-		// A city map: its grids of map cells (the first cell gives the cells' size) and a level's bullet placeholder for
-		// each of its 120 levels.
-		static readonly (string, string)[] CityMapScene = new[] { ("Map/MapGroup/11", "Lime.Image"), ("Map/MapGroupLocked/11", "Lime.Image") }
+		// A city map: its grids of map cells (the first cell gives the cells' size), its first key building's animation
+		// and a level's bullet placeholder for each of its 120 levels.
+		static readonly (string, string)[] CityMapScene = new[] { ("Map/MapGroup/11", "Lime.Image"), ("Map/MapGroupLocked/11", "Lime.Image"), ("Map/Building_1Ani", "Lime.Frame") }
 			.Concat(Enumerable.Range(1, 120).Select(i => ("Map/Bullet_" + i, "Lime.Frame"))).ToArray();
 
 		/// <summary>

@@ -111,6 +111,9 @@ namespace Lime
 				if (ahead > TimeSpan.Zero) {
 					System.Threading.Thread.Sleep(ahead);
 				}
+				if (Input.WasKeyPressed(Key.AndroidBack)) {
+					Application.BackKeyPressed?.Invoke();
+				}
 				Updating?.Invoke(delta);
 				Action[] actions;
 				lock (onRendering) {
