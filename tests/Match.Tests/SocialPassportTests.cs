@@ -11,6 +11,24 @@ namespace Match.Tests
 		public readonly string Log = QaStartTests.Run("--frames 900 --testscript:social_passport.txt --TestLocal --DisableIntroAndTutorials");
 	}
 
+	/// <summary>
+	/// Two QA starts on one HOME: the first makes the save a returning player's (returning_seen.txt), whose globe stays;
+	/// the second sets a tournament due and taps its badge, with the bundles that the start's download task attaches in
+	/// its order up to the tournament's.
+	/// </summary>
+	public class SocialTournamentRun
+	{
+		public readonly string Log;
+
+		public SocialTournamentRun()
+		{
+			var home = System.IO.Directory.CreateTempSubdirectory("match-tournament").FullName;
+			QaStartTests.Run("--frames 600 --testscript:returning_seen.txt --TestLocal --DisableIntroAndTutorials", home);
+			Log = QaStartTests.Run("--frames 3000 --testscript:social_tournament.txt --TestLocal", home,
+				"VO_v0.iOS", "Skins_v0.iOS", "Tournament_v0.iOS");
+		}
+	}
+
 	public class SocialPassportTests : IClassFixture<SocialPassportRun>
 	{
 		readonly SocialPassportRun run;
@@ -23,6 +41,20 @@ namespace Match.Tests
 		public void BackKeyClosesThePassportsFirstTutorial()
 		{
 			Assert.Matches(@"passport: TutorialScene[\s\S]*Closed dialog: TutorialScene[\s\S]*after back: PassportDialog_NEW", run.Log);
+		}
+	}
+
+	public class SocialTournamentTests : IClassFixture<SocialTournamentRun>
+	{
+		readonly SocialTournamentRun run;
+
+		public SocialTournamentTests(SocialTournamentRun run) => this.run = run;
+
+		// The started tournament's badge button opens its promo (the player not registered yet), whose OK closes it.
+		[Fact]
+		public void TournamentBadgeOpensItsPromo()
+		{
+			Assert.Matches(@"Loading scene Shell/Events/Tournament/PromoTournament[\s\S]*tournament: PromoTournament[\s\S]*Closed dialog: PromoTournament", run.Log);
 		}
 	}
 }
