@@ -346,6 +346,8 @@ namespace Lime
 			// The rewards claimed on a level's win: the gold's texts.
 			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") },
 			// Out of moves: the buy button and its power-up counter.
+			// A level's start dialog: its friends' highscores panel.
+			["Shell/StartLevelDialogNEW"] = new[] { ("FBRotation", "Lime.Frame") },
 			["Shell/EndOfLimits.Sam"] = new[] { ("BtnOk", "Lime.Button"), ("BtnOk/PowerUp/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 		};
 

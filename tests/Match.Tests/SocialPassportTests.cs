@@ -57,4 +57,26 @@ namespace Match.Tests
 			Assert.Matches(@"Loading scene Shell/Events/Tournament/PromoTournament[\s\S]*tournament: PromoTournament[\s\S]*Closed dialog: PromoTournament", run.Log);
 		}
 	}
+
+	/// <summary>
+	/// One QA start (the intro skipped to Sydney's city map) whose script opens the first level's start dialog.
+	/// </summary>
+	public class SocialLeaderboardRun
+	{
+		public readonly string Log = QaStartTests.Run("--frames 3000 --testscript:social_leaderboard.txt --TestLocal --DisableIntroAndTutorials");
+	}
+
+	public class SocialLeaderboardTests : IClassFixture<SocialLeaderboardRun>
+	{
+		readonly SocialLeaderboardRun run;
+
+		public SocialLeaderboardTests(SocialLeaderboardRun run) => this.run = run;
+
+		// The start dialog's highscores panel (HighscoresPanel), the player signed out with no friends, offers to sign in.
+		[Fact]
+		public void StartDialogsHighscoresOfferToSignIn()
+		{
+			Assert.Matches(@"Finish loading dialog CityMapStartLevelPreloadedAsyncAssetDialog[\s\S]*highscores: SIWA", run.Log);
+		}
+	}
 }
