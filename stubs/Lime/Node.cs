@@ -379,6 +379,8 @@ namespace Lime
 			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") },
 			// A key building's build dialog: its blueprint's picture.
 			["Shell/BuildThisBuildingNEW"] = new[] { ("BluePrint/Pic", "Lime.Image") },
+			// A level's start dialog: its friends' highscores panel.
+			["Shell/StartLevelDialogNEW"] = new[] { ("FBRotation", "Lime.Frame") },
 			// Out of moves: the buy button and its power-up counter.
 			["Shell/EndOfLimits.Sam"] = new[] { ("BtnOk", "Lime.Button"), ("BtnOk/PowerUp/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 			// The casino: the two pictures of each of its three reels.
