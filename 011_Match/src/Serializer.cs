@@ -7,6 +7,10 @@ using ProtoBuf.Serializers;
 /// </summary>
 public class Serializer : TypeModel
 {
+	// A device's model is compiled ahead of time: nothing is emitted at run time, so each frame of a failed save's stack
+	// names its type (Crashlytics reads it).
+	static Serializer() => RuntimeTypeModel.Default.AutoCompile = false;
+
 	static readonly MethodInfo getSerializer = typeof(TypeModel).GetMethod("GetSerializer", BindingFlags.NonPublic | BindingFlags.Instance);
 
 	protected override ISerializer<T> GetSerializer<T>() => (ISerializer<T>)getSerializer.MakeGenericMethod(typeof(T)).Invoke(RuntimeTypeModel.Default, null);
