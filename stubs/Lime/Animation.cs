@@ -87,10 +87,9 @@ namespace Lime
 			var end = Markers.Count > 0 ? Markers.Max(m => m.Frame) : 0;
 			var from = frame;
 			frame = Math.Min(end, frame + delta * AnimationUtils.FramesPerSecond);
-			var passed = Markers.Where(m => m.Frame > from && m.Frame <= frame || fromMarker && m.Frame == from)
-				.OrderBy(m => m.Frame).ToList();
+			var passed = Markers.Where(m => m.Frame > from && m.Frame <= frame || fromMarker && m.Frame == from).ToList();
 			// The markers at a Stop's own frame are reached too (a marker made at frame 0 after the run's start).
-			var stop = passed.FirstOrDefault(m => m.Action == MarkerAction.Stop);
+			var stop = passed.Where(m => m.Action == MarkerAction.Stop).MinBy(m => m.Frame);
 			passed = passed.OrderBy(m => m.Frame).ThenBy(m => m == stop).ToList();
 			fromMarker = false;
 			var run = runs;
