@@ -365,7 +365,9 @@ namespace Lime
 				.ToArray(),
 			// The passport: each bookmark's button, and the stamps page template's first stamp picture.
 			["Shell/PassportDialog_NEW"] = PassportBookmarks.Select(id => ("Book/Passport/" + id + "/BtnBookmark", "Lime.Button"))
-				.Append(("Book/Passport/PageTemplates/PostagesRightPage/Postage01/Postage", "Lime.Image")).ToArray(),
+				.Append(("Book/Passport/PageTemplates/PostagesRightPage/Postage01/Postage", "Lime.Image"))
+				// The first page's login slot: the player's avatar, which opens the avatar choice.
+				.Append(("Book/Passport/PageTemplates/FirstPageL/LoginGroup/AvatarGroup", "Lime.Button")).ToArray(),
 			// Sydney's map also holds its two key buildings: each one's description button and its building's animation.
 			["Game/Levels/SydneyNew/SydneyScene"] = CityMapScene.Concat(new[] { 1, 2 }.SelectMany(i => new[] {
 				("Map/BuildBtn" + i, "Lime.Frame"), ("Map/Building_" + i + "Ani", "Lime.Frame") })).ToArray(),
@@ -389,6 +391,10 @@ namespace Lime
 				.ToArray(),
 			// The daily calendar: its chest's prize counter.
 			["Shell/RewardCalendar.Sam"] = new[] { ("Dialog/Chest/PrizeGroup/Prize/RewardTemplate/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
+			// A new player's avatar choice: its fixed portraits, each named after its picture.
+			// The avatar choice: its grid's tile template.
+			["Shell/SelectAvatarDialog"] = new[] { ("ContentGroup/AvatarElementsGroup/AvatarTemplate", "Lime.Button") },
+			["Shell/SelectAvatarDialogFTUE"] = new[] { "Def", "01" }.Select(id => ("ContentGroup/FTUEAvatarElementsGroup/Content/" + id, "Lime.Button")).ToArray(),
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.
