@@ -391,9 +391,9 @@ namespace Lime
 				.ToArray(),
 			// The daily calendar: its chest's prize counter.
 			["Shell/RewardCalendar.Sam"] = new[] { ("Dialog/Chest/PrizeGroup/Prize/RewardTemplate/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
-			// A new player's avatar choice: its fixed portraits, each named after its picture.
 			// The avatar choice: its grid's tile template.
 			["Shell/SelectAvatarDialog"] = new[] { ("ContentGroup/AvatarElementsGroup/AvatarTemplate", "Lime.Button") },
+			// A new player's avatar choice: its fixed portraits, each named after its picture.
 			["Shell/SelectAvatarDialogFTUE"] = new[] { "Def", "01" }.Select(id => ("ContentGroup/FTUEAvatarElementsGroup/Content/" + id, "Lime.Button")).ToArray(),
 		};
 
