@@ -37,6 +37,7 @@ namespace Match.Source.Utility
 				section.Item("Language " + lang, () => SetLanguage(lang));
 			}
 			section.Item("Reopen dialog", TryReopenDialog);
+			The.EventManager.Events?.ForEach(e => e.AddCheatSection(menu));
 		}
 	}
 }
