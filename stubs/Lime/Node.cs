@@ -372,9 +372,10 @@ namespace Lime
 			["Game/Levels/TokyoNew/TokyoNewScene"] = CityMapScene,
 			// A level's bullet: the avatar's frame, loaded on demand (the avatar decoration's scene replaces its content).
 			["Game/Bullets/Bullet"] = new[] { ("FbAvatar", "TravelMatch.Types.CustomWidgets.LazyFrame, TravelMatch") },
-			// The memory game: its cards' targets laid out as a table, a face for each of its 8 pairs' kinds, its play button.
+			// The memory game: its cards' targets laid out as a table, a face for each of its 8 pairs' kinds, the cards' slots
+			// over its play button.
 			["Shell/MemoryGameDialog"] = Enumerable.Range(1, 8).Select(i => ("Cards/Card" + i, "Lime.Frame"))
-				.Prepend(("Targets", "Lime.TableLayout")).Append(("ButtonPlay", "Lime.Button")).ToArray(),
+				.Prepend(("Targets", "Lime.TableLayout")).Append(("Slots", "Lime.Frame")).Append(("ButtonPlay", "Lime.Button")).ToArray(),
 			["Shell/Events/Marathon/Badge"] = new[] { ("", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch") },
 			// The rewards claimed on a level's win: the gold's texts.
 			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") },

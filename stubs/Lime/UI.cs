@@ -43,10 +43,25 @@ namespace Lime
 
 	public class FlowLayout : BasicLayout { }
 
+	// Each frame its widget's children fill RowCount rows of ColumnCount equal cells over the widget, row by row.
 	public class TableLayout : BasicLayout
 	{
 		public int ColumnCount { get; set; }
 		public int RowCount { get; set; }
+
+		internal override void Tick(float delta)
+		{
+			if (RowCount <= 0 || ColumnCount <= 0) {
+				return;
+			}
+			var widget = (Widget)Owner;
+			var cell = widget.Size / new Vector2(ColumnCount, RowCount);
+			var children = widget.Nodes.OfType<Widget>().ToList();
+			for (var i = 0; i < children.Count; i++) {
+				children[i].Position = new Vector2(i % ColumnCount, i / ColumnCount) * cell;
+				children[i].Size = cell;
+			}
+		}
 	}
 
 	public class VBoxLayout : LinearLayout
