@@ -101,6 +101,7 @@ namespace Lime
 			if (node is Widget widget && parent is Widget parentWidget) {
 				widget.Size = parentWidget.Size;
 				widget.Anchors = Anchors.LeftRightTopBottom;
+				widget.PlaceGuessed = true;
 			}
 		}
 
@@ -376,6 +377,9 @@ namespace Lime
 			// over its play button.
 			["Shell/MemoryGameDialog"] = Enumerable.Range(1, 8).Select(i => ("Cards/Card" + i, "Lime.Frame"))
 				.Prepend(("Targets", "Lime.TableLayout")).Append(("Slots", "Lime.Frame")).Append(("ButtonPlay", "Lime.Button")).ToArray(),
+			// The memory game's reward: its eight reward slots, its claim button.
+			["Shell/MemoryGameCompletionReward.Sam"] = Enumerable.Range(1, 8).Select(i => ("Rewards/Reward" + i, "Lime.Frame"))
+				.Append(("Dialog/Dialog/BtnOk", "Lime.Button")).ToArray(),
 			["Shell/Events/Marathon/Badge"] = new[] { ("", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch") },
 			// The rewards claimed on a level's win: the gold's texts.
 			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") },

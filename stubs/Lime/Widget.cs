@@ -25,7 +25,10 @@ namespace Lime
 		}
 		public float Width { get => Size.X; set => Size = new Vector2(value, Size.Y); }
 		public float Height { get => Size.Y; set => Size = new Vector2(Size.X, value); }
-		public Vector2 Position { get; set; }
+		Vector2 position;
+		// A made widget's place is a guess (it fills its parent) until the game sets its position.
+		internal bool PlaceGuessed;
+		public Vector2 Position { get => position; set { position = value; PlaceGuessed = false; } }
 		public Vector2 Scale { get; set; } = Vector2.One;
 		public Vector2 Pivot { get; set; }
 		// Degrees, clockwise on screen (Y down).

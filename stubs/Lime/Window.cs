@@ -2,6 +2,7 @@
 // and an update loop that a start drives for a number of frames or seconds. Nothing is shown.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Lime
 {
@@ -169,6 +170,21 @@ namespace Lime
 
 		public IWindow Window { get; }
 		public WidgetContext WidgetContext { get; } = new WidgetContext();
+
+		// A tap (the mouse let go this frame) raises Clicked of the topmost widget under it that has one, takes the input and
+		// has its place from the game (a made widget's is a guess: over all its parent, it would take every tap): the highest
+		// layer, then a child over its parent and a first child over the next.
+		public override void Update(float delta)
+		{
+			if (Application.Input.WasMouseReleased()) {
+				FrontToBack(this).Where(w => w.Clicked != null && !w.PlaceGuessed && w.Enabled && w.HitTest(Input.MousePosition) && w.Input.IsAcceptingMouse())
+					.OrderByDescending(w => w.GetEffectiveLayer()).FirstOrDefault()?.Clicked();
+			}
+			base.Update(delta);
+		}
+
+		static IEnumerable<Widget> FrontToBack(Widget widget) =>
+			widget.Visible ? widget.Nodes.OfType<Widget>().SelectMany(FrontToBack).Append(widget) : Enumerable.Empty<Widget>();
 
 		public void PrepareToRender()
 		{

@@ -5,8 +5,9 @@ namespace Match.Tests
 {
 	/// <summary>
 	/// One run of the QA start (city_map.txt, intro and tutorials skipped) shared by the city map tests: the intro level is
-	/// won by its skip cheat and Sydney's map is shown; two taps close the tutorial and Sam's first-run dialog,
-	/// the arrival opens the first level, and the map's cheat menu opens a mini-game, whose play button starts a round.
+	/// won by its skip cheat and Sydney's map is shown; a tap closes the tutorial and Sam's first-run dialog,
+	/// the arrival opens the first level, and the map's cheat menu opens a mini-game, whose play button starts a round,
+	/// played by taps to its win and reward.
 	/// </summary>
 	public class CityMapRun
 	{
@@ -71,6 +72,20 @@ namespace Match.Tests
 		{
 			Assert.Contains("Analytics event start 0 0 meta/memory_game/", mapLog);
 			Assert.Contains("memory game round: MemoryGameDialog", mapLog);
+		}
+
+		// A round of two pairs played by taps on its cards, each card's pair read from its face, ends in the game's win; its
+		// bonus pair's reward (5 gold, by the config) is in the profile and its dialog's claim button closes it.
+		[Fact]
+		public void TheMemoryGamesRoundTappedThroughEndsInAWinAndItsReward()
+		{
+			var round = mapLog.Substring(mapLog.IndexOf("memory game round: "));
+			Assert.Contains("Analytics event match_bonus 1 0 meta/memory_game/", round);
+			Assert.Contains("Analytics event end 0 0 meta/memory_game/", round);
+			Assert.Contains("Analytics event collect 5 0 economy/Coins/memory_game", round);
+			Assert.Contains("gold before the round: 0", mapLog);
+			Assert.Contains("gold after the round: 5", round);
+			Assert.Contains("after the reward: MemoryGameDialog", round);
 		}
 	}
 }
