@@ -101,6 +101,7 @@ namespace Lime
 			if (node is Widget widget && parent is Widget parentWidget) {
 				widget.Size = parentWidget.Size;
 				widget.Anchors = Anchors.LeftRightTopBottom;
+				widget.PlaceGuessed = true;
 			}
 		}
 
@@ -374,9 +375,13 @@ namespace Lime
 			["Game/Levels/TokyoNew/TokyoNewScene"] = CityMapScene,
 			// A level's bullet: the avatar's frame, loaded on demand (the avatar decoration's scene replaces its content).
 			["Game/Bullets/Bullet"] = new[] { ("FbAvatar", "TravelMatch.Types.CustomWidgets.LazyFrame, TravelMatch") },
-			// The memory game: its cards' targets laid out as a table, a face for each of its 8 pairs' kinds, its play button.
+			// The memory game: its cards' targets laid out as a table, a face for each of its 8 pairs' kinds, the cards' slots
+			// over its play button.
 			["Shell/MemoryGameDialog"] = Enumerable.Range(1, 8).Select(i => ("Cards/Card" + i, "Lime.Frame"))
-				.Prepend(("Targets", "Lime.TableLayout")).Append(("ButtonPlay", "Lime.Button")).ToArray(),
+				.Prepend(("Targets", "Lime.TableLayout")).Append(("Slots", "Lime.Frame")).Append(("ButtonPlay", "Lime.Button")).ToArray(),
+			// The memory game's reward: its eight reward slots, its claim button.
+			["Shell/MemoryGameCompletionReward.Sam"] = Enumerable.Range(1, 8).Select(i => ("Rewards/Reward" + i, "Lime.Frame"))
+				.Append(("Dialog/Dialog/BtnOk", "Lime.Button")).ToArray(),
 			["Shell/Events/Marathon/Badge"] = new[] { ("", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch") },
 			// The rewards claimed on a level's win: the gold's texts.
 			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") },
