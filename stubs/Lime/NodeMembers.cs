@@ -59,7 +59,7 @@ namespace Lime
 		{
 			Node node = this;
 			foreach (var id in path.Split('/')) {
-				node = node.Descendants.FirstOrDefault(n => n.Id == id);
+				node = node.TryFind<Node>(id);
 				if (node == null) {
 					return null;
 				}

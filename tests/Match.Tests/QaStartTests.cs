@@ -49,13 +49,15 @@ namespace Match.Tests
 		}
 
 		// The bot asks for the last available city's bundle (Asuncion) first; then it opens Sydney's first level's game
-		// screen and, in frame-skip mode, plays it to the win. The win's result waits until that screen is the top dialog
-		// (GameScreen.ShowWinBar), but a new player's start shows the intro level's game screen on the same layer above it,
-		// so the bot logs no result; a returning player's start logs it, after minutes of frame-skip frames.
-		[Fact(Skip = "a new player's intro level stays above the bot's screen; a returning player's bot run takes minutes")]
+		// screen and, in frame-skip mode, plays it to a result, which waits until that screen is the top dialog: so the
+		// start is a returning player's (returning_seen.txt), whose globe shows no intro or tutorial above it. bot_stop.txt
+		// presses the bot's stop key as the level runs, so that the batch ends after that level.
+		[Fact]
 		public void BotPlaysSydneysLevelsToAResult()
 		{
-			var log = Run("--frames 1800 --StartBotInCity:Sydney", null, "Asuncion_v0.iOS");
+			var home = Directory.CreateTempSubdirectory("match-bot").FullName;
+			Run("--frames 600 --testscript:returning_seen.txt --TestLocal --DisableIntroAndTutorials", home);
+			var log = Run("--frames 600 --StartBotInCity:Sydney --testscript:bot_stop.txt --TestLocal", home, "Asuncion_v0.iOS");
 			Assert.Contains("[bot] Name: Sydney-1", log);
 			Assert.Matches(@"\[bot\] (won|lost)", log);
 		}
