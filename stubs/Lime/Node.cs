@@ -349,8 +349,12 @@ namespace Lime
 			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferCoins"] = ShopSlot,
 			["Shell/UiScenes/Shop/ResourcesFrame/ResGreenGem"] = ShopSlot,
 			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferUpgrade"] = ShopSlot,
-			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferCoinsInfo"] = ShopSlot,
-			["Shell/Shop"] = new[] { ("RewardFlying/Reward/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
+			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferCoinsInfo"] = ShopSlot
+				.Append(("Slot/Counter", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
+			["Shell/UiScenes/Shop/CoinsFrame/Separator"] = ShopSlot,
+			// The shop: its reward's counter, and the trade center's offers counter on the resources page's bookmark (the third).
+			["Shell/Shop"] = new[] { "RewardFlying/Reward/CounterGroup", "Win/Bookmarks/Bookmark03/CounterGroup" }
+				.Select(p => (p, "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
 			// The city map's screen: the goal list's templates, each goal's slot by its name.
 			["Shell/CityMapScreenNEW"] = new[] { "TextGoalTemplate", "Backpack", "BuildKB", "BuildPort", "BuildRes", "BuildingRush", "Collect",
 				"DailyEvent", "FBConnect", "Marathon", "PassportMissions", "PetDog", "ReapRes", "SO", "ShopVideo", "WatchVideo"
@@ -368,7 +372,9 @@ namespace Lime
 				.Append(("Book/Passport/PageTemplates/PostagesRightPage/Postage01/Postage", "Lime.Image")).ToArray(),
 			// Sydney's map also holds its two key buildings: each one's description button and its building's animation.
 			["Game/Levels/SydneyNew/SydneyScene"] = CityMapScene.Concat(new[] { 1, 2 }.SelectMany(i => new[] {
-				("Map/BuildBtn" + i, "Lime.Frame"), ("Map/Building_" + i + "Ani", "Lime.Frame") })).ToArray(),
+				("Map/BuildBtn" + i, "Lime.Frame"), ("Map/Building_" + i + "Ani", "Lime.Frame") }))
+				// and its resources port, found by TryFind.
+				.Append(("Map/ResourcesPort", "Lime.Frame")).ToArray(),
 			["Game/Levels/TokyoNew/TokyoNewScene"] = CityMapScene,
 			// A level's bullet: the avatar's frame, loaded on demand (the avatar decoration's scene replaces its content).
 			["Game/Bullets/Bullet"] = new[] { ("FbAvatar", "TravelMatch.Types.CustomWidgets.LazyFrame, TravelMatch") },

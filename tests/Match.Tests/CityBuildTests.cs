@@ -4,11 +4,12 @@ namespace Match.Tests
 {
 	/// <summary>
 	/// One run of the QA start (city_build.txt, intro and tutorials skipped) shared by the city building tests: on Sydney's
-	/// map, levels won earn bricks and the second key building is built with them.
+	/// map, levels won earn bricks and the second key building is built with them; the bricks farm is upgraded and the
+	/// trade center's offer sold.
 	/// </summary>
 	public class CityBuildRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 10000 --testscript:city_build.txt --TestLocal --DisableIntroAndTutorials");
+		public readonly string Log = QaStartTests.Run("--frames 14000 --testscript:city_build.txt --TestLocal --DisableIntroAndTutorials");
 	}
 
 	/// <summary>Sydney's map and its building from the QA start.</summary>
@@ -43,15 +44,26 @@ namespace Match.Tests
 			Assert.Contains("completion: RewardDialogNEW.Sam", log);
 		}
 
-		// The resource bar's bricks button opens the shop on its resources page, the trade center's slot.
+		// The bricks farm (Sydney's first resource building) built on its plate, its bar's upgrade button opens the
+		// upgrade dialog, whose OK takes its 100 gold.
 		[Fact]
-		public void TheBricksButtonOpensTheShopsResourcesPage()
+		public void TheBricksFarmIsUpgradedForGold()
+		{
+			Assert.Contains("upgrade: UpgradeDialogNEW", log);
+			Assert.Contains("Analytics event spend 100 0 economy/gold/upgrade_res", log);
+			Assert.Contains("gold after the upgrade: 10", log);
+		}
+
+		// With the trade center built, the resource bar's bricks button opens the shop's resources page, whose daily
+		// offer sells a resource for gold.
+		[Fact]
+		public void ADailyOfferOfTheTradeCenterSellsResourcesForGold()
 		{
 			var exchange = log.IndexOf("gold before the exchange");
 			Assert.True(exchange >= 0, log);
 			Assert.Contains("Enqueue event 'ScrollToResourceRequest'", log.Substring(exchange));
-			Assert.Contains("Shell/UiScenes/Shop/ResourcesFrame/SlotTradeCenter", log.Substring(exchange));
-			Assert.Contains("Finish loading dialog ShopDialog", log.Substring(exchange));
+			Assert.Contains("Dequeue event 'SlotClicked`1 : Match.Shop.Resources.DailyOfferSlot'", log.Substring(exchange));
+			Assert.Matches(@"Analytics event collect \d+ 0 economy/gold/trade_center", log);
 		}
 	}
 }
