@@ -363,9 +363,10 @@ namespace Lime
 				// Sydney's Lou (the lenses' character) on the map, with the button of its bubble's cross.
 				.Append(("BG/Lou", "Lime.Frame")).Append(("BG/Lou/BubbleXRed", "Lime.Button"))
 				.ToArray(),
-			// The passport: each bookmark's button, and the stamps page template's first stamp picture.
+			// The passport: each bookmark's button, the stamps page template's first stamp picture and the boosters' counter.
 			["Shell/PassportDialog_NEW"] = PassportBookmarks.Select(id => ("Book/Passport/" + id + "/BtnBookmark", "Lime.Button"))
-				.Append(("Book/Passport/PageTemplates/PostagesRightPage/Postage01/Postage", "Lime.Image")).ToArray(),
+				.Append(("Book/Passport/PageTemplates/PostagesRightPage/Postage01/Postage", "Lime.Image"))
+				.Append(("Boosters/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
 			// Sydney's map also holds its two key buildings: each one's description button and its building's animation.
 			["Game/Levels/SydneyNew/SydneyScene"] = CityMapScene.Concat(new[] { 1, 2 }.SelectMany(i => new[] {
 				("Map/BuildBtn" + i, "Lime.Frame"), ("Map/Building_" + i + "Ani", "Lime.Frame") })).ToArray(),

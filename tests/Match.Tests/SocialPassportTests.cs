@@ -44,6 +44,29 @@ namespace Match.Tests
 		}
 	}
 
+	/// <summary>
+	/// One QA start (the intro skipped to Sydney's map) whose script builds the second key building (as city_build.txt),
+	/// goes to the globe and opens the passport there, whose claim tutorial waits for the built building's stamp.
+	/// </summary>
+	public class PassportStampRun
+	{
+		public readonly string Log = QaStartTests.Run("--frames 6000 --testscript:passport_stamp.txt --TestLocal --DisableIntroAndTutorials");
+	}
+
+	public class PassportStampTests : IClassFixture<PassportStampRun>
+	{
+		readonly PassportStampRun run;
+
+		public PassportStampTests(PassportStampRun run) => this.run = run;
+
+		// The second key building's stamp, tapped, is claimed: its vouchers (KeyBuildingStampVouchersReward) are counted.
+		[Fact]
+		public void BuiltBuildingsStampIsClaimedForVouchers()
+		{
+			Assert.Matches(@"vouchers before: 0[\s\S]*Analytics event collect 20 0 economy/vouchers/passport_stamp[\s\S]*vouchers after the stamp: 20", run.Log);
+		}
+	}
+
 	public class SocialTournamentTests : IClassFixture<SocialTournamentRun>
 	{
 		readonly SocialTournamentRun run;
