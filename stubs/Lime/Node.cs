@@ -321,8 +321,10 @@ namespace Lime
 				("Ui/PassportGroup/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch"),
 				("Ui/CityPlayGroup/Timer", "Lime.SimpleText")
 			},
+			// The inbox: its pages' buttons with their counters, and the gifts page's connect button.
 			["Shell/FBMessagesNEW"] = new[] { "BtnNewsPage", "BtnRequestsPage", "BtnGiftsPage" }
-				.Select(id => (id + "/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
+				.SelectMany(id => new[] { (id, "Lime.Button"), (id + "/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") })
+				.Append(("BtnFB", "Lime.Button")).ToArray(),
 			["Shell/GameScreenNew"] = new[] { ("UILeftTopGroupRotation/BonusGroup/Back", "Lime.Frame"), ("UILeftTopGroupRotation/BonusGroup_New/Back", "Lime.Frame") },
 			["Shell/NeedDownloadLanguagePackAtStartUp"] = new[] { ("Size", "Lime.SimpleText") },
 			["Testing/flow_tests"] = new[] { ("Text", "Lime.RichText") },

@@ -1,6 +1,6 @@
 // Stand-in for the publisher SDK classes that 011 calls statically and whose generated code is not in the
 // tree (bfgManager, bfgRave, RaveSocial, bfgPushNotificationManager, bfgutils, bfgPurchase, bfgCrashlytics).
-// The native SDK is not here: calls are logged and do nothing, callbacks never come, and reads answer as a
+// The native SDK is not here: calls are logged and do nothing, callbacks never come (a login answers an error), and reads answer as a
 // device with no account, no consent given and no purchase: not signed in, nothing accepted, nothing bought.
 using System;
 using System.Runtime.CompilerServices;
@@ -94,7 +94,8 @@ namespace CyvaRio
 		public static bool HandleURL (NSUrl url, string sourceApplication, NSObject annotation) => NativeSdk.Call (false);
 		public static void LogOut (RaveCompletionCallback callback) => NativeSdk.Call ();
 		public static void ConnectTo (string pluginKeyName, RaveCompletionCallback callback) => NativeSdk.Call ();
-		public static void LoginWith (string pluginKeyName, RaveCompletionCallback callback) => NativeSdk.Call ();
+		// A login asked for (Facebook's) answers with an error: the player stays signed out.
+		public static void LoginWith (string pluginKeyName, RaveCompletionCallback callback) { NativeSdk.Call (); callback (new NSError ()); }
 	}
 
 	[Register ("RaveUsersManager", true)]

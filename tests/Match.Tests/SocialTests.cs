@@ -45,6 +45,14 @@ namespace Match.Tests
 			Assert.Contains("top dialog: FBMessagesNEW", run.Log);
 		}
 
+		// No local message exists signed out; the inbox's gifts page (friends' lives) offers to connect, whose login the
+		// publisher's sign-in answers with an error: the player stays signed out.
+		[Fact]
+		public void InboxGiftsConnectEndsSignedOut()
+		{
+			Assert.Matches(@"top dialog: FBMessagesNEW[\s\S]*\[SocialManager.LoginPlacement\]: Inbox[\s\S]*Rave error while directly logging in[\s\S]*after connect: FBMessagesNEW", run.Log);
+		}
+
 		// The globe's passport button opens the passport (the network is there), whose first-time flow shows its tutorial.
 		[Fact]
 		public void GlobePassportButtonOpensThePassport()
