@@ -374,8 +374,10 @@ namespace Lime
 				("Ui/PassportGroup/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch"),
 				("Ui/CityPlayGroup/Timer", "Lime.SimpleText")
 			},
+			// The inbox: its pages' buttons with their counters, and the gifts page's connect button.
 			["Shell/FBMessagesNEW"] = new[] { "BtnNewsPage", "BtnRequestsPage", "BtnGiftsPage" }
-				.Select(id => (id + "/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
+				.SelectMany(id => new[] { (id, "Lime.Button"), (id + "/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") })
+				.Append(("BtnFB", "Lime.Button")).ToArray(),
 			["Shell/GameScreenNew"] = new[] { ("UILeftTopGroupRotation/BonusGroup/Back", "Lime.Frame"), ("UILeftTopGroupRotation/BonusGroup_New/Back", "Lime.Frame") },
 			["Shell/NeedDownloadLanguagePackAtStartUp"] = new[] { ("Size", "Lime.SimpleText") },
 			["Testing/flow_tests"] = new[] { ("Text", "Lime.RichText") },
@@ -420,9 +422,10 @@ namespace Lime
 				// Sydney's Lou (the lenses' character) on the map, with the button of its bubble's cross.
 				.Append(("BG/Lou", "Lime.Frame")).Append(("BG/Lou/BubbleXRed", "Lime.Button"))
 				.ToArray(),
-			// The passport: each bookmark's button, and the stamps page template's first stamp picture.
+			// The passport: each bookmark's button, the stamps page template's first stamp picture and the boosters' counter.
 			["Shell/PassportDialog_NEW"] = PassportBookmarks.Select(id => ("Book/Passport/" + id + "/BtnBookmark", "Lime.Button"))
 				.Append(("Book/Passport/PageTemplates/PostagesRightPage/Postage01/Postage", "Lime.Image"))
+				.Append(("Boosters/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch"))
 				// The first page's login slot: the player's avatar, which opens the avatar choice.
 				.Append(("Book/Passport/PageTemplates/FirstPageL/LoginGroup/AvatarGroup", "Lime.Button")).ToArray(),
 			// Sydney's map also holds its two key buildings: each one's description button and its building's animation.
