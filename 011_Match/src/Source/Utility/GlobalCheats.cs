@@ -38,6 +38,20 @@ namespace Match.Source.Utility
 			}
 			section.Item("Reopen dialog", TryReopenDialog);
 			The.EventManager.Events?.ForEach(e => e.AddCheatSection(menu));
+			CfgManager.AddCheatSection(menu);
+			Testing.Flow.Driver.AddCheatSection(menu);
+			CommunityGoal.AddCheatSection(menu);
+			SurpriseReward.AddCheatSection(menu);
+			UpdateForcer.AddCheatSection(menu);
+			WheelOfFortune.AddCheatSection(menu);
+			GameProgressSynchronization.XXHashGameProgressSynchronization.AddCheatSection(menu);
+			AdvertisementCheats.AddAdvertisementSection(menu);
+			WELRARIOBrainCloudWrapper.AddCheatSection(menu);
+			LevelLeaderboards.LevelLeaderboardCheats.AddCheatSection(menu);
+			FirebaseAnalytics.AddCheatSection(menu);
+			GameHttpClient.AddCheatSection(menu);
+			AvatarLibrary.AddCheatSection(menu);
+			StuckCheats.AddCheatSection(menu);
 		}
 	}
 }
