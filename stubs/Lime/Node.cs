@@ -395,6 +395,12 @@ namespace Lime
 			["Shell/SelectAvatarDialog"] = new[] { ("ContentGroup/AvatarElementsGroup/AvatarTemplate", "Lime.Button") },
 			// A new player's avatar choice: its fixed portraits, each named after its picture.
 			["Shell/SelectAvatarDialogFTUE"] = new[] { "Def", "01" }.Select(id => ("ContentGroup/FTUEAvatarElementsGroup/Content/" + id, "Lime.Button")).ToArray(),
+			// The QA config loader: its texts, its buttons and its list's item templates.
+			["Testing/config_loader"] = new[] { "CurrentConfigGroup/CurrentConfig", "FilterGroup/Filter", "StatusGroup/Text" }
+				.Select(id => (id, "Lime.SimpleText")).Concat(new[] { "LocalButton", "RemoteButton", "DefaultButton", "LorvozaQAButton",
+				"LorvozaStageButton", "LorvozaProdButton" }.Select(id => ("ButtonsGroup/" + id, "Lime.Button"))).Concat(new[] { "HideButton",
+				"ItemGroup/ItemTemplate", "ItemGroup/ItemTemplateRemote", "OrderingGroup/SortingOrder", "OrderingGroup/OrderBy" }
+				.Select(id => (id, "Lime.Button"))).ToArray(),
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.

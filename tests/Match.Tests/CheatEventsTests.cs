@@ -16,4 +16,20 @@ namespace Match.Tests
 			Assert.Matches(@"\[CHEAT\]: Buildingrush/EnableBuildingRush[\s\S]*Closed dialog: GlobalMapNewCamera[\s\S]*Finish loading dialog GlobalMap[\s\S]*reopened: GlobalMapNewCamera", log);
 		}
 	}
+
+	/// <summary>
+	/// The cheat menu holds the static sections too (script cheats_config.txt): on the globe the config section's local
+	/// load reloads the bundle's config and the globe, its config loader opens, and the ads section finds no ad ready.
+	/// </summary>
+	public class CheatSectionsTests
+	{
+		[Fact]
+		public void ConfigAndAdsSectionsRunFromTheCheatMenu()
+		{
+			var log = QaStartTests.Run("--frames 900 --testscript:cheats_config.txt --TestLocal --DisableIntroAndTutorials");
+			Assert.Matches(@"\[CHEAT\]: Config/LoadlocalConfigtxt[\s\S]*\[Config\]: \S+  v1 - loaded[\s\S]*\[GlobalMap\]: Reinitialization completed!", log);
+			Assert.Matches(@"\[CHEAT\]: Config/Openconfigloader[\s\S]*config loader: true", log);
+			Assert.Matches(@"\[CHEAT\]: Advertisement/Showadvertisement[\s\S]*after ad: Alert", log);
+		}
+	}
 }
