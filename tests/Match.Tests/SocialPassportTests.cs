@@ -79,6 +79,14 @@ namespace Match.Tests
 		{
 			Assert.Matches(@"Loading scene Shell/Events/Tournament/PromoTournament[\s\S]*tournament: PromoTournament[\s\S]*Closed dialog: PromoTournament", run.Log);
 		}
+
+		// The tournament's cheat sends a score: its join request, signed out, fails (the game drops the failure), so the
+		// player stays unregistered and the badge opens the promo again, not TournamentDialog.
+		[Fact]
+		public void ScoreCheatsJoinFailsSignedOut()
+		{
+			Assert.Matches(@"\[CHEAT\]: GummyTournament/AddNScoresendtoserver/100[\s\S]*\[BrainCloud.Tournaments.RegisterUser\]: Not authenticated[\s\S]*badge again: PromoTournament", run.Log);
+		}
 	}
 
 	/// <summary>
