@@ -13,7 +13,7 @@ namespace Match.Tests
 		[Fact]
 		public void ThePortSendsABoatSkippedForGold()
 		{
-			var log = QaStartTests.Run("--frames 14000 --testscript:city_boat.txt --TestLocal --DisableIntroAndTutorials");
+			var log = QaStartTests.Run("--frames 8000 --testscript:city_boat.txt --TestLocal --DisableIntroAndTutorials");
 			Assert.Contains("port: BuildResCargo", log);
 			Assert.Contains("Analytics event spend 100 0 economy/gold/build_port", log);
 			Assert.Contains("send: ResCargoSend", log);
