@@ -30,11 +30,7 @@ namespace Lime
 
 	public partial class NodeList
 	{
-		public void Sort(Comparison<Node> comparison)
-		{
-			Changed();
-			((List<Node>)Items).Sort(comparison);
-		}
+		public void Sort(Comparison<Node> comparison) => ((List<Node>)Items).Sort(comparison);
 	}
 
 	public partial class ListView

@@ -24,7 +24,6 @@ namespace Lime
 		// Trades the places of two children; their parent stays the same.
 		public void Swap(int index1, int index2)
 		{
-			Changed();
 			var items = (List<Node>)Items;
 			(items[index1], items[index2]) = (items[index2], items[index1]);
 		}

@@ -1,7 +1,6 @@
 // Stand-in for the engine's node tree (namespace Lime): nodes and their lookup, components, animations, tasks, and the
 // update that a caller drives. Scenes are not read: a loaded scene is an empty node of the asked type.
 using System;
-using System.Buffers;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
@@ -139,26 +138,8 @@ namespace Lime
 
 		public bool TryFind<T>(string id, out T node) where T : Node
 		{
-			node = FirstBelow<T>(this, id);
+			node = Descendants.OfType<T>().FirstOrDefault(n => n.Id == id);
 			return node != null;
-		}
-
-		// The first descendant of that Id and type, each node before its children, walked over the lists' kept children
-		// with no enumerator (a lookup by id walks the tree each time, a thousand times a frame in the bot's frame-skip mode).
-		static T FirstBelow<T>(Node parent, string id) where T : Node
-		{
-			if (parent.nodes == null) {
-				return null;
-			}
-			foreach (var node in parent.nodes.Snapshot) {
-				if (node.Id == id && node is T found) {
-					return found;
-				}
-				if ((found = FirstBelow<T>(node, id)) != null) {
-					return found;
-				}
-			}
-			return null;
 		}
 
 		public void AddNode(Node node) => Nodes.Add(node);
@@ -207,59 +188,26 @@ namespace Lime
 			var frozen = Frozen;
 			if (!frozen) {
 				Updating?.Invoke(delta);
-				if (animations?.Count == 1) {
-					Advance(animations[0], delta);
-				} else {
-					var copy = Copy(animations, out var count);
-					for (var i = 0; i < count; i++) {
-						Advance(copy[i], delta);
+				foreach (var a in Animations.Count == 0 ? [] : Animations.ToList()) {
+					var running = a.IsRunning;
+					a.Advance(delta * AnimationSpeed);
+					if (running && !a.IsRunning) {
+						OnAnimationStopped(a);
 					}
-					Return(copy);
 				}
-				tasks?.Update(delta);
+				Tasks.Update(delta);
 				Updated?.Invoke(delta);
 			}
-			if (components != null && components.Count > 0) {
-				foreach (var c in components.ToList()) {
-					if (!frozen || c.GetType().IsDefined(typeof(UpdateFrozenAttribute), true)) {
-						c.Tick(delta);
-					}
+			foreach (var c in Components.Count == 0 ? [] : Components.ToList()) {
+				if (!frozen || c.GetType().IsDefined(typeof(UpdateFrozenAttribute), true)) {
+					c.Tick(delta);
 				}
 			}
 			if (!frozen) {
-				foreach (var n in nodes?.Snapshot ?? []) {
+				foreach (var n in Nodes.Count == 0 ? [] : Nodes.ToList()) {
 					n.Update(delta);
 				}
-				lateTasks?.Update(delta);
-			}
-		}
-
-		void Advance(Animation a, float delta)
-		{
-			var running = a.IsRunning;
-			a.Advance(delta * AnimationSpeed);
-			if (running && !a.IsRunning) {
-				OnAnimationStopped(a);
-			}
-		}
-
-		// The items as they are when a walk over them begins (a handler may change the list), in a pooled array, so
-		// that an update, a thousand a frame in the bot's frame-skip mode, makes no garbage; null where there are none.
-		internal static T[] Copy<T>(ICollection<T> items, out int count)
-		{
-			count = items?.Count ?? 0;
-			if (count == 0) {
-				return null;
-			}
-			var copy = ArrayPool<T>.Shared.Rent(count);
-			items.CopyTo(copy, 0);
-			return copy;
-		}
-
-		internal static void Return<T>(T[] copy)
-		{
-			if (copy != null) {
-				ArrayPool<T>.Shared.Return(copy, true);
+				LateTasks.Update(delta);
 			}
 		}
 
@@ -527,26 +475,11 @@ namespace Lime
 			this.owner = owner;
 		}
 
-		Node[] snapshot;
-
-		// The children as they are now, kept until they change (each change of the list drops it): an update walks these,
-		// whatever its handlers link or unlink meanwhile, with no copy each time.
-		internal Node[] Snapshot => snapshot ??= Items.ToArray();
-
-		internal void Changed() => snapshot = null;
-
-		protected override void SetItem(int index, Node item)
-		{
-			snapshot = null;
-			base.SetItem(index, item);
-		}
-
 		protected override void InsertItem(int index, Node item)
 		{
 			if (item.Parent != null) {
 				throw new InvalidOperationException($"Node '{item.Id}' already has a parent");
 			}
-			snapshot = null;
 			base.InsertItem(index, item);
 			item.Parent = owner;
 			owner.Manager?.OnHierarchyChanged(HierarchyAction.Link, owner, item);
@@ -555,7 +488,6 @@ namespace Lime
 		protected override void RemoveItem(int index)
 		{
 			var item = this[index];
-			snapshot = null;
 			base.RemoveItem(index);
 			item.Parent = null;
 			owner.Manager?.OnHierarchyChanged(HierarchyAction.Unlink, owner, item);

@@ -59,7 +59,7 @@ namespace Lime
 		{
 			Node node = this;
 			foreach (var id in path.Split('/')) {
-				node = node.TryFind<Node>(id);
+				node = node.Descendants.FirstOrDefault(n => n.Id == id);
 				if (node == null) {
 					return null;
 				}

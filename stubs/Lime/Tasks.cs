@@ -214,14 +214,10 @@ namespace Lime
 
 		public void Update(float delta)
 		{
-			var copy = Node.Copy(tasks, out var count);
-			for (var i = 0; i < count; i++) {
-				copy[i].Advance(delta);
+			foreach (var t in tasks.ToList()) {
+				t.Advance(delta);
 			}
-			Node.Return(copy);
-			if (count > 0) {
-				tasks.RemoveAll(t => t.Completed);
-			}
+			tasks.RemoveAll(t => t.Completed);
 		}
 
 		public IEnumerator<Task> GetEnumerator() => tasks.GetEnumerator();

@@ -116,22 +116,7 @@ namespace Yuzu.Json
 			info.OnDeserialized = Call<YuzuAfterDeserializationAttribute>;
 		}
 
-		static readonly Dictionary<(bool, bool), JsonSerializerOptions> made = new Dictionary<(bool, bool), JsonSerializerOptions>();
-
-		// One set of options for each form, kept: System.Text.Json keeps what it learns of each type in the options, so
-		// new options each time read every type's members again (a save clones the progress).
 		public static JsonSerializerOptions Options(JsonSerializeOptions json)
-		{
-			var key = (!string.IsNullOrEmpty(json?.Indent), json?.EnumAsString == true);
-			lock (made) {
-				if (!made.TryGetValue(key, out var kept)) {
-					made[key] = kept = NewOptions(json);
-				}
-				return kept;
-			}
-		}
-
-		static JsonSerializerOptions NewOptions(JsonSerializeOptions json)
 		{
 			var options = new JsonSerializerOptions {
 				TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { Modify } },
