@@ -157,11 +157,11 @@ namespace Lime
 		// Sydney's marker on its groups (each building two frames on).
 		static readonly Dictionary<(string, string), (string, int, MarkerAction)[]> NodeMarkers = new[] {
 			"BuildInfoWindow/InfoGroup", "BuildInfoWindow/Photo", "BuildInfoWindow/TitleGroup"
-		}.ToDictionary(n => ("Shell/BuildingInfoNEW.Sam", n), n => new[] { ("SydneyNew", 0, MarkerAction.Stop) })
+		}.Select(n => (("Shell/BuildingInfoNEW.Sam", n), new[] { ("SydneyNew", 0, MarkerAction.Stop) }))
 			// The city's resource buildings (the bricks farm, the trade center): their build plays a second, so that the
 			// building, first updated as it is placed, stops after its handlers are set.
-			.Concat(new[] { "ResourceBuildingTech", "MoneyExchangeBuilding" }.ToDictionary(n => ("Game/CityStuff", n),
-				n => new[] { ("Build", 0, MarkerAction.Play), ((string)null, 30, MarkerAction.Stop) })).ToDictionary(p => p.Key, p => p.Value);
+			.Concat(new[] { "ResourceBuildingTech", "MoneyExchangeBuilding" }.Select(n => (("Game/CityStuff", n),
+				new[] { ("Build", 0, MarkerAction.Play), ((string)null, 30, MarkerAction.Stop) }))).ToDictionary(p => p.Item1, p => p.Item2);
 
 		internal static void GiveSceneMarkers(string path, Node node)
 		{

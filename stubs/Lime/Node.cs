@@ -347,13 +347,13 @@ namespace Lime
 			["Shell/UiScenes/Shop/CoinsFrame/SlotExtra"] = ShopSlot,
 			["Shell/UiScenes/Shop/ResourcesFrame/SlotTradeCenter"] = ShopSlot,
 			["Shell/UiScenes/Shop/ResourcesFrame/SlotRes"] = ShopSlot,
-			// The VIP pass offer: its slot machine's reward template, with its counter.
-			["Shell/Events/VIPAccount/IAP/Dialog"] = new[] { ("SlotMachine/ListView", "Lime.Frame"), ("SlotMachine/ListView/SlotTemplate/Item/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferCoins"] = ShopSlot,
 			["Shell/UiScenes/Shop/ResourcesFrame/ResGreenGem"] = ShopSlot,
 			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferUpgrade"] = ShopSlot,
 			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferCoinsInfo"] = ShopSlot
 				.Append(("Slot/Counter", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
+			// The VIP pass offer: its slot machine's reward template, with its counter.
+			["Shell/Events/VIPAccount/IAP/Dialog"] = new[] { ("SlotMachine/ListView", "Lime.Frame"), ("SlotMachine/ListView/SlotTemplate/Item/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 			["Shell/UiScenes/Shop/CoinsFrame/Separator"] = ShopSlot,
 			// The shop: its reward's counter, and the trade center's offers counter on the resources page's bookmark (the third).
 			["Shell/Shop"] = new[] { "RewardFlying/Reward/CounterGroup", "Win/Bookmarks/Bookmark03/CounterGroup" }
@@ -410,11 +410,13 @@ namespace Lime
 			// A new player's avatar choice: its fixed portraits, each named after its picture.
 			["Shell/SelectAvatarDialogFTUE"] = new[] { "Def", "01" }.Select(id => ("ContentGroup/FTUEAvatarElementsGroup/Content/" + id, "Lime.Button")).ToArray(),
 			// The QA config loader: its texts, its buttons and its list's item templates.
-			["Testing/config_loader"] = new[] { "CurrentConfigGroup/CurrentConfig", "FilterGroup/Filter", "StatusGroup/Text" }
-				.Select(id => (id, "Lime.SimpleText")).Concat(new[] { "LocalButton", "RemoteButton", "DefaultButton", "LorvozaQAButton",
-				"LorvozaStageButton", "LorvozaProdButton" }.Select(id => ("ButtonsGroup/" + id, "Lime.Button"))).Concat(new[] { "HideButton",
-				"ItemGroup/ItemTemplate", "ItemGroup/ItemTemplateRemote", "OrderingGroup/SortingOrder", "OrderingGroup/OrderBy" }
-				.Select(id => (id, "Lime.Button"))).ToArray(),
+			["Testing/config_loader"] = new[] {
+				("CurrentConfigGroup/CurrentConfig", "Lime.SimpleText"), ("FilterGroup/Filter", "Lime.SimpleText"), ("StatusGroup/Text", "Lime.SimpleText"),
+				("ButtonsGroup/LocalButton", "Lime.Button"), ("ButtonsGroup/RemoteButton", "Lime.Button"), ("ButtonsGroup/DefaultButton", "Lime.Button"),
+				("ButtonsGroup/LorvozaQAButton", "Lime.Button"), ("ButtonsGroup/LorvozaStageButton", "Lime.Button"),
+				("ButtonsGroup/LorvozaProdButton", "Lime.Button"), ("HideButton", "Lime.Button"), ("ItemGroup/ItemTemplate", "Lime.Button"),
+				("ItemGroup/ItemTemplateRemote", "Lime.Button"), ("OrderingGroup/SortingOrder", "Lime.Button"), ("OrderingGroup/OrderBy", "Lime.Button"),
+			},
 		};
 
 		// A Frame, so that casts to Widget hold, with what the scene list gives.
