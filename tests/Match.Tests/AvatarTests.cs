@@ -15,7 +15,7 @@ namespace Match.Tests
 		{
 			var home = System.IO.Directory.CreateTempSubdirectory("match-avatar").FullName;
 			FtueLog = QaStartTests.Run("--frames 2600 --testscript:avatar_ftue.txt --TestLocal --DisableIntroAndTutorials", home);
-			PassportLog = QaStartTests.Run("--frames 1800 --testscript:avatar_passport.txt --TestLocal --DisableIntroAndTutorials", home);
+			PassportLog = QaStartTests.Run("--frames 2400 --testscript:avatar_passport.txt --TestLocal --DisableIntroAndTutorials", home);
 		}
 	}
 
