@@ -303,6 +303,10 @@ namespace Lime
 		static readonly string[] PassportBookmarks = { "BtnFirstPageGroup", "BtnCityGroup", "BtnEventsGroup", "BtnDecoration",
 			"BtnDecorationLite", "BtnPuzzleGroup" };
 
+		// Sydney's two key buildings: each one's description button and its building's animation.
+		static readonly (string, string)[] SydneyKeyBuildings = new[] { 1, 2 }.SelectMany(i => new[] {
+			("Map/BuildBtn" + i, "Lime.Frame"), ("Map/Building_" + i + "Ani", "Lime.Frame") }).ToArray();
+
 		// A city map: its grids of map cells (the first cell gives the cells' size) and a level's bullet placeholder for
 		// each of its 120 levels.
 		static readonly (string, string)[] CityMapScene = new[] { ("Map/MapGroup/11", "Lime.Image"), ("Map/MapGroupLocked/11", "Lime.Image") }
@@ -376,11 +380,13 @@ namespace Lime
 				.Append(("Boosters/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch"))
 				// The first page's login slot: the player's avatar, which opens the avatar choice.
 				.Append(("Book/Passport/PageTemplates/FirstPageL/LoginGroup/AvatarGroup", "Lime.Button")).ToArray(),
-			// Sydney's map also holds its two key buildings: each one's description button and its building's animation.
-			["Game/Levels/SydneyNew/SydneyScene"] = CityMapScene.Concat(new[] { 1, 2 }.SelectMany(i => new[] {
-				("Map/BuildBtn" + i, "Lime.Frame"), ("Map/Building_" + i + "Ani", "Lime.Frame") }))
+			// Sydney's map also holds its two key buildings
+			["Game/Levels/SydneyNew/SydneyScene"] = CityMapScene.Concat(SydneyKeyBuildings)
 				// and its resources port, found by TryFind.
 				.Append(("Map/ResourcesPort", "Lime.Frame")).ToArray(),
+			// The map's data, the map once its controls' setup (Map.SetupControlsAsync) is done: the same key buildings, which
+			// the key-building tutorial (Map.HighlightKeyBuilding) flies to.
+			["Maps/Sydney/SydneyScene@Data"] = SydneyKeyBuildings,
 			["Game/Levels/TokyoNew/TokyoNewScene"] = CityMapScene,
 			// A level's bullet: the avatar's frame, loaded on demand (the avatar decoration's scene replaces its content).
 			["Game/Bullets/Bullet"] = new[] { ("FbAvatar", "TravelMatch.Types.CustomWidgets.LazyFrame, TravelMatch") },
