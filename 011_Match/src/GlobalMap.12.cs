@@ -68,7 +68,7 @@ namespace Match
 			currentGm.Close();
 			yield return currentGm.WaitForDisappear();
 			yield return CleanupTransition();
-			var newGm = GlobalMap.Create(false, false, false, false, false, false, null);
+			var newGm = GlobalMap.Create(false, false, false, false, false, false, null, true);
 			MinigameFromReopen = true;
 			yield return newGm.WaitTillLoaded();
 		}

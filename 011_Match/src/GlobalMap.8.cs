@@ -327,7 +327,7 @@ namespace Match
 
 			var island = new Match.BuildYourIsland.IslandMap.IslandMapDialog(
 										The.EventManager.BuildYourIsland,
-										i => CloseIsland(i, returnCity), true);
+										i => CloseIsland(i, returnCity), true, true);
 			yield return island.WaitTillLoaded();
 
 			GC.Collect();

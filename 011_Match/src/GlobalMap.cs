@@ -193,7 +193,7 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 
 		public void ReopenWithIslandMiniGame()
 		{
-			TransitionScreen.Transit(() => new GlobalMap(showDownloadError: false));
+			TransitionScreen.Transit(ReopenGlobalMapTask(this));
 		}
 
 		void InitOnGlobalMapEnteredMapEvents()

@@ -163,10 +163,23 @@ namespace Lime
 			.Concat(new[] { "ResourceBuildingTech", "MoneyExchangeBuilding" }.Select(n => (("Game/CityStuff", n),
 				new[] { ("Build", 0, MarkerAction.Play), ((string)null, 30, MarkerAction.Stop) }))).ToDictionary(p => p.Item1, p => p.Item2);
 
+		// Animators that a node of a scene has, by the scene's path and the node's path in it: the property and the
+		// animation that moves it (the island's side panel content moves in the panel's SidePanel animation).
+		static readonly Dictionary<(string, string), (string, string)[]> NodeAnimators = new Dictionary<(string, string), (string, string)[]> {
+			[("Shell/Events/BuildYourIsland/Island", "UI/SidePanel/SidePanelContent")] = new[] { ("Position", "SidePanel") },
+		};
+
 		internal static void GiveSceneMarkers(string path, Node node)
 		{
 			if (SceneMarkers.TryGetValue(path, out var markers)) {
 				GiveMarkers(node, markers);
+			}
+			foreach (var ((scene, nodePath), animators) in NodeAnimators) {
+				if (scene == path) {
+					foreach (var (property, animationId) in animators) {
+						_ = node.FindNode(nodePath).Animators[property, animationId];
+					}
+				}
 			}
 			foreach (var ((scene, nodePath), nodeMarkers) in NodeMarkers) {
 				if (scene == path) {

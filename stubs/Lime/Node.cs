@@ -283,6 +283,11 @@ namespace Lime
 							owner.Make(p.Name, p.PropertyType.GetGenericArguments()[0]);
 							p.SetValue(component, Activator.CreateInstance(p.PropertyType, p.Name));
 						}
+						// A component that names its node by an id (AreaComponent's AreaId, SpotComponent's SpotId) takes the node's Id.
+						var idProperty = type.GetProperty(type.Name.Replace("Component", "") + "Id");
+						if (idProperty?.PropertyType == typeof(string)) {
+							idProperty.SetValue(component, owner.Id);
+						}
 						owner.Components.Add(component);
 						// A layout that the scene gives is its widget's layout.
 						if (component is ILayout layout) {
@@ -318,6 +323,7 @@ namespace Lime
 				("Globe/Globe", "Lime.Mesh3D"), ("Globe/Globe/PinSydneyCity002", "Lime.Mesh3D"),
 				("Globe/Globe/PathSydneyCity002", "Lime.Mesh3D"), ("ControlPanelGroup/ControlPanelWrapper/ControlPanel", "Lime.Frame"),
 				("BuildYourIslandBadge", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch"),
+				("BuildYourIslandBadge", "TravelMatch.Types.Components.CounterComponent, TravelMatch"),
 				("Ui/CityPlayGroup/CityPlay/ArrowLeft", "Lime.Button"), ("Ui/CityPlayGroup/CityPlay/ArrowRight", "Lime.Button"),
 				("Ui/PassportGroup/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch"),
 				("Ui/CityPlayGroup/Timer", "Lime.SimpleText")
@@ -326,6 +332,29 @@ namespace Lime
 			["Shell/FBMessagesNEW"] = new[] { "BtnNewsPage", "BtnRequestsPage", "BtnGiftsPage" }
 				.SelectMany(id => new[] { (id, "Lime.Button"), (id + "/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") })
 				.Append(("BtnFB", "Lime.Button")).ToArray(),
+			// The island: its area (Schema.json's Area1) with its two spots and its monument, each named by its id; the
+			// passport button's counter.
+			["Shell/Events/BuildYourIsland/Island"] = new[] {
+				("Areas/Area1", "Lime.Frame"), ("Areas/Area1", "TravelMatch.Types.Components.AreaComponent, TravelMatch"),
+				("Areas/Area1", "TravelMatch.Types.Components.CameraBoundsComponent, TravelMatch"),
+				("Areas/Area1/Spot1", "Lime.Frame"), ("Areas/Area1/Spot1", "TravelMatch.Types.Components.SpotComponent, TravelMatch"),
+				("Areas/Area1/Spot2", "Lime.Frame"), ("Areas/Area1/Spot2", "TravelMatch.Types.Components.SpotComponent, TravelMatch"),
+				("Areas/Area1/Monument1", "Lime.Frame"), ("Areas/Area1/Monument1", "TravelMatch.Types.Components.MonumentComponent, TravelMatch"),
+				("UI/BottomHUD/PassportGroup/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch"),
+				("UI/SidePanel/OpenPanelButton", "Lime.Button"), ("UI/SidePanel/AreaChildsUI/Content/UpgradesButton", "Lime.Button")
+			}.Concat(new[] { "AreaSlotTemplate", "OpenPanelButton", "BackButtonGroup", "AreaChildsUI/Content/SpotSlotTemplate",
+				"AreaChildsUI/Content/UpgradesButton", "AreaChildsUI/Content/MonumentSlotTemplate",
+				"AreaChildsUI/Content/MonumentSummarySlotTemplate" }
+				// The side panel's counters: its slots' and buttons' unseen counts.
+				.Select(n => ("UI/SidePanel/" + n, "TravelMatch.Types.Components.CounterComponent, TravelMatch")))
+				// The tickets' and pearls' counters, alone and together, and the island's level.
+				.Concat(new[] { "CountersGroup/TicketCounter/CounterContent", "CountersGroup/PearlCounter/CounterContent",
+					"CountersGroup/UnionCounters/UnionTicketCounter/CounterContent", "CountersGroup/UnionCounters/UnionPearlCounter/CounterContent",
+					"ProgressBar/LevelGroup" }.SelectMany(n => new[] { ("UI/" + n, "TravelMatch.Types.Components.CounterComponent, TravelMatch"),
+					("UI/" + n, "TravelMatch.Types.Components.OrientationComponent, TravelMatch") })).ToArray(),
+			// The island's exchange and monuments badges: their counters.
+			["Shell/Events/BuildYourIsland/ExchangeBadge"] = new[] { ("", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
+			["Shell/Events/BuildYourIsland/MonumentsSeparateBadge"] = new[] { ("", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 			["Shell/GameScreenNew"] = new[] { ("UILeftTopGroupRotation/BonusGroup/Back", "Lime.Frame"), ("UILeftTopGroupRotation/BonusGroup_New/Back", "Lime.Frame") },
 			["Shell/NeedDownloadLanguagePackAtStartUp"] = new[] { ("Size", "Lime.SimpleText") },
 			["Testing/flow_tests"] = new[] { ("Text", "Lime.RichText") },

@@ -297,9 +297,9 @@ namespace Lime
 		public static ColorWriteMask ColorWriteEnabled { get; set; } = ColorWriteMask.All;
 		public static Viewport Viewport { get; set; }
 		public static Matrix44 Projection { get; set; } = Matrix44.Identity;
-		// Nothing is drawn: no draw calls, and the render cycle doesn't move.
+		// Nothing is drawn: no draw calls; the render cycle counts the frames rendered (the window's Rendering raised).
 		public static int DrawCalls => 0;
-		public static long RenderCycle => 0;
+		public static long RenderCycle { get; internal set; }
 
 		public static Matrix44 FixupWVP(Matrix44 projection) => projection;
 		public static void Clear(ClearOptions options) { }

@@ -125,6 +125,7 @@ namespace Lime
 					a();
 				}
 				Rendering?.Invoke();
+				Renderer.RenderCycle++;
 				Input.NextFrame();
 			}
 		}

@@ -8,7 +8,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface
 	/// </summary>
 	public class ProgressBarGroup
 	{
-		public int CurrentLevel;
+		public int CurrentLevel = -1;
 
 		public Widget Root { private set; get; }
 		private readonly Widget thumbUpGroup;
