@@ -22,6 +22,8 @@ namespace Match.Tests
 			Assert.Contains("Analytics event start 0 0 buildyourisland/minigame/", log);
 			Assert.Contains("Analytics event enter_island 0 0 meta//click", log);
 			Assert.Contains("island: true", log);
+			// The first visit unlocks the first area and then raises the arrival trigger.
+			Assert.Contains("Raise trigger 'Match.BuildYourIsland.IslandMap.ArrivalTrigger'", log);
 		}
 	}
 }
