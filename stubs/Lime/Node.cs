@@ -352,6 +352,9 @@ namespace Lime
 			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferUpgrade"] = ShopSlot,
 			["Shell/UiScenes/Shop/ResourcesFrame/SlotOfferCoinsInfo"] = ShopSlot
 				.Append(("Slot/Counter", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
+			// The ticket mania's promo: its orientation and its tickets' counter.
+			["Shell/Events/BuildYourIsland/TicketMania/PromoDialog"] = new[] { ("", "TravelMatch.Types.Components.OrientationComponent, TravelMatch"),
+				("TicketCounterContent", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 			// The VIP pass offer: its slot machine's reward template, with its counter.
 			["Shell/Events/VIPAccount/IAP/Dialog"] = new[] { ("SlotMachine/ListView", "Lime.Frame"), ("SlotMachine/ListView/SlotTemplate/Item/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 			["Shell/UiScenes/Shop/CoinsFrame/Separator"] = ShopSlot,
@@ -369,6 +372,8 @@ namespace Lime
 				.Concat(PassportBookmarks.Select(id => ("PassportStampAnimGroup/PassportStampAnim/Passport/" + id + "/BtnBookmark", "Lime.Button")))
 				// Sydney's Lou (the lenses' character) on the map, with the button of its bubble's cross.
 				.Append(("BG/Lou", "Lime.Frame")).Append(("BG/Lou/BubbleXRed", "Lime.Button"))
+				// The passport button's count of unclaimed rewards.
+				.Append(("UI/PassportGroup/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch"))
 				.ToArray(),
 			// The passport: each bookmark's button, the stamps page template's first stamp picture and the boosters' counter.
 			["Shell/PassportDialog_NEW"] = PassportBookmarks.Select(id => ("Book/Passport/" + id + "/BtnBookmark", "Lime.Button"))

@@ -86,7 +86,7 @@ namespace Match.Bullets
                 return;
 
             foreach (var bullet in taggedBullets)
-                ((Image)bullet.Button["StoryItemInside"]).RunAnimation("Show");
+                bullet.Button["StoryItemInside"].RunAnimation("Show");
         }
 
         /// <summary>
