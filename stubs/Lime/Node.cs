@@ -332,6 +332,8 @@ namespace Lime
 			["Shell/Cheats/RainbowDash"] = new[] { ("Switch", "Lime.Button") },
 			["Shell/OptionsNEW"] = new[] { ("BtnFBGroup", "Lime.Frame") },
 			["Shell/Credits"] = new[] { ("CreditsSGF", "Lime.RichText"), ("CreditsBFG", "Lime.RichText") },
+			// The cheats' text input: its editor's text.
+			["Shell/Input"] = new[] { ("Editor", "Lime.SimpleText") },
 			["Shell/Tutorial.Top.scene"] = new[] { ("BtnBack", "Lime.Button") },
 			["Shell/Tutorial.Center.scene"] = new[] { ("BtnBack", "Lime.Button") },
 			["Shell/Tutorial.Bottom.scene"] = new[] { ("BtnBack", "Lime.Button") },
