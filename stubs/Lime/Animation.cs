@@ -61,10 +61,12 @@ namespace Lime
 		}
 
 		/// <summary>
-		/// From the marker (made at frame 0 where it isn't there), or from the current frame for null.
+		/// From the marker (made at frame 0 where it isn't there), or from the current frame for null. Stopped is the run's
+		/// own: its callers set it after the run starts, so a new run drops the handlers of the one before.
 		/// </summary>
 		public void Run(string markerId = null)
 		{
+			Stopped = null;
 			if (markerId != null) {
 				frame = Markers[markerId].Frame;
 			}

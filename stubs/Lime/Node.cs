@@ -341,6 +341,10 @@ namespace Lime
 				("Areas/Area1/Spot2", "Lime.Frame"), ("Areas/Area1/Spot2", "TravelMatch.Types.Components.SpotComponent, TravelMatch"),
 				("Areas/Area1/Monument1", "Lime.Frame"), ("Areas/Area1/Monument1", "TravelMatch.Types.Components.MonumentComponent, TravelMatch"),
 				("UI/BottomHUD/PassportGroup/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch"),
+				// The reskin menu's skin slot, a button that selects its skin.
+				("UI/ReskinMenu/SlotsGroup/SkinSlotTemplate", "Lime.Button"),
+				// The fame that a build gives flies from its spawner to the progress bar.
+				("UI/ProgressBar/FlyResourcesGroup/SplineResource", "TravelMatch.Types.Components.ItemSpawnerComponent, TravelMatch"),
 				("UI/SidePanel/OpenPanelButton", "Lime.Button"), ("UI/SidePanel/AreaChildsUI/Content/UpgradesButton", "Lime.Button")
 			}.Concat(new[] { "AreaSlotTemplate", "OpenPanelButton", "BackButtonGroup", "AreaChildsUI/Content/SpotSlotTemplate",
 				"AreaChildsUI/Content/UpgradesButton", "AreaChildsUI/Content/MonumentSlotTemplate",

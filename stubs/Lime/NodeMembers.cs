@@ -118,7 +118,12 @@ namespace Lime
 
 		// Puts the node first among the children.
 		public void PushNode(Node node) => Nodes.Insert(0, node);
-		public void PushToNode(Node parent) => parent.Nodes.Insert(0, this);
+		// A node that has a parent moves (a dialog shown again comes to the front).
+		public void PushToNode(Node parent)
+		{
+			Unlink();
+			parent.Nodes.Insert(0, this);
+		}
 
 		// Moves this node next to the sibling, in the sibling's parent.
 		public void InsertBefore(Node sibling)
