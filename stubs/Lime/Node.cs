@@ -345,6 +345,10 @@ namespace Lime
 				("Areas/Area1/Spot2", "Lime.Frame"), ("Areas/Area1/Spot2", "TravelMatch.Types.Components.SpotComponent, TravelMatch"),
 				("Areas/Area1/Monument1", "Lime.Frame"), ("Areas/Area1/Monument1", "TravelMatch.Types.Components.MonumentComponent, TravelMatch"),
 				("UI/BottomHUD/PassportGroup/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch"),
+				// The reskin menu's skin slot, a button that selects its skin.
+				("UI/ReskinMenu/SlotsGroup/SkinSlotTemplate", "Lime.Button"),
+				// The fame that a build gives flies from its spawner to the progress bar.
+				("UI/ProgressBar/FlyResourcesGroup/SplineResource", "TravelMatch.Types.Components.ItemSpawnerComponent, TravelMatch"),
 				("UI/SidePanel/OpenPanelButton", "Lime.Button"), ("UI/SidePanel/AreaChildsUI/Content/UpgradesButton", "Lime.Button")
 			}.Concat(new[] { "AreaSlotTemplate", "OpenPanelButton", "BackButtonGroup", "AreaChildsUI/Content/SpotSlotTemplate",
 				"AreaChildsUI/Content/UpgradesButton", "AreaChildsUI/Content/MonumentSlotTemplate",
@@ -365,6 +369,8 @@ namespace Lime
 			["Shell/Cheats/RainbowDash"] = new[] { ("Switch", "Lime.Button") },
 			["Shell/OptionsNEW"] = new[] { ("BtnFBGroup", "Lime.Frame") },
 			["Shell/Credits"] = new[] { ("CreditsSGF", "Lime.RichText"), ("CreditsBFG", "Lime.RichText") },
+			// The cheats' text input: its editor's text.
+			["Shell/Input"] = new[] { ("Editor", "Lime.SimpleText") },
 			["Shell/Tutorial.Top.scene"] = new[] { ("BtnBack", "Lime.Button") },
 			["Shell/Tutorial.Center.scene"] = new[] { ("BtnBack", "Lime.Button") },
 			["Shell/Tutorial.Bottom.scene"] = new[] { ("BtnBack", "Lime.Button") },
