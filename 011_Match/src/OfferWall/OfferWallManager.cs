@@ -8,7 +8,7 @@ namespace Match.OfferWall
 	/// </summary>
 	public class OfferWallManager
 	{
-		public static OfferWallManager Instance { get; } = new OfferWallManager(null);
+		public static OfferWallManager Instance { get; } = new OfferWallManager(new TapJoyOfferWallSystem());
 
 		private readonly IOfferWallSystem system;
 		private bool initialized;
