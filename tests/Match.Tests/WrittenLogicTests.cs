@@ -61,5 +61,17 @@ namespace Match.Tests
 			Assert.Equal(500, loaded.Progress.LVKB01Data.CurrentJackpotValue);
 			Assert.True(loaded.Progress.LVKB00Data.JackpotClaimed);
 		}
+
+		// The offer wall's manager is made with its platform system (the SDK's stand-in), as the start initializes it:
+		// the shop's and the city map's checks are answered by that system (no wall ready), not "No offer wall system".
+		[Fact]
+		public void OfferWallChecksAreAnsweredByItsSystem()
+		{
+			The.OfferWallManager.Init();
+			Assert.False(The.OfferWallManager.IsOfferWallAvailable(OfferWall.OfferWallLocation.Shop, out var shop));
+			Assert.Equal("Shop: not ready", shop);
+			The.OfferWallManager.IsOfferWallAvailable(OfferWall.OfferWallLocation.CityMap, out var map);
+			Assert.Equal("CityMap: not ready", map);
+		}
 	}
 }
