@@ -16,27 +16,34 @@ namespace Match.Tests
 	/// The built iOS start as a new user (an empty data folder) with the main bundle missing beside the program, against
 	/// the README's asset server (python3's http.server on stubs/AssetServer): once as served, on a device in Japanese
 	/// (the start asks for the Japanese pack and waits on the player's answer before the hub); once with a newer game
-	/// version on the server, in English (the globe shows).
+	/// version on the server, in English (the globe shows, and the game's download chain runs on to the marathon's
+	/// bundle); once, in English, without the voiceovers' bundle on the server.
 	/// </summary>
 	public class DownloadRuns : IDisposable
 	{
 		static readonly string root = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Parent.Parent.Parent.Parent.FullName;
 		readonly string temp = Directory.CreateTempSubdirectory("downloads").FullName;
 
-		public string Served, Newer, DownloadedContent;
+		public string Served, Newer, Missing, DownloadedContent;
 
 		public DownloadRuns()
 		{
-			Served = Run(Path.Combine(root, "stubs", "AssetServer"), "ja_JP.UTF-8", "served");
+			Served = Run(Path.Combine(root, "stubs", "AssetServer"), "ja_JP.UTF-8", "served", 900);
 			DownloadedContent = Path.Combine(temp, "served", "home", ".local", "share", "Match", "downloaded_content");
 			var newer = Path.Combine(temp, "newer-server");
 			CopyFolder(Path.Combine(root, "stubs", "AssetServer"), newer);
 			File.WriteAllText(Path.Combine(newer, "force_updating", "iOS", "version.txt"), "9.0\n");
 			File.WriteAllText(Path.Combine(newer, "force_updating", "iOS", "message.txt"), "A newer version is out\nhttps://store.example/update/\n");
-			Newer = Run(newer, "C.UTF-8", "newer");
+			// The chain asks for a bundle about each second from the globe on (about frame 430), one more second when
+			// its attach meets the intro level's loading: the marathon's comes at about frame 1450 to 1650.
+			Newer = Run(newer, "C.UTF-8", "newer", 1800);
+			var missing = Path.Combine(temp, "missing-server");
+			CopyFolder(Path.Combine(root, "stubs", "AssetServer"), missing);
+			File.Delete(Path.Combine(missing, "DLC4", "VO_v0.iOS"));
+			Missing = Run(missing, "C.UTF-8", "missing", 600);
 		}
 
-		string Run(string served, string language, string name)
+		string Run(string served, string language, string name, int frames)
 		{
 			var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
 			var program = Path.Combine(temp, name, "program");
@@ -52,7 +59,7 @@ namespace Match.Tests
 			server.BeginOutputReadLine();
 			try {
 				WaitForPort(port);
-				var info = new ProcessStartInfo("dotnet", "Match.dll --frames 900") { WorkingDirectory = program, RedirectStandardOutput = true, RedirectStandardError = true };
+				var info = new ProcessStartInfo("dotnet", $"Match.dll --frames {frames}") { WorkingDirectory = program, RedirectStandardOutput = true, RedirectStandardError = true };
 				info.Environment["HOME"] = home;
 				info.Environment["LANG"] = language;
 				info.Environment.Remove("XDG_DATA_HOME");
@@ -141,12 +148,27 @@ namespace Match.Tests
 			Assert.Contains("Loading scene Shell/Alert from file", runs.Newer.Substring(globe));
 		}
 
-		// The voiceover bundle, which the globe asks for.
+		// From the globe on, the game's download chain (Application.GetBundleToDownloadTask) fetches and attaches its
+		// bundles one by one, in its order, from the voiceovers' to the marathon's.
+		[Fact]
+		public void DownloadChainFetchesItsBundlesInOrderUpToTheMarathon()
+		{
+			var last = -1;
+			foreach (var bundle in new[] { "VO", "Skins", "Tournament", "Bingo", "TrialLifeLifter", "CityList", "PuzzleEventCommon",
+				"Passport", "CityResourceOffer", "BuildYourIsland", "TeamTournament", "TimeTrial", "LiveOpsLite", "MarbleEvents",
+				"Backpack", "TravelJar", "Marathon" }) {
+				var downloaded = runs.Newer.IndexOf($"Finished downloading bundle ({bundle}_v0.iOS) with status: OK");
+				Assert.True(downloaded > last, bundle + "\n" + runs.Newer);
+				last = downloaded;
+			}
+		}
+
+		// The voiceovers' bundle, the chain's first, taken off a copy of the served folder.
 		[Fact]
 		public void BundleTheServerDoesNotHoldEndsInTheDownloadError()
 		{
-			Assert.Contains("Finished downloading bundle (VO_v0.iOS) with status: NotFound", runs.Newer);
-			Assert.Contains("Stopping trying to download bundle VO because its not found on server", runs.Newer);
+			Assert.Contains("Finished downloading bundle (VO_v0.iOS) with status: NotFound", runs.Missing);
+			Assert.Contains("Stopping trying to download bundle VO because its not found on server", runs.Missing);
 		}
 	}
 }
