@@ -115,6 +115,7 @@ namespace Match
 				The.Progress.LivesRefillTimestamp = TimeServer.GetTime();
 				The.Progress.RestoreLives();
 				The.ApplicationData.Save();
+				videoWatched = true;
 				Root["TitleGroupGroup"].RunAnimation("AfterVideo");
 			}
 		}

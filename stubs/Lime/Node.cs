@@ -438,12 +438,17 @@ namespace Lime
 			["Shell/MemoryGameCompletionReward.Sam"] = Enumerable.Range(1, 8).Select(i => ("Rewards/Reward" + i, "Lime.Frame"))
 				.Append(("Dialog/Dialog/BtnOk", "Lime.Button")).ToArray(),
 			["Shell/Events/Marathon/Badge"] = new[] { ("", "TravelMatch.Types.Components.DoubleTapBadgeComponent, TravelMatch") },
-			// The rewards claimed on a level's win: the gold's texts.
-			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") },
+			// The rewards claimed on a level's win: the gold's texts; each resource slot's spline, whose start point the
+			// rewarded video's multiplier moves.
+			["Shell/ClaimRewards"] = new[] { ("CoinsGroup/Coins", "Lime.RichText"), ("CoinsGroup/CoinsBase", "Lime.RichText") }
+				.Concat(Enumerable.Range(1, 3).SelectMany(i => new[] { ($"ResGroup{i}/AddValueSpline", "Lime.Spline"),
+					($"ResGroup{i}/AddValueSpline/AddValueStart", "Lime.SplinePoint") })).ToArray(),
 			// A key building's build dialog: its blueprint's picture.
 			["Shell/BuildThisBuildingNEW"] = new[] { ("BluePrint/Pic", "Lime.Image") },
 			// A level's start dialog: its friends' highscores panel.
 			["Shell/StartLevelDialogNEW"] = new[] { ("FBRotation", "Lime.Frame") },
+			// A lost level: its Sam, who starts again when lives come back.
+			["Shell/LoseLevel.Sam"] = new[] { ("Sam", "TravelMatch.Types.Sam.SamWidget, TravelMatch") },
 			// Out of moves: the buy button and its power-up counter.
 			["Shell/EndOfLimits.Sam"] = new[] { ("BtnOk", "Lime.Button"), ("BtnOk/PowerUp/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch") },
 			// The casino: the two pictures of each of its three reels.
