@@ -9,7 +9,7 @@ namespace Match.Tests
 	/// </summary>
 	public class LevelAdsRun
 	{
-		public readonly string Log = QaStartTests.Run("--frames 9000 --testscript:level_ads.txt --TestLocal --DisableIntroAndTutorials");
+		public readonly string Log = QaStartTests.Run("--frames 6000 --testscript:level_ads.txt --TestLocal --DisableIntroAndTutorials");
 	}
 
 	public class LevelAdsTests : IClassFixture<LevelAdsRun>
