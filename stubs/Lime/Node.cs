@@ -368,6 +368,8 @@ namespace Lime
 			["Testing/flow_tests"] = new[] { ("Text", "Lime.RichText") },
 			["Shell/Cheats/RainbowDash"] = new[] { ("Switch", "Lime.Button") },
 			["Shell/OptionsNEW"] = new[] { ("BtnFBGroup", "Lime.Frame") },
+			// The free wheel: its caption.
+			["Shell/WheelOfFortuneFree"] = new[] { ("Caption", "Lime.SimpleText") },
 			["Shell/Credits"] = new[] { ("CreditsSGF", "Lime.RichText"), ("CreditsBFG", "Lime.RichText") },
 			// The cheats' text input: its editor's text.
 			["Shell/Input"] = new[] { ("Editor", "Lime.SimpleText") },
@@ -379,6 +381,7 @@ namespace Lime
 			}.Select(id => (id, "Lime.Frame")).ToArray(),
 			["Shell/UiScenes/Shop/CoinsFrame/SlotLifeLifter"] = ShopSlot,
 			["Shell/UiScenes/Shop/CoinsFrame/SlotCoins"] = ShopSlot,
+			["Shell/UiScenes/Shop/CoinsFrame/SlotWatchVideo"] = ShopSlot,
 			["Shell/UiScenes/Shop/VouchersFrame/SlotVouchers"] = ShopSlot,
 			["Shell/UiScenes/Shop/UpgradesFrame/Booster"] = ShopSlot
 				.Append(("Slot/Ico/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch")).ToArray(),
@@ -413,6 +416,8 @@ namespace Lime
 				.Append(("BG/Lou", "Lime.Frame")).Append(("BG/Lou/BubbleXRed", "Lime.Button"))
 				// The passport button's count of unclaimed rewards.
 				.Append(("UI/PassportGroup/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch"))
+				// The quest wheel's video goal: its rewards' template, with its counter.
+				.Append(("GlobalGoalsGroup/GoalTemplates/WatchVideo/Item1Group/RewardTemplate/CounterGroup", "TravelMatch.Types.Components.CounterComponent, TravelMatch"))
 				.ToArray(),
 			// The passport: each bookmark's button, the stamps page template's first stamp picture and the boosters' counter.
 			["Shell/PassportDialog_NEW"] = PassportBookmarks.Select(id => ("Book/Passport/" + id + "/BtnBookmark", "Lime.Button"))
