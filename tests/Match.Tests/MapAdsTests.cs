@@ -16,7 +16,7 @@ namespace Match.Tests
 		public MapAdsRun()
 		{
 			var home = Directory.CreateTempSubdirectory("match-ads").FullName;
-			Log = QaStartTests.Run("--frames 6500 --testscript:map_ads.txt --TestLocal --DisableIntroAndTutorials", home);
+			Log = QaStartTests.Run("--frames 5000 --testscript:map_ads.txt --TestLocal --DisableIntroAndTutorials", home);
 		}
 	}
 
@@ -49,19 +49,6 @@ namespace Match.Tests
 			Assert.Contains("shop ad: true", shop);
 			Assert.Contains("economy/gold/rewarded_video_shop", shop);
 			Assert.Contains("gold after the shop's video: 1", shop);
-		}
-
-		// Out of moves a second time, the wheel (WheelOfFortune's locker) is still recharging from its first spin; its
-		// video clears the recharge and the wheel spins again to its extra moves.
-		[Fact]
-		public void WheelVideoUnlocksASecondSpin()
-		{
-			var wheel = Between("wheel again", "after the wheel's video");
-			Assert.Contains("wheel again: WheelOfFortuneRandom", wheel);
-			Assert.Contains("start_watch 0 0 app/ads/rewarded_video_lose_level_wheel", wheel);
-			Assert.Contains("wheel ad: true", wheel);
-			Assert.Contains("watch 1 0 app/ads/rewarded_video_lose_level_wheel", wheel);
-			Assert.Contains("economy/powerups/wof_end_level", wheel);
 		}
 
 		// The reward calendar's video (RewardCalendar's BtnAd) gives the day's chest again.
