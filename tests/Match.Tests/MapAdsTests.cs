@@ -1,4 +1,3 @@
-using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -11,13 +10,7 @@ namespace Match.Tests
 	/// </summary>
 	public class MapAdsRun
 	{
-		public readonly string Log;
-
-		public MapAdsRun()
-		{
-			var home = Directory.CreateTempSubdirectory("match-ads").FullName;
-			Log = QaStartTests.Run("--frames 5000 --testscript:map_ads.txt --TestLocal --DisableIntroAndTutorials", home);
-		}
+		public readonly string Log = QaStartTests.Run("--frames 5000 --testscript:map_ads.txt --TestLocal --DisableIntroAndTutorials");
 	}
 
 	public class MapAdsTests : IClassFixture<MapAdsRun>
