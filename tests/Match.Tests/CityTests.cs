@@ -131,7 +131,7 @@ namespace Match.Tests
 		}
 
 		// The map's cheat Main/OpenCasino (Map.ShowCasinoDialog) shows the slot machine; a spin of its first button, sure
-		// to win blue by the config, takes its bet (1 gold) and pays its reward (3 gold) into the profile.
+		// to win blue by the script, takes its bet (1 gold) and pays its reward (3 gold) into the profile.
 		[Fact]
 		public void TheCasinosSpinPaysItsRewardIntoTheProfile()
 		{
