@@ -75,7 +75,7 @@ namespace Match.Tests
 		}
 
 		// A round of two pairs played by taps on its cards, each card's pair read from its face, ends in the game's win; its
-		// bonus pair's reward (5 gold, by the config) is in the profile and its dialog's claim button closes it.
+		// bonus pair's reward (5 gold, set by the script) is in the profile and its dialog's claim button closes it.
 		[Fact]
 		public void TheMemoryGamesRoundTappedThroughEndsInAWinAndItsReward()
 		{
