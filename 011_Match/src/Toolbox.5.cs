@@ -1,5 +1,6 @@
 using System;
 using Lime;
+using Match.SocialManager;
 
 namespace Match
 {
@@ -100,8 +101,8 @@ namespace Match
 
 		public static string GetPath(ITexture texture) => (texture as SerializableTexture)?.SerializationPath;
 
-		/// <summary>Not signed in: no id and no token.</summary>
-		public static string GetRealRaveId() => null;
+		/// <summary>The SDK's own id, never the saved QA id.</summary>
+		public static string GetRealRaveId() => RaveIdCache.CurrentRaveId;
 
 		public static string GetRaveLoginTokenNoCheck() => null;
 

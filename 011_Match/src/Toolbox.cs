@@ -232,8 +232,8 @@ namespace Match
 			return new string(Enumerable.Range(0, length).Select(_ => chars[Mathf.RandomInt(chars.Length)]).ToArray());
 		}
 
-		/// <summary>Not signed in: no player id.</summary>
-		public static string GetRaveID() => string.Empty;
+		/// <summary>The QA id saved with the app data where one is set, else the player's id.</summary>
+		public static string GetRaveID() => The.ApplicationData?.FakeRaveId ?? The.SocialDatabase.Me.RaveId ?? string.Empty;
 
 		public static char? GetCohort(string id) => string.IsNullOrEmpty(id) ? null : char.ToUpperInvariant(id[id.Length - 1]);
 

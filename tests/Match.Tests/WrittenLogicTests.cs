@@ -62,6 +62,26 @@ namespace Match.Tests
 			Assert.True(loaded.Progress.LVKB00Data.JackpotClaimed);
 		}
 
+		// The travel jar's cohort is the last character of the player's id (Toolbox.GetRaveID): with the jar's ranges made due
+		// by config, a QA id saved with the app data puts the player in it; with no id, no config makes it due.
+		[Fact]
+		public void TravelJarCohortFollowsTheSavedId()
+		{
+			Boot();
+			var config = The.Config;
+			var level = The.Progress.TotalLevelsCompleted;
+			config.TravelJarLevelRange = new LevelUnlockRange { InitialLevel = level, LastLevel = level + 10 };
+			config.TravelJarNonPayersCohorts = new[] { 'F' };
+			config.TravelJarShowToNonPayer = 1;
+			var time = TimeServer.GetTime();
+			config.TravelJarUnlockRange = new UnlockRange { Begin = time, End = time.AddDays(5) };
+
+			The.ApplicationData.FakeRaveId = "QA00F";
+			Assert.True(The.EventManager.TravelJar.IsEnabled());
+			The.ApplicationData.FakeRaveId = null;
+			Assert.False(The.EventManager.TravelJar.IsEnabled());
+		}
+
 		// The offer wall's manager is made with its platform system (the SDK's stand-in), as the start initializes it:
 		// the shop's and the city map's checks are answered by that system (no wall ready), not "No offer wall system".
 		[Fact]
