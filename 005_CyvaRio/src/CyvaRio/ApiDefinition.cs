@@ -71,7 +71,7 @@ namespace CyvaRio
 
 		// @property (readonly, nonatomic, strong, class) NSBundle * resourceBundle;
 		[Static]
-		[Export ("getResourceBundle", ArgumentSemantic.Strong)]
+		[Export ("resourceBundle", ArgumentSemantic.Strong)]
 		NSBundle ResourceBundle { get; }
 
 		// @property (readonly, copy, nonatomic, class) NSString * userCountryCode;
