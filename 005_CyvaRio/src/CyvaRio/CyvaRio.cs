@@ -76,7 +76,7 @@ namespace CyvaRio {
 		// @property (readonly, nonatomic, class, getter = isFacebookClassicLoginModeEnabled) BOOL facebookClassicLoginModeEnabled;
 		[Static]
 		[Export ("facebookClassicLoginModeEnabled")]
-		bool FacebookClassicLoginModeEnabled { get; }
+		bool FacebookClassicLoginModeEnabled { [Bind ("isFacebookClassicLoginModeEnabled")] get; }
 
 		// +(void)listenForRaveReady:(void (^ _Nonnull)(bfgRaveComponentAvailabilityState))completion;
 		[Static, Export ("listenForRaveReady:")]
