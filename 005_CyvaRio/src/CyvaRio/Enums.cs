@@ -128,7 +128,7 @@ namespace CyvaRio
 	/// All as well.
 	/// </summary>
 	[Native()]
-	public enum LORVOZAPushProvider : uint
+	public enum LORVOZAPushProvider : ulong
 	{
 		None        = 0,
 		Upsight     = (1 << 0),
