@@ -230,7 +230,7 @@ namespace CyvaRio
 		[Abstract]
 		[Export ("useTokenForRaveUpgrade:")]
 		[BindingImpl (BindingImplOptions.Optimizable)]
-		void UseTokenForRaveUpgrade (string token);
+		void UseTokenForRaveUpgrade ([NullAllowed] string token);
 
 		// -(void)attemptMigratingToken:(RaveMigrateTokenCallback _Nonnull)callback;
 		[Abstract]
