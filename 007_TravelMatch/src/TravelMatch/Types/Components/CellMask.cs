@@ -51,14 +51,14 @@ namespace TravelMatch.Types.Components
         [TangerineInspect]
         public int CurrentKB
         {
-            // masksCount is never assigned here, so it stays 0 and the clamp range is 0..-1; the
+            // The clamp range is 0..MaskStatuses.Count - 1; the
             // stored index is only used through this getter.
-            get => Mathf.Clamp(currentKB, 0, masksCount - 1);
+            get => Mathf.Clamp(currentKB, 0, MaskStatuses.Count - 1);
             set
             {
                 if (currentKB != value)
                 {
-                    currentKB = currentKB = Mathf.Clamp(value, 0, masksCount - 1);
+                    currentKB = currentKB = Mathf.Clamp(value, 0, MaskStatuses.Count - 1);
                 }
             }
         }
