@@ -115,9 +115,9 @@ namespace TravelMatch.Types.Components
 						// A centred child needs twice its farther edge from the centre. With
 						// offset 10, width 40, scale 1 and pivot 0.5: (10 + 20) * 2 = 60.
 						if (offset > 0)
-							size = (offset + w.Size.X * w.Scale.X * (w.Pivot.X)) * 2;
+							size = (offset + w.Size.X * w.Scale.X * (1 - w.Pivot.X)) * 2;
 						else
-							size = (-offset + w.Size.X * w.Scale.X * (1 - w.Pivot.X)) * 2;
+							size = (-offset + w.Size.X * w.Scale.X * (w.Pivot.X)) * 2;
 					}
 					else if ((anchors & Anchors.Right) != 0)
 					{
@@ -158,9 +158,9 @@ namespace TravelMatch.Types.Components
 					if ((anchors & Anchors.CenterV) != 0)
 					{
 						if (offset > 0)
-							size = (offset + w.Size.Y * w.Scale.Y * (w.Pivot.Y)) * 2;
+							size = (offset + w.Size.Y * w.Scale.Y * (1 - w.Pivot.Y)) * 2;
 						else
-							size = (-offset + w.Size.Y * w.Scale.Y * (1 - w.Pivot.Y)) * 2;
+							size = (-offset + w.Size.Y * w.Scale.Y * (w.Pivot.Y)) * 2;
 					}
 					else if ((anchors & Anchors.Bottom) != 0)
 					{
