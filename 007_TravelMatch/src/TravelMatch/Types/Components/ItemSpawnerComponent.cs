@@ -186,8 +186,12 @@ namespace TravelMatch.Types.Components
                             
                             ItemSpawnerComponent.Randomize(item);
                             var animation = item.Animations.Find(AnimationId);
-                            System.Action onComplete = () =>
+                            System.Action removeMarkerActions = null;
+                            System.Action onComplete = null;
+                            onComplete = () =>
                             {
+                                animation.Stopped -= onComplete;
+                                removeMarkerActions?.Invoke();
                                 Application.InvokeOnNextUpdate(() =>
                                 {
                                     // Pooling is deferred to the next update so the item is not
@@ -204,12 +208,14 @@ namespace TravelMatch.Types.Components
                             foreach (var trigger in markerTriggers)
                             {
                                 currentSpawnStatus.TriggersReached[trigger] = 0;
-                                // A handler is added to the marker on every spawn, so a reused
-                                // item gathers one more handler each time.
-                                animation.Markers[trigger].CustomAction += () =>
+                                // A handler is added to the marker on every spawn and removed
+                                // again when the animation stops.
+                                System.Action onMarker = () =>
                                 {
                                     currentSpawnStatus.TriggersReached[trigger]++;
                                 };
+                                animation.Markers[trigger].CustomAction += onMarker;
+                                removeMarkerActions += () => animation.Markers[trigger].CustomAction -= onMarker;
                             }
                             animation.Run(MarkerId);
                             animation.Stopped += onComplete;
@@ -246,7 +252,7 @@ namespace TravelMatch.Types.Components
                         timePassed += waitPredicate.TotalTime;
                     }
                     // Waits for every spawned animation to stop before the clones are disposed.
-                    yield return Task.WaitWhile(() => currentSpawnStatus.AnimationsCompleted < currentSpawnStatus.RequiredCount);
+                    yield return Task.WaitWhile(() => !currentSpawnStatus.Ended && currentSpawnStatus.AnimationsCompleted < currentSpawnStatus.RequiredCount);
                 }
                 finally
                 {
