@@ -267,6 +267,7 @@ namespace TravelMatch.Types.Components
 			{
 				oldOwner.RenderChainBuilder = null;
 				oldOwner.CompoundPresenter.Remove(presenter);
+				wasApplied = false;
 			}
 
 			// The presenter is attached right away only under the current root; otherwise Update
