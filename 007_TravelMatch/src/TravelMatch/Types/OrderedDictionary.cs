@@ -126,22 +126,25 @@ public class OrderedDictionary<TKey, TValue> : IDictionary<TKey, TValue>, IDicti
 		data.Clear();
 	}
 
-	IDictionaryEnumerator IDictionary.GetEnumerator() => indexes.GetEnumerator();
+	IDictionaryEnumerator IDictionary.GetEnumerator()
+	{
+		var snapshot = new Dictionary<TKey, TValue>(indexes.Count, indexes.Comparer);
+		foreach (var item in indexes) {
+			snapshot.Add(item.Key, data[item.Value]);
+		}
+		return ((IDictionary)snapshot).GetEnumerator();
+	}
 
 	public bool Contains(KeyValuePair<TKey, TValue> item) => ContainsKey(item.Key);
 
 	public void CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex)
 	{
-		if (arrayIndex < 0 || arrayIndex >= data.Count) {
+		if (arrayIndex < 0 || arrayIndex > array.Length - data.Count) {
 			throw new System.ArgumentOutOfRangeException();
 		}
-		var c = 0;
+		var c = arrayIndex;
 		foreach (var item in indexes) {
-			// Only entries whose position is greater than arrayIndex are copied, and they are
-			// written starting at array slot 0.
-			if (item.Value <= arrayIndex) {
-				continue;
-			}
+			// Every entry is copied, written starting at array slot arrayIndex.
 			array[c] = new KeyValuePair<TKey, TValue>(item.Key, data[item.Value]);
 			c++;
 		}
