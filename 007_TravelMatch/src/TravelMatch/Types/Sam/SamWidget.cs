@@ -93,6 +93,7 @@ public class SamWidget : Frame
 	private bool useCamera;
 	private bool preventReloading;
 	private Frame frame;
+	private SamSkin loadedSkin;
 
 	public SamWidget()
 	{
@@ -160,10 +161,12 @@ public class SamWidget : Frame
 			skin = SamSkin.Default;
 		}
 
+		loadedSkin = skin;
 		try {
 			return Load<Frame>($"Shell/Sam/Skins/Sam_{skin}");
 		} catch (Exception e) {
 			Logger.WriteException(e);
+			loadedSkin = SamSkin.Default;
 			// If the scene fails to load, Default is loaded instead. An exception from that second
 			// load is not caught.
 			return Load<Frame>($"Shell/Sam/Skins/Sam_Default");
@@ -174,7 +177,7 @@ public class SamWidget : Frame
 	{
 		// A skin with its own camera node hides the shared camera mesh and blink, whatever
 		// UseCamera is set to.
-		if (frame.TryFind<Node>($"{skin}_Camera", out var _)) {
+		if (frame.TryFind<Node>($"{loadedSkin}_Camera", out var _)) {
 			frame["CameraMesh"].Visible = false;
 			frame["CameraBlink"].Visible = false;
 		} else {
