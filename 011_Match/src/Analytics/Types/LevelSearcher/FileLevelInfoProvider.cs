@@ -83,15 +83,21 @@ namespace Match.Analytics.Types.LevelSearcher
 
 				if (stream != null)
 				{
-					var levels = LevelInfo.LoadLevels(stream);
-					foreach (var level in levels)
+					try
 					{
-						level.FileName = files[i];
-						yield return level;
+						var levels = LevelInfo.LoadLevels(stream);
+						foreach (var level in levels)
+						{
+							level.FileName = files[i];
+							yield return level;
+						}
 					}
-					// The stream is disposed only after every level of the file has been consumed;
-					// a caller that stops early leaves it undisposed.
-					stream.Dispose();
+					finally
+					{
+						// The stream is disposed once the levels of the file are consumed, the caller
+						// stops early, or loading throws.
+						stream.Dispose();
+					}
 				}
 				stream = null;
 			}
