@@ -482,7 +482,7 @@ namespace Match.Analytics.Types
         public int Difficulty
         {
             get { return Level.difficulty; }
-            set { Difficulty = value * -1; }
+            set { Level.difficulty = value; }
         }
 
         [Tsv("Tier")]
