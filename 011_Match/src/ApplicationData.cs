@@ -915,8 +915,7 @@ namespace Match
 
 				path = Path.Combine(path, "Progress");
 				GameProgress sync = null;
-				// The .bak file is read only when the main file is missing, not when the main file
-				// fails to read.
+				// The .bak file is read when the main file is missing or fails to read.
 				if (File.Exists(path))
 				{
 					try
@@ -927,7 +926,8 @@ namespace Match
 					{
 						sync = null;
 					}
-				} else if (File.Exists(path + ".bak"))
+				}
+				if (sync == null && File.Exists(path + ".bak"))
 				{
 					try
 					{
