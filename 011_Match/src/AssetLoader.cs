@@ -91,8 +91,12 @@ namespace Match
 					assetsToLoadCount--;
 					continue;
 				}
-				asset.isLoading = true;
-				asset.isLoaded = false;
+			}
+			for (int i = 0; i < assets.Length; ++i) {
+				if (assets[i] != null) {
+					assets[i].isLoading = true;
+					assets[i].isLoaded = false;
+				}
 			}
 			if (assetsToLoadCount == 0) {
 				return TaskExtensions.CompletedPredicate;
@@ -105,7 +109,12 @@ namespace Match
 					Thread.Sleep(CheatLoadingDelay * 1000);
 				}
 				for (int i = 0; i < assets.Length; ++i) {
-					assets[i]?.LoadSyncInternal();
+					try {
+						assets[i]?.LoadSyncInternal();
+					} catch (Exception e) {
+						// The failure is already recorded on the asset; keep loading the rest.
+						Toolbox.RethrowIfFatalException(e);
+					}
 				}
 				Logger.Info($"AssetLoader async call to LoadAsync finish: {localCallCounter}\n" +
 					$"{string.Join('\n', assets.Where(a => a != null).Select(a => a.Path))}");
