@@ -53,25 +53,30 @@ namespace Match
 			monoTimestamps = new double[16];
 			stopRequested = false;
 			processing = true;
-			// The queue is a plain Queue shared between the callback thread and this worker with
-			// no locking.
+			// The queue is a plain Queue shared between the callback thread and this worker, and
+			// is locked on every access.
 			Task.Run (() => {
 				try {
 					while (true) {
 						// Exits only once stop was requested and the queue is drained. Finish
 						// polls processing to know when that has happened.
-						if (queue.Count == 0 && stopRequested) {
+						QueueItem item = null;
+						lock (queue) {
+							if (queue.Count > 0)
+								item = queue.Dequeue ();
+						}
+						if (item == null && stopRequested) {
 							processing = false;
 							return;
 						}
-						if (queue.Count > 0) {
-							var item = queue.Dequeue ();
+						if (item != null) {
 							Process (item);
 						}
 						Thread.Sleep (1);
 					}
 				} catch (System.Exception e) {
 					Lime.Debug.Write ("Audio recorder error: {0}", e);
+					processing = false;
 				}
 			});
 		}
@@ -90,6 +95,7 @@ namespace Match
 			// dataSize is in bytes, with 16-bit samples, so 4096 bytes gives 2048 shorts.
 			var data = new short[dataSize / 2];
 			Marshal.Copy (decodedData, data, 0, dataSize / 2);
+			lock (queue)
 			queue.Enqueue (new QueueItem {
 				IsMono = isMono,
 				Timestamp = timestamp,
