@@ -96,6 +96,7 @@ namespace Match
 			if (bitmap != null) {
 				bitmap.Dispose();
 			}
+			texture = null;
 			CropArea = cropArea;
 			// The crop rectangle is converted to integer pixels, then the original bitmap is saved
 			// and disposed, so callers must not use it after Set.

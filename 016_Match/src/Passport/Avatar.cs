@@ -108,6 +108,7 @@ namespace Match.Passport
 			if (bitmap != null) {
 				bitmap.Dispose();
 			}
+			texture = null;
 
 			CropArea = cropArea;
 			bitmap = originalBitmap.Crop((IntRectangle)cropArea);
