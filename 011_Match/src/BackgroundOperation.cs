@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Threading;
 
 namespace Match
 {
@@ -15,6 +16,8 @@ namespace Match
 		public static IEnumerator<object> Run(Action func)
 		{
 			BackgroundWorker bw = new BackgroundWorker();
+			Exception error = null;
+			bool done = false;
 			// Runs on a worker thread, so func must not touch UI state.
 			bw.DoWork += (s, e) => func();
 			bw.RunWorkerCompleted += (s, e) =>
@@ -22,14 +25,17 @@ namespace Match
 				if (e.Error != null)
 				{
 					Lime.Logger.Write("BackgroundOperation failed: {0}", e.Error);
-					// This throws inside the completion handler, not in the coroutine, so the
-					// caller never receives the error.
-					throw e.Error;
+					// The error is stored here and rethrown by the coroutine, so the
+					// caller receives it.
+					error = e.Error;
 				}
+				Volatile.Write(ref done, true);
 			};
 			bw.RunWorkerAsync();
-			while (bw.IsBusy)
+			while (!Volatile.Read(ref done))
 				yield return 0;
+			if (error != null)
+				throw error;
 		}
 
 		/// <summary>
@@ -42,9 +48,14 @@ namespace Match
 				throw new ArgumentNullException(nameof(result));
 			BackgroundWorker bw = new BackgroundWorker();
 			bw.DoWork += (s, e) => result.Value = func();
-			bw.RunWorkerCompleted += (s, e) => result.Error = e.Error;
+			bool done = false;
+			bw.RunWorkerCompleted += (s, e) =>
+			{
+				result.Error = e.Error;
+				Volatile.Write(ref done, true);
+			};
 			bw.RunWorkerAsync();
-			while (bw.IsBusy)
+			while (!Volatile.Read(ref done))
 				yield return 0;
 		}
 	}

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System;
+using System.Threading;
 
 namespace Match
 {
@@ -8,21 +9,27 @@ namespace Match
 	{
 		/// <summary>
 		/// Yields once per frame until the worker finishes. An exception from func is logged and
-		/// rethrown from the completion handler, not from this iterator.
+		/// rethrown from this iterator.
 		/// </summary>
 		public static IEnumerator<object> Run(Action func)
 		{
 			var bw = new BackgroundWorker();
+			Exception error = null;
+			bool done = false;
 			bw.DoWork += (s, e) => func ();
 			bw.RunWorkerCompleted += (s, e) => {
 				if (e.Error != null) {
 					Lime.Logger.Write ("BackgroundOperation failed: {0}", e.Error);
-					throw e.Error;
+					error = e.Error;
 				}
+				Volatile.Write (ref done, true);
 			};
 			bw.RunWorkerAsync();
-			while (bw.IsBusy) {
+			while (!Volatile.Read (ref done)) {
 				yield return 0;
+			}
+			if (error != null) {
+				throw error;
 			}
 		}
 
@@ -34,13 +41,15 @@ namespace Match
 				throw new ArgumentNullException ("result");
 			}
 			var bw = new BackgroundWorker();
+			bool done = false;
 			bw.DoWork += (s, e) => result.Value = func();
 			bw.RunWorkerCompleted += (s, e) => {
 				// Error is null on success. Value is only meaningful when Error is null.
 				result.Error = e.Error;
+				Volatile.Write (ref done, true);
 			};
 			bw.RunWorkerAsync();
-			while (bw.IsBusy) {
+			while (!Volatile.Read (ref done)) {
 				yield return 0;
 			}
 		}
