@@ -196,19 +196,26 @@ namespace Match
 
 		private void AddBadgeToListView (Badge badge)
 		{
-			// The badge's topmost node is inserted, not badge.Root itself. The badge is removed
-			// before being reinserted so it never appears twice.
-			var node = badge.Root.GetRoot ().AsWidget;
+			// The badge's topmost node below the list content is inserted, not badge.Root itself.
+			// The badge is removed before being reinserted so it never appears twice.
+			Node top = badge.Root;
+			while (top.Parent != null && top.Parent != view.Content) {
+				top = top.Parent;
+			}
+			var node = top.AsWidget;
+			bool wasInView = node.Parent == view.Content;
 			int index = GetSuitableIndex (badgePriorities[badge], badge.GetTimeLeft ());
 			node.Unlink ();
 			view.Insert (index, node);
 			badgesInView.Remove (badge);
 			badgesInView.Insert (index, badge);
-			// Shifts the pivot left by 10 units as a fraction of the width. For example, a node
-			// 200 wide gets its pivot X lowered by 0.05.
-			const float crutch = 10f;
-			float diffX = crutch / node.Width;
-			node.Pivot -= new Vector2 (diffX, 0);
+			// Shifts the pivot left by 10 units as a fraction of the width, once, when the node
+			// first enters the list. For example, a node 200 wide gets its pivot X lowered by 0.05.
+			if (!wasInView) {
+				const float crutch = 10f;
+				float diffX = crutch / node.Width;
+				node.Pivot -= new Vector2 (diffX, 0);
+			}
 			// NOTE: ScrollView не адаптирует свою ширину под контент, поэтому приходится следить вручную
 			if (node.Width > root.Width) {
 				root.Width = node.Width;
@@ -217,14 +224,15 @@ namespace Match
 
 		/// <summary>
 		/// Priority is the order of addition, so earlier badges sort higher in the column. A null
-		/// or duplicate badge is disposed here instead of added, so the caller loses ownership of
-		/// it either way.
+		/// or duplicate badge (another instance of a registered badge's type) is disposed here
+		/// instead of added, so the caller loses ownership of it either way; a badge already
+		/// registered is left as it is.
 		/// </summary>
 		public void AddBadge (Badge badge)
 		{
 			if (badge == null || badges.Contains (badge)) {
 				var disposableBadge = badge as IDisposable;
-				if (disposableBadge != null)
+				if (disposableBadge != null && !badges.Any (b => ReferenceEquals (b, badge)))
 					disposableBadge.Dispose ();
 				return;
 			}
