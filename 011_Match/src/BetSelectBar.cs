@@ -40,16 +40,16 @@ namespace Match
 		{
 			for (var i = 0; i < selectButtons.Length; i++) {
 				int bet;
-				if (int.TryParse (selectButtons [i] ["Selection"].Text, out bet)) {
+				if (int.TryParse (selectButtons [i] ["Selection/BetAmount"].Text, out bet)) {
 					if (goldAmount < bet) {
 						if (i == selectionIndex) {
+							selectionIndex = -1;
 							selectButtons [i] ["Selection"].RunAnimation ("Unselect");	
 						}
 						selectButtons [i].Enabled = false;
-						// Clears the selection whenever any unaffordable button is found, even one
-						// that was not selected; buttons whose text does not parse as an integer
+						// Clears the selection only when the selected button becomes unaffordable;
+						// buttons whose text does not parse as an integer
 						// are left as they are.
-						selectionIndex = -1;
 					} else {
 						selectButtons [i].Enabled = true;
 					}

@@ -49,19 +49,19 @@ namespace Match
 			for (int i = 0; i < this.selectButtons.Length; i++)
 			{
 				int num;
-				// Buttons whose Selection text does not parse as an integer keep their enabled
+				// Buttons whose BetAmount text does not parse as an integer keep their enabled
 				// state.
-				if (int.TryParse(this.selectButtons[i]["Selection"].Text, out num))
+				if (int.TryParse(this.selectButtons[i]["Selection/BetAmount"].Text, out num))
 				{
 					if (goldAmount < num)
 					{
 						if (i == this.selectionIndex)
 						{
+							// Cleared only when the selected bet is unaffordable.
+							this.selectionIndex = -1;
 							this.selectButtons[i]["Selection"].RunAnimation("Unselect");
 						}
 						this.selectButtons[i].Enabled = false;
-						// Set whenever any bet is unaffordable, even one that is not selected.
-						this.selectionIndex = -1;
 					}
 					else
 					{
