@@ -11,8 +11,11 @@ namespace Match {
 		public override IEnumerator<object> PlayEventTask(Map map) {
 			var bingo = The.EventManager.ActualBingo;
 			var badge = map.BadgeManager.Badges.OfType<Bingo.BingoBadge>().FirstOrDefault(b => b.@event == bingo);
-			// Unlike the badge flow, badge is not null-checked here. ShouldShow checks only the
+			// As in the badge flow, badge is null-checked here. ShouldShow checks only the
 			// bingo state, not whether a badge exists.
+			if(badge == null) {
+				yield break;
+			}
 			badge.CanBeShown = true;
 			// Input is locked while waiting for the crossfade, showing the badge and scrolling.
 			// The tutorial runs after the lock is released.
