@@ -302,7 +302,7 @@ public partial class Board
             // The ice bomb icon is drawn at 1.4 times the sprite size. A copy scaled a further 1.1
             // times is drawn first in the shadow color as an outline behind it.
             Vector2 size = iceBombIcoSprite.Size * 1.4f;
-            RendererWrapper.Current.PushState(RenderState.ScissorTest);
+            RendererWrapper.Current.PushState(RenderState.ScissorTest | RenderState.Transform1);
 
             // The rotation pivots around the icon center. Transform1 is part of the pushed state,
             // so PopState undoes it.
