@@ -291,7 +291,7 @@ namespace Match
 				// Or try to collect this kind.
 				TryToCollectMarble(item.position, item.kind);
 				// Animate this marble with special event marble animation.
-				if (!ShouldAnimateMarbleOnMatch(item.kind))
+				if (ShouldAnimateMarbleOnMatch(item.kind))
 					AnimateItem(item, "MarbleNEW", "Match");
 			}
 			if (newKind == ItemKind.FlashBomb) {
@@ -560,13 +560,15 @@ namespace Match
 		{
 			cell.Item.hasKey = false;
 			if (cell.Item.keyVisual != null) {
-				cell.Item.keyVisual.RunAnimation("Die");
-				cell.Item.keyVisual.AnimationStopped += () => {
+				var keyItem = cell.Item;
+				var keyVisual = keyItem.keyVisual;
+				keyVisual.RunAnimation("Die");
+				keyVisual.AnimationStopped += () => {
 					// The cell may hold a different item by the time the animation ends, so the
-					// key visual is looked up and checked again instead of being captured.
-					if (cell.Item != null && cell.Item.keyVisual != null) {
-						cell.Item.keyVisual.UnlinkAndDispose();
-						cell.Item.keyVisual = null;
+					// key visual and its item are captured instead of being looked up again.
+					keyVisual.UnlinkAndDispose();
+					if (keyItem.keyVisual == keyVisual) {
+						keyItem.keyVisual = null;
 					}
 				};
 			}
