@@ -134,8 +134,8 @@ namespace Match.BoardItems
 		}
 
 		/// <summary>
-		/// Unlike the board overload, every entry is written, including code 0, and Max must be at
-		/// least the palette size minus one, or the decoder reads the wrong bit widths.
+		/// Unlike the board overload, every entry is written, including code 0. Indices are written
+		/// with the palette bound stored in the header, so Max does not affect the bit widths.
 		/// </summary>
 		public static string Encode(BakingMoldData data)
 		{
@@ -170,7 +170,7 @@ namespace Match.BoardItems
 			for (int x = 0; x < data.Codes.Length; ++x) {
 				for (int y = 0; y < data.Codes[x].Length; ++y) {
 					int code = data.Codes[x][y];
-					bits.WriteFlexible(commonCodesLookup[code], max);
+					bits.WriteFlexible(commonCodesLookup[code], commonCodesList.Count - 1);
 				}
 			}
 			bits.WriteInt((int)data.Color, 8);
