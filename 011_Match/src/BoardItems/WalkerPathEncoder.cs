@@ -46,10 +46,11 @@ namespace Match.BoardItems
 			// it as the end marker.
 			lastDir = lastDir.Inverse();
 			bits.WriteInt((int)lastDir - 1, 2);
-			bits.WriteInt(path.Walkers[0].TrackColor.R, 8);
-			bits.WriteInt(path.Walkers[0].TrackColor.G, 8);
-			bits.WriteInt(path.Walkers[0].TrackColor.B, 8);
-			bits.WriteInt(path.Walkers[0].TrackColor.A, 8);
+			var trackColor = path.Walkers != null && path.Walkers.Count > 0 ? path.Walkers[0].TrackColor : new Color4(0, 0, 0, 0);
+			bits.WriteInt(trackColor.R, 8);
+			bits.WriteInt(trackColor.G, 8);
+			bits.WriteInt(trackColor.B, 8);
+			bits.WriteInt(trackColor.A, 8);
 			return (bits.GetBytes()).ToBase64Sensible();
 		}
 
