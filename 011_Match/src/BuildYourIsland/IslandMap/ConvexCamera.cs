@@ -49,7 +49,7 @@ namespace Match.BuildYourIsland.IslandMap
 		public Vector2 Speed => state.Speed;
 		public Vector2 Position => state.Position;
 		public float Scale => state.Scale;
-		public float TargetScale => state.Scale;
+		public float TargetScale => targetState.Scale;
 		public bool IsDragging => drag.IsDraggingNow;
 
 		public bool IsDragLocking { get; private set; }
