@@ -27,10 +27,10 @@ namespace Match.BuildYourIsland.IslandMap.Interface.ProgressBar
 
 		public void SetupRewards(IEnumerable<ChestBonus> rewards)
 		{
-			// Rewards keeps the filtered list, but the layout choice below uses the unfiltered
-			// input.
+			// Rewards keeps the filtered list, and the layout choice below uses the same
+			// filtered list.
 			Rewards = Toolbox.ReplaceBonusesThatShouldNotBeShown(rewards, false);
-            var rewardsArray = rewards.ToArray();
+            var rewardsArray = Rewards.ToArray();
 			// A lone resource reward still uses the multiple layout.
 			if (rewardsArray.Length == 1 && !rewardsArray.First().IsResource)
 			{
