@@ -161,6 +161,12 @@ namespace Match.BuildYourIsland.IslandMap.Interface.ReskinMenu
 					if (distance < slot.Root.Size.X * 0.2)
 					{
 						yield return ShowHideAni.Hide();
+						SpotSkinSlot queued = null;
+						if (nextBindSlot?.TryGetTarget(out queued) ?? false)
+						{
+							BindToInternal(queued);
+							nextBindSlot = null;
+						}
 					}
 					else
 					{
