@@ -67,7 +67,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface
                     currentChildPages?.Dispose();
                 }
 
-                if (value != null)
+                if (value != null && value != currentChildPages)
                 {
                     // New pages go into the template's parent just before the hidden template,
                     // taking its place in the layout and draw order.
