@@ -50,11 +50,15 @@ namespace Match.BuildYourIsland.IslandMap
 		}
 
 		/// <summary>
-		/// Restores the oldest saved UI state first, so each show pairs with the earliest hide that
+		/// Restores the most recently saved UI state first, so each show pairs with the latest hide that
 		/// is still open. Calling it with nothing queued throws.
 		/// </summary>
 		public IEnumerator<object> NarrativeShowIslandUi(bool instant)
 		{
+			// Rotates the older entries behind the newest one, so the newest is taken next.
+			for (var i = 1; i < uiStateSavers.Count; i++) {
+				uiStateSavers.Enqueue(uiStateSavers.Dequeue());
+			}
 			yield return uiStateSavers.Dequeue().Restore(instant);
 		}
 
