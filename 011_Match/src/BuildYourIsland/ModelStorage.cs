@@ -98,7 +98,15 @@ namespace Match.BuildYourIsland
 					} catch (Exception ex) {
 						// Rethrows on the main thread with the original stack trace, because a
 						// throw on the pool thread would not reach the game's handlers.
-						Application.InvokeOnMainThread(() => ExceptionDispatchInfo.Throw(ex));
+						Application.InvokeOnMainThread(() => {
+							if (state == State.PendingBuild) {
+								Application.InvokeOnNextUpdate(Build);
+							} else {
+								state = State.NotBuilt;
+							}
+
+							ExceptionDispatchInfo.Throw(ex);
+						});
 					}
 				});
 			}
