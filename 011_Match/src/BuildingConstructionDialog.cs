@@ -331,7 +331,7 @@ namespace Match
 				bool greenGemBoxExists = The.Progress.IsResourceExchangeBuildingConstructed() || The.Progress.IsPurchased("AbilityResourceExchange");
 
 				// Method to check out if we will have not enough gems
-				bool onlyGemsNeeded = flashWhenNotEnough.Count == 1 && (description.CostGems > The.Progress.GemsResources);
+				bool onlyGemsNeeded = flashWhenNotEnough.Count == 2 && (description.CostGems > The.Progress.GemsResources);
 
 				// The purchase screen is offered only with the exchange building or ability, and
 				// for a gem-only shortfall only when the gem factory exists. Otherwise the short

@@ -213,8 +213,9 @@ private List<Widget> flashWhenNotEnough = new List<Widget>();
 				Close();
 				return;
 			}
-			// Exactly one flashing slot that is the gems slot means gems are the only shortfall.
-			var gemsAndNoOtherResAreMissing = flashWhenNotEnough.Count == 1 && desc.CostGems > The.Progress.GemsResources;
+			// Two flashing slots (landscape and portrait) that are the gems slot mean gems are the
+			// only shortfall.
+			var gemsAndNoOtherResAreMissing = flashWhenNotEnough.Count == 2 && desc.CostGems > The.Progress.GemsResources;
 			var hasResourceBuilder = The.Progress.IsResourceExchangeBuildingConstructed() || The.Progress.IsPurchased("AbilityResourceExchange");
 			// The purchase dialog is offered unless gems alone are missing and the gem factory is
 			// not built, since BuyNeededRes adds gems only when the factory exists.
