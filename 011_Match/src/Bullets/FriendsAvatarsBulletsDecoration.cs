@@ -167,7 +167,7 @@ namespace Match.Bullets
 				if (friends == null)
 					continue;
 
-				foreach (var friend in friends)
+				foreach (var friend in friends.ToList())
 				{
 					if (friend == null)
 						continue;
@@ -178,7 +178,7 @@ namespace Match.Bullets
 					// and queued for later disposal.
 					if (avatarsAtLevel.FirstOrDefault(f => f.User == friend.User) is null)
 					{
-						avatarsAtLevel.Remove(friend);
+						friends.Remove(friend);
 						friend.Detach();
 						removedAvatars.Add(friend);
 					}
