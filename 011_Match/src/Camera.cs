@@ -948,8 +948,9 @@ namespace Match
                 max.Y = mapWidget.Height - viewSize.Y / 2 - MaxScrollOffset;
                 max.X = mapWidget.Width - viewSize.X / 2 - MaxScrollOffset;
 
-                min = new Vector2(Mathf.Min(min.X, max.X), Mathf.Min(min.Y, max.Y));
-                max = new Vector2(Mathf.Max(min.X, max.X), Mathf.Max(min.Y, max.Y));
+                var oldMin = min;
+                min = new Vector2(Mathf.Min(oldMin.X, max.X), Mathf.Min(oldMin.Y, max.Y));
+                max = new Vector2(Mathf.Max(oldMin.X, max.X), Mathf.Max(oldMin.Y, max.Y));
             }
             else
             {
