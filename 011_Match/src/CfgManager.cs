@@ -45,6 +45,26 @@ namespace Match
             }
         }
 
+        private class VersionEqualityComparer : IEqualityComparer<int[]>
+        {
+            public bool Equals(int[] x, int[] y)
+            {
+                return ReferenceEquals(x, y) || (x != null && y != null && Toolbox.CompareVersions(x, y) == 0);
+            }
+
+            public int GetHashCode(int[] obj)
+            {
+                // Trailing zeros are left out, as CompareVersions treats 1.2 and 1.2.0 alike.
+                var length = obj.Length;
+                while (length > 0 && obj[length - 1] == 0)
+                    length--;
+                var hash = 17;
+                for (var i = 0; i < length; i++)
+                    hash = unchecked(hash * 31 + obj[i]);
+                return hash;
+            }
+        }
+
         public const string LocalConfigServerUrl = "https://config-qa.example:4848/cfg/game";
         public static bool SkipConfigUpdates = false;
         public static bool UseLocalConfigsOnly = false;
@@ -542,9 +562,9 @@ namespace Match
                             && (t.Version == null || Toolbox.CompareVersions(version, t.Version) != -1))
                 .ToList();
                 
-            // Keyed by array reference, so equal versions from different names only share a group
-            // if the comparer treats them alike; groups are then walked newest first.
-            var groupedFileNames = new Dictionary<int[], List<ConfigFileInfo>>();
+            // Keyed by version contents, so equal versions from different names share a group;
+            // groups are then walked newest first.
+            var groupedFileNames = new Dictionary<int[], List<ConfigFileInfo>>(new VersionEqualityComparer());
             
             foreach (var fl in file)
             {
