@@ -126,9 +126,11 @@ namespace Match
 
 		private static void CreateStatusBar(Menu menu)
 		{
-			// debugData may be null here; GetValue on an instance member would then throw, so this
-			// relies on debug data existing.
-			DebugData.TryGetInstance(out var debugData);
+			// debugData may be null here; without it there are no flags to show, so the status bar
+			// stays empty.
+			if (!DebugData.TryGetInstance(out var debugData)) {
+				return;
+			}
 			foreach (var member in typeof(DebugData).GetMembers())
 			{
 				var attribute = member.GetCustomAttributes(false).FirstOrDefault(t => t is StatusBarMember) as StatusBarMember;
