@@ -146,7 +146,7 @@ namespace Match
 					} select ChestBonusExtensions.GenerateBonuses(c, false, true)).ToList());
 				}
 				else
-				if (goalProgress.NotYetCommitedContribution != 0 || !HasPendingRewards(goalProgress))
+				if (goalProgress.NotYetCommitedContribution == 0 && !HasPendingRewards(goalProgress))
 				{
 					goalProgress = null;
 				}
