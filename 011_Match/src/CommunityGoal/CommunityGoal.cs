@@ -271,9 +271,9 @@ namespace Match.CommunityGoal
 					return;
 				}
 				// A progress left over from another goal is kept only while it still has rewards
-				// to hand out and no uncommitted points. Otherwise it is dropped and may be
+				// to hand out or uncommitted points. Otherwise it is dropped and may be
 				// replaced by the current goal below.
-				if (communityGoalProgress.NotYetCommitedContribution != 0 || !HasPendingRewards(communityGoalProgress))
+				if (communityGoalProgress.NotYetCommitedContribution == 0 && !HasPendingRewards(communityGoalProgress))
 				{
 					communityGoalProgress = null;
 				}
