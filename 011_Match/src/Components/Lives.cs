@@ -672,7 +672,7 @@ namespace Match.Components
 			// effect.
 			LivesChanged();
 
-			return Task.WaitForAnimation(addFxGroup.RunAnimation("Start"));
+			return Task.WaitForAnimation(decreaseFxGroup.RunAnimation("Start"));
 		}
 
 		public WaitPredicate RunLiveDecreaseTrialAnimation()
