@@ -279,7 +279,7 @@ namespace Match
 				// int.MaxValue costs would be swallowed too.
 				try
 				{
-					worth += CalculateChestBonusTypeCost(bonus.Type) * bonus.Amount;
+					worth = checked(worth + CalculateChestBonusTypeCost(bonus.Type) * bonus.Amount);
 				}
 				catch
 				{
