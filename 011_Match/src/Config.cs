@@ -34,11 +34,15 @@ namespace Match
 	        foreach (string line in lines)
 	        {
 		        string[] parts = line.Split(':');
+		        // A line with no ':' or a non-numeric value is skipped, and the rest of the file is
+		        // still read. The number is cast unchecked, so values outside the enum are stored
+		        // as they are.
+		        if (parts.Length < 2 || !int.TryParse(parts[1].Trim(), out int value))
+		        {
+			        continue;
+		        }
 		        string cityStr = parts[0].Trim();
-		        // A line with no ':' throws IndexOutOfRangeException and a non-numeric value
-		        // throws FormatException, so one bad line aborts the rest of the file. The number
-		        // is cast unchecked, so values outside the enum are stored as they are.
-		        CityDifficulty fromLine = (CityDifficulty)int.Parse(parts[1].Trim());
+		        CityDifficulty fromLine = (CityDifficulty)value;
 
 		        // Unknown city names are skipped silently, after their difficulty has already been
 		        // parsed. A later line for the same city overwrites an earlier one.
