@@ -43,7 +43,7 @@ namespace Match
 
 			var stackFrames = stackTrace.GetFrames();
 
-			foreach (var frame in stackFrames)
+			foreach (var frame in stackFrames ?? Array.Empty<System.Diagnostics.StackFrame>())
 			{
 				var method = frame.GetMethod();
 				var type = method != null ? method.ReflectedType : null;
