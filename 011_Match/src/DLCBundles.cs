@@ -19,6 +19,7 @@ namespace Match
         }
         public delegate void ForeachBundleInDirectoryAction(string bundleName, IEnumerable<BundleFile> bundleFiles);
         private static List<DLCBundle> all = new List<DLCBundle>();
+        private static readonly object allLock = new object();
         private static ReadOnlyCollection<DLCBundle> readOnlyAll;
         public static DLCBundle TokyoNew;
         public static DLCBundle Tokyo;
@@ -1207,7 +1208,11 @@ namespace Match
 
                 // The match needs both name and version. A tracked bundle at another version
                 // counts as not found, so its files are open to deletion.
-                var cachedBundle = All.FirstOrDefault((b) => b.Name == bundleName && b.Version == currentVersion);
+                DLCBundle cachedBundle;
+                lock (allLock)
+                {
+                    cachedBundle = All.FirstOrDefault((b) => b.Name == bundleName && b.Version == currentVersion);
+                }
                 if (cachedBundle == null || cachedBundle.IsAllowedToDeleteAsObsolete())
                 {
                     if (DLCDataHelper.IsBundleObsolete(bundleName))
@@ -1261,7 +1266,10 @@ namespace Match
 
             if (track)
             {
-                all.Add(bundle);
+                lock (allLock)
+                {
+                    all.Add(bundle);
+                }
             }
 
             return bundle;
@@ -1269,12 +1277,18 @@ namespace Match
 
         private static void AddBundle(DLCBundle bundle)
         {
-            all.Add(bundle);
+            lock (allLock)
+            {
+                all.Add(bundle);
+            }
         }
 
         private static void RemoveBundle(DLCBundle bundle)
         {
-            all.Remove(bundle);
+            lock (allLock)
+            {
+                all.Remove(bundle);
+            }
         }
 
         /// <summary>
