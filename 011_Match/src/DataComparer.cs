@@ -196,10 +196,9 @@ namespace Match
                 {
                     // Sequences are compared by position, so a reordered set reports differences.
                     // A shorter side is padded with null; for example, lengths 3 and 5 report [3]
-                    // and [4] as left-null entries. OfType drops null elements before indexing,
-                    // which shifts later positions.
-                    var leftEnumerable = ((IEnumerable) left).OfType<object>().ToArray();
-                    var rightEnumerable = ((IEnumerable) right).OfType<object>().ToArray();
+                    // and [4] as left-null entries. Null elements keep their positions.
+                    var leftEnumerable = ((IEnumerable) left).Cast<object>().ToArray();
+                    var rightEnumerable = ((IEnumerable) right).Cast<object>().ToArray();
 
                     for (int i = 0; i < Math.Max(leftEnumerable.Length, rightEnumerable.Length); i++)
                     {
@@ -284,10 +283,13 @@ namespace Match
                     return false;
                 }
             }
-            else if (type.IsGenericType)
+            else if (Nullable.GetUnderlyingType(type) != null)
             {
-                // Generic types other than List, Dictionary and HashSet fall through and count as
-                // equal.
+                return CompareProtobufWithYuzuObjects(protobufObject, yuzuObject, originalObject, Nullable.GetUnderlyingType(type), falseOnWarning, write);
+            }
+            else if (type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(List<>) || type.GetGenericTypeDefinition() == typeof(Dictionary<,>) || type.GetGenericTypeDefinition() == typeof(HashSet<>)))
+            {
+                // Other generic types are handled by the branches below.
                 var genericType = type.GetGenericTypeDefinition();
                 var arguments = type.GetGenericArguments();
                 if (genericType == typeof(System.Collections.Generic.List<>))
@@ -337,6 +339,11 @@ namespace Match
                 // members are ignored.
                 var fields = type.GetFields().ToList().Where(f => System.Attribute.IsDefined(f, typeof(ProtoMemberAttribute))).ToArray();
                 var properties = type.GetProperties().ToList().Where(f => System.Attribute.IsDefined(f, typeof(ProtoMemberAttribute))).ToArray();
+                if (type.IsValueType && fields.Length == 0 && properties.Length == 0 && !protobufObject.Equals(yuzuObject))
+                {
+                    write($"[DataComparer]: Fields {protobufObject.ToString()} and {yuzuObject.ToString()} of type {type.ToString()} not equal");
+                    return false;
+                }
                 for (int j = 0; j < fields.Length; j++)
                 {
                     if (!CompareProtobufWithYuzuObjects(fields[j].GetValue(protobufObject), fields[j].GetValue(yuzuObject), fields[j].GetValue(originalObject), fields[j].FieldType, falseOnWarning, write))
@@ -380,11 +387,16 @@ namespace Match
         }
 
         /// <summary>
-        /// Iterates over the original's length; a read-back array shorter than the original throws
-        /// IndexOutOfRangeException, and extra trailing elements are never checked.
+        /// Iterates over the original's length; a read-back array of a different length than the
+        /// original is reported as not equal.
         /// </summary>
         static bool CompareArrays(Array protobufObject, Array yuzuObject, Array originalObject, System.Type elementType, bool falseOnWarning, Action<string> write)
         {
+            if (protobufObject.Length != originalObject.Length || yuzuObject.Length != originalObject.Length)
+            {
+                write($"[DataComparer]: Arrays of type {elementType.ToString()} have different lengths");
+                return false;
+            }
             for (int i = 0; i < originalObject.Length; i++)
             {
                 object protobufElement = protobufObject.GetValue(i);
@@ -399,11 +411,16 @@ namespace Match
         }
 
         /// <summary>
-        /// Same rule as arrays: the original's count drives the loop, and a shorter list throws
-        /// ArgumentOutOfRangeException.
+        /// Same rule as arrays: the original's count drives the loop, and a list of a different
+        /// count is reported as not equal.
         /// </summary>
         static bool CompareLists(System.Collections.IList protobufObject, System.Collections.IList yuzuObject, System.Collections.IList originalObject, System.Type elementType, bool falseOnWarning, Action<string> write)
         {
+            if (protobufObject.Count != originalObject.Count || yuzuObject.Count != originalObject.Count)
+            {
+                write($"[DataComparer]: Lists of type {elementType.ToString()} have different counts");
+                return false;
+            }
             for (int i = 0; i < originalObject.Count; i++)
             {
                 object protobufElement = protobufObject[i];
@@ -419,10 +436,16 @@ namespace Match
 
         /// <summary>
         /// Only the original's keys are checked. A key missing from either read-back dictionary
-        /// returns false without writing a message; extra keys are not checked.
+        /// returns false without writing a message; a differing key count means extra keys and
+        /// returns false.
         /// </summary>
         static bool CompareDictionaries(System.Collections.IDictionary protobufObject, System.Collections.IDictionary yuzuObject, System.Collections.IDictionary originalObject, System.Type elementType, bool falseOnWarning, Action<string> write)
         {
+            if (protobufObject.Count != originalObject.Count || yuzuObject.Count != originalObject.Count)
+            {
+                write($"[DataComparer]: Dictionaries of type {elementType.ToString()} have different counts");
+                return false;
+            }
             foreach (var key in ((System.Collections.IDictionary)originalObject).Keys)
             {
                 if (!protobufObject.Contains(key) || !yuzuObject.Contains(key))
