@@ -62,7 +62,7 @@ namespace Match
 
 			// Preview is skipped when the offset would push the year past 9999, since adding it to
 			// now would throw; dividing by 364 rather than 365 leaves a small margin.
-			if (addedTime != TimeSpan.Zero && ((addedTime.TotalDays / 364) + now.Year <= 9999))
+			if (addedTime != TimeSpan.Zero && ((addedTime.TotalDays / 364) + now.Year <= 9999) && ((addedTime.TotalDays / 364) + now.Year >= 1))
 			{
 				cheatAddedTime.Text = ("Added Time: " + (now + addedTime).ToString());
 				timeError = true;
@@ -89,7 +89,14 @@ namespace Match
 
 				// Overflowing components roll over into the next unit, for example 90 minutes
 				// becomes 1 hour 30 minutes.
-				return new TimeSpan((int)days, (int)hours, (int)minutes, (int)seconds);
+				try
+				{
+					return new TimeSpan((int)days, (int)hours, (int)minutes, (int)seconds);
+				}
+				catch (ArgumentOutOfRangeException)
+				{
+					return TimeSpan.Zero;
+				}
 			}
 			else
 			{
