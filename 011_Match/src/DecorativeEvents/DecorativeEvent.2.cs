@@ -778,7 +778,7 @@ namespace Match.DecorativeEvents
 			}
 			progress.EndMessageShown = true;
 			The.ApplicationData.Save();
-			string message = IsCompleted(progress)
+			string message = progress.IsCompleted
 				? GetEventCompletedMessage(progress.EventName).Localize()
 				: GetEventEndedMessage(progress.EventName).Localize();
 			SamSkin skin = GetSamSkin(progress.EventName);

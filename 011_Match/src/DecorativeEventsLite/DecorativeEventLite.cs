@@ -886,7 +886,7 @@ namespace Match.DecorativeEventsLite
 			}
 			progress.EndMessageShown = true;
 			The.ApplicationData.Save();
-			string text = (IsCompleted(progress) ? GetEventCompletedMessage(progress.EventName).Localize() : GetEventEndedMessage(progress.EventName).Localize());
+			string text = (progress.IsCompleted ? GetEventCompletedMessage(progress.EventName).Localize() : GetEventEndedMessage(progress.EventName).Localize());
 			SamSkin skin = GetSamSkin(progress.EventName);
 			return new MapHelperMessage(text, null, null, null, null, skin, SamAnimation.Tremor);
 		}
