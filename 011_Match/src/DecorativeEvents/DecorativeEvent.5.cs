@@ -500,8 +500,8 @@ namespace Match.DecorativeEvents
 				Widget redecorationModeButton = Root["ButtonHalfNormalRedecoration"];
 				Widget fullRedecorationModeButton = Root["ButtonFullRedecoration"];
 				var unitedRedecorationModeButton = Root["ButtonFullNormalRedecoration"];
-				// Which button gets waited on depends on the VIP setting. This condition can pick
-				// a different button from the one highlighted below.
+				// Which button gets waited on depends on the VIP setting. The same button is
+				// highlighted below.
 				var visibilityButton = !The.Config.FullRedecorationModeForVIPsRedecorationEnabled.Value || The.Progress.IsVIPActive() ? redecorationModeButton : unitedRedecorationModeButton;
 				if (!visibilityButton.Visible)
 				{
@@ -513,7 +513,7 @@ namespace Match.DecorativeEvents
 				}
 				if (fromRedocorativeTutorialTask)
 					TutorialType.DecorativeEventRedecoration.SetAsShown();
-				var redecorationButton = The.Progress.IsVIPActive() ? redecorationModeButton : unitedRedecorationModeButton;
+				var redecorationButton = visibilityButton;
 				var tutorialInfo = GetRedecorateButtonTutorialInfo(redecorationButton);
 				// The passport view restricts the whole root, while the live dialog restricts only
 				// its local input.
