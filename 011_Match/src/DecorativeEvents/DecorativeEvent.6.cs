@@ -775,7 +775,10 @@ namespace Match.DecorativeEvents
 			private void SetButtonsEnabled(bool enabled)
 			{
 				Badge.SetButtonEnabled(enabled);
-				((Lime.Widget)giftBoxButton).Enabled = enabled;
+				if (giftBoxButton != null)
+				{
+					((Lime.Widget)giftBoxButton).Enabled = enabled;
+				}
 				((Lime.Widget)photoButton).Enabled = enabled;
 				((Lime.Widget)redecorateButton).Enabled = enabled;
 				((Lime.Widget)backButton).Enabled = enabled;
