@@ -83,10 +83,11 @@ namespace Match.DecorativeEvents
                 while (!finished || buttonsToShow.Any())
                 {
                     // If the player selects a spot mid-reveal, the stage buttons are hidden and
-                    // the reveal is abandoned. Orientation stays locked on this path, because
+                    // the reveal is abandoned. Orientation is unlocked on this path, because
                     // UnlockOrientation at the end is never reached.
                     if (selectedSpot != null)
                     {
+                        Toolbox.UnlockOrientation();
                         Root.Tasks.Add(HideSpotButtonsForStage());
                         yield return Task.WaitWhile(() => selectedSpot != null);
                         yield break;
