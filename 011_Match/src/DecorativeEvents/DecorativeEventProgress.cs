@@ -174,9 +174,8 @@ namespace Match.DecorativeEvents
 
 		public DecorativeEventProgress DeepClone()
 		{
-			// Arrays and the progress objects are copied below. The outer StageProgress
-			// dictionaries are new, but the inner dictionaries are shared with the source, so a
-			// clone edits the same per-stage counts.
+			// Arrays and the progress objects are copied below. The StageProgress dictionaries
+			// are copied together with their inner per-stage dictionaries.
 			var clone = (DecorativeEventProgress)MemberwiseClone();
 			clone.Thresholds1Stage = (int[])Thresholds1Stage?.Clone();
 			clone.Thresholds2Stage = (int[])Thresholds2Stage?.Clone();
@@ -188,11 +187,19 @@ namespace Match.DecorativeEvents
 			clone.PopupProgress = PopupProgress?.DeepClone();
 			if (StageProgress != null)
 			{
-				clone.StageProgress = new Dictionary<int, Dictionary<int, int>>(StageProgress);
+				clone.StageProgress = new Dictionary<int, Dictionary<int, int>>();
+				foreach (var kvp in StageProgress)
+				{
+					clone.StageProgress.Add(kvp.Key, kvp.Value == null ? null : new Dictionary<int, int>(kvp.Value));
+				}
 			}
 			if (StageProgressSorted != null)
 			{
-				clone.StageProgressSorted = new SortedDictionary<int, SortedDictionary<int, int>>(StageProgressSorted);
+				clone.StageProgressSorted = new SortedDictionary<int, SortedDictionary<int, int>>();
+				foreach (var kvp in StageProgressSorted)
+				{
+					clone.StageProgressSorted.Add(kvp.Key, kvp.Value == null ? null : new SortedDictionary<int, int>(kvp.Value));
+				}
 			}
 			clone.MultiplierPopupProgress = MultiplierPopupProgress?.DeepClone();
 			clone.BadgeProgress = BadgeProgress?.DeepClone();
@@ -272,15 +279,23 @@ namespace Match.DecorativeEvents
 		public CompletedDecorativeEventProgress DeepClone()
 		{
 			var clone = (CompletedDecorativeEventProgress)MemberwiseClone();
-			// As in DecorativeEventProgress, only the outer dictionaries are copied here, and the
-			// inner per-stage dictionaries stay shared.
+			// As in DecorativeEventProgress, the outer dictionaries and the inner per-stage
+			// dictionaries are both copied here.
 			if (StageProgress != null)
 			{
-				clone.StageProgress = new Dictionary<int, Dictionary<int, int>>(StageProgress);
+				clone.StageProgress = new Dictionary<int, Dictionary<int, int>>();
+				foreach (var kvp in StageProgress)
+				{
+					clone.StageProgress.Add(kvp.Key, kvp.Value == null ? null : new Dictionary<int, int>(kvp.Value));
+				}
 			}
 			if (StageProgressSorted != null)
 			{
-				clone.StageProgressSorted = new SortedDictionary<int, SortedDictionary<int, int>>(StageProgressSorted);
+				clone.StageProgressSorted = new SortedDictionary<int, SortedDictionary<int, int>>();
+				foreach (var kvp in StageProgressSorted)
+				{
+					clone.StageProgressSorted.Add(kvp.Key, kvp.Value == null ? null : new SortedDictionary<int, int>(kvp.Value));
+				}
 			}
 			return clone;
 		}
