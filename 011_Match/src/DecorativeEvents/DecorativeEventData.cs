@@ -37,9 +37,9 @@ namespace Match.DecorativeEvents
 		}
 
 		/// <summary>
-		/// Sums the table figures of completed events and adds that sum only when it exceeds the
+		/// Sums the table figures of completed events and takes that sum only when it exceeds the
 		/// stored total. For example, Christmas2023 and Spring2023 give 19 + 21 = 40 spots, so a
-		/// total of 10 becomes 50, while a total of 45 stays 45.
+		/// total of 10 becomes 40, while a total of 45 stays 45.
 		/// </summary>
 		private void UpgradeTotalDecoratedSpotsStatistic(Dictionary<string, (int decoratedSpots, int _)> previousStatistic)
 		{
@@ -53,7 +53,7 @@ namespace Match.DecorativeEvents
 			}
 			if (x > TotalDecoratedSpots)
 			{
-				TotalDecoratedSpots += x;
+				TotalDecoratedSpots = x;
 			}
 		}
 
@@ -72,7 +72,7 @@ namespace Match.DecorativeEvents
 			}
 			if (x > TotalItemsCollected)
 			{
-				TotalItemsCollected += x;
+				TotalItemsCollected = x;
 			}
 		}
 

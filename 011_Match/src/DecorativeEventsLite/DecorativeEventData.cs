@@ -51,9 +51,9 @@ public class DecorativeEventData : ICloneable
 		}
 		// Credits the table totals only when they exceed the stored value, so the upgrade only
 		// ever increases the count. For example, with a stored value of 10 and table entries of 29
-		// and 27, the result is 10 + 56 = 66.
+		// and 27, the result is 56.
 		if (total > this.TotalDecoratedSpots) {
-			this.TotalDecoratedSpots += total;
+			this.TotalDecoratedSpots = total;
 		}
 	}
 
@@ -66,7 +66,7 @@ public class DecorativeEventData : ICloneable
 			}
 		}
 		if (total > this.TotalItemsCollected) {
-			this.TotalItemsCollected += total;
+			this.TotalItemsCollected = total;
 		}
 	}
 
