@@ -286,6 +286,9 @@ namespace Match.DecorativeEventsLite
 
 				using (new BadgeManagerScrollLocker(manager))
 					yield return tutorial.WaitForDisappear();
+
+				if (Shown)
+					targetWidget.Input.DerestrictScope();
 			}
 			
 			private TutorialInfo GetEnoughResToCompleteStageTutorialInfo(Widget target)
