@@ -250,7 +250,7 @@ namespace Match.DecorativeEventsLite
 				};
 
 
-				if (!IsBuilt)
+				if (!IsBuilt && Dialog.Progress != null)
 				{
 					// An unbuilt spot snaps back to zero, then jumps instantly to the last score
 					// the player saw, capped at the goal so AdvanceProgressTo cannot throw.
