@@ -641,7 +641,7 @@ namespace Match.DecorativeEvents
 				}
 				((Lime.Widget)giftBoxButton).Clicked = delegate
 				{
-					RewardList rewards = dialog.Progress.Rewards;
+					RewardList rewards = dialog.Progress?.Rewards;
 					// The gift box does nothing when there are no rewards.
 					if (rewards != null && rewards.Value.Any())
 					{

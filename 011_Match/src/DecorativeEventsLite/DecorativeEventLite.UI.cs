@@ -159,9 +159,9 @@ namespace Match.DecorativeEventsLite
 				{
 					giftBoxButton.Clicked = () =>
 					{
-						// Builds the reward info only when rewards exist; this reads
-						// dialog.Progress, which is null for a completed dialog.
-						if (dialog.Progress.Rewards != null && dialog.Progress.Rewards.Value.Any())
+						// Builds the reward info only when rewards exist; a completed dialog has
+						// no Progress and so shows none.
+						if (dialog.Progress?.Rewards != null && dialog.Progress.Rewards.Value.Any())
 						{
 							var info = new RewardInfo(dialog.Progress.Rewards.Value, true, null)
 							{
