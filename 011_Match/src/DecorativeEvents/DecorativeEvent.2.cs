@@ -727,11 +727,13 @@ namespace Match.DecorativeEvents
 				return false;
 			}
 
-			// Only the file-existence result is cached; bundle state is read on every call.
-			if (isAssetsAvailable != null)
+			// Only the file-existence result for the last checked event name is cached; bundle state
+			// is read on every call.
+			if (isAssetsAvailable != null && assetsAvailableEventName == eventName)
 			{
 				return isAssetsAvailable.Value;
 			}
+			assetsAvailableEventName = eventName;
 			string eventTanPath = $"Shell/Events/DecorativeEvents/{eventName}/EventDialog.tan";
 			string badgePath = $"Shell/Events/DecorativeEvents/{eventName}/EventBadge.tan";
 			string promoDialogPath = $"Shell/Events/DecorativeEvents/{eventName}/PromoDialog.tan";

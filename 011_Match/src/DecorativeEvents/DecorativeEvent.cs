@@ -36,6 +36,8 @@ public partial class DecorativeEvent : Event, IClaimRewardsEvent
 
 	private bool? isAssetsAvailable;
 
+	private string assetsAvailableEventName;
+
 	private bool disabledForcefully;
 
 	private bool hasMultiplier;

@@ -28,6 +28,8 @@ namespace Match.DecorativeEventsLite
 
 		private bool? isAssetsAvailable;
 
+		private string assetsAvailableEventName;
+
 		private bool disabledForcefully;
 
 		private bool hasMultiplier;
@@ -620,8 +622,8 @@ namespace Match.DecorativeEventsLite
 			{
 				return false;
 			}
-			// The check compares against Collected, not against the current balance.
-			if (progress.Collected - resourcesToSpend < 0)
+			// The check compares against the current balance, not against Collected.
+			if (GetCurrentBalance(progress) - resourcesToSpend < 0)
 			{
 				return false;
 			}
@@ -841,12 +843,13 @@ namespace Match.DecorativeEventsLite
 				return false;
 			}
 			// The cached result is checked only after both bundle checks, so bundle state is
-			// re-read on every call. The cache holds one value for any event name and is cleared
-			// when an event is activated.
-			if (isAssetsAvailable.HasValue)
+			// re-read on every call. The cache holds one value for the last checked event name and
+			// is cleared when an event is activated.
+			if (isAssetsAvailable.HasValue && assetsAvailableEventName == eventName)
 			{
 				return isAssetsAvailable.Value;
 			}
+			assetsAvailableEventName = eventName;
 			string path = "Shell/Events/DecorativeEventsLite/" + eventName + "/EventDialog.tan";
 			string path2 = "Shell/Events/DecorativeEventsLite/" + eventName + "/EventBadge.tan";
 			string path3 = "Shell/Events/DecorativeEventsLite/" + eventName + "/PromoDialog.tan";
