@@ -10,9 +10,9 @@ namespace Match
     public enum Diagonals
     {
         None = 0,
-        LeftTop = 1 << (Diagonal.LeftTop - 1),
-        RightTop = 1 << (Diagonal.RightTop - 1),
-        RightBottom = 1 << (Diagonal.RightBottom - 1),
-        LeftBottom = 1 << (Diagonal.LeftBottom - 1),
+        LeftTop = 1 << ((int)Diagonal.LeftTop - 1),
+        RightTop = 1 << ((int)Diagonal.RightTop - 1),
+        RightBottom = 1 << ((int)Diagonal.RightBottom - 1),
+        LeftBottom = 1 << ((int)Diagonal.LeftBottom - 1),
     }
 }
