@@ -240,7 +240,13 @@ public class Dialog : IDisposable
 		if (animation != null && Root.TryRunAnimation(animation)) {
 			// AfterShow waits for the show animation to stop. With no animation it runs one frame
 			// later through a task instead.
-			Root.AnimationStopped += AfterShow;
+			Root.AnimationStopped += AfterShowOnce;
+
+			void AfterShowOnce()
+			{
+				Root.AnimationStopped -= AfterShowOnce;
+				AfterShow();
+			}
 		} else {
 			Root.Tasks.Add(AfterShowHelper());
 		}
