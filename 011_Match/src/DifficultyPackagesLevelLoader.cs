@@ -92,10 +92,10 @@ namespace Match
                 {
                     ++repeats;
                     // After as many consecutive repeats as the difficulty has levels, the draw
-                    // switches to an unseeded Random and accepts whatever it picks.
+                    // switches to a Random seeded from the seed and level index and accepts whatever it picks.
                     if (repeats >= meta.LevelCount)
                     {
-                        rnd = new Random();
+                        rnd = new Random(unchecked(seed + generated));
                         levelInDifficulty = rnd.Next(0, meta.LevelCount);
                         if (generated < levelNumber)
                         {
