@@ -10,9 +10,9 @@ namespace Match
     public enum Directions
     {
         None = 0,
-        Left = 1 << (Direction.Left - 1),
-        Up = 1 << (Direction.Up - 1),
-        Right = 1 << (Direction.Right - 1),
-        Down = 1 << (Direction.Down - 1)
+        Left = 1 << ((int)Direction.Left - 1),
+        Up = 1 << ((int)Direction.Up - 1),
+        Right = 1 << ((int)Direction.Right - 1),
+        Down = 1 << ((int)Direction.Down - 1)
     }
 }
