@@ -92,6 +92,8 @@ namespace Match.Events
 			
 			progressBar.StopSounds();
 			progressBarWidget.HitTestTarget = false;
+			if (ThresholdPassed())
+				overlay.Input.DerestrictScope();
 			@event.CurrentCollectedItems = 0;
 		}
 
