@@ -50,7 +50,10 @@ namespace Match.Events
             currentStageProgress = @event.CalculateProgress(alreadyDoneScore);
             // Threshold for the starting stage is kept so FillCurrentStageProgress can cap a fill
             // that crosses into the next stage.
-            currentThreshold = @event.Progress.Thresholds[currentStageProgress.Stage];
+            if (currentStageProgress.Stage < @event.StageCount)
+            {
+                currentThreshold = @event.Progress.Thresholds[currentStageProgress.Stage];
+            }
 
             SetScore(currentStageProgress);
         }
