@@ -47,6 +47,10 @@ namespace Match.Events
 
 		protected override void OnOwnerChanged(Node oldOwner)
 		{
+			if (Owner == null) {
+				return;
+			}
+
 			// This subscription is paired with the unsubscribe in Dispose; if Dispose is skipped,
 			// the handler keeps this component alive.
 			NetworkMonitor.NetworkStatusChanged += NetworkChanged;
