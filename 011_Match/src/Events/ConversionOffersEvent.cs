@@ -471,9 +471,8 @@ namespace Match.Events
 		}
 
 		/// <summary>
-		/// Checks run in the order Secondary, Primary, Reconversion, and each match overwrites the
-		/// previous one, so the last eligible set wins. That is the reverse of the priority used in
-		/// StartNewIteration.
+		/// Checks run in the order Secondary, Primary, Reconversion, and the first eligible set
+		/// wins. That matches the priority used in StartNewIteration.
 		/// </summary>
 		public bool TryGetNextSet(out ConversionOffersSetModel set)
 		{
@@ -489,12 +488,12 @@ namespace Match.Events
 				set = conversionOfferSets[ConversionOfferSetType.Secondary];
 			}
 
-			if (conversionOfferSets[ConversionOfferSetType.Primary].CanActivate(Config.PrimarySetConfig, Progress, playerType))
+			if (set == null && conversionOfferSets[ConversionOfferSetType.Primary].CanActivate(Config.PrimarySetConfig, Progress, playerType))
 			{
 				set = conversionOfferSets[ConversionOfferSetType.Primary];
 			}
 
-			if (conversionOfferSets[ConversionOfferSetType.Reconversion].CanActivate(Config.ReconversionSetConfig, Progress, playerType))
+			if (set == null && conversionOfferSets[ConversionOfferSetType.Reconversion].CanActivate(Config.ReconversionSetConfig, Progress, playerType))
 			{
 				set = conversionOfferSets[ConversionOfferSetType.Reconversion];
 			}
