@@ -22,10 +22,10 @@ namespace Match.Events.GummyOlympics
 		public SortedDictionary<string,GummyOlympicsCompetitionProgress> CompetitionsProgress { get; set; } = new();
 
 		/// <summary>
-		/// MemberwiseClone copies only the top-level fields, so the clone shares the same Data
-		/// object and CompetitionsProgress dictionary as the source.
+		/// Copies the whole serialized graph, so the clone shares no Data object or
+		/// CompetitionsProgress dictionary with the source.
 		/// </summary>
-		public GummyOlympicsProgress DeepClone() => (GummyOlympicsProgress)MemberwiseClone();
+		public GummyOlympicsProgress DeepClone() => LegacySerialization.Serializer.DeepClone(this);
 
 		object ICloneable.Clone() => DeepClone();
 	}
