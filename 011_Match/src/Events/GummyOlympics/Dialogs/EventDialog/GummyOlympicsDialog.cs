@@ -348,8 +348,8 @@ namespace Match.Events.GummyOlympics.Dialogs.EventDialog
 			StartLevelPreloadedAsyncAssetDialog.DisposeAsset();
 
 			// mainTask is set only once InitializeTask reaches that point. Closing the dialog
-			// before then would dereference null.
-			mainTask.Dispose();
+			// before then, or a second time, finds it null.
+			mainTask?.Dispose();
 			mainTask = null;
 
 			flowManager?.Dispose();
