@@ -59,8 +59,8 @@ namespace Match.Events.GummyOlympics.Dialogs.TrophyRoom
         public override void Close(string animation)
         {
             The.SocialManager.ProgressLoaded -= OnProgressChanged;
-            // Close expects InitializeTask to have run, since mainTask is set there.
-            mainTask.Dispose();
+            // mainTask is set in InitializeTask and cleared here, so it may already be null.
+            mainTask?.Dispose();
             mainTask = null;
             base.Close(animation);
         }
