@@ -80,10 +80,13 @@ namespace Match.Events.GummyOlympics.Dialogs.TrophyUpgrade
 				.ShowUpgradeTo(cup, extension, nextEarnedCup.Item1, nextEarnedCup.Item2,
 					() => { userInterface.TrophySlot.SetCounter(nextEarnedCup.Item2); });
 
-			// If the new cup has no rewards, the dialog closes without adding the medal or
-			// clearing the pending reward.
+			// If the new cup has no rewards, the medal is committed and the pending reward is
+			// cleared here before the dialog closes.
 			if (!dialog.Event.TryGetRewardsForCompetitionCup(competition, nextEarnedCup.Item1.Value, out var rewards))
 			{
+				dialog.Event.AddMedalsToCompetition(1, competition);
+				dialog.Event.Progress.Data.PendingRewards.Remove(competition);
+				The.ApplicationData.SaveOnNextFrame();
 				dialog.Close();
 				yield break;
 			}
