@@ -37,9 +37,12 @@ public class TravelPassCollectYourRewards<T> : MapFlowEvent<T> where T : IMapInt
 					{
 						willCompleteTargetStage = true;
 					}
-					// Stages that don't fit are skipped rather than ending the loop, so a later,
-					// smaller threshold can still match.
 					progress -= stage.Threshold;
+				}
+				else
+				{
+					// The first stage that doesn't fit ends the simulation.
+					break;
 				}
 			}
 		}
