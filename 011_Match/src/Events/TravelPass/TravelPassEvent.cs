@@ -555,11 +555,14 @@ namespace Match.Events.TravelPass
 				The.Progress.AddLives(Config.ExtraLives);
 			}
 
-			// Buying the pass forces stage 0 complete even without points; CompleteStage deducts
-			// its threshold, which can push PassPoints negative.
+			// Buying the pass forces stage 0 complete even without points; its threshold is
+			// deducted, which can push PassPoints negative.
 			var firstStage = GetStage(0);
 			if (!firstStage.IsCompleted())
-				CompleteStage(firstStage);
+			{
+				PassPoints -= firstStage.Threshold;
+				Progress.StageIndex++;
+			}
 			// Once the season is ending, the premium branch is left unclaimed so Deactivate
 			// collects it.
 			if (Progress.EndingPending == false)
