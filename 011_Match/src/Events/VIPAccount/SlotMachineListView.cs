@@ -366,7 +366,7 @@ public class SlotMachineListView : ListView
 		}
 		else
 		{
-			num2 = num3 - num / 2f - (float)(itemsCount - index) * ItemSize;
+			num2 = num3 - num / 2f - (float)(slots.Count - index) * ItemSize;
 		}
 		return (start: num2, end: num2 + ItemSize);
 	}
