@@ -145,7 +145,7 @@ namespace Match {
 			/// <summary>
 			/// The lock guards the shared cache. It returns null when the city's bundle is not
 			/// installed or the file is missing, and nothing is cached then, so a later call tries
-			/// again. Callers below dereference the result without a null check.
+			/// again. Callers below check the result for null.
 			/// </summary>
 			public static ExclusiveBackpackStaticConfig GetConfig(City city) {
 				lock(configCache) {
@@ -280,21 +280,21 @@ namespace Match {
 		protected override string GetBadgeTutorialMessage() {
 			// A blank BadgeTutorial falls back to the base text. The same pattern is used for the
 			// two methods below.
-			if(ExclusiveBackpackStaticConfig.GetConfig(backpackCity).BadgeTutorial.IsNullOrWhiteSpace()) {
+			if((ExclusiveBackpackStaticConfig.GetConfig(backpackCity)?.BadgeTutorial).IsNullOrWhiteSpace()) {
 				return base.GetBadgeTutorialMessage();
 			}
 			return ExclusiveBackpackStaticConfig.GetConfig(backpackCity).BadgeTutorial;
 		}
 
 		protected override string GetBulletTutorialMessage() {
-			if(ExclusiveBackpackStaticConfig.GetConfig(backpackCity).BulletTutorial.IsNullOrWhiteSpace()) {
+			if((ExclusiveBackpackStaticConfig.GetConfig(backpackCity)?.BulletTutorial).IsNullOrWhiteSpace()) {
 				return base.GetBulletTutorialMessage();
 			}
 			return ExclusiveBackpackStaticConfig.GetConfig(backpackCity).BulletTutorial;
 		}
 
 		protected override string GetNoBulletTutorialMessage() {
-			if(ExclusiveBackpackStaticConfig.GetConfig(backpackCity).NoBulletTutorial.IsNullOrWhiteSpace()) {
+			if((ExclusiveBackpackStaticConfig.GetConfig(backpackCity)?.NoBulletTutorial).IsNullOrWhiteSpace()) {
 				return base.GetNoBulletTutorialMessage();
 			}
 			return ExclusiveBackpackStaticConfig.GetConfig(backpackCity).NoBulletTutorial;
@@ -320,21 +320,28 @@ namespace Match {
 		public override void SetupBackpackGoal(Goal mapGoal) {
 			base.SetupBackpackGoal(mapGoal);
 			TryReplaceIconScene(mapGoal.Slot["BackpackIcon"]);
-			mapGoal.Slot["Label"].Text =ExclusiveBackpackStaticConfig.GetConfig(backpackCity).MapGoalDescription;
+			var config = ExclusiveBackpackStaticConfig.GetConfig(backpackCity);
+			if(config != null) {
+				mapGoal.Slot["Label"].Text =config.MapGoalDescription;
+			}
 		}
 
 		public override void SetupExitConfirmationText(Lime.Widget text) {
 			// The exit text is animated per marker. Only the key on the "Backpack" marker frame
 			// gets the city message. If no key sits on that frame, key is null.
 			var marker = text.Parent.DefaultAnimation.Markers["Backpack"].Frame;
-			if(text.Animators.TryFind("Text", out var animator)) {
+			var config = ExclusiveBackpackStaticConfig.GetConfig(backpackCity);
+			if(config != null && text.Animators.TryFind("Text", out var animator)) {
 				var key = animator.Keys.FirstOrDefault(f => f.Frame == marker);
-				key.Value = ExclusiveBackpackStaticConfig.GetConfig(backpackCity).ExitConfirmationMessage;
+				key.Value = config.ExitConfirmationMessage;
 			}
 		}
 
 		protected override string GetStateDescriptionForStage(int stage) {
 			ExclusiveBackpackStaticConfig config = ExclusiveBackpackStaticConfig.GetConfig(backpackCity);
+			if(config == null) {
+				return base.GetStateDescriptionForStage(stage);
+			}
 			switch(stage) {
 				case 1:
 					return config.BonusDescriptionForStage1.Localize(GetBonusesString(stage));
