@@ -1358,6 +1358,8 @@ namespace Match
                 if (gameTokenObject == null)
                     return "";
                 gameToken = gameTokenObject.ToString();
+                if (string.IsNullOrEmpty(gameToken))
+                    return "";
             }
             while (string.IsNullOrEmpty(raveId))
             {

@@ -734,6 +734,9 @@ namespace Match {
 					return "";
 				}
 				gameToken = obj.ToString();
+				if (string.IsNullOrEmpty(gameToken)) {
+					return "";
+				}
 			}
 
 			timezone = Java.Util.TimeZone.Default.ID.ToString();
