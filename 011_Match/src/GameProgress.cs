@@ -3516,7 +3516,7 @@ namespace Match
 			}
 			else
 			{
-				if (LevelAttemptsStatistics.LastFail.DateTime.Date < TimeServer.GetTime())
+				if (LevelAttemptsStatistics.LastFail.DateTime.Date < TimeServer.GetTime().Date)
 				{
 					StuckProgress.DaysWithoutWin++;
 				}
