@@ -580,8 +580,8 @@ namespace Match.GameScreenHighlights
 					return pos.X >= area.First && pos.X <= area.Last;
 			}
 
-			if (GetCellSafe(pos) != null && longboardActiveAreas.Count == 0)
-				return true;
+			if (longboardActiveAreas.Count == 0)
+				return GetCellSafe(pos) != null;
 			
 			var isCellInArea = IsInTheArea(longboardIndex);
 			for (int i = longboardIndex + 1; i < longboardActiveAreas.Count; i++)
@@ -682,12 +682,11 @@ namespace Match.GameScreenHighlights
 					break;
 				}
 
-				if (!existsHits.Contains(offset))
+				if (existsHits.Add(offset))
 				{
 					Hit(offset, t, true, out var score);
 					return score;
 				}
-				existsHits.Add(offset);
 				return 0;
 			}
 		}
