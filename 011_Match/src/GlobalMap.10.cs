@@ -757,7 +757,7 @@ namespace Match
 			if (!IsLoaded)
 			{
 				if (!Root.Tasks.AnyTagged(ReopenAfterLoadTaskTag))
-					Root.Tasks.Add(ReopenAfterLoadTask(true, true), ReopenAfterLoadTaskTag);
+					Root.Tasks.Add(ReopenAfterLoadTask(showPopups, showMainMenu), ReopenAfterLoadTaskTag);
 				return;
 			}
 
