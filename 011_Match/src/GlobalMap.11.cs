@@ -187,10 +187,9 @@ namespace Match
                 if (Toolbox.TryParseEnum<City>(city, true, out City highlightCity) && highlightCity.IsAvailable())
                 {
                     var bundle = highlightCity.GetBundle();
-                    // A null bundle means the city needs no download. `&&` binds tighter than
-                    // `||`, so a city with a bundle must have it installed and also be unlocked to
-                    // play directly.
-                    if (bundle == null || bundle.Installed && CityTools.IsUnlocked(highlightCity))
+                    // A null bundle means the city needs no download. A city must have its bundle
+                    // installed or need none, and also be unlocked, to play directly.
+                    if ((bundle == null || bundle.Installed) && CityTools.IsUnlocked(highlightCity))
                     {
                         new Confirmation(
                             "[15047]Deeplink - Taking you to {0}".Localize(highlightCity.GetLocalizationName(false)),
