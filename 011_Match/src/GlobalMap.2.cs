@@ -505,8 +505,14 @@ namespace Match
 
 			SetupBoatSlot(boat, sidePanelWidget);
 			boat.slot.Find<Button>("BtnGotoCity").Clicked = () => {
-					boatListView.ScrollToItem(selectedCitySlot);
-					SelectCity(GetCitySlotData(selectedCitySlot).CityInfo, true);
+					CityInfo boatCityInfo;
+					if (cityInfoChain.TryGetValue(boat.cityTo, out boatCityInfo)) {
+						var boatCitySlot = FindCitySlot(boatCityInfo);
+						if (boatCitySlot != null) {
+							cityListView.ScrollToItem(boatCitySlot);
+						}
+						SelectCity(boatCityInfo, true);
+					}
 				};
 
 			// The first check plays the instant "Completed" animation; later checks on Updating
@@ -515,10 +521,12 @@ namespace Match
 
 			// Timer only for not arrived
 			if (!boat.Arrived) {
-				// This handler stays attached after arrival, so it reports true and re-raises the
-				// highlights on every frame from then on.
+				// This handler stays attached after arrival, but its own flag makes it raise the
+				// highlights only once (boat.Arrived is set first by SetupBoatSlot's handler).
+				var arrivalRaised = false;
 				boat.slot.Updating += dt => {
-						if (UpdateBoatArrivalTime(boat, immediateCompletionAnim: false)) {
+						if (!arrivalRaised && UpdateBoatArrivalTime(boat, immediateCompletionAnim: false)) {
+							arrivalRaised = true;
 							The.Progress.GetCityData(boat.cityFrom).BoatArrivalHandled = false;
 							The.Progress.GetCityData(boat.cityFrom).HighlightArrivedBoat = true;
 							HighlightArrivedBoat();
