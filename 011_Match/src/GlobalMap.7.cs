@@ -245,9 +245,11 @@ namespace Match
                 if (!currentLookTask.Completed)
                 {
                     Root.Tasks.Stop((Task t) => t == currentLookTask);
-                    // Stopping the task skips its cleanup, so the rotation lock is released here.
-                    // pinchZoomLocked is not reset on this path.
+                    // Stopping the task skips its cleanup, so the locks and look state are released here.
                     manualRotationLocked = false;
+                    pinchZoomLocked = false;
+                    lookTarget = null;
+                    currentLookTask = null;
                 }
             }
             Tuple<float, float> cameraRotationToPin = GetCameraRotationToPin(city);
@@ -477,9 +479,11 @@ namespace Match
                             SelectCityOrFlash(cityInfo);
                             The.SoundManager.PlaySound("ButtonClick");
                         });
-                        // Badge is dereferenced without a null check here, although the line above
-                        // uses ?.
-                        badge.ForceShowImmediately = !IsShown;
+                        // Badge may be absent, so it is checked before use, as the line above does.
+                        if (badge != null)
+                        {
+                            badge.ForceShowImmediately = !IsShown;
+                        }
                         yield return null;
                     }
                     // Slots are rebuilt only after any reinitialisation ends, so the refresh is
