@@ -30,6 +30,8 @@ namespace Match
 					// so the unlock is applied to whichever GlobalMap is visible now. If none is
 					// visible, gm becomes null.
 					gm = (GlobalMap)Dialog.VisibleDialogs.FirstOrDefault(d => d is GlobalMap);
+					if(gm == null)
+						return;
 				}
 
 				if(spent)
