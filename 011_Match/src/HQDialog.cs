@@ -26,11 +26,13 @@ namespace Match
 		}
 
 		/// <summary>
-		/// Assumes AfterShow already ran; browser is null before that.
+		/// Browser is null until AfterShow runs, and after a previous Close.
 		/// </summary>
 		public override void Close()
 		{
-			browser.UnlinkAndDispose();
+			if (browser != null) {
+				browser.UnlinkAndDispose();
+			}
 			browser = null;
 			base.Close();
 		}
