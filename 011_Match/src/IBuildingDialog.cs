@@ -281,9 +281,12 @@ namespace Match
 				return;
 			// Hides the missing icons before the HUD add buttons are reset, so the bar returns to
 			// its normal state.
-			ToggleMissingResButtons(false);
-			HUD.HideResAddButtons(resBar);
-			HUD.ShowResAddButtons(resBar);
+			if (resBar != null)
+			{
+				ToggleMissingResButtons(false);
+				HUD.HideResAddButtons(resBar);
+				HUD.ShowResAddButtons(resBar);
+			}
 			Closed.SafeInvoke();
 			base.Close();
 		}
@@ -300,8 +303,8 @@ namespace Match
 			}
 
 			var isPurchasedGreenGemFactory = The.Progress.IsResourceExchangeBuildingConstructed() || The.Progress.IsPurchased("AbilityResourceExchange");
-			// Flash count 1 with a gem shortfall means gems are the only thing missing.
-			var isOnlyGreenGemInsufficient = flashWhenNotEnough.Count == 1 && desc.CostGems > The.Progress.GemsResources;
+			// Flash count 2 (landscape and portrait slot) with a gem shortfall means gems are the only thing missing.
+			var isOnlyGreenGemInsufficient = flashWhenNotEnough.Count == 2 && desc.CostGems > The.Progress.GemsResources;
 			// Offers buying the missing resources only after the exchange ability exists; a
 			// gem-only shortfall also needs the gem factory.
 			if (isPurchasedGreenGemFactory && (!isOnlyGreenGemInsufficient || The.Progress.IsGreenGemFactoryConstructed()))
