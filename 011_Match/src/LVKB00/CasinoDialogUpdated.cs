@@ -497,11 +497,15 @@ namespace Match.LVKB00
                         yield return 0;
 
                     if (shopResult == 1)
+                    {
+                        btnPlay.Enabled = true;
                         yield break;
+                    }
                 }
                 else
                 {
                     hud.NotEnoughCoins();
+                    btnPlay.Enabled = true;
                     yield break;
                 }
             }
@@ -597,7 +601,14 @@ namespace Match.LVKB00
                     else
                     {
                         Root["Window"].RunAnimation("1to0");
-                        Root["Window"].AnimationStopped += () => Root.Tasks.Add(CheckForTimeExpired(), "time_expire");
+                        Action onWindowStopped = null;
+                        onWindowStopped = () =>
+                        {
+                            Root["Window"].AnimationStopped -= onWindowStopped;
+                            if (state == 0)
+                                Root.Tasks.Add(CheckForTimeExpired(), "time_expire");
+                        };
+                        Root["Window"].AnimationStopped += onWindowStopped;
                     }
 
                     Root["Screen0"].Input.RestrictScope();
@@ -1461,6 +1472,7 @@ namespace Match.LVKB00
             {
                 if (!closed)
                 {
+                    btnPlay.Enabled = false;
                     Root.Tasks.Add(PlaceBetTask());
                 }
             };
