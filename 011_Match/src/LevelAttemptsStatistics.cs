@@ -307,8 +307,8 @@ namespace Match
 		{
 			UpdateLevelsAttemptsToday();
 			// The day index counts back from the newest bucket, so 1 is today and 2 is yesterday.
-			// An index that is not below Count yields 0.
-			if (levelsCompletedPerDay.Count <= day)
+			// An index above Count yields 0.
+			if (levelsCompletedPerDay.Count < day)
 			{
 				return 0;
 			}
