@@ -229,8 +229,8 @@ namespace Match
 
 		public LevelsGroup(string baseName, bool loadImmediately = false, bool singleTier = false)
 		{
-			Init(baseName, loadImmediately);
 			this.singleTier = singleTier;
+			Init(baseName, loadImmediately);
 		}
 
 		public LevelsGroup(City city, string reskinnableCityId, bool loadImmediately = false)
@@ -373,7 +373,10 @@ namespace Match
 				}
 				if (!editor && replaceResMarbles)
 				{
-					ConvertGroupResourcesToMarbles(tier);
+					foreach (LevelInfo item in tier[i])
+					{
+						item.ConvertResourcesToMarbles();
+					}
 				}
 			}
 			// Marks optional tiers per level: tiers after the first key tier are optional. With
