@@ -239,7 +239,7 @@ namespace Lime
 					// draw only where the stencil equals 1.
 					Renderer.Clear(ClearOptions.StencilBuffer);
 					Renderer.ColorWriteEnabled = ColorWriteMask.None;
-					Renderer.Transform1 = LocalToWorldTransform;
+					Renderer.Transform1 = ClipByLocalToWorld;
 					Renderer.DrawRect(StencilRect.A, StencilRect.Size, Color4.White);
 					Renderer.ColorWriteEnabled = ColorWriteMask.All;
 					stencilState.Comparison = CompareFunc.Equal;
@@ -295,8 +295,9 @@ namespace Lime
 
 		public bool PartialHitTest(Node node, ref HitTestArgs args)
 		{
-			foreach (var item in Items)
+			for (var i = Items.Count - 1; i >= 0; i--)
 			{
+				var item = Items[i];
 				if (item.Presenter.PartialHitTest(item.Node, ref args))
 				{
 					return true;
