@@ -203,6 +203,10 @@ namespace Match
                         {
                             seconds = day - seconds;
                         }
+                        else
+                        {
+                            seconds = 0;
+                        }
                         seconds = GetSecondsUntilFireTime(MoveToMorning(now.AddSeconds(seconds), 8), now);
                     }
                     return seconds;
