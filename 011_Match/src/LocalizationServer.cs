@@ -135,11 +135,19 @@ namespace Match
 
 			var serverData = The.ApplicationData.LocalizationTargetData.GetValueOrDefault(target);
 			var cts = new CancellationTokenSource();
-			// The task may already be finished by the time it is stored, and its finally then
-			// tries to remove an entry that is not there yet.
-			Task task = CheckUpdateAndReloadAsync(The.Application.GetVersionWithoutRevision(), serverData, target, cts);
+			// The lock holds back the task's finally until the entry is stored; a task that
+			// finished on this thread has its entry removed here.
+			lock (ctsLock)
+			{
+				Task task = CheckUpdateAndReloadAsync(The.Application.GetVersionWithoutRevision(), serverData, target, cts);
 
-			updateTasks.TryAdd(target, (task, cts));
+				updateTasks.TryAdd(target, (task, cts));
+
+				if (task.IsCompleted)
+				{
+					updateTasks.TryRemove(target, out _);
+				}
+			}
 		}
 
 		private enum UpdateStatus
