@@ -31,6 +31,7 @@ namespace Match
             {
                 Id = $"{Tag}_{memberName}:{sourceLineNumber}",
                 Size = The.World.Size,
+                Pivot = Vector2.Half,
                 Position = The.World.CalcCenterInSpaceOf(root),
                 Anchors = Anchors.LeftRightTopBottom,
                 Layer = layer,
