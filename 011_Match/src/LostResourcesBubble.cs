@@ -221,8 +221,8 @@ namespace Match
 
 		private static bool TrySetupDecorativeEvent(Widget template, SetupSettings settings)
 		{
-			// City.Value is read without a HasValue check, so a null City throws here.
-			if (!The.EventManager.DecorativeEvent.NeedToShowExitConfirmation(settings.City.Value, settings.Level, settings.SubLevel))
+			// With no city this icon is skipped.
+			if (!settings.City.HasValue || !The.EventManager.DecorativeEvent.NeedToShowExitConfirmation(settings.City.Value, settings.Level, settings.SubLevel))
 				return false;
 			
 			ApplySprite(template, The.EventManager.DecorativeEvent.GetMarbleDecorativeIconSprite());
@@ -234,7 +234,7 @@ namespace Match
 
 		private static bool TrySetupDecorativeEventLite(Widget template, SetupSettings settings)
 		{
-			if (!The.EventManager.DecorativeEventLite.NeedToShowExitConfirmation(settings.City.Value, settings.Level, settings.SubLevel))
+			if (!settings.City.HasValue || !The.EventManager.DecorativeEventLite.NeedToShowExitConfirmation(settings.City.Value, settings.Level, settings.SubLevel))
 				return false;
 			
 			ApplySprite(template, The.EventManager.DecorativeEventLite.GetMarbleDecorativeIconSprite());
@@ -248,7 +248,7 @@ namespace Match
 		{
 			TicketMania ticketMania = The.EventManager.TicketMania;
 			
-			if (!ticketMania.NeedToShowExitConfirmation(settings.City.Value, settings.Level, settings.SubLevel))
+			if (!settings.City.HasValue || !ticketMania.NeedToShowExitConfirmation(settings.City.Value, settings.Level, settings.SubLevel))
 				return false;
 			
 			template.RunAnimation("TicketMania");
