@@ -1033,7 +1033,12 @@ namespace Match
 			{
 				if (multiplierVisible) {
 					icon.RunAnimation("Apply");
-					icon.AnimationStopped += finished;
+					Action callFinished = null;
+					callFinished = () => {
+						icon.AnimationStopped -= callFinished;
+						finished.SafeInvoke();
+					};
+					icon.AnimationStopped += callFinished;
 				} else {
 					// Clearing the four config values opens a three-day window from now for every
 					// cohort.

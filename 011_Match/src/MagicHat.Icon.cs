@@ -40,8 +40,8 @@ namespace Match
 			public void RunApply(Action onCheckmarkShown, Action onAnimationStopped)
 			{
 				root.DefaultAnimation.Run("Apply");
-				// The stop handler is never removed, so each call adds another subscription.
-				root.AnimationStopped += onAnimationStopped;
+				// The stop handler removes itself after firing once.
+				root.AnimationStopped += ApplyStopped;
 				Marker checkmarkEndMarker = null;
 				if (onCheckmarkShown != null)
 				{
@@ -55,6 +55,12 @@ namespace Match
 					// The marker handler removes itself after firing once, so it won't fire on
 					// later runs.
 					if (checkmarkEndMarker != null) { checkmarkEndMarker.CustomAction -= CheckmarkShown; }
+				}
+
+				void ApplyStopped()
+				{
+					root.AnimationStopped -= ApplyStopped;
+					onAnimationStopped?.Invoke();
 				}
 			}
 		}

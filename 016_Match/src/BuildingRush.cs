@@ -680,7 +680,12 @@ namespace Match {
          public void RunApply(Action rollCallback, Action finished) {
             if (multiplierVisible) {
                icon.RunAnimation("Apply");
-               icon.AnimationStopped += finished;
+               Action callFinished = null;
+               callFinished = () => {
+                  icon.AnimationStopped -= callFinished;
+                  finished.SafeInvoke();
+               };
+               icon.AnimationStopped += callFinished;
             } else {
                rollCallback.SafeInvoke();
                finished.SafeInvoke();
