@@ -162,9 +162,9 @@ namespace Match
 		{
 			// Interstitial launches are matched by class name, in lower case, and are dropped
 			// while custom placements are disabled.
-			if (Toolbox.DisableCustomPlacements && intent.Class.Name.ToLower().Contains("interstitial"))
+			if (Toolbox.DisableCustomPlacements && intent.Component?.ClassName?.ToLower().Contains("interstitial") == true)
 			{
-				Logger.Write("[MainActivity] skipped interstitial: {0}", intent.Class.Name);
+				Logger.Write("[MainActivity] skipped interstitial: {0}", intent.Component.ClassName);
 				return;
 			}
 			base.StartActivity(intent);
@@ -381,6 +381,7 @@ namespace Match
 		{
 			Crashlytics.Log("[MainActivity]: OnResume called");
 			base.OnResume();
+            RemoveLocalNotificationsHandlers();
             SetupLocalNotificationsHandlers();
 			ActivityDelegate.Instance.OnResume();
 

@@ -89,15 +89,16 @@ namespace Android.Content
 	{
 		public ComponentName (Context context, Java.Lang.Class cls) { Class = cls; }
 		internal Java.Lang.Class Class { get; }
+		public string ClassName => Class.Name;
 	}
 
 	public partial class Intent
 	{
 		public Intent () { }
-		public Intent (Context packageContext, Type type) { Class = Java.Lang.Class.FromType (type); }
+		public Intent (Context packageContext, Type type) { Component = new ComponentName (packageContext, Java.Lang.Class.FromType (type)); }
 		public string Action { get; set; }
 		public Android.Net.Uri Data { get; set; }
-		public Java.Lang.Class Class { get; }
+		public ComponentName Component { get; }
 		public Bundle Extras { get; private set; }
 
 		Intent Put (string name, object value)
@@ -299,7 +300,7 @@ namespace Android.App
 			foreach (var job in Android.App.Job.JobScheduler.Instance.TakeAll ())
 				((Android.App.Job.JobService) Activator.CreateInstance (job.Service.Class.Type)).OnStartJob (new Android.App.Job.JobParameters ());
 			foreach (var alarm in AlarmManager.Instance.TakeDue (allAlarms))
-				((BroadcastReceiver) Activator.CreateInstance (alarm.Intent.Class.Type)).OnReceive (alarm.Context, alarm.Intent);
+				((BroadcastReceiver) Activator.CreateInstance (alarm.Intent.Component.Class.Type)).OnReceive (alarm.Context, alarm.Intent);
 		}
 	}
 

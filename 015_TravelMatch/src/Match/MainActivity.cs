@@ -184,9 +184,9 @@ namespace Match
         {
             // When custom placements are off, any activity whose class name contains
             // "interstitial" (case-insensitive) is silently dropped.
-            if (Toolbox.DisableCustomPlacements && intent.Class.Name.ToLower().Contains("interstitial"))
+            if (Toolbox.DisableCustomPlacements && intent.Component?.ClassName?.ToLower().Contains("interstitial") == true)
             {
-                Logger.WriteRaw("[MainActivity] skipped interstitial: {0}", intent.Class.Name);
+                Logger.WriteRaw("[MainActivity] skipped interstitial: {0}", intent.Component.ClassName);
                 return;
             }
             base.StartActivity(intent);
@@ -369,6 +369,7 @@ namespace Match
 		{
 			Crashlytics.Log("[MainActivity]: OnResume called");
 			base.OnResume();
+			RemoveLocalNotificationsHandlers();
 			SetupLocalNotificationsHandlers();
 			ActivityDelegate.Instance.OnResume ();
 			BFGServiceManager.UpdateCheckLocalNotesTimer(BFGServiceManager.CheckNotesTimerInterval);
