@@ -40,7 +40,7 @@ namespace Match
         /// </summary>
         public static TravelMatch.Types.ViewCullerComponent AttachCustomViewCuller(Widget widget, Vector2 boxScale, Vector2 boxTranslate)
         {
-            Vector2 size = widget.Size * boxScale;
+            Vector2 size = widget.Size * boxScale * widget.Scale;
 
             return AttachViewCuller(widget, -size / 2 + boxTranslate, size / 2 + boxTranslate);
         }
