@@ -580,6 +580,7 @@ namespace Match
 		{
 			The.SocialManager.Synced -= SyncFinished;
 			DelegateExtensions.SafeInvoke(onBack);
+			onBack = null;
 			base.Close();
 		}
 
