@@ -96,10 +96,12 @@ namespace Match.Passport
 				// The group is raised while the highlight plays and lowered again when the
 				// animation stops or the dialog closes.
 				eventGroup.Layer = 25;
-				tutorialAnim.Run("Start");
-				tutorialAnim.Stopped += () => {
-					eventGroup.Layer = 0;
-				};
+				if (tutorialAnim != null) {
+					tutorialAnim.Run("Start");
+					tutorialAnim.Stopped += () => {
+						eventGroup.Layer = 0;
+					};
+				}
 			}
 		}
 
