@@ -246,7 +246,7 @@ public class PassportRewardDialog : AsyncDialog
 						reward.Root["SplineTarget"];
 					reward.Root.Find<Spline>("Spline")
 						.Components.GetOrAdd<SplineHomingComponent>()
-						.Target = Root["Boosts/SplineTarget"];
+						.Target = resourceBar.Root["Boosts/SplineTarget"];
 					boosterTasks.Add(reward.FlyRewardTask());
 				}
 			}
