@@ -181,7 +181,7 @@ namespace Match.Passport
 				description.Localize(goal.Done, goal.Total);
 			if (isSubTask && subGoalDescription != null)
 			{
-				goalText = subGoalDescription;
+				goalText = subGoalDescription.Localize();
 			}
 
 			goalWidget["Description"].Text = goalText;
