@@ -327,7 +327,7 @@ namespace Match
 				// indexing by building number cannot run past its end.
 				List<bool> keyBuildingStampsClaimed = cityData2.KeyBuildingStampsClaimed;
 				int missingStamps = configLight.KeyBuildingsCount - keyBuildingStampsClaimed.Count;
-				keyBuildingStampsClaimed.AddRange(Enumerable.Repeat(element: false, missingStamps));
+				keyBuildingStampsClaimed.AddRange(Enumerable.Repeat(element: false, Math.Max(0, missingStamps)));
 				List<bool> keyBuildings = cityData2.KeyBuildings;
 				if (keyBuildings == null)
 				{

@@ -170,7 +170,7 @@ namespace Match
 				// Pads KeyBuildingStampsClaimed with false until it has one entry per key
 				// building, so that stamps can be marked by building index.
 				var count = cityCfg.KeyBuildingsCount - stampClaimed.Count;
-				stampClaimed.AddRange (Enumerable.Repeat (false, count));
+				stampClaimed.AddRange (Enumerable.Repeat (false, Math.Max (0, count)));
 				var buildings = cityData.KeyBuildings;
 				if (buildings != null) {
 					for (int i = 0; i < buildings.Count; i++) {

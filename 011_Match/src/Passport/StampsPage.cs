@@ -32,7 +32,7 @@ namespace Match.Passport
 			{
 				Logger.Write("configKB: {0}, kbstampsClaimed: {1}", config.KeyBuildings.Count, kbstampsclaimed.Count);
 			}
-			kbstampsclaimed.AddRange(Enumerable.Repeat(false, diff));
+			kbstampsclaimed.AddRange(Enumerable.Repeat(false, Math.Max(0, diff)));
 			
 			// Sydney's stamps start one index later. For example, stampCount 5 gives 4 widgets,
 			// Postage01..Postage04, bound to stamp indices 1..4.
@@ -72,11 +72,11 @@ namespace Match.Passport
 				// and the remainder is dropped.
 				int voucherSpawnerCount = Mathf.RandomInt(7, 12);
 				// If fewer stamps are claimable than voucherSpawnerCount, the subsequence can be
-				// shorter while the per-spawner amount still divides by the full count.
+				// shorter, so the per-spawner amount divides by the subsequence length.
 				List<Stamp> voucherSpawners = claimableStamps.GetRandomSubsequence(voucherSpawnerCount).ToList();
 				foreach (Stamp claimableStamp in claimableStamps)
 				{
-					claimableStamp.Claim(voucherSpawners.Contains(claimableStamp), cutScene.VouchersPerCity / voucherSpawnerCount, cutScene);
+					claimableStamp.Claim(voucherSpawners.Contains(claimableStamp), cutScene.VouchersPerCity / voucherSpawners.Count, cutScene);
 					// The delay between claims shrinks with the square of speed. At speed 2 it is
 					// 0.0125 s.
 					yield return 0.05f / speed.Sqr();

@@ -31,11 +31,11 @@ namespace Match.Passport
                 var configKb = config.KeyBuildings.Count;
                 // Saved claim flags are padded with false up to the configured key building count.
                 // If the saved list is already longer, delta is negative; that case is only
-                // logged, and Repeat then throws for a negative count.
+                // logged.
                 var delta = configKb - kbstampsClaimed.Count;
                 if (delta < 0)
                     Lime.Logger.Write("configKB: {0}, kbstampsClaimed: {1}", configKb, kbstampsClaimed.Count);
-                kbstampsClaimed.AddRange(Enumerable.Repeat(false, delta));
+                kbstampsClaimed.AddRange(Enumerable.Repeat(false, Math.Max(0, delta)));
                 var unlocked = PassportDialog.IsCityUnlocked(city) && passport.Intro == false;
                 // For Honolulu, stamps map to key buildings starting at index 1, so stamp 0 uses
                 // key building 1.
@@ -59,13 +59,13 @@ namespace Match.Passport
             {
                 var claimedOff = this.Stamps.Where(stamp => stamp.CanClaim).ToList();
                 // Between 7 and 11 stamps spawn vouchers, since the upper bound is excluded, and
-                // each spawner carries the city's vouchers divided by that count. If fewer stamps
-                // are claimable, the total flown is less than VouchersPerCity.
+                // each spawner carries the city's vouchers divided by the number of spawners
+                // actually picked, which is smaller when fewer stamps are claimable.
                 var voucherSpawnerCount = Mathf.RandomInt(7, 12);
                 var voucherSpawners = claimedOff.GetRandomSubsequence(voucherSpawnerCount).ToList();
                 foreach (var stamp in claimedOff)
                 {
-                    stamp.Claim(voucherSpawners.Contains(stamp), cutScene.VouchersPerCity / voucherSpawnerCount, cutScene);
+                    stamp.Claim(voucherSpawners.Contains(stamp), cutScene.VouchersPerCity / voucherSpawners.Count, cutScene);
                     // The delay between stamps shrinks with the square of speed, e.g. speed 2
                     // gives 0.0125 s.
                     yield return 0.05f / speed.Sqr();
