@@ -64,6 +64,7 @@ namespace Match.Passport.Tutorials
 
 			// The player might not have reached the first page, so in that case the tip just ends.
 			if (!(Passport.LeftPage is FirstLeftPage leftPage)) {
+				lockingFrame?.Dispose();
 				yield break;
 			}
 
