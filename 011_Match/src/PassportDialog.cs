@@ -343,6 +343,7 @@ namespace Match
 					}
 				}
 			}
+			The.ApplicationData.Save();
 		}
 
 		private int GetRewardForListCount(List<CityData> list, IList<int> rewards)
@@ -1334,6 +1335,7 @@ namespace Match
 			// When no first page is open, the tutorial is marked shown and ends.
 			if (!(passport.LeftPage is FirstLeftPage firstLeftPage))
 			{
+				pageSwitchLock?.Dispose();
 				TutorialType.GummyOlympicsPassportTutorial.SetAsShown();
 				yield break;
 			}
