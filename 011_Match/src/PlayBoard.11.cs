@@ -233,13 +233,15 @@ namespace Match {
 		private void CollectRegularHiddenObject(HiddenObject ho) {
 			DestroyCells(ho.CellMin, ho.CellMax, 1, BreakType.HiddenObjectRelease);
 			// Regular objects report collection only after the hide animation finishes; if the
-			// animation cannot run, the visual is dropped and no event is raised here.
+			// animation cannot run, the event is raised at once and the visual is dropped.
 			if (ho.Visual != null && ho.Visual.TryRunAnimation("Hide")) {
 				ho.Visual.AnimationStopped += () => {
 					HiddenObjectCollected.SafeInvoke(ho);
 				};
-			} else
+			} else {
+				HiddenObjectCollected.SafeInvoke(ho);
 				ho.Visual = null;
+			}
 		}
 
 		public void EnableProjectileFireworks() {

@@ -277,7 +277,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 
 		private void OnHiddenObjectCollected(HiddenObject ho)
 		{
-			if (ho.Type == HiddenObjectType.Regular)
+			if (ho.Type == HiddenObjectType.Regular && ho.Visual != null)
 			{
 				// The visual is cloned and detached from the object, so the flying copy outlives
 				// the board's own visual.
