@@ -515,7 +515,7 @@ namespace Match
 						if (cell.unremovableBlocker)
 							num += cell.blockedHitCount - 1;
 						else
-							num += 1;
+							num += cell.blockedHitCount;
 					}
 				}
 			}
