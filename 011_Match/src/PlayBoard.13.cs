@@ -154,7 +154,8 @@ public partial class PlayBoard : Board
                 continue;
             }
 
-            var same = cellScores.FirstOrDefault(cs => cs.coord == score.coord && cs.type == CellScoreType.Cell);
+            var same = cellScores.FirstOrDefault(cs =>
+                !ReferenceEquals(cs, score) && cs.coord == score.coord && cs.type == CellScoreType.Cell);
             same ??= score.type == CellScoreType.VerticalWall
                 ? cellScores.FirstOrDefault(cs =>
                     cs.coord == score.coord + IntVector2.Right && cs.type == CellScoreType.Cell)
