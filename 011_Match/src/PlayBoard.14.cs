@@ -131,7 +131,7 @@ namespace Match
 								{
 									AddCellsToGoalTargets(
 										cell => cell.Item != null && cell.Item.kind == blockerBombCell.Item.blockerBombBasisItemKind,
-										cell => cell.GetBlockerHitPoints() + board.BlockerBombCapacity - cell.Item.blockerBombCollectedItems, goal);
+										cell => cell.GetBlockerHitPoints() + board.BlockerBombCapacity - blockerBombCell.Item.blockerBombCollectedItems, goal);
 								}
 								break;
 							case GameScreen.GoalType.BakingMold:
