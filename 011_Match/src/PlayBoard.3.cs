@@ -410,11 +410,13 @@ namespace Match
 			var itemsToCover = 1; // Cornerstone
 			var coveredItems = 0;
 			Direction prevDirection = currentCell.FallDirection;
+			// Each teleport is passed at most once, so a loop of teleports ends the walk.
+			var passedTeleports = 0;
 			
 			while (currentCell != null)
 			{
 				var pos = currentCell.Position;
-				if (IsCellBlocked(currentCell) || (currentCell.teleportSource != InvalidCell))
+				if (IsCellBlocked(currentCell))
 				{
 					// We shouldn't go through the wall,
 					// but can hit it with Cornerstone.
@@ -441,7 +443,12 @@ namespace Match
 					prevDirection = currentCell.FallDirection;
 
 				if (currentCell.teleportTarget != InvalidCell)
+				{
+					if ((passedTeleports & currentCell.TeleportFlag) != 0)
+						return coveredItems >= itemsToCover;
+					passedTeleports |= currentCell.TeleportFlag;
 					currentCell = GetCellSafe(currentCell.teleportTarget);
+				}
 				else
 				{
 					var newPos = pos + currentCell.FallDirection.ToIntVector();
