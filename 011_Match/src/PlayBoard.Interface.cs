@@ -100,14 +100,15 @@ namespace Match
 		string DebuggerDisplay => $"Pos: [{cell.Position}], State: {cell.state}, Kind: {kind}";
 
 		/// <summary>
-		/// The cell argument is never used. teleports is nulled on this item before copying, so
-		/// both the original and the copy lose it. Every other reference field (widgets, lists,
+		/// The cell argument is never used. teleports is nulled on the copy only, so the
+		/// original keeps it. Every other reference field (widgets, lists,
 		/// cell) stays shared between the two.
 		/// </summary>
 		public Item Clone(Cell cell = null)
 		{
-			teleports = null;
-			return (Item)MemberwiseClone();
+			var clone = (Item)MemberwiseClone();
+			clone.teleports = null;
+			return clone;
 		}
 
 		/// <summary>
