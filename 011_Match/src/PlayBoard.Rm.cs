@@ -309,7 +309,7 @@ public partial class PlayBoard
                     Widget.RunAnimation("Steady");
                     break;
                 case KiteGeneratorState.PreLaunch:
-                    Widget.RunAnimation("Pre-Launch ").Advance(0);
+                    Widget.RunAnimation("Pre-Launch").Advance(0);
                     break;
             }
         }
