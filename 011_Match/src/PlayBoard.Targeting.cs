@@ -236,7 +236,7 @@ namespace Match {
 					string reason, int maxCount) {
 					TrimBlockerBombCells(sorted, getPriority);
 					foreach (var cell in sorted) {
-						if (cells.Count == maxCount) {
+						if (cells.Count >= maxCount) {
 							return;
 						}
 
@@ -278,7 +278,7 @@ namespace Match {
 							ProcessBlockers(AddCellsToTargets, maxCount, cellFilter);
 							break;
 						case TargetPriorities.ColorBlockerMarbles:
-							ProcessColorBombMarbles(AddCellsToTargets, cellFilter);
+							ProcessColorBombMarbles((s, p, r, n) => AddCellsToTargets(s, p, r, Math.Min(n, maxCount)), cellFilter);
 							break;
 						case TargetPriorities.KiteGenerators:
 							ProcessKiteGenerators(AddCellsToTargets, maxCount, cellFilter);
@@ -331,7 +331,7 @@ namespace Match {
 					return 0;
 				}
 
-				var cellItemKind = cells.First().Item.kind;
+				var cellItemKind = cells.First().Item?.kind;
 				IEnumerable<Cell> cellsWithBlockerBombTypes = board.SpecificCells(cell =>
 					cell.Item != null
 						&& cell.Item.kind == ItemKind.BlockerBomb
