@@ -763,7 +763,7 @@ namespace Match
 					if (cell.Item != null && cell.Item.kind >= ItemKind.Marble1 && cell.Item.bonus == BonusType.None && !cell.BlockedByLock)
 					{
 						cell.Item.bonus = spawnBonus;
-						OnBonusSpawned(cell.Item);
+						OnBonusSpawned?.Invoke(cell.Item);
 						cell.Item.bonusHighlightTimer = 1f;
 						FireEffect("PlasmaBallTokenSpawnFX", CellCenter(pos), "Start");
 						spawned?.Add(cell);
