@@ -932,6 +932,10 @@ namespace Match
 			{
 				widget.Updated -= legacyOnUpdate;
 			}
+			else
+			{
+				this.UpdateBehaviourNode.UpdatedEvent -= onUpdate;
+			}
 		}
 
 		/// <summary>
