@@ -151,7 +151,10 @@ namespace Match.PuzzleEvent
         [System.CodeDom.Compiler.GeneratedCode("DeepCloneGenerator", "0.0.1")]
         public PuzzleEventData DeepClone()
         {
-            return (PuzzleEventData) MemberwiseClone();
+            var clone = (PuzzleEventData) MemberwiseClone();
+            clone.EventsProgress = EventsProgress == null ? null : new SortedDictionary<string, PuzzleEventProgress>(EventsProgress);
+            clone.CollectionPageIndicationShouldBeClear = CollectionPageIndicationShouldBeClear == null ? null : new SortedDictionary<string, bool>(CollectionPageIndicationShouldBeClear);
+            return clone;
         }
 
         [System.CodeDom.Compiler.GeneratedCode("DeepCloneGenerator", "0.0.1")]
