@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Lime;
@@ -549,7 +550,7 @@ namespace RainbowDash
             ChangeValue(message, getter, setter, int.Parse, @"\d+", textDialogMessage);
 
         public Item ChangeValue(string message, Func<float> getter, Action<float> setter, string textDialogMessage = "Enter") =>
-            ChangeValue(message, getter, setter, float.Parse, @"[+-]?([0-9]*[.])?[0-9]+", textDialogMessage);
+            ChangeValue(message, getter, setter, s => float.Parse(s, CultureInfo.InvariantCulture), @"[+-]?([0-9]*[.])?[0-9]+", textDialogMessage);
 
         public void ChangeValuePayersDependent(
             string message, Func<int> payerGetter, Func<int> nonPayerGetter,
