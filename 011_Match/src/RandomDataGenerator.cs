@@ -168,7 +168,7 @@ namespace Match
             // Requires a public parameterless constructor, or a value type.
             var obj = Activator.CreateInstance(type);
             {
-                foreach (var f in type.GetFields())
+                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
                 {
                     if (fieldStack.Contains(f))
                     {
@@ -189,7 +189,7 @@ namespace Match
 
                 // Only public settable properties are filled, further filtered to those carrying
                 // any one of propertyAttributes when some are given.
-                var props = type.GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(p => p.GetSetMethod(nonPublic: false) != null);
+                var props = type.GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(p => p.GetSetMethod(nonPublic: false) != null && p.GetIndexParameters().Length == 0);
 
                 if (propertyAttributes != null && propertyAttributes.Any())
                 {
@@ -299,7 +299,9 @@ namespace Match
                 }
                 else if (type == typeof(long))
                 {
-                    return RandomLong(random, long.MinValue, long.MaxValue);
+                    var buf = new byte[8];
+                    random.NextBytes(buf);
+                    return BitConverter.ToInt64(buf, 0);
                 }
                 else if (type == typeof(DateTime))
                 {
