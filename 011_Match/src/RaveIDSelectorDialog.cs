@@ -294,19 +294,22 @@ namespace Match
             // The continuation runs whether or not the reload succeeded.
             CfgManager.ReloadAllConfigsAsync(Toolbox.GetRaveID(), The.Progress).ContinueWith(task =>
             {
-                // The dialog may be closed before the reload ends. Its widgets are then left
-                // untouched.
-                if (IsClosed)
+                Lime.Application.InvokeOnMainThread(() =>
                 {
-                    return;
-                }
+                    // The dialog may be closed before the reload ends. Its widgets are then left
+                    // untouched.
+                    if (IsClosed)
+                    {
+                        return;
+                    }
 
-                RefreshInfo();
-                
-                ActivateValueButtons(true);
+                    RefreshInfo();
 
-                raveIdText.Text = HighlightIdSymbol();
-                AnimateValueButtons();
+                    ActivateValueButtons(true);
+
+                    raveIdText.Text = HighlightIdSymbol();
+                    AnimateValueButtons();
+                });
             });
         }
     }
