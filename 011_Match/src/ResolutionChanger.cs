@@ -77,8 +77,8 @@ namespace Match
 
 		public void SetAspectRatio(float? ratio)
 		{
-			var newHeight = The.Window.ClientSize.X;
-			var newWidth = The.Window.ClientSize.Y;
+			var newHeight = The.Window.ClientSize.Y;
+			var newWidth = The.Window.ClientSize.X;
 			var screenHeight = newWidth;
 
 			if (screenHeight < newHeight * ratio) {
@@ -264,7 +264,9 @@ namespace Match
 			) {
 				return (Size)The.Window.ClientSize;
 			}
-			var size = (Size)The.World.Window.ClientSize;
+			var size = isPortraitOrientation
+				? resolutionPixelValuesPort[resolutionIdx]
+				: resolutionPixelValuesLand[resolutionIdx];
 			if (isPortraitOrientation) {
 				// Outside resizable, maximized or fullscreen modes, portrait width is capped at
 				// 3/4 of the height. A 800x960 window is treated as 720x960.
