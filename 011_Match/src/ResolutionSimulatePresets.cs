@@ -49,8 +49,8 @@ namespace Match
 		private int resolutionIdx;
 
 		/// <summary>
-		/// ChangeResolutionToClosestByAspect uses an index into this array directly as an index
-		/// into ResolutionPixelValues.
+		/// ChangeResolutionToClosestByAspect maps an index into this array to an index into
+		/// ResolutionPixelValues through KnownAspectResolutionIndices.
 		/// </summary>
 		private static readonly float[] KnownAspects = {
 			4f / 3,
@@ -60,6 +60,16 @@ namespace Match
 			2.1666667f,
 			2.2222223f,
 			1.5f
+		};
+
+		private static readonly int[] KnownAspectResolutionIndices = {
+			0,
+			1,
+			2,
+			12,
+			11,
+			10,
+			9
 		};
 
 		private bool orientationIsPortrait;
@@ -107,7 +117,7 @@ namespace Match
 			// index is kept.
 			for (int i = 1; selectedResolutionRatio < currentAspect && i < KnownAspects.Length; i++) {
 				selectedResolutionRatio = KnownAspects[i];
-				selectedResolutionIndex = i;
+				selectedResolutionIndex = KnownAspectResolutionIndices[i];
 			}
 			ResolutionExtendedManager.Instance.SetLetterboxingSize(landscapeMode
 				? GetResolution(selectedResolutionIndex)
