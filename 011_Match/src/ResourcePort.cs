@@ -225,13 +225,16 @@ namespace Match
 					this.pileHiding = true;
 
 					tankerAni.RunAnimation("Hide");
-					// The handler is added to AnimationStopped on every switch and never removed,
-					// so later stops also rerun it.
-					tankerAni.AnimationStopped += delegate {
+					// The handler removes itself from AnimationStopped when the hide ends, so
+					// later stops do not rerun it.
+					Action onHidden = null;
+					onHidden = delegate {
+						tankerAni.AnimationStopped -= onHidden;
 						pileHiding = false;
 						UpdateTankerAniResourcePile();
 						tankerAni.RunAnimation("Show");
 					};
+					tankerAni.AnimationStopped += onHidden;
 				}
 			}
 		}
