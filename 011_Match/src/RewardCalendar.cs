@@ -354,7 +354,7 @@ namespace Match
 			animationAccelerator = new AnimationAccelerator(5, 1);
 
 			samWidget = Root.Find<SamWidget>("Sam");
-			samWidget.Skin = city.GetSamSkin();
+			samWidget.Skin = this.city.GetSamSkin();
 
 			calendar = Root["CalendarGroup"];
 			legend = Root["Legend"];
@@ -656,11 +656,11 @@ namespace Match
 
 		private ChestBonus GetMainReward(List<ChestBonus> rewards)
 		{
-			var bingo = rewards.Find(r => r.Type == ChestBonusType.BingoBall);
-			if (bingo != null)
-				return bingo;
+			var main = rewards.Find(r => r.Type != ChestBonusType.BingoBall);
+			if (main != null)
+				return main;
 
-			return rewards.Find(r => r.Type != ChestBonusType.BingoBall);
+			return rewards.Find(r => r.Type == ChestBonusType.BingoBall);
 		}
 
 		IEnumerator<object> ClaimTask(Action onOkClicked, Action onClaiming)
