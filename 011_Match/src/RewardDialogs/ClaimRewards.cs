@@ -786,9 +786,19 @@ namespace Match.RewardDialogs
 				runRollAnimation = () => {
 					multiplyAnimationsInProgress++;
 					slot.RunAnimation(rollAnimation);
-					slot.DefaultAnimation.Markers[rollingAnimation].CustomAction +=
-						() => scoreUpdater.RollTo(nextAmount);
-					slot.AnimationStopped += () => multiplyAnimationsInProgress--;
+					var rollingMarker = slot.DefaultAnimation.Markers[rollingAnimation];
+					Action rollTo = null;
+					rollTo = () => {
+						rollingMarker.CustomAction -= rollTo;
+						scoreUpdater.RollTo(nextAmount);
+					};
+					rollingMarker.CustomAction += rollTo;
+					Action stopped = null;
+					stopped = () => {
+						slot.AnimationStopped -= stopped;
+						multiplyAnimationsInProgress--;
+					};
+					slot.AnimationStopped += stopped;
 				};
 			} else {
 				resourceCounters[id].Set(amount);
