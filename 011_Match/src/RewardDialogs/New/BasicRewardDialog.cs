@@ -82,7 +82,11 @@ namespace Match.RewardDialogs.New
 					{	
 						var avatarLibrary = new AvatarLibrary(The.Config.AvatarsConfig);
 
-						avatarLibrary.TryGetModelByAvatarElementId(Reward.AvatarElementId, out var model);
+						if (!avatarLibrary.TryGetModelByAvatarElementId(Reward.AvatarElementId, out var model))
+						{
+							Logger.Error("Avatar element not found in library: " + Reward.AvatarElementId);
+							return;
+						}
 						Widget.Find<Image>(model.Data.Type.ToString()).Sprite = new SerializableSprite(model.AssetPath);
 
 						foreach (var avatarElement in Toolbox.GetEnumValues<Avatars.AvatarElementType>())
