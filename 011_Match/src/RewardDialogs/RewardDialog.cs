@@ -305,12 +305,10 @@ namespace Match.RewardDialogs
                     widget["MonumentGroup/Ico"].Sprite = new SerializableSprite($"{The.EventManager.BuildYourIsland.GetMonumentStatueDirectory(bonus.StatueId)}/RewardIconBig");
                     break;
                 case ChestBonusType.AvatarElement:
-                    widget.RunAnimation(type);
+                    widget.RunAnimation(type.ToString());
                     var avatarLibrary = new AvatarLibrary(The.Config.AvatarsConfig);
 
-                    // The lookup result is not checked, so model must be set when an id is not
-                    // found.
-                    avatarLibrary.TryGetModelByAvatarElementId(bonus.AvatarElementId, out var model);
+                    if (!avatarLibrary.TryGetModelByAvatarElementId(bonus.AvatarElementId, out var model)) break;
                     widget.Find<Image>(type.ToString()).Sprite = new SerializableSprite(model.AssetPath);
 
                     // Only the image slot matching the element's type is shown; every other avatar
