@@ -320,6 +320,12 @@ namespace Match
 
             if (client.Authenticated)
             {
+                if (pendingAuthentications.Count == 0 && wrapperData.RaveId == Toolbox.GetRealRaveId())
+                {
+                    onComplete?.Invoke(true);
+                    return;
+                }
+
                 // An existing session is logged out first, with no failure handler.
                 // AuthenticateRave also logs out again if the client still reports being
                 // authenticated.
@@ -402,8 +408,8 @@ namespace Match
 
         /// <summary>
         /// This list holds the rave ids whose login has been started but has not yet succeeded or
-        /// failed. Entries are removed only by OnSucceededAuthentication and
-        /// OnFailedAuthentication.
+        /// failed. Entries are removed by OnSucceededAuthentication, OnFailedAuthentication and a
+        /// failed logout before login.
         /// </summary>
         List<string> pendingAuthentications = new List<string>();
 
@@ -515,11 +521,15 @@ namespace Match
             };
             
             // A live session is logged out first, and the login only starts from the logout's
-            // success callback. If logout fails, the caller's failure callback is used and the id
-            // stays in the pending list.
+            // success callback. If logout fails, the id is removed from the pending list and the
+            // caller's failure callback is used.
             if (client.Authenticated)
             {
-                client.PlayerStateService.Logout(performAuthentication, failureCallback, null);
+                client.PlayerStateService.Logout(performAuthentication, (status, reason, json, cb) =>
+                {
+                    pendingAuthentications.Remove(raveId);
+                    failureCallback(status, reason, json, cb);
+                }, null);
             }
             else
             {
