@@ -324,8 +324,8 @@ namespace Match
 		}
 
 		/// <summary>
-		/// Plays the first animation, then starts the rest of the list when it stops. Each call
-		/// adds a new handler and none is removed, so handlers accumulate on the root.
+		/// Plays the first animation, then starts the rest of the list when it stops. Each handler
+		/// removes itself when it fires and continues the sequence on its own root only.
 		/// </summary>
 		public void Animate(IList<Animation> animationSequence)
 		{
@@ -335,7 +335,8 @@ namespace Match
 			foreach (var root in roots) {
 				System.Action handler = null;
 				handler = () => {
-					Animate(animationSequence.Skip(1).ToList());
+					root.AnimationStopped -= handler;
+					new Sam(root).Animate(animationSequence.Skip(1).ToList());
 				};
 				root.TryRunAnimation(GetName(animationSequence[0]));
 				root.AnimationStopped += handler;
@@ -356,9 +357,9 @@ namespace Match
 				skin = (Skin)default(City?).GetSamSkin();
 			}
 
-			// Sub-skins are handled entirely by ApplySubSkin, so the availability check below does
-			// not apply to them.
-			if ((int)skin > 1000) {
+			// Available sub-skins are handled entirely by ApplySubSkin; unavailable ones fall
+			// through to the availability check below.
+			if ((int)skin > 1000 && IsSkinAvailable(skin)) {
 				ApplySubSkin(skin, (Skin)(((int)skin) / 1000));
 				return;
 			}
