@@ -26,8 +26,8 @@ namespace Match
             var saveFinish = DateTime.Now + TimeSpan.FromSeconds(seconds);
             hasScheduledSave = true;
 
-            // Only ever moves the deadline earlier. Reset does not restore MaxValue, so an old
-            // deadline stays in place.
+            // Only ever moves the deadline earlier. Reset restores MaxValue, so an old
+            // deadline does not carry over.
             if (saveFinish < nextSaveTime)
             {
                 nextSaveTime = saveFinish;
@@ -60,9 +60,10 @@ namespace Match
         /// </summary>
         public void Reset()
         {
-            // Only the flag is cleared. The old nextSaveTime remains, so a later SaveInSeconds can
-            // never push the deadline past it.
+            // The flag and the deadline are both cleared, so a later SaveInSeconds sets a fresh
+            // deadline.
             hasScheduledSave = false;
+            nextSaveTime = DateTime.MaxValue;
         }
     }
 }
