@@ -130,7 +130,7 @@ namespace Match
 		IntVector2 GlobalXYtoLocalIntXY(Vector2 position)
 		{
 			Vector2 scaledSize = image.Size * image.Scale;
-			var relPositionA = (position - image.CalcPositionInSpaceOf(The.World) + image.Size * image.Pivot) / scaledSize;
+			var relPositionA = (position - image.CalcPositionInSpaceOf(The.World) + scaledSize * image.Pivot) / scaledSize;
 			var relY = (relPositionA.Y * mapSize.Y).Round();
 			var relX = (relPositionA.X * mapSize.X).Round();
 			return new IntVector2(relX, relY);
@@ -154,7 +154,7 @@ namespace Match
 			Vector2 safeCenter = localSum*0.5f;
 			// Cells are weighted by closeness to the area centre; the result is the weighted share
 			// of cells with alpha below revealBorder.
-			float safeRadius = (localSum.X + localSum.Y)/4f;
+			float safeRadius = (local2.X - local1.X + local2.Y - local1.Y)/4f;
 			float value = 0.0f;
 			float weightSum = 0.0f;
 			const byte revealBorder = 64;

@@ -122,7 +122,7 @@ namespace Match
 			var imageScale = image.Size * image.Scale;
 			// Maps a world position to 0..1 across the image, shifted by the pivot, then scales it
 			// to map cells.
-			Vector2 localRelative = (position - image.CalcPositionInSpaceOf(The.World) + image.Size * image.Pivot) / imageScale;
+			Vector2 localRelative = (position - image.CalcPositionInSpaceOf(The.World) + imageScale * image.Pivot) / imageScale;
 			int row = (localRelative.Y * mapSize.Y).Round();
 			return new IntVector2((localRelative.X * mapSize.X).Round(), row);
 		}
@@ -147,7 +147,7 @@ namespace Match
 			var center = mapDiagonal * 0.5f;
 			// Weights fall off linearly from the centre, so cells near the middle count most
 			// toward the result.
-			float picRadius = (mapDiagonal.X + mapDiagonal.Y) / 4;
+			float picRadius = (mapRightBottom.X - mapLeftTop.X + mapRightBottom.Y - mapLeftTop.Y) / 4f;
 			float totalAlphaInRectangle = 0;
 			float clearedAlphaInRectangle = 0;
 			for (int i = mapLeftTop.X; i < mapRightBottom.X; i ++) {
