@@ -214,10 +214,14 @@ public abstract partial class GameScreen : AsyncDialog
             boosters.Layer = 0;
             Root["PowerUpHelper"].RunAnimation("Hide");
             // The mask re-highlight loop keeps running until the Hide animation has finished.
-            Root["PowerUpHelper"].AnimationStopped += () =>
+            var hiddenTask = powerUpHelperReHighlightMasksTask;
+            Action onHidden = null;
+            onHidden = () =>
             {
-                powerUpHelperReHighlightMasksTask?.Dispose();
+                helper.AnimationStopped -= onHidden;
+                hiddenTask?.Dispose();
             };
+            helper.AnimationStopped += onHidden;
         } else {
             Root.Tasks.Add(HidePowerUpHelperTask());
         }
@@ -355,10 +359,10 @@ public abstract partial class GameScreen : AsyncDialog
 		for (;;) {
 			if (needToRecalculate && !Board.processingTurn) {
 				needToRecalculate = false;
-				// Rebuilding disposes this task and starts a fresh one, so the Dispose below stops
-				// the old loop after the rebuild.
+				// Rebuilding disposes this task and starts a fresh one, so this loop ends after
+				// the rebuild.
 				HighlightItemsForPowerUp(prevPowerUp);
-				powerUpHelperReHighlightMasksTask.Dispose();
+				yield break;
 			}
 			// Use board's actual rectangle size to account for aspect ratio of the screen
 			var size = BoardCellSize();
