@@ -177,12 +177,12 @@ namespace Match.ScreensAndDialogs.GameScreen
 			{
 				completion += Mathf.Clamp((float)Board.IceCubesBroken / (float)info.iceBreakGoal * goalShare, 0f, goalShare);
 			}
-			int hiddenObjects = Board.NumHiddenObjects();
+			int hiddenObjects = Board.HiddenObjects.Count - Board.NumHiddenObjects();
 			if (goals.ContainsKey(GoalType.HiddenObject) && hiddenObjects > 0)
 			{
 				completion += Mathf.Clamp((float)hiddenObjects / (float)Board.HiddenObjects.Count * goalShare, 0f, goalShare);
 			}
-			int matchArounds = Board.NumMatchArounds();
+			int matchArounds = matchAroundGoal - Board.NumMatchArounds();
 			if (goals.ContainsKey(GoalType.MatchAround) && matchArounds > 0)
 			{
 				completion += Mathf.Clamp((float)matchArounds / (float)matchAroundGoal * goalShare, 0f, goalShare);
