@@ -428,10 +428,14 @@ public abstract partial class GameScreen : AsyncDialog {
 			}
 			boardContainer.Layer = 0;
 			((Widget)Root)["GoalHelper"].RunAnimation("Hide");
-			((Widget)Root)["GoalHelper"].AnimationStopped += () => {
-				goalHelperReHighlightMasksTask?.Dispose();
+			var hiddenTask = goalHelperReHighlightMasksTask;
+			Action onHelperStopped = null;
+			onHelperStopped = () => {
+				((Widget)Root)["GoalHelper"].AnimationStopped -= onHelperStopped;
+				hiddenTask?.Dispose();
 				onHidden.SafeInvoke();
 			};
+			((Widget)Root)["GoalHelper"].AnimationStopped += onHelperStopped;
 		} else {
 			Root.Tasks.Add(HideGoalHelperTask(onHidden));
 		}

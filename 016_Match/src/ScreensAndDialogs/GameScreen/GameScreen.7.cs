@@ -864,13 +864,17 @@ namespace Match.ScreensAndDialogs.GameScreen
                 boardContainer.Layer = 0;
                 pupHelperBoosters.Layer = 0;
                 Root["GoalHelper"].RunAnimation("Hide");
-                // The handler is added on every immediate hide and never removed, so earlier
-                // handlers also run on later stops of this widget.
-                Root["GoalHelper"].AnimationStopped += () =>
+                // The handler removes itself when the hide ends, so later stops of this widget do
+                // not rerun it.
+                var hiddenTask = goalHelperReHighlightMasksTask;
+                Action onHelperStopped = null;
+                onHelperStopped = () =>
                 {
-                    goalHelperReHighlightMasksTask?.Dispose();
+                    goalHelper.AnimationStopped -= onHelperStopped;
+                    hiddenTask?.Dispose();
                     onHidden?.SafeInvoke();
                 };
+                goalHelper.AnimationStopped += onHelperStopped;
             }
             else
             {
