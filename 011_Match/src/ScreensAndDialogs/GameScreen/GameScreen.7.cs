@@ -194,6 +194,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			{
 				Root.Tasks.StopByTag(tapToSpeedUpBackpackAnimationMonitoringTask);
 			}
+			backpack.UnlinkAndDispose();
 		}
 
 		private IEnumerator<object> TapToSpeedUpBackpackAnimationMonitoringTask(AnimationAccelerator accelerator)
@@ -301,10 +302,10 @@ namespace Match.ScreensAndDialogs.GameScreen
 					while (bonusConfig.Amount > 0)
 					{
 						IntVector2 spawnPoint = Match.Board.InvalidCell;
-						if (!Toolbox.ForRandomIn(Board.EnumerateCellPositions(CanPlaceInitialPlasmaballHereStrict), delegate(IntVector2 pos)
+						if (!Toolbox.ForRandomIn(Board.EnumerateCellPositions(CanPlaceInitialPlasmaballHereStrict), null, delegate(IntVector2 pos)
 						{
 							spawnPoint = pos;
-						}, null))
+						}))
 						{
 							Toolbox.ForRandomIn(Board.EnumerateCellPositions(CanPlaceInitialPlasmaballOnMarbleStrict), Board.EnumerateCellPositions(CanPlaceInitialPlasmaballOnMarbleLoose), delegate(IntVector2 pos)
 							{
