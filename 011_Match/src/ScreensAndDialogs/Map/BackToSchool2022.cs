@@ -62,14 +62,14 @@ namespace Match.ScreensAndDialogs.Map
 			var kbAnims = cityData.KeyBuildings;
 			for (int i = 0; i < scrollThresholds.Length; i++)
 			{
-				// Stops once the index runs past the building list, so kbAnims[i] is only read
-				// when i is at most Count.
+				// Stops once the index runs past the building list; with the equality test first,
+				// kbAnims[i] is only read when i is below Count.
 				if (kbAnims.Count < i)
 					break;
 
 				// With an empty list only i == 0 matches, giving 8000; with two buildings, first
 				// built and second not, i == 1 gives 11700.
-				if (kbAnims.Count > 0 && !kbAnims[i] || i == kbAnims.Count)
+				if (i == kbAnims.Count || kbAnims.Count > 0 && !kbAnims[i])
 				{
 					windowOverflow = scrollThresholds[i];
 					break;
