@@ -91,9 +91,9 @@ public class ChristmasTreeContest2022 : EventCityMap
             if (kbAnims.Count < i)
                 break;
 
-            // Unlike other maps there is no Count > 0 check, so when i equals Count, kbAnims[i] is
-            // read before the equality test.
-            if (!kbAnims[i] || i == kbAnims.Count)
+            // Unlike other maps there is no Count > 0 check; the equality test runs before
+            // kbAnims[i] is read.
+            if (i == kbAnims.Count || !kbAnims[i])
             {
                 highestThreshold = scrollThresholds[i];
                 break;
