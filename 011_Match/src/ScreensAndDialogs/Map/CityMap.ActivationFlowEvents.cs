@@ -332,9 +332,9 @@ namespace Match.ScreensAndDialogs.Map
 			private bool ShouldShowMemoryGameHelper(Map map)
 			{
 				if (map.city != City.Tokyo
-					&& buildType != ResourceBuildingType.UnderMaintenance
+					|| (buildType != ResourceBuildingType.UnderMaintenance
 					&& buildType != ResourceBuildingType.Casino
-					&& buildType != ResourceBuildingType.MemoryGame)
+					&& buildType != ResourceBuildingType.MemoryGame))
 				{
 					return false;
 				}
