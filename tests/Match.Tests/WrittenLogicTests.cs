@@ -82,6 +82,25 @@ namespace Match.Tests
 			Assert.False(The.EventManager.TravelJar.IsEnabled());
 		}
 
+		// Buying the travel pass completes its first stage even with too few points for it (the points go below zero), so
+		// the purchase is applied whole: the pass is premium and the first stage's premium branch is claimed.
+		[Fact]
+		public void TravelPassBoughtWithoutPointsCompletesItsFirstStage()
+		{
+			Boot();
+			var pass = The.EventManager.TravelPass;
+			var saved = The.Progress.TravelPassProgress;
+			The.Progress.TravelPassProgress = new Events.TravelPass.Progress {
+				StageProgresses = { new Events.TravelPass.StageProgress { Threshold = 5 }, new Events.TravelPass.StageProgress { Threshold = 5 } }
+			};
+
+			Assert.True(pass.Purchased(Events.TravelPass.PassLevel.Premium));
+			Assert.Equal(1, pass.Progress.StageIndex);
+			Assert.Equal(-5, pass.PassPoints);
+			Assert.True(pass.GetStage(0).PremiumBranch.IsClaimed);
+			The.Progress.TravelPassProgress = saved;
+		}
+
 		// The offer wall's manager is made with its platform system (the SDK's stand-in), as the start initializes it:
 		// the shop's and the city map's checks are answered by that system (no wall ready), not "No offer wall system".
 		[Fact]
