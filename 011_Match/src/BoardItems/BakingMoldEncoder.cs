@@ -139,7 +139,6 @@ namespace Match.BoardItems
 		/// </summary>
 		public static string Encode(BakingMoldData data)
 		{
-			int max = data.Max;
 			int[] commonCodesLookup = new int[16];
 			int[] codeFrequency = new int[16];
 			for (int x = 0; x < data.Codes.Length; ++x) {

@@ -12,7 +12,6 @@ namespace TravelMatch.Types.Components
     {
         private int currentKB;
         private GridMask gridMaskCache;
-        private int masksCount;
 
         [YuzuMember, TangerineIgnore]
         public List<CellMaskStatus> MaskStatuses { get; set; }
