@@ -50,7 +50,7 @@ namespace Match.ScreensAndDialogs.Map
             }
             // Called after the using block so the transition starts with the lock already
             // released.
-            base.StartNextTownTransition();
+            yield return base.StartNextTownTransition();
         }
 
         /// <summary>
