@@ -127,7 +127,7 @@ namespace Match.ScreensAndDialogs.Map
 		/// </summary>
 		public static void TransformCharacterForDialogs(Widget @char)
 		{
-			var charWidget = @char.Nodes.FirstOrDefault(n => n is Widget && n.AsWidget.Visible).AsWidget;
+			var charWidget = @char.Nodes.FirstOrDefault(n => n is Widget && n.AsWidget.Visible)?.AsWidget;
 			if (charWidget != null) {
 				if (charWidget.Id == "Boom_Operator") {
 					// This character is drawn larger than the others, so it is scaled to 80%.
