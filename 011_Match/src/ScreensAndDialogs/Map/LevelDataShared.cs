@@ -182,7 +182,7 @@ namespace Match.ScreensAndDialogs.Map
 					if (
 						(The.Application.CurrentLanguage == "FR") &&
 						(city == City.GardenParty || city == City.Kyoto) &&
-						goalTemplate.Id == "Collect" || goalTemplate.Id == "BuildKB"
+						(goalTemplate.Id == "Collect" || goalTemplate.Id == "BuildKB")
 						)
 					{
 						var goalText = goalTemplate.TryFind<SimpleText>("GoalText");

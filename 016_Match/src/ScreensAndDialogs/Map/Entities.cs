@@ -223,9 +223,8 @@ namespace Match.ScreensAndDialogs.Map
 				// Add throws if two sibling templates share an Id. Nodes without an Id are
 				// skipped.
 				otherTemplates.Add(node.Id, node);
-				// Because of operator precedence, "BuildKB" gets the tighter spacing in every
-				// language. Only "Collect" is limited to French in the two listed cities.
-				if (AssetsBundle.CurrentLanguage == "FR" && ((city == City.GardenParty || city == City.Kyoto) && node.Id == "Collect") || node.Id == "BuildKB")
+				// "Collect" and "BuildKB" get the tighter spacing only in French in the two listed cities.
+				if (AssetsBundle.CurrentLanguage == "FR" && (city == City.GardenParty || city == City.Kyoto) && (node.Id == "Collect" || node.Id == "BuildKB"))
 				{
 					SimpleText simpleText = node.TryFind<SimpleText>("GoalText");
 					if (simpleText != null)
