@@ -487,7 +487,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				int key;
 				var branches = owner.branches;
-				if (!(branches.TryGetValue(baseLevel, out key))) { key = 0; }
+				if (!(branches.TryGetValue(baseLevel - 1, out key))) { key = 0; }
 				// baseLevel is 1-based. With baseLevel 3, level index 2 must be completed, and a
 				// baseLevel above the loaded level count never matches.
 				var levelCompleted = baseLevel <= owner.cityData.Levels.Count && owner.cityData.IsLevelCompleted(baseLevel - 1, key);
