@@ -147,7 +147,7 @@ namespace Match.ScreensAndDialogs.Map
      Lime.WaitPredicate taskPredicate;
      if (city == City.Halloween2018 || city == City.Halloween2021 || city == City.Halloween2024) {
       if (highlightTarget != null) {
-       taskPredicate = Root.Tasks.Add(FindResourcesTutorialTaskNew(highlightTarget, message)).WaitTask();
+       taskPredicate = Root.Tasks.Add(FindResourcesTutorialTaskNewWithRelease(highlightTarget, message, info)).WaitTask();
       } else {
        taskPredicate = Root.Tasks.Add(FindResourcesTutorialTask(info, city)).WaitTask();
       }
@@ -216,6 +216,14 @@ namespace Match.ScreensAndDialogs.Map
      info.CloseMode = TutorialCloseMode.TapAnywhere;
      return ShowTutorialScene(info, city).WaitForDisappear();
     }
+   }
+  }
+
+  private IEnumerator<object> FindResourcesTutorialTaskNewWithRelease(Widget target, string message, TutorialInfo info) {
+   try {
+    yield return FindResourcesTutorialTaskNew(target, message);
+   } finally {
+    info.ReleaseCallback?.Invoke(null);
    }
   }
 
