@@ -315,8 +315,8 @@ namespace Match.ScreensAndDialogs.Map
                         if (cameraWidget.Animators.TryFind("Position", out IAnimator positionAnimator))
                             if(positionAnimator.Keys.FirstOrDefault(f => f.Frame == markerFrame) is { } positionKeyFrame )
                             {
-                                cameraWidget.CalcTransitionToSpaceOf(commonMap);
-                                commonCameraPlace = cameraWidget.Position;
+                                var positionAtMarker = (Lime.Vector2)positionKeyFrame.Value;
+                                commonCameraPlace = commonMap.CalcTransitionToSpaceOf(Owner.map).TransformVector(positionAtMarker);
                             }
                     }
                 }
