@@ -450,6 +450,9 @@ namespace Match.ScreensAndDialogs.Map
 			// When nothing is left to highlight no handler is returned, and callers get null.
 			if (highlightButtons.Count > 0)
 			{
+				finalWidgetIdx = highlightButtons.IndexOf(finalWidget);
+				if (finalWidgetIdx < 0)
+					finalWidgetIdx = highlightButtons.Count - 1;
 				Action onHintClick = () =>
 				{
 					TooltipDialog.CloseTooltip();
@@ -464,7 +467,7 @@ namespace Match.ScreensAndDialogs.Map
 						StartAnimatedSequence(highlightButtons[finalWidgetIdx], onComplete, "PizzazAttention");
 						foreach (var btn in highlightButtons)
 						{
-							if (btn == finalWidget)
+							if (btn == highlightButtons[finalWidgetIdx])
 								continue;
 							StartAnimatedSequence(btn, null, "JustRotate");
 						}
