@@ -583,10 +583,9 @@ namespace Match.ScreensAndDialogs.Map
 			}
 
 			/// <summary>
-			/// Shows only when both requests are pending together; a lone request is never played
-			/// by this event.
+			/// Shows when either request is pending; each request is played separately.
 			/// </summary>
-			public override bool ShouldShow(Map map) => @event.HasLivesAttractionAnimationRequest() && @event.IsRequestedBadgeIntroduction();
+			public override bool ShouldShow(Map map) => @event.HasLivesAttractionAnimationRequest() || @event.IsRequestedBadgeIntroduction();
 		}
 
 		public class TrialLifeLifterEndingEvent : MapFlowEvent<Map>
