@@ -114,7 +114,11 @@ namespace Match.ScreensAndDialogs.Map
 			yield return 2f;
 
 			var building = map.TryFind<Widget>($"BtnResourse_{keyBuildingId}");
-			if (building == null) yield break;
+			if (building == null)
+			{
+				Camera.UnlockDragging();
+				yield break;
+			}
 
 			ZoomAndFlyTo(building.CalcPositionInSpaceOf(map["Map"]));
 			while (IsCameraFlyingToViewTarget)
