@@ -389,7 +389,7 @@ namespace Match.ScreensAndDialogs.Map {
 		private int CountLevelsForPuzzleIndex(int gridIndex) {
 			int levelsCount = 0;
 			for (int i = 0; i < gridIndex; i++) {
-				levelsCount += GetLevelsPerPuzzle(gridIndex);
+				levelsCount += GetLevelsPerPuzzle(i);
 			}
 
 			return levelsCount;
