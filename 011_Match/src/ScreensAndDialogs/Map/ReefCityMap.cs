@@ -236,7 +236,7 @@ namespace Match.ScreensAndDialogs.Map
 					common.RunAnimation("0");
 				}
 
-				foreach (var bullet in common.Nodes.Where(n => n.Id.StartsWith("Bullet")))
+				foreach (var bullet in common.Nodes.Where(n => n.Id != null && n.Id.StartsWith("Bullet")))
 				{
 					if(bullet.CurrentAnimation != "Start"){
 						bullet.TryRunAnimation("Start", null, 0);
