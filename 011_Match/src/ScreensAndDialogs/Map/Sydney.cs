@@ -950,6 +950,10 @@ namespace Match.ScreensAndDialogs.Map
 			seaManStatus = SeaManStatus.Waving;
 			for (int i = 0; i < 10; i++)
 			{
+				if (i >= cityData.Levels.Count)
+				{
+					break;
+				}
 				Widget bullet = bullets[i]["BulletGroup"];
 				// Stagger: level 1 waits 5 s and level 10 waits 0.5 s, so the bullets flip one
 				// after another from the far end.
