@@ -462,7 +462,7 @@ namespace Match.ScreensAndDialogs.Map
 						{
 							var pos = (Vector2)val.Value;
 							var posInWorld = mapCamera.CalcTransitionToSpaceOf(map["Common"]);
-							camPos = mapCamera.Position;
+							camPos = common.CalcTransitionToSpaceOf(map).TransformVector(pos);
 						}
 					}
 				}
