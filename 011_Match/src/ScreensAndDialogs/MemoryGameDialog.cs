@@ -779,6 +779,7 @@ namespace Match.ScreensAndDialogs
 										ggShown = false;
 										a.Markers["ContinueFinishShown"].CustomAction = () =>
 										{
+											a.Markers["ContinueFinishShown"].CustomAction = null;
 											SetMessage(MessageType.Match);
 											RunGGAnimation("Match");
 										};
@@ -788,6 +789,7 @@ namespace Match.ScreensAndDialogs
 										ggShown = false;
 										a.Markers["ContinueFinishHidden"].CustomAction = () =>
 										{
+											a.Markers["ContinueFinishHidden"].CustomAction = null;
 											SetMessage(MessageType.Match);
 											RunGGAnimation("Match");
 										};
