@@ -35,7 +35,7 @@ namespace Match.ScreensAndDialogs.ScrollView
 			var dt = (float)(last.Time - first.Time).TotalSeconds;
 			// Samples taken at the same instant give no time span.
 			if (dt < float.Epsilon) {
-				return float.MaxValue;
+				return 0;
 			}
 			// The result is in units per second; for example, 30 units over 0.1 s gives 300.
 			return (last.Position - first.Position) / dt;
