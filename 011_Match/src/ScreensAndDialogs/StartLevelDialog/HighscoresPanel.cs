@@ -248,11 +248,12 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 				SendButton = sendButton,
 				TopScore = row.Score
 			};
-			// The player's own row gets "Me" and no send button, and SendButton is still set, so
-			// RefreshSendButtonsTask keeps re-showing it whenever sharing is allowed.
+			// The player's own row gets "Me" and no send button, and SendButton is cleared so
+			// RefreshSendButtonsTask leaves it hidden.
 			if (row.User.RaveId == The.SocialDatabase.Me.RaveId) {
 				item.Widget["Name"].Text = "[90]Me";
 				item.Widget["BtnSend"].Visible = false;
+				item.SendButton = null;
 				item.Me = true;
 			}
 			return true;
