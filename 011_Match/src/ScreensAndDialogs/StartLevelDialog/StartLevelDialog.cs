@@ -545,7 +545,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 			var videoButton = Root["BtnMovieGroup"];
 			// No rewarded video is offered on Reef, Everest, helping-hand levels, tier 3 replays,
 			// or cities without level completion rewards.
-			bool generalConditionMet = !city.IsReef() && !city.IsEverest() && !so &&
+			bool generalConditionMet = !city.IsReef() && !city.IsEverest() && !so && !bonusLevel &&
 							 (normalLevelTier != 3) &&
 							 city.LevelCompletionRewardsEnabled();
 			bool videoEnabled = payingUser ?
