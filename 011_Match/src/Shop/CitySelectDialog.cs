@@ -68,6 +68,7 @@ namespace Match.Shop
 			// on the list; otherwise the last entry is selected.
 			bool wasFound =  currentCity!= selectedCity && availableCities.Contains(selectedCity);
 			SelectedCity = wasFound ? selectedCity: availableCities.Last();
+			SelectedCityTime = currentCity.GetBoatTravelTimeTo(SelectedCity);
 			// Runs the "last" animation on the final slot.
 			cityList.Last().RunAnimation("last");
 		}
@@ -111,8 +112,7 @@ namespace Match.Shop
 		void Slot_Clicked(City city)
 		{
 			SelectedCity = city;
-			// SelectedCityTime is set only here; it stays 0 if the player confirms the initial
-			// selection without tapping.
+			// SelectedCityTime is kept in step with the selection.
 			SelectedCityTime = currentCity.GetBoatTravelTimeTo(city);
 		}
 
