@@ -131,8 +131,8 @@ namespace Match
 					break;
 				}
 			}
-			// Note: skip option only if the next pack has no asset.
-			if (packCount > minPack + 1 && packs[minPack + 1].Amount <= 0) {
+			// Note: skip option if there is no next pack or the next pack has no asset.
+			if (packCount <= minPack + 1 || packs[minPack + 1].Amount <= 0) {
 				minPack = -1;
 			}
 
