@@ -950,7 +950,7 @@ namespace Match.SocialManager {
 			// The permission lists are compared after sorting, so order does not matter. The token
 			// is refreshed only when the locally known permissions differ from the ones the server
 			// reports as granted.
-			if (!AccessToken.CurrentAccessToken.Permissions.OrderBy(p => p).SequenceEqual(grantedPermissions.OrderBy(p => p))) {
+			if (AccessToken.CurrentAccessToken != null && !AccessToken.CurrentAccessToken.Permissions.OrderBy(p => p).SequenceEqual(grantedPermissions.OrderBy(p => p))) {
 				var tokenTracker = new FacebookAccessTokenTracker();
 				var changed = false;
 				// The tracker fires once the refreshed token is in place; the coroutine waits
