@@ -247,6 +247,7 @@ namespace Match.SocialManager
 		{
 			if (connecting != null)
 				connecting.Close();
+			connecting = null;
 		}
 
 		/// <summary>
@@ -300,8 +301,6 @@ namespace Match.SocialManager
 			if (syncRunning) yield break;
 			syncRunning = true;
 
-			if (SyncStarted != null)
-				SyncStarted();
 			Logger.Write($"Syncing...");
 			RemoteStorage.SyncError = null;
 			CanStopSyncFunc = null;

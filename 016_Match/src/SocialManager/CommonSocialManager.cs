@@ -247,11 +247,10 @@ namespace Match.SocialManager
 
 		protected void EndConnectionDialog()
 		{
-			// connecting is not reset to null here, so StartConnectionDialog will not create a new
-			// dialog after the first one closes.
 			if (connecting != null) {
 				connecting.Close();
 			}
+			connecting = null;
 		}
 
 		protected void UpdateUserInfo()
@@ -307,9 +306,6 @@ namespace Match.SocialManager
 				yield return 0;
 			}
 			syncRunning = true;
-			if (SyncStarted != null) {
-				SyncStarted();
-			}
 
 			Logger.Write("Syncing...");
 			RemoteStorage.SyncError = null;
