@@ -83,6 +83,7 @@ namespace Match.Source.Game
                 City = city,
                 Info = info,
                 OnPlay = onPlay,
+                OnCancel = onCancel,
                 Replay = replay,
                 OnCompleteRewardedVideoExtraMoves = () => { extraMovesVideoWatched = true; },
                 OnCompleteRewardedVideoBooster = (booster) => { rewardedVideoBooster = booster; }
