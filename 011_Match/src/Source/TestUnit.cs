@@ -70,7 +70,7 @@ namespace Match.Source
 
             NameText.RevokeFocus();
 
-            // The name captured at bind time is the one used for comparison and rollback.
+            // The last accepted name, starting from the one at bind time, is used for comparison and rollback.
             string prevName = NameText.Text;
             // Removing the component first stops a rebind from stacking a second commit handler on
             // the same text.
@@ -88,6 +88,7 @@ namespace Match.Source
                     {
                         Data.Name = newName;
                         Renamed?.Invoke(prevName, newName);
+                        prevName = newName;
                     }
                     else
                     {
