@@ -56,10 +56,10 @@ namespace Match.Source.TestingUI
 				stopwatch.Restart();
 				var secondsPerSecond = progress - oldProgress;
 				var outstanding = max - progress;
-				var rem = secondsPerSecond / outstanding / decimal.One;
+				var rem = secondsPerSecond / decimal.One;
 				// Guards the next division when no progress was made in the last second.
 				if (rem == decimal.Zero) rem = decimal.One;
-				var hours = (decimal.One - progress / max) / rem;
+				var hours = outstanding / rem;
 				var timeSpan = new TimeSpan(0, 0, 0, (int)hours);
 				timePrediction.Text = timeSpan.ToString();
 				oldProgress = progress;
