@@ -566,15 +566,19 @@ namespace Match.Source.Utility
 				}
 				else
 				{
-					// Wait blocks the calling thread on the outer task only; the async lambda
-					// returns at its first await, so the download and upgrade may still be running
-					// when progress is reported as loaded.
+					// The upgrade and the loaded notice are queued on the main thread after the
+					// download, behind the step that applies the downloaded data.
 					Task.Factory.StartNew(
 						async () =>
 					{
 						await DownloadDump(dump.FileName);
-						The.Progress.Upgrade(The.ApplicationData.ProgressOwner);
-					}).Wait();
+						Application.InvokeOnMainThread(() =>
+						{
+							The.Progress.Upgrade(The.ApplicationData.ProgressOwner);
+							The.SocialManager.NotifyAboutProgressLoaded(true);
+						});
+					});
+					return;
 				}
 
 				The.SocialManager.NotifyAboutProgressLoaded(true);
@@ -582,7 +586,14 @@ namespace Match.Source.Utility
 
 			current.Item("Delete", () =>
 			{
-				DeleteDump(dump);
+				if (dump.IsLocal)
+				{
+					DeleteDump(dump);
+				}
+				else
+				{
+					DeleteDump(dump.FileName, dump);
+				}
 			});
 		}
 
