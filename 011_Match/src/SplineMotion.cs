@@ -21,10 +21,10 @@ namespace Match
 			System.Action<int> startMoveToPoint = default)
 		{
 			var residualTime = 0f;
-			// Each segment needs a neighbour on both sides. With fewer than five points nothing is
+			// Each segment needs a neighbour on both sides. With fewer than four points nothing is
 			// yielded.
 			var pointIndex = 1;
-			while (pointIndex < points.Count - 3)
+			while (pointIndex < points.Count - 2)
 			{
 				startMoveToPoint?.Invoke(pointIndex + 1);
 				var firstPoint = points[pointIndex - 1];

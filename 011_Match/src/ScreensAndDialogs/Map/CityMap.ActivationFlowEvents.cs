@@ -857,12 +857,16 @@ namespace Match.ScreensAndDialogs.Map
 				indications.AddRange(decoration.Indications);
 
 				var waypoints = indications.Select(i => i.CalcPositionInSpaceOf(commonGroup)).ToList();
-				// The box position is added twice so the spline ends on the box. There is one
-				// fewer index callback than waypoints.
+				// The box position is added twice so the spline ends on the box. The last index
+				// callback is for the box, which has no indication.
 				waypoints.Add(box.Position);
 				waypoints.Add(box.Position);
 				var points = splineMotion.Move(waypoints, null, index =>
 				{
+					if (index == indications.Count)
+					{
+						return;
+					}
 					var indication = indications[index];
 					indication.RunAnimation("Show");
 					indication.RunAnimation("Highlighted", "Highlight");
