@@ -1623,9 +1623,9 @@ namespace Match.Testing
 			foreach (var goalMarbles in gs.GoalTypes.Where(goal => goal.IsMarbleGoal() && !gs.goalReached.Contains(goal)))
 			{
 				// Marble goal indices address SavedMarbles, which holds matchedMarbles shifted
-				// down by 3, while the current value is read from matchedMarbles unshifted.
+				// down by 3, so the current value is read from matchedMarbles shifted up by 3.
 				var raport = SavedCheckpoint.SavedMarbles[goalMarbles.GetMarbleGoalIndex()];
-				var marblesGoalNow = gs.matchedMarbles[goalMarbles.GetMarbleGoalIndex()];
+				var marblesGoalNow = gs.matchedMarbles[goalMarbles.GetMarbleGoalIndex() + 3];
 				if (marblesGoalNow > raport)
 				{
 					BaseWeight = weight;
@@ -2575,7 +2575,7 @@ namespace Match.Testing
 		public class BotConfig
 		{
 			public double TrashWeight = 1.0f;
-			public double DropDeadLock = 0;
+			public double DropDeadLock = 1.0f;
 			public double CornerStoneWeight = 1.0f;
 			public double MatchAroundWeight = 1.0f;
 			public double TilesWeight = 1.0f;
