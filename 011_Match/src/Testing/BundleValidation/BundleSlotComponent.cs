@@ -131,6 +131,10 @@ namespace Match.Testing.BundleValidation
 		protected override void OnOwnerChanged(Node oldOwner)
 		{
 			Slot = Owner as Widget;
+			if (Slot == null)
+			{
+				return;
+			}
 			name = Slot["Name"];
 			usedVersion = Slot["UsedVersion"];
 			configVersion = Slot["ConfigVersion"];
