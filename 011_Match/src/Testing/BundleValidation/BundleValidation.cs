@@ -203,10 +203,15 @@ namespace Match.Testing.BundleValidation
 			List<Node> externalNodes = new List<Node>();
 			// Node.Load takes the path without its extension, for example "Scenes/Map.tan" becomes
 			// "Scenes/Map".
-			foreach (var node in Node.Load(Path.ChangeExtension(path, null)).DescendantsOf<Node>()) {
-				if (!node.ContentsPath.IsNullOrWhiteSpace()) {
-					externalNodes.Add(node);
+			try {
+				foreach (var node in Node.Load(Path.ChangeExtension(path, null)).DescendantsOf<Node>()) {
+					if (!node.ContentsPath.IsNullOrWhiteSpace()) {
+						externalNodes.Add(node);
+					}
 				}
+			} catch (Exception e) {
+				taskResult.Value.AddMessage(new ValidationMessage(MessageCategory.Error, "Failed to load scene : " + path + " : " + e.Message));
+				return;
 			}
 
 			foreach (var node in externalNodes) {
