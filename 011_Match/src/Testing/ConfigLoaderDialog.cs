@@ -293,11 +293,10 @@ namespace Match.Testing
                         // The greedy match runs up to the last ".zip" on the line.
                         var label = Regex.Match(s, @".*\.zip").Value;
                         // Expects digits, a word and digits separated by dashes, then
-                        // hours:minutes. If there is no match the empty string reaches
-                        // DateTime.Parse, which throws FormatException when the sequence is
-                        // enumerated.
+                        // hours:minutes. If there is no match the line is not a listing entry
+                        // and is dropped.
                         var createdDateTimeString = Regex.Match(s, @"\d*-\w*-\d* \d*:\d*").Value;
-                        var utcDateTime= DateTime.Parse(createdDateTimeString);
+                        if (!DateTime.TryParse(createdDateTimeString, out var utcDateTime)) return default(ConfigRecord);
                         // The parsed value has Unspecified kind, and ToLocalTime treats that as
                         // UTC.
                         var localDateTime = utcDateTime.ToLocalTime();
@@ -307,7 +306,7 @@ namespace Match.Testing
                             Created = localDateTime,
                         };
                     }
-                );
+                ).Where(r => r.Label != null);
         }
 
         public string StripTagsRegex(string source)
