@@ -604,6 +604,12 @@ namespace Match.Testing.Flow
 		{
 			if (currentTestIdx == -1 || currentTask == null)
 			{
+				if (currentTask != null)
+				{
+					currentTask = null;
+					Paused = false;
+					Running = false;
+				}
 				return;
 			}
 
@@ -1829,6 +1835,7 @@ namespace Match.Testing.Flow
 			{
 				map.FlowTestingAdjustTierUp(param);
 				yield return trueNode;
+				yield break;
 			}
 			yield return falseNode;
 		}
