@@ -201,7 +201,7 @@ namespace Match.Testing.Flow
 		{
 			if (l.Count != 1) { throw new Exception("`sqrt`: must have exactly one argument"); }
 			var result = l[0].AsSymbol.ToFloat().Sqrt();
-			yield return new SymbolNode(result.ToString());
+			yield return new SymbolNode(result.ToString(CultureInfo.InvariantCulture));
 		}
 
 		private static IEnumerable<object> DivImpl(List<Node> l)
@@ -554,7 +554,9 @@ namespace Match.Testing.Flow
 						yield return ln.items[1];
 					} else if (kw == "eval") {
 						Exception.ThrowIf(ln.items.Count < 2, "check eval syntax (eval expr)");
-						yield return Eval(ln.items[1], env);
+						foreach (var x in Eval(ln.items[1], env)) {
+							yield return x;
+						}
 					} else if (kw == "if") {
 						Exception.ThrowIf(ln.items.Count < 3, "check if syntax (if cond then_block else_block");
 						Node cond = ln.items[1];
@@ -747,7 +749,7 @@ namespace Match.Testing.Flow
 			RParen,
 			[PatternAttribute(@";.*?\r?\n")]
 			Comment,
-			[PatternAttribute(@""".*?[^\\]""")]
+			[PatternAttribute(@"""(?:.*?[^\\])??""")]
 			StringLiteral,
 			[PatternAttribute(@"[^\s)(;]+")]
 			Text,
