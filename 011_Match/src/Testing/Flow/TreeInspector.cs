@@ -245,9 +245,8 @@ namespace Match.Testing.Flow
 				window.Position = mousePoint + dragOffset;
 			}
 
-			// This sets dragging even over BtnUp without updating dragOffset, so the offset from
-			// the previous drag is reused.
-			if (baseRoot.Input.WasKeyPressed(Key.Touch0) && titleBar.IsMouseOver())
+			// This sets dragging only when the press is on the title bar outside BtnUp.
+			if (baseRoot.Input.WasKeyPressed(Key.Touch0) && titleBar.IsMouseOver() && !btnUp.IsMouseOver())
 			{
 				dragging = true;
 			}
