@@ -118,8 +118,9 @@ namespace Match.Testing
 						playing = false;
 						return;
 					}
+					nextAction = actions.GetEnumerator();
 					if (!nextAction.MoveNext()) {
-						Recording = false;
+						Playing = false;
 					}
 					FrameNumber = 0;
 				} else {
