@@ -38,8 +38,8 @@ namespace Match
 					Name = progress.TournamentData.Name,
 					League = progress.LocalPlayer.League,
 					Subleague = progress.LocalPlayer.SubLeague,
-					StartTime = progress.TournamentData.UnlockRange.Begin.ToString("yyyy-MM-ddTHH:mm:ssZ"),
-					EndTime = progress.TournamentData.UnlockRange.End.ToString("yyyy-MM-ddTHH:mm:ssZ"),
+					StartTime = progress.TournamentData.UnlockRange.Begin.ToString("yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture),
+					EndTime = progress.TournamentData.UnlockRange.End.ToString("yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture),
 					GroupSize = config.LocalLeaderboardSize,
 				};
 

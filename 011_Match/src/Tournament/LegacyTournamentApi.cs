@@ -79,10 +79,10 @@ namespace Match.Tournament
 			payload.Add("subleague", progress.LocalPlayer.SubLeague);
 			// Dates are formatted with a literal Z and no conversion, so these values are only
 			// real UTC if UnlockRange already holds UTC times.
-			payload.Add("startTime", progress.TournamentData.UnlockRange.Begin.ToString("yyyy-MM-ddTHH:mm:ssZ"));
-			payload.Add("endTime", progress.TournamentData.UnlockRange.End.ToString("yyyy-MM-ddTHH:mm:ssZ"));
+			payload.Add("startTime", progress.TournamentData.UnlockRange.Begin.ToString("yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture));
+			payload.Add("endTime", progress.TournamentData.UnlockRange.End.ToString("yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture));
 			payload.Add("groupSize", config.LocalLeaderboardSize);
-			payload.Add("timestamp", TimeServer.GetTime().ToString("yyyy-MM-ddTHH:mm:ssZ"));
+			payload.Add("timestamp", TimeServer.GetTime().ToString("yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture));
 			Execute(uri, "POST", payload.ToString(Formatting.None), headers, (ApiResult apiResult) =>
 			{
 				if (apiResult.Error == null)
