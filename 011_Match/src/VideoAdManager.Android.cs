@@ -231,6 +231,7 @@ namespace Match
 			public void OnRewardedVideoAdClosed ()
 			{
 				Logger.Write ("IronSource - Ad Closed");
+				Lime.Application.InvokeOnMainThread (() => AudioSystem.ResumeAll ());
 			}
 
 			public void OnRewardedVideoAdEnded ()
@@ -258,6 +259,7 @@ namespace Match
 			public void OnRewardedVideoAdShowFailed (LorvoDorError p0)
 			{
 				Logger.Write ("IronSource - Show Failed - " + p0.ErrorMessage);
+				Lime.Application.InvokeOnMainThread (() => AudioSystem.ResumeAll ());
 			}
 
 			public void OnRewardedVideoAdStarted ()
