@@ -126,7 +126,7 @@ namespace Match
 				encoder.SignalEndOfInputStream ();
 				sentEndOfStream = true;
 			}
-			while (!DrainEncoder ())
+			while (DrainEncoder ())
 			{
 				yield return 1;
 			}
