@@ -38,8 +38,8 @@ namespace Match
 			}
 
 			/// <summary>
-			/// The callback may run on a worker thread; on success the list always has at least one
-			/// item, and an empty result is reported as an error with a null list.
+			/// The callback may run on a worker thread; on success the list may be empty, and a
+			/// failed request is reported as an error with a null list.
 			/// </summary>
 			private void FetchCustomerSupportMessagesData(Action<(Response, List<BrainCloudCustomerSupportMessageEntity>)> callback)
 			{
@@ -73,9 +73,9 @@ namespace Match
 									var statusCode = jsonToken.Value<int>("status");
 									var count = jsonToken["data"]?["results"]?.Value<int>("count");
 									var results = jsonToken["data"]?["results"]?["items"];
-									// Zero results fall into the error branch, so callers cannot
+									// Zero results are a success with an empty list, so callers can
 									// tell "no messages" apart from a failed request.
-									if (statusCode == 200 && count is > 0 && results != null)
+									if (statusCode == 200 && count is >= 0 && results != null)
 									{
 										Logger.Write("[BrainCloud.FetchCustomerSupportMessagesData.Success]");
 										callback((Response.Success.WithValue(
