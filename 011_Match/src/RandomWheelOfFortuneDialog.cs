@@ -312,10 +312,13 @@ namespace Match
 			TryProposeAdvertisment ();
 			Root ["Timer"].Text = Toolbox.GetFormattedTime (WheelOfFortune.Config.RechargeTime, true, false);
 			Root ["BigRoundGroup"].RunAnimation ("WheelStop");
-			Root ["BigRoundGroup"].AnimationStopped += () => {
+			Action onWheelStopAnimationStopped = null;
+			onWheelStopAnimationStopped = () => {
+				Root ["BigRoundGroup"].AnimationStopped -= onWheelStopAnimationStopped;
 				The.Progress.LastWheelOfFortuneUseTime = TimeServer.GetTime (false);
 				state = State.Locked;
 			};
+			Root ["BigRoundGroup"].AnimationStopped += onWheelStopAnimationStopped;
 		}
 
 		protected override void ShowCloseConfirmation ()

@@ -712,10 +712,10 @@ namespace Match
 				Root["Win"].RunAnimation("Lock");
 				TryProposeAdvertisment();
 				Root["CoinsAndVouchers"].RunAnimation(vouchersEnabled ? "Show" : "ShowOnlyCoins");
-				// This handler is added on every stop. Repeated spins within one dialog add more
-				// handlers.
-				Root["Win"].AnimationStopped += () =>
+				Action onWinAnimationStopped = null;
+				onWinAnimationStopped = () =>
 				{
+					Root["Win"].AnimationStopped -= onWinAnimationStopped;
 					Root["RewardGroup"].RunAnimation("Show");
 					if (reward == WheelOfFortuneReward.Nothing || reward == WheelOfFortuneReward.Life)
 					{
@@ -726,14 +726,18 @@ namespace Match
 						Toolbox.LogCustomPlacement("Wheel_nolives");
 					}
 				};
+				Root["Win"].AnimationStopped += onWinAnimationStopped;
 				var secondsToUnlock = Config.RechargeTime;
 				Root["Timer"].Text = Toolbox.GetFormattedTime((long) secondsToUnlock, true);
 				Root["BigRoundGroup"].RunAnimation("WheelStop");
-				Root["BigRoundGroup"].AnimationStopped += () =>
+				Action onWheelStopAnimationStopped = null;
+				onWheelStopAnimationStopped = () =>
 				{
+					Root["BigRoundGroup"].AnimationStopped -= onWheelStopAnimationStopped;
 					The.Progress.LastWheelOfFortuneUseTime = TimeServer.GetTime();
 					state = State.Locked;
 				};
+				Root["BigRoundGroup"].AnimationStopped += onWheelStopAnimationStopped;
 			}));
 		}
 
