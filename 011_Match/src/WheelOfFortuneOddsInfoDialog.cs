@@ -22,7 +22,7 @@ public class WheelOfFortuneOddsInfoDialog : Dialog
 			rewards [result]++;
 		}
 		// Nothing has no label, so it is removed before labels are filled; any other reward
-		// without a label entry throws KeyNotFoundException.
+		// without a label entry is skipped.
 		rewards.Remove (WheelOfFortuneReward.Nothing);
 
 		Dictionary<WheelOfFortuneReward, Widget> rewardLabels = new Dictionary<WheelOfFortuneReward, Widget> {
@@ -34,9 +34,13 @@ public class WheelOfFortuneOddsInfoDialog : Dialog
 		};
 
 		foreach (var reward in rewards) {
+			Widget label;
+			if (!rewardLabels.TryGetValue (reward.Key, out label)) {
+				continue;
+			}
 			// Truncated, not rounded: 1 of 3 results shows 33%, so shown values can add up to less
 			// than 100.
-			rewardLabels [reward.Key].Text = $"{((int) (((float) reward.Value / results.Length) * 100f)).Localize ("N0")}%";
+			label.Text = $"{((int) (((float) reward.Value / results.Length) * 100f)).Localize ("N0")}%";
 		}
 
 		string animation = null;

@@ -25,7 +25,11 @@ namespace Match
 				{ WheelOfFortune.Result.Vouchers, Root["VouchersOdds"] },
 			};
 			foreach (var kvp in rewardsCountDict) {
-				rewardsTextWidget[kvp.Key].Text = string.Format ("{0}%", ((int)((float)kvp.Value / (float)results.Length * 100.0f)).Localize());
+				Widget textWidget;
+				if (!rewardsTextWidget.TryGetValue(kvp.Key, out textWidget)) {
+					continue;
+				}
+				textWidget.Text = string.Format ("{0}%", ((int)((float)kvp.Value / (float)results.Length * 100.0f)).Localize());
 			}
 			string animation = null;
 			if (loseSpecificReward == WheelOfFortune.Result.ExtraMoves) {
