@@ -58,7 +58,7 @@ namespace Match
 		{
 			this.root = root;
 			// Occupies the -1 slot, so widgets.Count is one more than the number of targeted
-			// widgets and Target appends at index Count - 1.
+			// widgets and Target appends just past the highest index.
 			widgets[-1] = new Widget();
 			OnChanged += RecalcDistances;
 			root.Tasks.Add(DeselectionTask);
@@ -76,15 +76,15 @@ namespace Match
 
 		public void Target(Widget widget)
 		{
-			TargetByIndex(widget, widgets.Count - 1);
+			TargetByIndex(widget, widgets.Keys.Max() + 1);
 		}
 
 		public void TargetByIndex(Widget widget, int index)
 		{
-			// A negative index means remove: the widget is looked up among indices 0..Count-1 and
+			// A negative index means remove: the widget is looked up among the non-negative indices and
 			// its slot is dropped from both ordering lists.
 			if (index < 0) {
-				for (var i = 0; i < widgets.Count; i++) {
+				foreach (var i in widgets.Keys.Where(k => k >= 0).ToList()) {
 					if (widgets[i].Equals(widget)) {
 						widgets.Remove(i);
 						verticalIndices.Remove(i);
@@ -165,16 +165,19 @@ namespace Match
 
 		private void Traverse(Strategy strategy, Navigation navigation)
 		{
+			if (widgets.Count <= 1) {
+				return;
+			}
 			isActivated = true;
 			wasTraversedByKey = true;
 			int increment = (strategy & Strategy.Decremental) != 0 ? -1 : 1;
 			if ((strategy & Strategy.Order) != 0) {
 				do {
-					// Wraps within 0..Count-1 and skips indices with no widget; a step below zero
+					// Wraps within 0 to the highest index and skips indices with no widget; a step below zero
 					// wraps to the last index.
-					currentIndex = (currentIndex + increment) % widgets.Count;
+					currentIndex = (currentIndex + increment) % (widgets.Keys.Max() + 1);
 					if (currentIndex < 0) {
-						currentIndex = widgets.Count - 1; 
+						currentIndex = widgets.Keys.Max(); 
 					}
 				} while (!widgets.TryGetValue(currentIndex, out var _));
 			} else if ((strategy & Strategy.Distance) != 0) {
@@ -292,7 +295,7 @@ namespace Match
 		{
 			while (true) {
 				if (isActivated) {
-					foreach (var (index, widget) in widgets) {
+					foreach (var (index, widget) in widgets.ToList()) {
 						if (widget != null) {
 							// The scale is captured before pulsing and restored once focus leaves,
 							// so the pulses do not accumulate.
