@@ -239,7 +239,7 @@ namespace Match
 			
 			if (!string.IsNullOrEmpty(info.successMessage) && soShareButton != null)
 			{
-				soShareButton.Visible = false;
+				soShareButton.Visible = true;
 				soShareButton.Clicked = () =>
 				{
 					// A new post is only started when no earlier one is still running, so repeated
