@@ -119,7 +119,7 @@ namespace TravelMatch.Android
 			var notificationIntent = new Intent (context, typeof(Match.MainActivity));
 			notificationIntent.PutExtra ("message", "local note");
 			notificationIntent.PutExtra ("notification_id", notificationId);
-			var contentIntent = PendingIntent.GetActivity (context, 0, notificationIntent, PendingIntentFlags.CancelCurrent);
+			var contentIntent = PendingIntent.GetActivity (context, id, notificationIntent, PendingIntentFlags.CancelCurrent);
 
 			builder.SetContentIntent (contentIntent);
 
