@@ -105,7 +105,7 @@ namespace Match
 			}
 			encoder.Finish();
 
-			while (!encoder.DrainEncoder())
+			while (encoder.DrainEncoder())
 			{
 				progressCallback(1f, false);
 				yield return 0;
