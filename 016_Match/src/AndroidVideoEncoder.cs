@@ -257,6 +257,12 @@ namespace Match
 		{
 			int audioTrackIndex = -1;
 
+			if (pcmData.Position >= pcmData.Length)
+			{
+				muxer.Start();
+				return;
+			}
+
 			// The widely supported 44KHz sampling rate at 16 bit precision has 1411200 bits per second (44100[Hz] * 16[bits] * 2[audio channels]).
 
 			var audioFormat = MediaFormat.CreateAudioFormat(MediaFormat.MimetypeAudioAac, 44100, 2);  // 176400 bytes per second
@@ -292,8 +298,8 @@ namespace Match
 
 						MediaCodecBufferFlags flags = 0;
 						// End of stream is flagged on the last data chunk itself, so no empty
-						// final buffer is queued. An empty stream queues nothing, so this loop
-						// never sees end of stream.
+						// final buffer is queued. An empty stream starts the muxer without an
+						// audio track and never enters this loop.
 						if (pcmData.Position >= pcmData.Length)
 						{
 							flags = MediaCodecBufferFlags.EndOfStream;
