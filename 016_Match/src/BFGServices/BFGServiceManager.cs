@@ -140,8 +140,8 @@ namespace Match.BFGServices
 				return;
 			}
 
-#if ANDROID
 			bool background = !The.Application.Window.Active;
+#if ANDROID
 			if (!background && !Toolbox.IsNetworkAvailable())
 			{
 				Lime.Logger.Write("BFGSERVICES: Could not CheckLocalNotes - network not available");
