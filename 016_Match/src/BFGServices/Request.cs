@@ -317,7 +317,7 @@ namespace Match.BFGServices
 					{
 						// Details are read as FBRequestData; a missing "details" field makes
 						// requestData null and fails on the next line.
-						FBRequestData requestData = payload.Value<FBRequestData>("details");
+						FBRequestData requestData = payload["details"]?.ToObject<FBRequestData>();
 
 						request.Type = GetTypeFrom(requestData.Type);
 						request.ShouldRemoveAfterClaim = true;
@@ -400,7 +400,7 @@ namespace Match.BFGServices
 		static public List<Request> GetRequests()
 		{
 			List<Request> requests = new List<Request>();
-			requests.AddRange(The.SocialDatabase.Requests.Select(Request.FromSocialRequest));
+			requests.AddRange(The.SocialDatabase.Requests.Select(Request.FromSocialRequest).Where(r => r != null));
 			requests.AddRange(GameBoxManager.Instance.GetMessages().Select(Request.FromGameBoxMessage));
 			return requests;
 		}
