@@ -28,7 +28,7 @@ namespace Match
                     progress.BoosterPlasmaBallCount++;
                     break;
                 case BoosterType.Lightning:
-                    progress.BoosterKitesCount++;
+                    progress.BoosterLightningCount++;
                     break;
                 case BoosterType.Kites:
                     progress.BoosterKitesCount++;
