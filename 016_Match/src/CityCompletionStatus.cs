@@ -153,7 +153,7 @@ namespace Match
 			BuildResourceMarts = new Goal(farms.Count, totalMarts);
 			// Farm levels start at 0, so a new farm counts 1 of 3. A farm at level 2 is complete.
 			int sumOfLevels = farms.Sum(farm => farm.Level + 1);
-			UpgradeResourceMarts = new Goal(sumOfLevels, farms.Count * 3);
+			UpgradeResourceMarts = new Goal(sumOfLevels, totalMarts * 3);
 		}
 
 		private void CalculateUniqueResourceBuildings()
