@@ -70,6 +70,7 @@ namespace Match
 			// Preselects the player's progress city when it is in the list, otherwise the last
 			// entry.
 			SelectedCity = FlowContainsProgressCity ? progressCity : availableCities.Last();
+			SelectedCityTime = currentCity.GetBoatTravelTimeTo(SelectedCity);
 
 			cityList.Last().RunAnimation("last");
 		}
@@ -115,8 +116,8 @@ namespace Match
 		private void Slot_Clicked(City city)
 		{
 			SelectedCity = city;
-			// Travel time is set only on a click, so it stays 0 when the preselected city is
-			// accepted without a click.
+			// Travel time follows the selection; the preselected city's time is set in
+			// SetupCityList.
 			SelectedCityTime = currentCity.GetBoatTravelTimeTo(city);
 		}
 
