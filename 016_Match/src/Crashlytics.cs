@@ -73,7 +73,7 @@ namespace Match
 		private static List<StackFrame> GetStackFrames(Exception exception)
 		{
 			List<StackFrame> frames = new List<StackFrame>();
-			foreach (System.Diagnostics.StackFrame frame in new System.Diagnostics.StackTrace(exception, true).GetFrames())
+			foreach (System.Diagnostics.StackFrame frame in new System.Diagnostics.StackTrace(exception, true).GetFrames() ?? new System.Diagnostics.StackFrame[0])
 			{
 				var method = frame.GetMethod();
 				var type = (method != null) ? method.ReflectedType : null;
