@@ -150,6 +150,7 @@ namespace Match
         /// again. It is read and cleared under mutableCityLock but set without it.
         /// </summary>
         private static bool refreshMutableCityBundleVersions = false;
+        private static int mutableCityBundleVersion = -1;
         private static object mutableCityLock = new object();
 
         public static IList<DLCBundle> All
@@ -316,14 +317,14 @@ namespace Match
             {
                 DLCBundle mutableCity;
                 bool flag1 = DLCBundles.MutableCities.TryGetValue(id, out mutableCity);
-                // It stays -1 when no config read happens. CreateBundle ignores -1 whenever the
-                // stored version is at least -1.
-                int num1 = -1;
+                // It is the version last read from config, or -1 before any read. CreateBundle
+                // ignores -1 whenever the stored version is at least -1.
+                int num1 = DLCBundles.mutableCityBundleVersion;
                 // A cheat-forced version is never replaced by config.
                 if (flag1 && mutableCity.VersionForcedByCheat)
                     return mutableCity;
-                // Only one id's call clears the refresh flag. Other ids already cached will not
-                // see the new config version until the next reload.
+                // Only one id's call clears the refresh flag. The value it reads is kept, so other
+                // ids already cached see the new config version too.
                 if (!flag1 || DLCBundles.refreshMutableCityBundleVersions)
                 {
                     string platform = Application.Platform.ToString();
@@ -334,19 +335,21 @@ namespace Match
                         // force a version below what the bundle settings hold.
                         return !asDictionary.ContainsKey(platform) || asDictionary[platform].Value == null ? (object)0 : (object)asDictionary[platform].AsInt;
                     }));
+                    DLCBundles.mutableCityBundleVersion = num1;
                     DLCBundles.refreshMutableCityBundleVersions = false;
                 }
                 // When the config value is not newer, the cached bundle is returned. When it is
-                // newer but the replacement is not yet installed, control falls to the end and a
+                // newer and the old one is not installed, control falls to the end and a
                 // new bundle is made.
                 if (flag1 && num1 > mutableCity.Version)
                 {
                     if (!mutableCity.Installed)
                     {
                         mutableCity.StopDownload();
-                        // It is removed from all but stays in MutableCities, so the Add below
-                        // throws on the existing key.
+                        // It is removed from all and from MutableCities, so the Add below
+                        // registers the new one.
                         DLCBundles.RemoveBundle(mutableCity);
+                        DLCBundles.MutableCities.Remove(id);
                     }
                     else
                     {
@@ -369,12 +372,13 @@ namespace Match
                             DLCBundles.AddBundle(dlcBundle);
                             return dlcBundle;
                         }
+                        return mutableCity;
                     }
                 }
                 else if (flag1)
                     return mutableCity;
-                // Add throws if id is already present. This is reached for a new id, and also, as
-                // noted above, for existing ones.
+                // Add throws if id is already present. This is reached for a new id, or for one
+                // just dropped above.
                 DLCBundle bundle = DLCBundles.CreateBundle(id, new int?(num1));
                 DLCBundles.MutableCities.Add(id, bundle);
                 return bundle;
