@@ -69,8 +69,8 @@ namespace Match
 				// Timeout is in milliseconds, so this is 10 seconds.
 				task.Timeout = 10000;
 				var request = task.BeginGetResponse(null, null);
-				while (!request.IsCompleted) {
-					Thread.Sleep(50);
+				if (!request.AsyncWaitHandle.WaitOne(task.Timeout)) {
+					task.Abort();
 				}
 				try {
 					var response = task.EndGetResponse(request);
