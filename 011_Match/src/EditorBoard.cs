@@ -268,7 +268,7 @@ namespace Match
 		{
 			if (undoRedoIndex > 0)
 			{
-				// Ice visuals are unlinked before the cells are dropped. LoadFromString builds new
+				// Ice and lock visuals are unlinked before the cells are dropped. LoadFromString builds new
 				// cells, and the old visuals would otherwise stay in the scene.
 				for (int y = 0; y < width; y++)
 				{
@@ -277,6 +277,10 @@ namespace Match
 						if (cells[y, x] != null && cells[y, x].iceVisual != null)
 						{
 							cells[y, x].iceVisual.Unlink();
+						}
+						if (cells[y, x] != null && cells[y, x].lockVisual != null)
+						{
+							cells[y, x].lockVisual.Unlink();
 						}
 						cells[y, x] = null;
 					}
@@ -308,6 +312,10 @@ namespace Match
 						if (cells[y, x] != null && cells[y, x].iceVisual != null)
 						{
 							cells[y, x].iceVisual.Unlink();
+						}
+						if (cells[y, x] != null && cells[y, x].lockVisual != null)
+						{
+							cells[y, x].lockVisual.Unlink();
 						}
 						cells[y, x] = null;
 					}
@@ -2430,7 +2438,14 @@ namespace Match
 						{
 							if (flag)
 							{
-								EnumerateCells().Where(c => c.blocked != -2 && c.Item != null && c.Item.kind == cell.Item.kind).ToList().ForEach(c => c.Item = null);
+								EnumerateCells().Where(c => c.blocked != -2 && c.Item != null && c.Item.kind == cell.Item.kind).ToList().ForEach(c =>
+								{
+									c.Item.bonus = BonusType.None;
+									if (c.Item.kind == ItemKind.FlashBomb)
+									{
+										c.Item = null;
+									}
+								});
 							}
 							else
 							{

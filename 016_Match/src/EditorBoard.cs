@@ -200,7 +200,7 @@ namespace Match
 				return;
 			}
 
-			// Ice visuals are widgets outside the cell data, so they are unlinked before the grid
+			// Ice and lock visuals are widgets outside the cell data, so they are unlinked before the grid
 			// is cleared; the reload creates new ones. Redo does the same below.
 			for (int x = 0; x < width; ++x)
 			{
@@ -212,6 +212,7 @@ namespace Match
 						{
 							cells[x, y].iceVisual.Unlink();
 						}
+						if (cells[x, y].lockVisual != null) cells[x, y].lockVisual.Unlink();
 					}
 
 					cells[x, y] = null;
@@ -241,6 +242,7 @@ namespace Match
 							{
 								cells[x, y].iceVisual.Unlink();
 							}
+							if (cells[x, y].lockVisual != null) cells[x, y].lockVisual.Unlink();
 						}
 
 						cells[x, y] = null;
@@ -2355,7 +2357,8 @@ namespace Match
 										c => c.Item != null)
 									.Where(c => c.Item.kind == cell.Item.kind).ToList().ForEach(c =>
 								{
-									c.Item = null;
+									c.Item.bonus = BonusType.None;
+									if (c.Item.kind == Item.PowerupMarker) c.Item = null;
 								});
 
 								break;
