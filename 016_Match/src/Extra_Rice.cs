@@ -27,7 +27,7 @@ namespace Match
 			// Rebuilds only when more boats have arrived than are shown; a drop in the count does
 			// not trigger a rebuild.
 			Root.Updating += delta => {
-				if (The.Progress.ArrivedBoats(city).Count() > sourceCities.Count)
+				if (Math.Min(The.Progress.ArrivedBoats(city).Count(), 8) > sourceCities.Count)
 					UpdateSlots();
 			};
 		}
@@ -258,11 +258,14 @@ namespace Match
 				if (!pileHiding) {
 					pileHiding = true;
 					tankerAni.RunAnimation("Hide");
-					tankerAni.AnimationStopped += delegate {
+					Action onHidden = null;
+					onHidden = delegate {
+						tankerAni.AnimationStopped -= onHidden;
 						pileHiding = false;
 						UpdateTankerAniResourcePile();
 						tankerAni.RunAnimation("Show");
 					};
+					tankerAni.AnimationStopped += onHidden;
 				}
 			}
 		}

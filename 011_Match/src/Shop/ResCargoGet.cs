@@ -26,7 +26,7 @@ namespace Match.Shop
 			Root.Updating += (delta) =>
 			{
 				// Refreshes when more boats have arrived than are shown.
-				if (The.Progress.ArrivedBoats(city).Count() > sourceCities.Count)
+				if (Math.Min(The.Progress.ArrivedBoats(city).Count(), 8) > sourceCities.Count)
 				{
 					UpdateSlots();
 				}
