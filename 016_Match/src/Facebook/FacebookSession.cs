@@ -92,6 +92,10 @@ namespace Match.Facebook
 						{
 							InvokeOpenCallback();
 						}
+						else
+						{
+							RequestPublishPermissions();
+						}
 					}
 					else if (state == SessionState.OpenedTokenUpdated)
 					{
