@@ -49,6 +49,11 @@ namespace Match
 
 			Request request = null;
             request = Request.NewMyFriendsRequest(Session.ActiveSession, null);
+			if (fields != null && fields.Count > 0) {
+				Bundle parameters = request.Parameters ?? new Bundle();
+				parameters.PutString("fields", string.Join(",", fields));
+				request.Parameters = parameters;
+			}
 
 			// ExecuteAndWait blocks, so it runs on a worker task while the coroutine yields each
 			// frame until it ends.
