@@ -138,7 +138,6 @@ namespace Match
 					// Wraps the failure so DownloadComplete can still report the HTTP status code.
 					throw new HttpRequestExceptionEx(httpResponseMessage.StatusCode, ex);
 				}
-			}
 			// Set before the cancel checks so a normal completion can pass the status to the
 			// callback.
 			e.Result = httpResponseMessage.StatusCode;
@@ -174,9 +173,9 @@ namespace Match
 				int lastPercent = (int)(downloadedBytes * 100 / remoteFileSize);
 				backgroundWorker.ReportProgress(lastPercent);
 				byte[] buffer = new byte[16384];
-				// Append only for 206; on 200 the file is recreated so old bytes are not
-				// duplicated.
-				using (FileStream destination = new FileStream(path, isPartial ? FileMode.Append : FileMode.Create, FileAccess.Write, FileShare.Read))
+				// Append only for 206 after existing bytes; otherwise the file is recreated so old
+				// bytes are not duplicated.
+				using (FileStream destination = new FileStream(path, (isPartial && existingLength > 0) ? FileMode.Append : FileMode.Create, FileAccess.Write, FileShare.Read))
 				{
 					while (true)
 					{
@@ -218,6 +217,7 @@ namespace Match
 			else
 			{
 				throw new Lime.Exception("Unsupported server response: " + httpResponseMessage.StatusCode);
+			}
 			}
 		}
 
