@@ -573,10 +573,12 @@ namespace Match {
 				var message = messageItem.ToObject<GameBoxMessage>();
 				Lime.Logger.Write(LogLevel.Info, $"[GameBox] Received Message - {message.id}");
 				// Messages already held are skipped by id, so repeated downloads keep the first
-				// copy and add no duplicates.
-				if (!messages.Exists(obj => obj.id == message.id)) {
-					messages.Add(message);
-				}
+				// copy and add no duplicates. The list is changed on the main thread only.
+				Lime.Application.InvokeOnMainThread(() => {
+					if (!messages.Exists(obj => obj.id == message.id)) {
+						messages.Add(message);
+					}
+				});
 			}
 		}
 
@@ -826,6 +828,9 @@ namespace Match {
 			default:
 				sku = url.en;
 				break;
+			}
+			if (sku == null) {
+				sku = url.en;
 			}
 			// Only the Google Play entry is used; the amazon and itunes links are never read.
 			return sku.play;
