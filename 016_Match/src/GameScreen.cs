@@ -145,7 +145,7 @@ namespace Match
 								// is not unsubscribed in the code shown.
 								button.Clicked += () =>
 								{
-									if (!screenTappedOnCascade)
+									if (!screenTappedOnCascade && !skipFinalCascadeRequested)
 									{
 										skipFinalCascadeGroup.RunAnimation("Hide");
 										// The cascade is sped up by scaling the whole root

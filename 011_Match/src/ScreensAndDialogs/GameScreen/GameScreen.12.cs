@@ -610,7 +610,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 					{
 						// The click is ignored while screenTappedOnCascade is set, so the tap that
 						// showed the button cannot also trigger the skip.
-						if (!screenTappedOnCascade)
+						if (!screenTappedOnCascade && !skipFinalCascadeRequested)
 						{
 							skipFinalCascadeGroup.RunAnimation("Hide");
 
