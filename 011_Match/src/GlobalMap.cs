@@ -514,17 +514,18 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 			var sidePanelButton = sidePanel.Find<Button>("SidePanelButton");
 			var panel = sidePanel["SidePanelStuff"];
 			sidePanelFullyOpened = false;
+			bool sidePanelUiHidden = false;
 			slideController = new SlideController(panel, panel.Width, Vector2.Left, panel) {
 				ToggleButton = sidePanelButton
 			};
 			slideController.Opening += () => {
 				// The rest of the UI is hidden only the first time opening starts from closed.
-				// Hidden restores it only when the panel had reached fully opened, so the two
-				// calls stay paired.
+				// Hidden restores it whenever it was hidden, so the two calls stay paired.
 				if (!sidePanelFullyOpened) {
 					Root["Ui"].RunAnimation("Hide");
 					Root["ControlPanelGroup"].RunAnimation("Hide", "Show/Hide");
 					currentCityNavigationButton?.HideButtonSecurely();
+					sidePanelUiHidden = true;
 				}
 				if (IsAdvertisementReady()) {
 					sidePanel.RunAnimation("Hide", "SliderAdBtnShow/Hide");
@@ -542,13 +543,14 @@ public partial class GlobalMap : AsyncDialog, IMapInternals, IIslandBadgeHandler
 				}
 			};
 			slideController.Hidden = () => {
-				if (sidePanelFullyOpened) {
+				if (sidePanelUiHidden) {
 					Root["Ui"].RunAnimation("Show");
 					Root["ControlPanelGroup"].RunAnimation("Show", "Show/Hide");
 					currentCityNavigationButton?.ShowButtonSecurely();
 					The.EventManager.ActualCascadeEvent.ApplyScoresSilently(this);
 				}
-				// Reset after the check above, so the restore block runs once per full open.
+				// Reset after the check above, so the restore block runs once per hide.
+				sidePanelUiHidden = false;
 				sidePanelFullyOpened = false;
 				if (IsAdvertisementReady()) {
 					sidePanel.RunAnimation("Hide", "SidePanelAdBtnShow/Hide");

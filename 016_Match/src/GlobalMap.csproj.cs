@@ -11,6 +11,7 @@ namespace Match
 			var toggleButton = Root["SidePanelButton"] as Lime.Button;
 			var panel = Root["SidePanelStuff"];
 			bool fullyOpened = false;
+			bool uiHidden = false;
 			slideController = new SlideController(panel, panel.Width, Lime.Vector2.Left, panel) {
 				ToggleButton = toggleButton,
 			};
@@ -19,6 +20,7 @@ namespace Match
 			slideController.Opening += () => {
 				if (!fullyOpened) {
 					Root["Ui"].RunAnimation("Hide");
+					uiHidden = true;
 				}
 			};
 			slideController.Opening += OnOpenSidePanel;
@@ -42,12 +44,13 @@ namespace Match
 				}
 				fullyOpened = true;
 			};
-			// Shows the UI only if the panel had been fully open, so the hide done at the start of
+			// Shows the UI only if it was hidden when opening started, so the hide done at the start of
 			// opening is balanced.
 			slideController.Hidden = () => {
-				if (fullyOpened) {
+				if (uiHidden) {
 					Root["Ui"].RunAnimation("Show");
 				}
+				uiHidden = false;
 				fullyOpened = false;
 			};
 			toggleButton.Draggable = true;
