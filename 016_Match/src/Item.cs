@@ -56,13 +56,14 @@ namespace Match
 		public bool spawnedByTeleport;
 
 		/// <summary>
-		/// Clears teleports on this item before copying, so both this item and the clone lose their
-		/// teleport list; other reference fields stay shared.
+		/// Copies this item; the clone has no teleport list and this item keeps its own. Other
+		/// reference fields stay shared.
 		/// </summary>
 		public Item Clone(Cell cell = null)
 		{
-			teleports = null;
-			return (Item)MemberwiseClone();
+			var clone = (Item)MemberwiseClone();
+			clone.teleports = null;
+			return clone;
 		}
 
 		public bool IsTrash => GetTrashLevel(kind) > 0;
