@@ -363,10 +363,12 @@ namespace Match.LVKB00
 						yield return 0;
 					}
 					if (shopResult == 1) {
+						btnPlay.Enabled = true;
 						yield break;
 					}
 				} else {
 					hud.NotEnoughCoins();
+					btnPlay.Enabled = true;
 					yield break;
 				}
 			}
@@ -441,7 +443,14 @@ namespace Match.LVKB00
 						Root["Window"].RunAnimation("1to0");
 						// The watcher is added only when the transition animation stops, so the
 						// confirmation does not interrupt it.
-						Root["Window"].AnimationStopped += () => Root.Tasks.Add(CheckForTimeExpired(), "time_expire");
+						Action onWindowStopped = null;
+						onWindowStopped = () => {
+							Root["Window"].AnimationStopped -= onWindowStopped;
+							if (state == 0) {
+								Root.Tasks.Add(CheckForTimeExpired(), "time_expire");
+							}
+						};
+						Root["Window"].AnimationStopped += onWindowStopped;
 					}
 					Root["Screen0"].Input.CaptureAll();
 					Root["Screen1"].Input.ReleaseAll();
@@ -1064,6 +1073,7 @@ namespace Match.LVKB00
 			};
 			btnPlay.Clicked = delegate {
 				if (!closed) {
+					btnPlay.Enabled = false;
 					Root.Tasks.Add(PlaceBetTask());
 				}
 			};
