@@ -222,9 +222,9 @@ namespace Match.LVKB00
 
 					result.Add(description);
 
-					// With zero wins and zero fails this is 0/0, which gives NaN; WinRate() then
-					// clamps it. Example: 3 wins and 7 fails give 0.3.
-					description.WinRate = description.WinCount / (description.FailCount + description.WinCount + 0f);
+					// With zero wins and zero fails the divisor is raised to 1, which gives 0; WinRate()
+					// then clamps it. Example: 3 wins and 7 fails give 0.3.
+					description.WinRate = description.WinCount / Math.Max(description.FailCount + description.WinCount, 1f);
 					// Each entry overwrites the session end, so the last entry's "ts" (Unix
 					// seconds, UTC) wins.
 					The.Progress.LVKB00Data.SessionEndTime = UnixTimeStampToDateTime(double.Parse(level["ts"]));
@@ -460,7 +460,7 @@ namespace Match.LVKB00
 			LevelInfo levelInfo = GetLevelInfoForLevel(levelIndex);
 			dict.Add("diff", levelInfo.difficulty.ToString());
 			dict.Add("tier", The.Progress.LVKB00Data.Levels[levelIndex].Tier.ToString());
-			// Rounds to two places with no clamping, so a 0/0 rate shows as NaN.
+			// Rounds to two places with no clamping.
 			dict.Add("win_rate", Math.Round(The.Progress.LVKB00Data.Levels[levelIndex].WinRate.Value, 2).ToString());
 			return dict;
 		}
