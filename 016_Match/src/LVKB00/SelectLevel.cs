@@ -96,6 +96,7 @@ namespace Match.LVKB00
 
 				if (fallBack)
 				{
+					((Button)Root["BtnPlay"]).Enabled = true;
 					yield break;
 				}
 			}
@@ -219,6 +220,7 @@ namespace Match.LVKB00
 
 			for (var i = 0; i < 4; i++)
 			{
+				renderedPreviews[i] = null;
 				SetupPreview(i);
 			}
 
@@ -282,8 +284,8 @@ namespace Match.LVKB00
 
 		Image RenderBoard(int i)
 		{
-			// Previews are cached per level index (0..3) for the lifetime of this dialog, so a
-			// later board change is not reflected.
+			// Previews are cached per level index (0..3) until the levels are loaded again, so a
+			// board change in between is not reflected.
 			if (renderedPreviews[i] != null) // Use in-memory cached bitmap.
 			{
 				return renderedPreviews[i];
