@@ -10,7 +10,7 @@ namespace Match.LVKB01
 			/// <summary>
 			/// Serialized by member number. Holds three per-mission counters, all zero by default.
 			/// </summary>
-			[ProtoBuf.ProtoMember(0)]
+			[ProtoBuf.ProtoMember(0, OverwriteList = true)]
 			public List<int> MissionsProgress = new List<int>(new[] { 0, 0, 0 });
 		}
 	}
