@@ -22,7 +22,7 @@ namespace Match.LVKB01 {
 			[ProtoBuf.ProtoMember(3)]
 			public int JackpotsWonCount;
 
-			[ProtoBuf.ProtoMember(4)]
+			[ProtoBuf.ProtoMember(4, OverwriteList = true)]
 			public List<int> MissionStarCounts = new List<int> { 0, 0, 0 };
 
 			[ProtoBuf.ProtoMember(5)]
