@@ -159,7 +159,7 @@ namespace Match
 
 		static readonly Random rng = new Random();
 
-		public LasVegasSlotMachine(Action onExit) : base(@"Game/Levels/LasVegas/SlotMachine", "Show", Layer.Dialog, true, City.Sydney)
+		public LasVegasSlotMachine(Action onExit) : base(@"Game/Levels/LasVegas/SlotMachine", "Show", Layer.Dialog, true, City.LasVegas)
 		{
 			this.onExit = onExit;
 			city = City.LasVegas;
