@@ -81,6 +81,7 @@ namespace Match
 		{
 			// Unsubscribes so the shared social manager no longer holds this closed dialog.
 			The.SocialManager.Synced -= FacebookSynced;
+			scratchLoop.Stop();
 			if (map != null) {
 				map.Visible = true;
 			}
