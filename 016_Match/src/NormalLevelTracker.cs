@@ -1212,12 +1212,12 @@ namespace Match
 			{
 				// A rating below 3 means not all coins are collected. A rating at or below the key
 				// tier means the key tier is not reached.
-				var tier = GetTier(levelRangeId + l, -1, true);
+				var tier = GetTier(levelRangeId * 10 + l, -1, true);
 				if (tier < 3)
 				{
 					allCoinsCollected = false;
 				}
-				if (tier <= levels.GetKeyTier(levelRangeId + l))
+				if (tier <= levels.GetKeyTier(levelRangeId * 10 + l))
 				{
 					allKeyTiersReached = false;
 				}
@@ -1227,7 +1227,7 @@ namespace Match
 		void SendKontagentRangeMessage(string message)
 		{
 			var levelRangeId = level / 10;
-			var dataText = string.Format("{0} - {1}", levelRangeId + 1, levelRangeId + 10);
+			var dataText = string.Format("{0} - {1}", levelRangeId * 10 + 1, levelRangeId * 10 + 10);
 			Kontagent.FireEvent(levelRangeId.ToString(), 1, 1, "story", city.KontagentName(), message + "1", new { data = dataText });
 		}
 
