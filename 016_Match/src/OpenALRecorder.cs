@@ -51,11 +51,14 @@ namespace Match
 						processing = false;
 						return;
 					}
-					if (queue.Count > 0)
+					QueueItem item = null;
+					lock (queue)
 					{
-						var item = queue.Dequeue();
-						Process(item);
+						if (queue.Count > 0)
+							item = queue.Dequeue();
 					}
+					if (item != null)
+						Process(item);
 					System.Threading.Thread.Sleep(1);
 				}
 			});
@@ -88,6 +91,7 @@ namespace Match
 			short[] data = new short[dataSize / sizeof(short)];
 			Marshal.Copy(decodedData, data, 0, dataSize / sizeof(short));
 
+			lock (queue)
 			queue.Enqueue(new QueueItem
 			{
 				IsMono = isMono,
