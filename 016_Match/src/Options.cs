@@ -444,7 +444,9 @@ namespace Match
         /// </summary>
         public override void Close() {
 			The.SocialManager.Synced -= SyncFinished;
-            onBack.SafeInvoke();
+            var callback = onBack;
+            onBack = null;
+            callback.SafeInvoke();
             base.Close();
         }
 
