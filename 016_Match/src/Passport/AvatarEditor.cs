@@ -110,11 +110,11 @@ namespace Match.Passport
 				RescaleImage(-0.1f, Input.MousePosition);
 			}
 
-			if (Input.WasKeyPressed(Key.Touch0)) {
+			if (Input.WasKeyPressed(Key.Touch1)) {
 				StartZoom();
 			}
 
-			if (Input.WasKeyReleased(Key.Touch0)) {
+			if (Input.WasKeyReleased(Key.Touch1)) {
 				StopZoom();
 			}
 
