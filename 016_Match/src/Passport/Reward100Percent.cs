@@ -119,7 +119,7 @@ namespace Match.Passport
 			// values.
 			var text = IsSingularGoal(goalText) ? goalText.Localize() : goalText.Localize(goal.Done, goal.Total);
 			if (isSubTask && subGoalText != null) {
-				text = subGoalText;
+				text = subGoalText.Localize();
 			}
 			goalWidget["Description"].Text = text;
 			GoalCount++;
