@@ -568,6 +568,7 @@ namespace Match
 				} else {
 					passport.Open(startCity);
 					TutorialType.PassportRewardClaiming.SetAsShown ();
+					disableBackButtonHandling = false;
 					yield break;
 				}
 
