@@ -529,11 +529,15 @@ namespace Match
 			Reznor.CommandParser.Result result = null;
 			try
 			{
-				// Every parser is asked in turn and only the last parser's result is kept. A later
-				// parser returning null hides an earlier match.
+				// Every parser is asked in turn until one returns a result. The first match is
+				// kept.
 				foreach (Reznor.CommandParser commandParser in this.parsers)
 				{
 					result = commandParser.Parse(str);
+					if (result != null)
+					{
+						break;
+					}
 				}
 			}
 			catch (Exception ex)
@@ -627,7 +631,7 @@ namespace Match
 			while (num2 < area.Width && index < words.Count)
 			{
 				index++;
-				num2 = spaceWidth * (float)(index + 1 - 1) + (from t in this.Range(words, num, index)
+				num2 = spaceWidth * (float)(index - num) + (from t in this.Range(words, num, index)
 				select t.Item2.X).Sum();
 			}
 			// A single word wider than the area stays on its own line instead of looping forever.
