@@ -134,8 +134,8 @@ namespace Match
 			return (new IntRectangle {
 				Left = Math.Max(0, rc.X - scratchRadius),
 				Top = Math.Max(0, rc.Y - scratchRadius),
-				Right = Math.Min(mapSize.X - 1, rc.X + scratchRadius - 1),
-				Bottom = Math.Min(mapSize.Y - 1, rc.Y + scratchRadius - 1)
+				Right = Math.Min(mapSize.X, rc.X + scratchRadius),
+				Bottom = Math.Min(mapSize.Y, rc.Y + scratchRadius)
 			});
 		}
 
