@@ -53,7 +53,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			// of 1000 with a current score of 1200 gives 0.
 			var requiredScore = Mathf.Clamp(info.scoreGoal - board.Score, 0, float.PositiveInfinity);
 			var requiredGoal = goal == GoalType.None ? 0 : goalScores[goal];
-			var availableObjectiveBoosters = availablePowerUps.Where(p => p == PowerUpType.Heart || p == PowerUpType.Earthquake).ToList();
+			var availableObjectiveBoosters = availablePowerUps.Where(p => p != PowerUpType.Heart && p != PowerUpType.Earthquake).ToList();
 
 			if (availableObjectiveBoosters.Contains(PowerUpType.Stripes) && goal == GoalType.LineBomb) {
 				if (requiredGoal == 1 && requiredScore <= The.Config.FireLineBombScore) {
