@@ -33,7 +33,7 @@ public abstract partial class GameScreen : AsyncDialog
 				{
 					string kindItem = (i + 1).ToString();
 					if (goals.ContainsKey(kindPriorityInChannel[i])
-						&& mainMarbles.Length < 3 && items.Contains(kindItem))
+						&& mainMarbles.Length < 3 && items.Contains(kindItem) && !mainMarbles.Contains(kindItem))
 					{
 						mainMarbles += kindItem;
 					}

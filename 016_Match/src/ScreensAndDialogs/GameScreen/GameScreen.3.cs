@@ -811,7 +811,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 						// Tech, Art and Sci map to the item letters "1", "2" and "3" by their
 						// position in this array.
 						var number = (i + 1).ToString();
-						if (goals.ContainsKey(goalTypes[i]) && mainMarbles.Length < 3 && items.Contains(number))
+						if (goals.ContainsKey(goalTypes[i]) && mainMarbles.Length < 3 && items.Contains(number) && !mainMarbles.Contains(number))
 						{
 							mainMarbles += number;
 						}
