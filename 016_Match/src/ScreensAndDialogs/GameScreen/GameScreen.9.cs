@@ -315,7 +315,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 				{
 					if (matchedMarbles[i - 13] > 0)
 					{
-						completion += Mathf.Clamp((float)info.marbleGoals.Goals[i - 16] / (float)matchedMarbles[i - 13] * goalsPersent, 0.0f, goalsPersent);
+						completion += Mathf.Clamp((float)matchedMarbles[i - 13] / (float)info.marbleGoals.Goals[i - 16] * goalsPersent, 0.0f, goalsPersent);
 					}
 				}
 			}
