@@ -152,7 +152,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 		{
 			if (this.clearTilesGoal) {
 				// Reached once no armored tiles remain.
-				yield return new GoalDesc ("[55]Clear All Tiles", board.NumArmoredTiles(false, true) == 0);
+				yield return new GoalDesc ("[55]Clear All Tiles".Localize(), board.NumArmoredTiles(false, true) == 0);
 			}
 			if (this.deliverStoneGoal > 0) {
 	            string goalsTextHelper;
@@ -162,7 +162,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 	            else if (this.deliverStoneGoal > 1)
 	                goalsTextHelper = "[56]Deliver {0} Souvenirs".Localize(this.deliverStoneGoal);
 	            else
-	                goalsTextHelper = "[57]Deliver Souvenir";
+	                goalsTextHelper = "[57]Deliver Souvenir".Localize();
 
 	            yield return new GoalDesc(goalsTextHelper, board.NumCornerstones(false, false, true) == 0);
 			}

@@ -167,7 +167,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 			{
 				// Reached is computed when the goal is yielded, so it reflects the board at the
 				// time FillGoalPanel is called.
-				yield return new GoalDesc("[55]Clear All Tiles", board.NumArmoredTiles(false, true) == 0);
+				yield return new GoalDesc("[55]Clear All Tiles".Localize(), board.NumArmoredTiles(false, true) == 0);
 			}
 
 			if (deliverStoneGoal > 0)
@@ -179,7 +179,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 				else if (deliverStoneGoal > 1)
 					text = "[56]Deliver {0} Souvenirs".Localize(deliverStoneGoal);
 				else
-					text = "[57]Deliver Souvenir";
+					text = "[57]Deliver Souvenir".Localize();
 
 				yield return new GoalDesc(text, board.NumCornerstones(false, false, true) == 0);
 			}
