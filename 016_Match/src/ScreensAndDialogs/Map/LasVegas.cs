@@ -290,12 +290,12 @@ namespace Match.ScreensAndDialogs.Map
 
 		private void UpdateKB00JackpotIcon()
 		{
-			// The jackpot icon sits on the second timer button, so nothing happens until at least
-			// two timer buttons exist.
-			if (timerButtons == null || timerButtons.Count < 2) {
+			// The jackpot icon sits on the first timer button, so nothing happens until a timer
+			// button exists.
+			if (timerButtons == null || timerButtons.Count < 1) {
 				return;
 			}
-			var jackpot = timerButtons[1].Button["ClaimReward"];
+			var jackpot = timerButtons[0].Button["ClaimReward"];
 			if (Match.LVKB00.Model.IsEligibleForJackPot()) {
 				jackpot.RunAnimation("Active");
 			} else {
