@@ -51,9 +51,8 @@ namespace Match.ScreensAndDialogs.Map
 
 		public ScoreUpdater PrepareTravelJarAnimation(int reward)
 		{
-			// Returns null when there is no reward or no badge. UpdateTravelJarCoins calls su.Set
-			// later without checking for null, so a missing badge with a non-zero reward fails
-			// there.
+			// Returns null when there is no reward or no badge. UpdateTravelJarCoins stops early
+			// when it gets null.
 			if (reward == 0 || travelJarBadge == null) {
 				return null;
 			}
@@ -83,6 +82,9 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			// create score updater
 			ScoreUpdater su = PrepareTravelJarAnimation(reward);
+			if (su == null) {
+				yield break;
+			}
 
 			// This is read before the delays. If the tutorial has not been shown in the current
 			// unlock range, an extra wait and top-dialog check is added, giving the tutorial time
