@@ -382,8 +382,9 @@ namespace Match.ScreensAndDialogs.Map
 				// Takes the first Tsa goal that matches this city id and building type, and points
 				// its aim at the plate.
 				foreach (var g in goals.Where(i => i is GoalTsa)) {
-					goal = g as GoalTsa;
-					if (goal.CityId == id && goal.TsaType == (TsaType)cfg.SpecificType) {
+					var tsa = g as GoalTsa;
+					if (tsa.CityId == id && tsa.TsaType == (TsaType)cfg.SpecificType) {
+						goal = tsa;
 						ready = goal.Ready;
 						goal.AimTarget = plate;
 						break;
