@@ -789,8 +789,9 @@ namespace Match.ScreensAndDialogs.Map
 				Root["GlobalGoalsGroup"].Visible = false;
 
 			// The condition here differs from the matching block in InitAsync.
-			if (!city.IsTradeCenterAllowed() && !city.IsEverest()) {
+			if (city.IsTradeCenterAllowed()) {
 				Root["ExchangeGroup"].Visible = true;
+			} else if (!city.IsEverest()) {
 				var store = Root["StoreGroup"];
 				store["Marble01Group"].Visible = false;
 				store["CounterGroup"].Visible = false;
