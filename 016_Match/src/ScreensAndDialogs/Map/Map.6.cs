@@ -122,8 +122,8 @@ namespace Match.ScreensAndDialogs.Map
 							childDialog = new MapHelperMessage(
 								string.Format(
 									StringExtensions.Localize(message),
-									level / 10 - 1,
-									level / 10
+									level + 1,
+									level + 10
 								),
 								Sam.Animation.IdleSmiling,
 								SuppressCarnival,
