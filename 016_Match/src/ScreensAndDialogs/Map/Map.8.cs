@@ -650,14 +650,15 @@ namespace Match.ScreensAndDialogs.Map
 				}
 			}
 			
-			// Any gift dialog comes before the travel jar animation; done is called only on the
-			// path without a gift.
+			// Any gift dialog comes before the travel jar animation; done is called after the
+			// gift, if any.
 			Action doneHelper = () => {
 				if (rewards.presentedBooster != null || rewards.powerUp != null) {
 					Root.Tasks.Add(ShowBoosterOrPowerUpGiftTask(rewards, () => {
 						if (rewards.TravelJarCoins > 0) {
 							RunTravelJarAnimation(rewards.TravelJarCoins);
 						}
+						done.SafeInvoke();
 					}, onGift)).Advance(0);
 				} else {
 					if (rewards.TravelJarCoins > 0) {
