@@ -896,7 +896,7 @@ namespace Match.ScreensAndDialogs.Map
 				var buildAnim = GetKeyBuildingAnim(id, pic, internalBuildingAnim);
 				// The "Show" reveal plays only when the level just finished is this building's
 				// gating level and no branch advanced.
-				var seeFirstTime = progressAdvancedBranch == -1 && level == levelCount - 1;
+				var seeFirstTime = progressAdvancedBranch == -1 && level == cityData.Levels.Count - 1;
 				var button = SetupKeyBuilding_CreateBuildButton(id, buildAnim, buildAnim.Position, seeFirstTime);
 				if (!seeFirstTime)
 				{
