@@ -1063,14 +1063,14 @@ namespace Match.ScreensAndDialogs.Map
 		}
 
 		/// <summary>
-		/// Marks the pipe reward and also sets the paint building reward flag; the building water
+		/// Marks the pipe reward as collected; the building water
 		/// fill runs 1.5 s later without hiding the builder twice.
 		/// </summary>
 		private IEnumerator<object> CollectAndUpgrade()
 		{
 			CollectPipeBuildingReward(false, true);
 			DropResources(pipeBuilder["DropContainer"], GetPipesReward(), true);
-			The.Progress.SanFranciscoPaintBuildingRewardCollected = true;
+			The.Progress.SanFranciscoPipesRewardCollected = true;
 			yield return 1.5f;
 			yield return CollectPipeBuildingRewardTask(true, false);
 		}
