@@ -318,6 +318,9 @@ namespace Match.ScreensAndDialogs.Map
             }
             seaManStatus = SeaManStatus.Waving;
             for (int i = 0; i < 10; i++) {
+                if (i >= cityData.Levels.Count) {
+                    continue;
+                }
                 var bullet = bullets[i]["BulletGroup"];
                 // Bullets flip one after another from level 10 down to level 1. Level 10 (i = 9)
                 // starts after 0.5 s and level 1 (i = 0) after 5 s.
