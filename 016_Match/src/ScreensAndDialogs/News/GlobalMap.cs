@@ -160,7 +160,9 @@ namespace Match.ScreensAndDialogs.News
 				()=>new ScreenCrossfade(()=>
 				        {
 				            var m = new GlobalMap();
-				            m.SelectCity(GetSelectedCity(), immediate:true);
+				            if (GetSelectedCity() != null) {
+				                m.SelectCity(GetSelectedCity(), immediate:true);
+				            }
 				        }, true, true), null));
 		}
 
@@ -1523,7 +1525,9 @@ namespace Match.ScreensAndDialogs.News
 					var newSelf = new GlobalMap();
 					newSelf.SidePanelOpened = SidePanelOpened;
 					newSelf.SelectSidePanelPage(activeSidePanelPage);
-					newSelf.SelectCity(GetSelectedCity(), immediate: true);
+					if (GetSelectedCity() != null) {
+						newSelf.SelectCity(GetSelectedCity(), immediate: true);
+					}
 					newSelf.cityListView.ScrollPosition = cityListView.ScrollPosition;
 					newSelf.boatListView.ScrollPosition = boatListView.ScrollPosition;
 					// Close runs before the new root is moved in, so that the old handlers are
