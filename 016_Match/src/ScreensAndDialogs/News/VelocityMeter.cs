@@ -36,10 +36,10 @@ namespace Match.ScreensAndDialogs.News
 			var first = samples.First();
 			var last = samples.Last();
 			var deltaTime = (float)(last.Time - first.Time).TotalSeconds;
-			// Two samples with the same timestamp would divide by zero, so an effectively infinite
-			// velocity is returned instead.
+			// Two samples with the same timestamp would divide by zero, so the raw displacement is
+			// returned instead.
 			if (deltaTime < float.Epsilon) {
-				return new Vector2(float.MaxValue, float.MaxValue);
+				return last.Position - first.Position;
 			}
 			return (last.Position - first.Position) / deltaTime;
 		}
