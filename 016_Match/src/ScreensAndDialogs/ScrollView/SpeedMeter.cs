@@ -38,10 +38,10 @@ namespace Match.ScreensAndDialogs.ScrollView
 			var first = samples.First();
 			var last = samples.Last();
 			var timeInterval = (float)(last.Time - first.Time).TotalSeconds;
-			// Samples with equal timestamps give float.MaxValue rather than dividing by zero.
+			// Samples with equal timestamps give zero speed rather than dividing by zero.
 			if (timeInterval < float.Epsilon)
 			{
-				return float.MaxValue;
+				return 0;
 			}
 			return (last.Position - first.Position) / timeInterval;
 		}
