@@ -248,7 +248,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 					bool enSendButtons = The.ApplicationData.CanShareLifeToday();
 					foreach (var item in items) {
 						if (item.SendButton != null) {
-							item.SendButton.Visible = enSendButtons;
+							item.SendButton.Visible = enSendButtons && !item.Me;
 						}
 					}
 				}
