@@ -466,7 +466,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 			// below replay tier 3. On mutable cities, level completion rewards must also be
 			// enabled.
 			bool rewardedVideoAllowedInCurrentContext = !city.IsReef() && !city.IsEverest()
-				&& !so && (normalLevelTier != 3) && city != City.BalloonRace
+				&& !so && !bonusLevel && (normalLevelTier != 3) && city != City.BalloonRace
 				&& (!city.IsMutableCity() || MutableCity.Config.EnableLevelCompletionRewards);
 			bool rewardedVideoActiveForPlayerStatus = hasPayed ?
 				The.Config.PayersRewardedVideoStartLevelActive != 0 :
