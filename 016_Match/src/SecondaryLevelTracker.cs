@@ -183,8 +183,8 @@ namespace Match
 				{
 					SecondaryLevel secondaryLevel = cityData.SecondaryLevels[level];
 					Match.Tournament.Tournament.SubmitScoreIncrement(gameScreen.TournamentScore);
-					// A win only ever moves Locked to Unlocked; any other status is left as it is.
-					if (secondaryLevel.Status == SecondaryLevelStatus.Locked)
+					// A win only ever moves Initial to Unlocked; any other status is left as it is.
+					if (secondaryLevel.Status == SecondaryLevelStatus.Initial)
 					{
 						secondaryLevel.Status = SecondaryLevelStatus.Unlocked;
 						cityData.HasNewGoals = true;
