@@ -107,9 +107,9 @@ namespace Match
                     }
                 }
             }
-            // Sorts descending by UpdatedTimeStamp. The comparer never returns 0, so friends with
-            // equal timestamps end up in no fixed order.
-            list.Sort((SocialUser a, SocialUser b) => (((b.GameProgress.UpdatedTimeStamp.Ticks - a.GameProgress.UpdatedTimeStamp.Ticks) <= 0)?(-1):1));
+            // Sorts descending by UpdatedTimeStamp. Friends with equal timestamps end up in no
+            // fixed order.
+            list.Sort((SocialUser a, SocialUser b) => b.GameProgress.UpdatedTimeStamp.Ticks.CompareTo(a.GameProgress.UpdatedTimeStamp.Ticks));
             return list.Take(maxFriends).ToList();
         }
 
@@ -545,8 +545,9 @@ namespace Match
 			else
 			{
 				tasks.Add(SendMovesTask());
-				// Close here runs before SendMovesTask, which calls Close again once it finishes.
-				Close();
+				// OK and Cancel stay disabled while SendMovesTask runs; it closes the dialog once it finishes.
+				Root.SafeEnabled("BtnCancel", enabled: false, 0);
+				Root.SafeEnabled("BtnOk", enabled: false, 0);
 			}
 		}
 
