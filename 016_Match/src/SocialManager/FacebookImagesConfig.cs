@@ -29,7 +29,7 @@ namespace Match.SocialManager
 			// entries and GlobalVersion override the local ones.
 			ReloadHelper("FacebookImagesConfig.txt", openLocal: true);
 			// load version info from server if possible. Overrides global version.
-			ReloadHelper("FacebookImagesConfig.txt", openLocal: false);
+			ReloadHelper("FacebookImagesConfig.txt", openLocal: false, throwWhenFailedToOpenConfig: false);
 		}
 		
 		private static void ReloadHelper(string configFileName, bool openLocal, bool throwWhenFailedToOpenConfig = true)
