@@ -682,7 +682,7 @@ namespace Match.Source.Game
                 if (currentCity.IsEverest())
                 {
                     // Losing on Everest wipes all of that city's level stats.
-                    cityData.Levels.Clear();
+                    currentCityData.Levels.Clear();
                 }
                 DataTracking.FireEvent("saga", "level", "fail", "end", 1,
                                        new DataTracking.StatGroup[] {
