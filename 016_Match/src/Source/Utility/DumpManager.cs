@@ -140,15 +140,15 @@ namespace Match.Source.Utility
 		}
 
 		/// <summary>
-		/// Because this is async void, its exceptions never reach the caller's try block, and the
-		/// caller cannot await completion.
+		/// Blocks on the request, so its exceptions reach the caller's try block and the list is
+		/// updated before it returns.
 		/// </summary>
-		private static async void GetFileNames()
+		private static void GetFileNames()
 		{
 			Logger.Write("[HttpClient]: DumpManager.GetFileNames");
 			HttpClient client = new HttpClient();
 			client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-			var response = await client.GetAsync(FileUrl + GetFileNamesUrl);
+			var response = client.GetAsync(FileUrl + GetFileNamesUrl).Result;
 			TryParseFileNames(response.Content.ReadAsStringAsync().Result);
 		}
 
@@ -163,8 +163,8 @@ namespace Match.Source.Utility
 					failed = true;
 				}
 			});
-			// Waits only for the outer lambda, which returns as soon as GetFileNames starts, so
-			// the dialog can appear before the list is updated.
+			// GetFileNames blocks, so waiting for the outer lambda also waits for the list
+			// update before the dialog appears.
 			task.Result.Wait();
 
 			ShowDialog(!failed, "Data from server successfully received", "Unable to receive any appdata from server");
@@ -177,9 +177,9 @@ namespace Match.Source.Utility
 				Logger.Write("[HttpClient]: DumpManager.DownloadDump: {0}", name);
 				using (var client = new HttpClient()) {
 					client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-					using (var response = await client.GetAsync(FileUrl + DownloadUrl + "/" + name)) {
+					using (var response = client.GetAsync(FileUrl + DownloadUrl + "/" + name).Result) {
 						if (response.IsSuccessStatusCode) {
-							var byteArray = await response.Content.ReadAsByteArrayAsync();
+							var byteArray = response.Content.ReadAsByteArrayAsync().Result;
 							using (var ms = new MemoryStream(byteArray)) {
 								var appData = new ApplicationData();
 								// Reads into a new instance and assigns Instance only after a
@@ -396,16 +396,18 @@ namespace Match.Source.Utility
 				if (dump.IsLocal) {
 					LoadLocalDump(dump.FileName);
 				} else {
-					// Waits only for the outer task; the download may still be running when
+					// DownloadDump blocks on its requests, so the download has finished when
 					// ReloadMap is called.
-					Task.Factory.StartNew(async() => {
-						await DownloadDump(dump.FileName);
-					}).Wait();
+					DownloadDump(dump.FileName).Wait();
 				}
 				ReloadMap();
 			});
 			dumpmenu.Item("Delete", () => {
-				DeleteDump(dump);
+				if (dump.IsLocal) {
+					DeleteDump(dump);
+				} else {
+					DeleteDump(dump.FileName, dump);
+				}
 			});
 		}
 
