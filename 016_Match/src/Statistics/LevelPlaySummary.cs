@@ -262,7 +262,10 @@ namespace Match.Statistics
                 var request = (HttpWebRequest)WebRequest.Create(url);
                 request.Method = "POST";
 
-                xml.Save(request.GetRequestStream());
+                using (var requestStream = request.GetRequestStream())
+                {
+                    xml.Save(requestStream);
+                }
                 response = (HttpWebResponse)(request.GetResponse() as HttpWebResponse);
 
             }
