@@ -136,7 +136,7 @@ namespace Match.Testing
 					// Advances onto the first action; Current stays null until this call.
 					if (!nextAction.MoveNext())
 					{
-						Recording = false;
+						Playing = false;
 					}
 					FrameNumber = 0;
 				}
