@@ -207,11 +207,14 @@ namespace Match.Tournament
 		}
 
 		/// <summary>
-		/// Returns progress to a fresh Initial state; assumes TournamentProgress is not null.
+		/// Returns progress to a fresh Initial state; does nothing when TournamentProgress is null.
 		/// </summary>
 		private static void Restart()
 		{
 			var tp = The.Progress.TournamentProgress;
+			if (tp == null) {
+				return;
+			}
 			tp.State = State.Initial;
 			tp.TournamentData = new TournamentData();
 			var lp = tp.LocalPlayer;
