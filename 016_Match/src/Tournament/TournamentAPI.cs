@@ -4,6 +4,7 @@ using System.Collections;
 using System.Threading;
 using System.Linq;
 using System.Text;
+using System.Globalization;
 
 using Lime;
 using HTTP;
@@ -76,10 +77,10 @@ namespace Match.Tournament
 			games.Add("league", progress.LocalPlayer.League);
 			// The literal 'Z' is appended without any conversion, so UnlockRange and the server
 			// time are expected to be in UTC already.
-			games.Add("startTime", progress.TournamentData.UnlockRange.Begin.ToString("yyyy-MM-ddTHH:mm:ssZ"));
-			games.Add("endTime", progress.TournamentData.UnlockRange.End.ToString("yyyy-MM-ddTHH:mm:ssZ"));
+			games.Add("startTime", progress.TournamentData.UnlockRange.Begin.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture));
+			games.Add("endTime", progress.TournamentData.UnlockRange.End.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture));
 			games.Add("groupSize", config.LocalLeaderboardSize);
-			games.Add("timestamp", TimeServer.GetTime().ToString("yyyy-MM-ddTHH:mm:ssZ"));
+			games.Add("timestamp", TimeServer.GetTime().ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture));
 
 			var value = games.ToString(Formatting.None);
 
@@ -155,6 +156,7 @@ namespace Match.Tournament
 			}
 
 			List<Player> allPlayers = new List<Player>();
+			bool failed = false;
 
 			foreach (var kv in tablesIdentifiers) {
 				bool done = false;
@@ -162,6 +164,7 @@ namespace Match.Tournament
 				GetUserScore(kv.Key, kv.Value, result => {
 					try {
 						if (result.Error != null) {
+							failed = true;
 							onFail();
 
 						} else {
@@ -169,14 +172,12 @@ namespace Match.Tournament
 							allPlayers.AddRange(currentPlayers);
 							Logger.Info("Fetched {0} records", currentPlayers.Count);
 
-							// onSuccess is called here from the worker thread for this table and
-							// again on line 179 with the merged list, and onFail can be followed
-							// by that final onSuccess.
-							onSuccess(progress, currentPlayers);
+							// onSuccess is called once, after all tables, with the merged list.
 						}
 
 					} catch (Exception e) {
 						Logger.Error("Failed to refresh scores from table {0}: {1}", kv.Key, e.Message);
+						failed = true;
 						onFail();
 
 					} finally {
@@ -191,7 +192,9 @@ namespace Match.Tournament
 				}
 			}
 
-			onSuccess(progress, allPlayers);
+			if (!failed) {
+				onSuccess(progress, allPlayers);
+			}
 		}
 
 		public static IEnumerator<object> GetAllTournamentScoresAsync(
