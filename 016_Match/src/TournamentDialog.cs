@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Lime;
 using Match.Localization;
 using Match.RewardDialogs;
@@ -349,7 +350,7 @@ namespace Match
 				// UnlockTier redraws a tier.
 				if (tier == currentTier)
 				{
-					foreach (var oldNode in rewardSlot.Nodes)
+					foreach (var oldNode in rewardSlot.Nodes.ToList())
 					{
 						oldNode.UnlinkAndDispose();
 					}
