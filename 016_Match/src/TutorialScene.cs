@@ -18,6 +18,7 @@ namespace Match
 		private Layer layer;
 
 		private TutorialPlacement? prevPlacement = null;
+		private TutorialSize? prevSize = null;
 		private Widget accentContainer;
 		private Widget[] highlightWidgets;
 		private Widget[] accentWidgets;
@@ -57,9 +58,9 @@ namespace Match
 		{
 			targetRectangles = targetRectangles == null ? CalcTargetRectangles() : targetRectangles;
 			Tuple<TutorialPlacement, TutorialSize> options = CalcDialogOptions(The.World.Size, Info, targetRectangles);
-			// The frame is rebuilt only on first show or when the placement moves. Otherwise only
+			// The frame is rebuilt only on first show or when the placement or size changes. Otherwise only
 			// accents and highlights are repositioned.
-			if (dialog == null || prevPlacement != options.Item1)
+			if (dialog == null || prevPlacement != options.Item1 || prevSize != options.Item2)
 			{
 				// Auto resolves by accent: Fade or None block input until closed, while other
 				// accents let taps through to the highlighted area.
@@ -165,6 +166,7 @@ namespace Match
 			// This must be stored after the reload; Update compares the next computed placement
 			// against it to decide whether to rebuild.
 			prevPlacement = options.Item1;
+			prevSize = options.Item2;
 		}
 		
 		/// <summary>
@@ -349,11 +351,11 @@ namespace Match
 
 					var cellsContainer = accentWidgets[0].Parent;
 
-					// Count is compared to cells plus 2. When it differs, a full extra set of
-					// cells is appended, so repeated mismatches keep growing the list.
+					// Count is compared to cells plus 2. When it differs, only the missing cells
+					// are added, and surplus cells are hidden below.
 					if (cellsContainer.Nodes.Count != cellCenters.Length + 2)
 					{
-						for (int i = 0; i < cellCenters.Length; i++)
+						for (int i = cellsContainer.Nodes.Count; i < cellCenters.Length + 2; i++)
 						{
 							var image = accentWidgets[0].DeepCloneFast<Image>();
 							cellsContainer.PushNode(image);
@@ -367,6 +369,11 @@ namespace Match
 						// Cells are drawn 20% larger than the cell size, e.g. 90 becomes 108.
 						cellWidget.Size = cellSize * 1.2f;
 						cellWidget.Visible = true;
+					}
+
+					for (int i = cellCenters.Length; i < cellsContainer.Nodes.Count - 2; i++)
+					{
+						cellsContainer.Nodes[i].AsWidget.Visible = false;
 					}
 
 					for (int i = 0; i < accentWidgets.Length; i++)
@@ -417,7 +424,7 @@ namespace Match
 					}
 				}
 
-				for (int i = 0; i < highlightWidgets.Length; i++)
+				for (int i = 0; i < highlightWidgets.Length && i < rects.Length; i++)
 				{
 					highlightWidgets[i].Position = rects[i].Center + (Info.CalcHighlightOffset == null ? Vector2.Zero : Info.CalcHighlightOffset());
 				}
