@@ -51,7 +51,7 @@ namespace Match
 				Root.AnimationStopped += () => Shown?.Invoke();
 			}
 			else {
-				Root.Tasks.Add(RunWithDelay(0, Shown));
+				Root.Tasks.Add(RunWithDelay(0, () => Shown?.Invoke()));
 			}
 		}
 
