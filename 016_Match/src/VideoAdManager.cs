@@ -26,6 +26,7 @@ namespace Match
             public void OnRewardedVideoAdClosed()
             {
                 Logger.Write("IronSource - Ad Closed");
+                Lime.Application.InvokeOnMainThread(() => Lime.AudioSystem.ResumeAll());
             }
 
             public void OnRewardedVideoAdEnded()
@@ -54,6 +55,7 @@ namespace Match
             public void OnRewardedVideoAdShowFailed(IronSourceError error)
             {
                 Logger.Write("IronSource - Show Failed - " + error.ErrorMessage);
+                Lime.Application.InvokeOnMainThread(() => Lime.AudioSystem.ResumeAll());
             }
 
             public void OnRewardedVideoAdStarted()
@@ -114,6 +116,7 @@ namespace Match
             }
 
             if (!Toolbox.IsNetworkAvailable()) {
+                Lime.AudioSystem.ResumeAll();
                 new NoInternetConnectionDialog(false, Layer.Alert);
                 return;
             }
@@ -121,6 +124,7 @@ namespace Match
             if (IsAdReady(placementName, forceShow)) {
                 IronSource.ShowRewardedVideo(placementName.ToString());
             } else {
+                Lime.AudioSystem.ResumeAll();
                 new AlertDialog("[6486]No video available at the time.".Localize(), false);
             }
         }
@@ -262,8 +266,8 @@ namespace Match
 
             // This IsAdReady call has no forceShow, so the daily and interval limits apply here.
             if (IsAdReady(place)) {
-                // Audio paused here is resumed only inside AfterShow, which runs only when a
-                // reward is granted.
+                // Audio paused here is resumed by AfterShow, by the close or show-failed
+                // callbacks, or by PlayAd when it cannot show an ad.
                 Lime.AudioSystem.PauseAll();
                 PlayAd(place);
             } else {
