@@ -22,7 +22,7 @@ namespace Match
 			var minifyText = Root["MinifyText"] as IText;
 			minifyText.OverflowMode = TextOverflowMode.Minify;
 
-			this.Root["CloseBtn"].Clicked = new Action(base.Close);
+			this.Root["CloseBtn"].Clicked = new Action(this.Close);
 
 			// The getter re-reads the flag after toggling, so the animation always matches the
 			// stored value.
