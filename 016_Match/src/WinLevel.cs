@@ -181,7 +181,7 @@ namespace Match
 			}
 
 			if (!string.IsNullOrEmpty(info.successMessage) && soShareButton != null) {
-				soShareButton.Visible = false;
+				soShareButton.Visible = true;
 				soShareButton.Clicked = () => {
 					// Only one wall post runs at a time; taps are ignored until the previous task
 					// completes.
