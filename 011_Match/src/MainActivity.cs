@@ -240,9 +240,12 @@ namespace Match
 		{
 			try
 			{
-				var js = (JobScheduler)GetSystemService(Service.JobSchedulerService);
-				// Id 1 is the job that StartNotificationService schedules.
-				js.Cancel(1);
+				if ((int)Build.VERSION.SdkInt >= 21)
+				{
+					var js = (JobScheduler)GetSystemService(Service.JobSchedulerService);
+					// Id 1 is the job that StartNotificationService schedules.
+					js.Cancel(1);
+				}
 				NotificationManagerCompat.From(this).CancelAll();
 				// Clearing the list lets messages that were shown before be posted again.
 				TravelMatch.Android.NotificationScheduler.CurrentMessages.Clear();

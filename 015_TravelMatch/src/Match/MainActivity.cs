@@ -258,7 +258,10 @@ namespace Match
 		{
 			try
 			{
-				((JobScheduler)GetSystemService(JobSchedulerService)).Cancel(1);
+				if ((int)Build.VERSION.SdkInt >= 21)
+				{
+					((JobScheduler)GetSystemService(JobSchedulerService)).Cancel(1);
+				}
 				NotificationManagerCompat.From(this).CancelAll();
 				NotificationScheduler.CurrentMessages.Clear();
 			}
