@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Match.ScreensAndDialogs.Map;
@@ -99,6 +100,27 @@ namespace Match.Tests
 			Assert.Equal(-5, pass.PassPoints);
 			Assert.True(pass.GetStage(0).PremiumBranch.IsClaimed);
 			The.Progress.TravelPassProgress = saved;
+		}
+
+		// The spline runs every segment with a neighbour on both sides: four points give the one from the second to the
+		// third, so the time trial's camera flight (CityMap.ActivationFlowEvents) ends on the box that closes its points.
+		[Fact]
+		public void SplineMotionRunsItsLastSegment()
+		{
+			var points = new List<Lime.Vector2> { new Lime.Vector2(0, 0), new Lime.Vector2(1, 0), new Lime.Vector2(2, 0), new Lime.Vector2(2, 0) };
+			var passed = new List<int>();
+			IEnumerator<object> Follow()
+			{
+				foreach (var position in new SplineMotion(0.5f, 1f).Move(points, passed.Add)) {
+					yield return null;
+				}
+			}
+			var tasks = new Lime.TaskList();
+			tasks.Add(Follow());
+			for (var i = 0; i < 10; i++) {
+				tasks.Update(0.1f);
+			}
+			Assert.Equal(new[] { 2 }, passed);
 		}
 
 		// The offer wall's manager is made with its platform system (the SDK's stand-in), as the start initializes it:
