@@ -172,12 +172,13 @@ namespace Match
 			wasTraversedByKey = true;
 			int increment = (strategy & Strategy.Decremental) != 0 ? -1 : 1;
 			if ((strategy & Strategy.Order) != 0) {
+				var lastIndex = widgets.Keys.Max();
 				do {
 					// Wraps within 0 to the highest index and skips indices with no widget; a step below zero
 					// wraps to the last index.
-					currentIndex = (currentIndex + increment) % (widgets.Keys.Max() + 1);
+					currentIndex = (currentIndex + increment) % (lastIndex + 1);
 					if (currentIndex < 0) {
-						currentIndex = widgets.Keys.Max(); 
+						currentIndex = lastIndex; 
 					}
 				} while (!widgets.TryGetValue(currentIndex, out var _));
 			} else if ((strategy & Strategy.Distance) != 0) {
