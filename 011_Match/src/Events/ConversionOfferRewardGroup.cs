@@ -84,7 +84,7 @@ namespace Match.Events
 			{
 				Root.RunAnimation("Highlight", "HighlightAni");
 			}
-			if (ConversionOffersEvent.CheckIssueWithAsyncLoadingCheat_GD32889)
+			if (ConversionOffersEvent.CheckIssueWithAsyncLoadingCheat)
 			{
 				yield return 5.0f;
 			}

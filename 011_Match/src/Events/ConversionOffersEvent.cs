@@ -44,7 +44,7 @@ namespace Match.Events
 
 		private readonly IConversionOffersLaunchPhase launchPhase;
 		private readonly Dictionary<ConversionOfferSetType,ConversionOffersSetModel> conversionOfferSets;
-		public static bool CheckIssueWithAsyncLoadingCheat_GD32889;
+		public static bool CheckIssueWithAsyncLoadingCheat;
 
 		public ConversionOffersEvent()
 		{
@@ -552,8 +552,8 @@ namespace Match.Events
 			mainSection.Item("Reset player type", () => The.Progress.NumTransactions = 0);
 			mainSection.Item("Reset tutorial", () => TutorialTypeExtensions.Reset(TutorialType.ConversionOffers));
 
-			mainSection.CheckBox("Check Issue GD32889", () => CheckIssueWithAsyncLoadingCheat_GD32889,
-				() => CheckIssueWithAsyncLoadingCheat_GD32889 = !CheckIssueWithAsyncLoadingCheat_GD32889);
+			mainSection.CheckBox("Check Issue GD32889", () => CheckIssueWithAsyncLoadingCheat,
+				() => CheckIssueWithAsyncLoadingCheat = !CheckIssueWithAsyncLoadingCheat);
 		}
 
 		protected override string GetEventPath() => string.Empty;
