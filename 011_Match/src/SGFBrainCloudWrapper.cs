@@ -313,7 +313,7 @@ namespace Match
 			});
 
 			section.Item("create test cs request for GD-30913", () => {
-				The.BrainCloud.CustomerSupport.CreateGD30913TestPackage();
+				The.BrainCloud.CustomerSupport.CreateGiftTestPackage();
 			});
 
 			section.Item("Parse message form CS in parallel", () => {

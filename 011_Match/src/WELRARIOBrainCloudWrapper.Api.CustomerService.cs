@@ -267,7 +267,7 @@ namespace Match
 				});
 			}
 
-			public void CreateGD30913TestPackage()
+			public void CreateGiftTestPackage()
 			{
 				wrapper.EnsureAuthenticated(authenticated =>
 				{
