@@ -34,7 +34,7 @@ namespace Match
 		public static bool disableFacebookShareMessagesWhenCompleteAllEventCities = false;
 		static object rotationTaskTag = new object();
 		
-		public static bool wsag11256FixDisabled = false;
+		public static bool mutableCityCrashFixDisabled = false;
 
 		private void SetupMoveButtons()
 		{

@@ -530,8 +530,8 @@ namespace Match
 			Logger.Write("[GlobalMap]: Reinitialization started");
 			The.Progress.InvalidateCachedCurrentCity();
 			// Reinitialization is skipped for the intro and the island minigame, and while the map
-			// is closing unless wsag11256FixDisabled is set.
-			if (!intro && !islandMiniGame && (!closing || wsag11256FixDisabled))
+			// is closing unless mutableCityCrashFixDisabled is set.
+			if (!intro && !islandMiniGame && (!closing || mutableCityCrashFixDisabled))
 			{
 				var selectedCity = default(City?);
 				string cityId = null;

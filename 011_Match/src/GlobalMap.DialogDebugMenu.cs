@@ -69,10 +69,10 @@ namespace Match
 				RaveSocial.AuthenticationManager.GetConnectPlugin("Facebook").LogOut();
 			});
 
-			var wsag11256 = issuesSection.SubSection("WSAG-11256: CRASH: mutable city");
-			wsag11256.Item("Enable fix", () => { wsag11256FixDisabled = false; });
-			wsag11256.Item("Disable fix", () => { wsag11256FixDisabled = true; });
-			wsag11256.Item("Start Check", () => {
+			var mutableCityCrashSection = issuesSection.SubSection("WSAG-11256: CRASH: mutable city");
+			mutableCityCrashSection.Item("Enable fix", () => { mutableCityCrashFixDisabled = false; });
+			mutableCityCrashSection.Item("Disable fix", () => { mutableCityCrashFixDisabled = true; });
+			mutableCityCrashSection.Item("Start Check", () => {
 				// Set mutable city.
 				string id = "PetShop2";
 				The.Config.MutableEventCityId = id;

@@ -55,8 +55,8 @@ namespace Match
 			var issuesSection = menu.Section("Issues")
 				.SubSection("WSAG-11256: CRASH: mutable city");
 
-			issuesSection.Item("Enable fix", () => wsag11256FixDisabled = false);
-			issuesSection.Item("Disable fix", () => wsag11256FixDisabled = true);
+			issuesSection.Item("Enable fix", () => mutableCityCrashFixDisabled = false);
+			issuesSection.Item("Disable fix", () => mutableCityCrashFixDisabled = true);
 			issuesSection.Item("Start Check", () => {
 
 				string id = "PetShop2";

@@ -134,7 +134,7 @@ namespace Match
 		private string STServer = "http://f2p-st.example/WorldSaga";
 		private string ProdServer = "http://f2p.example/WorldSaga";
 		private string currentServer = RemoteStorage.ServerUrl;
-		public static bool wsag11256FixDisabled;
+		public static bool mutableCityCrashFixDisabled;
 		private bool bundleDownloadCallbacksSet;
 		private RenratecCrossPromoGames selectedPromo = RenratecCrossPromoGames.None;
 		private bool canUpdateBundles;
@@ -476,7 +476,7 @@ namespace Match
 		{
 			// While closing, a config reload normally skips rebuilding pins and slots; the static
 			// flag turns that skip off.
-			if (closing && !wsag11256FixDisabled) {
+			if (closing && !mutableCityCrashFixDisabled) {
 				return;
 			}
 			SetupPins();
