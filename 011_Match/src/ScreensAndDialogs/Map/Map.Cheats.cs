@@ -741,7 +741,7 @@ namespace Match.ScreensAndDialogs.Map
 
         private void CheatUnlockAllLevelsAndBranches()
         {
-            //для reef может проиходить неправильное добавление уровней(по  ветвямследуя порядку, MTA-31180), поэтому сначала строим основной путь ищем какие уровни добавлены
+            //для reef может проиходить неправильное добавление уровней(по  ветвямследуя порядку), поэтому сначала строим основной путь ищем какие уровни добавлены
             //потом добавляем доступные(ветви)
             AddMissingTrunkLevels();
             // Trunk levels must be added before branch levels. Adding branches first can put reef

@@ -39,7 +39,7 @@ namespace Match.ScreensAndDialogs.Map
             if (dragging && buttonsLockedByDrag == null)
             {
                 Vector2 d = mousepos - initialDragPoint;
-                // WORKAROUND TO [#FB-92199]: Sydney arrival sequence relies on certain solitaire bullets to become blocked when dragging the map and we don't want to have this widgets appear in the Bullets/BulletGrid/Windmill widget folders
+                // WORKAROUND: Sydney arrival sequence relies on certain solitaire bullets to become blocked when dragging the map and we don't want to have this widgets appear in the Bullets/BulletGrid/Windmill widget folders
                 if (d.Length > 10 && doNotLockBulletsOnDragWorkaroundForSydneyArrival == false)
                     buttonsLockedByDrag = Toolbox.DisableAllButtonsExcept(map, null);
             }

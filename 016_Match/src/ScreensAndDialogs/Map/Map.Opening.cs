@@ -805,7 +805,7 @@ namespace Match.ScreensAndDialogs.Map
 				The.Progress.WhatsNewSeenVersion = The.Application.GetVersion();
 				The.ApplicationData.Save();
 			}
-			// COW-1040 Обучение(подсветка) на карте в Сиднее при merge ресурсных зданий
+			// Обучение(подсветка) на карте в Сиднее при merge ресурсных зданий
 			if (The.Progress.SydneyResBuildingMergingTutorialShown == false)
 			{
 				// The flag is saved before the tutorial runs, so it never repeats, even if the
