@@ -27,9 +27,8 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// On wide landscape screens, with an aspect ratio above 1.7, the maximum zoom is
 				// halved. For example, a base of 2 becomes 1.
-				bool flag = !The.Application.IsPortraitOrientation && The.Application.LandscapeAspectRatio > 1.7f;
 				float result;
-				if (flag)
+				if (!The.Application.IsPortraitOrientation && The.Application.LandscapeAspectRatio > 1.7f)
 				{
 					result = base.MapScaleMax * 0.5f;
 				}
@@ -77,26 +76,22 @@ namespace Match.ScreensAndDialogs.Map
 			// The checks run from the farthest building to the nearest so that the first unbuilt
 			// building wins. If building 0 is unbuilt, the limit is 4962 even when 1 and 2 are
 			// also unbuilt.
-			bool flag = keyBuildings.Count > 2 && !keyBuildings[2];
-			if (flag)
+			if (keyBuildings.Count > 2 && !keyBuildings[2])
 			{
 				maxX = 9306f;
 			}
-			bool flag2 = keyBuildings.Count > 1 && !keyBuildings[1];
-			if (flag2)
+			if (keyBuildings.Count > 1 && !keyBuildings[1])
 			{
 				maxX = 6774f;
 			}
-			bool flag3 = keyBuildings.Count > 0 && !keyBuildings[0];
-			if (flag3)
+			if (keyBuildings.Count > 0 && !keyBuildings[0])
 			{
 				maxX = 4962f;
 			}
 			// A fixed limit marks the map x of a building, so half the view width is removed to
 			// stop the view's right edge there. With a view 1000 wide and building 1 unbuilt, 6774
 			// - 500 - 200 gives 6074 before clamping.
-			bool flag4 = maxX != max.X;
-			if (flag4)
+			if (maxX != max.X)
 			{
 				maxX -= viewSize.X / 2f;
 			}
@@ -229,8 +224,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			public BBQParty3_Fribees(Match.ScreensAndDialogs.Map.Map owner) : base(owner, owner.cityData.Levels.Count > 0 || BBQParty3_.BBQParty3_Fribees.characterIntroduced, 0, null, null, null, 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Pending;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Pending)
 				{
 					// Unlike the city maps, Reward status does not attach an animation blender
 					// here.
@@ -270,8 +264,7 @@ namespace Match.ScreensAndDialogs.Map
 					yield return 1f;
 				}
 				while (!this.m.IsTopDialog() || this.m.Camera.CameraTargetWidget != null);
-				bool flag = this.m.closing;
-				if (!flag)
+				if (!this.m.closing)
 				{
 					// The flag is set only when the map is not closing, so an intro that is cut
 					// off is retried.
