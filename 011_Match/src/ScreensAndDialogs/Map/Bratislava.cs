@@ -43,21 +43,18 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// A Pending collectible queues its intro task on the map root. It does not attach
 				// an animation blender until a later construction sees the Reward status.
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Pending;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Pending)
 				{
 					this.m.Root.Tasks.Add(this.IntroduceTask(), null);
 				}
 				else
 				{
-					bool flag2 = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-					if (flag2)
+					if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 					{
 						Widget widget;
 						// A Reward collectible without a "Char" child is left as it is. No blender
 						// is attached and nothing is thrown.
-						bool flag3 = this.Root.TryFind("Char", out widget);
-						if (flag3)
+						if (this.Root.TryFind("Char", out widget))
 						{
 							Toolbox.AttachSimpleAnimationBlender(widget, 7);
 						}
@@ -79,8 +76,7 @@ namespace Match.ScreensAndDialogs.Map
 				while (!this.m.IsTopDialog() || this.m.Camera.CameraTargetWidget != null);
 				// If the map began closing while the task waited, the intro is skipped and the
 				// flag stays false, so the next map load tries again.
-				bool flag = this.m.closing;
-				if (!flag)
+				if (!this.m.closing)
 				{
 					// The flag is set before IntroduceCharacter so that a map rebuilt during the
 					// intro does not queue a second one.
@@ -109,12 +105,10 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				// Only the Reward state animates the character. Every other state leaves the
 				// widget untouched.
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -128,12 +122,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public BratislavaWhisk(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 1, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["BratislavaWhisk"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -147,12 +139,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public BratislavaTouristMat(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 2, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["BratislavaTouristMat"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -170,12 +160,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public BratislavaAncientScroll(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 4, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["BratislavaAncientScroll"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -189,12 +177,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public BratislavaThermos(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 5, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["BratislavaThermos"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -208,12 +194,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public BratislavaCornHuskDoll(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 6, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["BratislavaCornHuskDoll"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -227,12 +211,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public BratislavaPlate(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 8, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["BratislavaPlate"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -246,12 +228,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public BratislavaMagnifyingGlass(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 9, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["BratislavaMagnifyingGlass"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -265,12 +245,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public BratislavaClipboard(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 10, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["BratislavaClipboard"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}

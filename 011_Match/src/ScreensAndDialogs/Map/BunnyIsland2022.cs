@@ -28,8 +28,7 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			public BunnyIsland2022Maps(Match.ScreensAndDialogs.Map.Map owner) : base(owner, owner.cityData.Levels.Count > 0 || BunnyIsland2022.BunnyIsland2022Maps.characterIntroduced, 0, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["BunnyIsland2022Maps"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Pending;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Pending)
 				{
 					// The intro waits for an idle map, with this map as the top dialog and no
 					// camera target, before it runs.
@@ -37,12 +36,10 @@ namespace Match.ScreensAndDialogs.Map
 				}
 				else
 				{
-					bool flag2 = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-					if (flag2)
+					if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 					{
 						Widget widget;
-						bool flag3 = this.Root.TryFind("Char", out widget);
-						if (flag3)
+						if (this.Root.TryFind("Char", out widget))
 						{
 							Toolbox.AttachSimpleAnimationBlender(widget, 7);
 						}
@@ -59,8 +56,7 @@ namespace Match.ScreensAndDialogs.Map
 				while (!this.m.IsTopDialog() || this.m.Camera.CameraTargetWidget != null);
 				// A map that is closing does not introduce the character and does not set the
 				// flag, so the intro is retried later.
-				bool flag = this.m.closing;
-				if (!flag)
+				if (!this.m.closing)
 				{
 					BunnyIsland2022.BunnyIsland2022Maps.characterIntroduced = true;
 					this.IntroduceCharacter();
@@ -84,12 +80,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public BunnyIsland2022Basket(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 0, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["BunnyIsland2022Basket"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -103,12 +97,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public BunnyIsland2022FoilSheets(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 1, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["BunnyIsland2022FoilSheets"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -122,12 +114,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public BunnyIsland2022Chicks(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 2, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["BunnyIsland2022Chicks"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}

@@ -34,22 +34,19 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			public CartagenaFlower(Match.ScreensAndDialogs.Map.Map owner) : base(owner, owner.cityData.Levels.Count > 0 || Cartagena.CartagenaFlower.characterIntroduced, 0, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["CartagenaFlower"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Pending;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Pending)
 				{
 					// A Pending intro task polls every second until the map is idle.
 					this.m.Root.Tasks.Add(this.IntroduceTask(), null);
 				}
 				else
 				{
-					bool flag2 = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-					if (flag2)
+					if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 					{
 						Widget widget;
 						// A Reward collectible without a "Char" widget gets no blender and raises
 						// no error.
-						bool flag3 = this.Root.TryFind("Char", out widget);
-						if (flag3)
+						if (this.Root.TryFind("Char", out widget))
 						{
 							Toolbox.AttachSimpleAnimationBlender(widget, 7);
 						}
@@ -66,8 +63,7 @@ namespace Match.ScreensAndDialogs.Map
 				while (!this.m.IsTopDialog() || this.m.Camera.CameraTargetWidget != null);
 				// Closing cancels the intro without setting the flag, so it is retried on the next
 				// load.
-				bool flag = this.m.closing;
-				if (!flag)
+				if (!this.m.closing)
 				{
 					// The flag is set before IntroduceCharacter so that a map rebuilt during the
 					// intro does not introduce the character twice.
@@ -93,12 +89,10 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			public CartagenaBaseballCap(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 0, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["CartagenaBaseballCap"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -112,12 +106,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CartagenaRibbonsOnAStick(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 1, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["CartagenaRibbonsOnAStick"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -131,12 +123,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CartagenaNameBadge(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 2, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["CartagenaNameBadge"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -153,12 +143,10 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			public CartagenaFoldedTripod(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 4, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["CartagenaFoldedTripod"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -172,12 +160,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CartagenaBucketOfPaint(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 5, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["CartagenaBucketOfPaint"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -191,12 +177,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CartagenaCanOfFoam(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 6, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["CartagenaCanOfFoam"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -210,12 +194,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CartagenaMassiveWatch(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 8, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["CartagenaMassiveWatch"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -229,12 +211,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CartagenaBeads(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 9, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["CartagenaBeads"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
@@ -248,12 +228,10 @@ namespace Match.ScreensAndDialogs.Map
 
 			public CartagenaCozyScarf(Match.ScreensAndDialogs.Map.Map owner) : base(owner, 10, null, null, Match.ScreensAndDialogs.Map.Map.GetCollectibleMetadataConfigs(owner.City)["CartagenaCozyScarf"], 10, false, null)
 			{
-				bool flag = this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward;
-				if (flag)
+				if (this.status == Match.ScreensAndDialogs.Map.Map.BasicCollectible.Status.Reward)
 				{
 					Widget widget;
-					bool flag2 = this.Root.TryFind("Char", out widget);
-					if (flag2)
+					if (this.Root.TryFind("Char", out widget))
 					{
 						Toolbox.AttachSimpleAnimationBlender(widget, 7);
 					}
