@@ -27,38 +27,37 @@ namespace Match.ScreensAndDialogs.Map
 
 		private void CreateSydneyRoads()
 		{
-			int num = cityData.Levels.Count;
+			int levelCount = cityData.Levels.Count;
 			Widget widget = Root["Roads"];
 			for (int i = 0; i < 120; i++)
 			{
-				int num2 = i + 1;
-				Node node = widget.TryFindNode(num2.ToString());
+				int levelNumber = i + 1;
+				Node node = widget.TryFindNode(levelNumber.ToString());
 				if (node == null)
 				{
 					continue;
 				}
 				WrapInViewCuller(node as Widget, 300f);
-				bool flag = true;
-				bool flag2 = false;
+				bool animateDefault = true;
+				bool passedBySkip = false;
 				// The reveal plays only on the newest level when no branch is advancing, or on the
 				// cheat index.
-				bool flag3 = (progressAdvancedBranch == -1 && i == num - 1) || i == cheatShowCutscene;
+				bool playReveal = (progressAdvancedBranch == -1 && i == levelCount - 1) || i == cheatShowCutscene;
 				// Levels 15, 25, 35 and so on sit next to build plates. Plate number = (level - 5)
 				// / 10, so level 25 goes with plate 2, and the road follows the plate's unlock
 				// state.
-				if (num2 >= 15 && (num2 - 15) % 10 == 0)
+				if (levelNumber >= 15 && (levelNumber - 15) % 10 == 0)
 				{
-					Node node2 = map.TryFindNode($"ExtendedBuildPlate{(num2 - 5) / 10}");
-					if (node2 != null)
+					Node buildPlate = map.TryFindNode($"ExtendedBuildPlate{(levelNumber - 5) / 10}");
+					if (buildPlate != null)
 					{
-						flag = false;
-						bool flag4 = node2.CurrentAnimation == "Unlocked";
-						node.RunAnimation(flag4 ? "Visible" : "Unwatched");
+						animateDefault = false;
+						node.RunAnimation(buildPlate.CurrentAnimation == "Unlocked" ? "Visible" : "Unwatched");
 					}
 				}
-				if (i == 4 && flag3)
+				if (i == 4 && playReveal)
 				{
-					flag = false;
+					animateDefault = false;
 					StartAnimatedBonusSequence("Level05BonusUnlock", "Energy", "[389]This charger gives you bonus initialy on board", "Nice", delegate
 					{
 						ShowFirstBonusUnlockTutorial();
@@ -69,9 +68,9 @@ namespace Match.ScreensAndDialogs.Map
 						Root.Tasks.Add(ShowTapBulletTutorialTask());
 					});
 				}
-				if (i == 6 && flag3)
+				if (i == 6 && playReveal)
 				{
-					flag = false;
+					animateDefault = false;
 					StartAnimatedBonusSequence("Level07BonusUnlock", "Lightning", "[390]This charger gives you Lightning bonus initialy on board", "RightOn", delegate
 					{
 						node.RunAnimation("ShowAni");
@@ -80,9 +79,9 @@ namespace Match.ScreensAndDialogs.Map
 						node.RunAnimation("DoneAni");
 					});
 				}
-				if (i == 7 && flag3)
+				if (i == 7 && playReveal)
 				{
-					flag = false;
+					animateDefault = false;
 					StartAnimatedBonusSequence("Level08BonusUnlock", "Shovel", "[391]New tool just arrived!", "Wahoo", delegate
 					{
 						node.RunAnimation("ShowAni");
@@ -97,14 +96,14 @@ namespace Match.ScreensAndDialogs.Map
 					// is drawn opened even if the level is not reached.
 					if (The.Progress.SydneySkipShufflePresentation)
 					{
-						flag3 = false;
-						flag2 = true;
+						playReveal = false;
+						passedBySkip = true;
 					}
-					if (flag3)
+					if (playReveal)
 					{
 						Root.Button("BtnPassport").Enabled = false;
 						Root.Button("BtnMenu").Enabled = false;
-						flag = false;
+						animateDefault = false;
 						tasks.Add(WaitForRunningWorker(delegate
 						{
 							StartAnimatedBonusSequence("Level11BonusUnlock", "Shuffle", "[3347]Shuffle boost Sam's text", "Yi-hii", delegate
@@ -123,10 +122,10 @@ namespace Match.ScreensAndDialogs.Map
 				{
 					// The dog appears only from level 12 onward and until it is petted. Otherwise
 					// its animation is removed.
-					if (!The.Progress.SydneyLikeeDogActivated && num >= 12)
+					if (!The.Progress.SydneyLikeeDogActivated && levelCount >= 12)
 					{
-						flag = false;
-						if (flag3)
+						animateDefault = false;
+						if (playReveal)
 						{
 							tasks.Add(ShowLikeeDog(node));
 						}
@@ -167,14 +166,14 @@ namespace Match.ScreensAndDialogs.Map
 				{
 					if (The.Progress.SydneySkipKitesPresentation)
 					{
-						flag3 = false;
-						flag2 = true;
+						playReveal = false;
+						passedBySkip = true;
 					}
-					if (flag3)
+					if (playReveal)
 					{
 						Root.Button("BtnPassport").Enabled = false;
 						Root.Button("BtnMenu").Enabled = false;
-						flag = false;
+						animateDefault = false;
 						StartAnimatedBonusSequence("Level14BonusUnlock", "Kites", "[392]This kites are cute and helpful.", "Yeah", delegate
 						{
 							node.RunAnimation("ShowAni");
@@ -188,11 +187,11 @@ namespace Match.ScreensAndDialogs.Map
 				}
 				if (i == 17)
 				{
-					if (flag3)
+					if (playReveal)
 					{
 						Root.Button("BtnPassport").Enabled = false;
 						Root.Button("BtnMenu").Enabled = false;
-						flag = false;
+						animateDefault = false;
 						StartAnimatedBonusSequence("Level18BonusUnlock", "Stripes", "[393]This can help us on tough levels.", "Yes", delegate
 						{
 							node.RunAnimation("ShowAni");
@@ -208,14 +207,14 @@ namespace Match.ScreensAndDialogs.Map
 				{
 					if (The.Progress.SydneySkipEarthquakePresentation)
 					{
-						flag3 = false;
-						flag2 = true;
+						playReveal = false;
+						passedBySkip = true;
 					}
-					if (flag3)
+					if (playReveal)
 					{
 						Root.Button("BtnPassport").Enabled = false;
 						Root.Button("BtnMenu").Enabled = false;
-						flag = false;
+						animateDefault = false;
 						StartAnimatedBonusSequence("Level23BonusUnlock", "Earthquake", "[502]placeholder earthquake bonus description", "Yes-01", delegate
 						{
 							node.RunAnimation("ShowAni");
@@ -231,14 +230,14 @@ namespace Match.ScreensAndDialogs.Map
 				{
 					if (The.Progress.SydneySkipWindPresentation)
 					{
-						flag3 = false;
-						flag2 = true;
+						playReveal = false;
+						passedBySkip = true;
 					}
-					if (flag3)
+					if (playReveal)
 					{
 						Root.Button("BtnPassport").Enabled = false;
 						Root.Button("BtnMenu").Enabled = false;
-						flag = false;
+						animateDefault = false;
 						StartAnimatedBonusSequence("Level32BonusUnlock", "Wind", "[394]We can use the power of wind for our needs!", "Yii-haa", delegate
 						{
 							node.RunAnimation("ShowAni");
@@ -254,14 +253,14 @@ namespace Match.ScreensAndDialogs.Map
 				{
 					if (The.Progress.SydneySkipWaterfallPresentation)
 					{
-						flag3 = false;
-						flag2 = true;
+						playReveal = false;
+						passedBySkip = true;
 					}
-					if (flag3)
+					if (playReveal)
 					{
 						Root.Button("BtnPassport").Enabled = false;
 						Root.Button("BtnMenu").Enabled = false;
-						flag = false;
+						animateDefault = false;
 						StartAnimatedBonusSequence("Level39BonusUnlock", "Waterfall", "[395]Waterfall helps to drop conerstones.", "Nice", delegate
 						{
 							node.RunAnimation("ShowAni");
@@ -277,14 +276,14 @@ namespace Match.ScreensAndDialogs.Map
 				{
 					if (The.Progress.SydneySkipPlasmaBallPresentation)
 					{
-						flag3 = false;
-						flag2 = true;
+						playReveal = false;
+						passedBySkip = true;
 					}
-					if (flag3)
+					if (playReveal)
 					{
 						Root.Button("BtnPassport").Enabled = false;
 						Root.Button("BtnMenu").Enabled = false;
-						flag = false;
+						animateDefault = false;
 						StartAnimatedBonusSequence("Level42BonusUnlock", "PlasmaBall", "[396]This Wheel is a powerfull tool", "RightOn", delegate
 						{
 							node.RunAnimation("ShowAni");
@@ -300,14 +299,14 @@ namespace Match.ScreensAndDialogs.Map
 				{
 					if (The.Progress.SydneySkipExtraTimePresentation)
 					{
-						flag3 = false;
-						flag2 = true;
+						playReveal = false;
+						passedBySkip = true;
 					}
-					if (flag3)
+					if (playReveal)
 					{
 						Root.Button("BtnPassport").Enabled = false;
 						Root.Button("BtnMenu").Enabled = false;
-						flag = false;
+						animateDefault = false;
 						StartAnimatedBonusSequence("Level47BonusUnlock", "ExtraTime", "[503]placeholder extra time bonus description", "Yes-01", delegate
 						{
 							node.RunAnimation("ShowAni");
@@ -323,14 +322,14 @@ namespace Match.ScreensAndDialogs.Map
 				{
 					if (The.Progress.SydneySkipBombFreezePresentation)
 					{
-						flag3 = false;
-						flag2 = true;
+						playReveal = false;
+						passedBySkip = true;
 					}
-					if (flag3)
+					if (playReveal)
 					{
 						Root.Button("BtnPassport").Enabled = false;
 						Root.Button("BtnMenu").Enabled = false;
-						flag = false;
+						animateDefault = false;
 						StartAnimatedBonusSequence("Level92BonusUnlock", "BombFreeze", "[504]placeholder bombfreeze bonus description", "Wahoo", delegate
 						{
 							node.RunAnimation("ShowAni");
@@ -343,11 +342,11 @@ namespace Match.ScreensAndDialogs.Map
 					}
 				}
 				// Roads that a special case already animated keep that animation.
-				if (!flag)
+				if (!animateDefault)
 				{
 					continue;
 				}
-				if (flag3)
+				if (playReveal)
 				{
 					node.RunAnimation("ShowAni");
 				}
@@ -355,7 +354,7 @@ namespace Match.ScreensAndDialogs.Map
 				{
 					// Passed roads use their "Done" pose when the animation has that marker, and
 					// "Visible" otherwise.
-					node.RunAnimation((i < num || flag2) ? ((node.Markers.TryFind("Done") != null) ? "Done" : "Visible") : "Unwatched");
+					node.RunAnimation((i < levelCount || passedBySkip) ? ((node.Markers.TryFind("Done") != null) ? "Done" : "Visible") : "Unwatched");
 				}
 			}
 		}
