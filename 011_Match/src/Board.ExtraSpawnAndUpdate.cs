@@ -57,55 +57,55 @@ public partial class Board
 			// would fail to parse.
 			if (type.Length > BakingMoldOne && type.Substring(type.Length - BakingMoldOne, BakingMoldOne) == " turns limit")
 			{
-				int result2;
+				int turns;
 				// The numeric prefix must parse as an int; "3 turns limit" sets both the limit and
 				// the remaining turns to 3 and clears the ice-bomb flag.
-				if (int.TryParse(type.Substring(0, type.Length - BakingMoldOne), out result2) && cell.Item != null)
+				if (int.TryParse(type.Substring(0, type.Length - BakingMoldOne), out turns) && cell.Item != null)
 				{
-					cell.Item.turnLimit = result2;
-					cell.Item.turnsLeft = result2;
+					cell.Item.turnLimit = turns;
+					cell.Item.turnsLeft = turns;
 					cell.Item.iceBomb = false;
 				}
 			}
 			else if (type.Length > BakingMoldFour && type.Substring(type.Length - BakingMoldFour, BakingMoldFour) == " turns ice bomb")
 			{
-				int result3;
-				if (int.TryParse(type.Substring(0, type.Length - BakingMoldFour), out result3) && cell.Item != null)
+				int turns;
+				if (int.TryParse(type.Substring(0, type.Length - BakingMoldFour), out turns) && cell.Item != null)
 				{
-					cell.Item.turnLimit = result3;
-					cell.Item.turnsLeft = result3;
+					cell.Item.turnLimit = turns;
+					cell.Item.turnsLeft = turns;
 					cell.Item.iceBomb = true;
 				}
 			}
 			else if (type.Length > 20 && type.Substring(type.Length - 20, 20) == " turns left ice bomb")
 			{
-				int result4;
+				int turns;
 				// Only turnsLeft is overwritten here, so a preceding limit setting on the same
 				// cell keeps its turnLimit and iceBomb.
-				if (int.TryParse(type.Substring(0, type.Length - 20), out result4) && cell.Item != null)
+				if (int.TryParse(type.Substring(0, type.Length - 20), out turns) && cell.Item != null)
 				{
-					cell.Item.turnsLeft = result4;
+					cell.Item.turnsLeft = turns;
 				}
 			}
 			else if (type.Length > 11 && type.Substring(type.Length - 11, 11) == " turns left")
 			{
-				int result5;
-				if (int.TryParse(type.Substring(0, type.Length - 11), out result5) && cell.Item != null)
+				int turns;
+				if (int.TryParse(type.Substring(0, type.Length - 11), out turns) && cell.Item != null)
 				{
-					cell.Item.turnsLeft = result5;
+					cell.Item.turnsLeft = turns;
 				}
 			}
 			else if (type.Length > BakingMoldOne && type.Substring(0, BakingMoldOne) == "teleport to ")
 			{
 				// Expects "teleport to XxY", for example "teleport to 3x5" gives the pieces "3"
 				// and "5". Anything else, or a target outside the board, is ignored.
-				string[] array = type.Substring(BakingMoldOne).Split('x');
-				if (array != null && array.Length == 2 && int.TryParse(array[0], out var result6) && int.TryParse(array[1], out var result7) && IsValidCell(result6, result7))
+				string[] coords = type.Substring(BakingMoldOne).Split('x');
+				if (coords != null && coords.Length == 2 && int.TryParse(coords[0], out var targetX) && int.TryParse(coords[1], out var targetY) && IsValidCell(targetX, targetY))
 				{
-					cell.teleportTarget = new global::Lime.IntVector2(result6, result7);
+					cell.teleportTarget = new global::Lime.IntVector2(targetX, targetY);
 					// The link is stored on both ends, so the target cell learns its source. A
 					// second teleport to the same target overwrites the earlier source.
-					cells[result6, result7].teleportSource = new global::Lime.IntVector2(x, y);
+					cells[targetX, targetY].teleportSource = new global::Lime.IntVector2(x, y);
 				}
 			}
 			else if (type == "horizontal bomb")
@@ -274,26 +274,26 @@ public partial class Board
 				// This chain runs only when the type is not one of the two tornado strings.
 				if (type.StartsWith("Match around"))
 				{
-					string[] array2 = type.Split(new char[1] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					string[] words = type.Split(new char[1] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 					// "Match around" needs 3 or 4 space-separated words; the third is passed as
 					// the kind and the optional fourth as an extra argument. Any other count
 					// aborts level loading.
-					if (array2.Length != 3 && array2.Length != 4)
+					if (words.Length != 3 && words.Length != 4)
 					{
 						throw new Exception("Wrong match around format");
 					}
-					SetupMatchAround(array2[2], new global::Lime.IntVector2(x, y), (array2.Length == 4) ? array2[3] : null);
+					SetupMatchAround(words[2], new global::Lime.IntVector2(x, y), (words.Length == 4) ? words[3] : null);
 				}
 				else if (type.StartsWith("Hidden object"))
 				{
-					string[] array3 = type.Split(new char[1] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					string[] words = type.Split(new char[1] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 					// Expects exactly four words; the fourth must be an integer, and any non-zero
 					// value is passed as true. A non-numeric fourth word makes int.Parse throw.
-					if (array3.Length != 4)
+					if (words.Length != 4)
 					{
 						throw new InvalidDataException("Wrong hidden object format");
 					}
-					SetupHiddenObject(array3[2], int.Parse(array3[3]) != 0, new global::Lime.IntVector2(x, y));
+					SetupHiddenObject(words[2], int.Parse(words[3]) != 0, new global::Lime.IntVector2(x, y));
 				}
 				else if (type == "MatchAroundHorzBroken")
 				{
@@ -321,12 +321,12 @@ public partial class Board
 					// Takes the last word as "current/original", for example "Baking mold 2/4"
 					// gives 13 blocked and 15 originally blocked. Both numbers must lie in 0..4,
 					// otherwise indexing throws.
-					string[] array4 = type.Substring(type.LastIndexOf(' ')).Split('/');
-					int num = int.Parse(array4[0]);
-					int num2 = int.Parse(array4[1]);
-					int[] array5 = new int[5] { 11, 12, 13, 14, 15 };
-					cell.blocked = array5[num];
-					cell.originallyBlocked = array5[num2];
+					string[] stages = type.Substring(type.LastIndexOf(' ')).Split('/');
+					int currentStage = int.Parse(stages[0]);
+					int originalStage = int.Parse(stages[1]);
+					int[] blockedByStage = new int[5] { 11, 12, 13, 14, 15 };
+					cell.blocked = blockedByStage[currentStage];
+					cell.originallyBlocked = blockedByStage[originalStage];
 					// Visuals are built only for playable boards. Anim templates are loaded lazily
 					// the first time a mold appears.
 					if (playableBoard)
@@ -341,10 +341,10 @@ public partial class Board
 						}
 						// The grow stage counts from the 11 base, so blocked 13 runs "Grow2".
 						// Stage 0 plays no animation.
-						int num3 = cell.blocked - 11;
-						if (num3 > 0)
+						int growStage = cell.blocked - 11;
+						if (growStage > 0)
 						{
-							cell.BakingMoldVisual?.RunAnimation($"Grow{num3}");
+							cell.BakingMoldVisual?.RunAnimation($"Grow{growStage}");
 						}
 					}
 				}
@@ -352,25 +352,25 @@ public partial class Board
 				{
 					// Only the text between the first '[' and the next ']' is parsed. If either
 					// bracket is missing, the setting is ignored.
-					int num4 = type.IndexOf('[');
-					if (num4 > 0)
+					int openBracket = type.IndexOf('[');
+					if (openBracket > 0)
 					{
-						int num5 = type.IndexOf(']', num4);
-						if (num5 > 0)
+						int closeBracket = type.IndexOf(']', openBracket);
+						if (closeBracket > 0)
 						{
-							cell.SpawnWeights = LevelInfo.SpawnWeightsFromString(type.Substring(num4 + 1, num5 - num4 - 1));
+							cell.SpawnWeights = LevelInfo.SpawnWeightsFromString(type.Substring(openBracket + 1, closeBracket - openBracket - 1));
 						}
 					}
 				}
 				else if (type.StartsWith("spawn order"))
 				{
-					int num6 = type.IndexOf('[');
-					if (num6 > 0)
+					int openBracket = type.IndexOf('[');
+					if (openBracket > 0)
 					{
-						int num7 = type.IndexOf(']', num6);
-						if (num7 > 0)
+						int closeBracket = type.IndexOf(']', openBracket);
+						if (closeBracket > 0)
 						{
-							cell.SpawnOrder = LevelInfo.SpawnOrderFromString(type.Substring(num6 + 1, num7 - num6 - 1));
+							cell.SpawnOrder = LevelInfo.SpawnOrderFromString(type.Substring(openBracket + 1, closeBracket - openBracket - 1));
 						}
 					}
 				}
@@ -686,7 +686,7 @@ public partial class Board
 		time += delta;
 		// The refresh flag is consumed once per frame. When it is set, desert patches appear and
 		// disappear without their show or hide animations.
-		bool flag = refreshDesert;
+		bool skipDesertAnimations = refreshDesert;
 		refreshDesert = false;
 		for (int i = 0; i < width; i++)
 		{
@@ -712,7 +712,7 @@ public partial class Board
 				// animations that would never be seen.
 				if (desertWidgets[i, j] != null && cell.blocked != -2 && !Bot.FrameSkipMode)
 				{
-					if (flag)
+					if (skipDesertAnimations)
 					{
 						desertWidgets[i, j].Unlink();
 					}
@@ -728,7 +728,7 @@ public partial class Board
 					desertWidgets[i, j].Position = CellCenter(i, j);
 					if (!Bot.FrameSkipMode)
 					{
-						desertWidgets[i, j].RunAnimation(flag ? "Shown" : "Show");
+						desertWidgets[i, j].RunAnimation(skipDesertAnimations ? "Shown" : "Show");
 					}
 					// A random quarter-turn rotation for each patch keeps neighbouring sand
 					// patches from looking identical.
@@ -741,17 +741,17 @@ public partial class Board
 		desertEffect.Visible = desertMask.Nodes.Count > 0;
 		global::Lime.Vector2 a = global::Lime.Vector2.Zero;
 		global::Lime.Vector2 b = global::Lime.Vector2.Zero;
-		bool flag2 = false;
+		bool foundPatch = false;
 		foreach (Node node in desertMask.Nodes)
 		{
 			Widget asWidget = node.AsWidget;
 			if (asWidget != null)
 			{
-				if (!flag2)
+				if (!foundPatch)
 				{
 					a = asWidget.Position;
 					b = asWidget.Position;
-					flag2 = true;
+					foundPatch = true;
 				}
 				else
 				{
@@ -760,7 +760,7 @@ public partial class Board
 				}
 			}
 		}
-		if (flag2)
+		if (foundPatch)
 		{
 			// The bounds of the patch centres are widened by one cell and clamped to the mask. For
 			// example, with a cell size of 80 and centres from (40,40) to (200,40), the box is
@@ -869,17 +869,17 @@ public partial class Board
 		{
 			return;
 		}
-		float num = 0f;
-		int num2 = 0;
+		float progressSum = 0f;
+		int cellCount = 0;
 		foreach (IntVector2 cell in cells)
 		{
-			num += CellCutoutTransitionProgress(cell.X, cell.Y);
-			num2++;
+			progressSum += CellCutoutTransitionProgress(cell.X, cell.Y);
+			cellCount++;
 		}
 		Color4 color = w.Color;
 		// Uses the average progress over all the covered cells. An empty cell list divides by
 		// zero.
-		color.A = (byte)(255f * (num / (float)num2));
+		color.A = (byte)(255f * (progressSum / (float)cellCount));
 		w.Color = color;
 	}
 
