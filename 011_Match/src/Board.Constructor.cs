@@ -50,15 +50,15 @@ namespace Match
 		private void RenderWater(Color4 globalColor)
 		{
 			Vector2 cellSize = CellSize;
-			Vector2 vector = cellSize * 0.5f;
+			Vector2 halfCell = cellSize * 0.5f;
 			// Outside long boards the cutout is fixed at 8 x 8 starting at 0, so the edge checks
 			// below can still be evaluated but are not used.
 			IntRectangle rect = (IsLongboard ? GetCellCutout() : new IntRectangle(0, 0, 8, 8));
 			// Only in play (not the editor) and only while a long-board area is active is the
 			// direction read from LongboardActiveAreas. An index of -1 means no area, and indexing
 			// with it would throw.
-			bool flag = !IsEditorBoard() && IsLongboard && CurrentLongboardAreaIndex != -1;
-			LongboardDirection direction = ((!flag) ? LongboardDirection.Horizontal : LongboardActiveAreas[CurrentLongboardAreaIndex].Direction);
+			bool inLongboardArea = !IsEditorBoard() && IsLongboard && CurrentLongboardAreaIndex != -1;
+			LongboardDirection direction = ((!inLongboardArea) ? LongboardDirection.Horizontal : LongboardActiveAreas[CurrentLongboardAreaIndex].Direction);
 			// The loops run from -1 to height and width inclusive so water sprites in the ring of
 			// positions just outside the grid are drawn too.
 			for (int i = -1; i <= height; i++)
@@ -77,14 +77,14 @@ namespace Match
 					{
 						continue;
 					}
-					Vector2 vector2 = TransitedPosition(j, i);
+					Vector2 cellPosition = TransitedPosition(j, i);
 					Color4 firstColor;
 					firstColor = default(Color4);
 					Color4 secondColor;
 					secondColor = default(Color4);
 					float thickness = 0f;
 					Direction dir = Direction.Right;
-					if (flag)
+					if (inLongboardArea)
 					{
 						// On a vertical board the checks compare rows against rect.Top and
 						// rect.Bottom. Each tile is drawn as two halves (thickness 0.5), one per
@@ -168,11 +168,11 @@ namespace Match
 					{
 						// The second half is clipped on the side opposite dir, so the two draws
 						// together cover the whole tile.
-						DrawClippedHelper(sprite, secondColor, vector2 * cellSize + vector, cellSize, thickness, dir.Inverse());
+						DrawClippedHelper(sprite, secondColor, cellPosition * cellSize + halfCell, cellSize, thickness, dir.Inverse());
 					}
 					// Sprite positions are cell indices times cell size plus half a cell, which
 					// puts the tile's center on the cell's center.
-					DrawClippedHelper(sprite, firstColor, vector2 * cellSize + vector, cellSize, thickness, dir);
+					DrawClippedHelper(sprite, firstColor, cellPosition * cellSize + halfCell, cellSize, thickness, dir);
 					Cell cellSafe = GetCellSafe(j, i);
 					if (cellSafe != null && cellSafe.Item != null && cellSafe.Item.WaterSplashVisual != null)
 					{
