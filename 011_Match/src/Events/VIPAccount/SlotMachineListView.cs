@@ -153,13 +153,13 @@ public class SlotMachineListView : ListView
 
 	private void FocusOnCurrentSlot()
 	{
-		int num = slots.FindIndex((Slot searchingSlot) => searchingSlot == focusSlot);
-		if (num != -1)
+		int focusIndex = slots.FindIndex((Slot searchingSlot) => searchingSlot == focusSlot);
+		if (focusIndex != -1)
 		{
-			(float start, float end) boundsForSlot = GetBoundsForSlot(num);
-			float b = boundsForSlot.start;
-			float a = boundsForSlot.end;
-			base.ScrollPosition = (b + a) / 2f;
+			(float start, float end) boundsForSlot = GetBoundsForSlot(focusIndex);
+			float start = boundsForSlot.start;
+			float end = boundsForSlot.end;
+			base.ScrollPosition = (start + end) / 2f;
 		}
 	}
 
@@ -201,8 +201,8 @@ public class SlotMachineListView : ListView
 		(start, end) = boundsForSlot;
 		// The stop point is kept 20% of an item away from each edge, so the reel never lands on a
 		// border between slots.
-		float num = ItemSize * 0.2f;
-		return Mathf.RandomFloat(start + num, end - num);
+		float margin = ItemSize * 0.2f;
+		return Mathf.RandomFloat(start + margin, end - margin);
 	}
 
 	private void HandleScrolling(float delta)
@@ -226,36 +226,36 @@ public class SlotMachineListView : ListView
 	{
 		time += delta;
 		// Constant deceleration: v = v0 - a*t, and the position is s0 + t*(v0 - a*t/2).
-		float num = maxScrollSpeed - deceleration * time;
-		if (num > 0f)
+		float speed = maxScrollSpeed - deceleration * time;
+		if (speed > 0f)
 		{
 			SetScrollPosition(savedPosition + time * (maxScrollSpeed - deceleration * time / 2f));
-			return num;
+			return speed;
 		}
 		// Once the speed would reach zero, the reel snaps to the exact target and measures the
 		// offset left from the pointing slot's center.
 		time = 0f;
 		SetScrollPosition(positionToStopAt);
 		sinMotion = 0f;
-		float num2 = PointingSlot.Index * ItemSize + ItemSize / 2f;
-		float num3 = base.ProjectToScrollAxis(Frame.CalcCenterInSpaceOf(Content)) - num2;
+		float slotCenter = PointingSlot.Index * ItemSize + ItemSize / 2f;
+		float offsetFromCenter = base.ProjectToScrollAxis(Frame.CalcCenterInSpaceOf(Content)) - slotCenter;
 		savedScrollPositionForSnapping = base.ScrollPosition;
-		distance = num3;
+		distance = offsetFromCenter;
 		RollingStage = Stage.Snapping;
 		Logger.Info($"Scrolled to: {base.ScrollPosition}");
-		return num;
+		return speed;
 	}
 
 	private void HandleSnapping(float delta)
 	{
 		sinMotion += delta * 2f;
-		float num = Toolbox.SineSoftMotion(sinMotion);
+		float snapOffset = Toolbox.SineSoftMotion(sinMotion);
 		// Mathf.Lerp is given the distance as its amount, and the loop ends once the eased offset
 		// covers the distance.
-		num = Mathf.Lerp(num, 0f, distance);
-		if (Mathf.Abs(num) < Mathf.Abs(distance))
+		snapOffset = Mathf.Lerp(snapOffset, 0f, distance);
+		if (Mathf.Abs(snapOffset) < Mathf.Abs(distance))
 		{
-			SetScrollPosition(savedScrollPositionForSnapping - num);
+			SetScrollPosition(savedScrollPositionForSnapping - snapOffset);
 			return;
 		}
 		focusSlot = PointingSlot.Slot;
@@ -274,11 +274,11 @@ public class SlotMachineListView : ListView
 		{
 			// On resize, every stored position shifts by half the size change, keeping the center
 			// on the same slot. That frame does nothing else.
-			float num = base.ProjectToScrollAxis(savedFrameSize - Frame.Size) / 2f;
-			base.ScrollPosition += num;
-			savedScrollPositionForSnapping += num;
-			savedPosition += num;
-			positionToStopAt += num;
+			float shift = base.ProjectToScrollAxis(savedFrameSize - Frame.Size) / 2f;
+			base.ScrollPosition += shift;
+			savedScrollPositionForSnapping += shift;
+			savedPosition += shift;
+			positionToStopAt += shift;
 			savedFrameSize = Frame.Size;
 			return;
 		}
@@ -324,19 +324,19 @@ public class SlotMachineListView : ListView
 
 	private void PlacePointingArrowsAtRightAngle(int slotIndex, float speed)
 	{
-		var (float2, _) = GetBoundsForSlot(slotIndex);
+		var (slotStart, _) = GetBoundsForSlot(slotIndex);
 		if (speed > 800f)
 		{
 			arrows.SwitchAnimation("Loop");
 		}
 		// Only the first 30 units after the slot start scrub the arrow animation from the start
 		// frame toward the end.
-		if (!(base.ScrollPosition <= float2 || base.ScrollPosition >= float2 + 30f))
+		if (!(base.ScrollPosition <= slotStart || base.ScrollPosition >= slotStart + 30f))
 		{
-			float num = float2 + 30f - base.ScrollPosition;
-			float num2 = 1f - num / 30f;
-			int num3 = (int)((float)arrowAnimationFrames * num2);
-			arrows.DefaultAnimation.Frame = num3 + arrowStartFrame;
+			float remaining = slotStart + 30f - base.ScrollPosition;
+			float progress = 1f - remaining / 30f;
+			int frame = (int)((float)arrowAnimationFrames * progress);
+			arrows.DefaultAnimation.Frame = frame + arrowStartFrame;
 		}
 	}
 
@@ -355,34 +355,34 @@ public class SlotMachineListView : ListView
 
 	private (float start, float end) GetBoundsForSlot(int index)
 	{
-		float num = base.ProjectToScrollAxis(Frame.Size);
-		float num2 = (float)index * ItemSize;
-		float num3 = (float)slots.Count * ItemSize;
+		float viewLength = base.ProjectToScrollAxis(Frame.Size);
+		float start = (float)index * ItemSize;
+		float loopLength = (float)slots.Count * ItemSize;
 		// Bounds are given in scroll coordinates so that the slot is centered in the frame,
 		// wrapping near the start.
-		if (num2 - num / 2f < 0f)
+		if (start - viewLength / 2f < 0f)
 		{
-			num2 = num3 - num / 2f + num2;
+			start = loopLength - viewLength / 2f + start;
 		}
 		else
 		{
-			num2 = num3 - num / 2f - (float)(slots.Count - index) * ItemSize;
+			start = loopLength - viewLength / 2f - (float)(slots.Count - index) * ItemSize;
 		}
-		return (start: num2, end: num2 + ItemSize);
+		return (start: start, end: start + ItemSize);
 	}
 
 	private float CalcDecelerationToStopAt(float from, float scrollTo, float speed)
 	{
-		float num = scrollTo - from;
-		float num2 = (float)slots.Count * ItemSize;
+		float travel = scrollTo - from;
+		float loopLength = (float)slots.Count * ItemSize;
 		// At least one full loop is added so the reel always spins forward at least one lap before
 		// stopping. The deceleration is a = v²/(2d).
-		num += num2;
-		while (num < num2)
+		travel += loopLength;
+		while (travel < loopLength)
 		{
-			num += num2;
+			travel += loopLength;
 		}
-		return speed * speed / (2f * num);
+		return speed * speed / (2f * travel);
 	}
 
 	private (Slot Slot, int Index) PointingSlot
@@ -390,12 +390,12 @@ public class SlotMachineListView : ListView
 		get
 		{
 			// The index is counted across both copies. The modulo maps it back to a slot.
-			int num = (base.ProjectToScrollAxis(Frame.CalcCenterInSpaceOf(Content)) / ItemSize).Floor();
-			if (num < 0)
+			int index = (base.ProjectToScrollAxis(Frame.CalcCenterInSpaceOf(Content)) / ItemSize).Floor();
+			if (index < 0)
 			{
 				return (Slot: slots[0], Index: 0);
 			}
-			return (Slot: slots[num % slots.Count], Index: num);
+			return (Slot: slots[index % slots.Count], Index: index);
 		}
 	}
 
@@ -420,9 +420,9 @@ public class SlotMachineListView : ListView
 		base.SetScrollPosition(newScroll);
 	}
 
-	private void InitializeItem(Widget w, int num)
+	private void InitializeItem(Widget w, int index)
 	{
-		slots[num % slots.Count].ApplyToWidget(w);
+		slots[index % slots.Count].ApplyToWidget(w);
 		w.DefaultAnimation.Frame = 0;
 		w.DefaultAnimation.IsRunning = false;
 	}
