@@ -246,18 +246,18 @@ namespace Match.ScreensAndDialogs.GameScreen
 					// tried before the loose one.
 					while (bonusConfig.Amount > 0 && Toolbox.ForRandomIn(Board.EnumerateCellPositions(CanPlaceInitialBonusHereStrict_NotMarbleBased), Board.EnumerateCellPositions(CanPlaceInitialBonusHereLoose_NotMarbleBased), delegate(IntVector2 pos)
 					{
-						string text2 = (isBackpackBonuses ? bonusConfig.Type.GetAnimationName() : SpawnableBonusExtensions.GetAnimationName(SpawnableBonusType.Lightning));
+						string key = (isBackpackBonuses ? bonusConfig.Type.GetAnimationName() : SpawnableBonusExtensions.GetAnimationName(SpawnableBonusType.Lightning));
 						bonusConfig.Amount--;
-						if (!dictionary.TryGetValue(text2, out var value2))
+						if (!dictionary.TryGetValue(key, out var placements))
 						{
-							value2 = new List<(IntVector2, Action<IntVector2>)>();
-							dictionary.Add(text2, value2);
+							placements = new List<(IntVector2, Action<IntVector2>)>();
+							dictionary.Add(key, placements);
 						}
 						// Marking the item reserved keeps later placements in this pass off the
 						// same cell.
 						Board.GetCell(pos).Item.reservedBySpawnableBonus = true;
 						availablePositions.Remove(pos);
-						value2.Add((pos, ResetPreLevelPowerUp));
+						placements.Add((pos, ResetPreLevelPowerUp));
 					}))
 					{
 					}
@@ -265,16 +265,16 @@ namespace Match.ScreensAndDialogs.GameScreen
 				case SpawnableBonusType.AreaBomb:
 					while (bonusConfig.Amount > 0 && Toolbox.ForRandomIn(Board.EnumerateCellPositions(CanPlaceInitialBonusHereStrict_MarbleBased), Board.SpecificCellPositions(CanPlaceInitialBonusHereLoose_MarbleBased), delegate(IntVector2 pos)
 					{
-						string text2 = (isBackpackBonuses ? bonusConfig.Type.GetAnimationName() : SpawnableBonusExtensions.GetAnimationName(SpawnableBonusType.AreaBomb));
+						string key = (isBackpackBonuses ? bonusConfig.Type.GetAnimationName() : SpawnableBonusExtensions.GetAnimationName(SpawnableBonusType.AreaBomb));
 						bonusConfig.Amount--;
-						if (!dictionary.TryGetValue(text2, out var value2))
+						if (!dictionary.TryGetValue(key, out var placements))
 						{
-							value2 = new List<(IntVector2, Action<IntVector2>)>();
-							dictionary.Add(text2, value2);
+							placements = new List<(IntVector2, Action<IntVector2>)>();
+							dictionary.Add(key, placements);
 						}
 						Board.GetCell(pos).Item.reservedBySpawnableBonus = true;
 						availablePositions.Remove(pos);
-						value2.Add((pos, ResetPreLevelPowerUp));
+						placements.Add((pos, ResetPreLevelPowerUp));
 					}))
 					{
 					}
@@ -282,16 +282,16 @@ namespace Match.ScreensAndDialogs.GameScreen
 				case SpawnableBonusType.LineBomb:
 					while (bonusConfig.Amount > 0 && Toolbox.ForRandomIn(Board.EnumerateCellPositions(CanPlaceInitialBonusHereStrict_MarbleBased), Board.SpecificCellPositions(CanPlaceInitialBonusHereLoose_MarbleBased), delegate(IntVector2 pos)
 					{
-						string text2 = (isBackpackBonuses ? bonusConfig.Type.GetAnimationName() : SpawnableBonusExtensions.GetAnimationName(SpawnableBonusType.LineBomb));
+						string key = (isBackpackBonuses ? bonusConfig.Type.GetAnimationName() : SpawnableBonusExtensions.GetAnimationName(SpawnableBonusType.LineBomb));
 						bonusConfig.Amount--;
-						if (!dictionary.TryGetValue(text2, out var value2))
+						if (!dictionary.TryGetValue(key, out var placements))
 						{
-							value2 = new List<(IntVector2, Action<IntVector2>)>();
-							dictionary.Add(text2, value2);
+							placements = new List<(IntVector2, Action<IntVector2>)>();
+							dictionary.Add(key, placements);
 						}
 						Board.GetCell(pos).Item.reservedBySpawnableBonus = true;
 						availablePositions.Remove(pos);
-						value2.Add((pos, ResetPreLevelPowerUp));
+						placements.Add((pos, ResetPreLevelPowerUp));
 					}))
 					{
 					}
@@ -319,29 +319,29 @@ namespace Match.ScreensAndDialogs.GameScreen
 						}
 						string key = (isBackpackBonuses ? bonusConfig.Type.GetAnimationName() : "PlasmaBall");
 						bonusConfig.Amount--;
-						if (!dictionary.TryGetValue(key, out var value))
+						if (!dictionary.TryGetValue(key, out var placements))
 						{
-							value = new List<(IntVector2, Action<IntVector2>)>();
-							dictionary.Add(key, value);
+							placements = new List<(IntVector2, Action<IntVector2>)>();
+							dictionary.Add(key, placements);
 						}
 						Board.GetCell(spawnPoint).Item.reservedBySpawnableBonus = true;
 						availablePositions.Remove(spawnPoint);
-						value.Add((spawnPoint, ResetPreLevelPowerUp));
+						placements.Add((spawnPoint, ResetPreLevelPowerUp));
 					}
 					break;
 				case SpawnableBonusType.Kite:
 					while (bonusConfig.Amount > 0 && Toolbox.ForRandomIn(Board.EnumerateCellPositions(CanPlaceInitialBonusHereStrict_MarbleBased), Board.SpecificCellPositions(CanPlaceInitialBonusHereLoose_MarbleBased), delegate(IntVector2 pos)
 					{
-						string text2 = (isBackpackBonuses ? bonusConfig.Type.GetAnimationName() : SpawnableBonusExtensions.GetAnimationName(SpawnableBonusType.Kite));
+						string key = (isBackpackBonuses ? bonusConfig.Type.GetAnimationName() : SpawnableBonusExtensions.GetAnimationName(SpawnableBonusType.Kite));
 						bonusConfig.Amount--;
-						if (!dictionary.TryGetValue(text2, out var value2))
+						if (!dictionary.TryGetValue(key, out var placements))
 						{
-							value2 = new List<(IntVector2, Action<IntVector2>)>();
-							dictionary.Add(text2, value2);
+							placements = new List<(IntVector2, Action<IntVector2>)>();
+							dictionary.Add(key, placements);
 						}
 						Board.GetCell(pos).Item.reservedBySpawnableBonus = true;
 						availablePositions.Remove(pos);
-						value2.Add((pos, ResetPreLevelPowerUp));
+						placements.Add((pos, ResetPreLevelPowerUp));
 					}))
 					{
 					}
@@ -448,11 +448,11 @@ namespace Match.ScreensAndDialogs.GameScreen
 			while (value != 1f)
 			{
 				value = Mathf.Min(1f, value + Task.Current.Delta * speed);
-				float num = Mathf.Sin(MathF.PI / 2f * value);
-				float b = Mathf.Pow(value, 4f);
-				widget.Position = initial + distance * num;
-				widget.Scale = new Vector2(initialScale - num / 1.5f);
-				widget.Color = new Color4(byte.MaxValue, byte.MaxValue, byte.MaxValue, (byte)(255f - 255f * b));
+				float eased = Mathf.Sin(MathF.PI / 2f * value);
+				float fade = Mathf.Pow(value, 4f);
+				widget.Position = initial + distance * eased;
+				widget.Scale = new Vector2(initialScale - eased / 1.5f);
+				widget.Color = new Color4(byte.MaxValue, byte.MaxValue, byte.MaxValue, (byte)(255f - 255f * fade));
 				yield return null;
 			}
 			onFinished?.Invoke();
