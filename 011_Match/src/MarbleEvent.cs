@@ -436,19 +436,19 @@ namespace Match
 			// Facebook share data is read from the base event config, so RUE skins share the
 			// regular event's assets.
 			eventName = GetBaseEventName(eventName);
-			string text = null;
+			string message = null;
 			string icon = null;
-			string text2 = null;
+			string shareText = null;
 			string title = null;
 			MarbleEventStaticConfig config = MarbleEventStaticConfig.GetConfig(eventName);
 			if (config != null)
 			{
-				text = config.FacebookShare.Message.Localize();
-				text2 = config.FacebookShare.Text;
+				message = config.FacebookShare.Message.Localize();
+				shareText = config.FacebookShare.Text;
 				icon = config.FacebookShare.Icon;
 				title = config.FacebookShare.Title;
 			}
-			return new CityExtensions.FacebookShareAsset(text, icon, text2, title);
+			return new CityExtensions.FacebookShareAsset(message, icon, shareText, title);
 		}
 
 		public override bool IsActive()
@@ -672,24 +672,24 @@ namespace Match
 			marble_event.secondspassed = (float)(time - marbleEventProgress.UnlockRange.Begin).TotalSeconds;
 			marble_event.secondsleft = (float)(marbleEventProgress.UnlockRange.End - time).TotalSeconds;
 			marble_event.levelsplayed = marbleEventProgress.LevelsPlayed;
-			for (int num = 0; num < marbleEventProgress.Thresholds.Length; num++)
+			for (int goalIndex = 0; goalIndex < marbleEventProgress.Thresholds.Length; goalIndex++)
 			{
-				switch (num)
+				switch (goalIndex)
 				{
 				case 0:
-					marble_event.goal_1 = marbleEventProgress.Thresholds[num];
+					marble_event.goal_1 = marbleEventProgress.Thresholds[goalIndex];
 					break;
 				case 1:
-					marble_event.goal_2 = marbleEventProgress.Thresholds[num];
+					marble_event.goal_2 = marbleEventProgress.Thresholds[goalIndex];
 					break;
 				case 2:
-					marble_event.goal_3 = marbleEventProgress.Thresholds[num];
+					marble_event.goal_3 = marbleEventProgress.Thresholds[goalIndex];
 					break;
 				case 3:
-					marble_event.goal_4 = marbleEventProgress.Thresholds[num];
+					marble_event.goal_4 = marbleEventProgress.Thresholds[goalIndex];
 					break;
 				default:
-					Toolbox.QAAlert(new Match.Analytics.SchemaFieldException($"Unknown marble event goal type {num}"));
+					Toolbox.QAAlert(new Match.Analytics.SchemaFieldException($"Unknown marble event goal type {goalIndex}"));
 					break;
 				}
 			}
@@ -1135,10 +1135,10 @@ namespace Match
 				progress.EndMessageShown = true;
 				return null;
 			}
-			bool flag = The.SocialManager.GetFacebookId() != null;
+			bool hasFacebookId = The.SocialManager.GetFacebookId() != null;
 			progress.EndMessageShown = true;
 			The.ApplicationData.Save();
-			if (flag && share)
+			if (hasFacebookId && share)
 			{
 				CityExtensions.FacebookShareAsset facebookShareAsset = GetFacebookShareAsset(progress.EventName);
 				return new MapHelperMessage(facebookShareAsset.Text, facebookShareAsset.Message, facebookShareAsset.Icon, facebookShareAsset.Title, null, SamSkin.Event1, SamAnimation.Event1Share, LoginPlacement.MarbleEventEnded, "marble_event");

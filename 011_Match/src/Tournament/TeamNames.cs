@@ -113,11 +113,11 @@ namespace Match.Tournament
 			Random random = new Random((int)unlockRange.Begin.Ticks + teamId);
 			// The adjective must be drawn before the noun; swapping the two draws would rename
 			// every team.
-			string text = random.RandomOf(adjectives).Localize();
-			string text2 = random.RandomOf(nouns).Localize();
+			string adjective = random.RandomOf(adjectives).Localize();
+			string noun = random.RandomOf(nouns).Localize();
 			// Chinese names are joined without a separator, other languages with one space.
-			string text3 = ((The.ApplicationData.CurrentLanguage == "CN") ? string.Empty : " ");
-			return text + text3 + text2;
+			string separator = ((The.ApplicationData.CurrentLanguage == "CN") ? string.Empty : " ");
+			return adjective + separator + noun;
 		}
 	}
 }
