@@ -75,8 +75,8 @@ namespace Match.ScreensAndDialogs
 		private static List<ChestBonusConfig> TryGetWelcomeBackReward(out StuckedOnType? stuckType, bool getRewardSilently = false)
 		{
 			stuckType = null;
-			bool flag = The.Config.WelcomeBackGiftEnabled != 0;
-			if (!flag)
+			bool giftAvailable = The.Config.WelcomeBackGiftEnabled != 0;
+			if (!giftAvailable)
 			{
 				if (!getRewardSilently)
 				{
@@ -84,8 +84,8 @@ namespace Match.ScreensAndDialogs
 				}
 				return null;
 			}
-			flag = flag && The.Config.WelcomeBackGiftMaxAwards > The.ApplicationData.WelcomeBackGiftGivenTimes;
-			if (!flag)
+			giftAvailable = giftAvailable && The.Config.WelcomeBackGiftMaxAwards > The.ApplicationData.WelcomeBackGiftGivenTimes;
+			if (!giftAvailable)
 			{
 				if (!getRewardSilently)
 				{
@@ -95,22 +95,22 @@ namespace Match.ScreensAndDialogs
 				return null;
 			}
 			int daysSinceLastPlayed = The.Application.DaysSinceLastPlayed;
-			if (flag && The.Config.WelcomeBackGiftRewards4LapsedStartDay <= daysSinceLastPlayed)
+			if (giftAvailable && The.Config.WelcomeBackGiftRewards4LapsedStartDay <= daysSinceLastPlayed)
 			{
 				stuckType = GetStuckedOnType();
 				return SelectWelcomeBackRewardByType(The.Config.WelcomeBackGiftRewards4LapsedStuckOnLevel, The.Config.WelcomeBackGiftRewards4LapsedStuckOnKB, The.Config.WelcomeBackGiftRewards4LapsedStuckOnUnknown, stuckType.Value);
 			}
-			if (flag && The.Config.WelcomeBackGiftRewards3LapsedStartDay <= daysSinceLastPlayed)
+			if (giftAvailable && The.Config.WelcomeBackGiftRewards3LapsedStartDay <= daysSinceLastPlayed)
 			{
 				stuckType = GetStuckedOnType();
 				return SelectWelcomeBackRewardByType(The.Config.WelcomeBackGiftRewards3LapsedStuckOnLevel, The.Config.WelcomeBackGiftRewards3LapsedStuckOnKB, The.Config.WelcomeBackGiftRewards3LapsedStuckOnUnknown, stuckType.Value);
 			}
-			if (flag && The.Config.WelcomeBackGiftRewards2LapsedStartDay <= daysSinceLastPlayed)
+			if (giftAvailable && The.Config.WelcomeBackGiftRewards2LapsedStartDay <= daysSinceLastPlayed)
 			{
 				stuckType = GetStuckedOnType();
 				return SelectWelcomeBackRewardByType(The.Config.WelcomeBackGiftRewards2LapsedStuckOnLevel, The.Config.WelcomeBackGiftRewards2LapsedStuckOnKB, The.Config.WelcomeBackGiftRewards2LapsedStuckOnUnknown, stuckType.Value);
 			}
-			if (flag && The.Config.WelcomeBackGiftRewards1LapsedStartDay <= daysSinceLastPlayed)
+			if (giftAvailable && The.Config.WelcomeBackGiftRewards1LapsedStartDay <= daysSinceLastPlayed)
 			{
 				stuckType = GetStuckedOnType();
 				return SelectWelcomeBackRewardByType(The.Config.WelcomeBackGiftRewards1LapsedStuckOnLevel, The.Config.WelcomeBackGiftRewards1LapsedStuckOnKB, The.Config.WelcomeBackGiftRewards1LapsedStuckOnUnknown, stuckType.Value);
@@ -150,29 +150,29 @@ namespace Match.ScreensAndDialogs
 				return StuckedOnType.Level;
 			}
 			int keyBuildingsCount = currentCity.GetConfigLight().KeyBuildingsCount;
-			int num = -1;
+			int firstUnbuilt = -1;
 			// Finds the first key building not yet built. A missing entry in the shorter
 			// KeyBuildings list counts as not built.
 			for (int i = 0; i < keyBuildingsCount; i++)
 			{
 				if (i >= cityData.KeyBuildings.Count || !cityData.KeyBuildings[i])
 				{
-					num = i;
+					firstUnbuilt = i;
 					break;
 				}
 			}
-			if (num != -1)
+			if (firstUnbuilt != -1)
 			{
 				// One key building is expected per 10 levels. For example, 25 levels give 2, so an
 				// unbuilt building at index 0 or 1 means stuck on key buildings. IsSydneyNew adds
 				// 10 levels' worth, which is one extra building.
-				int num2 = cityData.Levels.Count;
+				int levelCount = cityData.Levels.Count;
 				if (currentCity.IsSydneyNew())
 				{
-					num2 += 10;
+					levelCount += 10;
 				}
-				int num3 = num2 / 10;
-				if (num < num3)
+				int expectedBuildings = levelCount / 10;
+				if (firstUnbuilt < expectedBuildings)
 				{
 					return StuckedOnType.KeyBuilding;
 				}
