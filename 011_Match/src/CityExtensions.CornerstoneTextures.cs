@@ -7,11 +7,11 @@ namespace Match;
 public static partial class CityExtensions
 {
 	/// <summary>
-	/// Picks the animated corner-stone sequence for a city's board; num chooses among the city's
+	/// Picks the animated corner-stone sequence for a city's board; cornerstoneNum chooses among the city's
 	/// variants by remainder, so consecutive values cycle through them. Everest is checked before
 	/// the switch and always gets its single sequence.
 	/// </summary>
-	public static void SetupCornerstoneTextures(this City city, Board board, int num = 0)
+	public static void SetupCornerstoneTextures(this City city, Board board, int cornerstoneNum = 0)
 	{
 		if (city.IsEverest())
 		{
@@ -21,7 +21,7 @@ public static partial class CityExtensions
 		switch (city)
 		{
 		case City.NewOrleans:
-			switch (num % 4)
+			switch (cornerstoneNum % 4)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/NewOrleans/ConerStoneCrocodile/Croco{0:00}", 16, 1);
@@ -38,7 +38,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.Transilvania:
-			switch (num % 4)
+			switch (cornerstoneNum % 4)
 			{
 			case 0:
 				// Transilvania and Montreal sequences use four-digit frame names with different
@@ -58,7 +58,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.Tokyo:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/TokyoNew/ConerStoneInYan/InYan{0:00}", 16, 1);
@@ -76,7 +76,7 @@ public static partial class CityExtensions
 			// The flag picks the asset root for both San Francisco art sets. Frame names and
 			// counts are the same in both, so each root must provide all three folders.
 			string arg = (UseNewSanFrancisco ? "SanFranciscoNew" : "SanFrancisco");
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/" + arg + "/ConerStonePeaceSign/PeaceSign{0:00}", 16, 1);
@@ -91,7 +91,7 @@ public static partial class CityExtensions
 			break;
 		}
 		case City.NewYork:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				// New York uses 17 rather than 16 for the second argument while keeping two-digit
@@ -107,7 +107,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.Paris:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/Paris/ConerStoneBaget/Baget{0:00}", 16, 1);
@@ -121,7 +121,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.London:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				// This variant points at the DoubleBus folder but uses "Guard" frame names, so its
@@ -137,7 +137,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.Rome:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/Rome/ConerStoneCoin/Coin{0:00}", 16, 1);
@@ -151,7 +151,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.Berlin:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/Berlin/ConerStoneBear/Bear{0:00}", 16, 1);
@@ -165,7 +165,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.Barcelona:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/Barcelona/ConerStoneBarcelonaBuilding/BarcelonaBuilding{0:00}", 16, 1);
@@ -179,7 +179,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.Shanghai:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/ShanghaiTrue/dragon/Dragon{0:00}", 16, 1);
@@ -193,7 +193,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.LosAngeles:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/LosAngeles/ConerStoneAngel/angel{0:00}", 16, 1);
@@ -207,7 +207,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.Seoul:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/Seoul/ConerStoneCuteCat/CuteCat{0:00}", 16, 1);
@@ -221,7 +221,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.Havana:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				// The "00" before the placeholder is part of the Havana file names, so frames read
@@ -237,7 +237,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.Sydney:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/SydneyNew/ConerStoneKangaroo/Kangaroo{0:00}", 16, 1);
@@ -251,7 +251,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.SaintPetersburg:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/stPetersburg/ConerStone01/{0:00}", 16, 1);
@@ -265,7 +265,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.CapeTown:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/Capetown/ConerStone01/{0:00}", 16, 1);
@@ -283,7 +283,7 @@ public static partial class CityExtensions
 			// layout.
 			if (Toolbox.IsSkinEnabled(Skins.Carnival))
 			{
-				switch (num % 3)
+				switch (cornerstoneNum % 3)
 				{
 				case 0:
 					board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/RioDeJaneiro/Carnival/ConerStone01/{0:00}", 16, 1);
@@ -298,7 +298,7 @@ public static partial class CityExtensions
 			}
 			else
 			{
-				switch (num % 3)
+				switch (cornerstoneNum % 3)
 				{
 				case 0:
 					board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/RioDeJaneiro/ConerStone01/{0:00}", 16, 1);
@@ -313,7 +313,7 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.Montreal:
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/Montreal/CornerStone01/Maple{0:0000}", 17, 0);
@@ -336,10 +336,10 @@ public static partial class CityExtensions
 			board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/Road Trip/ConerStone01/{0:00}", 16, 1);
 			break;
 		case City.Transilvania2:
-			// num is reassigned to its remainder, so the two-way choice below alternates on even
+			// cornerstoneNum is reassigned to its remainder, so the two-way choice below alternates on even
 			// and odd values.
-			num %= 2;
-			if (num == 0)
+			cornerstoneNum %= 2;
+			if (cornerstoneNum == 0)
 			{
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/Transilvania2/ConerStone01/{0:00}", 16, 1);
 			}
@@ -349,12 +349,12 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.GardenParty:
-			num %= 3;
-			if (num == 0)
+			cornerstoneNum %= 3;
+			if (cornerstoneNum == 0)
 			{
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/GardenParty/ConerStone01/{0:00}", 16, 1);
 			}
-			else if (num == 1)
+			else if (cornerstoneNum == 1)
 			{
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/GardenParty/ConerStone02/{0:00}", 16, 1);
 			}
@@ -364,12 +364,12 @@ public static partial class CityExtensions
 			}
 			break;
 		case City.BBQParty:
-			num %= 3;
-			if (num == 0)
+			cornerstoneNum %= 3;
+			if (cornerstoneNum == 0)
 			{
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/BBQParty/ConerStone01/{0:00}", 16, 1);
 			}
-			else if (num == 1)
+			else if (cornerstoneNum == 1)
 			{
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/BBQParty/ConerStone02/{0:00}", 16, 1);
 			}
@@ -380,9 +380,9 @@ public static partial class CityExtensions
 			break;
 		case City.SpaceCamp:
 		{
-			num %= 2;
-			string arg2 = ((num == 0) ? "Shell/Board/Items/SpaceCamp/ConerStone01/{0:00}" : "Shell/Board/Items/SpaceCamp/ConerStone02/{0:00}");
-			board.ReplaceCornerstoneTextureSequence(arg2, 16, 1);
+			cornerstoneNum %= 2;
+			string sequencePath = ((cornerstoneNum == 0) ? "Shell/Board/Items/SpaceCamp/ConerStone01/{0:00}" : "Shell/Board/Items/SpaceCamp/ConerStone02/{0:00}");
+			board.ReplaceCornerstoneTextureSequence(sequencePath, 16, 1);
 			break;
 		}
 		default:
@@ -390,12 +390,12 @@ public static partial class CityExtensions
 			// asset bundle rather than a fixed three.
 			if (city.IsEventCity() || city == City.GummyOlympics)
 			{
-				ReplaceEventCityCornerStoneTexture(city, board, num);
+				ReplaceEventCityCornerStoneTexture(city, board, cornerstoneNum);
 				break;
 			}
 			// All other cities are expected to have exactly ConerStone01 to ConerStone03 under the
 			// folder named by Id(city).
-			switch (num % 3)
+			switch (cornerstoneNum % 3)
 			{
 			case 0:
 				board.ReplaceCornerstoneTextureSequence("Shell/Board/Items/" + Id(city) + "/ConerStone01/{0:00}", 16, 1);
@@ -415,34 +415,34 @@ public static partial class CityExtensions
 	/// Event cities have no fixed variant count: it is found by probing ConerStone01, ConerStone02
 	/// and so on in the current asset bundle until the first missing folder.
 	/// </summary>
-	private static void ReplaceEventCityCornerStoneTexture(City city, Board board, int num)
+	private static void ReplaceEventCityCornerStoneTexture(City city, Board board, int cornerstoneNum)
 	{
-		int num2 = 0;
-		string text = "Shell/Board/Items/" + Id(city);
+		int variantCount = 0;
+		string folder = "Shell/Board/Items/" + Id(city);
 		// Probing stops at the first gap, so a missing ConerStone02 hides any later folders. With
 		// seven probes the path stays one digit after "ConerStone0".
 		for (int i = 0; i < 7; i++)
 		{
-			string path = text + "/ConerStone0" + (i + 1) + "/01.sprite";
+			string path = folder + "/ConerStone0" + (i + 1) + "/01.sprite";
 			if (!AssetBundle.Current.FileExists(path))
 			{
 				break;
 			}
-			num2++;
+			variantCount++;
 		}
 		// When no variant exists, only a warning is logged and the board keeps its previous
 		// corner-stone textures.
-		if (num2 == 0)
+		if (variantCount == 0)
 		{
 			Logger.Warn("Missing cornerstones textures", System.Array.Empty<object>());
 		}
 		else
 		{
-			// Folders are numbered from 1, hence the +1. Example: num = 7 with three folders gives
-			// 7 % 3 + 1 = 2, so ConerStone02. A negative num would give a zero or negative folder
+			// Folders are numbered from 1, hence the +1. Example: cornerstoneNum = 7 with three folders gives
+			// 7 % 3 + 1 = 2, so ConerStone02. A negative cornerstoneNum would give a zero or negative folder
 			// number here.
-			int num3 = num % num2 + 1;
-			board.ReplaceCornerstoneTextureSequence(text + "/ConerStone0" + num3 + "/{0:00}", 16, 1);
+			int variant = cornerstoneNum % variantCount + 1;
+			board.ReplaceCornerstoneTextureSequence(folder + "/ConerStone0" + variant + "/{0:00}", 16, 1);
 		}
 	}
 
