@@ -244,18 +244,18 @@ namespace Match
 				select data).ToList();
 			int payout100PerecentReward = GetRewardForListCount(list4, The.Config.ExistingUserPayout100Perecent);
 			int totalBuiltkeyBuildings = source.Where((CityData cityData) => cityData.KeyBuildings != null).Sum((CityData cityData) => cityData.KeyBuildings.Count((bool built) => built));
-			int num = payout50PerecentTier1Reward + payout50PerecentTier2Reward + payout50PerecentTier3Reward + existingUserCitiesUnlockedReward + payout100PerecentReward;
+			int totalReward = payout50PerecentTier1Reward + payout50PerecentTier2Reward + payout50PerecentTier3Reward + existingUserCitiesUnlockedReward + payout100PerecentReward;
 			// Only the coin-percentage share of the total is paid as coins. The remainder becomes
 			// a random pack. With a total of 1000 and a percentage of 0.3, coins are 300 and 700
 			// goes to the pack.
-			int num2 = (int)((float)num * The.Config.ExistingUserPayoutCoinPercentage);
+			int payoutCoins = (int)((float)totalReward * The.Config.ExistingUserPayoutCoinPercentage);
 			// The voucher count is one reward per built key building, held between 0 and the
 			// voucher cap. For example, 12 buildings at 5 vouchers with a cap of 50 give 50.
 			int amount = Mathf.Clamp(totalBuiltkeyBuildings * The.Config.KeyBuildingStampVouchersReward, 0, The.Config.ExistingUserVoucherCap);
 			ChestBonus coinsBonus = new ChestBonus
 			{
 				Type = ChestBonusType.Coins,
-				Amount = num2
+				Amount = payoutCoins
 			};
 			List<ChestBonus> list5 = new List<ChestBonus>
 			{
@@ -269,7 +269,7 @@ namespace Match
 			// The pack is drawn from the bonus types of the tier-3 city reward. The score it could
 			// not place as items is returned through "score" and added to the coin bonus, so the
 			// total value is preserved.
-			list5.AddRange(The.Config.GenerateRandomPack(num - num2, The.Config.CityTier3CompleteRewardBonuses.Select((ChestBonusConfig bonus) => bonus.Type).ToList(), out var score, 4));
+			list5.AddRange(The.Config.GenerateRandomPack(totalReward - payoutCoins, The.Config.CityTier3CompleteRewardBonuses.Select((ChestBonusConfig bonus) => bonus.Type).ToList(), out var score, 4));
 			coinsBonus.Amount += score;
 			// This counts as the divisor for the per-city rates below. When no city has a pending
 			// reward it is 0, and the float division yields infinity or NaN rather than throwing.
@@ -277,10 +277,10 @@ namespace Match
 			int totalBoosters = list5.Where((ChestBonus b) => b.IsBooster || b.IsPowerUp).Sum((ChestBonus b) => b.Amount);
 			ClaimRewardCutScene cutScene = new ClaimRewardCutScene
 			{
-				TotalCoins = num2,
+				TotalCoins = payoutCoins,
 				TotalBoosters = totalBoosters,
 				TotalVouchers = amount,
-				CoinsPerCity = (float)num2 / (float)totalCitiesWithRweards,
+				CoinsPerCity = (float)payoutCoins / (float)totalCitiesWithRweards,
 				BoostersPerCity = (float)totalBoosters / (float)totalCitiesWithRweards,
 				VouchersPerCity = (float)amount / (float)totalCitiesWithRweards,
 				FlyBoostersAction = delegate(Widget rectangle, int flyAmount, int amount2, List<ChestBonus> r)
@@ -1577,22 +1577,22 @@ namespace Match
 			Section section2 = section.SubSection("Complete puzzle");
 			foreach (City puzzleCity in Toolbox.GetEnumValues<City>().Where((City c) => c.IsPuzzleEventCity()))
 			{
-				string text = puzzleCity.Id();
-				Section section3 = section2.SubSection(text);
+				string cityId = puzzleCity.Id();
+				Section section3 = section2.SubSection(cityId);
 				section3.Item("Complete", delegate
 				{
-					Root.Tasks.Add(Toolbox.ContinueWith(PuzzleEventCollectionsConfig.CompletePuzzleCheatTask(text, puzzleCity), delegate
+					Root.Tasks.Add(Toolbox.ContinueWith(PuzzleEventCollectionsConfig.CompletePuzzleCheatTask(cityId, puzzleCity), delegate
 					{
 						The.Application.OrientationChanged -= OnOrientationChanged;
 						// Closes through the base class and re-opens on the puzzle page. This
 						// skips onClose and the Hidden handlers that the override would attach.
 						base.Close();
-						The.World.Tasks.Add(Open(new OpenPuzzleStrategy(text), onClose, ownerCity));
+						The.World.Tasks.Add(Open(new OpenPuzzleStrategy(cityId), onClose, ownerCity));
 					}));
 				});
 				section3.Item("Uncomplete", delegate
 				{
-					The.Progress.ReskinnableCitiesData.Remove(text);
+					The.Progress.ReskinnableCitiesData.Remove(cityId);
 					The.Application.OrientationChanged -= OnOrientationChanged;
 					base.Close();
 					The.World.Tasks.Add(Open(new OpenPuzzleStrategy(null), onClose, ownerCity));
