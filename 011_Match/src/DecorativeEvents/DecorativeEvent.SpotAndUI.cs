@@ -95,15 +95,15 @@ namespace Match.DecorativeEvents
 				Dialog.Root.Tasks.StopByTag((object)WaitVisualAniAndRunGlowTaskTag);
 				for (int i = 0; i < 3; i++)
 				{
-					bool flag = false;
+					bool idleStarted = false;
 					if (i == Type)
 					{
 						// Only the chosen decoration gets an idle animation, and the quiet idle is
 						// tried before the plain one. Every other decoration, and the chosen one
 						// when neither idle exists, is reset to "Def".
-						flag = widget.TrySwitchAnimation("IdleNoSound", $"Dec{Type + 1}Ani", true) || widget.TrySwitchAnimation("Idle", $"Dec{Type + 1}Ani", true);
+						idleStarted = widget.TrySwitchAnimation("IdleNoSound", $"Dec{Type + 1}Ani", true) || widget.TrySwitchAnimation("Idle", $"Dec{Type + 1}Ani", true);
 					}
-					if (!flag)
+					if (!idleStarted)
 					{
 						widget.SwitchAnimation("Def", $"Dec{i + 1}Ani", true);
 					}
@@ -580,8 +580,8 @@ namespace Match.DecorativeEvents
 					// permission callback is unset or returns false.
 					if (!IsChoiceButtonsShown)
 					{
-						bool? obj = IsRedecorationAllowed?.Invoke();
-						if (obj.HasValue && obj.GetValueOrDefault())
+						bool? redecorationAllowed = IsRedecorationAllowed?.Invoke();
+						if (redecorationAllowed.HasValue && redecorationAllowed.GetValueOrDefault())
 						{
 							this.StartRedecoration?.Invoke();
 							((Node)this.Root).Tasks.Add(this.SwitchType(UIType.Redecoration, immediately: false));

@@ -330,18 +330,18 @@ public partial class DecorativeEvent : Event, IClaimRewardsEvent
 		if (The.Progress.DecorativeEventData.CurrentProgress != null)
 		{
 			int currentBalance = GetCurrentBalance(The.Progress.DecorativeEventData.CurrentProgress);
-			int num = GetLeftEventPrice(The.Progress.DecorativeEventData.CurrentProgress) - currentBalance;
-			// Clamping to the range 0 to num only removes negative values. When the balance
+			int itemsLeft = GetLeftEventPrice(The.Progress.DecorativeEventData.CurrentProgress) - currentBalance;
+			// Clamping to the range 0 to itemsLeft only removes negative values. When the balance
 			// already covers the remaining price, the prompt shows 0 rather than a negative count.
-			num = Mathf.Clamp(num, 0, num);
-			TextInputDialog textInputDialog = new TextInputDialog($"Input amount of items to collect. {num} items left to complete event.", new Regex("\\d+"), "");
+			itemsLeft = Mathf.Clamp(itemsLeft, 0, itemsLeft);
+			TextInputDialog textInputDialog = new TextInputDialog($"Input amount of items to collect. {itemsLeft} items left to complete event.", new Regex("\\d+"), "");
 			textInputDialog.Closed += (string contribution) =>
 			{
 				// The Regex only asks for at least one digit somewhere in the text. int.Parse
 				// still throws on text like "12a" or on digit strings above int.MaxValue.
-				int num2 = int.Parse(contribution);
-				The.Progress.DecorativeEventData.CurrentProgress.Collected += num2;
-				The.Progress.DecorativeEventData.TotalItemsCollected += num2;
+				int collected = int.Parse(contribution);
+				The.Progress.DecorativeEventData.CurrentProgress.Collected += collected;
+				The.Progress.DecorativeEventData.TotalItemsCollected += collected;
 				The.ApplicationData.Save();
 			};
 		}

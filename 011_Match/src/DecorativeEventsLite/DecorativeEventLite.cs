@@ -527,13 +527,13 @@ namespace Match.DecorativeEventsLite
 		public int GetLeftEventPrice(DecorativeEventLiteProgress progress)
 		{
 			int[] thresholds = GetThresholds(progress);
-			int num = thresholds.Sum();
+			int totalPrice = thresholds.Sum();
 			// Spot keys index the thresholds directly, so every key must be below
 			// Thresholds.Length. For example, thresholds {10, 20, 30} with spots {0, 1} decorated
 			// leave 60 - 30 = 30.
-			int num2 = (from i in progress.SpotsProgress.Keys
+			int decoratedPrice = (from i in progress.SpotsProgress.Keys
 				select thresholds[i]).Sum();
-			return num - num2;
+			return totalPrice - decoratedPrice;
 		}
 
 		public int GetCurrentSpotIndex(DecorativeEventLiteProgress progress)
@@ -889,9 +889,9 @@ namespace Match.DecorativeEventsLite
 			}
 			progress.EndMessageShown = true;
 			The.ApplicationData.Save();
-			string text = (progress.IsCompleted ? GetEventCompletedMessage(progress.EventName).Localize() : GetEventEndedMessage(progress.EventName).Localize());
+			string message = (progress.IsCompleted ? GetEventCompletedMessage(progress.EventName).Localize() : GetEventEndedMessage(progress.EventName).Localize());
 			SamSkin skin = GetSamSkin(progress.EventName);
-			return new MapHelperMessage(text, null, null, null, null, skin, SamAnimation.Tremor);
+			return new MapHelperMessage(message, null, null, null, null, skin, SamAnimation.Tremor);
 		}
 
 		private void FireEndingEvent(DecorativeEventLiteProgress progress)
@@ -939,7 +939,7 @@ namespace Match.DecorativeEventsLite
 			{
 				decorative_event.multiplier = (currentProgress.TrialMultiplierUnlockRange.HasValue ? "trial" : "can_trial");
 			}
-			List<string>[] array = new List<string>[3]
+			List<string>[] spotsByType = new List<string>[3]
 			{
 				new List<string>(),
 				new List<string>(),
@@ -950,30 +950,30 @@ namespace Match.DecorativeEventsLite
 			{
 				// The stored value is a spot type index in 0..2, and -1 means no type. Spot
 				// numbers are reported 1-based.
-				if (currentProgress.SpotsProgress.TryGetValue(i, out var value) && value != -1)
+				if (currentProgress.SpotsProgress.TryGetValue(i, out var spotType) && spotType != -1)
 				{
-					array[value].Add($"{i + 1}");
+					spotsByType[spotType].Add($"{i + 1}");
 				}
 			}
 			for (int j = 0; j < 3; j++)
 			{
-				string text = string.Empty;
-				if (array[j].Any())
+				string spotList = string.Empty;
+				if (spotsByType[j].Any())
 				{
 					// This joins the spot numbers as "1, 3, 4". An empty group stays an empty
 					// string.
-					text = array[j].Aggregate((string curr, string next) => curr + ", " + next);
+					spotList = spotsByType[j].Aggregate((string curr, string next) => curr + ", " + next);
 				}
 				switch (j)
 				{
 				case 0:
-					decorative_event.spots_with_type_1 = text;
+					decorative_event.spots_with_type_1 = spotList;
 					continue;
 				case 1:
-					decorative_event.spots_with_type_2 = text;
+					decorative_event.spots_with_type_2 = spotList;
 					continue;
 				case 2:
-					decorative_event.spots_with_type_3 = text;
+					decorative_event.spots_with_type_3 = spotList;
 					continue;
 				}
 				Toolbox.QAAlert(new SchemaFieldException($"Unknown decorlite spot type {j}"));
