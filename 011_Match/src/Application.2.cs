@@ -730,9 +730,9 @@ namespace Match
 				Logger.Write("Policy controls ready to show.");
 			}, delegate {
 				Logger.Write("Policy Controls Shown.");
-				bool flag = GetGDPRConsentStatus();
-				bfgManager.LimitEventAndDataUsage(!flag);
-				IronSource_Mediation.IronSource.SetConsent(flag);
+				bool consentGiven = GetGDPRConsentStatus();
+				bfgManager.LimitEventAndDataUsage(!consentGiven);
+				IronSource_Mediation.IronSource.SetConsent(consentGiven);
 
 				// Set Leanplum privacy setting if it was delayed due to Leanplum being started after consent was obtained
 				// and leanplum sdk hasn't started leanplum yet. If Leanplum was started, SetLeanplumGDPRConsentTask was running when consent was obtained.

@@ -1730,7 +1730,7 @@ namespace Match
 			BoardCellPos = new IntVector2(floorX, floorY);
 			// Includes a Control press from this frame, so Control pressed together with the click
 			// counts.
-			bool flag = Input.IsKeyPressed(Key.Control) || frame.Input.WasKeyPressed(Key.Control);
+			bool controlHeld = Input.IsKeyPressed(Key.Control) || frame.Input.WasKeyPressed(Key.Control);
 			if (!disableInput)
 			{
 				// active still holds the previous frame's value. A click that brings the window to
@@ -2195,7 +2195,7 @@ namespace Match
 					case EditorTool.BlockerBomb:
 					case EditorTool.ExtraMovesBomb:
 					case EditorTool.Random:
-						if (flag)
+						if (controlHeld)
 						{
 							if (cell != null && cell.Item != null)
 							{
@@ -2270,7 +2270,7 @@ namespace Match
 						ContinueDrawingBaffleWalls(v, Wall.None);
 						break;
 					case EditorTool.ArmourLv1:
-						if (flag)
+						if (controlHeld)
 						{
 							List<Cell> list = EnumerateCells().Where(c => c.armour == 1).ToList();
 							list.ForEach(c => c.armour = 0);
@@ -2285,7 +2285,7 @@ namespace Match
 						}
 						break;
 					case EditorTool.ArmourLv2:
-						if (flag)
+						if (controlHeld)
 						{
 							var list = EnumerateCells().Where(c => c.armour == 2).ToList();
 							list.ForEach(c => c.armour = 1);
@@ -2303,14 +2303,14 @@ namespace Match
 					case EditorTool.ChainLvl2:
 						if (cell != null && cell.BlockedByChain && ChainToolLocked)
 						{
-							if (!flag)
+							if (!controlHeld)
 							{
 								cell.blocked = 0;
 							}
 						}
 						break;
 					case EditorTool.IceCubeLv1:
-						if (flag)
+						if (controlHeld)
 						{
 							var list = EnumerateCells().Where(c => c.IsIce).ToList();
 							list.ForEach(c => 
@@ -2339,7 +2339,7 @@ namespace Match
 					case EditorTool.BlockLv3:
 						if (cell != null && cell.blocked >= 1 && cell.blocked <= 3 && BlockToolLocked)
 						{
-							if (!flag)
+							if (!controlHeld)
 							{
 								cell.blocked = 0;
 								cell.originallyBlocked = 0;
@@ -2351,7 +2351,7 @@ namespace Match
 					case EditorTool.StickerLv3:
 						if (cell != null && cell.blocked >= 4 && cell.blocked <= 6 && StickerToolLocked)
 						{
-							if (!flag)
+							if (!controlHeld)
 							{
 								cell.blocked = 0;
 								cell.originallyBlocked = 0;
@@ -2361,7 +2361,7 @@ namespace Match
 					case EditorTool.TrashLv1:
 						if (cell != null && cell.Item != null && cell.Item.kind == ItemKind.Trash1 && TrashToolLocked)
 						{
-							if (!flag)
+							if (!controlHeld)
 							{
 								cell.Item = null;
 							}
@@ -2370,7 +2370,7 @@ namespace Match
 					case EditorTool.TrashLv2:
 						if (cell != null && cell.Item != null && cell.Item.kind == ItemKind.Trash2 && TrashToolLocked)
 						{
-							if (!flag)
+							if (!controlHeld)
 							{
 								cell.Item = null;
 							}
@@ -2379,14 +2379,14 @@ namespace Match
 					case EditorTool.TrashLv3:
 						if (cell != null && cell.Item != null && cell.Item.kind == ItemKind.Trash3 && TrashToolLocked)
 						{
-							if (!flag)
+							if (!controlHeld)
 							{
 								cell.Item = null;
 							}
 						}
 						break;
 					case EditorTool.Desert:
-						if (flag)
+						if (controlHeld)
 						{
 							var list = EnumerateCells().Where(c => c.blocked == -2).ToList();
 							list.ForEach(c => c.blocked = 0);
@@ -2400,7 +2400,7 @@ namespace Match
 						}
 						break;
 					case EditorTool.DeepDesert:
-						if (flag)
+						if (controlHeld)
 						{
 							var list = EnumerateCells().Where(c => c.blocked == -3).ToList();
 							list.ForEach(c => c.blocked = 0);
@@ -2436,7 +2436,7 @@ namespace Match
 					case EditorTool.PowerUp:
 						if (cell != null && cell.Item != null)
 						{
-							if (flag)
+							if (controlHeld)
 							{
 								EnumerateCells().Where(c => c.blocked != -2 && c.Item != null && c.Item.kind == cell.Item.kind).ToList().ForEach(c =>
 								{
@@ -2470,7 +2470,7 @@ namespace Match
 						}
 						break;
 					case EditorTool.Key:
-						if (flag)
+						if (controlHeld)
 						{
 							List<Cell> list = EnumerateCells().Where(c => c.Item != null && c.Item.hasKey).ToList();
 							list.ForEach(c => c.Item.hasKey = false);
@@ -2485,7 +2485,7 @@ namespace Match
 						}
 						break;
 					case EditorTool.Lock:
-						if (flag)
+						if (controlHeld)
 						{
 							EnumerateCells().Where(c => c.BlockedByLock).ToList().ForEach(c => c.lockState = 0);
 						}

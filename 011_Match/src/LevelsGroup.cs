@@ -391,13 +391,13 @@ namespace Match
 				// checks that only afterwards.
 				for (int j = 0; j < Count; j++)
 				{
-					bool flag = false;
+					bool pastKeyTier = false;
 					for (int k = 0; k < tier.Length - 1; k++)
 					{
-						tier[k][j].isOptional = flag;
+						tier[k][j].isOptional = pastKeyTier;
 						if (tier[k][j].isKeyTier)
 						{
-							flag = true;
+							pastKeyTier = true;
 						}
 					}
 				}

@@ -13,9 +13,9 @@ namespace Match
 			}
 			// Cloud state is read before BreakCell runs, because breaking the cell may change its
 			// block; a cell that was clouded awards nothing.
-			bool flag = cell.blocked == BlockType.Cloud;
+			bool wasCloud = cell.blocked == BlockType.Cloud;
 			BreakCell(x, y, true, suicideAttribute);
-			if (!flag && cell.Item != null && cell.state == CellState.Full && suicideAttribute != BreakType.Cloud && (cell.Item.kind >= ItemKind.Blue1 || cell.Item.IsTrash || cell.Item.kind == ItemKind.ExtraMovesBomb || (cell.Item.kind == ItemKind.FlashBomb && cell.Item.dyingFlashBonus)))
+			if (!wasCloud && cell.Item != null && cell.state == CellState.Full && suicideAttribute != BreakType.Cloud && (cell.Item.kind >= ItemKind.Blue1 || cell.Item.IsTrash || cell.Item.kind == ItemKind.ExtraMovesBomb || (cell.Item.kind == ItemKind.FlashBomb && cell.Item.dyingFlashBonus)))
 			{
 				if (suicideAttribute != BreakType.HiddenObjectRelease)
 				{

@@ -95,15 +95,15 @@ namespace Match.Tournament
 			The.BrainCloud.TeamTournamentApi.PostScore(progress, player, delegate(Response response)
 			{
 				onFinish?.Invoke(response.IsSuccess);
-				bool flag = !response.IsSuccess;
+				bool failedToSend = !response.IsSuccess;
 				LocalPlayer localPlayer = player as LocalPlayer;
 				// Saves only when the failure flag actually changes, which avoids a write after
 				// every post.
-				if (localPlayer != null && localPlayer.IsFailedToSendScoreLastTime != flag)
+				if (localPlayer != null && localPlayer.IsFailedToSendScoreLastTime != failedToSend)
 				{
 					Application.InvokeOnMainThread(delegate
 					{
-						localPlayer.IsFailedToSendScoreLastTime = flag;
+						localPlayer.IsFailedToSendScoreLastTime = failedToSend;
 						The.ApplicationData.Save();
 					});
 				}

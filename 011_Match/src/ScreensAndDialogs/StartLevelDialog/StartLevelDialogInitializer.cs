@@ -75,10 +75,10 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 			if (!data.City.IsInFlowOrEvent() || data.City.IsStreakEventCity() || data.So || data.NormalLevelTier == 3 || !data.City.LevelCompletionRewardsEnabled()) {
 				return false;
 			}
-			bool flag = The.AdvertisementManager.IsAdvertisementReady(AdvertisementLocation.StartOfLevel, false, false);
-			data.CanPlayVideo = flag;
+			bool videoReady = The.AdvertisementManager.IsAdvertisementReady(AdvertisementLocation.StartOfLevel, false, false);
+			data.CanPlayVideo = videoReady;
 			var widget = The.Config.RewardedVideoNewUIEnabled ? data.Root["BtnMovieGroup"] : data.Root["BtnMovieGroupLegacy"];
-			widget.Visible = flag;
+			widget.Visible = videoReady;
 			widget["Add"].Text = StartOfLevelMultiplierAdvertisement.GetRewardText(true);
 			widget["BtnMovie"].Clicked = delegate {
 				if (data.RewardedVideoTask == null || data.RewardedVideoTask.Completed) {
@@ -88,7 +88,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 			data.Root["BtnMovieGroup/BtnMovie/IcoGroup"].RunAnimation("Idle");
 			// This returns ad readiness, so the proposed event above fires only when a video can
 			// actually play.
-			return flag;
+			return videoReady;
 		}
 
 		public virtual void AfterShow()

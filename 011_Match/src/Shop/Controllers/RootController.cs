@@ -223,17 +223,17 @@ public class RootController : SwitchControllerManager
     }
     else
     {
-      bool flag = false;
+      bool attentionPageFound = false;
       foreach (Page page in this.pages)
       {
         // There is no break, so when several pages need attention the last one in page order wins.
         if (page.Slots.OfType<IAttentionSlot>().Any<IAttentionSlot>((Func<IAttentionSlot, bool>) (s => s.RequiresAttention)))
         {
           shopPages = page.PageType;
-          flag = true;
+          attentionPageFound = true;
         }
       }
-      if (!flag && !Toolbox.IsNetworkAvailable())
+      if (!attentionPageFound && !Toolbox.IsNetworkAvailable())
         shopPages = ShopPages.Upgrades;
     }
     // Falls back to the first entry when the chosen type is not offered, including None. PageTypes
