@@ -72,7 +72,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 		protected HashSet<GoalType> goalIncomplete = new HashSet<GoalType>();
 		private Dictionary<GoalType, int> goalScores = new Dictionary<GoalType, int>();
 		
-		private bool flag = true;
+		private bool updateFirst = true;
 		private readonly float[] frozenTimeTiers = { 0f, 0.5f, 0.25f };
 
 		private DateTime LastWinCheatUsed = DateTime.Now;

@@ -303,7 +303,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 		/// </summary>
 		protected void UpdatePingPong(float delta)
 		{
-			if (flag) {
+			if (updateFirst) {
 				Update(delta);
 				if (!IsMatch3TestingRunning) {
 					this.UpdateBehaviourChain.Update(delta);
@@ -314,7 +314,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 				}
 				Update(delta);
 			}
-			flag = !flag;
+			updateFirst = !updateFirst;
 		}
 	}
 }
