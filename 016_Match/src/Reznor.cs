@@ -240,15 +240,15 @@ namespace Match
 			// entries.
 			for (int i = this.log.Count - 1 - this.scrollPos; i >= 0; i--)
 			{
-				List<string> source = this.SplitLine(rectangle, this.log[i].Data, this.LogFontHeight);
+				List<string> lines = this.SplitLine(rectangle, this.log[i].Data, this.LogFontHeight);
 				// A wrapped entry first moves y up by its extra lines so its lines are drawn
 				// top-down, ending at the previous baseline.
-				y -= this.LogFontHeight * (float)(source.Count - 1);
-				float num = 0f;
-				foreach (string text in source)
+				y -= this.LogFontHeight * (float)(lines.Count - 1);
+				float lineOffset = 0f;
+				foreach (string line in lines)
 				{
-					this.render.DrawText(text, new Lime.Vector2(x, y + num), this.LogFontHeight, this.LogForeground);
-					num += this.LogFontHeight;
+					this.render.DrawText(line, new Lime.Vector2(x, y + lineOffset), this.LogFontHeight, this.LogForeground);
+					lineOffset += this.LogFontHeight;
 				}
 				y -= this.LogFontHeight;
 				// Stops once the next line would start above the padded log area. The entry that
@@ -267,12 +267,12 @@ namespace Match
 			this.render.DrawRect(rectangle, this.InputFieldBackground);
 			this.render.DrawText(this.inputBuffer, rectangle.A, this.InputFieldFontHeight, this.InputFieldForeground);
 			float width = (float)Math.Ceiling((double)(this.InputFieldFontHeight / 13f));
-			float num = (float)Math.Ceiling((double)(this.InputFieldFontHeight / 8f));
+			float caretInset = (float)Math.Ceiling((double)(this.InputFieldFontHeight / 8f));
 			caretPosX = this.render.MeasureText(string.Join("", this.inputBuffer.Take(this.caretPosition).Select(new Func<char, string>(s => s.ToString())).ToArray()), this.InputFieldFontHeight).X;
 			this.render.DrawRect(new Lime.Rectangle
 			{
-				A = new Vector2(caretPosX, rectangle.A.Y + num),
-				B = new Vector2(caretPosX + width, rectangle.A.Y + this.InputFieldFontHeight - num)
+				A = new Vector2(caretPosX, rectangle.A.Y + caretInset),
+				B = new Vector2(caretPosX + width, rectangle.A.Y + this.InputFieldFontHeight - caretInset)
 			}, this.caretColor);
 		}
 
@@ -285,15 +285,15 @@ namespace Match
 			// The content height adds one screen of blank lines to the entry count, so the thumb
 			// never fills the whole track. A 10-line view with 30 entries gives 40 rows and a
 			// quarter-height thumb.
-			int num = this.log.Count + (int)(rectangle.Height / this.LogFontHeight);
-			float num2 = (float)num * this.LogFontHeight;
-			float num3 = logRect.Height * Mathf.Clamp(logRect.Height / num2, 0f, 1f);
-			float num4 = logRect.Height * ((float)this.scrollPos / (float)num);
+			int rowCount = this.log.Count + (int)(rectangle.Height / this.LogFontHeight);
+			float contentHeight = (float)rowCount * this.LogFontHeight;
+			float thumbHeight = logRect.Height * Mathf.Clamp(logRect.Height / contentHeight, 0f, 1f);
+			float thumbOffset = logRect.Height * ((float)this.scrollPos / (float)rowCount);
 			// Y is measured from the bottom of the log rect, so scrolling back into older entries
 			// moves the thumb up.
-			Lime.Vector2 vector = new Lime.Vector2(logRect.B.X - this.scrollBarWidth, logRect.Height - num4 - num3);
-			Lime.Vector2 end = vector + new Lime.Vector2(this.scrollBarWidth, num3);
-			Lime.Renderer.DrawRect(vector, end, this.ScrollBarColor);
+			Lime.Vector2 thumbStart = new Lime.Vector2(logRect.B.X - this.scrollBarWidth, logRect.Height - thumbOffset - thumbHeight);
+			Lime.Vector2 end = thumbStart + new Lime.Vector2(this.scrollBarWidth, thumbHeight);
+			Lime.Renderer.DrawRect(thumbStart, end, this.ScrollBarColor);
 		}
 
 		private void RenderCompletionList(float caretPosX)
@@ -302,32 +302,32 @@ namespace Match
 			{
 				return;
 			}
-			float b = this.completions.Select(delegate(Reznor.CommandParser.Completion c)
+			float listWidth = this.completions.Select(delegate(Reznor.CommandParser.Completion c)
 			{
 				float wordWidth = this.render.MeasureText(c.Word + ((string.IsNullOrEmpty(c.Addition) ? string.Empty : (" " + c.Addition))), this.CompletionFontHeight).X;
 				float commentWidth = string.IsNullOrEmpty(c.Comment) ? 0f : this.render.MeasureText(c.Comment, this.CompletionCommentFontHeight).X;
 				return Math.Max(wordWidth, commentWidth);
 			}).Max();
-			float num = this.completions.Sum((Reznor.CommandParser.Completion c) => this.CompletionFontHeight + (string.IsNullOrEmpty(c.Comment) ? 0f : this.CompletionCommentFontHeight));
-			float num2 = this.GetLogRect().B.Y + this.InputFieldFontHeight;
-			this.render.DrawRect(new Lime.Rectangle(caretPosX - 5f, num2, caretPosX + b + 5f, num2 + num), this.CompletionBackground);
+			float listHeight = this.completions.Sum((Reznor.CommandParser.Completion c) => this.CompletionFontHeight + (string.IsNullOrEmpty(c.Comment) ? 0f : this.CompletionCommentFontHeight));
+			float rowY = this.GetLogRect().B.Y + this.InputFieldFontHeight;
+			this.render.DrawRect(new Lime.Rectangle(caretPosX - 5f, rowY, caretPosX + listWidth + 5f, rowY + listHeight), this.CompletionBackground);
 			foreach (Reznor.CommandParser.Completion completion in this.completions)
 			{
 				if (completion.Word != null)
 				{
-					this.render.DrawText(completion.Word, new Lime.Vector2(caretPosX, num2), this.CompletionFontHeight, this.CompletionForeground);
+					this.render.DrawText(completion.Word, new Lime.Vector2(caretPosX, rowY), this.CompletionFontHeight, this.CompletionForeground);
 				}
 				if (!string.IsNullOrEmpty(completion.Addition))
 				{
 					float x = this.render.MeasureText(completion.Word, this.CompletionFontHeight).X;
-					string text = (string.IsNullOrEmpty(completion.Word) ? string.Empty : " ") + completion.Addition;
-					this.render.DrawText(text, new Lime.Vector2(caretPosX + x, num2), this.CompletionFontHeight, this.CompletionAdditionForeground);
+					string additionText = (string.IsNullOrEmpty(completion.Word) ? string.Empty : " ") + completion.Addition;
+					this.render.DrawText(additionText, new Lime.Vector2(caretPosX + x, rowY), this.CompletionFontHeight, this.CompletionAdditionForeground);
 				}
-				num2 += this.CompletionFontHeight;
+				rowY += this.CompletionFontHeight;
 				if (!string.IsNullOrEmpty(completion.Comment))
 				{
-					this.render.DrawText(completion.Comment, new Lime.Vector2(caretPosX, num2), this.CompletionCommentFontHeight, this.CompletionCommentForeground);
-					num2 += this.CompletionCommentFontHeight;
+					this.render.DrawText(completion.Comment, new Lime.Vector2(caretPosX, rowY), this.CompletionCommentFontHeight, this.CompletionCommentForeground);
+					rowY += this.CompletionCommentFontHeight;
 				}
 			}
 		}
@@ -379,11 +379,11 @@ namespace Match
 			}
 			// Text input goes through the character filter before it is inserted at the caret.
 			// Characters outside the allowed set are dropped.
-			string text = this.FilterInput(this.input.GetTextInput());
-			if (text != null)
+			string typed = this.FilterInput(this.input.GetTextInput());
+			if (typed != null)
 			{
-				this.inputBuffer = this.inputBuffer.Insert(this.caretPosition, text);
-				this.caretPosition = Mathf.Clamp(this.caretPosition + text.Length, 0, this.inputBuffer.Length);
+				this.inputBuffer = this.inputBuffer.Insert(this.caretPosition, typed);
+				this.caretPosition = Mathf.Clamp(this.caretPosition + typed.Length, 0, this.inputBuffer.Length);
 				this.ReportInputBufferChanged(this.inputBuffer);
 			}
 			if (this.input.WasPressed(Lime.Key.Enter))
@@ -416,21 +416,21 @@ namespace Match
 			}
 			if (this.inputStory.Count > 0)
 			{
-				int num = this.inputStoryIndex;
+				int historyIndex = this.inputStoryIndex;
 				if (this.input.WasPressed(Lime.Key.Up))
 				{
-					num++;
+					historyIndex++;
 				}
 				else if (this.input.WasPressed(Lime.Key.Down))
 				{
-					num--;
+					historyIndex--;
 				}
 				// -1 means the live line and is the lower bound. The upper bound is the oldest
 				// entry.
-				num = Mathf.Clamp(num, -1, this.inputStory.Count - 1);
-				if (num != this.inputStoryIndex)
+				historyIndex = Mathf.Clamp(historyIndex, -1, this.inputStory.Count - 1);
+				if (historyIndex != this.inputStoryIndex)
 				{
-					if (num == -1)
+					if (historyIndex == -1)
 					{
 						if (this.inputBufferBackup != null)
 						{
@@ -448,10 +448,10 @@ namespace Match
 						}
 						// History index 0 is the newest entry, counted back from the end of the
 						// list.
-						this.inputBuffer = this.inputStory[this.inputStory.Count - num - 1];
+						this.inputBuffer = this.inputStory[this.inputStory.Count - historyIndex - 1];
 					}
 					this.caretPosition = this.inputBuffer.Length;
-					this.inputStoryIndex = num;
+					this.inputStoryIndex = historyIndex;
 					this.ReportInputBufferChanged(this.inputBuffer);
 				}
 			}
@@ -459,10 +459,10 @@ namespace Match
 			{
 				// Tab completes only when every real candidate names the same word, so several
 				// different matches insert nothing.
-				Reznor.CommandParser.Completion[] array = this.completions.Where((Reznor.CommandParser.Completion c) => c.Index != -1).ToArray<Reznor.CommandParser.Completion>();
-				if (array.Length != 0 && array.All((Reznor.CommandParser.Completion c) => c.Word == array[0].Word))
+				Reznor.CommandParser.Completion[] candidates = this.completions.Where((Reznor.CommandParser.Completion c) => c.Index != -1).ToArray<Reznor.CommandParser.Completion>();
+				if (candidates.Length != 0 && candidates.All((Reznor.CommandParser.Completion c) => c.Word == candidates[0].Word))
 				{
-					Reznor.CommandParser.Completion completion = array[0];
+					Reznor.CommandParser.Completion completion = candidates[0];
 					// Appends the untyped tail of the word to the end of the buffer, not at the
 					// caret. Word "reset" with Index 2 adds "set".
 					this.inputBuffer += completion.Word.Substring(completion.Index, completion.Word.Length - completion.Index);
@@ -624,22 +624,22 @@ namespace Match
 		private string FetchNextLine(Lime.Rectangle area, List<Tuple<string, Lime.Vector2>> words, float height, ref int index)
 		{
 			float spaceWidth = this.render.MeasureText(" ", height).X;
-			int num = index;
-			float num2 = words[index].Item2.X;
+			int lineStart = index;
+			float lineWidth = words[index].Item2.X;
 			// Words are added until the measured width reaches the area width. The step back
 			// afterwards drops the word that overflowed.
-			while (num2 < area.Width && index < words.Count)
+			while (lineWidth < area.Width && index < words.Count)
 			{
 				index++;
-				num2 = spaceWidth * (float)(index - num) + (from t in this.Range(words, num, index)
+				lineWidth = spaceWidth * (float)(index - lineStart) + (from t in this.Range(words, lineStart, index)
 				select t.Item2.X).Sum();
 			}
 			// A single word wider than the area stays on its own line instead of looping forever.
-			if (index != num)
+			if (index != lineStart)
 			{
 				index--;
 			}
-			return string.Join(" ", (from t in this.Range(words, num, index)
+			return string.Join(" ", (from t in this.Range(words, lineStart, index)
 			select t.Item1).ToArray<string>());
 		}
 
@@ -780,8 +780,8 @@ namespace Match
 							throw new Exception("Return type must be void.");
 						}
 						ParameterInfo[] parameters = methodInfo.GetParameters();
-						Reznor.CommonCommandParser.HandlerMethodParameter[] array2 = new Reznor.CommonCommandParser.HandlerMethodParameter[parameters.Length];
-						for (int j = 0; j < array2.Length; j++)
+						Reznor.CommonCommandParser.HandlerMethodParameter[] handlerParameters = new Reznor.CommonCommandParser.HandlerMethodParameter[parameters.Length];
+						for (int j = 0; j < handlerParameters.Length; j++)
 						{
 							ParameterInfo parameterInfo = parameters[j];
 							Reznor.CommonCommandParser.HandlerMethodParameter handlerMethodParameter = new Reznor.CommonCommandParser.HandlerMethodParameter
@@ -836,14 +836,14 @@ namespace Match
 								} into n
 								select n));
 							}
-							array2[j] = handlerMethodParameter;
+							handlerParameters[j] = handlerMethodParameter;
 						}
 						list.Add(new Reznor.CommonCommandParser.HandlerMethod
 						{
 							Handler = handler,
 							Name = handlerMethodAttribute.CustomName,
 							Info = methodInfo,
-							Parameters = array2,
+							Parameters = handlerParameters,
 							Comment = handlerMethodAttribute.Comment
 						});
 					}
@@ -869,44 +869,44 @@ namespace Match
 				}
 				// Parse and FetchCompletion both split on the first space, so a handler shortcut
 				// cannot itself contain a space.
-				int num = rawString.IndexOf(' ');
+				int spaceIndex = rawString.IndexOf(' ');
 				string argLine = string.Empty;
-				if (num == -1)
+				if (spaceIndex == -1)
 				{
-					num = rawString.Length;
+					spaceIndex = rawString.Length;
 				}
 				else
 				{
-					argLine = rawString.Substring(num + 1, rawString.Length - num - 1).Trim();
+					argLine = rawString.Substring(spaceIndex + 1, rawString.Length - spaceIndex - 1).Trim();
 				}
-				string[] array = new string[0];
+				string[] tokens = new string[0];
 				string methodName = null;
 				if (argLine.Trim().Length != 0)
 				{
-					array = this.ParseArgs(argLine).ToArray<string>();
-					methodName = array[0];
+					tokens = this.ParseArgs(argLine).ToArray<string>();
+					methodName = tokens[0];
 				}
 				// Characters between the slash and the first space form the route key. For "/cfg
 				// set 3", key is "cfg".
-				string key = rawString.Substring(1, num - 1);
+				string key = rawString.Substring(1, spaceIndex - 1);
 				if (!this.cachedRoutes.ContainsKey(key))
 				{
 					return null;
 				}
 				// A named method matches only when its name equals the first token. Unnamed
 				// methods always stay candidates and get the full token list.
-				Reznor.CommonCommandParser.HandlerMethod[] array2 = this.cachedRoutes[key].Where((Reznor.CommonCommandParser.HandlerMethod m) => m.Name == methodName || m.Name == null).ToArray<Reznor.CommonCommandParser.HandlerMethod>();
-				if (array2.Length == 0)
+				Reznor.CommonCommandParser.HandlerMethod[] candidates = this.cachedRoutes[key].Where((Reznor.CommonCommandParser.HandlerMethod m) => m.Name == methodName || m.Name == null).ToArray<Reznor.CommonCommandParser.HandlerMethod>();
+				if (candidates.Length == 0)
 				{
 					return null;
 				}
 				Reznor.CommandParser.Result result = null;
-				Reznor.CommonCommandParser.HandlerMethod[] array3 = array2;
+				Reznor.CommonCommandParser.HandlerMethod[] array3 = candidates;
 				for (int i = 0; i < array3.Length; i++)
 				{
 					Reznor.CommonCommandParser.HandlerMethod method = array3[i];
 					// A named method drops its own name token before its arguments are counted.
-					string[] args = (method.Name == null) ? array : array.Skip(1).ToArray<string>();
+					string[] args = (method.Name == null) ? tokens : tokens.Skip(1).ToArray<string>();
 					// Overloads are told apart only by argument count. Candidates whose count
 					// differs are skipped silently.
 					if (method.Parameters.Length == args.Length)
@@ -956,7 +956,7 @@ namespace Match
 							// With a single candidate the conversion error is passed on. With
 							// several, the next candidate is tried and only the final "Couldn't
 							// find suitable method" is reported.
-							if (array2.Length == 1)
+							if (candidates.Length == 1)
 							{
 								throw new Exception("Invalid parameters: " + ex2.Message);
 							}
@@ -982,8 +982,8 @@ namespace Match
 			{
 				StringBuilder sb = new StringBuilder();
 				bool quoteArg = false;
-				int num;
-				for (int i = 0; i < argLine.Length; i = num + 1)
+				int lastIndex;
+				for (int i = 0; i < argLine.Length; i = lastIndex + 1)
 				{
 					char c = argLine[i];
 					if (!quoteArg && c == ' ')
@@ -1002,7 +1002,7 @@ namespace Match
 					{
 						sb.Append(c);
 					}
-					num = i;
+					lastIndex = i;
 				}
 				// The last token is always yielded, even when empty. A trailing space therefore
 				// produces a final "" token, which lets completion list every value for the next
@@ -1018,19 +1018,19 @@ namespace Match
 				{
 					return completions;
 				}
-				int num = rawString.IndexOf(' ');
+				int spaceIndex = rawString.IndexOf(' ');
 				string args = string.Empty;
-				if (num == -1)
+				if (spaceIndex == -1)
 				{
-					num = rawString.Length;
+					spaceIndex = rawString.Length;
 				}
 				else
 				{
 					// The substring starts at the space itself, so args is non-empty as soon as a
 					// space follows the handler name, even with nothing after it.
-					args = args = rawString.Substring(num, rawString.Length - num);
+					args = args = rawString.Substring(spaceIndex, rawString.Length - spaceIndex);
 				}
-				string handlerName = rawString.Substring(1, num - 1);
+				string handlerName = rawString.Substring(1, spaceIndex - 1);
 				// With no space yet, only handler names are offered. An exact match is left out,
 				// since there is nothing left to complete.
 				if (args.Length == 0)
@@ -1047,13 +1047,13 @@ namespace Match
 					}
 					return completions;
 				}
-				// args keeps its leading space here. ParseArgs skips that space, so array[0] is
+				// args keeps its leading space here. ParseArgs skips that space, so tokens[0] is
 				// the first word after the handler name.
-				string[] array = this.ParseArgs(args).ToArray<string>();
-				string text = array[0];
+				string[] tokens = this.ParseArgs(args).ToArray<string>();
+				string typedName = tokens[0];
 				// Exactly one token: the user is still typing the method name, or an unnamed
 				// method is waiting for its first argument.
-				if (array.Length == 1)
+				if (tokens.Length == 1)
 				{
 					using (IEnumerator<Reznor.CommonCommandParser.HandlerMethod> enumerator2 = this.cachedRoutes.Where((KeyValuePair<string, List<Reznor.CommonCommandParser.HandlerMethod>> kv) => kv.Key == handlerName).SelectMany((KeyValuePair<string, List<Reznor.CommonCommandParser.HandlerMethod>> kv) => kv.Value).GetEnumerator())
 					{
@@ -1062,12 +1062,12 @@ namespace Match
 							Reznor.CommonCommandParser.HandlerMethod method = enumerator2.Current;
 							if (method.Name != null)
 							{
-								if (method.Name.StartsWith(text) && method.Name != text)
+								if (method.Name.StartsWith(typedName) && method.Name != typedName)
 								{
 									completions.Add(new Reznor.CommandParser.Completion
 									{
 										Word = method.Name,
-										Index = text.Length,
+										Index = typedName.Length,
 										Addition = string.Format("({0})", string.Join(", ", (from p in method.Parameters
 										select string.Format("{0} {1}", p.Info.ParameterType, p.Name)).ToArray<string>())),
 										Comment = method.Comment
@@ -1091,7 +1091,7 @@ namespace Match
 						return completions;
 					}
 				}
-				int num2 = array.Length - 1;
+				int argIndex = tokens.Length - 1;
 				// Only the first route whose key starts with the handler name is searched, so a
 				// partial handler name still offers argument values for that one route.
 				foreach (Reznor.CommonCommandParser.HandlerMethod method in (from kv in this.cachedRoutes
@@ -1100,13 +1100,13 @@ namespace Match
 				{
 					if (method.Name != null)
 					{
-						// The first parsed token is the method name, so argument index num2 maps
-						// to parameter num2 - 1 of a named method. For "/cfg set a", num2 is 2 and
+						// The first parsed token is the method name, so argument index argIndex maps
+						// to parameter argIndex - 1 of a named method. For "/cfg set a", argIndex is 2 and
 						// parameter 1 is asked for.
-						int num3 = num2 - 1;
-						if (num3 < method.Parameters.Length && method.Name == text)
+						int paramIndex = argIndex - 1;
+						if (paramIndex < method.Parameters.Length && method.Name == typedName)
 						{
-							Reznor.CommonCommandParser.HandlerMethodParameter handlerMethodParameter = method.Parameters[num3];
+							Reznor.CommonCommandParser.HandlerMethodParameter handlerMethodParameter = method.Parameters[paramIndex];
 							if (handlerMethodParameter.ValuesGetter == null)
 							{
 								completions.Add(new Reznor.CommandParser.Completion
@@ -1118,7 +1118,7 @@ namespace Match
 							}
 							else
 							{
-								string arg = array[num2];
+								string arg = tokens[argIndex];
 								foreach (Reznor.HandlerMethodParameterMetadata handlerMethodParameterMetadata in handlerMethodParameter.ValuesGetter().Where((Reznor.HandlerMethodParameterMetadata m) => m.Name.StartsWith(arg) && m.Name != arg))
 								{
 									completions.Add(new Reznor.CommandParser.Completion
@@ -1131,10 +1131,10 @@ namespace Match
 							}
 						}
 					}
-					else if (num2 < method.Parameters.Length)
+					else if (argIndex < method.Parameters.Length)
 					{
-						string arg = array[num2];
-						Reznor.CommonCommandParser.HandlerMethodParameter handlerMethodParameter2 = method.Parameters[num2];
+						string arg = tokens[argIndex];
+						Reznor.CommonCommandParser.HandlerMethodParameter handlerMethodParameter2 = method.Parameters[argIndex];
 						if (handlerMethodParameter2.ValuesGetter == null)
 						{
 							completions.Add(new Reznor.CommandParser.Completion
