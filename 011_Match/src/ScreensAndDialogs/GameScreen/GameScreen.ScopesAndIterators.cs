@@ -120,16 +120,16 @@ namespace Match.ScreensAndDialogs.GameScreen
 			public GameScreen screen;
 			internal List<Cell> FindMatchingPair(int incX, int incY, int offsetX, int offsetY)
 			{
-				List<Cell> list = screen.Board.GetCells(cell.Position.X - offsetX, cell.Position.Y - offsetY, cell.Position.X + incX, cell.Position.Y + incY).Where((Cell c) => c.Item != null && !c.IsIce && !c.BlockedByLock && c.blocked == 0).ToList<Cell>();
+				List<Cell> window = screen.Board.GetCells(cell.Position.X - offsetX, cell.Position.Y - offsetY, cell.Position.X + incX, cell.Position.Y + incY).Where((Cell c) => c.Item != null && !c.IsIce && !c.BlockedByLock && c.blocked == 0).ToList<Cell>();
 				// The three-cell window must hold three usable items, and exactly two of them must
 				// share the kind of the cell being checked. If any cell is unusable, or the kinds
 				// don't fit, no pair is returned and the result is null.
-				if (list.Count == 3)
+				if (window.Count == 3)
 				{
-					List<Cell> list2 = list.Where((Cell c) => c.Item.kind == cell.Item.kind).ToList<Cell>();
-					if (list2.Count == 2)
+					List<Cell> sameKind = window.Where((Cell c) => c.Item.kind == cell.Item.kind).ToList<Cell>();
+					if (sameKind.Count == 2)
 					{
-						return list2;
+						return sameKind;
 					}
 				}
 				return null;

@@ -922,36 +922,36 @@ namespace Match.Testing.Flow
 				var viewport3D = next as Viewport3D;
 				if (viewport3D != null)
 				{
-					var list = viewport3D.Descendants.OfType<Mesh3D>();
-					foreach (var item in list)
+					var meshes = viewport3D.Descendants.OfType<Mesh3D>();
+					foreach (var mesh in meshes)
 					{
 						var c = new HitTestArgs(viewport3D.ScreenPointToRay(position));
-						var mesh3DHitTestTarget = item.HitTestTarget;
-						item.HitTestTarget = true;
-						if (DefaultPresenter.Instance.PartialHitTest(item, ref c))
+						var mesh3DHitTestTarget = mesh.HitTestTarget;
+						mesh.HitTestTarget = true;
+						if (DefaultPresenter.Instance.PartialHitTest(mesh, ref c))
 						{
-							yield return item;
+							yield return mesh;
 						}
-						item.HitTestTarget = mesh3DHitTestTarget;
+						mesh.HitTestTarget = mesh3DHitTestTarget;
 					}
 
-					var list2 = viewport3D.Descendants.OfType<WidgetAdapter3D>();
-					foreach (var item2 in list2)
+					var adapters = viewport3D.Descendants.OfType<WidgetAdapter3D>();
+					foreach (var adapter in adapters)
 					{
-						var plane = item2.GetPlane();
+						var plane = adapter.GetPlane();
 						var ray = viewport3D.ScreenPointToRay(position);
-						float? num = ray.Intersects(plane);
-						if (!num.HasValue)
+						float? hitDistance = ray.Intersects(plane);
+						if (!hitDistance.HasValue)
 						{
 							continue;
 						}
 
-						var invert = item2.GlobalTransform;
+						var invert = adapter.GlobalTransform;
 						invert = invert.CalcInverted();
-						Vector2 position2 = (Vector2)invert.TransformVector(ray.Position + ray.Direction * num.Value) * new Vector2(1f, -1f);
-						foreach (Node item3 in NodesUnderPosition(item2.Widget, position2))
+						Vector2 localPosition = (Vector2)invert.TransformVector(ray.Position + ray.Direction * hitDistance.Value) * new Vector2(1f, -1f);
+						foreach (Node hit in NodesUnderPosition(adapter.Widget, localPosition))
 						{
-							yield return item3;
+							yield return hit;
 						}
 					}
 					yield break;

@@ -421,11 +421,11 @@ namespace Match.Testing.Flow
 		private static IEnumerable<object> FindStringImpl(List<Node> l)
 		{
 			if (l.Count != 2) { throw new Exception("`find_string` accepts 2 arguments (string, substring)"); }
-			var str1 = l[0].AsSymbol.token;
-			var str2 = l[1].AsSymbol.token;
+			var text = l[0].AsSymbol.token;
+			var substring = l[1].AsSymbol.token;
 			// Returns -1 when the substring is not found. IndexOf(string) compares using the
 			// current culture.
-			yield return new SymbolNode(str1.IndexOf(str2).ToString());
+			yield return new SymbolNode(text.IndexOf(substring).ToString());
 		}
 
 		private static IEnumerable<object> AddToListImpl(List<Node> l)
