@@ -316,32 +316,32 @@ namespace Match
             lock (DLCBundles.mutableCityLock)
             {
                 DLCBundle mutableCity;
-                bool flag1 = DLCBundles.MutableCities.TryGetValue(id, out mutableCity);
+                bool cached = DLCBundles.MutableCities.TryGetValue(id, out mutableCity);
                 // It is the version last read from config, or -1 before any read. CreateBundle
                 // ignores -1 whenever the stored version is at least -1.
-                int num1 = DLCBundles.mutableCityBundleVersion;
+                int configVersion = DLCBundles.mutableCityBundleVersion;
                 // A cheat-forced version is never replaced by config.
-                if (flag1 && mutableCity.VersionForcedByCheat)
+                if (cached && mutableCity.VersionForcedByCheat)
                     return mutableCity;
                 // Only one id's call clears the refresh flag. The value it reads is kept, so other
                 // ids already cached see the new config version too.
-                if (!flag1 || DLCBundles.refreshMutableCityBundleVersions)
+                if (!cached || DLCBundles.refreshMutableCityBundleVersions)
                 {
                     string platform = Application.Platform.ToString();
-                    num1 = (int)CfgManager.ExecuteLocked((Func<object>)(() =>
+                    configVersion = (int)CfgManager.ExecuteLocked((Func<object>)(() =>
                     {
                         Dictionary<string, MsonParser.MsonObject> asDictionary = The.Config.MutableCityBundleVersions.AsDictionary;
                         // A missing or null entry for the platform gives 0, so config can never
                         // force a version below what the bundle settings hold.
                         return !asDictionary.ContainsKey(platform) || asDictionary[platform].Value == null ? (object)0 : (object)asDictionary[platform].AsInt;
                     }));
-                    DLCBundles.mutableCityBundleVersion = num1;
+                    DLCBundles.mutableCityBundleVersion = configVersion;
                     DLCBundles.refreshMutableCityBundleVersions = false;
                 }
                 // When the config value is not newer, the cached bundle is returned. When it is
                 // newer and the old one is not installed, control falls to the end and a
                 // new bundle is made.
-                if (flag1 && num1 > mutableCity.Version)
+                if (cached && configVersion > mutableCity.Version)
                 {
                     if (!mutableCity.Installed)
                     {
@@ -357,7 +357,7 @@ namespace Match
                         if (!DLCBundles.PendingMutableCities.TryGetValue(id, out dlcBundle))
                         {
                             // Untracked, so it is not in all until it is promoted.
-                            dlcBundle = DLCBundles.CreateBundle(id, new int?(num1), false);
+                            dlcBundle = DLCBundles.CreateBundle(id, new int?(configVersion), false);
                             DLCBundles.PendingMutableCities.Add(id, dlcBundle);
                         }
                         if (dlcBundle.Installed)
@@ -375,11 +375,11 @@ namespace Match
                         return mutableCity;
                     }
                 }
-                else if (flag1)
+                else if (cached)
                     return mutableCity;
                 // Add throws if id is already present. This is reached for a new id, or for one
                 // just dropped above.
-                DLCBundle bundle = DLCBundles.CreateBundle(id, new int?(num1));
+                DLCBundle bundle = DLCBundles.CreateBundle(id, new int?(configVersion));
                 DLCBundles.MutableCities.Add(id, bundle);
                 return bundle;
             }

@@ -171,10 +171,10 @@ namespace Match
 			// friendDatas is still empty here, so every slot starts unchecked. The loop below then
 			// checks the first GetMaxRequestCount slots.
 			RefreshSlots();
-			int num = GetMaxRequestCount();
+			int friendsCount = GetMaxRequestCount();
 			// Toggling runs after RefreshSlots, so friendDatas is already filled and the index
 			// stays below the maximum request count, which never exceeds friendDatas.Count.
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < friendsCount; i++)
 			{
 				ToggleFriend(friendDatas[i]);
 			}
@@ -350,20 +350,20 @@ namespace Match
 		/// </summary>
 		private void TruncateBigWords(SimpleText text)
 		{
-			string[] array = text.Text.Split(new char[1] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			for (int i = 0; i < array.Length; i++)
+			string[] words = text.Text.Split(new char[1] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			for (int i = 0; i < words.Length; i++)
 			{
-				string text2 = array[i];
-				for (; text2.Length > 5; text2 = text2.Substring(0, text2.Length - 4) + "...")
+				string word = words[i];
+				for (; word.Length > 5; word = word.Substring(0, word.Length - 4) + "...")
 				{
-					if (Renderer.MeasureTextLine(text.Font.Instance, text2, text.FontHeight).X <= text.Width)
+					if (Renderer.MeasureTextLine(text.Font.Instance, word, text.FontHeight).X <= text.Width)
 					{
 						break;
 					}
 				}
-				array[i] = text2;
+				words[i] = word;
 			}
-			text.Text = string.Join(" ", array);
+			text.Text = string.Join(" ", words);
 		}
 
 		public bool IsAnyFriendSelected
@@ -432,9 +432,9 @@ namespace Match
 		/// </summary>
 		public static void ShowHelpStuckFriendsIfNecessary()
 		{
-			bool num = The.Application.CommandLineFlags[CommandLineFlag.ShowAllFriendsAsStuck];
+			bool forceShow = The.Application.CommandLineFlags[CommandLineFlag.ShowAllFriendsAsStuck];
 			double totalHours = (TimeServer.GetTime() - The.ApplicationData.HelpStuckFriendsTimestamp).TotalHours;
-			if (num || totalHours >= 24.0)
+			if (forceShow || totalHours >= 24.0)
 			{
 				ShowHelpStuckFriends();
 			}
@@ -500,9 +500,9 @@ namespace Match
 			long[] friendValues = list3.Select((int i) => friendUpdates[i].Ticks).ToArray();
 			list3 = list3.OrderBy((int i) => friendValues[i]).ToList();
 			int start = 0;
-			int num = Math.Min(list.Count, maxFriends);
+			int takeCount = Math.Min(list.Count, maxFriends);
 			List<SocialUser> list4 = new List<SocialUser>();
-			for (int j = 0; j < num; j++)
+			for (int j = 0; j < takeCount; j++)
 			{
 				list4.Add(list[list3[start + j]]);
 			}
@@ -578,15 +578,15 @@ namespace Match
 			{
 				data.Slot["Check"].RunAnimation("Uncheck");
 			}
-			int num = GetMaxRequestCount();
+			int friendsCount = GetMaxRequestCount();
 			List<FriendData> list = friendDatas.Where((FriendData fd) => fd.IsChecked).ToList();
 			// Going over the limit does not undo the check. It disables OK and may show the
 			// one-time limit tutorial.
-			if (list.Count > num)
+			if (list.Count > friendsCount)
 			{
 				ShowAskForLifeLimitTutorial(data);
 			}
-			Root.SafeEnabled("BtnOk", list.Count > 0 && list.Count <= num, 0);
+			Root.SafeEnabled("BtnOk", list.Count > 0 && list.Count <= friendsCount, 0);
 		}
 
 		private void ShowAskForLifeLimitTutorial(FriendData highlightTarget)

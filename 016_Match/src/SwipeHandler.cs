@@ -75,21 +75,21 @@ namespace Match
 		/// </summary>
 		private bool Intersects(Vector2 a1, Vector2 a2, Vector2 b1, Vector2 b2)
 		{
-			Vector2 v = a2 - a1;
-			Vector2 v2 = b2 - b1;
-			float num = v.X * v2.Y - v.Y * v2.X;
-			if (num == 0f)
+			Vector2 av = a2 - a1;
+			Vector2 bv = b2 - b1;
+			float s = av.X * bv.Y - av.Y * bv.X;
+			if (s == 0f)
 			{
 				return false;
 			}
-			Vector2 v3 = b1 - a1;
-			float num2 = (v3.X * v2.Y - v3.Y * v2.X) / num;
-			if (num2 < 0f || num2 > 1f)
+			Vector2 l = b1 - a1;
+			float sParam = (l.X * bv.Y - l.Y * bv.X) / s;
+			if (sParam < 0f || sParam > 1f)
 			{
 				return false;
 			}
-			float num3 = (v3.X * v.Y - v3.Y * v.X) / num;
-			if (num3 < 0f || num3 > 1f)
+			float tParam = (l.X * av.Y - l.Y * av.X) / s;
+			if (tParam < 0f || tParam > 1f)
 			{
 				return false;
 			}

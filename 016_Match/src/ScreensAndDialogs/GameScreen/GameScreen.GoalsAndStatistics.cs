@@ -624,11 +624,11 @@ namespace Match.ScreensAndDialogs.GameScreen
 						losingMessage = losingMessage + "Desert: " + board.NumDesertPieces() + ", ";
 					}
 					int i = 0;
-					foreach (int num2 in info.marbleGoals.Goals)
+					foreach (int marbleGoal in info.marbleGoals.Goals)
 					{
-						if (num2 > 0 && matchedMarbles[i + 3] < num2)
+						if (marbleGoal > 0 && matchedMarbles[i + 3] < marbleGoal)
 						{
-							losingMessage = losingMessage + $"Marble{i}: {num2 - matchedMarbles[i + 3]}, ";
+							losingMessage = losingMessage + $"Marble{i}: {marbleGoal - matchedMarbles[i + 3]}, ";
 						}
 						i++;
 					}

@@ -306,35 +306,35 @@ namespace Match.ScreensAndDialogs.Map
 			}
 			// Fills the GetResource1..N slots in a fixed order: tech, science, art, gems, coins.
 			// The count then picks the "Reward" animation by name, so at most five slots are used.
-			int num = 0;
+			int resourceCount = 0;
 			if (reward.Tech > 0)
 			{
-				num++;
-				goal.Slot["GetResource" + num].RunAnimation("Tech");
+				resourceCount++;
+				goal.Slot["GetResource" + resourceCount].RunAnimation("Tech");
 			}
 			if (reward.Science > 0)
 			{
-				num++;
-				goal.Slot["GetResource" + num].RunAnimation("Science");
+				resourceCount++;
+				goal.Slot["GetResource" + resourceCount].RunAnimation("Science");
 			}
 			if (reward.Art > 0)
 			{
-				num++;
-				goal.Slot["GetResource" + num].RunAnimation("Art");
+				resourceCount++;
+				goal.Slot["GetResource" + resourceCount].RunAnimation("Art");
 			}
 			if (reward.GreenGem > 0)
 			{
-				num++;
-				goal.Slot["GetResource" + num].RunAnimation("Gems");
+				resourceCount++;
+				goal.Slot["GetResource" + resourceCount].RunAnimation("Gems");
 			}
 			if (reward.Gold > 0)
 			{
-				num++;
-				goal.Slot["GetResource" + num].RunAnimation("Coins");
+				resourceCount++;
+				goal.Slot["GetResource" + resourceCount].RunAnimation("Coins");
 			}
-			if (num > 0)
+			if (resourceCount > 0)
 			{
-				goal.Slot["Reward"].RunAnimation(num.ToString());
+				goal.Slot["Reward"].RunAnimation(resourceCount.ToString());
 			}
 			else
 			{
@@ -399,11 +399,11 @@ namespace Match.ScreensAndDialogs.Map
 			// Scans from the end, so a new goal lands after every goal of equal or higher
 			// priority. Equal priorities keep insertion order, and a higher priority is placed
 			// ahead.
-			for (int num = goals.Count - 1; num >= 0; num--)
+			for (int index = goals.Count - 1; index >= 0; index--)
 			{
-				if (goals[num].priority >= priority)
+				if (goals[index].priority >= priority)
 				{
-					return num + 1;
+					return index + 1;
 				}
 			}
 			// No existing goal has priority at or above the new one, or the list is empty, so the
@@ -468,12 +468,12 @@ namespace Match.ScreensAndDialogs.Map
 				cityData.HasNewGoals = false;
 				The.ApplicationData.Save();
 			}
-			bool flag = this.PermanentFlashing || this.EnoughResourcesToBuildKb;
+			bool shouldFlash = this.PermanentFlashing || this.EnoughResourcesToBuildKb;
 			// The animation is started or stopped only when the state changes, so it isn't
 			// restarted every frame.
-			if (flashing != flag)
+			if (flashing != shouldFlash)
 			{
-				flashing = flag;
+				flashing = shouldFlash;
 				root["GlobalGoalsHighlightGroup"].RunAnimation(flashing ? "Start" : "Stop");
 			}
 		}
@@ -526,18 +526,18 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			if (sound != null)
 			{
-				float num = 0f;
+				float loudest = 0f;
 				foreach (Source source in sources)
 				{
-					float num2 = (listener - source.position).Length;
+					float distance = (listener - source.position).Length;
 					// Volume falls off as radius over distance and is capped at the configured
 					// volume. At distance 0 the ratio is infinite, so it clamps to full volume.
 					// For example, radius 40 at distance 160 gives 0.25.
-					float b = (source.radius / num2).Clamp(0f, volume);
+					float sourceVolume = (source.radius / distance).Clamp(0f, volume);
 					// Only the loudest source counts; the sources are never added together.
-					num = Mathf.Max(num, b);
+					loudest = Mathf.Max(loudest, sourceVolume);
 				}
-				sound.Volume = num;
+				sound.Volume = loudest;
 			}
 		}
 
