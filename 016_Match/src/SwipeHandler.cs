@@ -69,8 +69,8 @@ namespace Match
 		}
 
 		/// <summary>
-		/// Segment intersection by cross products: num2 and num3 are the parameters along each
-		/// segment and must lie in [0,1]. Parallel segments (num 0) never count, even when they
+		/// Segment intersection by cross products: sParam and tParam are the parameters along each
+		/// segment and must lie in [0,1]. Parallel segments (s 0) never count, even when they
 		/// overlap.
 		/// </summary>
 		private bool Intersects(Vector2 a1, Vector2 a2, Vector2 b1, Vector2 b2)
