@@ -52,8 +52,8 @@ public class RootController : SwitchControllerManager
     this.shopDialog.ClosingRequested += new Action(this.CloseRequestHandler);
     this.shopDialog.WheelOfFortuneBanner.OddsRequested += new Action(this.OddsRequestHandler);
     this.shopDialog.OnCheatFillRequested += new Action<RainbowDash.Menu>(this.AddCheats);
-    yield return (object) null;
-    yield return (object) base.Run();
+    yield return null;
+    yield return base.Run();
     this.shopDialog.WheelOfFortuneBanner.OddsRequested -= new Action(this.OddsRequestHandler);
     this.shopDialog.ClosingRequested -= new Action(this.CloseRequestHandler);
     this.shopDialog.OnPageRequested -= new Action<Page>(this.ChangePageRequestHandler);
@@ -104,14 +104,14 @@ public class RootController : SwitchControllerManager
   /// </summary>
   public IEnumerator<object> PrealoadTask()
   {
-    yield return (object) this.CreatePagesTask();
+    yield return this.CreatePagesTask();
     this.initialPage = this.SetupStartingPage(this.RequestedPage);
-    yield return (object) this.initialPage.PreloadTask();
+    yield return this.initialPage.PreloadTask();
   }
 
   internal IEnumerator<object> InitializeTask()
   {
-    yield return (object) this.initialPage.LoadAsyncTask();
+    yield return this.initialPage.LoadAsyncTask();
     // The other pages load in parallel with each other. If the dialog is hidden before that
     // happens, an empty continuation runs instead.
     this.inactivePagesLoadingTask = this.shopDialog.Tasks.Add((IEnumerator<object>) Toolbox.ContinueWith(Task.Delay((Func<bool>) (() => !this.shopDialog.IsShown), (Action) (() => {})), TaskExtensions.RunParallel(this.pages.Where<Page>((Func<Page, bool>) (p => p != this.initialPage)).Select<Page, IEnumerator<object>>((Func<Page, IEnumerator<object>>) (p => p.LoadAsyncTask())))), (object) null);
@@ -125,7 +125,7 @@ public class RootController : SwitchControllerManager
     this.LogPlacements(this.initialPage.PageType);
     this.CurrentPage = this.initialPage;
     this.shopDialog.ChangePage(this.CurrentPage);
-    yield return (object) this.SetupResourceBarTask();
+    yield return this.SetupResourceBarTask();
     this.shopDialog.TapToSkip.Setup(this.eventQueue);
     foreach (Page page in this.pages)
       page.Setup();
@@ -145,29 +145,29 @@ public class RootController : SwitchControllerManager
         switch (enumerator.Current)
         {
           case ShopPages.Coins:
-            this.pages.Add((Page) new CoinsPage(this.shopDialog, this.eventQueue));
+            this.pages.Add(new CoinsPage(this.shopDialog, this.eventQueue));
             break;
           case ShopPages.Upgrades:
-            this.pages.Add((Page) new UpgradesPage(this.shopDialog, this.eventQueue));
+            this.pages.Add(new UpgradesPage(this.shopDialog, this.eventQueue));
             break;
           case ShopPages.Resources:
-            this.pages.Add((Page) new ResourcesPage(this.shopDialog, this.eventQueue));
+            this.pages.Add(new ResourcesPage(this.shopDialog, this.eventQueue));
             break;
           case ShopPages.Vouchers:
-            this.pages.Add((Page) new VouchersPage(this.shopDialog, this.eventQueue));
+            this.pages.Add(new VouchersPage(this.shopDialog, this.eventQueue));
             break;
           case ShopPages.Tickets:
-            this.pages.Add((Page) new Match.Shop.Tickets.TicketsPage(this.shopDialog, this.eventQueue));
+            this.pages.Add(new Match.Shop.Tickets.TicketsPage(this.shopDialog, this.eventQueue));
             break;
           case ShopPages.Pearls:
-            this.pages.Add((Page) new PearlsPage(this.shopDialog, this.eventQueue));
+            this.pages.Add(new PearlsPage(this.shopDialog, this.eventQueue));
             break;
           default:
             // Tickets can be created here but has no enter or exit placement in LogPlacements.
             throw new ArgumentException("Unknown shop page creation attempted: " + (object) enumerator.Current, "page");
         }
         this.pages.Last<Page>().Initialize();
-        yield return (object) null;
+        yield return null;
       }
     }
   }
@@ -177,7 +177,7 @@ public class RootController : SwitchControllerManager
     // A page change waits until every background page has loaded, so the next page is never shown
     // half loaded.
     while (!this.inactivePagesLoadingTask.Completed)
-      yield return (object) null;
+      yield return null;
     this.LogPlacements(nextPage.PageType);
     bool visited;
     // Offer tracking fires only once per page and only for pages listed in VisitedPages.
@@ -202,7 +202,7 @@ public class RootController : SwitchControllerManager
       Type = r,
       Loader = new NodeAssetLoader<Widget>(string.Format("Shell/UiScenes/FlyingObjects/Flying{0}", (object) r))
     }).ToArray();
-    yield return (object) TaskExtensions.RunParallel(array.Select(l => (IEnumerator<object>) l.Loader.LoadAsyncTask()));
+    yield return TaskExtensions.RunParallel(array.Select(l => (IEnumerator<object>) l.Loader.LoadAsyncTask()));
     foreach (var data in array)
       this.flyResourcesCache[data.Type] = data.Loader.Asset;
     // The director clones a cached template for each flight, so the cached originals are never
