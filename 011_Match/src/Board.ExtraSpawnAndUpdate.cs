@@ -55,22 +55,22 @@ public partial class Board
 			// Suffix checks run longest-first where suffixes overlap: " turns left ice bomb" is
 			// tested before " turns left", otherwise the shorter suffix would match and the number
 			// would fail to parse.
-			if (type.Length > BakingMoldOne && type.Substring(type.Length - BakingMoldOne, BakingMoldOne) == " turns limit")
+			if (type.Length > 12 && type.Substring(type.Length - 12, 12) == " turns limit")
 			{
 				int turns;
 				// The numeric prefix must parse as an int; "3 turns limit" sets both the limit and
 				// the remaining turns to 3 and clears the ice-bomb flag.
-				if (int.TryParse(type.Substring(0, type.Length - BakingMoldOne), out turns) && cell.Item != null)
+				if (int.TryParse(type.Substring(0, type.Length - 12), out turns) && cell.Item != null)
 				{
 					cell.Item.turnLimit = turns;
 					cell.Item.turnsLeft = turns;
 					cell.Item.iceBomb = false;
 				}
 			}
-			else if (type.Length > BakingMoldFour && type.Substring(type.Length - BakingMoldFour, BakingMoldFour) == " turns ice bomb")
+			else if (type.Length > 15 && type.Substring(type.Length - 15, 15) == " turns ice bomb")
 			{
 				int turns;
-				if (int.TryParse(type.Substring(0, type.Length - BakingMoldFour), out turns) && cell.Item != null)
+				if (int.TryParse(type.Substring(0, type.Length - 15), out turns) && cell.Item != null)
 				{
 					cell.Item.turnLimit = turns;
 					cell.Item.turnsLeft = turns;
@@ -95,11 +95,11 @@ public partial class Board
 					cell.Item.turnsLeft = turns;
 				}
 			}
-			else if (type.Length > BakingMoldOne && type.Substring(0, BakingMoldOne) == "teleport to ")
+			else if (type.Length > 12 && type.Substring(0, 12) == "teleport to ")
 			{
 				// Expects "teleport to XxY", for example "teleport to 3x5" gives the pieces "3"
 				// and "5". Anything else, or a target outside the board, is ignored.
-				string[] coords = type.Substring(BakingMoldOne).Split('x');
+				string[] coords = type.Substring(12).Split('x');
 				if (coords != null && coords.Length == 2 && int.TryParse(coords[0], out var targetX) && int.TryParse(coords[1], out var targetY) && IsValidCell(targetX, targetY))
 				{
 					cell.teleportTarget = new global::Lime.IntVector2(targetX, targetY);
