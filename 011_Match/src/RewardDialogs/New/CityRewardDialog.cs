@@ -1,40 +1,28 @@
-using System.Collections.Generic;
-using System.Linq;
+using Match.AnimationAcceleration;
+using Match.Avatars;
+using Match.DecorativeEventsLite;
 using Lime;
+using TravelMatch.Types;
+using TravelMatch.Types.Sam;
 
 namespace Match.RewardDialogs.New
 {
-	public class CityCompletionRewardDialog : CityRewardDialog
+	public class CityRewardDialog : UniversalRewardDialog
 	{
-		public CityCompletionRewardDialog(City city, IEnumerable<ChestBonus> rewards, GiftBoxType boxType, bool loadOnConstruct = true)
-			: base(city, GetCleanRewards(rewards), boxType, loadOnConstruct)
+		public const string DefaultProgressionGiftBoxPath = "Shell/UiScenes/RandomRewardGiftBoxes/CityGiftBox";
+		public const string DefaultTimeGateGiftBoxPath = "Shell/UiScenes/RandomRewardGiftBoxes/GiftBoxRedShortJingle";
+		public const string DefaultTimeGateBackgroundPath = "Shell/UiScenes/CoolShadeLessTimegate";
+		public City City { get; private set; }
+
+		/// <summary>
+		/// Gift box and background paths come from the city and box tier; SamSkin is set after base
+		/// construction, so it only takes effect if loading has not already applied skins.
+		/// </summary>
+		public CityRewardDialog(City city, System.Collections.Generic.IEnumerable<ChestBonus> rewards, GiftBoxType boxType = GiftBoxType.Tier0, bool loadOnConstruct = true)
+			: base(CityRewardExtension.GetGiftBoxPath(city, boxType), CityRewardExtension.GetBackgroundPath(city), rewards, loadOnConstruct)
 		{
-		}
-
-		protected override IEnumerator<object> InitializeTask()
-		{
-			yield return base.InitializeTask();
-
-			// Reward dialog in Round The World is otherwise completely not visible
-			if (City.IsWeekendGetawayCity())
-			{
-				foreach (var sam in Root.DescendantsOf<TravelMatch.Types.Sam.SamWidget>())
-				{
-					sam.UseCamera = true;
-				}
-			}
-		}
-
-		private static IEnumerable<ChestBonus> GetCleanRewards(IEnumerable<ChestBonus> rewards)
-		{
-			// Plain lives are dropped whenever infinite lives are among the rewards.
-			if (rewards.Any(r => r.Type == ChestBonusType.InfiniteLives))
-			{
-				// Filter lives bonus, when infinite lives bonus present
-				return rewards.Where(r => r.Type != ChestBonusType.Lives);
-			}
-
-			return rewards;
+			City = city;
+			SamSkin = city.GetSamSkin();
 		}
 	}
 }
