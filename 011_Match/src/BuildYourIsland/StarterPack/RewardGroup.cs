@@ -25,16 +25,15 @@ public class RewardGroup
 		chestBonusItem.Setup(node);
 		Widget widget = root["Tooltip"];
 		widget.Layer = 24;
-		Widget root2 = Root;
 		// Clicks are queued as RewardClicked events rather than handled here, so the dialog
 		// decides tooltip behaviour.
-		root2.Clicked = (Action)Delegate.Combine(root2.Clicked, new Action(delegate
+		Root.Clicked += delegate
 		{
 			eventQueue.Enqueue(new RewardClicked
 			{
 				Value = this
 			});
-		}));
+		};
 		TooltipShowHideAni = new ShowHide(widget);
 		SetupDescription();
 		TooltipShowHideAni.Hide(instant: true);

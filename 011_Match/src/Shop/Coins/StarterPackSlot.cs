@@ -35,14 +35,13 @@ public class StarterPackSlot : HardPurchaseSlot
 		// orientation.
 		yield return StarterPackOffer.SetupRewardsTask(Root["RewardsPortrait"]);
 		yield return StarterPackOffer.SetupRewardsTask(Root["RewardsLandscape"]);
-		Widget widget = Root["Btn"];
-		widget.Clicked = (Action)Delegate.Combine(widget.Clicked, (Action)delegate
+		Root["Btn"].Clicked += delegate
 		{
 			eventQueue.Enqueue(new SlotClicked<StarterPackSlot>
 			{
 				Value = this
 			});
-		});
+		};
 	}
 
 	/// <summary>

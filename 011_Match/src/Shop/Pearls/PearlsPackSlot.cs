@@ -48,13 +48,12 @@ public class PearlsPackSlot : HardPurchaseSlot
 		Root.Id = $"SlotPearls{PackNumber:00}";
 		Root["PriceText"].Text = config.Amount.Localize("N0");
 		Root.RunAnimation((PackNumber + 1).ToString(), "PackNumber");
-		Widget widget = Root["Btn"];
-		widget.Clicked = (Action)Delegate.Combine(widget.Clicked, (Action)delegate
+		Root["Btn"].Clicked += delegate
 		{
 			eventQueue.Enqueue(new SlotClicked<PearlsPackSlot>
 			{
 				Value = this
 			});
-		});
+		};
 	}
 }

@@ -38,15 +38,14 @@ public class VouchersSlot : HardPurchaseSlot, IShopDealSlot, IScrollViewSlot
 		Root.Id = $"SlotVouchers{PackNumber + 1:00}";
 		Root["DescriptionText"].Text = "<name>" + The.Config.VoucherPacksNames[PackNumber].Localize() + "</name>\n" + VouchersPage.GetVouchersPackAmount(PackNumber).Localize("N0");
 		Root.RunAnimation((PackNumber + 1).ToString(), "PackNumber");
-		Widget widget = Root["Btn"];
 		// The click handler is combined with any existing one rather than replacing it.
-		widget.Clicked = (Action)Delegate.Combine(widget.Clicked, (Action)delegate
+		Root["Btn"].Clicked += delegate
 		{
 			eventQueue.Enqueue(new SlotClicked<VouchersSlot>
 			{
 				Value = this
 			});
-		});
+		};
 	}
 
 	public override void UpdateVisuals()

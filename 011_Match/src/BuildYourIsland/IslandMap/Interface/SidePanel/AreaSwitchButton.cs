@@ -22,9 +22,8 @@ namespace Match.BuildYourIsland.IslandMap.Interface.SidePanel
 		{
 			Root = root;
 			ShowHideAni = new ShowHide(root);
-			Button obj = Button;
 			// Combines with any handler already set on the button instead of replacing it.
-			obj.Clicked = (System.Action)Delegate.Combine(obj.Clicked, new System.Action(Button_Clicked));
+			Button.Clicked += Button_Clicked;
 			// Starts hidden with no transition; the owner decides when to show it.
 			ShowHideAni.Hide(instant: true);
 		}
