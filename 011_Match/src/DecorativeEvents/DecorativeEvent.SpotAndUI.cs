@@ -28,7 +28,6 @@ namespace Match.DecorativeEvents
 				portraitFocusTarget = Visual.TryFind<Lime.Widget>("PortraitFocusTarget");
 				landscapeFocusTarget = Visual.TryFind<Lime.Widget>("LandscapeFocusTarget");
 				Button["ValueGroup"].Components.Get<CounterComponent>().SetCount(price);
-				Lime.Widget widget;
 				// A saved entry for this stage and spot means it was already built. It shows the
 				// built decoration, hides the buy button and makes the decoration clickable.
 				if (StageProgress.TryGetValue(Stage, out Dictionary<int, int> dictionary) && dictionary != null && dictionary.TryGetValue(Num, out int value))
@@ -49,16 +48,14 @@ namespace Match.DecorativeEvents
 					Button.Visible = false;
 					EnableClickOnVisual();
 				}
-				widget = Button["SpotBtn"];
-				widget.Clicked = (Action)Delegate.Combine(widget.Clicked, (Action)delegate
+				Button["SpotBtn"].Clicked += delegate
 				{
 					SpotButtonClicked();
-				});
-				widget = Visual["Decs"];
-				widget.Clicked = (Action)Delegate.Combine(widget.Clicked, (Action)delegate
+				};
+				Visual["Decs"].Clicked += delegate
 				{
 					VisualClicked?.Invoke();
-				});
+				};
 				// Once the event is finished Progress is null, so the asset folder falls back to
 				// the completed progress.
 				string eventFolder = ((Dialog.Progress == null) ? DecorativeEvent.GetFolderPath(Dialog.CompletedProgress) : DecorativeEvent.GetFolderPath(Dialog.Progress));
@@ -565,16 +562,13 @@ namespace Match.DecorativeEvents
 				};
 				okButton = ((Node)widgetUI).Find<Button>("OutputGroup/BtnOk");
 				photoButton = ((Node)widgetUI).Find<Button>("BtnPhoto");
-				Lime.Widget widget2 = photoButton;
-				widget2.Clicked = (Action)Delegate.Combine(widget2.Clicked, (Action)delegate
+				photoButton.Clicked += delegate
 				{
 					Root.Tasks.Add(ShowPictureDialog);
-				});
-				Lime.Widget widget3 = okButton;
-				widget3.Clicked = (Action)Delegate.Combine(widget3.Clicked, new Action(dialog.Close));
+				};
+				okButton.Clicked += dialog.Close;
 				redecorateButton = ((Node)widgetUI).Find<Button>("BtnRedecorateGroup/BtnRedecorate");
-				Lime.Widget widget4 = redecorateButton;
-				widget4.Clicked = (Action)Delegate.Combine(widget4.Clicked, (Action)delegate
+				redecorateButton.Clicked += delegate
 				{
 					// Redecoration is refused while choice buttons are open, or when the
 					// permission callback is unset or returns false.
@@ -587,10 +581,9 @@ namespace Match.DecorativeEvents
 							((Node)this.Root).Tasks.Add(this.SwitchType(UIType.Redecoration, immediately: false));
 						}
 					}
-				});
+				};
 				backButton = ((Node)widgetUI).Find<Button>("BtnBackGroup/BtnBack");
-				Lime.Widget widget5 = backButton;
-				widget5.Clicked = (Action)Delegate.Combine(widget5.Clicked, (Action)delegate
+				backButton.Clicked += delegate
 				{
 					// Back works only after a switch. It is refused during animations or while a
 					// spot is being selected.
@@ -599,7 +592,7 @@ namespace Match.DecorativeEvents
 						this.StopRedecoration?.Invoke();
 						((Node)this.Root).Tasks.Add(this.SwitchType(previousType, immediately: false));
 					}
-				});
+				};
 				((Node)widgetUI["BtnBackGroup"]).RunAnimation("Hidden");
 				if (dialog.Progress == null)
 				{
