@@ -27,30 +27,28 @@ public static class InstantRewardInfo
 			{
 				// Each button is found by the enum value as its name, so enum members must match
 				// widget names.
-				Widget widget = rewardsContainer.Find<Button>((rewardType.ToString()));
-				widget.Clicked = (Action)Delegate.Combine(widget.Clicked, new Action(delegate
+				rewardsContainer.Find<Button>((rewardType.ToString())).Clicked += delegate
 				{
 					// The loop variable is captured per iteration, so each handler shows its own
 					// reward type.
 					ShowInfo(root, rewardType, resourceBoost, livesCount);
-				}));
+				};
 			}
 		}
-		Button button = rewardsContainer.Find<Button>((RewardType.ExtraLives.ToString()));
-		Button button2 = rewardsContainer.Find<Button>((RewardType.ExtraResources.ToString()));
+		Button extraLivesButton = rewardsContainer.Find<Button>((RewardType.ExtraLives.ToString()));
+		Button extraResourcesButton = rewardsContainer.Find<Button>((RewardType.ExtraResources.ToString()));
 		Match.ScreensAndDialogs.SceneElements.AvatarElement
 			.Create(rewardsContainer.Find<Button>((RewardType.AvatarFrame.ToString()))["AvatarGroup"])
 			.SetAvatarElement(Match.Avatars.AvatarLibraryHelper.VipAccountAvatarElementData);
-		button.Find<RichText>("LivesCount/LivesCount").SetLocalizeArguments(livesCount.Localize("N0"));
-		button2.Find<RichText>("BoostPercent").SetLocalizeArguments(resourceBoost.Localize("N0"));
-		button2.Find<RichText>("AdsRes/BoostPercent").SetLocalizeArguments(resourceBoost.Localize("N0"));
+		extraLivesButton.Find<RichText>("LivesCount/LivesCount").SetLocalizeArguments(livesCount.Localize("N0"));
+		extraResourcesButton.Find<RichText>("BoostPercent").SetLocalizeArguments(resourceBoost.Localize("N0"));
+		extraResourcesButton.Find<RichText>("AdsRes/BoostPercent").SetLocalizeArguments(resourceBoost.Localize("N0"));
 		if (root != null)
 		{
-			Widget widget2 = root.Find<Button>("Button");
-			widget2.Clicked = (Action)Delegate.Combine(widget2.Clicked, new Action(delegate
+			root.Find<Button>("Button").Clicked += delegate
 			{
 				root.RunAnimation("Hide");
-			}));
+			};
 		}
 	}
 

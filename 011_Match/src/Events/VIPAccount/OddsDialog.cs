@@ -39,8 +39,7 @@ public abstract class OddsDialog : AsyncDialog
 			widget.Find<SimpleText>("Odd").Text = $"[]{itemRarityChances[itemRarity].Round().Localize("N0")}%".Localize();
 			SetupContentForCategory(content, chestBonuses);
 		}
-		Widget widget2 = Root["BtnExit"];
-		widget2.Clicked = (Action)Delegate.Combine(widget2.Clicked, new Action(Close));
+		Root["BtnExit"].Clicked += Close;
 		yield break;
 	}
 

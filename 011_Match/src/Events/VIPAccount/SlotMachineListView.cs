@@ -119,19 +119,18 @@ public class SlotMachineListView : ListView
 		this.arrows = arrows;
 		if (arrows != null)
 		{
-			int frame2 = arrows.DefaultAnimation.Markers.Find("Stop").Frame;
+			int arrowStopFrame = arrows.DefaultAnimation.Markers.Find("Stop").Frame;
 			arrowStartFrame = arrows.DefaultAnimation.Markers.Find("Start").Frame;
 			// The arrow frame range runs from the "Start" to the "Stop" markers and is used to
 			// scrub the arrows while a slot passes under them.
-			arrowAnimationFrames = frame2 - arrowStartFrame;
+			arrowAnimationFrames = arrowStopFrame - arrowStartFrame;
 		}
 		this.slots = slots;
 		InitSlots();
 		this.wheelStopped = wheelStopped;
 		base.CanScroll = false;
 		SetActive(value: true, immediately: true);
-		Frame node = Frame;
-		node.Updating = (UpdateHandler)Delegate.Combine(node.Updating, (UpdateHandler)UpdateScroll);
+		Frame.Updating += UpdateScroll;
 		savedFrameSize = Frame.Size;
 	}
 
@@ -429,8 +428,7 @@ public class SlotMachineListView : ListView
 
 	public void OnClose()
 	{
-		Frame node = Frame;
 		// Must be called on close, or UpdateScroll keeps running on the frame.
-		node.Updating = (UpdateHandler)Delegate.Remove(node.Updating, (UpdateHandler)UpdateScroll);
+		Frame.Updating -= UpdateScroll;
 	}
 }
