@@ -180,10 +180,9 @@ namespace Match
                     sidePanelWidget["ResCargoList"].RunAnimation("Show", "ResCargoListShow/Hide");
                 }
                 DataTracking.FireEventCollectSoft(artCityDataTech, scienceAmount, techCityDataScience, 0, "port", boat.cityTo);
-                Lime.Widget widget = boat.slot["BtnUnload"];
                 // Unhook the handler before the hide animation so that a second tap during the
                 // animation cannot add the resources again.
-                widget.Clicked = (Action)Delegate.Remove(widget.Clicked, new Action(AcceleratingResourceBoat));
+                boat.slot["BtnUnload"].Clicked -= AcceleratingResourceBoat;
                 Root.Tasks.Add(HideBoat_Mode());
             }
 

@@ -117,7 +117,7 @@ namespace Match
 			// the screen.
 			yield return 2f;
 			((Node)frame).RunAnimation("ShowIntro");
-			yield return (object)frame;
+			yield return frame;
 			Close();
 			LevelInfo[] introLevels;
 			using (Stream stream = AssetBundle.Current.OpenFile("Levels/IntroLevels.txt", FileMode.Open))
@@ -147,7 +147,7 @@ namespace Match
 			};
 			gs.Show("Show");
 			((Node)frame).RunAnimation("HideIntro");
-			yield return (object)frame;
+			yield return frame;
 			((Node)frame).Unlink();
 		}
 
