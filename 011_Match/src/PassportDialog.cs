@@ -227,22 +227,22 @@ namespace Match
 			int existingUserCitiesUnlockedReward = GetRewardForListCount(cityDatas, The.Config.ExistingUserCitiesUnlocked);
 			IEnumerable<CityData> source = (from city in cities
 				select The.Progress.GetCityData(city)).ToList();
-			List<CityData> list = (from data in source
+			List<CityData> citiesLessTier1Reward = (from data in source
 				where data.LessTier1Reward
 				select data).ToList();
-			int payout50PerecentTier1Reward = GetRewardForListCount(list, The.Config.ExistingUserPayoutTier1);
-			List<CityData> list2 = (from data in source
+			int payout50PerecentTier1Reward = GetRewardForListCount(citiesLessTier1Reward, The.Config.ExistingUserPayoutTier1);
+			List<CityData> citiesLessTier2Reward = (from data in source
 				where data.LessTier2Reward
 				select data).ToList();
-			int payout50PerecentTier2Reward = GetRewardForListCount(list2, The.Config.ExistingUserPayoutTier2);
-			List<CityData> list3 = (from data in source
+			int payout50PerecentTier2Reward = GetRewardForListCount(citiesLessTier2Reward, The.Config.ExistingUserPayoutTier2);
+			List<CityData> citiesLessTier3Reward = (from data in source
 				where data.LessTier3Reward
 				select data).ToList();
-			int payout50PerecentTier3Reward = GetRewardForListCount(list3, The.Config.ExistingUserPayoutTier3);
-			List<CityData> list4 = (from data in source
+			int payout50PerecentTier3Reward = GetRewardForListCount(citiesLessTier3Reward, The.Config.ExistingUserPayoutTier3);
+			List<CityData> citiesLess100PercentReward = (from data in source
 				where data.Less100PercentReward
 				select data).ToList();
-			int payout100PerecentReward = GetRewardForListCount(list4, The.Config.ExistingUserPayout100Perecent);
+			int payout100PerecentReward = GetRewardForListCount(citiesLess100PercentReward, The.Config.ExistingUserPayout100Perecent);
 			int totalBuiltkeyBuildings = source.Where((CityData cityData) => cityData.KeyBuildings != null).Sum((CityData cityData) => cityData.KeyBuildings.Count((bool built) => built));
 			int totalReward = payout50PerecentTier1Reward + payout50PerecentTier2Reward + payout50PerecentTier3Reward + existingUserCitiesUnlockedReward + payout100PerecentReward;
 			// Only the coin-percentage share of the total is paid as coins. The remainder becomes
@@ -257,7 +257,7 @@ namespace Match
 				Type = ChestBonusType.Coins,
 				Amount = payoutCoins
 			};
-			List<ChestBonus> list5 = new List<ChestBonus>
+			List<ChestBonus> rewards = new List<ChestBonus>
 			{
 				new ChestBonus
 				{
@@ -269,12 +269,12 @@ namespace Match
 			// The pack is drawn from the bonus types of the tier-3 city reward. The score it could
 			// not place as items is returned through "score" and added to the coin bonus, so the
 			// total value is preserved.
-			list5.AddRange(The.Config.GenerateRandomPack(totalReward - payoutCoins, The.Config.CityTier3CompleteRewardBonuses.Select((ChestBonusConfig bonus) => bonus.Type).ToList(), out var score, 4));
+			rewards.AddRange(The.Config.GenerateRandomPack(totalReward - payoutCoins, The.Config.CityTier3CompleteRewardBonuses.Select((ChestBonusConfig bonus) => bonus.Type).ToList(), out var score, 4));
 			coinsBonus.Amount += score;
 			// This counts as the divisor for the per-city rates below. When no city has a pending
 			// reward it is 0, and the float division yields infinity or NaN rather than throwing.
 			int totalCitiesWithRweards = source.Count((CityData cd) => cd.LessAnyReward());
-			int totalBoosters = list5.Where((ChestBonus b) => b.IsBooster || b.IsPowerUp).Sum((ChestBonus b) => b.Amount);
+			int totalBoosters = rewards.Where((ChestBonus b) => b.IsBooster || b.IsPowerUp).Sum((ChestBonus b) => b.Amount);
 			ClaimRewardCutScene cutScene = new ClaimRewardCutScene
 			{
 				TotalCoins = payoutCoins,
@@ -283,19 +283,19 @@ namespace Match
 				CoinsPerCity = (float)payoutCoins / (float)totalCitiesWithRweards,
 				BoostersPerCity = (float)totalBoosters / (float)totalCitiesWithRweards,
 				VouchersPerCity = (float)amount / (float)totalCitiesWithRweards,
-				FlyBoostersAction = delegate(Widget rectangle, int flyAmount, int amount2, List<ChestBonus> r)
+				FlyBoostersAction = delegate(Widget rectangle, int flyAmount, int addedAmount, List<ChestBonus> r)
 				{
-					FlyBoosters(rectangle, flyAmount, () => boosterCounter.Value + amount2, r);
+					FlyBoosters(rectangle, flyAmount, () => boosterCounter.Value + addedAmount, r);
 				},
-				FlyVoucherAction = delegate(Widget rectangle, int flyAmount, int amount2)
+				FlyVoucherAction = delegate(Widget rectangle, int flyAmount, int addedAmount)
 				{
-					FlyVouchers(rectangle, flyAmount, () => voucherCounter.Value + amount2);
+					FlyVouchers(rectangle, flyAmount, () => voucherCounter.Value + addedAmount);
 				},
-				FlyCoinsAction = delegate(Widget rectangle, int flyAmount, int amount2)
+				FlyCoinsAction = delegate(Widget rectangle, int flyAmount, int addedAmount)
 				{
-					FlyCoins(rectangle, flyAmount, () => goldCounter.Value + amount2);
+					FlyCoins(rectangle, flyAmount, () => goldCounter.Value + addedAmount);
 				},
-				Rewards = list5
+				Rewards = rewards
 			};
 			// Page swapping must not hide the resource bar while the cut-scene flies items into
 			// it, so SwapPage is detached until the animation ends.
@@ -315,7 +315,7 @@ namespace Match
 			shouldKeepResourceBar = false;
 			// Rewards are applied only after the animation, so the counters are then re-synced to
 			// the real progress values.
-			Toolbox.Apply(list5);
+			Toolbox.Apply(rewards);
 			voucherCounter.Set(The.Progress.Vouchers, immediate: false);
 			goldCounter.Set(The.Progress.Gold, immediate: false);
 			The.ApplicationData.Save();
@@ -549,11 +549,11 @@ namespace Match
 			Marker marker = Root.DefaultAnimation.Markers.TryFind("Fade");
 			if (marker != null)
 			{
-				marker.CustomAction = (Action)Delegate.Combine(marker.CustomAction, new Action(delegate
+				marker.CustomAction += delegate
 				{
 					onClose.SafeInvoke();
 					onClose = null;
-				}));
+				};
 			}
 			// Blocks world input until the dialog is fully hidden. It is released in Hidden.
 			LockingFrame inputLock = new LockingFrame(The.World);
@@ -748,13 +748,13 @@ namespace Match
 				// Both claiming paths end here. Shown is set only after the player-info tip, so an
 				// interruption replays the flow.
 				passport.OpenPageGroup(PagesGroup.PlayerInfo);
-				TutorialInfo info3 = new TutorialInfo
+				TutorialInfo playerInfoTip = new TutorialInfo
 				{
 					Text = "[4020]Check and update the information in your passport before you fly!",
 					SamAnimation = SamAnimation.Intro,
 					CloseMode = TutorialCloseMode.TapAnywhere
 				};
-				yield return ShowTutorialSceneAndWait(info3);
+				yield return ShowTutorialSceneAndWait(playerInfoTip);
 				using (new LockingFrame(Root))
 				{
 					TutorialType.PassportRewardClaiming.SetAsShown();
@@ -924,12 +924,11 @@ namespace Match
 					UpdateHighlightEveryFrame = true
 				};
 				tutorial = ShowTutorialScene(info, ownerCity);
-				Widget obj = target;
 				// The close handler is combined into Clicked and never removed.
-				obj.Clicked = (Action)Delegate.Combine(obj.Clicked, (Action)delegate
+				target.Clicked += delegate
 				{
 					tutorial.Close();
-				});
+				};
 				TutorialSceneDialog bookmarkDialog = tutorial.Dialog;
 				yield return bookmarkDialog.WaitTillClosed();
 				using (new LockingFrame(The.World))
@@ -951,7 +950,7 @@ namespace Match
 					Button completeButton = target.Find<Button>("Button");
 					completeButton.Input.RestrictScope();
 					completeButton.ParentWidget.RunAnimation("Show", "TapAni");
-					TutorialInfo info2 = new TutorialInfo
+					TutorialInfo completeButtonTip = new TutorialInfo
 					{
 						Highlight = TutorialHighlight.None,
 						CalcTargetPoints = () => new[] { completeButton.CalcPositionInSpaceOf(The.World) },
@@ -964,14 +963,13 @@ namespace Match
 						CloseMode = TutorialCloseMode.ManualNonBlocking,
 						UpdateHighlightEveryFrame = true
 					};
-					tutorial = ShowTutorialScene(info2, ownerCity);
-					Button obj2 = completeButton;
-					obj2.Clicked = (Action)Delegate.Combine(obj2.Clicked, (Action)delegate
+					tutorial = ShowTutorialScene(completeButtonTip, ownerCity);
+					completeButton.Clicked += delegate
 					{
 						tutorial.Close();
 						completeButton.ParentWidget.RunAnimation("Show", "TapAni");
 						(completeButton.ParentWidget.Animations.Find("TapAni")).IsRunning = false;
-					});
+					};
 					yield return tutorial.Dialog.WaitForDisappear();
 					yield break;
 				}
@@ -1162,11 +1160,10 @@ namespace Match
 					}
 					target.Input.RestrictScope();
 					tutorial = ShowTutorialScene(info, ownerCity, samSkin);
-					Widget obj = target;
-					obj.Clicked = (Action)Delegate.Combine(obj.Clicked, (Action)delegate
+					target.Clicked += delegate
 					{
 						tutorial.Close();
-					});
+					};
 					yield return tutorial.Dialog.WaitForDisappear();
 					while (!passport.IsOpened || passport.SwitchLocked)
 					{
@@ -1211,13 +1208,12 @@ namespace Match
 						UpdateHighlightEveryFrame = true
 					};
 					tutorial = ShowTutorialScene(info, ownerCity, samSkin);
-					Button obj2 = completeButton;
-					obj2.Clicked = (Action)Delegate.Combine(obj2.Clicked, (Action)delegate
+					completeButton.Clicked += delegate
 					{
 						tutorial.Close();
 						completeButton.ParentWidget.RunAnimation("Show", "TapAni");
 						(completeButton.ParentWidget.Animations.Find("TapAni")).IsRunning = false;
-					});
+					};
 					TutorialType.DecorativeEventPassport.SetAsShown();
 					yield return tutorial.Dialog.WaitForDisappear();
 					yield return Task.WaitWhile(() => Top != this);
@@ -1278,8 +1274,7 @@ namespace Match
 				// Assigned after the scene exists, because the new layer depends on the tutorial
 				// dialog's layer.
 				target.Layer = tutorial.Dialog.RootLayer + 1;
-				Widget obj = target;
-				obj.Clicked = (Action) Delegate.Combine(obj.Clicked, (Action) delegate { tutorial?.Close(); });
+				target.Clicked += delegate { tutorial?.Close(); };
 				yield return tutorial.Dialog.WaitForDisappear();
 				yield return Task.WaitWhile(() => Top != this);
 			}
@@ -1442,11 +1437,10 @@ namespace Match
 					}
 					target.Input.RestrictScope();
 					tutorial = ShowTutorialScene(info, ownerCity, samSkin);
-					Widget obj = target;
-					obj.Clicked = (Action)Delegate.Combine(obj.Clicked, (Action)delegate
+					target.Clicked += delegate
 					{
 						tutorial.Close();
-					});
+					};
 					yield return tutorial.Dialog.WaitForDisappear();
 					while (!passport.IsOpened || passport.SwitchLocked)
 					{
@@ -1486,13 +1480,12 @@ namespace Match
 						UpdateHighlightEveryFrame = true
 					};
 					tutorial = ShowTutorialScene(info, ownerCity, samSkin);
-					Button obj2 = completeButton;
-					obj2.Clicked = (Action)Delegate.Combine(obj2.Clicked, (Action)delegate
+					completeButton.Clicked += delegate
 					{
 						tutorial.Close();
 						completeButton.ParentWidget.RunAnimation("Show", "TapAni");
 						(completeButton.ParentWidget.Animations.Find("TapAni")).IsRunning = false;
-					});
+					};
 					TutorialType.DecorativeEventLitePassport.SetAsShown();
 					yield return tutorial.Dialog.WaitForDisappear();
 					yield return Task.WaitWhile(() => Top != this);
@@ -1574,12 +1567,12 @@ namespace Match
 			{
 				new HonoraryCitizenReward();
 			});
-			Section section2 = section.SubSection("Complete puzzle");
+			Section puzzleSection = section.SubSection("Complete puzzle");
 			foreach (City puzzleCity in Toolbox.GetEnumValues<City>().Where((City c) => c.IsPuzzleEventCity()))
 			{
 				string cityId = puzzleCity.Id();
-				Section section3 = section2.SubSection(cityId);
-				section3.Item("Complete", delegate
+				Section citySection = puzzleSection.SubSection(cityId);
+				citySection.Item("Complete", delegate
 				{
 					Root.Tasks.Add(Toolbox.ContinueWith(PuzzleEventCollectionsConfig.CompletePuzzleCheatTask(cityId, puzzleCity), delegate
 					{
@@ -1590,7 +1583,7 @@ namespace Match
 						The.World.Tasks.Add(Open(new OpenPuzzleStrategy(cityId), onClose, ownerCity));
 					}));
 				});
-				section3.Item("Uncomplete", delegate
+				citySection.Item("Uncomplete", delegate
 				{
 					The.Progress.ReskinnableCitiesData.Remove(cityId);
 					The.Application.OrientationChanged -= OnOrientationChanged;
