@@ -436,7 +436,7 @@ namespace Match.ScreensAndDialogs.Map
 			data.Text = "[86]You win a prize for great progress! Lets look inside the box!";
 			data.UnlockHandler = delegate
 			{
-				Root.Updated = (UpdateHandler)Delegate.Remove(Root.Updated, updateHandler);
+				Root.Updated -= updateHandler;
 				Root.Button("BtnStore").Enabled = true;
 				Root.Button("BtnLives").Enabled = true;
 				Root.Button("BtnMenu").Enabled = true;
@@ -444,7 +444,7 @@ namespace Match.ScreensAndDialogs.Map
 				Root.Button("BtnPassport").Enabled = true;
 			};
 			dialog = NewTutorialDialog(data, city);
-			Root.Updated = (UpdateHandler)Delegate.Combine(Root.Updated, updateHandler);
+			Root.Updated += updateHandler;
 		}
 
 		private void StartAnimatedBonusSequence(string animation, string bonus, string helperText, string cheerSound, Action onAnimationFinish, Action sequenceCompleted)
@@ -958,7 +958,7 @@ namespace Match.ScreensAndDialogs.Map
 				// after another from the far end.
 				float delay = (float)(10 - i) * 0.5f;
 				int stars = cityData.Levels[i].rating;
-				bullet.Updated = (UpdateHandler)Delegate.Combine(bullet.Updated, (UpdateHandler)delegate (float delta)
+				bullet.Updated += delegate (float delta)
 				{
 					if (delay > 0f)
 					{
@@ -974,7 +974,7 @@ namespace Match.ScreensAndDialogs.Map
 						delay = -1f;
 						bullet["Gold"].RunAnimation(stars.ToString());
 					}
-				});
+				};
 			}
 			tasks.Add(ShowLighthouseKeeperTutorialTask());
 			CreateLensesGoal();
@@ -1104,11 +1104,11 @@ namespace Match.ScreensAndDialogs.Map
 			};
 			// While the lens flies, the camera follows it every frame. The handler is removed when
 			// the animation stops, then the camera zooms back in on where the lens ended.
-			lensGroup.Updated = (UpdateHandler)Delegate.Combine(lensGroup.Updated, lensUpdateHandler);
+			lensGroup.Updated += lensUpdateHandler;
 			lensGroup.AnimationStopped += stopHandler;
 			lensGroup.AnimationStopped += delegate
 			{
-				lensGroup.Updated = (UpdateHandler)Delegate.Remove(lensGroup.Updated, lensUpdateHandler);
+				lensGroup.Updated -= lensUpdateHandler;
 				ZoomAndFlyTo(lensGroup["Lens"].Position, MapScaleMax);
 			};
 		}
