@@ -46,9 +46,9 @@ public class SoStartLevelDialogInitializer : StartLevelDialogInitializer
 			((IText)data.Root["SOLVLNew/SOTitle"]).OverflowMode = TextOverflowMode.Minify;
 			// SoLevelIndex must be a valid index into GetSOConfigs(), or this throws.
 			SoConfig soConfig = data.City.GetSOConfigs()[data.SoLevelIndex];
-			Widget widget2 = data.Root["SOLVLNew"];
-			widget2["SOTitle"].Text = soConfig.Title.Localize();
-			widget2["Info"].Text = soConfig.Description.Localize();
+			Widget soLevelNew = data.Root["SOLVLNew"];
+			soLevelNew["SOTitle"].Text = soConfig.Title.Localize();
+			soLevelNew["Info"].Text = soConfig.Description.Localize();
 			Frame frame = null;
 			if (data.City.UsingSeparateCharacterScenes())
 			{
@@ -65,15 +65,15 @@ public class SoStartLevelDialogInitializer : StartLevelDialogInitializer
 					Logger.Warn("Couldn't run character animation in SO container on start level dialog: " + soConfig.Character);
 				}
 			}
-			Frame frame2 = widget2["CharContainer"] as Frame;
-			frame2.PushNode(frame);
+			Frame charContainer = soLevelNew["CharContainer"] as Frame;
+			charContainer.PushNode(frame);
 			// These Halloween cities get a fixed clipped container and their own transform so the
 			// character art fits the frame.
 			if (data.City is City.Halloween2018 or City.Halloween2021 or City.Halloween2024)
 			{
-				frame2.Size = new Vector2(345f, 378f);
-				frame2.Pivot = new Vector2(0.61838f, 0.99674f);
-				frame2.ClipChildren = ClipMethod.ScissorTest;
+				charContainer.Size = new Vector2(345f, 378f);
+				charContainer.Pivot = new Vector2(0.61838f, 0.99674f);
+				charContainer.ClipChildren = ClipMethod.ScissorTest;
 				frame.Position = new Vector2(50f, 50f);
 				global::Match.ScreensAndDialogs.Map.Halloween2018.TransformCharacterForDialogs(frame);
 			}
@@ -92,8 +92,7 @@ public class SoStartLevelDialogInitializer : StartLevelDialogInitializer
 		}
 		if (Toolbox.IsSkinEnabled(Skins.Carnival))
 		{
-			Node node = data.Root["SOLVL/AllChars"];
-			node.Updating = (UpdateHandler)Delegate.Combine(node.Updating, new UpdateHandler(TryToApplyCarnivalCharacter));
+			data.Root["SOLVL/AllChars"].Updating += TryToApplyCarnivalCharacter;
 		}
 		// ExtraLevels stores the main level number one-based. For example, Level 12 gives num 11
 		// and the title "12a".
