@@ -114,10 +114,10 @@ public class RootController : SwitchControllerManager
     yield return this.initialPage.LoadAsyncTask();
     // The other pages load in parallel with each other. If the dialog is hidden before that
     // happens, an empty continuation runs instead.
-    this.inactivePagesLoadingTask = this.shopDialog.Tasks.Add((IEnumerator<object>) Toolbox.ContinueWith(Task.Delay((Func<bool>) (() => !this.shopDialog.IsShown), (Action) (() => {})), TaskExtensions.RunParallel(this.pages.Where<Page>((Func<Page, bool>) (p => p != this.initialPage)).Select<Page, IEnumerator<object>>((Func<Page, IEnumerator<object>>) (p => p.LoadAsyncTask())))), (object) null);
+    this.inactivePagesLoadingTask = this.shopDialog.Tasks.Add((IEnumerator<object>) Toolbox.ContinueWith(Task.Delay(() => !this.shopDialog.IsShown, (Action) (() => {})), TaskExtensions.RunParallel(this.pages.Where<Page>(p => p != this.initialPage).Select<Page, IEnumerator<object>>(p => p.LoadAsyncTask()))), (object) null);
     // The first slot that asks for attention is scrolled into view instantly before the page is
     // shown.
-    IAttentionSlot attentionSlot = this.initialPage.Slots.OfType<IAttentionSlot>().Where<IAttentionSlot>((Func<IAttentionSlot, bool>) (s => s.RequiresAttention)).FirstOrDefault<IAttentionSlot>();
+    IAttentionSlot attentionSlot = this.initialPage.Slots.OfType<IAttentionSlot>().Where<IAttentionSlot>(s => s.RequiresAttention).FirstOrDefault<IAttentionSlot>();
     if (attentionSlot != null)
       this.initialPage.ScrollTo((BasicSlot) attentionSlot, true);
     // LogPlacements runs before CurrentPage is set, so the first call logs only an enter event and
@@ -195,7 +195,7 @@ public class RootController : SwitchControllerManager
   {
     // Resource types are deduplicated across pages, so two pages that share Coins load one flying
     // template.
-    IEnumerable<ResourceType> enumerable = this.pages.SelectMany<Page, ResourceType>((Func<Page, IEnumerable<ResourceType>>) (p => p.ResourceTypes)).Distinct<ResourceType>();
+    IEnumerable<ResourceType> enumerable = this.pages.SelectMany<Page, ResourceType>(p => p.ResourceTypes).Distinct<ResourceType>();
     this.shopDialog.SetupResourceBar(enumerable, this.City);
     var array = enumerable.Select(r => new
     {
@@ -207,7 +207,7 @@ public class RootController : SwitchControllerManager
       this.flyResourcesCache[data.Type] = data.Loader.Asset;
     // The director clones a cached template for each flight, so the cached originals are never
     // animated or disposed in flight.
-    this.flyingObjectAnimationDirector = new ShopFlyingObjectAnimationDirector(this.shopDialog.ResourceBar, this.shopDialog.Root, (Func<bool>) (() => this.shopDialog.IsTopDialog()), (Func<ResourceType, Widget>) (r => (Widget) this.flyResourcesCache[r].Clone()));
+    this.flyingObjectAnimationDirector = new ShopFlyingObjectAnimationDirector(this.shopDialog.ResourceBar, this.shopDialog.Root, () => this.shopDialog.IsTopDialog(), r => (Widget) this.flyResourcesCache[r].Clone());
   }
 
   /// <summary>
@@ -227,7 +227,7 @@ public class RootController : SwitchControllerManager
       foreach (Page page in this.pages)
       {
         // There is no break, so when several pages need attention the last one in page order wins.
-        if (page.Slots.OfType<IAttentionSlot>().Any<IAttentionSlot>((Func<IAttentionSlot, bool>) (s => s.RequiresAttention)))
+        if (page.Slots.OfType<IAttentionSlot>().Any<IAttentionSlot>(s => s.RequiresAttention))
         {
           shopPages = page.PageType;
           attentionPageFound = true;
@@ -322,7 +322,7 @@ public class RootController : SwitchControllerManager
       The.Progress.PermanentPurchases.Clear();
       this.CheatReopen();
     }));
-    foreach (ResourceType resource in this.pages.SelectMany<Page, ResourceType>((Func<Page, IEnumerable<ResourceType>>) (p => p.ResourceTypes)).Distinct<ResourceType>())
+    foreach (ResourceType resource in this.pages.SelectMany<Page, ResourceType>(p => p.ResourceTypes).Distinct<ResourceType>())
     {
       ResourceType r = resource;
       section.Item(string.Format("Set {0}", (object) r), (Action) (() =>
@@ -383,8 +383,8 @@ public class RootController : SwitchControllerManager
     }
     foreach (Page page in this.pages)
     {
-      Section menu1 = section.SubSection(page.PageType.ToString());
-      page.AddCheats(menu1, new Action(this.CheatReopen));
+      Section pageSection = section.SubSection(page.PageType.ToString());
+      page.AddCheats(pageSection, new Action(this.CheatReopen));
     }
   }
 
@@ -395,8 +395,8 @@ public class RootController : SwitchControllerManager
   private void CheatReopen()
   {
     ShopBuilder shopBuilder = new ShopBuilder().SetRequiredPages((IEnumerable<ShopPages>) this.PageTypes).SetRequestedPage(this.CurrentPage.PageType).SetOnExitAction(this.OnExitAction).SetOnExitTask(this.OnExitTask).SetCity(this.City);
-    this.OnExitAction = (Action<Dialog, bool>) null;
-    this.OnExitTask = (Func<Dialog, bool, IEnumerator<object>>) null;
+    this.OnExitAction = null;
+    this.OnExitTask = null;
     this.shopDialog.Close();
     TransitionScreen.Transit((Action) (() => shopBuilder.Build(ShopType.Unknown)));
   }
