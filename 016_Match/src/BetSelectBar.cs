@@ -21,13 +21,13 @@ namespace Match
 				// be at least as long as buttons.
 				int index = Toolbox.IndexOf<Button>(this.selectButtons, button);
 				button["Selection/BetAmount"].Text = bets[index].ToString();
-				button.Clicked = (Action)Delegate.Combine(button.Clicked, new Action(delegate()
+				button.Clicked += delegate()
 				{
 					this.Select(index);
-				}));
+				};
 				// onSelect is appended after Select, so it runs with selectionIndex already
 				// updated.
-				button.Clicked = (Action)Delegate.Combine(button.Clicked, onSelect);
+				button.Clicked += onSelect;
 			}
 			// -1 stops Select(0) from trying to unselect a button that was never selected.
 			this.selectionIndex = -1;
