@@ -301,7 +301,7 @@ namespace Match
         public static DLCBundle GetPendingMutableCityBundle()
         {
             lock (DLCBundles.mutableCityLock)
-                return DLCBundles.PendingMutableCities.Values.FirstOrDefault<DLCBundle>((Func<DLCBundle, bool>)(b => !b.Installed));
+                return DLCBundles.PendingMutableCities.Values.FirstOrDefault<DLCBundle>(b => !b.Installed);
         }
 
         /// <summary>
@@ -328,13 +328,13 @@ namespace Match
                 if (!cached || DLCBundles.refreshMutableCityBundleVersions)
                 {
                     string platform = Application.Platform.ToString();
-                    configVersion = (int)CfgManager.ExecuteLocked((Func<object>)(() =>
+                    configVersion = (int)CfgManager.ExecuteLocked(() =>
                     {
                         Dictionary<string, MsonParser.MsonObject> asDictionary = The.Config.MutableCityBundleVersions.AsDictionary;
                         // A missing or null entry for the platform gives 0, so config can never
                         // force a version below what the bundle settings hold.
                         return !asDictionary.ContainsKey(platform) || asDictionary[platform].Value == null ? (object)0 : (object)asDictionary[platform].AsInt;
-                    }));
+                    });
                     DLCBundles.mutableCityBundleVersion = configVersion;
                     DLCBundles.refreshMutableCityBundleVersions = false;
                 }

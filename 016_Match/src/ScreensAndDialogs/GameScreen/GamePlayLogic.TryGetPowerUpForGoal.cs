@@ -25,7 +25,7 @@ namespace Match.ScreensAndDialogs.GameScreen
             resultScore = 0f;
             if (powerUps.Contains(PowerUpType.Earthquake))
             {
-                var desertCells = board.GetDesertPieces(false).Select((Func<Cell, IntVector2>)(c => c.Position)).ToArray();
+                var desertCells = board.GetDesertPieces(false).Select(c => c.Position).ToArray();
                 // Desert pieces use up part of the destroy budget first. For example, a count of
                 // 10 with 3 desert pieces leaves 7 slots for the goal, and this value can go
                 // negative.
@@ -51,8 +51,7 @@ namespace Match.ScreensAndDialogs.GameScreen
                     if (goal == GoalType.Tile)
                     {
                         var tileCells = GetCellsForGoal(GoalType.Tile)
-                            .Where((Func<IntVector2, bool>)
-                            (p =>
+                            .Where(p =>
                             {
                                 var cell = board.GetCell(p);
                                 // Cells whose blocked value is 4 to 6, or that are chained, iced,
@@ -62,7 +61,7 @@ namespace Match.ScreensAndDialogs.GameScreen
                                 var underIce = cell.IsIce;
                                 var underStone = cell.armour > 1;
                                 return !onEdge && !underChain && !underIce && !underStone && !cell.BlockedByLock;
-                            })).ToArray();
+                            }).ToArray();
                         // The score is counted even when the match check fails, so it can be
                         // non-zero on a false return.
                         resultScore = Mathf.Min(remainingSlots, tileCells.Length) * (The.Config.BonusKillMarbleScore + The.Config.DestroyArmourScore);
@@ -82,13 +81,13 @@ namespace Match.ScreensAndDialogs.GameScreen
                     else if (goal == GoalType.Ice)
                     {
                         var iceCells = GetCellsForGoal(GoalType.Ice)
-                            .Where((Func<IntVector2, bool>)(p =>
+                            .Where(p =>
                             {
                                 var cell = board.GetCell(p);
                                 // Only cells with blocked equal to 7 that are not locked count
                                 // toward Ice.
                                 return cell.blocked == 7 && !cell.BlockedByLock;
-                            })).ToArray();
+                            }).ToArray();
                         resultScore = Mathf.Min(remainingSlots, iceCells.Length) * The.Config.DestroyIceScore;
                         if (iceCells.Length >= requiredGoal)
                         {
@@ -103,30 +102,30 @@ namespace Match.ScreensAndDialogs.GameScreen
                 if (goal == GoalType.HiddenObject)
                 {
                     var hiddenCells = board.HiddenObjects
-                        .SelectMany((Func<HiddenObject, IEnumerable<Cell>>)(ho => EnumerateCells(ho.CellMin, ho.CellMax)))
-                        .Where((Func<Cell, bool>)(c => c.armour > 0))
+                        .SelectMany(ho => EnumerateCells(ho.CellMin, ho.CellMax))
+                        .Where(c => c.armour > 0)
                         .ToArray();
                     // If any hidden-object cell is shielded by an edge, chain, ice, stone or lock,
                     // this returns false at once and skips the MatchAround and Cornerstone checks.
-                    if (hiddenCells.Any((Func<Cell, bool>)(c =>
+                    if (hiddenCells.Any(c =>
                     {
                         var onEdge = c.blocked >= 4 && c.blocked <= 6;
                         var underChain = c.GetChainLevel() == 1;
                         var underIce = c.IsIce;
                         var underStone = c.armour > 1;
                         return onEdge || underChain || underIce || underStone || c.BlockedByLock;
-                    })))
+                    }))
                     {
                         return false;
                     }
                     // Armoured cells outside hidden objects still use up the budget, so they are
                     // added to the hidden-object cells.
-                    var digCount = board.EnumerateCells().Where((Func<Cell, bool>)(c => c.armour > 0 && c.HiddenObject == null)).Count();
+                    var digCount = board.EnumerateCells().Where(c => c.armour > 0 && c.HiddenObject == null).Count();
                     if (hiddenCells.Length + digCount <= remainingSlots)
                     {
                         // The collect bonus is added once, not once for each cell.
                         resultScore = Mathf.Min(remainingSlots, hiddenCells.Length) * The.Config.BonusKillMarbleScore + The.Config.CollectHiddenObjectScore;
-                        cells = hiddenCells.Select((Func<Cell, IntVector2>)(c => c.Position)).ToArray();
+                        cells = hiddenCells.Select(c => c.Position).ToArray();
                         powerUp = PowerUpType.Earthquake;
                         return true;
                     }
@@ -136,15 +135,15 @@ namespace Match.ScreensAndDialogs.GameScreen
                     // This score is set before any check, so it stays set even on a false return.
                     resultScore = The.Config.DestroyMatchAroundScore;
                     var matchAroundItems = board.MatchArounds
-                        .Where((Func<MatchAroundItem, bool>)(m => m.NumLevels - m.Level <= 2)).ToList();
+                        .Where(m => m.NumLevels - m.Level <= 2).ToList();
                     if (matchAroundItems.Count > 0)
                     {
-                        cells = matchAroundItems.SelectMany((Func<MatchAroundItem, IEnumerable<IntVector2>>)(m => m.Cells()))
-                            .Where((Func<IntVector2, bool>)(c =>
+                        cells = matchAroundItems.SelectMany(m => m.Cells())
+                            .Where(c =>
                             {
                                 var cell = board.GetCell(c);
                                 return !cell.MatchAroundHorzBroken || !cell.MatchAroundVertBroken;
-                            })).ToArray();
+                            }).ToArray();
                         // Succeeds only when exactly one unbroken cell remains. Any other count
                         // returns false with cells already assigned.
                         if (cells.Length != 1)
@@ -158,9 +157,7 @@ namespace Match.ScreensAndDialogs.GameScreen
                 if (goal == GoalType.Cornerstone)
                 {
                     var cell = GetCornerstoneGoalCompletionTarget(
-                        (Func<IntVector2, bool>)(
-                            p => board.CanApplyShovelTo(p) && !(board.GetCell(p).GetChainLevel() > 0)
-                        )
+                        p => board.CanApplyShovelTo(p) && !(board.GetCell(p).GetChainLevel() > 0)
                     );
                     if (cell != null)
                     {
