@@ -96,7 +96,7 @@ namespace Match.ScreensAndDialogs.Map
             {
                 do
                 {
-                    yield return (object)1f;
+                    yield return 1f;
                 }
                 while (!this.m.IsTopDialog() || this.m.camera != null);
                 // If the map is closing, the task ends without setting the flag, so the

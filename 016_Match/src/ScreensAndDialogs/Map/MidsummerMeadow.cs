@@ -81,7 +81,7 @@ namespace Match.ScreensAndDialogs.Map
             {
                 do
                 {
-                    yield return (object)1f;
+                    yield return 1f;
                 }
                 while (!this.m.IsTopDialog() || this.m.camera != null);
                 // If the map is closing, the task exits before setting the flag, so the
