@@ -378,10 +378,10 @@ namespace Match.DecorativeEvents
 			{
 				TimeSpan timeLeft = GetTimeLeft();
 				timerText.Text = timeLeft.GetFormattedTime();
-				bool flag = @event.IsMultiplierActive(TimeServer.GetTime());
-				if (isMultiplierActive != flag)
+				bool multiplierActive = @event.IsMultiplierActive(TimeServer.GetTime());
+				if (isMultiplierActive != multiplierActive)
 				{
-					isMultiplierActive = flag;
+					isMultiplierActive = multiplierActive;
 					Root.RunAnimation(isMultiplierActive ? "Active" : "Inactive", "Multiplier");
 				}
 			}
