@@ -322,13 +322,13 @@ namespace Match
 			foreach (City item in cities)
 			{
 				CityConfigLight configLight = item.GetConfigLight();
-				CityData cityData2 = The.Progress.GetCityData(item);
+				CityData cityData = The.Progress.GetCityData(item);
 				// The claimed-stamp list is padded to the configured building count first, so
 				// indexing by building number cannot run past its end.
-				List<bool> keyBuildingStampsClaimed = cityData2.KeyBuildingStampsClaimed;
+				List<bool> keyBuildingStampsClaimed = cityData.KeyBuildingStampsClaimed;
 				int missingStamps = configLight.KeyBuildingsCount - keyBuildingStampsClaimed.Count;
 				keyBuildingStampsClaimed.AddRange(Enumerable.Repeat(element: false, Math.Max(0, missingStamps)));
-				List<bool> keyBuildings = cityData2.KeyBuildings;
+				List<bool> keyBuildings = cityData.KeyBuildings;
 				if (keyBuildings == null)
 				{
 					continue;
@@ -938,11 +938,11 @@ namespace Match
 				}
 				if (!The.Config.UseNewPuzzleCollections)
 				{
-					if (!(passport.RightPage is PuzzleCollectionsRightPageOld puzzleCollectionsRightPageOld2) || puzzleCollectionsRightPageOld2.TutorialTarget == null)
+					if (!(passport.RightPage is PuzzleCollectionsRightPageOld puzzleCollectionsRightPageOld) || puzzleCollectionsRightPageOld.TutorialTarget == null)
 					{
 						yield break;
 					}
-					target = puzzleCollectionsRightPageOld2.TutorialTarget;
+					target = puzzleCollectionsRightPageOld.TutorialTarget;
 					using (new LockingFrame(Root))
 					{
 						yield return Task.WaitForAnimation(target.Animations.Find("NewStamp"));
