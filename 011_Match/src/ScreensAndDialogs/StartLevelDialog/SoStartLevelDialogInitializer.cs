@@ -24,8 +24,8 @@ public class SoStartLevelDialogInitializer : StartLevelDialogInitializer
 		data.InitializeSODialog = true;
 		// French puts a space before the colon, so the separator is " : " for "fr" and ": " for
 		// every other language, including an empty language, which falls back to "en".
-		string text = (string.IsNullOrWhiteSpace(Lime.Application.CurrentLanguage) ? "en" : Lime.Application.CurrentLanguage.ToLower());
-		string devider = ((text == "fr") ? " : " : ": ");
+		string language = (string.IsNullOrWhiteSpace(Lime.Application.CurrentLanguage) ? "en" : Lime.Application.CurrentLanguage.ToLower());
+		string devider = ((language == "fr") ? " : " : ": ");
 		((IText)data.Root["SOLVL/SOTitle"]).TextProcessor += delegate(ref string text, Widget widget)
 		{
 			// Shows the one-based number before the original title text. For example, SoLevelIndex
