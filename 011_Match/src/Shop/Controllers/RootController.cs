@@ -195,15 +195,15 @@ public class RootController : SwitchControllerManager
   {
     // Resource types are deduplicated across pages, so two pages that share Coins load one flying
     // template.
-    IEnumerable<ResourceType> enumerable = this.pages.SelectMany<Page, ResourceType>(p => p.ResourceTypes).Distinct<ResourceType>();
-    this.shopDialog.SetupResourceBar(enumerable, this.City);
-    var array = enumerable.Select(r => new
+    IEnumerable<ResourceType> resourceTypes = this.pages.SelectMany<Page, ResourceType>(p => p.ResourceTypes).Distinct<ResourceType>();
+    this.shopDialog.SetupResourceBar(resourceTypes, this.City);
+    var flyingObjectLoaders = resourceTypes.Select(r => new
     {
       Type = r,
       Loader = new NodeAssetLoader<Widget>(string.Format("Shell/UiScenes/FlyingObjects/Flying{0}", (object) r))
     }).ToArray();
-    yield return TaskExtensions.RunParallel(array.Select(l => (IEnumerator<object>) l.Loader.LoadAsyncTask()));
-    foreach (var data in array)
+    yield return TaskExtensions.RunParallel(flyingObjectLoaders.Select(l => (IEnumerator<object>) l.Loader.LoadAsyncTask()));
+    foreach (var data in flyingObjectLoaders)
       this.flyResourcesCache[data.Type] = data.Loader.Asset;
     // The director clones a cached template for each flight, so the cached originals are never
     // animated or disposed in flight.
@@ -257,11 +257,11 @@ public class RootController : SwitchControllerManager
   /// </summary>
   private void LogPlacements(ShopPages pageType)
   {
-    Page currentPage1 = this.CurrentPage;
-    if ((currentPage1 != null ? (currentPage1.PageType == pageType ? 1 : 0) : 0) != 0)
+    Page currentPage = this.CurrentPage;
+    if ((currentPage != null ? (currentPage.PageType == pageType ? 1 : 0) : 0) != 0)
       return;
-    Page currentPage2 = this.CurrentPage;
-    ShopPages shopPages = currentPage2 != null ? currentPage2.PageType : ShopPages.None;
+    Page exitedPage = this.CurrentPage;
+    ShopPages shopPages = exitedPage != null ? exitedPage.PageType : ShopPages.None;
     switch (shopPages)
     {
       case ShopPages.Coins:
@@ -357,24 +357,24 @@ public class RootController : SwitchControllerManager
               The.Progress.Vouchers = result;
               break;
             case ResourceType.Tickets:
-              EconomyManager economyManager1 = The.EventManager.BuildYourIsland.EconomyManager;
+              EconomyManager ticketsEconomyManager = The.EventManager.BuildYourIsland.EconomyManager;
               // Tickets and pearls have no setter, so the difference is applied. For example, with
               // 10 held and 3 entered, 7 are removed.
-              if (economyManager1.Tickets > result)
+              if (ticketsEconomyManager.Tickets > result)
               {
-                economyManager1.DecreaseTickets(economyManager1.Tickets - result);
+                ticketsEconomyManager.DecreaseTickets(ticketsEconomyManager.Tickets - result);
                 break;
               }
-              economyManager1.IncreaseTickets(result - economyManager1.Tickets);
+              ticketsEconomyManager.IncreaseTickets(result - ticketsEconomyManager.Tickets);
               break;
             case ResourceType.Pearls:
-              EconomyManager economyManager2 = The.EventManager.BuildYourIsland.EconomyManager;
-              if (economyManager2.Pearls > result)
+              EconomyManager pearlsEconomyManager = The.EventManager.BuildYourIsland.EconomyManager;
+              if (pearlsEconomyManager.Pearls > result)
               {
-                economyManager2.DecreasePearls(economyManager2.Pearls - result);
+                pearlsEconomyManager.DecreasePearls(pearlsEconomyManager.Pearls - result);
                 break;
               }
-              economyManager2.IncreasePearls(result - economyManager2.Pearls);
+              pearlsEconomyManager.IncreasePearls(result - pearlsEconomyManager.Pearls);
               break;
           }
           this.CheatReopen();
