@@ -42,8 +42,8 @@ namespace TravelMatch.Types.Components
 			try {
 				renderChain.CurrentLayer = w.Layer;
 				// Children are hit tested through their own builders before the container itself.
-				for (Node node2 = w.FirstChild; node2 != null; node2 = node2.NextSibling) {
-					node2.RenderChainBuilder?.AddToRenderChain(renderChain);
+				for (Node child = w.FirstChild; child != null; child = child.NextSibling) {
+					child.RenderChainBuilder?.AddToRenderChain(renderChain);
 				}
 				if (renderChain.HitTest(ref args)) {
 					return true;
