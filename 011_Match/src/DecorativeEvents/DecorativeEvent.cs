@@ -90,12 +90,12 @@ public partial class DecorativeEvent : Event, IClaimRewardsEvent
 
 	private void AddActivationSection(Section section, List<TestConfig> testConfigs)
 	{
-		Section section2 = section.SubSection("Events");
+		Section eventsSection = section.SubSection("Events");
 		foreach (TestConfig testConfig in testConfigs)
 		{
 			// A copy is made per iteration so each menu item captures its own config.
 			TestConfig localConfig = testConfig;
-			section2.Item(testConfig.EventName, () =>
+			eventsSection.Item(testConfig.EventName, () =>
 			{
 				// The order matters: the current progress and the cheat flag are reset before the
 				// new config is assigned, and the config is assigned before its values are pushed
@@ -105,7 +105,7 @@ public partial class DecorativeEvent : Event, IClaimRewardsEvent
 				SpecificEventCommonActivationActions();
 			}, null, false, Platform.All);
 		}
-		section2.Item("Activate custom event", () =>
+		eventsSection.Item("Activate custom event", () =>
 		{
 			TextInputDialog textInputDialog = new TextInputDialog("event name", null, "");
 			textInputDialog.Closed += (string name) =>

@@ -1341,34 +1341,34 @@ namespace Match.LVKB00
                         Model.FailDownload();
                     });
 
-                    var section2 = menu.Section();
-                    section2.Item("Complete 10 challenges", () =>
+                    var statsSection = menu.Section();
+                    statsSection.Item("Complete 10 challenges", () =>
                     {
                         The.Progress.LVKB00Data.WinCount += 10;
                     });
 
-                    section2.Item("Win 5 Jackpots", () =>
+                    statsSection.Item("Win 5 Jackpots", () =>
                     {
                         The.Progress.LVKB00Data.JackpotClaimedTimesCount += 5;
                     });
 
-                    section2.Item("Add 200 to total prize coins", () =>
+                    statsSection.Item("Add 200 to total prize coins", () =>
                     {
                         The.Progress.LVKB00Data.TotalPrizeCoins += 200;
                     });
 
 
-                    section2.Item("Complete 100 challenges", () =>
+                    statsSection.Item("Complete 100 challenges", () =>
                     {
                         The.Progress.LVKB00Data.WinCount += 100;
                     });
 
-                    section2.Item("Win 50 Jackpots", () =>
+                    statsSection.Item("Win 50 Jackpots", () =>
                     {
                         The.Progress.LVKB00Data.JackpotClaimedTimesCount += 50;
                     });
 
-                    section2.Item("Add 4000 to total prize coins", () =>
+                    statsSection.Item("Add 4000 to total prize coins", () =>
                     {
                         The.Progress.LVKB00Data.TotalPrizeCoins += 4000;
                     });

@@ -227,13 +227,13 @@ namespace Match.Tournament
                 AppData.CurrentConfig = config;
             });
 
-            var section1 = section.SubSection("Add N fake local players with same score");
+            var fakePlayersSection = section.SubSection("Add N fake local players with same score");
             var allPlayersCount = Config.GoalType == TournamentGoalType.Level ? 50 : 1000;
             int[] nPresetValue = { 1, 2, 5, 10, 15, 20, 25, 29 };
             int[] scorePresetValues = { 0, 50, 100, 200, 500, 700, 800, 1000, 2000, 5000, 10000 };
             foreach (var nClosured in nPresetValue)
             {
-                var subSection = section1.SubSection(nClosured.ToString());
+                var subSection = fakePlayersSection.SubSection(nClosured.ToString());
                 foreach (var scoreClosured in scorePresetValues)
                 {
                     subSection.Item(scoreClosured.ToString(), () =>
@@ -279,11 +279,11 @@ namespace Match.Tournament
                 dialog.Closed += levels => Progress.TournamentData.LevelsCompleted = int.Parse(levels);
             });
 
-            var section2 = section.SubSection("Progress fake players for N minutes");
+            var fakeProgressSection = section.SubSection("Progress fake players for N minutes");
             int[] minutes = { 15, 30, 60, 90, 120, 180, 360, 720, 1440 };
             foreach (var m in minutes)
             {
-                section2.Item(m.ToString(), () => ProgressFakePlayersCheat(m));
+                fakeProgressSection.Item(m.ToString(), () => ProgressFakePlayersCheat(m));
             }
 
             section.Item("Submit Zero Score", () => SubmitScoreIncrement(-Progress.LocalPlayer.Score));
@@ -302,10 +302,10 @@ namespace Match.Tournament
                 Progress?.LocalPlayer.InvalidateName();
             });
 
-            var section3 = section.SubSection("Set goal type");
+            var goalTypeSection = section.SubSection("Set goal type");
             foreach (var type in Toolbox.GetEnumValues<TournamentGoalType>())
             {
-                section3.Item($"Set {type}", () =>
+                goalTypeSection.Item($"Set {type}", () =>
                 {
                     Progress.TournamentData.GoalType = type;
                 });

@@ -128,20 +128,20 @@ public abstract class StartLevelPreloadedAsyncAssetDialog : AsyncDialog
 		if (data.SetTierCheatHandler != null)
 		{
 			int normalLevelTier = data.NormalLevelTier;
-			Section section2 = menu.Section("Set Current Tier");
-			section2.Item((normalLevelTier == 0) ? "Tier 1 (current)" : "Tier 1", delegate
+			Section tierSection = menu.Section("Set Current Tier");
+			tierSection.Item((normalLevelTier == 0) ? "Tier 1 (current)" : "Tier 1", delegate
 			{
 				SetTierCheatHandler(0);
 			}, null, false, Platform.All);
-			section2.Item((normalLevelTier == 1) ? "Tier 2 (current)" : "Tier 2", delegate
+			tierSection.Item((normalLevelTier == 1) ? "Tier 2 (current)" : "Tier 2", delegate
 			{
 				SetTierCheatHandler(1);
 			}, null, false, Platform.All);
-			section2.Item((normalLevelTier == 2) ? "Tier 3 (current)" : "Tier 3", delegate
+			tierSection.Item((normalLevelTier == 2) ? "Tier 3 (current)" : "Tier 3", delegate
 			{
 				SetTierCheatHandler(2);
 			}, null, false, Platform.All);
-			section2.Item((normalLevelTier == 3) ? "Tier 3 replay (current)" : "Tier 3 replay", delegate
+			tierSection.Item((normalLevelTier == 3) ? "Tier 3 replay (current)" : "Tier 3 replay", delegate
 			{
 				// Tier 3 replay goes through the data callback, not the local handler.
 				data.SetTierCheatHandler(3);

@@ -181,7 +181,7 @@ namespace Match.Events.VIPAccount.SpinTheWheel {
 		                TimeServer.AdvanceTimeCheat(Progress.UnlockRange.End.Date.AddDays(-1) - TimeServer.GetTime());
 					});
 
-			var section2 = NextCheatReward.HasValue
+			var nextRewardSection = NextCheatReward.HasValue
 				? section.SubSection($"Select next reward ({NextCheatReward.Value.bonus})")
 				: section.SubSection("Select next reward");
 			if (Rewards == null) {
@@ -190,7 +190,7 @@ namespace Match.Events.VIPAccount.SpinTheWheel {
 			foreach (var (rarity, bonuses) in Rewards) {
 				if (bonuses != null) {
 					foreach (var reward in bonuses) {
-						section2.Item(reward.ToString(), () => {
+						nextRewardSection.Item(reward.ToString(), () => {
 							NextCheatReward = (reward, rarity);
 						});	
 					}
