@@ -97,15 +97,15 @@ namespace Match
 			// have no tier 1 or 2 to scale.
 			if (!city.IsStreakEventCity() && !city.IsSingleTierCity())
 			{
-				foreach (LevelInfo item in levelsGroup.tier[1])
+				foreach (LevelInfo level in levelsGroup.tier[1])
 				{
-					item.scoreGoal *= 2;
-					item.scoreMultiplier = 2;
+					level.scoreGoal *= 2;
+					level.scoreMultiplier = 2;
 				}
-				foreach (LevelInfo item2 in levelsGroup.tier[2])
+				foreach (LevelInfo level in levelsGroup.tier[2])
 				{
-					item2.scoreGoal *= 3;
-					item2.scoreMultiplier = 3;
+					level.scoreGoal *= 3;
+					level.scoreMultiplier = 3;
 				}
 			}
 			// Branch expansion runs after scaling so the copies it creates carry the
@@ -157,13 +157,13 @@ namespace Match
 				return priorityLevelsFile;
 			}
 			ReskinnableCityConfig config = ReskinnableCityConfig.GetConfig(city);
-			string text = LevelTierSuffix_NewFormat[tier];
+			string fileName = LevelTierSuffix_NewFormat[tier];
 			if (pack > 0)
 			{
-				text += pack;
+				fileName += pack;
 			}
-			text += ".levels";
-			return $"{ReskinnableCityConfig.GetLevelsDirectoryPath(config.Id)}/{text}";
+			fileName += ".levels";
+			return $"{ReskinnableCityConfig.GetLevelsDirectoryPath(config.Id)}/{fileName}";
 		}
 
 		public static string GetCityConfigLevelsFile(int tier)
@@ -179,16 +179,16 @@ namespace Match
 		{
 			if (!baseName.StartsWith("City"))
 			{
-				string text = baseName;
+				string fileName = baseName;
 				if (tier != -1)
 				{
-					text += LevelTierSuffix_NewFormat[tier];
+					fileName += LevelTierSuffix_NewFormat[tier];
 				}
 				if (pack > 0)
 				{
-					text += pack;
+					fileName += pack;
 				}
-				return text + ".txt";
+				return fileName + ".txt";
 			}
 			return baseName + LevelTierSuffix[tier];
 		}
@@ -344,10 +344,10 @@ namespace Match
 				// One reef file holds every level: the first 4 go to tier 0 and the next 6 go to
 				// tier 1.
 				int activeLevelPack = Toolbox.GetActiveLevelPack(reefCity);
-				string fileName2 = (!editor) ? GetPriorityLevelsFile(baseName, -1, activeLevelPack, onlyLocal) : GetLevelsFile(baseName, -1, activeLevelPack);
-				using (Stream stream2 = CfgManager.OpenConfigFile(fileName2, onlyLocal, forcedCfgDir))
+				string reefFileName = (!editor) ? GetPriorityLevelsFile(baseName, -1, activeLevelPack, onlyLocal) : GetLevelsFile(baseName, -1, activeLevelPack);
+				using (Stream reefStream = CfgManager.OpenConfigFile(reefFileName, onlyLocal, forcedCfgDir))
 				{
-					List<LevelInfo> list = LevelInfo.LoadLevels(stream2).ToList();
+					List<LevelInfo> list = LevelInfo.LoadLevels(reefStream).ToList();
 					tier[0] = list.Take(4).ToList();
 					tier[1] = list.Skip(4).Take(6).ToList();
 					if (!editor)
@@ -358,18 +358,18 @@ namespace Match
 				return;
 			}
 			// Without loadExtra the last tier, the extra one, is skipped and left null.
-			int num = singleTier ? 1 : (reef ? ReefCityMap.GetBranchesCount(reefCity) : (loadExtra ? tier.Length : (tier.Length - 1)));
-			for (int i = 0; i < num; i++)
+			int tierCount = singleTier ? 1 : (reef ? ReefCityMap.GetBranchesCount(reefCity) : (loadExtra ? tier.Length : (tier.Length - 1)));
+			for (int i = 0; i < tierCount; i++)
 			{
 				int pack = reskinnable ? Toolbox.GetActiveLevelPack(city) : 0;
-				string fileName3 = reskinnable ? GetReskinnableLevelsFile(city, baseName, i, pack, false, onlyLocal) : GetPriorityLevelsFile(baseName, i, 0, onlyLocal);
+				string tierFileName = reskinnable ? GetReskinnableLevelsFile(city, baseName, i, pack, false, onlyLocal) : GetPriorityLevelsFile(baseName, i, 0, onlyLocal);
 				if (editor)
 				{
-					fileName3 = GetLevelsFile(AreEditableLevelsAvailable(baseName) ? city.GetConfigBase() : city.GetConfigBase(true), i);
+					tierFileName = GetLevelsFile(AreEditableLevelsAvailable(baseName) ? city.GetConfigBase() : city.GetConfigBase(true), i);
 				}
-				using (Stream stream3 = CfgManager.OpenConfigFile(fileName3, onlyLocal, forcedCfgDir))
+				using (Stream tierStream = CfgManager.OpenConfigFile(tierFileName, onlyLocal, forcedCfgDir))
 				{
-					tier[i] = LevelInfo.LoadLevels(stream3).ToList();
+					tier[i] = LevelInfo.LoadLevels(tierStream).ToList();
 				}
 				if (!editor && replaceResMarbles)
 				{
