@@ -121,19 +121,19 @@ namespace Match
 				List<Widget> particleGroups = new List<Widget>();
 				if (progress.LastSeenCollected < progress.Collected)
 				{
-					bool cont2;
+					bool foundDust;
 					do
 					{
-						cont2 = false;
-						Widget widget2 = Root.TryFind<Widget>("Dust" + (particleGroups.Count + 1).ToString("D2"));
-						if (widget2 != null)
+						foundDust = false;
+						Widget dust = Root.TryFind<Widget>("Dust" + (particleGroups.Count + 1).ToString("D2"));
+						if (dust != null)
 						{
-							particleGroups.Add(widget2);
-							widget2.RunAnimation("Start");
-							cont2 = true;
+							particleGroups.Add(dust);
+							dust.RunAnimation("Start");
+							foundDust = true;
 						}
 					}
-					while (cont2);
+					while (foundDust);
 				}
 				Root["Value"].Text = progress.LastSeenCollected.ToString();
 				if (thresholdReached)
@@ -342,10 +342,10 @@ namespace Match
 							yield return background;
 						}
 					}
-					if (progressBar.TryFind<Widget>("Stage" + stage + "FX", out var widget2))
+					if (progressBar.TryFind<Widget>("Stage" + stage + "FX", out var stageFx))
 					{
-						widget2.RunAnimation("Start");
-						yield return widget2;
+						stageFx.RunAnimation("Start");
+						yield return stageFx;
 						yield return 0.5f;
 					}
 					else if (stage != GetStageCount(progress) - 1 || GetBaseEventName(progress.EventName) != "SummerEvent")
@@ -503,10 +503,10 @@ namespace Match
 				IEnumerable<Audio> audios = base.Root.DescendantsOf<Audio>();
 				base.Closed += delegate
 				{
-					foreach (Audio item2 in audios)
+					foreach (Audio audio in audios)
 					{
-						item2.FadeTime = 0f;
-						item2.Stop();
+						audio.FadeTime = 0f;
+						audio.Stop();
 					}
 				};
 				base.Close();

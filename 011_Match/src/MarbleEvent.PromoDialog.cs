@@ -31,10 +31,10 @@ namespace Match
 					Close(accepted: true);
 				};
 				Widget widget = Root["Content"];
-				Widget widget2 = Root["HideReminderCheckGroup"];
-				widget2.Visible = true;
-				Widget check = widget2["Check"];
-				widget2["BtnCheck"].Clicked = delegate
+				Widget hideReminderGroup = Root["HideReminderCheckGroup"];
+				hideReminderGroup.Visible = true;
+				Widget check = hideReminderGroup["Check"];
+				hideReminderGroup["BtnCheck"].Clicked = delegate
 				{
 					if (!closing && !check.DefaultAnimation.IsRunning)
 					{
