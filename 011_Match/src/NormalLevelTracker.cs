@@ -393,10 +393,10 @@ namespace Match
 		{
 			LevelStats levelStats = cityData.Levels.ElementAtOrDefault(level);
 			List<LevelStats> branchLevels = levelStats?.BranchLevels;
-			LevelStats levelStats2 = branchLevels?.ElementAtOrDefault(subLevel);
+			LevelStats branchStats = branchLevels?.ElementAtOrDefault(subLevel);
 			// A branch entry takes precedence over its parent level's stats.
-			LevelStats obj = levelStats2 ?? levelStats;
-			if (city.IsReef() && obj == null)
+			LevelStats stats = branchStats ?? levelStats;
+			if (city.IsReef() && stats == null)
 			{
 				return (int)ReefCityMap.GetSelectedBranch(city) - 1;
 			}
@@ -408,11 +408,11 @@ namespace Match
 			{
 				return 0;
 			}
-			if (obj == null)
+			if (stats == null)
 			{
 				return 0;
 			}
-			return obj.rating;
+			return stats.rating;
 		}
 
 		private int GetTier()
@@ -699,14 +699,14 @@ namespace Match
 					}
 					else
 					{
-						LevelStats levelStats2 = cityData.Levels[level];
-						attempt = levelStats2.BranchTopLevelAttempts + 1;
-						if (levelStats2.BranchLevels == null)
+						LevelStats parentStats = cityData.Levels[level];
+						attempt = parentStats.BranchTopLevelAttempts + 1;
+						if (parentStats.BranchLevels == null)
 						{
-							levelStats2.BranchLevels = new List<LevelStats>();
+							parentStats.BranchLevels = new List<LevelStats>();
 						}
-						levelStats2.BranchLevels.Add(levelStats);
-						levelStats2.BranchTopLevelAttempts = 0;
+						parentStats.BranchLevels.Add(levelStats);
+						parentStats.BranchTopLevelAttempts = 0;
 					}
 					if (!city.IsStreakEventCity() && levelCompletionRewardsEnabled && !isSecretLevel)
 					{
@@ -1137,9 +1137,9 @@ namespace Match
 				}
 				attempt = levelStats.attempts;
 			}
-			int tier2 = tier + 1;
+			int trackedTier = tier + 1;
 			DataTracking.FireEvent("saga", "level", "fail", "end", 1, new DataTracking.StandardStats(),
-				new DataTracking.LocationStats(city: city, lvl_title: lvlTitle, tier: tier2, difficulty: info.difficulty, mp_myStageType: "main", reason: DataTracking.LocationStats.GetReason(info, tier2), attempt: attempt, mp_miss: surpriseReward, blockerBombs: (info.blockerBombCapacity > 0), level_hash: info.Hash,
+				new DataTracking.LocationStats(city: city, lvl_title: lvlTitle, tier: trackedTier, difficulty: info.difficulty, mp_myStageType: "main", reason: DataTracking.LocationStats.GetReason(info, trackedTier), attempt: attempt, mp_miss: surpriseReward, blockerBombs: (info.blockerBombCapacity > 0), level_hash: info.Hash,
 					helper: gameScreen.GetCurrentLevelHelper()),
 				new DataTracking.UserStats(), new DataTracking.ABTestStats(), new DataTracking.BalanceStats(city: city), new DataTracking.FlagStats(),
 				new DataTracking.EventStats(new Event[] { }),
@@ -1388,9 +1388,7 @@ namespace Match
 			if (city != City.Tokyo)
 				return;
 
-			int num = level;
-
-			if (num == 10)
+			if (level == 10)
 			{
 				The.Progress.ShuffleIntroduced = true;
 			}
@@ -1451,13 +1449,13 @@ namespace Match
 				// is recorded whether or not it passes the goal.
 				if (item.Score > scoreGoal)
 				{
-					FriendRec item2;
-					item2.sprite = item.User.AvatarSprite;
-					item2.score = (int)item.Score;
-					item2.progress = item.Progress;
-					item2.IsMyScore = (item.User.RaveId == myRaveId);
+					FriendRec friendRec;
+					friendRec.sprite = item.User.AvatarSprite;
+					friendRec.score = (int)item.Score;
+					friendRec.progress = item.Progress;
+					friendRec.IsMyScore = (item.User.RaveId == myRaveId);
 
-					friends.Add(item2);
+					friends.Add(friendRec);
 				}
 			}
 
