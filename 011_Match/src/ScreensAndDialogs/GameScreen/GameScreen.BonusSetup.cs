@@ -104,42 +104,38 @@ namespace Match.ScreensAndDialogs.GameScreen
 				Widget widget = backpack["Boost0" + (animation.index + 1)];
 				if (original != null)
 				{
-					Widget widget2 = (Widget)(WidgetExtensions.DeepCloneFast(original));
-					widget["BonusTemplate"].AddNode(widget2);
+					Widget template = (Widget)(WidgetExtensions.DeepCloneFast(original));
+					widget["BonusTemplate"].AddNode(template);
 				}
 				widget["IcoGroup"].RunAnimation(animation.value.Key);
 				widget["BtnBonus"].HitTestMethod = HitTestMethod.Skip;
 				widget["CounterGroup"].Visible = false;
 				widget["PlusGroup"].Visible = false;
 				widget.Visible = true;
-				KeyValuePair<string, List<(IntVector2, Action<IntVector2>)>> item;
 				// The moves bonus is keyed with a null list in ApplyBonuses, so it flies once to
 				// the moves icon instead of once per cell; iterating its value here would throw.
 				if (animation.value.Key == "MovesNoNumber")
 				{
-					Widget flyingBonus2 = GetFlyingBonus(widget, animation.value.Key);
-					bonuses.Add(flyingBonus2);
-					Task item2 = new Task(FlyToWidget(flyingBonus2, widget, Root["IconMoves"], delegate
+					Widget flyingBonus = GetFlyingBonus(widget, animation.value.Key);
+					bonuses.Add(flyingBonus);
+					flyTasks.Add(new Task(FlyToWidget(flyingBonus, widget, Root["IconMoves"], delegate
 					{
 						// The added moves are credited only when the flight lands, so the counter
 						// changes in step with the animation.
 						turnLimit += additionalMoves;
 						LimitsGroup["AddFX"].RunAnimation("Start");
-					}));
-					flyTasks.Add(item2);
+					})));
 				}
 				else
 				{
-					item = animation.value;
-					foreach (var cell in item.Value)
+					foreach (var cell in animation.value.Value)
 					{
 						Widget flyingBonus = GetFlyingBonus(widget, animation.value.Key);
 						bonuses.Add(flyingBonus);
 						// With tap-to-speed-up enabled the flights also run faster, covering the
 						// path in a third of a second instead of half.
 						float speed = The.Config.IsBackpackSpeedUpAnimationEnabled ? 3f : 2f;
-						Task item3 = new Task(FlyToCell(flyingBonus, widget, cell.Item1, cell.Item2, speed));
-						flyTasks.Add(item3);
+						flyTasks.Add(new Task(FlyToCell(flyingBonus, widget, cell.Item1, cell.Item2, speed)));
 					}
 				}
 			}
@@ -168,12 +164,12 @@ namespace Match.ScreensAndDialogs.GameScreen
 			// leave a fully shown backpack.
 			yield return backpack["StageGroup"];
 			yield return 0.5f;
-			foreach (Task item4 in flyTasks)
+			foreach (Task flyTask in flyTasks)
 			{
-				Root.Tasks.Add(item4);
+				Root.Tasks.Add(flyTask);
 				// Advancing once at zero delta runs each flight up to its first yield, placing the
 				// copy over its slot before it is made visible.
-				item4.Advance(0f);
+				flyTask.Advance(0f);
 			}
 			bonuses.ForEach(delegate(Widget b)
 			{
