@@ -110,14 +110,14 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 				(data.Root["Info"] as IText).OverflowMode = TextOverflowMode.Ellipsis;
 			}
 			(data.Root["FBPromoRotation/TitleGroup/Text1"] as IText).OverflowMode = TextOverflowMode.Ellipsis;
-			foreach (IText item in (from t in data.Root["FB_Reward"].Descendants.OfType<IText>()
+			foreach (IText text in (from t in data.Root["FB_Reward"].Descendants.OfType<IText>()
 									select t)) {
-				item.OverflowMode = TextOverflowMode.Ellipsis;
+				text.OverflowMode = TextOverflowMode.Ellipsis;
 			}
-			foreach (IText item2 in (from t in data.Root["FBPlayWithFriends"].Descendants
+			foreach (IText text in (from t in data.Root["FBPlayWithFriends"].Descendants
 									where t.Id == "Features"
 									select t).OfType<IText>()) {
-				item2.OverflowMode = TextOverflowMode.Ellipsis;
+				text.OverflowMode = TextOverflowMode.Ellipsis;
 			}
 			int turnLimit = 0, timeLimit = 0;
 			List<Goal> goals = new List<Goal>();
@@ -444,8 +444,8 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 			if (string.IsNullOrEmpty(levelInfo.extraAnimation)) {
 				return;
 			}
-			string node = city.ConvertLegacyExtraAnimations(levelInfo.extraAnimation);
-			Node animations = Node.Load(city.ExtraAnimationsPath()).TryFindNode(node);
+			string animationName = city.ConvertLegacyExtraAnimations(levelInfo.extraAnimation);
+			Node animations = Node.Load(city.ExtraAnimationsPath()).TryFindNode(animationName);
 			if (animations == null) {
 				return;
 			}
@@ -543,7 +543,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 					// The tutorial is marked as shown before the 0.4 second delay.
 					TutorialType.LevelReward.SetAsShown();
 					yield return 0.4f;
-					TutorialInfo info2 = new TutorialInfo {
+					TutorialInfo levelRewardInfo = new TutorialInfo {
 						Text = "[94]There are special rewards for finishing levels at greater difficulties.",
 						Highlight = TutorialHighlight.Arrow,
 						CircleAccentRadius = 75f,
@@ -556,7 +556,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 						PositionMode = PositionMode.Bottom,
 						SamAnimation = SamAnimation.Left
 					};
-					yield return ShowAndWaitForTutorialDialog(info2, data.City, SamSkin.Default);
+					yield return ShowAndWaitForTutorialDialog(levelRewardInfo, data.City, SamSkin.Default);
 				}
 			}
 			if (!data.Closed && !TutorialType.RewardedVideo.IsShown() && data.CanPlayVideo && !data.EocTournamentLevel && data.City != City.GummyOlympics) {
@@ -569,7 +569,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 				TutorialType.RewardedVideo.SetAsShown();
 				Widget rewardedVideoWidget = data.Root["BtnMovie"];
 				bool newUiEnabled = The.Config.RewardedVideoNewUIEnabled;
-				TutorialInfo info3 = new TutorialInfo {
+				TutorialInfo rewardedVideoInfo = new TutorialInfo {
 					Text = "[7893]Rewarded Video Sam tutorial placeholder, shows up on level start screen for users who have not seen rewarded video",
 					CalcTargetPoint = () => rewardedVideoWidget.CalcPositionInSpaceOf(The.World),
 					Highlight = TutorialHighlight.Arrow,
@@ -581,7 +581,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 				yield return 0.4f;
 				// The dialog may have closed during the delay above.
 				if (!data.Closed) {
-					yield return ShowAndWaitForTutorialDialog(info3, data.City);
+					yield return ShowAndWaitForTutorialDialog(rewardedVideoInfo, data.City);
 				}
 			}
 			Bingo actualBingo = The.EventManager.ActualBingo;
