@@ -27,12 +27,12 @@ namespace Match.ScreensAndDialogs
 		public static Dialog TryShowWelcomeBackDialog(City city, Action OnClaim = null, bool getRewardSilently = false)
 		{
 			StuckedOnType? stuckType;
-			List<ChestBonusConfig> list = TryGetWelcomeBackReward(out stuckType);
-			if (list != null && list.Any())
+			List<ChestBonusConfig> rewardConfigs = TryGetWelcomeBackReward(out stuckType);
+			if (rewardConfigs != null && rewardConfigs.Any())
 			{
-				List<ChestBonus> list2 = new List<ChestBonus>();
-				list2.AddRange(list.GenerateBonuses());
-				Toolbox.Apply(list2);
+				List<ChestBonus> bonuses = new List<ChestBonus>();
+				bonuses.AddRange(rewardConfigs.GenerateBonuses());
+				Toolbox.Apply(bonuses);
 				// The counter is raised and the show flag cleared before the save, so both persist
 				// together. Days are reset after the save, so only the in-memory value is cleared
 				// at that point.
@@ -40,8 +40,8 @@ namespace Match.ScreensAndDialogs
 				The.Progress.ShouldShowWelcomeBack = false;
 				The.ApplicationData.Save();
 				The.Application.DaysSinceLastPlayed = 0;
-				DataTracking.FireEventCollectChestBonus(list2, "welcomeback", city);
-				DeeplinkPromoReward deeplinkPromoReward = new DeeplinkPromoReward(list2, false, true, true)
+				DataTracking.FireEventCollectChestBonus(bonuses, "welcomeback", city);
+				DeeplinkPromoReward deeplinkPromoReward = new DeeplinkPromoReward(bonuses, false, true, true)
 				{
 					Title = "[15397]Welcome Back Gift Title",
 					Description = "[15398]Welcome Back Gift Message"
