@@ -155,8 +155,8 @@ namespace Match.Testing.Flow
 			Console.SetOut(new DoubleWriter(currentOut, scanner));
 
 			var currentError = Console.Error;
-			var scanner2 = new OutputScanner(currentError.Encoding, onConsoleWriteLine);
-			Console.SetError(new DoubleWriter(currentError, scanner2));
+			var errorScanner = new OutputScanner(currentError.Encoding, onConsoleWriteLine);
+			Console.SetError(new DoubleWriter(currentError, errorScanner));
 
 			TexturePool.TextureMissing += path =>
 			{
@@ -964,9 +964,9 @@ namespace Match.Testing.Flow
 
 				foreach (Node child in next.Nodes)
 				{
-					foreach (Node item4 in NodesUnderPosition(child, position))
+					foreach (Node hit in NodesUnderPosition(child, position))
 					{
-						yield return item4;
+						yield return hit;
 					}
 				}
 
