@@ -554,20 +554,20 @@ namespace Match
 			{
 				result.Run();
 			}
-			catch (TargetInvocationException ex2)
+			catch (TargetInvocationException ex)
 			{
-				Exception ex3 = (ex2.InnerException == null) ? ex2 : ex2.InnerException;
+				Exception cause = (ex.InnerException == null) ? ex : ex.InnerException;
 				this.Log(string.Concat(new string[]
 				{
 					"Error while executing command \"",
 					str,
 					"\": ",
-					ex3.Message
+					cause.Message
 				}));
 			}
-			catch (Exception ex4)
+			catch (Exception ex)
 			{
-				this.Log("Error while executing command \"" + str + "\": " + ex4.Message);
+				this.Log("Error while executing command \"" + str + "\": " + ex.Message);
 			}
 		}
 
@@ -608,17 +608,17 @@ namespace Match
 
 		private List<string> SplitLine(Lime.Rectangle area, string line, float height)
 		{
-			List<string> list = new List<string>();
-			List<Tuple<string, Lime.Vector2>> list2 = (from s in line.Split(new char[]
+			List<string> lines = new List<string>();
+			List<Tuple<string, Lime.Vector2>> words = (from s in line.Split(new char[]
 			{
 				' '
 			})
 			select new Tuple<string, Lime.Vector2>(s, this.render.MeasureText(s, height))).ToList<Tuple<string, Lime.Vector2>>();
-			for (int i = 0; i < list2.Count; i++)
+			for (int i = 0; i < words.Count; i++)
 			{
-				list.Add(this.FetchNextLine(area, list2, height, ref i));
+				lines.Add(this.FetchNextLine(area, words, height, ref i));
 			}
-			return list;
+			return lines;
 		}
 
 		private string FetchNextLine(Lime.Rectangle area, List<Tuple<string, Lime.Vector2>> words, float height, ref int index)
@@ -901,10 +901,9 @@ namespace Match
 					return null;
 				}
 				Reznor.CommandParser.Result result = null;
-				Reznor.CommonCommandParser.HandlerMethod[] array3 = candidates;
-				for (int i = 0; i < array3.Length; i++)
+				for (int i = 0; i < candidates.Length; i++)
 				{
-					Reznor.CommonCommandParser.HandlerMethod method = array3[i];
+					Reznor.CommonCommandParser.HandlerMethod method = candidates[i];
 					// A named method drops its own name token before its arguments are counted.
 					string[] args = (method.Name == null) ? tokens : tokens.Skip(1).ToArray<string>();
 					// Overloads are told apart only by argument count. Candidates whose count
@@ -951,14 +950,14 @@ namespace Match
 								}
 							};
 						}
-						catch (Exception ex2)
+						catch (Exception ex)
 						{
 							// With a single candidate the conversion error is passed on. With
 							// several, the next candidate is tried and only the final "Couldn't
 							// find suitable method" is reported.
 							if (candidates.Length == 1)
 							{
-								throw new Exception("Invalid parameters: " + ex2.Message);
+								throw new Exception("Invalid parameters: " + ex.Message);
 							}
 							continue;
 						}
@@ -1055,11 +1054,11 @@ namespace Match
 				// method is waiting for its first argument.
 				if (tokens.Length == 1)
 				{
-					using (IEnumerator<Reznor.CommonCommandParser.HandlerMethod> enumerator2 = this.cachedRoutes.Where((KeyValuePair<string, List<Reznor.CommonCommandParser.HandlerMethod>> kv) => kv.Key == handlerName).SelectMany((KeyValuePair<string, List<Reznor.CommonCommandParser.HandlerMethod>> kv) => kv.Value).GetEnumerator())
+					using (IEnumerator<Reznor.CommonCommandParser.HandlerMethod> enumerator = this.cachedRoutes.Where((KeyValuePair<string, List<Reznor.CommonCommandParser.HandlerMethod>> kv) => kv.Key == handlerName).SelectMany((KeyValuePair<string, List<Reznor.CommonCommandParser.HandlerMethod>> kv) => kv.Value).GetEnumerator())
 					{
-						while (enumerator2.MoveNext())
+						while (enumerator.MoveNext())
 						{
-							Reznor.CommonCommandParser.HandlerMethod method = enumerator2.Current;
+							Reznor.CommonCommandParser.HandlerMethod method = enumerator.Current;
 							if (method.Name != null)
 							{
 								if (method.Name.StartsWith(typedName) && method.Name != typedName)
@@ -1134,25 +1133,25 @@ namespace Match
 					else if (argIndex < method.Parameters.Length)
 					{
 						string arg = tokens[argIndex];
-						Reznor.CommonCommandParser.HandlerMethodParameter handlerMethodParameter2 = method.Parameters[argIndex];
-						if (handlerMethodParameter2.ValuesGetter == null)
+						Reznor.CommonCommandParser.HandlerMethodParameter handlerMethodParameter = method.Parameters[argIndex];
+						if (handlerMethodParameter.ValuesGetter == null)
 						{
 							completions.Add(new Reznor.CommandParser.Completion
 							{
 								Word = string.Empty,
 								Index = -1,
-								Addition = handlerMethodParameter2.Info.ParameterType.ToString()
+								Addition = handlerMethodParameter.Info.ParameterType.ToString()
 							});
 						}
 						else
 						{
-							foreach (Reznor.HandlerMethodParameterMetadata handlerMethodParameterMetadata in handlerMethodParameter2.ValuesGetter().Where((Reznor.HandlerMethodParameterMetadata m) => m.Name.StartsWith(arg) && m.Name != arg))
+							foreach (Reznor.HandlerMethodParameterMetadata handlerMethodParameterMetadata in handlerMethodParameter.ValuesGetter().Where((Reznor.HandlerMethodParameterMetadata m) => m.Name.StartsWith(arg) && m.Name != arg))
 							{
 								completions.Add(new Reznor.CommandParser.Completion
 								{
 									Word = handlerMethodParameterMetadata.Name,
 									Index = arg.Length,
-									Addition = ((handlerMethodParameterMetadata.Comment == null) ? handlerMethodParameter2.Info.ParameterType.ToString() : handlerMethodParameterMetadata.Comment)
+									Addition = ((handlerMethodParameterMetadata.Comment == null) ? handlerMethodParameter.Info.ParameterType.ToString() : handlerMethodParameterMetadata.Comment)
 								});
 							}
 						}
