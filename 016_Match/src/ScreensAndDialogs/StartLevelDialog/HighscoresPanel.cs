@@ -176,11 +176,11 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 				if (topUsersScore > 0) {
 					items[0].Widget["IsKingOfTheHill"].Visible = true;
 					for (int i = 1; i < items.Count; i++) {
-						var item2 = items[i];
-						if (item2.Stats.topScore < topUsersScore) {
+						var nextItem = items[i];
+						if (nextItem.Stats.topScore < topUsersScore) {
 							break;
 						}
-						item2.Widget["IsKingOfTheHill"].Visible = true;
+						nextItem.Widget["IsKingOfTheHill"].Visible = true;
 					}
 				}
 			}
