@@ -208,9 +208,9 @@ namespace Match
 			}
 			section.Item("Log all friends", delegate
 			{
-				List<SocialUser> list = new List<SocialUser>();
-				List<TimeSpan> list2 = new List<TimeSpan>();
-				List<int> list3 = new List<int>();
+				List<SocialUser> users = new List<SocialUser>();
+				List<TimeSpan> stuckTimes = new List<TimeSpan>();
+				List<int> indices = new List<int>();
 				List<TimeSpan> friendUpdates = new List<TimeSpan>();
 				DateTime now = TimeServer.GetTime();
 				for (int j = 0; j < The.SocialDatabase.Users.Count; j++)
@@ -218,31 +218,30 @@ namespace Match
 					SocialUser socialUser = The.SocialDatabase.Users[j];
 					if (socialUser.GameProgress != null)
 					{
-						TimeSpan timeSpan = StuckFor(socialUser);
-						list3.Add(list.Count);
-						list2.Add(timeSpan);
+						TimeSpan stuckTime = StuckFor(socialUser);
+						indices.Add(users.Count);
+						stuckTimes.Add(stuckTime);
 						friendUpdates.Add(now - socialUser.GameProgress.UpdatedTimeStamp);
-						list.Add(socialUser);
+						users.Add(socialUser);
 					}
 				}
 				// Indices are ordered by time since the friend's last update, smallest first, so
 				// the most recently active friend is logged first.
-				long[] friendValues = list3.Select((int i) => (friendUpdates[i].Ticks)).ToArray();
-				list = (from i in list3.OrderBy((int i) => (friendValues[i]))
-				select list[i]).ToList();
-				foreach (SocialUser item in list)
+				long[] friendValues = indices.Select((int i) => (friendUpdates[i].Ticks)).ToArray();
+				users = (from i in indices.OrderBy((int i) => (friendValues[i]))
+				select users[i]).ToList();
+				foreach (SocialUser item in users)
 				{
-					TimeSpan timeSpan2 = StuckFor(item);
-					TimeSpan time2 = TimeServer.GetTime() - item.GameProgress.UpdatedTimeStamp;
-					TimeSpan timeSpan3 = time2;
+					TimeSpan stuckTime = StuckFor(item);
+					TimeSpan sinceUpdate = TimeServer.GetTime() - item.GameProgress.UpdatedTimeStamp;
 					Func<TimeSpan, string> func = (TimeSpan time) => $"{time.Days}.{time.Hours}:{time.Minutes}:{time.Seconds}";
 					if (showStuckValues == StuckValuesMode.Ticks)
 					{
-						Debug.Write("|{0,10}|{1,10}|{2,10}|{3,10}|", item.Name, timeSpan3.Ticks, timeSpan2.Ticks, time2.Ticks);
+						Debug.Write("|{0,10}|{1,10}|{2,10}|{3,10}|", item.Name, sinceUpdate.Ticks, stuckTime.Ticks, sinceUpdate.Ticks);
 					}
 					else
 					{
-						Debug.Write("|{0,10}|{1,10}|{2,10}|{3,10}|", item.Name, func(timeSpan3), func(timeSpan2), func(time2));
+						Debug.Write("|{0,10}|{1,10}|{2,10}|{3,10}|", item.Name, func(sinceUpdate), func(stuckTime), func(sinceUpdate));
 					}
 				}
 			});
@@ -285,46 +284,45 @@ namespace Match
 				Widget widget = (The.Application.IsPortraitOrientation ? slotPrototypePortrait : slotPrototypeLandscape);
 				for (int i = 0; i < friends.Count; i++)
 				{
-					Widget widget2 = widget.DeepCloneFast();
+					Widget slot = widget.DeepCloneFast();
 					SocialUser socialUser = friends[i];
-					AvatarElement avatarElement = new AvatarElement(widget2["Avatar"], socialUser.GameProgress);
+					AvatarElement avatarElement = new AvatarElement(slot["Avatar"], socialUser.GameProgress);
 					avatarElement.Texture = socialUser.AvatarTexture;
 					// In debug mode the name label shows three durations: v and u are both the
 					// time since the last update, and s is the time since Sydney progress last
 					// advanced.
 					if (showStuckValues != 0)
 					{
-						TimeSpan timeSpan = StuckFor(socialUser);
+						TimeSpan stuckTime = StuckFor(socialUser);
 						TimeSpan sinceUpdate = TimeServer.GetTime() - socialUser.GameProgress.UpdatedTimeStamp;
-						TimeSpan timeSpan2 = sinceUpdate;
 						Func<TimeSpan, string> func = (TimeSpan time) => $"{time.Days}.{time.Hours}:{time.Minutes}:{time.Seconds}";
 						if (showStuckValues == StuckValuesMode.Ticks)
 						{
-							widget2["Name"].Text = $"v:{timeSpan2.Ticks}\ns:{timeSpan.Ticks}\nu:{sinceUpdate.Ticks}";
+							slot["Name"].Text = $"v:{sinceUpdate.Ticks}\ns:{stuckTime.Ticks}\nu:{sinceUpdate.Ticks}";
 						}
 						else
 						{
-							widget2["Name"].Text = $"v:{func(timeSpan2)}\ns:{func(timeSpan)}\nu:{func(sinceUpdate)}";
+							slot["Name"].Text = $"v:{func(sinceUpdate)}\ns:{func(stuckTime)}\nu:{func(sinceUpdate)}";
 						}
 					}
 					else
 					{
-						widget2["Name"].Text = socialUser.LocalizedName;
-						TruncateBigWords(widget2["Name"] as SimpleText);
+						slot["Name"].Text = socialUser.LocalizedName;
+						TruncateBigWords(slot["Name"] as SimpleText);
 					}
 					FriendData data = new FriendData
 					{
 						SocialUser = socialUser,
 						IsChecked = (i < friendDatas.Count && friendDatas[i].IsChecked),
-						Slot = widget2
+						Slot = slot
 					};
 					list.Add(data);
-					widget2["Check"].RunAnimation(data.IsChecked ? "Checked" : "Unchecked");
-					widget2["BtnCheck"].DraggableClicked(delegate
+					slot["Check"].RunAnimation(data.IsChecked ? "Checked" : "Unchecked");
+					slot["BtnCheck"].DraggableClicked(delegate
 					{
 						ToggleFriend(data);
 					});
-					listView.Add(widget2);
+					listView.Add(slot);
 				}
 				// When friends is empty, friendDatas is left as it was.
 				friendDatas = list;
@@ -477,9 +475,9 @@ namespace Match
 		/// </summary>
 		private static List<SocialUser> GetStuckFriends(int maxFriends)
 		{
-			List<SocialUser> list = new List<SocialUser>();
-			List<TimeSpan> list2 = new List<TimeSpan>();
-			List<int> list3 = new List<int>();
+			List<SocialUser> stuckFriends = new List<SocialUser>();
+			List<TimeSpan> stuckTimes = new List<TimeSpan>();
+			List<int> indices = new List<int>();
 			List<TimeSpan> friendUpdates = new List<TimeSpan>();
 			DateTime time = TimeServer.GetTime();
 			for (int i = 0; i < The.SocialDatabase.Users.Count; i++)
@@ -490,23 +488,23 @@ namespace Match
 					TimeSpan timeSpan = StuckFor(socialUser);
 					if (timeSpan.TotalDays >= 5.0 && timeSpan.TotalDays < 365.0)
 					{
-						list3.Add(list.Count);
-						list2.Add(timeSpan);
+						indices.Add(stuckFriends.Count);
+						stuckTimes.Add(timeSpan);
 						friendUpdates.Add(time - socialUser.GameProgress.UpdatedTimeStamp);
-						list.Add(socialUser);
+						stuckFriends.Add(socialUser);
 					}
 				}
 			}
-			long[] friendValues = list3.Select((int i) => friendUpdates[i].Ticks).ToArray();
-			list3 = list3.OrderBy((int i) => friendValues[i]).ToList();
+			long[] friendValues = indices.Select((int i) => friendUpdates[i].Ticks).ToArray();
+			indices = indices.OrderBy((int i) => friendValues[i]).ToList();
 			int start = 0;
-			int takeCount = Math.Min(list.Count, maxFriends);
-			List<SocialUser> list4 = new List<SocialUser>();
+			int takeCount = Math.Min(stuckFriends.Count, maxFriends);
+			List<SocialUser> result = new List<SocialUser>();
 			for (int j = 0; j < takeCount; j++)
 			{
-				list4.Add(list[list3[start + j]]);
+				result.Add(stuckFriends[indices[start + j]]);
 			}
-			return list4;
+			return result;
 		}
 
 		private void BtnOkClick()
@@ -537,9 +535,9 @@ namespace Match
 					BFGServiceManager.SendLocalRequest(requestType, list.ToArray(), bfgAlertMsg, tasks, null, this, (Button)Root["BtnOk"]);
 					return;
 				}
-				foreach (FriendData friendData2 in friendDatas)
+				foreach (FriendData friendData in friendDatas)
 				{
-					friendData2.Slot.SafeEnabled("BtnCheck", enabled: true, 0);
+					friendData.Slot.SafeEnabled("BtnCheck", enabled: true, 0);
 				}
 			}
 			else
