@@ -96,9 +96,9 @@ namespace Match
 			bool visible = Toolbox.InfiniteLivesPromoEnabled();
 			this.Root["WheelOfFortuneInfiniteLivesPromo"].Visible = visible;
 			this.Root["WheelOfFortuneFreeSpinPromo"].Visible = (!visible && The.Config.IsFreeSpinPromoValid);
-			Widget widget2 = this.Root["BtnOddsTip"];
-			widget2.Visible = (The.Config.PrizeOddsForWheelOfFortuneEnabled != 0);
-			widget2.Clicked = delegate()
+			Widget oddsTipButton = this.Root["BtnOddsTip"];
+			oddsTipButton.Visible = (The.Config.PrizeOddsForWheelOfFortuneEnabled != 0);
+			oddsTipButton.Clicked = delegate()
 			{
 				new OddsInfoDialog(this.productInfos);
 			};
