@@ -66,11 +66,11 @@ namespace Match
 			this.needVouchers = needVouchers;
 			this.onExit = onExit;
 			this.minPack = minPack;
-			bool flag = Lime.AssetsBundle.CurrentLanguage == "KR" || Lime.AssetsBundle.CurrentLanguage == "CN";
+			bool isKoreanOrChinese = Lime.AssetsBundle.CurrentLanguage == "KR" || Lime.AssetsBundle.CurrentLanguage == "CN";
 			foreach (RichText richText in this.Root.DescendantsOf<RichText>("DescriptionText"))
 			{
 				richText.OverflowMode = TextOverflowMode.Shrink;
-				if (flag)
+				if (isKoreanOrChinese)
 				{
 					richText.Find<TextStyle>("def").SpaceAfter += 8f;
 					richText.Find<TextStyle>("name").SpaceAfter += 8f;
@@ -224,12 +224,12 @@ namespace Match
 
 		private void UpdateSlotFunc(Widget dealTag, string abilityName, Func<ShopDeal> GetDeal)
 		{
-			bool flag = GetDeal().IsActive();
-			if (flag)
+			bool dealActive = GetDeal().IsActive();
+			if (dealActive)
 			{
 				dealTag["Discount"].Text = Shop.GetDealString(GetDeal());
 			}
-			dealTag.Visible = flag;
+			dealTag.Visible = dealActive;
 		}
 
 		private void UpdateSlotPrice(Widget slot, string price)
@@ -259,8 +259,7 @@ namespace Match
 			string price = Purchases.GetPrice(Purchases.VoucherPacksProductIds[pack]);
 			this.UpdateSlotPrice(slot, price);
 			int effectDurationInHours = Toolbox.InfiniteLivesPromoEnabled() ? The.Config.GetInfiniteLivesDurationForVoucherPack(pack) : 0;
-			bool flag = effectDurationInHours > 0;
-			slot["InfiniteLivesBadge"].Visible = flag;
+			slot["InfiniteLivesBadge"].Visible = effectDurationInHours > 0;
 			// The duration is divided by 3600, so it is in seconds; for example 7200 shows as "2
 			// h".
 			slot["InfiniteLivesBadge/EffectTime"].Text = "[9335]{0} h".Localize(new object[]
