@@ -42,14 +42,14 @@ namespace Match
 				{
 					while (enumerator.MoveNext())
 					{
-						Reznor.CommandParser current = enumerator.Current;
+						Reznor.CommandParser parser = enumerator.Current;
 						if (this.opened)
 						{
-							current.OnConsoleOpening();
+							parser.OnConsoleOpening();
 						}
 						else
 						{
-							current.OnConsoleClosing();
+							parser.OnConsoleClosing();
 						}
 					}
 				}
@@ -518,8 +518,8 @@ namespace Match
 			{
 				while (enumerator.MoveNext())
 				{
-					Reznor.CommandParser current = enumerator.Current;
-					this.completions.AddRange(current.FetchCompletion(buffer));
+					Reznor.CommandParser parser = enumerator.Current;
+					this.completions.AddRange(parser.FetchCompletion(buffer));
 				}
 			}
 		}
