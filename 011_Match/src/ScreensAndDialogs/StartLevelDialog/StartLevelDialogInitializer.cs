@@ -210,7 +210,7 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 				data.PreLevelBoostersTracker.CloseCiapPopup(false);
 				return;
 			}
-			Action action = delegate {
+			Action closeDialog = delegate {
 				DisposeGameScreenAssets();
 				data.Closed = true;
 				data.OnCancel.SafeInvoke();
@@ -222,9 +222,9 @@ namespace Match.ScreensAndDialogs.StartLevelDialog
 				// Any earned ad reward, whether video, extra moves or booster, brings up a
 				// confirmation first, because leaving drops it.
 				if (data.RewardedVideoShown || data.RewardedVideoExtraMovesShown || data.RewardedVideoBooster != null) {
-					new StartLevelExitConfirmationDialog(action, data.Info.isHard, data.RewardedVideoExtraMovesShown, data.RewardedVideoBooster);
+					new StartLevelExitConfirmationDialog(closeDialog, data.Info.isHard, data.RewardedVideoExtraMovesShown, data.RewardedVideoBooster);
 				} else {
-					action();
+					closeDialog();
 				}
 			}
 		}
