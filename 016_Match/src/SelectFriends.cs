@@ -234,14 +234,14 @@ namespace Match
 				{
 					TimeSpan stuckTime = StuckFor(item);
 					TimeSpan sinceUpdate = TimeServer.GetTime() - item.GameProgress.UpdatedTimeStamp;
-					Func<TimeSpan, string> func = (TimeSpan time) => $"{time.Days}.{time.Hours}:{time.Minutes}:{time.Seconds}";
+					Func<TimeSpan, string> format = (TimeSpan time) => $"{time.Days}.{time.Hours}:{time.Minutes}:{time.Seconds}";
 					if (showStuckValues == StuckValuesMode.Ticks)
 					{
 						Debug.Write("|{0,10}|{1,10}|{2,10}|{3,10}|", item.Name, sinceUpdate.Ticks, stuckTime.Ticks, sinceUpdate.Ticks);
 					}
 					else
 					{
-						Debug.Write("|{0,10}|{1,10}|{2,10}|{3,10}|", item.Name, func(sinceUpdate), func(stuckTime), func(sinceUpdate));
+						Debug.Write("|{0,10}|{1,10}|{2,10}|{3,10}|", item.Name, format(sinceUpdate), format(stuckTime), format(sinceUpdate));
 					}
 				}
 			});
@@ -295,14 +295,14 @@ namespace Match
 					{
 						TimeSpan stuckTime = StuckFor(socialUser);
 						TimeSpan sinceUpdate = TimeServer.GetTime() - socialUser.GameProgress.UpdatedTimeStamp;
-						Func<TimeSpan, string> func = (TimeSpan time) => $"{time.Days}.{time.Hours}:{time.Minutes}:{time.Seconds}";
+						Func<TimeSpan, string> format = (TimeSpan time) => $"{time.Days}.{time.Hours}:{time.Minutes}:{time.Seconds}";
 						if (showStuckValues == StuckValuesMode.Ticks)
 						{
 							slot["Name"].Text = $"v:{sinceUpdate.Ticks}\ns:{stuckTime.Ticks}\nu:{sinceUpdate.Ticks}";
 						}
 						else
 						{
-							slot["Name"].Text = $"v:{func(sinceUpdate)}\ns:{func(stuckTime)}\nu:{func(sinceUpdate)}";
+							slot["Name"].Text = $"v:{format(sinceUpdate)}\ns:{format(stuckTime)}\nu:{format(sinceUpdate)}";
 						}
 					}
 					else

@@ -688,8 +688,8 @@ namespace Match.ScreensAndDialogs.GameScreen
 
 		private bool IsSwapTriggersVideoRecording(Item item1, Item item2)
 		{
-			Func<Item, Item, bool> func = (Item a, Item b) => a.kind == -2 && (b.kind == -2 || b.bonus == BonusType.AreaBomb || b.bonus == BonusType.HorizontalBomb || b.bonus == BonusType.VerticalBomb);
-			return The.Config.VideoRecordingOnGameScreenEnabled != 0 && (func(item1, item2) || func(item2, item1) || everySwapTriggersVideoRecording);
+			Func<Item, Item, bool> triggersRecording = (Item a, Item b) => a.kind == -2 && (b.kind == -2 || b.bonus == BonusType.AreaBomb || b.bonus == BonusType.HorizontalBomb || b.bonus == BonusType.VerticalBomb);
+			return The.Config.VideoRecordingOnGameScreenEnabled != 0 && (triggersRecording(item1, item2) || triggersRecording(item2, item1) || everySwapTriggersVideoRecording);
 		}
 
 		private void FinishVideoRecording(bool compare)
