@@ -40,8 +40,7 @@ public class IndicationCount : BasicAnimation
 	public WaitPredicate Enable(int count, bool instant = false)
 	{
 		Count = count;
-		string text = ((count > 99) ? "[]99+".Localize() : $"{count}");
-		root.Components.Get<CounterComponent>().SetCustomText(text);
+		root.Components.Get<CounterComponent>().SetCustomText(count > 99 ? "[]99+".Localize() : $"{count}");
 		// A repeat call with the same state only updates the text and does not restart the
 		// animation.
 		if (isIndicationEnabled != true)

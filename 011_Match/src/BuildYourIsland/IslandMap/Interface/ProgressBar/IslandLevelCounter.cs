@@ -42,10 +42,10 @@ namespace Match.BuildYourIsland.IslandMap.Interface.ProgressBar
 			// The level is stored before the animation plays, so a second call during the
 			// animation compares against the new value.
 			progressBar.CurrentLevel = newLevel;
-			string text = progressBar.CurrentLevel.Localize("N0");
+			string levelText = progressBar.CurrentLevel.Localize("N0");
 			if (instant)
 			{
-				counter.SetCustomText(text);
+				counter.SetCustomText(levelText);
 				yield break;
 			}
 			var marker = animation.Markers["ChangeLevelHere"];
@@ -58,7 +58,7 @@ namespace Match.BuildYourIsland.IslandMap.Interface.ProgressBar
 			void ChangeCounterText()
 			{
 				marker.CustomAction -= ChangeCounterText;
-				counter.SetCustomText(text);
+				counter.SetCustomText(levelText);
 			}
 		}
 	}
