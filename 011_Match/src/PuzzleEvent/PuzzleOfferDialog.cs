@@ -101,9 +101,9 @@ namespace Match.PuzzleEvent
 
 			price = The.Config.PuzzlePurchasingPrice;
 			Widget capPriceText = Root["CaptionGroup"]["Price"];
-			string text = capPriceText.Text;
+			string priceFormat = capPriceText.Text;
 			priceScoreUpdater = new ScoreUpdater(capPriceText);
-			priceScoreUpdater.LocalizationFormat = text;
+			priceScoreUpdater.LocalizationFormat = priceFormat;
 			priceScoreUpdater.Set(price, true);
 
 			buttonClose = Root.Find<Button>("BtnClose");

@@ -64,9 +64,9 @@ public static class InstantRewardInfo
 			RichText richText = root.Find<RichText>("BoostPercent");
 			// The boost is localized from its string form here, while the button text uses "N0"
 			// formatting.
-			string text = resourceBoost.ToString().Localize();
-			simpleText.SetLocalizeArguments(text);
-			richText.SetLocalizeArguments(text);
+			string boostText = resourceBoost.ToString().Localize();
+			simpleText.SetLocalizeArguments(boostText);
+			richText.SetLocalizeArguments(boostText);
 		}
 		if (rewardType == RewardType.ExtraLives)
 		{
