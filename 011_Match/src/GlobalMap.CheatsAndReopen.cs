@@ -237,9 +237,7 @@ namespace Match
 			RainbowDash.Item item = s.Item(GetCityText(), activated);
 			UpdateHandler itemUpdateHandler = delta =>
 			{
-				string text = GetCityText();
-			
-				item.Text = text;
+				item.Text = GetCityText();
 			};
 			Root.Updating += itemUpdateHandler;
 			s.Menu.OnClose += () => Root.Updating -= itemUpdateHandler;
@@ -252,11 +250,11 @@ namespace Match
 		{
 			if (result.Exception != null && !closing)
 			{
-				string text = result.Exception.Message;
-				text = text.Replace("/", "/\u2028");
-				text = text.Replace("\\", "\\\u2028");
+				string errorMessage = result.Exception.Message;
+				errorMessage = errorMessage.Replace("/", "/\u2028");
+				errorMessage = errorMessage.Replace("\\", "\\\u2028");
 			
-				new AlertDialog("Error downloading city: " + text,
+				new AlertDialog("Error downloading city: " + errorMessage,
 						Layer.Alert);
 			}
 		}
