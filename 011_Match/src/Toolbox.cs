@@ -291,12 +291,12 @@ namespace Match
 			bool days = showDays && useDays && t.Days > 0;
 			long hours = days ? t.Hours : (long)t.TotalHours;
 			string sep = addWhitespaces ? " : " : ":";
-			string text = hours > 0 || show0Hours || forceHours || (showFullHours && !showHoursIfNonZero && hasSeconds)
+			string timeText = hours > 0 || show0Hours || forceHours || (showFullHours && !showHoursIfNonZero && hasSeconds)
 				? $"{hours:00}{sep}{t.Minutes:00}" : $"{t.Minutes:00}";
 			if (hasSeconds || !format) {
-				text += $"{sep}{t.Seconds:00}";
+				timeText += $"{sep}{t.Seconds:00}";
 			}
-			return days ? $"{t.Days}d {text}" : text;
+			return days ? $"{t.Days}d {timeText}" : timeText;
 		}
 
 		public static string FormatDays(int days) => "[]{0}d".Localize(days);

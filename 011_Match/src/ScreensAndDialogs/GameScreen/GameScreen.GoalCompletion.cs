@@ -269,66 +269,66 @@ namespace Match.ScreensAndDialogs.GameScreen
 
 		private string GetGoalCompletionTurns()
 		{
-			string text = "";
+			string completionTurns = "";
 			if (goals.ContainsKey(GoalType.Ice) && Board.IceCubesBroken >= info.iceBreakGoal)
 			{
-				text += $"Ice at turn {LevelPlaySummary.GoalCompleteIceTurn}, ";
+				completionTurns += $"Ice at turn {LevelPlaySummary.GoalCompleteIceTurn}, ";
 			}
 			if (goals.ContainsKey(GoalType.HiddenObject) && Board.NumHiddenObjects() == 0)
 			{
-				text += $"HiddenObject at turn {LevelPlaySummary.GoalCompleteHiddenObjectTurn}, ";
+				completionTurns += $"HiddenObject at turn {LevelPlaySummary.GoalCompleteHiddenObjectTurn}, ";
 			}
 			if (goals.ContainsKey(GoalType.MatchAround) && Board.NumMatchArounds() == 0)
 			{
-				text += $"MatchAround at turn {LevelPlaySummary.GoalCompleteMatchAroundTurn}, ";
+				completionTurns += $"MatchAround at turn {LevelPlaySummary.GoalCompleteMatchAroundTurn}, ";
 			}
 			if (goals.ContainsKey(GoalType.Tile) && GetCleanedTiles() >= clearTilesGoal)
 			{
-				text += $"Tiles at turn {LevelPlaySummary.GoalCompleteTilesTurn}, ";
+				completionTurns += $"Tiles at turn {LevelPlaySummary.GoalCompleteTilesTurn}, ";
 			}
 			// Resource goals are checked by their configured amount rather than by goal presence,
 			// and share one completion turn.
 			if (info.engineeringGoal > 0 && LevelPlaySummary.EngineringScore >= info.engineeringGoal)
 			{
-				text += $"Tech at turn {LevelPlaySummary.GoalCompleteResourceTurn}, ";
+				completionTurns += $"Tech at turn {LevelPlaySummary.GoalCompleteResourceTurn}, ";
 			}
 			if (info.aestheticsGoal > 0 && LevelPlaySummary.AesteticScore >= info.aestheticsGoal)
 			{
-				text += $"Art at turn {LevelPlaySummary.GoalCompleteResourceTurn}, ";
+				completionTurns += $"Art at turn {LevelPlaySummary.GoalCompleteResourceTurn}, ";
 			}
 			if (info.scienceGoal > 0 && LevelPlaySummary.ScienceScore >= info.scienceGoal)
 			{
-				text += $"Science at turn {LevelPlaySummary.GoalCompleteResourceTurn}, ";
+				completionTurns += $"Science at turn {LevelPlaySummary.GoalCompleteResourceTurn}, ";
 			}
 			if (goals.ContainsKey(GoalType.LineBomb) && Board.ExplodedLineBombs >= info.lineBombGoal)
 			{
-				text += $"LineBomb at turn {LevelPlaySummary.GoalCompleteLineBombTurn}, ";
+				completionTurns += $"LineBomb at turn {LevelPlaySummary.GoalCompleteLineBombTurn}, ";
 			}
 			if (goals.ContainsKey(GoalType.AreaBomb) && Board.ExplodedAreaBombs >= info.areaBombGoal)
 			{
-				text += $"AreaBomb at turn {LevelPlaySummary.GoalCompleteAreaBombTurn}, ";
+				completionTurns += $"AreaBomb at turn {LevelPlaySummary.GoalCompleteAreaBombTurn}, ";
 			}
 			if (goals.ContainsKey(GoalType.Trash) && Board.TrashDestroyed >= info.destroyTrashGoal)
 			{
-				text += $"Trash at turn {LevelPlaySummary.GoalCompleteTrashTurn}, ";
+				completionTurns += $"Trash at turn {LevelPlaySummary.GoalCompleteTrashTurn}, ";
 			}
 			if (goals.ContainsKey(GoalType.Cornerstone) && GetDeliveredStones() >= GetDeliverStoneGoal())
 			{
-				text += $"Cornerstone at turn {LevelPlaySummary.GoalCompleteCornerstoneTurn}, ";
+				completionTurns += $"Cornerstone at turn {LevelPlaySummary.GoalCompleteCornerstoneTurn}, ";
 			}
 			if (goals.ContainsKey(GoalType.Score) && goalReached.Contains(GoalType.Score))
 			{
-				text += $"Score at turn {LevelPlaySummary.GoalCompleteScoreTurn}, ";
+				completionTurns += $"Score at turn {LevelPlaySummary.GoalCompleteScoreTurn}, ";
 			}
 			// Every marble goal reports the same shared completion turn.
 			for (int i = 0; i < 8; i++)
 			{
 				if (info.marbleGoals.Goals[i] > 0 && matchedMarbles[i + 3] >= info.marbleGoals.Goals[i])
 				{
-					text += $"Marble{i} at turn {LevelPlaySummary.GoalCompleteMarbleTurn}, ";
+					completionTurns += $"Marble{i} at turn {LevelPlaySummary.GoalCompleteMarbleTurn}, ";
 				}
 			}
-			return text;
+			return completionTurns;
 		}
 
 		/// <summary>
