@@ -679,8 +679,8 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				return false;
 			}
-			string text = city.BuildingHelperMessage(id);
-			if (text == null)
+			string helperMessage = city.BuildingHelperMessage(id);
+			if (helperMessage == null)
 			{
 				// Every key building that can be highlighted must have a helper message; a missing
 				// one throws.
@@ -695,7 +695,7 @@ namespace Match.ScreensAndDialogs.Map
 			shownKbs[id] = true;
 			TutorialInfo info = new TutorialInfo
 			{
-				Text = text,
+				Text = helperMessage,
 				Highlight = TutorialHighlight.Arrow,
 				CalcHighlightOffset = () => new Vector2(0, -60),
 				Accent = TutorialAccent.Circle,
