@@ -67,12 +67,12 @@ public class RootController : SwitchControllerManager
     this.OnExitAction?.Invoke((Dialog) this.shopDialog, this.automaticClose);
     // Cached flying-resource templates stay alive until the dialog has fully closed, since exit
     // tasks may still animate with them.
-    this.shopDialog.Closed += (Action) (() =>
+    this.shopDialog.Closed += () =>
     {
       foreach (Widget widget in this.flyResourcesCache.Values)
         widget.UnlinkAndDispose();
       this.flyResourcesCache.Clear();
-    });
+    };
     if (this.OnExitTask == null)
     {
       The.SocialManager.TrySync();
@@ -82,11 +82,11 @@ public class RootController : SwitchControllerManager
     {
       // With an exit task, the sync and the close wait until that task has finished, so the dialog
       // stays open while it runs.
-      this.shopDialog.Tasks.Add(Toolbox.ContinueWith(this.OnExitTask((Dialog) this.shopDialog, this.automaticClose), (Action) (() =>
+      this.shopDialog.Tasks.Add(Toolbox.ContinueWith(this.OnExitTask((Dialog) this.shopDialog, this.automaticClose), () =>
       {
         The.SocialManager.TrySync();
         this.shopDialog.Close();
-      })), (object) null);
+      }), (object) null);
     }
   }
 
@@ -114,7 +114,7 @@ public class RootController : SwitchControllerManager
     yield return this.initialPage.LoadAsyncTask();
     // The other pages load in parallel with each other. If the dialog is hidden before that
     // happens, an empty continuation runs instead.
-    this.inactivePagesLoadingTask = this.shopDialog.Tasks.Add((IEnumerator<object>) Toolbox.ContinueWith(Task.Delay(() => !this.shopDialog.IsShown, (Action) (() => {})), TaskExtensions.RunParallel(this.pages.Where<Page>(p => p != this.initialPage).Select<Page, IEnumerator<object>>(p => p.LoadAsyncTask()))), (object) null);
+    this.inactivePagesLoadingTask = this.shopDialog.Tasks.Add((IEnumerator<object>) Toolbox.ContinueWith(Task.Delay(() => !this.shopDialog.IsShown, () => {}), TaskExtensions.RunParallel(this.pages.Where<Page>(p => p != this.initialPage).Select<Page, IEnumerator<object>>(p => p.LoadAsyncTask()))), (object) null);
     // The first slot that asks for attention is scrolled into view instantly before the page is
     // shown.
     IAttentionSlot attentionSlot = this.initialPage.Slots.OfType<IAttentionSlot>().Where<IAttentionSlot>(s => s.RequiresAttention).FirstOrDefault<IAttentionSlot>();
@@ -398,7 +398,7 @@ public class RootController : SwitchControllerManager
     this.OnExitAction = null;
     this.OnExitTask = null;
     this.shopDialog.Close();
-    TransitionScreen.Transit((Action) (() => shopBuilder.Build(ShopType.Unknown)));
+    TransitionScreen.Transit(() => shopBuilder.Build(ShopType.Unknown));
   }
 }
 }
