@@ -474,7 +474,7 @@ namespace Match
 				Root.Tasks.Add(this.HandleRequestTask(request, slot), null);
 			};
 			string animName = this.GetRequestClassAnimationName(request.Type);
-			string text = request.Message.Localize();
+			string message = request.Message.Localize();
 			string name = request.Title.Localize();
 			bool needAdj = true;
 			bool hasReward = request.Reward != null && request.Reward.Count > 0;
@@ -514,7 +514,7 @@ namespace Match
 				// instead.
 				string gift = this.GetGiftGroupAnimationName(request.Reward[0].Type);
 				if (gift == null) {
-					text = this.GetFormattedMessage(text);
+					message = this.GetFormattedMessage(message);
 				}
 				slot["GiftGroup"].RunAnimation(gift ?? "None");
 				slot["ButtonsGroup"].RunAnimation("Get");
@@ -524,7 +524,7 @@ namespace Match
 			} else if (request.Type == RequestType.FacebookRequest) {
 				var gift = this.GetGiftGroupAnimationName(request.Reward[0].Type); 
 				if (gift == null) {
-					text = this.GetFormattedMessage(text);
+					message = this.GetFormattedMessage(message);
 				}
 				// Request slots keep their button position.
 				needAdj = false;
@@ -534,7 +534,7 @@ namespace Match
 
 			slot["Name"].Text = request.Sender.LocalizedName;
 			slot["Name"].AsText().OverflowMode = TextOverflowMode.Stretch;
-			slot["Message"].Text = text;
+			slot["Message"].Text = message;
 			slot["Title"].Text = name;
 			slot["Gratitude"].Text = "[410]Sending 1 coin to {0} as a gratitude...".Localize(request.Sender.LocalizedName);
 

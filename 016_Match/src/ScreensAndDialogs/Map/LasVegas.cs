@@ -668,7 +668,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		private void HandleCasinoBookTutorial()
 		{
-			string text = "[8201]Here is your VIP Golden Membership card which stores every detail about your Las Vegas expirience.";
+			string tutorialText = "[8201]Here is your VIP Golden Membership card which stores every detail about your Las Vegas expirience.";
 			// The book tutorial appears only when no dialog is on top, no camera animation is
 			// running and the map is not closing. It is marked as shown before it is displayed.
 			if (!TutorialType.LasVegasCasinoBook.IsShown() && IsTopDialog() && Camera.CameraTargetWidget == null && !closing) {
@@ -678,7 +678,7 @@ namespace Match.ScreensAndDialogs.Map
 				// unlock handler releases both.
 				Root["BtnCasinoBook"].Input.CaptureAll();
 				var tutorialData = new TutorialData {
-					Text = text,
+					Text = tutorialText,
 					Highlight = Highlight.Arrow,
 					HighlightPositionFunc = delegate {
 						return Root["BtnCasinoBook"].CalcPositionInSpaceOf(Root);

@@ -194,31 +194,31 @@ namespace Match.ScreensAndDialogs.Map
 
 		private void AdjustTierCheat(Node node, bool up)
 		{
-			string text = node.Id;
+			string bulletId = node.Id;
 			// Bullet ids look like "Bullet_12" or "Bullet_12-3", and the numbers are 1-based. Any
 			// id that does not parse is ignored.
-			if (text.Length > 7 && text.Substring(0, 7) == "Bullet_")
+			if (bulletId.Length > 7 && bulletId.Substring(0, 7) == "Bullet_")
 			{
-				text = text.Substring(7);
+				bulletId = bulletId.Substring(7);
 				int levelNumber = 1;
 				// Without a dash the sublevel stays 0, which becomes -1 (the main level) after the
 				// decrement in the overload.
 				int sublevelNumber = 0;
-				int dashIndex = text.IndexOf('-');
+				int dashIndex = bulletId.IndexOf('-');
 				if (dashIndex == -1)
 				{
-					if (!int.TryParse(text, out levelNumber))
+					if (!int.TryParse(bulletId, out levelNumber))
 					{
 						return;
 					}
 				}
 				else
 				{
-					if (!int.TryParse(text.Substring(0, dashIndex), out levelNumber))
+					if (!int.TryParse(bulletId.Substring(0, dashIndex), out levelNumber))
 					{
 						return;
 					}
-					if (!int.TryParse(text.Substring(dashIndex + 1), out sublevelNumber))
+					if (!int.TryParse(bulletId.Substring(dashIndex + 1), out sublevelNumber))
 					{
 						return;
 					}

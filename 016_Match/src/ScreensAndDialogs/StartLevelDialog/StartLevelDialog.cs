@@ -629,15 +629,15 @@ namespace Match.ScreensAndDialogs.StartLevelDialog {
 			var dropTexture = board.GetCornerstoneTexture();
 			for (int i = 0; i < markers.Length; ++i) {
 				string marker = markers[i];
-				int num = numGoals[i];
-				if (num > 0) {
+				int goalAmount = numGoals[i];
+				if (goalAmount > 0) {
 					// Drop goals merge only when the cornerstone texture matches, so boards with
 					// different drops produce separate goals. Other markers always merge.
 					var goal = goals.Find(g => g.MarkerName == marker && (g.MarkerName != "Drop" || Toolbox.GetPath(g.DropTexture) == Toolbox.GetPath(dropTexture)));
 					if (goal != null) {
-						goal.Amount += num;
+						goal.Amount += goalAmount;
 					} else {
-						goals.Add(new Goal { MarkerName = marker, Amount = num, DropTexture = dropTexture });
+						goals.Add(new Goal { MarkerName = marker, Amount = goalAmount, DropTexture = dropTexture });
 					}
 				}
 			}
