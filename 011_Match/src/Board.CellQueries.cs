@@ -919,12 +919,12 @@ namespace Match
 		public int NumHiddenObjects(bool localOnLongboard = false)
 		{
 			int n = 0;
-			foreach (var obj in HiddenObjects) {
-				if (obj.Collected) {
+			foreach (var hiddenObject in HiddenObjects) {
+				if (hiddenObject.Collected) {
 					continue;
 				}
 				// don't localize if no cells are in longboard
-				if (localOnLongboard && !obj.Cells().Any(IsValidCell)) {
+				if (localOnLongboard && !hiddenObject.Cells().Any(IsValidCell)) {
 					continue;
 				}
 				n++;

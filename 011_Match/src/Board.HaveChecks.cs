@@ -614,39 +614,39 @@ namespace Match
 
 		public int MaxObstaclesLevel()
 		{
-			int num = 0;
+			int maxLevel = 0;
 			for (int i = 0; i < width; i++) {
 				for (int j = 0; j < height; j++) {
 					Cell cell = cells[i, j];
-					if (cell != null && cell.blocked >= 1 && cell.blocked <= 3 && cell.blocked > num) {
-						num = cell.blocked;
+					if (cell != null && cell.blocked >= 1 && cell.blocked <= 3 && cell.blocked > maxLevel) {
+						maxLevel = cell.blocked;
 						// The break only leaves the inner loop. Later columns are still scanned
 						// but cannot exceed 3.
-						if (num == 3) {
+						if (maxLevel == 3) {
 							break;
 						}
 					}
 				}
 			}
-			return num;
+			return maxLevel;
 		}
 
 		public int MaxStikersLevel()
 		{
-			int num = 0;
+			int maxBlocked = 0;
 			for (int i = 0; i < width; i++) {
 				for (int j = 0; j < height; j++) {
 					Cell cell = cells[i, j];
-					if (cell != null && cell.blocked >= 4 && cell.blocked <= 6 && cell.blocked > num) {
-						num = cell.blocked;
-						if (num == 6) {
+					if (cell != null && cell.blocked >= 4 && cell.blocked <= 6 && cell.blocked > maxBlocked) {
+						maxBlocked = cell.blocked;
+						if (maxBlocked == 6) {
 							break;
 						}
 					}
 				}
 			}
 			// Sticker blocked values 4..6 map to levels 1..3. With no stickers, the result is -3.
-			return num - 3;
+			return maxBlocked - 3;
 		}
 
 		public bool HasGrow()
@@ -664,20 +664,20 @@ namespace Match
 
 		public int MaxTileLevel()
 		{
-			int num = 0;
+			int maxArmour = 0;
 			for (int i = 0; i < width; i++) {
 				for (int j = 0; j < height; j++) {
 					Cell cell = cells[i, j];
-					if (cell != null && cell.armour > 0 && cell.armour > num) {
-						num = cell.armour;
+					if (cell != null && cell.armour > 0 && cell.armour > maxArmour) {
+						maxArmour = cell.armour;
 					}
 					// Armour level pinned to 2.
-					if (num == 2) {
+					if (maxArmour == 2) {
 						break;
 					}
 				}
 			}
-			return num;
+			return maxArmour;
 		}
 
 		public bool HaveDesert(bool localOnLongboard = false)
@@ -1032,21 +1032,21 @@ namespace Match
 
 		public int MaxTrashLevel()
 		{
-			int num = 0;
+			int maxKindValue = 0;
 			for (int i = 0; i < width; i++) {
 				for (int j = 0; j < height; j++) {
 					Cell cell = cells[i, j];
 					// Toy kinds are compared by absolute value, and the search ends early at
 					// Toy5's magnitude. The result is offset by BakingMoldOne.
-					if (cell != null && cell.Item != null && cell.Item.kind >= ItemKind.Toy5 && cell.Item.kind <= ItemKind.Toy3 && Math.Abs((int)cell.Item.kind) > num) {
-						num = Math.Abs((int)cell.Item.kind);
+					if (cell != null && cell.Item != null && cell.Item.kind >= ItemKind.Toy5 && cell.Item.kind <= ItemKind.Toy3 && Math.Abs((int)cell.Item.kind) > maxKindValue) {
+						maxKindValue = Math.Abs((int)cell.Item.kind);
 					}
-					if (num == Math.Abs((int)ItemKind.Toy5)) {
+					if (maxKindValue == Math.Abs((int)ItemKind.Toy5)) {
 						break;
 					}
 				}
 			}
-			return num - BakingMoldOne;
+			return maxKindValue - BakingMoldOne;
 		}
 
 		public int ObstaclesAmount()
