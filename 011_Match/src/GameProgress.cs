@@ -2582,10 +2582,10 @@ namespace Match
 
 		public void RestoreLives()
 		{
-			int num = GetMaxLives() - Lives;
-			if (num > 0)
+			int missingLives = GetMaxLives() - Lives;
+			if (missingLives > 0)
 			{
-				AddLives(num);
+				AddLives(missingLives);
 			}
 		}
 
