@@ -221,8 +221,8 @@ namespace Match.RewardDialogs
 				Root.RunAnimation("Shown");
 			}
 
-			foreach (var text in Root.DescendantsOf<SimpleText>("DailyEventText")) {
-				text.OverflowMode = TextOverflowMode.Minimize;
+			foreach (var dailyEventText in Root.DescendantsOf<SimpleText>("DailyEventText")) {
+				dailyEventText.OverflowMode = TextOverflowMode.Minimize;
 			}
 
 			goldRewardGroup = Root["CoinsGroup"];
@@ -514,11 +514,11 @@ namespace Match.RewardDialogs
 				yield break;
 			}
 
-			string text = rewards.RewardedVideoPercentageBonus > 0 ?
+			string videoBonusText = rewards.RewardedVideoPercentageBonus > 0 ?
 				$"+{rewards.RewardedVideoPercentageBonus}%" : $"+{rewards.RewardedVideoFixedGoldBonus}";
 
 			var videoAddGroup = Root["VideoAdd"];
-			videoAddGroup["Add"].Text = text;
+			videoAddGroup["Add"].Text = videoBonusText;
 			videoAddGroup.RunAnimation("Start");
 
 			var animCoinsMarker = videoAddGroup.DefaultAnimation.Markers["AnimateCoins"];
@@ -565,10 +565,10 @@ namespace Match.RewardDialogs
 				resourceCounters[i] = new ScoreUpdater(Root[$"ResGroup{i + 1}"]["Value"]);
 			}
 
-			int num = CountResources(rewards);
-			string animationMarker = num == 3 && rewards.BuildingRushMultiplierApplied
+			int resourceCount = CountResources(rewards);
+			string animationMarker = resourceCount == 3 && rewards.BuildingRushMultiplierApplied
 				? "Res3BuildingRush"
-				: $"Res{num}";
+				: $"Res{resourceCount}";
 			resourceRewardGroup.RunAnimation(animationMarker);
 			resourceRewardGroup.Visible = true;
 			UpdateCount();
@@ -633,13 +633,13 @@ namespace Match.RewardDialogs
 			bool subtractResourceBooster = false
 		)
 		{
-			int num = 0;
+			int nextSlot = 0;
 			if (rewards.gotTech > 0) {
 				int resourceAmount = rewards.gotTech;
 				if (subtractResourceBooster) {
 					resourceAmount -= rewards.ResourceBoosterRewards?.gotTech ?? 0;
 				}
-				FillResSlot(num++, resourceAmount, "Tech", multiplier, multiplySplineSource, out rollAnimations[0]);
+				FillResSlot(nextSlot++, resourceAmount, "Tech", multiplier, multiplySplineSource, out rollAnimations[0]);
 			}
 
 			if (rewards.gotSci > 0) {
@@ -647,7 +647,7 @@ namespace Match.RewardDialogs
 				if (subtractResourceBooster) {
 					resourceAmount -= rewards.ResourceBoosterRewards?.gotSci ?? 0;
 				}
-				FillResSlot(num++, resourceAmount, "Sci", multiplier, multiplySplineSource, out rollAnimations[1]);
+				FillResSlot(nextSlot++, resourceAmount, "Sci", multiplier, multiplySplineSource, out rollAnimations[1]);
 			}
 
 			if (rewards.gotArt > 0) {
@@ -655,7 +655,7 @@ namespace Match.RewardDialogs
 				if (subtractResourceBooster) {
 					resourceAmount -= rewards.ResourceBoosterRewards?.gotArt ?? 0;
 				}
-				FillResSlot(num++, resourceAmount, "Art", multiplier, multiplySplineSource, out rollAnimations[2]);
+				FillResSlot(nextSlot++, resourceAmount, "Art", multiplier, multiplySplineSource, out rollAnimations[2]);
 			}
 		}
 
