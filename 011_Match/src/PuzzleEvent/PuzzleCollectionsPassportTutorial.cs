@@ -18,7 +18,7 @@ namespace Match.PuzzleEvent
 
         public override IEnumerator<object> PlayEventTask(T map)
 		{
-			string text = The.Config.UseNewPuzzleCollections ?
+			string tutorialText = The.Config.UseNewPuzzleCollections ?
 				"[31855]Here comes the Collections of Puzzles! Open the passport to learn more." : // new
 				"[22700]PuzzleEvent globe tutorial"; // old
 			// Scores are applied silently before the tutorial so the map reflects them while the
@@ -30,7 +30,7 @@ namespace Match.PuzzleEvent
 			// The map must be a Dialog holding this widget path; otherwise these lookups fail.
 			Widget passportBtn = dialog.Root["PassportGroup/BtnPassport"];
 			var tutorialInfo = new TutorialInfo {
-				Text = text,
+				Text = tutorialText,
 				CalcTargetPoints = () => new[] {
 					passportBtn.CalcCenterInSpaceOf(The.World)
 				},

@@ -156,8 +156,8 @@ namespace Match.Tournament
 				Root.RunAnimation("Hide", "Counter");
 				// The rewarded variant is used if either the personal rank or the team rank earns
 				// a reward in the player's league.
-				string text = ((@event.IsEligibleForReward(tournamentProgress.LocalPlayer.LocalRank, tournamentProgress.LocalPlayer.League) || @event.IsEligibleForTeamReward(tournamentProgress.LocalPlayer.TeamRank, tournamentProgress.LocalPlayer.League)) ? "RewardedRank" : "NonRewardedRank");
-				Root.RunAnimation((previousState == State.Invalid) ? (text + "Idle") : text, "CompleteAnimation");
+				string rankAnimation = ((@event.IsEligibleForReward(tournamentProgress.LocalPlayer.LocalRank, tournamentProgress.LocalPlayer.League) || @event.IsEligibleForTeamReward(tournamentProgress.LocalPlayer.TeamRank, tournamentProgress.LocalPlayer.League)) ? "RewardedRank" : "NonRewardedRank");
+				Root.RunAnimation((previousState == State.Invalid) ? (rankAnimation + "Idle") : rankAnimation, "CompleteAnimation");
 				break;
 			}
 			case State.Initial:

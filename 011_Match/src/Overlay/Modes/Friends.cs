@@ -28,8 +28,8 @@ namespace Match.Overlay.Modes
 			AddInfoString($"Now: {TimeServer.GetTime()}");
 			AddInfoString("Friends:");
 			foreach (var friend in The.SocialDatabase.Users) {
-				string text = GetCurrentLevelText(friend);
-				AddInfoString($"  {friend.Name}|{friend.ProfileSource}|{text}" +
+				string levelText = GetCurrentLevelText(friend);
+				AddInfoString($"  {friend.Name}|{friend.ProfileSource}|{levelText}" +
 					$"|{friend.GameProgressTimestamp}|{friend.AvatarTimestamp}");
 			}
 		}

@@ -770,7 +770,7 @@ namespace Match.ScreensAndDialogs.Map
 
 		private IEnumerator<object> ShowBuildingRushCityFinishedNotification(float multiplier)
 		{
-			string text = "[]Get a new hard hat in the next city and continue a Building Rush!";
+			string notificationText = "[]Get a new hard hat in the next city and continue a Building Rush!";
 			BuildingRush.BuildingRushNotificationState state = BuildingRush.BuildingRushNotificationState.NextCity;
 			// Polls every half second until the map is on top, the arrival was shown, popups are
 			// allowed, and the travel jar badge, if present, is updating its balance.
@@ -778,7 +778,7 @@ namespace Match.ScreensAndDialogs.Map
 			{
 				yield return 0.5f;
 			}
-			BuildingRush.Notification dialog = new BuildingRush.Notification(text, false, true, false, state, multiplier);
+			BuildingRush.Notification dialog = new BuildingRush.Notification(notificationText, false, true, false, state, multiplier);
 			while (!dialog.IsClosed)
 			{
 				yield return 0f;
