@@ -442,7 +442,7 @@ public partial class GlobalMap : Dialog, Tournament.IMapInternalsForTournament
     {
         if (closing)
             return;
-        string text = "[2449]Exit from game placeholder";
+        string confirmationText = "[2449]Exit from game placeholder";
         Action okAction = () => {
             // This flag is set only for the call below, so the base activity back action really
             // runs. It is always reset, even if the call throws.
@@ -457,7 +457,7 @@ public partial class GlobalMap : Dialog, Tournament.IMapInternalsForTournament
             }
             Application.CallBaseAndroidActivityOnBackPressed = false;
         };
-        new Confirmation(text, okAction, true);
+        new Confirmation(confirmationText, okAction, true);
     }
 
     protected override bool HandleAndroidBackButton()

@@ -172,26 +172,26 @@ namespace Match.ScreensAndDialogs.GameScreen
 
 			if (deliverStoneGoal > 0)
 			{
-				string text;
+				string goalText;
 				// Localize.
 				if (!String.IsNullOrEmpty(goalTextOverride))
-					text = goalTextOverride.Localize(deliverStoneGoal);
+					goalText = goalTextOverride.Localize(deliverStoneGoal);
 				else if (deliverStoneGoal > 1)
-					text = "[56]Deliver {0} Souvenirs".Localize(deliverStoneGoal);
+					goalText = "[56]Deliver {0} Souvenirs".Localize(deliverStoneGoal);
 				else
-					text = "[57]Deliver Souvenir".Localize();
+					goalText = "[57]Deliver Souvenir".Localize();
 
-				yield return new GoalDesc(text, board.NumCornerstones(false, false, true) == 0);
+				yield return new GoalDesc(goalText, board.NumCornerstones(false, false, true) == 0);
 			}
 			if (clearWallsGoal > 0)
 			{
-				string text;
+				string goalText;
 				if (!String.IsNullOrEmpty(goalTextOverride))
-					text = goalTextOverride.Localize(clearWallsGoal);
+					goalText = goalTextOverride.Localize(clearWallsGoal);
 				else
-					text = String.Format("Break {0} Walls", clearWallsGoal);
+					goalText = String.Format("Break {0} Walls", clearWallsGoal);
 
-				yield return new GoalDesc(text, board.NumSpecialWalls() == 0);
+				yield return new GoalDesc(goalText, board.NumSpecialWalls() == 0);
 			}
 			if (matchAroundGoal > 0)
 			{
@@ -255,10 +255,10 @@ namespace Match.ScreensAndDialogs.GameScreen
 			{
 				var desertPiecesLeft = board.NumDesertPieces(false);
 				// A count of zero uses a separate string without the ": {0}" suffix.
-				string text = desertPiecesLeft == 0 ?
+				string goalText = desertPiecesLeft == 0 ?
 					"[14752]Clear <IconDesert> </IconDesert>".Localize() :
 					"[14234]Clear <IconDesert> </IconDesert>: {0}".Localize(desertPiecesLeft);
-				yield return new GoalDesc(text, desertPiecesLeft == 0);
+				yield return new GoalDesc(goalText, desertPiecesLeft == 0);
 			}
 			if (levelInfo.lightningGoal > 0)
 			{

@@ -312,11 +312,11 @@ namespace Match.ScreensAndDialogs.Map
 
 		private void ShowMarathonShare() {
 			string caption = "[12011]I've completed marathon in {0}".Localize(city.GetLocalizationName("P"));
-			string text = "[37]Yeah!".Localize();
+			string confirmationText = "[37]Yeah!".Localize();
 
 			const string spreadFacebookMessage = "[15022]Congratulations! Would you like to share with your friends on Facebook?";
 			if (The.SocialManager.GetFacebookId() != null) {
-				new MapHelperMessage(spreadFacebookMessage, Animation.HappyJump, image: "Marathon.png", confirmationText: text, caption: caption,
+				new MapHelperMessage(spreadFacebookMessage, Animation.HappyJump, image: "Marathon.png", confirmationText: confirmationText, caption: caption,
 					map: city, autoHide: false, bubbleMessage: false);
 			}
 		}
