@@ -75,8 +75,7 @@ namespace Match.Testing
 					loaderContext.Value.SetError("Failed to read string from stream: " + readToEndTask.Exception.Message);
 				} else {
 					try {
-						string text = readToEndTask.Result;
-						taskResult.Value = ParseListOfFiles(text);
+						taskResult.Value = ParseListOfFiles(readToEndTask.Result);
 					} catch (Exception e) {
 						loaderContext.Value.SetError("Failed to parse list of files: " + e.Message);
 					}
