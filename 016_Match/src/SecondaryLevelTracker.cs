@@ -34,10 +34,10 @@ namespace Match
 					cityData.SecondaryLevels.Count
 				});
 			}
-			// Config levels are 1-based, so num is 0-based and the title adds the 1 back: config
-			// Level 5 gives num 4 and the title "5a".
-			int num = CityTools.GetConfig(city).ExtraLevels[level].Level - 1;
-			lvlTitle = string.Format("{0}a", num + 1);
+			// Config levels are 1-based, so mainLevelIndex is 0-based and the title adds the 1 back: config
+			// Level 5 gives mainLevelIndex 4 and the title "5a".
+			int mainLevelIndex = CityTools.GetConfig(city).ExtraLevels[level].Level - 1;
+			lvlTitle = string.Format("{0}a", mainLevelIndex + 1);
 		}
 
 		public Dialog ShowStartLevelDialog(Action onPlay, Action onGoldChanged, Action onCancel, bool closeOnPlay = true)
@@ -121,7 +121,7 @@ namespace Match
 		{
 			RewardCalendar.ResetAutoPopUpCounter();
 			The.ApplicationData.ActivityTimestamp = new DateTime?(TimeServer.GetTime(false));
-			int num = CityTools.GetConfig(city).ExtraLevels[level].Level - 1;
+			int mainLevelIndex = CityTools.GetConfig(city).ExtraLevels[level].Level - 1;
 			LevelInfo levelInfo = levels.tier[3][level];
 			if (The.Config.SOLevelKontagentEventsEnabled != 0)
 			{

@@ -94,10 +94,10 @@ public class SoStartLevelDialogInitializer : StartLevelDialogInitializer
 		{
 			data.Root["SOLVL/AllChars"].Updating += TryToApplyCarnivalCharacter;
 		}
-		// ExtraLevels stores the main level number one-based. For example, Level 12 gives num 11
+		// ExtraLevels stores the main level number one-based. For example, Level 12 gives mainLevelIndex 11
 		// and the title "12a".
-		int num = CityTools.GetConfig(data.City).ExtraLevels[data.SoLevelIndex].Level - 1;
-		string levelTitle = $"{num + 1}a";
+		int mainLevelIndex = CityTools.GetConfig(data.City).ExtraLevels[data.SoLevelIndex].Level - 1;
+		string levelTitle = $"{mainLevelIndex + 1}a";
 		data.SendDataTrackingBoosterPurchaseEvent = delegate(string dataTrackingName, int numItems, int price)
 		{
 			DataTracking.FireEventBuyPowerup(price, dataTrackingName, numItems, "prelevel", data.City, levelTitle, 0, data.SurpriseReward, data.Info.Hash, 0);
