@@ -843,26 +843,26 @@ namespace Match.ScreensAndDialogs.Map
 			}
 			OnBeforeGoldReward += LighthouseKeeper_OnKeyTierCompleted;
 			OnAfterKeyBuildingContructed += LighthouseKeeper_OnKeyBuildingConstructed;
-			int num = 0;
+			int levelsWithAllCoins = 0;
 			// Counts the first ten levels whose earned tier is above their key tier, meaning all
 			// coins are collected.
 			for (int i = 0; i < 10; i++)
 			{
 				if (GetTier(i) > levels.GetKeyTier(i))
 				{
-					num++;
+					levelsWithAllCoins++;
 				}
 			}
 			SetupCollectibleBubbleRewardGroup(seaManRoot, GetSeaManReward(), 0);
-			seaManRoot["SeaManCounter"].Text = $"{num} / 10";
+			seaManRoot["SeaManCounter"].Text = $"{levelsWithAllCoins} / 10";
 			// The previous counter value is one less, clamped at zero. Example: 0 collected shows
 			// "0 / 10" with previous also "0 / 10".
-			seaManRoot["SeaManCounterPrev"].Text = $"{(num - 1).Max(0)} / 10";
-			if (num == 0)
+			seaManRoot["SeaManCounterPrev"].Text = $"{(levelsWithAllCoins - 1).Max(0)} / 10";
+			if (levelsWithAllCoins == 0)
 			{
 				seaManText = "[67]Collect all coins in levels 1 - 10 to gather the lighthouse lens parts!";
 			}
-			else if (num == 10)
+			else if (levelsWithAllCoins == 10)
 			{
 				seaManText = "[66]Your award is waiting!\n\nHurry up, take your prize!";
 			}
@@ -873,7 +873,7 @@ namespace Match.ScreensAndDialogs.Map
 				seaManStatus = SeaManStatus.NotShownYet;
 				return;
 			}
-			if (num < 10)
+			if (levelsWithAllCoins < 10)
 			{
 				seaManStatus = SeaManStatus.Waving;
 				seaManRoot["SeaMenGroup"].RunAnimation("Normal");
