@@ -202,10 +202,10 @@ namespace Match.ScreensAndDialogs.GameScreen
 			}
 			bool System.Collections.IEnumerator.MoveNext()
 			{
-				int num = this.state;
+				int currentState = this.state;
 				GameScreen gameScreen = this.screen;
 				bool waitForAnimation = true;
-				switch (num)
+				switch (currentState)
 				{
 				case 0:
 				{
