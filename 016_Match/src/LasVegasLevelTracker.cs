@@ -78,7 +78,7 @@ namespace Match
             // The first source starts empty. Union compares whole key-value pairs, so the same key
             // with two different values from two sources survives both and ToDictionary throws on
             // the duplicate key. The four sources must not give conflicting values for one key.
-            Dictionary<string, string> dictionary2 = ((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)dictionary1).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetLevelDataForKontagent(LVKB00.Model.GetCurrentLevelIndex()))).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)Kontagent.GetBalancesDataForKontagent(City.LasVegas))).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetCasinoDataForKontagent())).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetWagerDataForKontagent(LVKB00.Model.GetCurrentLevelIndex()))).ToDictionary<KeyValuePair<string, string>, string, string>((Func<KeyValuePair<string, string>, string>)(k => k.Key), (Func<KeyValuePair<string, string>, string>)(v => v.Value));
+            Dictionary<string, string> dictionary2 = ((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)dictionary1).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetLevelDataForKontagent(LVKB00.Model.GetCurrentLevelIndex()))).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)Kontagent.GetBalancesDataForKontagent(City.LasVegas))).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetCasinoDataForKontagent())).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetWagerDataForKontagent(LVKB00.Model.GetCurrentLevelIndex()))).ToDictionary<KeyValuePair<string, string>, string, string>(k => k.Key, v => v.Value);
             // Formatted to the second from server time. Example: 2:05:09 pm on the 3rd day of
             // month 7 of a year gives "<year>0703140509". Two starts within the same second share
             // a group id.
@@ -109,7 +109,7 @@ namespace Match
                     // Built after FinishCurrentLevel, so the balances and level data show the
                     // state after the result. It holds the same duplicate-key rule as the start
                     // event.
-                    Dictionary<string, string> dictionary2 = ((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)dictionary1).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetLevelDataForKontagent(LVKB00.Model.GetCurrentLevelIndex()))).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)Kontagent.GetBalancesDataForKontagent(City.LasVegas))).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetCasinoDataForKontagent())).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetWagerDataForKontagent(LVKB00.Model.GetCurrentLevelIndex()))).ToDictionary<KeyValuePair<string, string>, string, string>((Func<KeyValuePair<string, string>, string>)(k => k.Key), (Func<KeyValuePair<string, string>, string>)(v => v.Value));
+                    Dictionary<string, string> dictionary2 = ((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)dictionary1).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetLevelDataForKontagent(LVKB00.Model.GetCurrentLevelIndex()))).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)Kontagent.GetBalancesDataForKontagent(City.LasVegas))).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetCasinoDataForKontagent())).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetWagerDataForKontagent(LVKB00.Model.GetCurrentLevelIndex()))).ToDictionary<KeyValuePair<string, string>, string, string>(k => k.Key, v => v.Value);
                     dictionary2.Add("group", this.kontagentGroupNumber);
                     if (won)
                     {
@@ -148,7 +148,7 @@ namespace Match
             {
                 // lvReward is captured here and goes to the map, which shows it after loading. On
                 // the replay path no reward is shown.
-                Action action = (Action)(() => new ScreenCrossfadeScene(CityExtensions.CrossfadeFromGameScenePath(City.LasVegas), this.CrossfadeToMapTask(lvReward), null));
+                Action action = () => new ScreenCrossfadeScene(CityExtensions.CrossfadeFromGameScenePath(City.LasVegas), this.CrossfadeToMapTask(lvReward), null);
                 action();
             }
         }
@@ -172,11 +172,11 @@ namespace Match
         /// </summary>
         private void Replay()
         {
-            this.ShowKBDialog(this.kbIdx, (Action)(() =>
+            this.ShowKBDialog(this.kbIdx, () =>
             {
                 this.gameScreen.Close();
                 this.PlayHelper(true);
-            }), (Action)(() => new ScreenCrossfadeScene(CityExtensions.CrossfadeFromGameScenePath(City.LasVegas), this.CrossfadeToMapOnCancelReplayTask(), null)), true);
+            }, () => new ScreenCrossfadeScene(CityExtensions.CrossfadeFromGameScenePath(City.LasVegas), this.CrossfadeToMapOnCancelReplayTask(), null), true);
         }
 
         /// <summary>
