@@ -453,9 +453,9 @@ namespace Match.ScreensAndDialogs.Map
 						widget.RunAnimation("UnWach");
 						// The card stays hidden until the needed key building is built; returning
 						// true tells the event that this handler has done its work.
-						this.OnAfterKeyBuildingContructed += (int obj) =>
+						this.OnAfterKeyBuildingContructed += (int buildingId) =>
 						{
-							if (obj == kb - 1)
+							if (buildingId == kb - 1)
 							{
 								WrapInViewCuller(widget);
 								widget.RunAnimation("Normal");
