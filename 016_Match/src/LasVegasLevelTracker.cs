@@ -74,18 +74,18 @@ namespace Match
             // analytics disagree.
             this.gameScreen = new GameScreenImplementation(City.LasVegas, this.getLevelInfo().GetAllBoards(), -1, 0, 0, true, LVKB00.Model.GetLevelTitle(LVKB00.Model.GetCurrentLevelIndex()), !replay, false, levelIdentity);
             this.gameScreen.LevelComplete = new Match.ScreensAndDialogs.GameScreen.GameScreen.LevelCompleteHandler(this.LevelComplete);
-            Dictionary<string, string> dictionary1 = new Dictionary<string, string>();
+            Dictionary<string, string> emptySource = new Dictionary<string, string>();
             // The first source starts empty. Union compares whole key-value pairs, so the same key
             // with two different values from two sources survives both and ToDictionary throws on
             // the duplicate key. The four sources must not give conflicting values for one key.
-            Dictionary<string, string> dictionary2 = ((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)dictionary1).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetLevelDataForKontagent(LVKB00.Model.GetCurrentLevelIndex()))).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)Kontagent.GetBalancesDataForKontagent(City.LasVegas))).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetCasinoDataForKontagent())).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetWagerDataForKontagent(LVKB00.Model.GetCurrentLevelIndex()))).ToDictionary<KeyValuePair<string, string>, string, string>(k => k.Key, v => v.Value);
+            Dictionary<string, string> eventDetails = emptySource.Union<KeyValuePair<string, string>>(LVKB00.Model.GetLevelDataForKontagent(LVKB00.Model.GetCurrentLevelIndex())).Union<KeyValuePair<string, string>>(Kontagent.GetBalancesDataForKontagent(City.LasVegas)).Union<KeyValuePair<string, string>>(LVKB00.Model.GetCasinoDataForKontagent()).Union<KeyValuePair<string, string>>(LVKB00.Model.GetWagerDataForKontagent(LVKB00.Model.GetCurrentLevelIndex())).ToDictionary<KeyValuePair<string, string>, string, string>(k => k.Key, v => v.Value);
             // Formatted to the second from server time. Example: 2:05:09 pm on the 3rd day of
             // month 7 of a year gives "<year>0703140509". Two starts within the same second share
             // a group id.
             this.kontagentGroupNumber = TimeServer.GetTime(false).ToString("yyyyMMddHHmmss");
             // Add throws if any merged source already holds a "group" key.
-            dictionary2.Add("group", this.kontagentGroupNumber);
-            Kontagent.FireEvent("start", 1, 1, "vegas", "casino", "", null, dictionary2, false);
+            eventDetails.Add("group", this.kontagentGroupNumber);
+            Kontagent.FireEvent("start", 1, 1, "vegas", "casino", "", null, eventDetails, false);
         }
 
         private void LevelComplete(
@@ -105,15 +105,15 @@ namespace Match
                     // Scores are read before the screen is closed, since CrossfadeToMapTask and
                     // Replay close it later.
                     lvReward = LVKB00.Model.FinishCurrentLevel(won, lost, this.gameScreen.GetSciScore(false), this.gameScreen.GetTechScore(false), this.gameScreen.GetArtScore(false));
-                    Dictionary<string, string> dictionary1 = new Dictionary<string, string>();
+                    Dictionary<string, string> emptySource = new Dictionary<string, string>();
                     // Built after FinishCurrentLevel, so the balances and level data show the
                     // state after the result. It holds the same duplicate-key rule as the start
                     // event.
-                    Dictionary<string, string> dictionary2 = ((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)((IEnumerable<KeyValuePair<string, string>>)dictionary1).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetLevelDataForKontagent(LVKB00.Model.GetCurrentLevelIndex()))).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)Kontagent.GetBalancesDataForKontagent(City.LasVegas))).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetCasinoDataForKontagent())).Union<KeyValuePair<string, string>>((IEnumerable<KeyValuePair<string, string>>)LVKB00.Model.GetWagerDataForKontagent(LVKB00.Model.GetCurrentLevelIndex()))).ToDictionary<KeyValuePair<string, string>, string, string>(k => k.Key, v => v.Value);
-                    dictionary2.Add("group", this.kontagentGroupNumber);
+                    Dictionary<string, string> eventDetails = emptySource.Union<KeyValuePair<string, string>>(LVKB00.Model.GetLevelDataForKontagent(LVKB00.Model.GetCurrentLevelIndex())).Union<KeyValuePair<string, string>>(Kontagent.GetBalancesDataForKontagent(City.LasVegas)).Union<KeyValuePair<string, string>>(LVKB00.Model.GetCasinoDataForKontagent()).Union<KeyValuePair<string, string>>(LVKB00.Model.GetWagerDataForKontagent(LVKB00.Model.GetCurrentLevelIndex())).ToDictionary<KeyValuePair<string, string>, string, string>(k => k.Key, v => v.Value);
+                    eventDetails.Add("group", this.kontagentGroupNumber);
                     if (won)
                     {
-                        Kontagent.FireEvent("end", 1, 1, "vegas", "casino", "won", null, dictionary2, false);
+                        Kontagent.FireEvent("end", 1, 1, "vegas", "casino", "won", null, eventDetails, false);
                         The.Progress.LevelAttemptsStatistics.IncreaseLevelsAttemptsToday(true);
                         break;
                     }
@@ -121,7 +121,7 @@ namespace Match
                     // through to saving.
                     if (lost)
                     {
-                        Kontagent.FireEvent("end", 1, 1, "vegas", "casino", "lost", null, dictionary2, false);
+                        Kontagent.FireEvent("end", 1, 1, "vegas", "casino", "lost", null, eventDetails, false);
                         break;
                     }
                     break;
