@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Match.ScreensAndDialogs.Map;
 using Xunit;
 
@@ -61,6 +62,21 @@ namespace Match.Tests
 			Assert.Equal(1, loaded.LasVegasData.LastVisitedKBIdx);
 			Assert.Equal(500, loaded.Progress.LVKB01Data.CurrentJackpotValue);
 			Assert.True(loaded.Progress.LVKB00Data.JackpotClaimed);
+		}
+
+		// A city's quest asks, in its first text, at the level where its character stands (the widget "LevelN-Collectible"):
+		// the quests are the map's own (private) classes, whose texts need no map around them.
+		[Theory]
+		[InlineData(typeof(AbuDhabi))]
+		public void QuestTextsAskAtTheirCharactersLevel(Type map)
+		{
+			foreach (var type in map.GetNestedTypes(BindingFlags.NonPublic)) {
+				if (type.IsSubclassOf(typeof(Map.BasicCollectible))) {
+					var quest = (Map.BasicCollectible)RuntimeHelpers.GetUninitializedObject(type);
+					var level = quest.CharacterRootWidgetName.Replace("Level", "").Replace("-Collectible", "");
+					Assert.EndsWith(" at level " + level, quest.InitialString);
+				}
+			}
 		}
 
 		// The travel jar's cohort is the last character of the player's id (Toolbox.GetRaveID): with the jar's ranges made due

@@ -168,11 +168,11 @@ namespace Match.ScreensAndDialogs.Map {
             }
             
             protected override string GetInitialString() {
-                return "[12233]AbuDhabi: Pit stop technician asks for Signs at level 21";
+                return "[12231]AbuDhabi: Formula1 girl asks for car wheels at level 11";
             }
             
             protected override string GetGoalString() {
-                return "[12234]AbuDhabi: Collect all Signs";
+                return "[12232]AbuDhabi: Collect all car wheels";
             }
             
             public AbuDhabiCarWheels(Match.ScreensAndDialogs.Map.Map owner) : 
@@ -193,11 +193,11 @@ namespace Match.ScreensAndDialogs.Map {
             }
             
             protected override string GetInitialString() {
-                return "[12231]AbuDhabi: Formula1 girl asks for car wheels at level 11";
+                return "[12233]AbuDhabi: Pit stop technician asks for Signs at level 21";
             }
             
             protected override string GetGoalString() {
-                return "[12232]AbuDhabi: Collect all car wheels";
+                return "[12234]AbuDhabi: Collect all Signs";
             }
             
             public AbuDhabiSigns(Match.ScreensAndDialogs.Map.Map owner) : 
@@ -268,11 +268,11 @@ namespace Match.ScreensAndDialogs.Map {
             }
             
             protected override string GetInitialString() {
-                return "[12241]AbuDhabi: Formula1 girl asks for Wheel guns at level 71";
+                return "[12239]AbuDhabi: Pit stop technician asks for Start flags at level 61";
             }
             
             protected override string GetGoalString() {
-                return "[12242]AbuDhabi: Collect all Wheel guns";
+                return "[12240]AbuDhabi: Collect all Start flags";
             }
             
             public AbuDhabiStartFlags(Match.ScreensAndDialogs.Map.Map owner) : 
@@ -293,11 +293,11 @@ namespace Match.ScreensAndDialogs.Map {
             }
             
             protected override string GetInitialString() {
-                return "[12239]AbuDhabi: Pit stop technician asks for Start flags at level 61";
+                return "[12241]AbuDhabi: Formula1 girl asks for Wheel guns at level 71";
             }
             
             protected override string GetGoalString() {
-                return "[12240]AbuDhabi: Collect all Start flags";
+                return "[12242]AbuDhabi: Collect all Wheel guns";
             }
             
             public AbuDhabiWheelGuns(Match.ScreensAndDialogs.Map.Map owner) : 

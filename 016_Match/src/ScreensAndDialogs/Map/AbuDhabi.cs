@@ -194,8 +194,8 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetCharacterRootWidgetName() => "Level11-Collectible";
 			public override string GetDialogMarkerName() => "AbuDhabiCollectible2";
-			protected override string GetInitialString() => "[12233]AbuDhabi: Pit stop technician asks for Signs at level 21";
-			protected override string GetGoalString() => "[12234]AbuDhabi: Collect all Signs";
+			protected override string GetInitialString() => "[12231]AbuDhabi: Formula1 girl asks for car wheels at level 11";
+			protected override string GetGoalString() => "[12232]AbuDhabi: Collect all car wheels";
 			public AbuDhabiCarWheels(Map owner) : base(owner, AppearsAfterKeyBuildingId) {
 			}
 		}
@@ -206,8 +206,8 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetCharacterRootWidgetName() => "Level21-Collectible";
 			public override string GetDialogMarkerName() => "AbuDhabiCollectible3";
-			protected override string GetInitialString() => "[12231]AbuDhabi: Formula1 girl asks for car wheels at level 11";
-			protected override string GetGoalString() => "[12232]AbuDhabi: Collect all car wheels";
+			protected override string GetInitialString() => "[12233]AbuDhabi: Pit stop technician asks for Signs at level 21";
+			protected override string GetGoalString() => "[12234]AbuDhabi: Collect all Signs";
 			public AbuDhabiSigns(Map owner) : base(owner, AppearsAfterKeyBuildingId) {
 			}
 		}
@@ -239,8 +239,8 @@ namespace Match.ScreensAndDialogs.Map
 			private const int AppearsAfterKeyBuildingId = 5;
 			protected override string GetCharacterRootWidgetName() => "Level61-Collectible";
 			public override string GetDialogMarkerName() => "AbuDhabiCollectible6";
-			protected override string GetInitialString() => "[12241]AbuDhabi: Formula1 girl asks for Wheel guns at level 71";
-			protected override string GetGoalString() => "[12242]AbuDhabi: Collect all Wheel guns";
+			protected override string GetInitialString() => "[12239]AbuDhabi: Pit stop technician asks for Start flags at level 61";
+			protected override string GetGoalString() => "[12240]AbuDhabi: Collect all Start flags";
 			public AbuDhabiStartFlags(Map owner) : base(owner, AppearsAfterKeyBuildingId) {
 			}
 		}
@@ -250,8 +250,8 @@ namespace Match.ScreensAndDialogs.Map
 			private const int AppearsAfterKeyBuildingId = 6;
 			protected override string GetCharacterRootWidgetName() => "Level71-Collectible";
 			public override string GetDialogMarkerName() => "AbuDhabiCollectible7";
-			protected override string GetInitialString() => "[12239]AbuDhabi: Pit stop technician asks for Start flags at level 61";
-			protected override string GetGoalString() => "[12240]AbuDhabi: Collect all Start flags";
+			protected override string GetInitialString() => "[12241]AbuDhabi: Formula1 girl asks for Wheel guns at level 71";
+			protected override string GetGoalString() => "[12242]AbuDhabi: Collect all Wheel guns";
 			public AbuDhabiWheelGuns(Map owner) : base(owner, AppearsAfterKeyBuildingId) {
 			}
 		}
