@@ -68,6 +68,7 @@ namespace Match.Tests
 		// the quests are the map's own (private) classes, whose texts need no map around them.
 		[Theory]
 		[InlineData(typeof(AbuDhabi))]
+		[InlineData(typeof(BuenosAires))]
 		public void QuestTextsAskAtTheirCharactersLevel(Type map)
 		{
 			foreach (var type in map.GetNestedTypes(BindingFlags.NonPublic)) {

@@ -347,18 +347,14 @@ public class BuenosAires : Map
             return "BuenosAiresCollectible7";
         }
 
-        /// <summary>
-        /// This text and its localisation key refer to hair gel at level 101, even though this
-        /// quest's widget is at level 71.
-        /// </summary>
         protected override string GetInitialString()
         {
-            return "[13613]BuenosAires: Stage director asks for hair gel at level 101";
+            return "[13609]BuenosAires: Stage director asks for red lipstick at level 71";
         }
 
         protected override string GetGoalString()
         {
-            return "[13614]BuenosAires: Collect all hair gel";
+            return "[13610]BuenosAires: Collect all red lipstick";
         }
     }
 
@@ -403,18 +399,14 @@ public class BuenosAires : Map
             return "BuenosAiresCollectible9";
         }
 
-        /// <summary>
-        /// This text refers to red lipstick at level 71, even though this quest's widget is at
-        /// level 101.
-        /// </summary>
         protected override string GetInitialString()
         {
-            return "[13609]BuenosAires: Stage director asks for red lipstick at level 71";
+            return "[13613]BuenosAires: Stage director asks for hair gel at level 101";
         }
 
         protected override string GetGoalString()
         {
-            return "[13610]BuenosAires: Collect all red lipstick";
+            return "[13614]BuenosAires: Collect all hair gel";
         }
     }
 
