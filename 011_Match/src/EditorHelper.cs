@@ -5,11 +5,13 @@ namespace Match
     public static class EditorHelper
     {
         /// <summary>
-        /// maxLength and framePresenter are not used for the single-line editor. Only maxLength is
-        /// passed on through its params.
+        /// maxLength is passed on through the single-line editor's params; a framePresenter, if
+        /// given, is added to the widget's presenters so the editor shows its frame.
         /// </summary>
         public static Editor Create(SimpleText widget, int maxLength = 100, IPresenter framePresenter = null)
         {
+            if (framePresenter != null)
+                widget.CompoundPresenter.Add(framePresenter);
             var editorParams = new EditorParams {MaxLength = maxLength, MaxLines = 1};
             return new Editor(widget, editorParams, widget, null);
         }

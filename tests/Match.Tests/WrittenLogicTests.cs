@@ -100,6 +100,16 @@ namespace Match.Tests
 			Assert.False(The.EventManager.TravelJar.IsEnabled());
 		}
 
+		// A frame presenter handed to the editor helper frames the edited text.
+		[Fact]
+		public void EditorHelperKeepsTheFramePresenter()
+		{
+			var text = new Lime.SimpleText();
+			var frame = new EditorHelper.BorderedFramePresenter(Lime.Color4.White, Lime.Color4.Black);
+			EditorHelper.Create(text, 20, frame);
+			Assert.Contains(frame, text.CompoundPresenter);
+		}
+
 		// Buying the travel pass completes its first stage even with too few points for it (the points go below zero), so
 		// the purchase is applied whole: the pass is premium and the first stage's premium branch is claimed.
 		[Fact]
