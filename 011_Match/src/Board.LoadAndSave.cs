@@ -713,11 +713,11 @@ namespace Match
 					}
 					else if (cell.BakingMold == null && cell.originallyBlocked == Board.BakingMoldOne && cell.blocked == 11)
 					{
-						charIndex = 21;
+						charIndex = 22;
 					}
 					else if (cell.BakingMold == null && cell.originallyBlocked == Board.BakingMoldOne && cell.blocked == 12)
 					{
-						charIndex = 22;
+						charIndex = 23;
 					}
 					else
 					{

@@ -118,5 +118,22 @@ namespace Match.Tests
 			var e = Assert.Throws<Exception>(() => board.LoadFromString("|vb.|\n", false));
 			Assert.Contains("[|vb.|]", e.Message);
 		}
+
+		static string Rows(params string[] rows) =>
+			" --------- \n" + string.Concat(rows.Select(r => "|" + r + "|\n")) + " --------- \n";
+
+		[Fact]
+		public void CellBlockedUnderTheFirstBakingMoldIsNotSavedAsAnExtraMovesBomb()
+		{
+			Boot();
+			var board = new PlayBoard(0, false);
+			board.LoadFromString(Rows(Enumerable.Repeat("vbnmlvbnm", 9).ToArray()), false);
+			board[0, 0].blocked = 11;
+			board[0, 0].originallyBlocked = Board.BakingMoldOne;
+
+			var reloaded = new PlayBoard(0, false);
+			reloaded.LoadFromString(board.SaveToString(), false);
+			Assert.NotEqual(ItemKind.ExtraMovesBomb, reloaded[0, 0].Item?.kind);
+		}
 	}
 }
