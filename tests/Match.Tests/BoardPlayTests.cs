@@ -135,5 +135,19 @@ namespace Match.Tests
 			reloaded.LoadFromString(board.SaveToString(), false);
 			Assert.NotEqual(ItemKind.ExtraMovesBomb, reloaded[0, 0].Item?.kind);
 		}
+
+		[Fact]
+		public void CornerstoneGoalCompletesOnATargetAboveAWall()
+		{
+			Boot();
+			var board = new PlayBoard(0, false);
+			board.LoadFromString(Rows(new[] { "+OOOOOOOO", "OOOOOOOOO" }.Concat(Enumerable.Repeat(".........", 7)).ToArray()), false);
+			board.BaffleWalls.horizontalWalls[0, 1] = Wall.Unbreakable;
+			var model = new GameScreenHighlights.BoardModel(new GameScreenHighlights.BoardConfig(), board, null, null);
+
+			model.PerformHits(new List<GameScreenHighlights.HitEntry> { new() {
+				Reason = GameScreenHighlights.HitReason.Empty, Hits = new() { [new IntVector2(8, 0)] = 1 } } });
+			Assert.True(model.MultiCellMechanics.OfType<GameScreenHighlights.CornerstoneMechanic>().Single().IsCompleted);
+		}
 	}
 }

@@ -98,10 +98,6 @@ namespace Match.GameScreenHighlights
                 if (overItem != null && overItem is not BakingMoldCellMechanic && overItem.HitPoints != 0)
                     return false;
 
-                // A wall beneath any scanned cell stops the descent before any target below it.
-                if (model.IsWallBelow(cell.Position))
-                    return false;
-
                 if (cornerStoneTargets.Contains(cell.Position))
                 {
                     // Reached target counts only once its water layer is cleared; Layer.Water is
@@ -114,6 +110,10 @@ namespace Match.GameScreenHighlights
                         return true;
                     }
                 }
+
+                // A wall beneath any scanned cell stops the descent before any target below it.
+                if (model.IsWallBelow(cell.Position))
+                    return false;
             }
 
             return false;
