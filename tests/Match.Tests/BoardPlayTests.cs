@@ -149,5 +149,14 @@ namespace Match.Tests
 				Reason = GameScreenHighlights.HitReason.Empty, Hits = new() { [new IntVector2(8, 0)] = 1 } } });
 			Assert.True(model.MultiCellMechanics.OfType<GameScreenHighlights.CornerstoneMechanic>().Single().IsCompleted);
 		}
+
+		[Fact]
+		public void ShovelReachesABonusUnderADesertOnlyOnceTheDesertIsCleared()
+		{
+			var desert = new GameScreenHighlights.DesertMechanic();
+			Assert.False(desert.IsAllowedToHitThrough(new GameScreenHighlights.AreaBombMechanic(), GameScreenHighlights.HitReason.Shovel));
+			desert.HitPoints = 0;
+			Assert.True(desert.IsAllowedToHitThrough(new GameScreenHighlights.AreaBombMechanic(), GameScreenHighlights.HitReason.Shovel));
+		}
 	}
 }

@@ -19,7 +19,7 @@ public class DesertMechanic : Mechanic
     /// </summary>
     public override bool IsAllowedToHitThrough(Mechanic targetMechanic, HitReason reason) {
         if (reason != HitReason.Match) {
-            if (targetMechanic is TileMechanic || targetMechanic is BonusMechanic || targetMechanic is MarbleMechanic) {
+            if (targetMechanic is TileMechanic || (targetMechanic is BonusMechanic && reason != HitReason.Shovel) || targetMechanic is MarbleMechanic) {
                 return true;
             }
         }
