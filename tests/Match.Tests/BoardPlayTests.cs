@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using Lime;
 using Xunit;
 
@@ -157,6 +159,29 @@ namespace Match.Tests
 			Assert.False(desert.IsAllowedToHitThrough(new GameScreenHighlights.AreaBombMechanic(), GameScreenHighlights.HitReason.Shovel));
 			desert.HitPoints = 0;
 			Assert.True(desert.IsAllowedToHitThrough(new GameScreenHighlights.AreaBombMechanic(), GameScreenHighlights.HitReason.Shovel));
+		}
+
+		// The next board of a level: the previous board's extra animation stages are added up.
+		[Fact]
+		public void NextBoardKeepsThePreviousBoardsExtraAnimationStages()
+		{
+			Boot();
+			var type = typeof(ScreensAndDialogs.GameScreen.GameScreen);
+			var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+			var screen = RuntimeHelpers.GetUninitializedObject(typeof(ScreensAndDialogs.GameScreen.GameScreenImplementation));
+			type.GetField("lastBoardExtraAnimationStage", flags).SetValue(screen, 1);
+			type.GetField("currentExtraAnimationStage", flags).SetValue(screen, 2);
+			var helper = ScreensAndDialogs.GameScreen.GameScreen.LevelHelperEnabled;
+			ScreensAndDialogs.GameScreen.GameScreen.LevelHelperEnabled = false;
+			try {
+				var init = (IEnumerator<object>)type.GetMethod("Init", flags, new[] { typeof(bool), typeof(PlayBoard), typeof(bool) })
+					.Invoke(screen, new object[] { false, new PlayBoard(0, false), false });
+				init.MoveNext();
+			} finally {
+				ScreensAndDialogs.GameScreen.GameScreen.LevelHelperEnabled = helper;
+			}
+			Assert.Equal(3, type.GetField("lastBoardExtraAnimationStage", flags).GetValue(screen));
+			Assert.Equal(0, type.GetField("currentExtraAnimationStage", flags).GetValue(screen));
 		}
 	}
 }

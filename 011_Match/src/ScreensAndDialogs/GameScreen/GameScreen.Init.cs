@@ -330,7 +330,6 @@ namespace Match.ScreensAndDialogs.GameScreen
 				convertTurnsPeriod = 0;
 				convertTurnsPitch = 1f;
 
-				currentExtraAnimationStage = 0;
 				if (reinitialization)
 				{
 					lastBoardExtraAnimationStage = 0;
@@ -341,6 +340,7 @@ namespace Match.ScreensAndDialogs.GameScreen
 				{
 					lastBoardExtraAnimationStage += currentExtraAnimationStage;
 				}
+				currentExtraAnimationStage = 0;
 			}
 
 			if (LevelHelperEnabled)
