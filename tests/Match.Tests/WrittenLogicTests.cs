@@ -129,6 +129,32 @@ namespace Match.Tests
 			The.Progress.TravelPassProgress = saved;
 		}
 
+		// A non-payer whom the daily reward ad's config limits is held to the non-payers' daily views and cooldown, as the
+		// level gate already follows payer status.
+		[Fact]
+		public void DailyRewardAdHoldsNonPayersToTheirOwnLimits()
+		{
+			Boot();
+			var config = The.Config;
+			var saved = (config.RewardedVideoDailyRewardShouldLimitNonPayers, config.NonPayersRewardedVideoMinLevelCompleted,
+				config.NonPayersRewardedVideoViewsPerDay, config.NonPayersRewardedVideoMinTimeBetweenViews);
+			config.RewardedVideoDailyRewardShouldLimitNonPayers = true;
+			config.NonPayersRewardedVideoMinLevelCompleted = 0;
+			config.NonPayersRewardedVideoViewsPerDay = config.PayersRewardedVideoViewsPerDay - 1;
+			config.NonPayersRewardedVideoMinTimeBetweenViews = config.PayersRewardedVideoMinTimeBetweenViews + 600;
+			The.Progress.NumTransactions = 0;
+			var ad = Advertisement.AdvertisementManager.Instance.GetAdvertisement(Advertisement.AdvertisementLocation.DailyReward);
+			The.Progress.VideoAdsData[ad.Location] = new AdvertisementData { SeenTodayCount = config.NonPayersRewardedVideoViewsPerDay };
+
+			Assert.True(ad.IsRestricted(out var reason));
+			Assert.StartsWith("Maximum views per day reached", reason);
+			The.Progress.VideoAdsData[ad.Location] = new AdvertisementData { LastSeenDateTime = TimeServer.GetTime() };
+			Assert.True(ad.GetCooldown() > config.PayersRewardedVideoMinTimeBetweenViews);
+			The.Progress.VideoAdsData.Remove(ad.Location);
+			(config.RewardedVideoDailyRewardShouldLimitNonPayers, config.NonPayersRewardedVideoMinLevelCompleted,
+				config.NonPayersRewardedVideoViewsPerDay, config.NonPayersRewardedVideoMinTimeBetweenViews) = saved;
+		}
+
 		// The spline runs every segment with a neighbour on both sides: four points give the one from the second to the
 		// third, so the time trial's camera flight (CityMap.ActivationFlowEvents) ends on the box that closes its points.
 		[Fact]

@@ -25,8 +25,8 @@ namespace Match.Advertisement
             return new AdvertisementConfig()
             {
                 MinLevelPlayed = isPayer ? config.PayersRewardedVideoMinLevelCompleted : config.NonPayersRewardedVideoMinLevelCompleted,
-                Cooldown = config.PayersRewardedVideoMinTimeBetweenViews,
-                ViewsPerDay = config.PayersRewardedVideoViewsPerDay,
+                Cooldown = isPayer ? config.PayersRewardedVideoMinTimeBetweenViews : config.NonPayersRewardedVideoMinTimeBetweenViews,
+                ViewsPerDay = isPayer ? config.PayersRewardedVideoViewsPerDay : config.NonPayersRewardedVideoViewsPerDay,
                 ShouldLimitNonPayers = config.RewardedVideoDailyRewardShouldLimitNonPayers,
             };
         }
