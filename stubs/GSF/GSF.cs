@@ -67,6 +67,7 @@ namespace GSF.lib.uis
 
 	public class UISClient
 	{
+		public void isUserInSegment (string segmentName, OnSegmentReply callback, string eventName) => NoServer.Call ();
 		public void redeemPromoCode (OnRedemptionReply callback, string promoCode, string eventName) => NoServer.Call ();
 	}
 }

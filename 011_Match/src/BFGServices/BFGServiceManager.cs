@@ -113,7 +113,7 @@ namespace Match.BFGServices
 					}
 				}
 			};
-				
+			The.BFGManager.Server.UISClient.isUserInSegment(segmentName, onSegmentReply, GetEventName("isUserInSegment"));
 		}
 
 
