@@ -155,6 +155,28 @@ namespace Match.Tests
 				config.NonPayersRewardedVideoViewsPerDay, config.NonPayersRewardedVideoMinTimeBetweenViews) = saved;
 		}
 
+		// A pack whose store price is still blank when the in-level shop popup opens shows the price once the store answers,
+		// so its slot leaves "TryToConnect" (where taps are ignored); with no network the slot shows "NotConnected" either way.
+		[Fact]
+		public void PopupPackSlotShowsAStorePriceThatComesLate()
+		{
+			Boot();
+			const string productId = "popup.late.price.pack";
+			var slot = new Lime.Frame();
+			slot.Find<Lime.Widget>("PriceGroup");
+			var watcher = typeof(CIAP.CIAPPopup).GetMethod("PriceWatcher", BindingFlags.NonPublic | BindingFlags.Static);
+			slot.Tasks.Add((IEnumerator<object>)watcher.Invoke(null, new object[] { slot, productId }));
+			slot.Update(0);
+			var priceUpdated = (ProductPriceUpdatedHandler)typeof(BFGPurchaseManager)
+				.GetField(nameof(BFGPurchaseManager.ProductPriceUpdated), BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			priceUpdated(productId, "1,99", "EUR", 1.99);
+			for (var i = 0; i < 3; i++) {
+				slot.Update(1);
+			}
+
+			Assert.Equal(Toolbox.IsNetworkAvailable() ? "Connected" : "NotConnected", slot["PriceGroup"].CurrentAnimation);
+		}
+
 		// The spline runs every segment with a neighbour on both sides: four points give the one from the second to the
 		// third, so the time trial's camera flight (CityMap.ActivationFlowEvents) ends on the box that closes its points.
 		[Fact]

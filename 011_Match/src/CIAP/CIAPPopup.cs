@@ -513,17 +513,16 @@ namespace Match.CIAP {
 		}
 		
 		/// <summary>
-		/// Polls once a second for as long as the popup's task list runs. A price that is blank
-		/// when the loop starts is never fetched again, so such a slot stays in "TryToConnect"
-		/// except when the network state changes the label.
+		/// Polls once a second for as long as the popup's task list runs. While the price is blank
+		/// the slot keeps its label, so it leaves "TryToConnect" once the store's price comes in.
 		/// </summary>
 		static IEnumerator<object> PriceWatcher(Widget slot, string productId) {
 			var price = Purchases.GetPrice(productId); 
 			UpdateSlotPrice(slot, price);
 			while (true) {
 				yield return 1f;
+				price = Purchases.GetPrice(productId);
 				if(!string.IsNullOrWhiteSpace(price)) {
-					price = Purchases.GetPrice(productId);
 					UpdateSlotPrice(slot, price);
 				}
 			}
