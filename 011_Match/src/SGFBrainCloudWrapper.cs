@@ -376,8 +376,21 @@ namespace Match
 		)
 		{
 			Logger.Write("[BrainCloud] Dumping progresses");
+			// With no remote progress given, the server's copy is downloaded first and the dump waits for its
+			// answer, which may come on a worker thread.
+			var downloaded = new TaskCompletionSource<bool>();
+			// ReSharper disable once ConvertIfDoToWhile
+			if (remoteProgress == null)
+			{
+				The.BrainCloud.DownloadProgress(result => { remoteProgress = result.BrainCloudData; downloaded.SetResult(true); }, true);
+			}
+			else
+			{
+				downloaded.SetResult(true);
+			}
 			The.World.Tasks.Add(
 				Toolbox.ContinueWith(
+					downloaded.Task.YieldUntilIsCompleted(),
 					() => {
 						var progressDumpsFolder = GetProfileDumpsDirectory();
 						if (!Directory.Exists(progressDumpsFolder))
@@ -391,15 +404,6 @@ namespace Match
 							var result = new RemoteStorage.GameProgressDownloadResult();
 							The.BrainCloud.LoadCurrentProgressFromLocal(false, result);
 							currentProgress = result.LocallyCachedData;
-						}
-
-						// ReSharper disable once ConvertIfDoToWhile
-						if (remoteProgress == null)
-						{
-							// The download is only started here; the check below runs at once and
-							// will usually find remoteProgress still null unless the callback has
-							// already fired, in which case the failure dialog is shown.
-							The.BrainCloud.DownloadProgress(result => { remoteProgress = result.BrainCloudData; }, true);
 						}
 
 						if (currentProgress != null && remoteProgress != null)
