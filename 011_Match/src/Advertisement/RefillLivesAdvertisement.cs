@@ -5,7 +5,7 @@ namespace Match.Advertisement
 		public override AdvertisementLocation Location => AdvertisementLocation.RefillLives;
 
 		/// <summary>
-		/// Reuses the shared payer cooldown and daily cap for everyone; only the non-payer limiting
+		/// Picks the level gate, cooldown and daily cap by payer status; only the non-payer limiting
 		/// flag is specific to this placement.
 		/// </summary>
 		protected override AdvertisementConfig GetConfig()
@@ -16,8 +16,8 @@ namespace Match.Advertisement
 			return new AdvertisementConfig
 			{
 				MinLevelPlayed = isPayer ? config.PayersRewardedVideoMinLevelCompleted : config.NonPayersRewardedVideoMinLevelCompleted,
-				Cooldown = config.PayersRewardedVideoMinTimeBetweenViews,
-				ViewsPerDay = config.PayersRewardedVideoViewsPerDay,
+				Cooldown = isPayer ? config.PayersRewardedVideoMinTimeBetweenViews : config.NonPayersRewardedVideoMinTimeBetweenViews,
+				ViewsPerDay = isPayer ? config.PayersRewardedVideoViewsPerDay : config.NonPayersRewardedVideoViewsPerDay,
 				ShouldLimitNonPayers = config.RewardedVideoRefillLivesShouldLimitNonPayers
 			};
 		}
