@@ -576,11 +576,11 @@ namespace Match
 			{
 				yield return null;
 
-				// The price is only refreshed while the previously read price is not blank. Once
-				// it is blank, the slot keeps its current state.
+				// The slot is refreshed only with a price that is not blank; while it is blank,
+				// the slot keeps its current state.
+				price = Purchases.GetPrice(productId);
 				if (!price.IsNullOrWhiteSpace())
 				{
-					price = Purchases.GetPrice(productId);
 					UpdateSlotPrice(slot, price);
 				}
 			}

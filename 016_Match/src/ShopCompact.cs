@@ -462,9 +462,9 @@ namespace Match
 			{
 				yield return null;
 
+				price = Purchases.GetPrice(productId);
 				if (!price.IsNullOrWhiteSpace())
 				{
-					price = Purchases.GetPrice(productId);
 					UpdateSlotPrice(slot, price);
 				}
 			}

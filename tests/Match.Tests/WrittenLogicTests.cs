@@ -129,34 +129,38 @@ namespace Match.Tests
 			The.Progress.TravelPassProgress = saved;
 		}
 
-		// A non-payer whom the daily reward ad's config limits is held to the non-payers' daily views and cooldown, as the
-		// level gate already follows payer status.
+		// A non-payer whom the daily reward ad's (or the refill lives ad's) config limits is held to the non-payers' daily views
+		// and cooldown, as the level gate already follows payer status.
 		[Fact]
 		public void DailyRewardAdHoldsNonPayersToTheirOwnLimits()
 		{
 			Boot();
 			var config = The.Config;
-			var saved = (config.RewardedVideoDailyRewardShouldLimitNonPayers, config.NonPayersRewardedVideoMinLevelCompleted,
-				config.NonPayersRewardedVideoViewsPerDay, config.NonPayersRewardedVideoMinTimeBetweenViews);
+			var saved = (config.RewardedVideoDailyRewardShouldLimitNonPayers, config.RewardedVideoRefillLivesShouldLimitNonPayers,
+				config.NonPayersRewardedVideoMinLevelCompleted, config.NonPayersRewardedVideoViewsPerDay, config.NonPayersRewardedVideoMinTimeBetweenViews);
 			config.RewardedVideoDailyRewardShouldLimitNonPayers = true;
+			config.RewardedVideoRefillLivesShouldLimitNonPayers = true;
 			config.NonPayersRewardedVideoMinLevelCompleted = 0;
 			config.NonPayersRewardedVideoViewsPerDay = config.PayersRewardedVideoViewsPerDay - 1;
 			config.NonPayersRewardedVideoMinTimeBetweenViews = config.PayersRewardedVideoMinTimeBetweenViews + 600;
 			The.Progress.NumTransactions = 0;
-			var ad = Advertisement.AdvertisementManager.Instance.GetAdvertisement(Advertisement.AdvertisementLocation.DailyReward);
-			The.Progress.VideoAdsData[ad.Location] = new AdvertisementData { SeenTodayCount = config.NonPayersRewardedVideoViewsPerDay };
+			foreach (var location in new[] { Advertisement.AdvertisementLocation.DailyReward, Advertisement.AdvertisementLocation.RefillLives }) {
+				var ad = Advertisement.AdvertisementManager.Instance.GetAdvertisement(location);
+				The.Progress.VideoAdsData[ad.Location] = new AdvertisementData { SeenTodayCount = config.NonPayersRewardedVideoViewsPerDay };
 
-			Assert.True(ad.IsRestricted(out var reason));
-			Assert.StartsWith("Maximum views per day reached", reason);
-			The.Progress.VideoAdsData[ad.Location] = new AdvertisementData { LastSeenDateTime = TimeServer.GetTime() };
-			Assert.True(ad.GetCooldown() > config.PayersRewardedVideoMinTimeBetweenViews);
-			The.Progress.VideoAdsData.Remove(ad.Location);
-			(config.RewardedVideoDailyRewardShouldLimitNonPayers, config.NonPayersRewardedVideoMinLevelCompleted,
-				config.NonPayersRewardedVideoViewsPerDay, config.NonPayersRewardedVideoMinTimeBetweenViews) = saved;
+				Assert.True(ad.IsRestricted(out var reason));
+				Assert.StartsWith("Maximum views per day reached", reason);
+				The.Progress.VideoAdsData[ad.Location] = new AdvertisementData { LastSeenDateTime = TimeServer.GetTime() };
+				Assert.True(ad.GetCooldown() > config.PayersRewardedVideoMinTimeBetweenViews);
+				The.Progress.VideoAdsData.Remove(ad.Location);
+			}
+			(config.RewardedVideoDailyRewardShouldLimitNonPayers, config.RewardedVideoRefillLivesShouldLimitNonPayers,
+				config.NonPayersRewardedVideoMinLevelCompleted, config.NonPayersRewardedVideoViewsPerDay, config.NonPayersRewardedVideoMinTimeBetweenViews) = saved;
 		}
 
-		// A pack whose store price is still blank when the in-level shop popup opens shows the price once the store answers,
-		// so its slot leaves "TryToConnect" (where taps are ignored); with no network the slot shows "NotConnected" either way.
+		// A pack whose store price is still blank when the in-level shop popup or the shop opens shows the price once the store
+		// answers, so its slot leaves "TryToConnect" (where taps are ignored); with no network the popup's slot shows
+		// "NotConnected" either way.
 		[Fact]
 		public void PopupPackSlotShowsAStorePriceThatComesLate()
 		{
@@ -166,15 +170,25 @@ namespace Match.Tests
 			slot.Find<Lime.Widget>("PriceGroup");
 			var watcher = typeof(CIAP.CIAPPopup).GetMethod("PriceWatcher", BindingFlags.NonPublic | BindingFlags.Static);
 			slot.Tasks.Add((IEnumerator<object>)watcher.Invoke(null, new object[] { slot, productId }));
+			// The shop's slot likewise, with the network that the shop saw on opening.
+			var shop = RuntimeHelpers.GetUninitializedObject(typeof(ShopCompact));
+			typeof(ShopCompact).GetField("isNetworkAvailable", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(shop, true);
+			var shopSlot = new Lime.Frame();
+			shopSlot.Find<Lime.Widget>("PriceGroup");
+			shopSlot.Tasks.Add((IEnumerator<object>)typeof(ShopCompact).GetMethod("PriceWatcher", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(shop, new object[] { shopSlot, productId }));
 			slot.Update(0);
+			shopSlot.Update(0);
 			var priceUpdated = (ProductPriceUpdatedHandler)typeof(BFGPurchaseManager)
 				.GetField(nameof(BFGPurchaseManager.ProductPriceUpdated), BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 			priceUpdated(productId, "1,99", "EUR", 1.99);
 			for (var i = 0; i < 3; i++) {
 				slot.Update(1);
+				shopSlot.Update(1);
 			}
 
 			Assert.Equal(Toolbox.IsNetworkAvailable() ? "Connected" : "NotConnected", slot["PriceGroup"].CurrentAnimation);
+			Assert.Equal("1,99", ((Lime.IText)shopSlot["PriceGroup"]["Price"]).Text);
 		}
 
 		// The spline runs every segment with a neighbour on both sides: four points give the one from the second to the
