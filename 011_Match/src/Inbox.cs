@@ -1227,11 +1227,8 @@ namespace Match
 			};
 			Root.DefaultAnimation.Markers["ChangeLayersBack"].CustomAction = () =>
 			{
-				// Layer values are restored crosswise from the saved fields, flyingRes getting
-				// resBar's old layer and resBar getting flyingRes's, while msgGroup and hudBack
-				// get their own back.
-				flyingRes.Layer = splinesLayer;
-				resBar.Layer = panelLayer;
+				flyingRes.Layer = panelLayer;
+				resBar.Layer = splinesLayer;
 				msgGroup.Layer = messagesLayer;
 				hudBack.Layer = hudBackLayer;
 				acceptingAnimation--;

@@ -903,8 +903,8 @@ namespace Match
 				acceptAction();
 			};
 			Root.Markers["ChangeLayersBack"].CustomAction = () => {
-				flyingRes.Layer = splinesLayer;
-				resBar.Layer = panelLayer;
+				flyingRes.Layer = panelLayer;
+				resBar.Layer = splinesLayer;
 				msgGroup.Layer = messagesLayer;
 				hudBack.Layer = hudBackLayer;
 				acceptingAnimation--;

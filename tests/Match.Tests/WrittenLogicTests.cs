@@ -191,6 +191,24 @@ namespace Match.Tests
 			Assert.Equal("1,99", ((Lime.IText)shopSlot["PriceGroup"]["Price"]).Text);
 		}
 
+		// Accepting a gift over the map raises its panels above the inbox, then gives each its own layer back.
+		[Fact]
+		public void InboxAcceptingOverTheMapGivesThePanelsTheirLayersBack()
+		{
+			var map = (Map)RuntimeHelpers.GetUninitializedObject(typeof(AbuDhabi));
+			var inbox = (Inbox)RuntimeHelpers.GetUninitializedObject(typeof(Inbox));
+			typeof(Dialog).GetProperty("Root").SetValue(map, new Lime.Frame());
+			typeof(Dialog).GetProperty("Root").SetValue(inbox, new Lime.Frame());
+			typeof(Inbox).GetField("map", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(inbox, map);
+			map.Root["FlyingResources"].Layer = 1;
+			map.Root["ResBar"].Layer = 2;
+			typeof(Inbox).GetMethod("RunResourceAcceptingAnimation", BindingFlags.NonPublic | BindingFlags.Instance, new[] { typeof(Action) })
+				.Invoke(inbox, new object[] { (Action)(() => { }) });
+			inbox.Root.DefaultAnimation.Markers["ChangeLayers"].CustomAction();
+			inbox.Root.DefaultAnimation.Markers["ChangeLayersBack"].CustomAction();
+			Assert.Equal((1, 2), (map.Root["FlyingResources"].Layer, map.Root["ResBar"].Layer));
+		}
+
 		// The spline runs every segment with a neighbour on both sides: four points give the one from the second to the
 		// third, so the time trial's camera flight (CityMap.ActivationFlowEvents) ends on the box that closes its points.
 		[Fact]
