@@ -312,17 +312,20 @@ namespace Match
 				Debug.Write ("WOW progress exists: {0}", id);
 				GameProgress serverProgress;
 
-				// Upgrade runs only when decompression succeeds. The value is passed on to
-				// SetProgressSafe either way.
+				// Upgrade, SetProgressSafe and the notification run only when decompression succeeds.
 				if (RemoteStorage.TryDecompressGameProgress (downloadResult.CompressedData, out serverProgress))
 				{
 					serverProgress.Upgrade(id);
-				}
 
-				// The progress is stored before listeners are notified, so handlers see the
-				// downloaded state.
-				yield return The.ApplicationData.SetProgressSafe (serverProgress);
-				The.SocialManager.NotifyAboutProgressLoaded(true);
+					// The progress is stored before listeners are notified, so handlers see the
+					// downloaded state.
+					yield return The.ApplicationData.SetProgressSafe (serverProgress);
+					The.SocialManager.NotifyAboutProgressLoaded(true);
+				}
+				else
+				{
+					Debug.Write ("failed to decompress: {0}", id);
+				}
 			}
 			else if (downloadResult.Status == RemoteStorage.GameProgressDownloadResult.StatusCode.NotExists)
 			{

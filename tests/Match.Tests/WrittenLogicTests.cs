@@ -80,6 +80,33 @@ namespace Match.Tests
 			}
 		}
 
+		// A profile that the php server sends but that doesn't decompress ("Load profile from php server") is not applied:
+		// the profile in hand stays.
+		[Fact]
+		public void UndecodableServerProfileIsNotApplied()
+		{
+			Boot();
+			var http = GameHttpClient.Instance;
+			var client = http.Client;
+			http.Client = new System.Net.Http.HttpClient(new Reply());
+			var progress = The.Progress;
+			var tasks = new Lime.TaskList();
+			tasks.Add((IEnumerator<object>)typeof(WELRARIOBrainCloudWrapper).GetMethod("hcv", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
+			for (var i = 0; i < 200 && tasks.Count > 0; i++) {
+				System.Threading.Thread.Sleep(10);
+				tasks.Update(0.1f);
+			}
+			http.Client = client;
+			Assert.Same(progress, The.Progress);
+		}
+
+		class Reply : System.Net.Http.HttpMessageHandler
+		{
+			protected override System.Threading.Tasks.Task<System.Net.Http.HttpResponseMessage> SendAsync(System.Net.Http.HttpRequestMessage request,
+				System.Threading.CancellationToken token) =>
+				System.Threading.Tasks.Task.FromResult(new System.Net.Http.HttpResponseMessage { Content = new System.Net.Http.StringContent("not a profile") });
+		}
+
 		// The travel jar's cohort is the last character of the player's id (Toolbox.GetRaveID): with the jar's ranges made due
 		// by config, a QA id saved with the app data puts the player in it; with no id, no config makes it due.
 		[Fact]
