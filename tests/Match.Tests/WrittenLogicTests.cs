@@ -107,6 +107,18 @@ namespace Match.Tests
 				System.Threading.Tasks.Task.FromResult(new System.Net.Http.HttpResponseMessage { Content = new System.Net.Http.StringContent("not a profile") });
 		}
 
+		// The passport's download dialog, opened once the passport is there, closes at once and leaves no handler on the
+		// passport manager to fire on it.
+		[Fact]
+		public void PassportDownloadDialogClosedAtOnceLeavesNoHandler()
+		{
+			Boot();
+			var dialog = new Passport.PassportDownloadProgressDialog(new PassportParams());
+			Assert.True(dialog.IsClosed);
+			Assert.Null(typeof(Passport.PassportManager).GetField("StatusChanged", BindingFlags.NonPublic | BindingFlags.Instance)
+				.GetValue(Passport.PassportManager.Instance));
+		}
+
 		// The travel jar's cohort is the last character of the player's id (Toolbox.GetRaveID): with the jar's ranges made due
 		// by config, a QA id saved with the app data puts the player in it; with no id, no config makes it due.
 		[Fact]

@@ -27,13 +27,13 @@ namespace Match.Passport
 					alertDialog = new NoInternetConnectionDialog();
 				}
 			};
+			PassportManager.Instance.StatusChanged += HandleStatus;
+			PassportManager.Instance.ProgressChanged += HandleDownloadProgress;
+			PassportManager.Instance.DownloadError += HandleDownloadError;
 			// Called once up front so the buttons and bar match the current state before any event
 			// fires.
 			HandleStatus();
 			HandleDownloadProgress();
-			PassportManager.Instance.StatusChanged += HandleStatus;
-			PassportManager.Instance.ProgressChanged += HandleDownloadProgress;
-			PassportManager.Instance.DownloadError += HandleDownloadError;
 		}
 
 		private void HandleStatus()
