@@ -225,8 +225,8 @@ namespace Match.BFGServices
 						}
 					}
 					}
-				checkingLocalNotes = false;
 				}
+				checkingLocalNotes = false;
 			};
 
 			Logger.Write("BFGSERVICES: Checking for local notes");

@@ -208,8 +208,8 @@ namespace Match.BFGServices
 							}
 						}
 					}
-					checkingLocalNotes = false;
 				}
+				checkingLocalNotes = false;
 #else
 				checkingLocalNotes = false;
 #endif
