@@ -52,8 +52,15 @@ namespace Match.RatingService
 			yield return service.RunQueryDialog();
 
 			ConnectingDialog waitingDialog = new ConnectingDialog();
-            // QueryResultEvents is never assigned in this class, so unless set elsewhere this
-            // passes null and no events run.
+			string response = null;
+			yield return Task.ExecuteAsync(() => {
+				response = HttpHelper.AuthorizedPost(service.GetInitialQueryURL(), Identity.MakeRequest().ToString());
+			});
+			TaskResult<List<Event>> queryResult = new TaskResult<List<Event>>();
+			ParsedJson parsedJson = ParsedJson.Create(response);
+			if (parsedJson != null)
+				yield return GeneratedDialog.ShowTask(parsedJson, ASSETS_PRODUCTION, queryResult);
+			service.QueryResultEvents = queryResult.Value;
             yield return service.ProceedButtonEvents(service.QueryResultEvents);
 			waitingDialog.Close();
 
