@@ -58,13 +58,11 @@ namespace Match.Passport
 			// A unique file name keeps a new capture from reusing an old photo's path.
 			file = new File(directory, string.Format("avatar_{0}.jpg", Guid.NewGuid()));
 			intent.PutExtra(MediaStore.ExtraOutput, Uri.FromFile(file));
-			// If no camera app resolves, no activity starts, but the result handler stays
-			// subscribed anyway.
+			// If no camera app resolves, no activity starts and no result handler is subscribed.
 			if (intent.ResolveActivity(ActivityDelegate.Instance.Activity.PackageManager) != null) {
 				ActivityDelegate.Instance.Activity.StartActivityForResult(intent, REQUEST_CODE_FILE);
+				ActivityDelegate.Instance.ActivityResult += OnTakeFromCameraActivityResult;
 			}
-
-			ActivityDelegate.Instance.ActivityResult += OnTakeFromCameraActivityResult;
 		}
 
 		void OnTakeFromGalleryActivityResult(int requestCode, Result resultCode, Intent data)
