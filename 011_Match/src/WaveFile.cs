@@ -246,9 +246,7 @@ namespace Match
 				processingBuffer[index++] = (short)(buffer[istart] + (buffer[istart + 1] - buffer[istart]) * (fraction));
 			}
 			SwapBuffers();
-			// Returns the input length, not the number of samples written, so with pitch above 1
-			// the tail comes from whatever the processing buffer held before.
-			return length;
+			return index;
 		}
 
 		/// <summary>

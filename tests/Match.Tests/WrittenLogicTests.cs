@@ -139,6 +139,15 @@ namespace Match.Tests
 			Assert.False(The.EventManager.TravelJar.IsEnabled());
 		}
 
+		// A clip at pitch 2 adds half its samples (1000 mono give 500, doubled to stereo), not its full length.
+		[Fact]
+		public void WaveFileAddsAHigherPitchedClipAtItsShortenedLength()
+		{
+			var wave = new WaveFile();
+			wave.AddFromArray(new short[1000], true, 44100, 0, 1, 2, 0);
+			Assert.Equal(1000, wave.Duration * 88200, 3);
+		}
+
 		// A frame presenter handed to the editor helper frames the edited text.
 		[Fact]
 		public void EditorHelperKeepsTheFramePresenter()
