@@ -64,6 +64,9 @@ namespace Match
 				case PowerUpType.Wind:
 					progress.PowerUpWindCount += Amount;
 					break;
+				case PowerUpType.Sunshine:
+					progress.PowerUpSunshineCount += Amount;
+					break;
 			}
 		}
 	}

@@ -148,6 +148,15 @@ namespace Match.Tests
 			Assert.Equal(1000, wave.Duration * 88200, 3);
 		}
 
+		// A chest bonus of Sunshine power-ups adds to the Sunshine count, as the other power-ups' bonuses do.
+		[Fact]
+		public void SunshineChestBonusAddsToTheSunshineCount()
+		{
+			var progress = new GameProgress();
+			new PowerUpChestBonus { Type = PowerUpType.Sunshine, Amount = 2 }.Apply(null, progress);
+			Assert.Equal(2, progress.PowerUpSunshineCount);
+		}
+
 		// A frame presenter handed to the editor helper frames the edited text.
 		[Fact]
 		public void EditorHelperKeepsTheFramePresenter()
