@@ -68,6 +68,9 @@ namespace Match
                 case PowerUpType.Wind:
                     progress.PowerUpWindCount++;
                     break;
+                case PowerUpType.Sunshine:
+                    progress.PowerUpSunshineCount++;
+                    break;
             }
         }
     }
