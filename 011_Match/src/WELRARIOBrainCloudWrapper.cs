@@ -322,10 +322,6 @@ namespace Match
 					yield return The.ApplicationData.SetProgressSafe (serverProgress);
 					The.SocialManager.NotifyAboutProgressLoaded(true);
 				}
-				else
-				{
-					Debug.Write ("failed to decompress: {0}", id);
-				}
 			}
 			else if (downloadResult.Status == RemoteStorage.GameProgressDownloadResult.StatusCode.NotExists)
 			{
