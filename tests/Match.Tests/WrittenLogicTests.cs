@@ -69,6 +69,8 @@ namespace Match.Tests
 		[Theory]
 		[InlineData(typeof(AbuDhabi))]
 		[InlineData(typeof(BuenosAires))]
+		[InlineData(typeof(GardenParty))]
+		[InlineData(typeof(GardenParty2024))]
 		public void QuestTextsAskAtTheirCharactersLevel(Type map)
 		{
 			foreach (var type in map.GetNestedTypes(BindingFlags.NonPublic)) {

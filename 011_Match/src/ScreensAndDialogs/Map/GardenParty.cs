@@ -50,9 +50,9 @@ namespace Match.ScreensAndDialogs.Map
 
 			public override string GetDialogMarkerName() => "GardenPartyCollectible1";
 
-			protected override string GetInitialString() => "[13852]GardenParty: Older woman asks for party goer at level 21";
+			protected override string GetInitialString() => "[13848]GardenParty: Young woman asks for tea cakes at level 1";
 
-			protected override string GetGoalString() => "[13853]GardenParty: Collect all party goer";
+			protected override string GetGoalString() => "[13849]GardenParty: Collect all tea cakes";
 
 			/// <summary>
 			/// The flag passed to the base is true once any level of this city is recorded or the
@@ -139,9 +139,9 @@ namespace Match.ScreensAndDialogs.Map
 
 			public override string GetDialogMarkerName() => "GardenPartyCollectible3";
 
-			protected override string GetInitialString() => "[13848]GardenParty: Young woman asks for tea cakes at level 1";
+			protected override string GetInitialString() => "[13852]GardenParty: Older woman asks for party goer at level 21";
 
-			protected override string GetGoalString() => "[13849]GardenParty: Collect all tea cakes";
+			protected override string GetGoalString() => "[13853]GardenParty: Collect all party goer";
 
 			public GardenPartyPartyGoer(Map owner) : base(owner, AppearsAfterKeyBuildingId)
 			{

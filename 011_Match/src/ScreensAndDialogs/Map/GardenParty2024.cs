@@ -67,12 +67,12 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetInitialString()
 			{
-				return "[13852]GardenParty: Older woman asks for party goer at level 21";
+				return "[13848]GardenParty: Young woman asks for tea cakes at level 1";
 			}
 
 			protected override string GetGoalString()
 			{
-				return "[13853]GardenParty: Collect all party goer";
+				return "[13849]GardenParty: Collect all tea cakes";
 			}
 
 			public GardenPartyTeaCakes(Map owner)
@@ -203,12 +203,12 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetInitialString()
 			{
-				return "[13848]GardenParty: Young woman asks for tea cakes at level 1";
+				return "[13852]GardenParty: Older woman asks for party goer at level 21";
 			}
 
 			protected override string GetGoalString()
 			{
-				return "[13849]GardenParty: Collect all tea cakes";
+				return "[13853]GardenParty: Collect all party goer";
 			}
 
 			public GardenPartyPartyGoer(Map owner)

@@ -50,8 +50,8 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetCharacterRootWidgetName() => "Level1-Collectible";
 			public override string GetDialogMarkerName() => "GardenPartyCollectible1";
-			protected override string GetInitialString() => "[13852]GardenParty: Older woman asks for party goer at level 21";
-			protected override string GetGoalString() => "[13853]GardenParty: Collect all party goer";
+			protected override string GetInitialString() => "[13848]GardenParty: Young woman asks for tea cakes at level 1";
+			protected override string GetGoalString() => "[13849]GardenParty: Collect all tea cakes";
 
 			/// <summary>
 			/// The collectible starts already introduced once any level of this city has been
@@ -148,12 +148,8 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetCharacterRootWidgetName() => "Level21-Collectible";
 			public override string GetDialogMarkerName() => "GardenPartyCollectible3";
-			/// <summary>
-			/// The dialog texts here ask for tea cakes at level 1, while the widget names point at
-			/// level 21. The texts are kept as they are written.
-			/// </summary>
-			protected override string GetInitialString() => "[13848]GardenParty: Young woman asks for tea cakes at level 1";
-			protected override string GetGoalString() => "[13849]GardenParty: Collect all tea cakes";
+			protected override string GetInitialString() => "[13852]GardenParty: Older woman asks for party goer at level 21";
+			protected override string GetGoalString() => "[13853]GardenParty: Collect all party goer";
 
 			public GardenPartyPartyGoer(Map owner)
 				: base(owner, AppearsAfterKeyBuildingId)
