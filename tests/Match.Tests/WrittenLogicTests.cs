@@ -71,6 +71,7 @@ namespace Match.Tests
 		[InlineData(typeof(BuenosAires))]
 		[InlineData(typeof(GardenParty))]
 		[InlineData(typeof(GardenParty2024))]
+		[InlineData(typeof(Milan))]
 		public void QuestTextsAskAtTheirCharactersLevel(Type map)
 		{
 			foreach (var type in map.GetNestedTypes(BindingFlags.NonPublic)) {

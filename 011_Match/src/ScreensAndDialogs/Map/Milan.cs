@@ -186,8 +186,8 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 2;
 			protected override string GetCharacterRootWidgetName() => "Level31-Collectible";
 			public override string GetDialogMarkerName() => "MilanCollectible4";
-			protected override string GetInitialString() => "[13409]Milan: Opera diva asks for bunches of flowers at level 51";
-			protected override string GetGoalString() => "[13410]Milan: Collect all bunches of flowers";
+			protected override string GetInitialString() => "[13407]Milan: Clothes Designer asks for design sketches at level 31";
+			protected override string GetGoalString() => "[13408]Milan: Collect all design sketches";
 			public MilanBunchesOfFlowers(Match.ScreensAndDialogs.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
 		}
 
@@ -196,8 +196,8 @@ namespace Match.ScreensAndDialogs.Map
 			const int AppearsAfterKeyBuildingId = 4;
 			protected override string GetCharacterRootWidgetName() => "Level51-Collectible";
 			public override string GetDialogMarkerName() => "MilanCollectible5";
-			protected override string GetInitialString() => "[13407]Milan: Clothes Designer asks for design sketches at level 31";
-			protected override string GetGoalString() => "[13408]Milan: Collect all design sketches";
+			protected override string GetInitialString() => "[13409]Milan: Opera diva asks for bunches of flowers at level 51";
+			protected override string GetGoalString() => "[13410]Milan: Collect all bunches of flowers";
 			public MilanDesignSketches(Match.ScreensAndDialogs.Map.Map owner) : base(owner, AppearsAfterKeyBuildingId) { }
 		}
 

@@ -165,8 +165,8 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			protected override string GetCharacterRootWidgetName() => "Level31-Collectible";
 			public override string GetDialogMarkerName() => "MilanCollectible4";
-			protected override string GetInitialString() => "[13409]Milan: Opera diva asks for bunches of flowers at level 51";
-			protected override string GetGoalString() => "[13410]Milan: Collect all bunches of flowers";
+			protected override string GetInitialString() => "[13407]Milan: Clothes Designer asks for design sketches at level 31";
+			protected override string GetGoalString() => "[13408]Milan: Collect all design sketches";
 
 			private const int AppearsAfterKeyBuildingId = 2;
 
@@ -177,8 +177,8 @@ namespace Match.ScreensAndDialogs.Map
 		{
 			protected override string GetCharacterRootWidgetName() => "Level51-Collectible";
 			public override string GetDialogMarkerName() => "MilanCollectible5";
-			protected override string GetInitialString() => "[13407]Milan: Clothes Designer asks for design sketches at level 31";
-			protected override string GetGoalString() => "[13408]Milan: Collect all design sketches";
+			protected override string GetInitialString() => "[13409]Milan: Opera diva asks for bunches of flowers at level 51";
+			protected override string GetGoalString() => "[13410]Milan: Collect all bunches of flowers";
 
 			/// <summary>
 			/// Key building 3 is skipped here; building ids need not be contiguous.
