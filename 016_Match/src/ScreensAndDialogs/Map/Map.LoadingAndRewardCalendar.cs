@@ -102,11 +102,9 @@ namespace Match.ScreensAndDialogs.Map
 					level.scoreGoal *= 3;
 					level.scoreMultiplier = 3;
 				}
-				// Here branches are expanded only for multi-tier cities, while LoadingAsync
-				// expands them for every city.
-				if (branches.Count > 0) {
-					levels.ExpandBranches(branches);
-				}
+			}
+			if (branches.Count > 0) {
+				levels.ExpandBranches(branches);
 			}
 			// Both locks are held for the whole of SetupControls, always in this order; other code
 			// taking the same pair in reverse order could deadlock.
