@@ -19,7 +19,7 @@ namespace CyvaRio
 	/// Each model is a single-bit flag, so a set of models can be combined with | and tested with
 	/// &amp;; each _All member is the union of that model's variants.
 	/// </summary>
-	public enum LORVOZADeviceIdentifier {
+	public enum LORVOZADeviceIdentifier : ulong {
 		Unknown = 0,
 		iPhone4_31 = 1 << 0,			// iPhone4 GSM
 		iPhone4_32 = 1 << 1,			// iPhone4 GSM Rev A
@@ -74,38 +74,38 @@ namespace CyvaRio
 		iPadAir_All = (iPadAir_41 | iPadAir_42 | iPadAir_43),
 
 		iPadAir2_53 = 1 << 30,					// iPad Air 2 (WiFi)
-		iPadAir2_54 = 1 << 31,					// iPad Air 2 (WiFi+Cellular)
+		iPadAir2_54 = 1UL << 31,					// iPad Air 2 (WiFi+Cellular)
 		iPadAir2_All = (iPadAir2_53 | iPadAir2_54),
 
-		iPadPro12in_67 = 1 << 0,				// iPad Pro 12.9" (WiFi)  <-- 0
-		iPadPro12in_68 = 1 << 1,				// iPad Pro 12.9" (WiFi+Cellular)  <-- 1
+		iPadPro12in_67 = 1UL << 32,				// iPad Pro 12.9" (WiFi)
+		iPadPro12in_68 = 1UL << 33,				// iPad Pro 12.9" (WiFi+Cellular)
 		iPadPro12in_All = (iPadPro12in_67 | iPadPro12in_68),
 
-		iPadPro9in_63 = 1 << 2,					// iPad Pro 9.7" (Wifi)  <-- 2
-		iPadPro9in_64 = 1 << 3,					// iPad Pro 9.7" (WiFi+Cellular)  <-- 3
+		iPadPro9in_63 = 1UL << 34,					// iPad Pro 9.7" (Wifi)
+		iPadPro9in_64 = 1UL << 35,					// iPad Pro 9.7" (WiFi+Cellular)
 		iPadPro9in_All = (iPadPro9in_63 | iPadPro9in_64),
 
-		iPadMini_25 = 1 << 4,			// iPad mini (WiFi)
-		iPadMini_26 = 1 << 5,			// iPad mini (GSM+CDMA)
-		iPadMini_27 = 1 << 6,			// iPad mini (WiFi+CDMA)
+		iPadMini_25 = 1UL << 36,			// iPad mini (WiFi)
+		iPadMini_26 = 1UL << 37,			// iPad mini (GSM+CDMA)
+		iPadMini_27 = 1UL << 38,			// iPad mini (WiFi+CDMA)
 		iPadMini_All = (iPadMini_25 | iPadMini_26 | iPadMini_27),
 
-		iPadMini2_44 = 1 << 7,			// iPad mini 2 (WiFi)
-		iPadMini2_45 = 1 << 8,			// iPad mini 2 (WiFi+Cellular)
-		iPadMini2_46 = 1 << 9,			// iPad mini 2 (WiFi+Cellular China)
+		iPadMini2_44 = 1UL << 39,			// iPad mini 2 (WiFi)
+		iPadMini2_45 = 1UL << 40,			// iPad mini 2 (WiFi+Cellular)
+		iPadMini2_46 = 1UL << 41,			// iPad mini 2 (WiFi+Cellular China)
 		iPadMini2_All = (iPadMini2_44 | iPadMini2_45 | iPadMini2_46),
 
-		iPadMini3_47 = 1 << 10,			// iPad mini 3 (WiFi)
-		iPadMini3_48 = 1 << 11,			// iPad mini 3 (WiFi+Cellular)
-		iPadMini3_49 = 1 << 12,			// iPad mini 3 (WiFi+Cellular China)
+		iPadMini3_47 = 1UL << 42,			// iPad mini 3 (WiFi)
+		iPadMini3_48 = 1UL << 43,			// iPad mini 3 (WiFi+Cellular)
+		iPadMini3_49 = 1UL << 44,			// iPad mini 3 (WiFi+Cellular China)
 		iPadMini3_All = (iPadMini3_47 | iPadMini3_48 | iPadMini3_49),
 
-		iPadMini4_51 = 1 << 13,			// iPad mini 4 (WiFi)
-		iPadMini4_52 = 1 << 14,			// iPad mini 4 (WiFi+Cellular)
+		iPadMini4_51 = 1UL << 45,			// iPad mini 4 (WiFi)
+		iPadMini4_52 = 1UL << 46,			// iPad mini 4 (WiFi+Cellular)
 		iPadMini4_All = (iPadMini4_51 | iPadMini4_52),
 
-		iPodTouch5G = 1 << 15,			// iPod touch 5th gen
-		iPodTouch6G = 1 << 16,			// iPod touch 6th gen
+		iPodTouch5G = 1UL << 47,			// iPod touch 5th gen
+		iPodTouch6G = 1UL << 48,			// iPod touch 6th gen
 	}
 
 	/// <summary>
