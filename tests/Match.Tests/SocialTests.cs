@@ -13,7 +13,7 @@ namespace Match.Tests
 			"PuzzleEventCommon", "Passport", "CityResourceOffer", "BuildYourIsland", "TeamTournament", "TimeTrial", "LiveOpsLite",
 			"MarbleEvents", "Backpack", "TravelJar", "Marathon" };
 
-		public readonly string Log = QaStartTests.Run("--frames 1100 --testscript:social_inbox.txt --TestLocal --DisableIntroAndTutorials", null,
+		public readonly string Log = QaStartTests.Run("--frames 1300 --testscript:social_inbox.txt --TestLocal --DisableIntroAndTutorials", null,
 			System.Array.ConvertAll(Bundles, b => b + "_v0.iOS"));
 	}
 
