@@ -292,9 +292,6 @@ namespace Match
 			return true;
 		}
 
-		/// <summary>
-		/// FrozenTime and BombFreeze have no case here, so their flags are left unchanged.
-		/// </summary>
 		public static void SetPresented(this PowerUpType type, bool value, GameProgress progress = null)
 		{
 			progress = progress ?? The.Progress;
@@ -342,6 +339,14 @@ namespace Match
 
 				case PowerUpType.Sunshine:
 					progress.PowerUpSunshinePresented = value;
+					break;
+
+				case PowerUpType.FrozenTime:
+					progress.PowerUpFrozenTimePresented = value;
+					break;
+
+				case PowerUpType.BombFreeze:
+					progress.PowerUpBombFreezePresented = value;
 					break;
 			}
 		}

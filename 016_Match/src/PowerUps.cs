@@ -246,8 +246,8 @@ namespace Match
 		}
 
 		/// <summary>
-		/// Only types with a case here get stored; FrozenTime, BombFreeze and the rest are ignored
-		/// silently, so for those IsPresented depends on the flag or level alone.
+		/// Only types with a case here get stored; the rest, such as ExtraMoves and ExtraTime, are
+		/// ignored silently.
 		/// </summary>
 		public static void SetPresented(this PowerUpType type, bool value, GameProgress progress = null)
 		{
@@ -285,6 +285,12 @@ namespace Match
 					break;
 				case PowerUpType.Sunshine:
 					progress.PowerUpSunshinePresented = value;
+					break;
+				case PowerUpType.FrozenTime:
+					progress.PowerUpFrozenTimePresented = value;
+					break;
+				case PowerUpType.BombFreeze:
+					progress.PowerUpBombFreezePresented = value;
 					break;
 			}
 		}

@@ -103,6 +103,18 @@ namespace Match.Tests
 			Assert.Same(progress, The.Progress);
 		}
 
+		// A power-up that the won level has presented (NormalLevelTracker sets it presented) is not presented again.
+		[Theory]
+		[InlineData(PowerUpType.FrozenTime)]
+		[InlineData(PowerUpType.BombFreeze)]
+		public void PresentedPowerUpIsNotPresentedAgain(PowerUpType type)
+		{
+			Boot();
+			var progress = new GameProgress();
+			type.SetPresented(true, progress);
+			Assert.False(type.CanPresent(progress));
+		}
+
 		class Reply : System.Net.Http.HttpMessageHandler
 		{
 			protected override System.Threading.Tasks.Task<System.Net.Http.HttpResponseMessage> SendAsync(System.Net.Http.HttpRequestMessage request,
