@@ -115,11 +115,11 @@ namespace Match
 							var task = Task.Run(() => {
 								Logger.Write ("[BrainCloud.SendUserRequest.Success]: " + jsonResponse);
 								var response = Persistence.ReadFromString<SendUserRequestResponse>(jsonResponse);
-								// ok is only logged; the result passed to the callback does not
-								// depend on it.
+								// The request counts as sent only when the envelope is OK and the
+								// script's reply is true.
 								var ok = response.IsOk() && response.Data.Response;
 								Logger.Write ($"[BrainCloud.SendUserRequest.Success]: {ok}");
-								callback (Response.Success);
+								callback (ok ? Response.Success : Response.Error);
 							});
 							task.LogExceptions();
 							task.ContinueWith((Task t) => {
