@@ -1,6 +1,7 @@
 // Stand-in for the social-network SDK classes (namespaces Xamarin.Facebook, .Login, .Share, .Share.Model, .Share.Widget)
 // that 011's Android social manager calls and 001 does not hold. No network is reached and nobody is signed in: there is
-// no access token, a graph request answers with an error, and a login or a dialog answers cancelled at once.
+// no access token, a graph request answers with an error, a token refresh fails at once, and a login or a dialog answers
+// cancelled at once.
 // The SDK's older session API (Session, Settings), which 016's FacebookSession calls, has no active session, and none
 // opens.
 using System.Collections.Generic;
@@ -30,7 +31,13 @@ namespace Xamarin.Facebook
 	public class AccessToken : Java.Lang.Object
 	{
 		public static AccessToken CurrentAccessToken => null;
-		public static void RefreshCurrentAccessTokenAsync () { }
+		public interface IAccessTokenRefreshCallback
+		{
+			void OnTokenRefreshed (AccessToken accessToken);
+			void OnTokenRefreshFailed (FacebookException exception);
+		}
+
+		public static void RefreshCurrentAccessTokenAsync (IAccessTokenRefreshCallback callback) => callback.OnTokenRefreshFailed (new FacebookException ());
 		public string Token { get; }
 		public ICollection<string> Permissions { get; } = new List<string> ();
 	}

@@ -913,6 +913,21 @@ namespace Match.SocialManager {
 			}
 		}
 
+		class FacebookAccessTokenRefreshCallback : Java.Lang.Object, AccessToken.IAccessTokenRefreshCallback {
+			Action callback;
+			public FacebookAccessTokenRefreshCallback(Action callback) {
+				this.callback = callback;
+			}
+
+			public void OnTokenRefreshed(AccessToken accessToken) {
+				callback();
+			}
+
+			public void OnTokenRefreshFailed(FacebookException exception) {
+				callback();
+			}
+		}
+
 		public bool CanAccessToFriendList {
 			get {
 				var loginToken = AccessToken.CurrentAccessToken;
@@ -953,10 +968,10 @@ namespace Match.SocialManager {
 			if (AccessToken.CurrentAccessToken != null && !AccessToken.CurrentAccessToken.Permissions.OrderBy(p => p).SequenceEqual(grantedPermissions.OrderBy(p => p))) {
 				var tokenTracker = new FacebookAccessTokenTracker();
 				var changed = false;
-				// The tracker fires once the refreshed token is in place; the coroutine waits
-				// until that happens.
+				// The tracker fires once the refreshed token is in place, the refresh callback once
+				// the refresh ends, refreshed or failed; the coroutine waits until one of them has.
 				tokenTracker.OnAccessTokenChanged += (old, current) => changed = true;
-				AccessToken.RefreshCurrentAccessTokenAsync();
+				AccessToken.RefreshCurrentAccessTokenAsync(new FacebookAccessTokenRefreshCallback(() => changed = true));
 				while (!changed) yield return null;
 			}
 		}
