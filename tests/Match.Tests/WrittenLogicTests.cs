@@ -302,6 +302,29 @@ namespace Match.Tests
 			Assert.Equal(new[] { 2 }, passed);
 		}
 
+		// The island's ticket mania tracker ticks the event every frame: a ticket mania that is due while the island is open
+		// (its unscheduled hard-coded run, the island reached) starts, so its began event can follow.
+		[Fact]
+		public void IslandTrackerStartsADueTicketMania()
+		{
+			Boot();
+			var config = The.Config;
+			var saved = (config.BuildYourIslandEnabled, config.TicketManiaEnabled, config.TicketManiaUnlockRange, The.ApplicationData.Progress);
+			(config.BuildYourIslandEnabled, config.TicketManiaEnabled, config.TicketManiaUnlockRange) = (true, true, null);
+			The.ApplicationData.Progress = new GameProgress();
+			The.Progress.GetCityData(City.Sydney).Levels.AddRange(new LevelStats[The.EventManager.BuildYourIsland.Config.LevelsCompletedToUnlock]);
+			The.Progress.BuildYourIslandProgress.IsMiniGameCompleted = true;
+			var island = RuntimeHelpers.GetUninitializedObject(typeof(BuildYourIsland.IslandMap.IslandMapDialog));
+			typeof(BuildYourIsland.IslandMap.BasicIslandMapDialog).GetField("<Event>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance)
+				.SetValue(island, The.EventManager.BuildYourIsland);
+			var tasks = new Lime.TaskList();
+			tasks.Add((IEnumerator<object>)island.GetType().GetMethod("TrackTicketManiaTask", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(island, null));
+			tasks.Update(0.1f);
+			var started = The.EventManager.BuildYourIsland.TicketMania.IsActiveByProgress();
+			(config.BuildYourIslandEnabled, config.TicketManiaEnabled, config.TicketManiaUnlockRange, The.ApplicationData.Progress) = saved;
+			Assert.True(started);
+		}
+
 		// The offer wall's manager is made with its platform system (the SDK's stand-in), as the start initializes it:
 		// the shop's and the city map's checks are answered by that system (no wall ready), not "No offer wall system".
 		[Fact]

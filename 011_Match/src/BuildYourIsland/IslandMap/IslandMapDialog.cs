@@ -229,11 +229,11 @@ namespace Match.BuildYourIsland.IslandMap
 					ticketMania.IsGoldenOfferIntroPending = false;
 					GameplayEventQueue.Enqueue(BasicEventInstanced<GoldenOfferPurchased>.Instance);
 				}
+				ticketMania.TickEvent();
 				var isActive = ticketMania.IsActive();
-				// Events are queued only on changes, never on the first frame.
+				// Events are queued only on changes, never for the state found on opening.
 				if (isActive != wasActive)
 				{
-					ticketMania.TickEvent();
 					if (isActive)
 					{
 						GameplayEventQueue.Enqueue(BasicEventInstanced<TicketManiaBegan>.Instance);
