@@ -174,7 +174,7 @@ namespace Match
                 // restart cannot hand out the cargo twice.
                 fromCity.BoatSentTimeStamp = null;
                 The.ApplicationData.Save();
-                if (!boats.Any())
+                if (boats.All(other => other == boat))
                 {
                     sidePanelWidget["ResCargoList"].RunAnimation("NoBoats");
                     sidePanelWidget["ResCargoList"].RunAnimation("Show", "ResCargoListShow/Hide");

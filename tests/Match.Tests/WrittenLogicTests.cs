@@ -325,6 +325,25 @@ namespace Match.Tests
 			Assert.True(started);
 		}
 
+		// Unloading the last boat of the globe's side panel plays its list's "NoBoats", though the boat leaves the list only
+		// once its slot has hidden.
+		[Fact]
+		public void UnloadingTheLastBoatShowsTheEmptyList()
+		{
+			Boot();
+			var map = RuntimeHelpers.GetUninitializedObject(typeof(GlobalMap));
+			typeof(Dialog).GetProperty("Root").SetValue(map, new Lime.Frame());
+			var boat = Activator.CreateInstance(typeof(GlobalMap).Assembly.GetType("Match.Boat"));
+			boat.GetType().GetField("slot").SetValue(boat, new Lime.Frame());
+			var boats = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(boat.GetType()));
+			boats.Add(boat);
+			typeof(GlobalMap).GetField("boats", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(map, boats);
+			var panel = new Lime.Frame();
+			typeof(GlobalMap).GetMethod("SetupBoatSlot", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(map, new[] { boat, panel });
+			((Lime.Widget)boat.GetType().GetField("slot").GetValue(boat))["BtnUnload"].Clicked();
+			Assert.Equal("NoBoats", panel["ResCargoList"].CurrentAnimation);
+		}
+
 		// The offer wall's manager is made with its platform system (the SDK's stand-in), as the start initializes it:
 		// the shop's and the city map's checks are answered by that system (no wall ready), not "No offer wall system".
 		[Fact]
