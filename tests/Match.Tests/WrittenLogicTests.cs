@@ -154,6 +154,10 @@ namespace Match.Tests
 			Assert.False(The.EventManager.TravelJar.IsEnabled());
 		}
 
+		// Vladivostok's quests ask at their characters' levels, as the cities' above do.
+		[Fact]
+		public void VladivostokQuestTextsAskAtTheirCharactersLevel() => QuestTextsAskAtTheirCharactersLevel(typeof(Vladivostok));
+
 		// A clip at pitch 2 adds half its samples (1000 mono give 500, doubled to stereo), not its full length.
 		[Fact]
 		public void WaveFileAddsAHigherPitchedClipAtItsShortenedLength()

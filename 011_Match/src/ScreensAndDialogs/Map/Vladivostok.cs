@@ -124,12 +124,12 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetInitialString()
 			{
-				return "[11700]Vladivostok: Yegor asks for snorkels at level 51";
+				return "[11694]Vladivostok: Lev asks for tubes at level 11";
 			}
 
 			protected override string GetGoalString()
 			{
-				return "[11701]Vladivostok: Collect all snorkels";
+				return "[11695]Vladivostok: Collect all tubes";
 			}
 
 			public VladivostokTubes(Map owner)
@@ -154,12 +154,12 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetInitialString()
 			{
-				return "[11694]Vladivostok: Lev asks for tubes at level 11";
+				return "[11696]Vladivostok: Artem asks for gamepads at level 21";
 			}
 
 			protected override string GetGoalString()
 			{
-				return "[11695]Vladivostok: Collect all tubes";
+				return "[11697]Vladivostok: Collect all gamepads";
 			}
 
 			public VladivostokGamepads(Map owner)
@@ -184,12 +184,12 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetInitialString()
 			{
-				return "[11704]Vladivostok: Ilya and Dasha asks for cake at level 71";
+				return "[11698]Vladivostok: Zarya asks for parts at level 31";
 			}
 
 			protected override string GetGoalString()
 			{
-				return "[11705]Vladivostok: Collect all cake";
+				return "[11699]Vladivostok: Collect all parts";
 			}
 
 			public VladivostokParts(Map owner)
@@ -214,12 +214,12 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetInitialString()
 			{
-				return "[11696]Vladivostok: Artem asks for gamepads at level 21";
+				return "[11700]Vladivostok: Yegor asks for snorkels at level 51";
 			}
 
 			protected override string GetGoalString()
 			{
-				return "[11697]Vladivostok: Collect all gamepads";
+				return "[11701]Vladivostok: Collect all snorkels";
 			}
 
 			public VladivostokSnorkels(Map owner)
@@ -274,12 +274,12 @@ namespace Match.ScreensAndDialogs.Map
 
 			protected override string GetInitialString()
 			{
-				return "[11698]Vladivostok: Zarya asks for parts at level 31";
+				return "[11704]Vladivostok: Ilya and Dasha asks for cake at level 71";
 			}
 
 			protected override string GetGoalString()
 			{
-				return "[11699]Vladivostok: Collect all parts";
+				return "[11705]Vladivostok: Collect all cake";
 			}
 
 			public VladivostokCake(Map owner)

@@ -86,8 +86,8 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			const int AppearsAfterKeyBuildingId = 0;
 			public override string GetDialogMarkerName () => "VladivostokCollectible2";
-			protected override string GetInitialString () => "[11700]Vladivostok: Semen asks for snorkels at level 51";
-			protected override string GetGoalString () => "[11701]Vladivostok: Collect all snorkels";
+			protected override string GetInitialString () => "[11694]Vladivostok: Kir asks for tubes at level 11";
+			protected override string GetGoalString () => "[11695]Vladivostok: Collect all tubes";
 
 			public VladivostokTubes (Map owner) :
 				base (owner, AppearsAfterKeyBuildingId) { }
@@ -98,8 +98,8 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetCharacterRootWidgetName () => "Level21-Collectible";
 			const int AppearsAfterKeyBuildingId = 1;
 			public override string GetDialogMarkerName () => "VladivostokCollectible3";
-			protected override string GetInitialString () => "[11694]Vladivostok: Kir asks for tubes at level 11";
-			protected override string GetGoalString () => "[11695]Vladivostok: Collect all tubes";
+			protected override string GetInitialString () => "[11696]Vladivostok: Pavel asks for gamepads at level 21";
+			protected override string GetGoalString () => "[11697]Vladivostok: Collect all gamepads";
 
 			public VladivostokGamepads (Map owner) :
 				base (owner, AppearsAfterKeyBuildingId) { }
@@ -110,8 +110,8 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetCharacterRootWidgetName () => "Level31-Collectible";
 			const int AppearsAfterKeyBuildingId = 2;
 			public override string GetDialogMarkerName () => "VladivostokCollectible4";
-			protected override string GetInitialString () => "[11704]Vladivostok: Nikita and Masha asks for cake at level 71";
-			protected override string GetGoalString () => "[11705]Vladivostok: Collect all cake";
+			protected override string GetInitialString () => "[11698]Vladivostok: Belogor asks for parts at level 31";
+			protected override string GetGoalString () => "[11699]Vladivostok: Collect all parts";
 
 			public VladivostokParts (Map owner) :
 				base (owner, AppearsAfterKeyBuildingId) { }
@@ -125,8 +125,8 @@ namespace Match.ScreensAndDialogs.Map
 			/// </summary>
 			const int AppearsAfterKeyBuildingId = 4;
 			public override string GetDialogMarkerName () => "VladivostokCollectible5";
-			protected override string GetInitialString () => "[11696]Vladivostok: Pavel asks for gamepads at level 21";
-			protected override string GetGoalString () => "[11697]Vladivostok: Collect all gamepads";
+			protected override string GetInitialString () => "[11700]Vladivostok: Semen asks for snorkels at level 51";
+			protected override string GetGoalString () => "[11701]Vladivostok: Collect all snorkels";
 
 			public VladivostokSnorkels (Map owner) :
 				base (owner, AppearsAfterKeyBuildingId) { }
@@ -149,8 +149,8 @@ namespace Match.ScreensAndDialogs.Map
 			protected override string GetCharacterRootWidgetName () => "Level71-Collectible";
 			const int AppearsAfterKeyBuildingId = 6;
 			public override string GetDialogMarkerName () => "VladivostokCollectible7";
-			protected override string GetInitialString () => "[11698]Vladivostok: Belogor asks for parts at level 31";
-			protected override string GetGoalString () => "[11699]Vladivostok: Collect all parts";
+			protected override string GetInitialString () => "[11704]Vladivostok: Nikita and Masha asks for cake at level 71";
+			protected override string GetGoalString () => "[11705]Vladivostok: Collect all cake";
 
 			public VladivostokCake (Map owner) :
 				base (owner, AppearsAfterKeyBuildingId) { }
