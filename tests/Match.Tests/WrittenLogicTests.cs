@@ -72,6 +72,7 @@ namespace Match.Tests
 		[InlineData(typeof(GardenParty))]
 		[InlineData(typeof(GardenParty2024))]
 		[InlineData(typeof(Milan))]
+		[InlineData(typeof(Vladivostok))]
 		public void QuestTextsAskAtTheirCharactersLevel(Type map)
 		{
 			foreach (var type in map.GetNestedTypes(BindingFlags.NonPublic)) {
@@ -153,10 +154,6 @@ namespace Match.Tests
 			The.ApplicationData.FakeRaveId = null;
 			Assert.False(The.EventManager.TravelJar.IsEnabled());
 		}
-
-		// Vladivostok's quests ask at their characters' levels, as the cities' above do.
-		[Fact]
-		public void VladivostokQuestTextsAskAtTheirCharactersLevel() => QuestTextsAskAtTheirCharactersLevel(typeof(Vladivostok));
 
 		// A clip at pitch 2 adds half its samples (1000 mono give 500, doubled to stereo), not its full length.
 		[Fact]
