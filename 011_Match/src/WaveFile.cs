@@ -235,14 +235,16 @@ namespace Match
 		/// <returns>Длина фрагмента в сэмплах</returns>
 		private int Scratch(int length, float pitch)
 		{
-			short[] processingBuffer = CreateProcessingBuffer(length);
+			// Pitch 0.5 writes twice the samples it reads. A double start adds the float pitch
+			// without rounding, so the count stays within length / pitch + 1.
+			short[] processingBuffer = CreateProcessingBuffer((int)(length / pitch) + 1);
 			int index = 0;
-			float start;
+			double start;
 			// Steps through the source by pitch with linear interpolation between neighbours;
 			// pitch 2 reads every second sample.
 			for (start = 0; start < length - 1; start += pitch) {
 				int istart = (int)start;
-				float fraction = start - istart;
+				double fraction = start - istart;
 				processingBuffer[index++] = (short)(buffer[istart] + (buffer[istart + 1] - buffer[istart]) * (fraction));
 			}
 			SwapBuffers();

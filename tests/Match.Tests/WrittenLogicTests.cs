@@ -164,6 +164,15 @@ namespace Match.Tests
 			Assert.Equal(1000, wave.Duration * 88200, 3);
 		}
 
+		// A long clip at pitch 0.5 adds twice its samples (100000 mono give 199998, doubled to stereo).
+		[Fact]
+		public void WaveFileAddsALongLowerPitchedClipAtItsLengthenedLength()
+		{
+			var wave = new WaveFile();
+			wave.AddFromArray(new short[100000], true, 44100, 0, 1, 0.5f, 0);
+			Assert.Equal(399996, wave.Duration * 88200, 3);
+		}
+
 		// A chest bonus of Sunshine power-ups adds to the Sunshine count, as the other power-ups' bonuses do.
 		[Fact]
 		public void SunshineChestBonusAddsToTheSunshineCount()
