@@ -156,9 +156,9 @@ namespace Match
 
 		public double AddFromArray(short[] data, bool mono, int freq, double timestamp, float volume, float pitch, float pan)
 		{
-			// The caller's array becomes the shared scratch buffer, so the later steps change it
-			// in place.
-			buffer = data;
+			// The samples are copied into the scratch buffer, so the caller's array stays as it was.
+			CreateBuffer(data.Length);
+			Array.Copy(data, buffer, data.Length);
 			return ProcessBuffer(data.Length, mono, freq, timestamp, volume, pitch, pan);
 		}
 

@@ -173,6 +173,18 @@ namespace Match.Tests
 			Assert.Equal(399996, wave.Duration * 88200, 3);
 		}
 
+		// A clip added twice at half volume mixes to its full volume: the first add leaves the caller's array as it was.
+		[Fact]
+		public void WaveFileLeavesTheCallersClipAsItWas()
+		{
+			var clip = new short[] { 100, 200 };
+			var wave = new WaveFile();
+			wave.AddFromArray(clip, true, 44100, 0, 0.5f, 1, 0);
+			wave.AddFromArray(clip, true, 44100, 0, 0.5f, 1, 0);
+			Assert.Equal(new short[] { 100, 200 }, clip);
+			Assert.Equal(new short[] { 100, 100, 200, 200 }, wave.SavePCM());
+		}
+
 		// A chest bonus of Sunshine power-ups adds to the Sunshine count, as the other power-ups' bonuses do.
 		[Fact]
 		public void SunshineChestBonusAddsToTheSunshineCount()
