@@ -274,8 +274,11 @@ namespace Match
 					processingBuffer[intermPos + k] = (short)((1 - fraction) * buffer[pos] + fraction * buffer[pos + 1]);
 				}
 			}
-			// The last sample has no neighbour to interpolate toward, so it is copied directly.
-			processingBuffer[(int)((length - 1) * interm)] = buffer[length - 1];
+			// The last sample has no neighbour to interpolate toward, so it is copied directly
+			// into each of its interm slots.
+			for (int k = 0; k < interm; k++) {
+				processingBuffer[(int)((length - 1) * interm) + k] = buffer[length - 1];
+			}
 			// Example: 1000 samples from 22050 Hz give 2000 at 44100 Hz.
 			int resampledLength = (int)(length * interm / reduced);
 			buffer = CreateBuffer(resampledLength);

@@ -185,6 +185,16 @@ namespace Match.Tests
 			Assert.Equal(new short[] { 100, 100, 200, 200 }, wave.SavePCM());
 		}
 
+		// A 22050 Hz clip doubles to 44100 Hz with its last sample held, not with what an earlier clip left in the scratch.
+		[Fact]
+		public void WaveFileHoldsTheLastSampleOfAResampledClip()
+		{
+			new WaveFile().AddFromArray(new short[] { 1000, 1000, 1000, 1000 }, true, 44100, 0, 1, 1, 0);
+			var wave = new WaveFile();
+			wave.AddFromArray(new short[] { 100, 300 }, true, 22050, 0, 1, 1, 0);
+			Assert.Equal(new short[] { 100, 100, 200, 200, 300, 300, 300, 300 }, wave.SavePCM());
+		}
+
 		// A chest bonus of Sunshine power-ups adds to the Sunshine count, as the other power-ups' bonuses do.
 		[Fact]
 		public void SunshineChestBonusAddsToTheSunshineCount()
