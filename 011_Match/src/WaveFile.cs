@@ -202,10 +202,10 @@ namespace Match
 				length = Volume(length, volume);
 			}
 			if (Abs(pitch - 1.0f) > 0.001) {
-				length = Scratch(length, pitch);
+				length = Scratch(length, pitch, mono ? 1 : 2);
 			}
 			if (freq != format.SamplesPerSec) {
-				length = Resample(length, freq);
+				length = Resample(length, freq, mono ? 1 : 2);
 			}
 			if (mono) {
 				length = ConvertToStereo(length);
@@ -232,20 +232,23 @@ namespace Match
 		/// </summary>
 		/// <param name="length">Длина фрагмента в сэмплах</param>
 		/// <param name="pitch">Высота</param>
+		/// <param name="channels">Channels interleaved in each frame</param>
 		/// <returns>Длина фрагмента в сэмплах</returns>
-		private int Scratch(int length, float pitch)
+		private int Scratch(int length, float pitch, int channels)
 		{
-			// Pitch 0.5 writes twice the samples it reads. A double start adds the float pitch
-			// without rounding, so the count stays within length / pitch + 1.
-			short[] processingBuffer = CreateProcessingBuffer((int)(length / pitch) + 1);
+			// Pitch 0.5 writes twice the frames it reads. A double start adds the float pitch
+			// without rounding, so the count stays within frames / pitch + 1.
+			short[] processingBuffer = CreateProcessingBuffer(((int)(length / channels / pitch) + 1) * channels);
 			int index = 0;
 			double start;
-			// Steps through the source by pitch with linear interpolation between neighbours;
-			// pitch 2 reads every second sample.
-			for (start = 0; start < length - 1; start += pitch) {
+			// Steps through the source frames by pitch with linear interpolation between
+			// neighbouring frames, channel by channel; pitch 2 reads every second frame.
+			for (start = 0; start < length / channels - 1; start += pitch) {
 				int istart = (int)start;
 				double fraction = start - istart;
-				processingBuffer[index++] = (short)(buffer[istart] + (buffer[istart + 1] - buffer[istart]) * (fraction));
+				for (int c = istart * channels; c < (istart + 1) * channels; c++) {
+					processingBuffer[index++] = (short)(buffer[c] + (buffer[c + channels] - buffer[c]) * (fraction));
+				}
 			}
 			SwapBuffers();
 			return index;
@@ -256,8 +259,9 @@ namespace Match
 		/// </summary>
 		/// <param name="length">Длина фрагмента в сэмплах</param> 
 		/// <param name="freq">Частота</param>
+		/// <param name="channels">Channels interleaved in each frame</param>
 		/// <returns>Длина фрагмента в сэмплах</returns>
-		private int Resample(int length, int freq)
+		private int Resample(int length, int freq, int channels)
 		{
 			// Upsamples by target/gcd and then keeps every (source/gcd)-th sample: 22050 to 44100
 			// gives gcd 22050, interm 2 and reduced 1.
@@ -265,25 +269,27 @@ namespace Match
 			uint interm = format.SamplesPerSec / gcd; // intermediate sampling rate
 			long reduced = freq / gcd; // reduced source rate
 			short[] processingBuffer = CreateProcessingBuffer((int)(length * interm));
-			for (int pos = 0; pos < length - 1; pos++) {
-				int intermPos = (int)(interm * pos);
+			// Works on whole frames: a sample's neighbour is the same channel's sample in the
+			// next frame, channels slots on.
+			for (int pos = 0; pos < length - channels; pos++) {
+				int intermPos = (int)(interm * (pos - pos % channels)) + pos % channels;
 				processingBuffer[intermPos] = buffer[pos];
 				//Linear interpolation 
 				for (int k = 1; k < interm; k++) {
 					double fraction = (double)k / interm;
-					processingBuffer[intermPos + k] = (short)((1 - fraction) * buffer[pos] + fraction * buffer[pos + 1]);
+					processingBuffer[intermPos + k * channels] = (short)((1 - fraction) * buffer[pos] + fraction * buffer[pos + channels]);
 				}
 			}
-			// The last sample has no neighbour to interpolate toward, so it is copied directly
+			// The last frame has no neighbour to interpolate toward, so it is copied directly
 			// into each of its interm slots.
-			for (int k = 0; k < interm; k++) {
-				processingBuffer[(int)((length - 1) * interm) + k] = buffer[length - 1];
+			for (int k = 0; k < interm * channels; k++) {
+				processingBuffer[(int)((length - channels) * interm) + k] = buffer[length - channels + k % channels];
 			}
-			// Example: 1000 samples from 22050 Hz give 2000 at 44100 Hz.
-			int resampledLength = (int)(length * interm / reduced);
+			// Example: 1000 samples from 22050 Hz give 2000 at 44100 Hz; whole frames are kept.
+			int resampledLength = (int)(length / channels * interm / reduced) * channels;
 			buffer = CreateBuffer(resampledLength);
 			for (int i = 0; i < resampledLength; i++) {
-				buffer[i] = processingBuffer[i * reduced];
+				buffer[i] = processingBuffer[(i - i % channels) * reduced + i % channels];
 			}
 			return resampledLength;
 		}

@@ -195,6 +195,23 @@ namespace Match.Tests
 			Assert.Equal(new short[] { 100, 100, 200, 200, 300, 300, 300, 300 }, wave.SavePCM());
 		}
 
+		// Stereo clips are resampled and pitched frame by frame: left samples stay apart from right ones.
+		[Fact]
+		public void WaveFileResamplesAStereoClipChannelByChannel()
+		{
+			var wave = new WaveFile();
+			wave.AddFromArray(new short[] { 100, -100, 300, -300 }, false, 22050, 0, 1, 1, 0);
+			Assert.Equal(new short[] { 100, -100, 200, -200, 300, -300, 300, -300 }, wave.SavePCM());
+		}
+
+		[Fact]
+		public void WaveFilePitchesAStereoClipChannelByChannel()
+		{
+			var wave = new WaveFile();
+			wave.AddFromArray(new short[] { 100, -100, 300, -300 }, false, 44100, 0, 1, 0.5f, 0);
+			Assert.Equal(new short[] { 100, -100, 200, -200 }, wave.SavePCM());
+		}
+
 		// A chest bonus of Sunshine power-ups adds to the Sunshine count, as the other power-ups' bonuses do.
 		[Fact]
 		public void SunshineChestBonusAddsToTheSunshineCount()
