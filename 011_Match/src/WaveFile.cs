@@ -79,9 +79,9 @@ namespace Match
 		/// </summary>
 		public void FillWithEmpty(double toTimestamp)
 		{
-			// Pads with silence so the track reaches the timestamp; 0.5 s at 44100 Hz stereo needs
-			// 44100 samples. Nothing is removed when the track is already longer.
-			long samples = (long)(format.SamplesPerSec * format.Channels * toTimestamp - data.ChunkData.Count);
+			// Pads with silence so the track reaches the timestamp's frame; 0.5 s at 44100 Hz stereo
+			// needs 44100 samples. Nothing is removed when the track is already longer.
+			long samples = (long)(format.SamplesPerSec * toTimestamp) * format.Channels - data.ChunkData.Count;
 			if (samples > 0) {
 				short[] emptySamples = new short[samples];
 				AddSamples(emptySamples);
@@ -105,8 +105,8 @@ namespace Match
 		private double AddSamples(int length, double timestamp)
 		{
 			// Mixes the first length samples of the current buffer into the track from the
-			// timestamp on, adding where the track already has data and appending the rest.
-			long startPosition = (long)(format.SamplesPerSec * format.Channels * timestamp);
+			// timestamp's frame on, adding where the track already has data and appending the rest.
+			long startPosition = (long)(format.SamplesPerSec * timestamp) * format.Channels;
 			int size = data.ChunkData.Count;
 			for (int i = 0; i < length; i++) {
 				if (startPosition + i >= size) {

@@ -212,6 +212,15 @@ namespace Match.Tests
 			Assert.Equal(new short[] { 100, -100, 200, -200 }, wave.SavePCM());
 		}
 
+		// A clip starts at the frame its time falls in, so its left sample lands in a left slot.
+		[Fact]
+		public void WaveFileStartsAClipOnAWholeFrame()
+		{
+			var wave = new WaveFile();
+			wave.AddFromArray(new short[] { 100, -100 }, false, 44100, 1.6 / 44100, 1, 1, 0);
+			Assert.Equal(new short[] { 0, 0, 100, -100 }, wave.SavePCM());
+		}
+
 		// A chest bonus of Sunshine power-ups adds to the Sunshine count, as the other power-ups' bonuses do.
 		[Fact]
 		public void SunshineChestBonusAddsToTheSunshineCount()
