@@ -51,6 +51,7 @@ namespace Match
 			// mono, throws on the worker and stops recording.
 			stereoTimestamps = new double[8];
 			monoTimestamps = new double[16];
+			PlatformAudioSystem.OnFillBuffer += AudioChannel_OnFillBuffer;
 			stopRequested = false;
 			processing = true;
 			// The queue is a plain Queue shared between the callback thread and this worker, and
@@ -83,6 +84,7 @@ namespace Match
 
 		public IEnumerator<object> Finish ()
 		{
+			PlatformAudioSystem.OnFillBuffer -= AudioChannel_OnFillBuffer;
 			stopRequested = true;
 			while (processing)
 				yield return 0;

@@ -221,6 +221,24 @@ namespace Match.Tests
 			Assert.Equal(new short[] { 0, 0, 100, -100 }, wave.SavePCM());
 		}
 
+		// A buffer that the audio system fills while the recorder runs reaches the recorded track (1000 mono give 2000).
+		[Fact]
+		public void AudioRecorderRecordsTheBuffersThatPlay()
+		{
+			var recorder = new AudioRecorder();
+			recorder.Start(System.Diagnostics.Stopwatch.StartNew());
+			var samples = new short[1000];
+			Array.Fill(samples, (short)7);
+			var handle = System.Runtime.InteropServices.GCHandle.Alloc(samples, System.Runtime.InteropServices.GCHandleType.Pinned);
+			var fill = (Delegate)typeof(Lime.PlatformAudioSystem).GetField("OnFillBuffer", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			fill?.DynamicInvoke(0, 0, OpenTK.Audio.OpenAL.ALFormat.Mono16, handle.AddrOfPinnedObject(), 2000, 44100, 1000, 2, 1f, 1f, 0f);
+			handle.Free();
+			for (var finish = recorder.Finish(); finish.MoveNext();) {
+				System.Threading.Thread.Sleep(1);
+			}
+			Assert.Equal(2000, Array.FindAll(recorder.Result.SavePCM(), s => s == 7).Length);
+		}
+
 		// A chest bonus of Sunshine power-ups adds to the Sunshine count, as the other power-ups' bonuses do.
 		[Fact]
 		public void SunshineChestBonusAddsToTheSunshineCount()
