@@ -357,6 +357,21 @@ namespace Match.Tests
 			Assert.Equal((1, 2), (map.Root["FlyingResources"].Layer, map.Root["ResBar"].Layer));
 		}
 
+		// The passport's download dialog, shut with the back key while the download is paused, tells its caller as its close
+		// button does.
+		[Fact]
+		public void PassportDownloadDialogShutByTheBackKeyCallsItsOnClose()
+		{
+			Boot();
+			var closed = false;
+			Passport.PassportManager.Instance.Status = Passport.PassportStatus.DownloadingPaused;
+			var dialog = new Passport.PassportDownloadProgressDialog(new PassportParams { OnClose = () => closed = true });
+			typeof(Dialog).GetMethod("HandleAndroidBackButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, null);
+			Passport.PassportManager.Instance.Status = Passport.PassportStatus.Available;
+			Assert.True(dialog.IsClosed);
+			Assert.True(closed);
+		}
+
 		// The spline runs every segment with a neighbour on both sides: four points give the one from the second to the
 		// third, so the time trial's camera flight (CityMap.ActivationFlowEvents) ends on the box that closes its points.
 		[Fact]

@@ -57,6 +57,9 @@ namespace Match.Passport
 		protected override bool HandleAndroidBackButton()
 		{
 			Close();
+			if (passportParams.OnClose != null) {
+				passportParams.OnClose();
+			}
 			return true;
 		}
 
