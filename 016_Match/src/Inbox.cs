@@ -823,12 +823,12 @@ namespace Match
 
 			// Helper requests skip the animation and call the callback at once.
 			if (request.IsRequestFromHelper) {
-				this.onResourceGiftAccepted.Invoke(gotResource);
+				this.onResourceGiftAccepted?.Invoke(gotResource);
 				RemoveRequestAndRefresh(request);
 			} else {
 				var c = The.Progress.GetCurrentCity();
 				Action action = delegate() {
-					this.onResourceGiftAccepted.Invoke(gotResource);
+					this.onResourceGiftAccepted?.Invoke(gotResource);
 				};
 				RunResourceAcceptingAnimation(action, slot, reward);
 				RemoveRequestAndRefresh(request);
