@@ -331,6 +331,17 @@ namespace Match
 				});
 				this.currentRequests.Add(request.Id);
 
+				// Life gifts are refused at full lives before accepting, so the request is not
+				// consumed and stays in the inbox.
+				if (request.Reward != null && request.Reward.Count > 0
+					&& request.Reward.All(c => c.Type == ChestBonusType.Lives)
+					&& request.Type != RequestType.FacebookRequest
+					&& The.Progress.Lives >= The.Progress.GetMaxLives()) {
+					new AlertDialog("[34]You already have {0} lives".Localize(The.Progress.GetMaxLives()));
+					RemoveFromCurrentlyProcedingRequests(request);
+					yield break;
+				}
+
 				TaskResult<bool> acceptRequestResult = new TaskResult<bool>();
 
 				yield return AcceptRequest(request, acceptRequestResult);
