@@ -372,6 +372,18 @@ namespace Match.Tests
 			Assert.True(closed);
 		}
 
+		// Once the download ends, the download dialog makes way for the passport, which starts loading.
+		[Fact]
+		public void PassportDownloadDialogAtTheDownloadsEndLoadsThePassport()
+		{
+			Boot();
+			Passport.PassportManager.Instance.Status = Passport.PassportStatus.Downloading;
+			var dialog = new Passport.PassportDownloadProgressDialog(new PassportParams());
+			Passport.PassportManager.Instance.Status = Passport.PassportStatus.Available;
+			Assert.True(dialog.IsClosed);
+			Assert.True(AsyncDialog.AnyCreating);
+		}
+
 		// The spline runs every segment with a neighbour on both sides: four points give the one from the second to the
 		// third, so the time trial's camera flight (CityMap.ActivationFlowEvents) ends on the box that closes its points.
 		[Fact]

@@ -42,7 +42,7 @@ namespace Match.Passport
 				case PassportStatus.Available:
 					// A finished download swaps this dialog for the passport dialog itself.
 					Close();
-					new PassportDialog(passportParams, null);
+					new PassportDialog(passportParams, null).StartLoading();
 					break;
 				case PassportStatus.Downloading:
 					Root["Btns"].RunAnimation("Stop");
