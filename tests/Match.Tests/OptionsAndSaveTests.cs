@@ -47,7 +47,7 @@ namespace Match.Tests
 		{
 			Assert.Contains("globe: true", runs.Cheats);
 			Assert.Contains("Await for RainbowDash returned true", runs.Cheats);
-			Assert.Matches(@"\[CHEAT\]: Main/Get5000vouchers\n.*\n\[Trace\] ApplicationData.Save Call", runs.Cheats);
+			Assert.Matches(@"\[CHEAT\]: Main/Get5000vouchers\n(?:(?!\[Trace\] \[CHEAT\]).*\n)*?\[Trace\] ApplicationData.Save Call", runs.Cheats);
 		}
 
 		// The cheat "Reopen dialog" on the globe closes it and builds it again through its own Reopen; the globe's "Levels

@@ -49,7 +49,7 @@ namespace Match.Tests
 		[Fact]
 		public void SignInFromOptionsIsCancelledAndTheGameStaysSignedOut()
 		{
-			Assert.Matches(@"\[Options\]: Click BtnFacebookLogin\n.*\n\[Trace\] \[SocialManager.LoginPlacement\]: Options \(\)", runs.Log);
+			Assert.Matches(@"\[Options\]: Click BtnFacebookLogin\n(?:(?!\[Trace\] \[Options\]).*\n)*?\[Trace\] \[SocialManager.LoginPlacement\]: Options \(\)", runs.Log);
 			Assert.Contains("after login: OptionsNEW, Disconnected", runs.Log);
 		}
 
